@@ -1,0 +1,50 @@
+namespace GalleTec.Peripheries.Connector.Abstractions;
+
+public enum PeripheralState
+{
+    /// <summary>
+    /// Not connected as communication medium is missing.
+    /// </summary>
+    NotAvailable = 0,
+
+    /// <summary>
+    /// Medium available, but no physical connection established.
+    /// </summary>
+    Disconnected = 1,
+
+    /// <summary>
+    /// Reached when the medium is not reregistered before the unregister timeout runs out.
+    /// </summary>
+    MediumUnregisterTimeoutReached,
+
+    /// <summary>
+    /// A medium is unregistered, but it is reregistered during the timeout time.
+    /// So the connection is maintained.
+    /// </summary>
+    MediumUnregisterTimeoutStart,
+
+    /// <summary>
+    /// Values without explicit numbers count on from Disconnected = 1, so reordering them changes
+    /// their numeric values.
+    /// </summary>
+    Connected,
+
+    /// <summary>
+    /// Send-receive-command does not change the state.
+    /// </summary>
+    SendReceiveCommand,
+
+    /// <summary>
+    /// Connected, but a component connection is not possible yet.
+    /// </summary>
+    NotReadyToConnectComponent,
+
+    ReadyToConnectComponent,
+
+    ComponentConnected,
+
+    /// <summary>
+    /// After component connection was terminated.
+    /// </summary>
+    ComponentDisconnected
+}

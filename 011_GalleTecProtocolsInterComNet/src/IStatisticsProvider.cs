@@ -1,0 +1,7 @@
+namespace GalleTec.Protocols.InterCom.Net
+{
+    public interface IStatisticsProvider<T>
+    {
+        T GetStatistics();
+    }
+}

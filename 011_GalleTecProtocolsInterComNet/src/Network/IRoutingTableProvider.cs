@@ -1,0 +1,7 @@
+namespace GalleTec.Protocols.InterCom.Net.Network
+{
+    public interface IRoutingTableProvider
+    {
+        IRoutingTable GetRoutingTable();
+    }
+}

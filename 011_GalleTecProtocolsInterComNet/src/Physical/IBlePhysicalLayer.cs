@@ -1,0 +1,9 @@
+using System;
+
+namespace GalleTec.Protocols.InterCom.Net.Physical
+{
+    public interface IBlePhysicalLayer : IPhysicalLayer
+    {
+        event EventHandler<DataEventArgs<byte[]>> BytesReceived;
+    }
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading.Tasks;
+using GalleTec.Protocols.Seams.Core;
+using GalleTec.Protocols.Seams.Core.Command;
+using GalleTec.Protocols.Seams.Core.Data;
+using GalleTec.Protocols.Seams.Core.Response;
+using GalleTec.Utility.Async;
+using GalleTec.Utility.Core.Collections;
+using Utility.Logging;
+
+namespace GalleTec.Protocols.Seams.Client
+{
+    public class SeamsConnectionBase
+    {
+        protected readonly ILogger Logger;
+        private readonly ConcurrentDictionary<CommandCode, ITelegramHandler> telegramHandlers = new ConcurrentDictionary<CommandCode, ITelegramHandler>();
+        private readonly AsyncLock sendLock = new AsyncLock();
+        
+        private bool isReady;
+        private Stream stream;
+
+        protected SeamsConnectionBase(ILogger logger)
+        {
+            Logger = logger;
+        }
+
+        public event EventHandler IsReadyChanged;
+
+        public bool IsReady
+        {
+            get { return isReady; }
+            protected set
+            {
+                if (isReady == value)
+                    return;
+
+                isReady = value;
+                RaiseIsReadyChanged();
+            }
+        }
+
+        protected bool IsConnected { get; set; }
+
+        protected virtual void RaiseIsReadyChanged()
+        {
+            IsReadyChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected void SetStream(Stream newStream)
+        {
+            stream = newStream;
+        }
+
+        protected async Task RunAsync()
+        {
+            var serializer = new TelegramSerializer();
+            while (IsConnected)
+            {
+                var telegram = await Task.Run(() => serializer.Deserialize(stream));
+                HandleTelegram(telegram);
+            }
+        }
+
+        public void RegisterCommandHandler<T>(Action<T> commandHandler)
+            where T : CommandBase, new()
+        {
+            var telegram = new T();
+            telegramHandlers[telegram.CommandCode] = new CommandHandler<T>(commandHandler);
+        }
+
+        public bool UnregisterCommandHandler<T>(Action<T> commandHandler)
+            where T : CommandBase, new()
+        {
+            var handler = new CommandHandler<T>(commandHandler);
+            var telegram = new T();
+            ITelegramHandler current;
+            return telegramHandlers.TryGetValue(telegram.CommandCode, out current) &&
+                   current.Equals(handler) &&
+                   telegramHandlers.TryRemove(telegram.CommandCode, out current);
+        }
+
+        public async Task SendTelegramAsync(TelegramBase telegram)
+        {
+            if (!IsReady)
+                throw new IOException("Connection is not ready to send a telegram");
+
+            using (await sendLock.LockAsync())
+            {
+                var serializer = new TelegramSerializer();
+                await Task.Run(() => serializer.Serialize(stream, telegram));
+                await stream.FlushAsync();
+            }
+        }
+
+        public async Task<T> SendCommandAndAwaitResponseAsync<T>(CommandBase command)
+            where T : ResponseBase, new()
+        {
+            var tcs = new TaskCompletionSource<T>();
+            var responseTelegram = new T();
+            telegramHandlers[responseTelegram.CommandCode] = new TelegramHandler(response =>
+            {
+                try
+                {
+                    tcs.TrySetResult((T) response);
+                }
+                catch (Exception ex)
+                {
+                    tcs.TrySetException(ex);
+                }
+            });
+
+            await SendTelegramAsync(command);
+
+            return await tcs.Task;
+        }
+
+        private void HandleTelegram(TelegramBase telegram)
+        {
+            if (telegram == null)
+            {
+                Logger.Warn("Received unknown telegram");
+                return;
+            }
+
+            ITelegramHandler handler;
+            if (telegram is CommandBase)
+                handler = telegramHandlers.GetValueOrDefault(telegram.CommandCode);
+            else
+                telegramHandlers.TryRemove(telegram.CommandCode, out handler);
+
+            if (handler == null)
+            {
+                Logger.Warn("No handler found for {0}", telegram);
+                return;
+            }
+
+            try
+            {
+                handler.Execute(telegram);
+            }
+            catch (Exception ex)
+            {
+                Logger.Warn(ex, "Couldn't handle {0}", telegram);
+            }
+        }
+
+        private interface ITelegramHandler
+        {
+            void Execute(TelegramBase telegram);
+        }
+
+        private class TelegramHandler : ITelegramHandler
+        {
+            private readonly Action<TelegramBase> handler;
+
+            public TelegramHandler(Action<TelegramBase> handler)
+            {
+                this.handler = handler;
+            }
+
+            public void Execute(TelegramBase telegram)
+            {
+                handler.Invoke(telegram);
+            }
+
+            public override bool Equals(object obj)
+            {
+                var other = obj as TelegramHandler;
+                return other != null && handler.Equals(other.handler);
+            }
+
+            public override int GetHashCode()
+            {
+                return handler.GetHashCode();
+            }
+        }
+
+        private class CommandHandler<T> : ITelegramHandler
+            where T : CommandBase
+        {
+            private readonly Action<T> handler;
+
+            public CommandHandler(Action<T> handler)
+            {
+                this.handler = handler;
+            }
+
+            public void Execute(TelegramBase telegram)
+            {
+                handler.Invoke((T) telegram);
+            }
+
+            public override bool Equals(object obj)
+            {
+                var other = obj as CommandHandler<T>;
+                return other != null && handler.Equals(other.handler);
+            }
+
+            public override int GetHashCode()
+            {
+                return handler.GetHashCode();
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace GalleTec.Protocols.Seams.Core.Data
+{
+   /// <summary>
+   /// Describes status of an antenna.
+   /// </summary>
+   public enum AntennaStatus
+   {
+      /// <summary>
+      /// No ELA connected.
+      /// </summary>
+      NoElaConnected = 0,
+
+      /// <summary>
+      /// Connection status is OK.
+      /// </summary>
+      ConnectionOk = 1
+   }
+}

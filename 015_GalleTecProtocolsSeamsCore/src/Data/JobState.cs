@@ -1,0 +1,18 @@
+namespace GalleTec.Protocols.Seams.Core.Data
+{
+   /// <summary>
+   /// Result state of the job.
+   /// </summary>
+   public enum JobState
+   {
+      /// <summary>
+      /// Job was skipped.
+      /// </summary>
+      JobSkipped = 0,
+
+      /// <summary>
+      /// Job was executed.
+      /// </summary>
+      JobExecuted = 1
+   }
+}

@@ -1,0 +1,22 @@
+using GalleTec.Protocols.SepProtocol.Core.Framing;
+using GalleTec.Protocols.SepProtocol.Core.Telegrams;
+using GalleTec.Protocols.SepProtocol.Core.Telegrams.Data;
+using GalleTec.Utility.Core.Converter;
+
+namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium
+{
+    /// <summary>
+    /// Has no parameters; the payload is only the sub-command byte.
+    /// </summary>
+    public sealed class ReadTxpTypeCommand : MediumCommandBase
+    {
+        #region Public Methods
+
+        public ReadTxpTypeCommand()
+            : base(MediumSubCommandResponseCode.ReadTXPType)
+        {
+        }
+
+        #endregion Public Methods
+    }
+}

@@ -1,0 +1,13 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
+{
+    /// <summary>
+    /// This command carries no payload and sets only the command code.
+    /// </summary>
+    public sealed class ReadOperationLEDModeCommand : DeviceCommand
+    {
+        public ReadOperationLEDModeCommand()
+        {
+            Command = (byte)SepCommandCode.ReadOperationLedMode;
+        }
+    }
+}

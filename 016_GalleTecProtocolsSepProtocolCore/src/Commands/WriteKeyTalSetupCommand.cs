@@ -1,0 +1,19 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
+{
+    public sealed class WriteKeyTalSetupCommand : DeviceCommand
+    {
+        private const int _setupIndex = 0;
+
+        public bool Setup
+        {
+            // The flag takes a full byte.
+            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _setupIndex); }
+            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _setupIndex); }
+        }
+
+        public WriteKeyTalSetupCommand() : base(new byte[1])
+        {
+            Command = (byte)SepCommandCode.WriteKeyTalSetup;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
+{
+    public sealed class EotResponse : DeviceResponse
+    {
+    }
+}

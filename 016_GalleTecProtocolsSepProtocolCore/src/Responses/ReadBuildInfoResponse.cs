@@ -1,0 +1,48 @@
+using System;
+using System.Text;
+
+namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
+{
+    public sealed class ReadBuildInfoResponse : DeviceResponse
+    {
+        private const int FirmwareVersionIndex = 0;
+        private const int FirmwareVersionLength = 8;
+        private const int BuildRevisionIndex = 8;
+        private const int BuildRevisionLength = 12;
+        private const int BuildTypeIndex = 20;
+        private const int BuildTypeLength = 8;
+        private const int BuildDateIndex = 28;
+        private const int BuildDateLength = 20;
+        private const int TotalLength = 48;
+
+        public ReadBuildInfoResponse()
+          : base(DeviceCommandResponseCode.ReadBuildInfo, new byte[48])
+        {
+        }
+
+        public ReadBuildInfoResponse(
+          string firmwareVersion,
+          string buildRevision,
+          string buildType,
+          string buildDate)
+          : base(DeviceCommandResponseCode.ReadBuildInfo, new byte[48])
+        {
+            this.SetString(firmwareVersion, 0, 8);
+            this.SetString(buildRevision, 8, 12);
+            this.SetString(buildType, 20, 8);
+            this.SetString(buildDate, 28, 20);
+        }
+
+        public string FirmwareVersion => this.GetString(0, 8);
+
+        public string BuildRevision => this.GetString(8, 12);
+
+        public string BuildType => this.GetString(20, 8);
+
+        public string BuildDate => this.GetString(28, 20);
+
+        private string GetString(int index, int length) => Encoding.ASCII.GetString(this.Data, index, length).TrimEnd(' ', char.MinValue);
+
+        private void SetString(string value, int index, int length) => Encoding.ASCII.GetBytes(value, 0, Math.Min(value.Length, length), this.Data, index);
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
+{
+    public enum LegicLaunchRecordType
+    {
+        NoValid = 0,
+        PrimeZoneA = 1,
+        AdvantZoneA = 2,
+        AdvantZoneBC = 3
+    }
+}

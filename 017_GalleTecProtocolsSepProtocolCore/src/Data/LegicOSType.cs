@@ -1,0 +1,12 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
+{
+    /// <summary>
+    /// Same value space as the OS type byte read in CommandReaderWriterExtensions.
+    /// </summary>
+    public enum LegicOSType
+    {
+        LegicOS4000ForSM4200 = 0x01,
+        LegicOS4000ForSM4500 = 0x02,
+        LegicOS50ForSM6x = 0x04
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
+{
+    public class ComponentReadIdnCommand : DeviceCommand
+    {
+        public ComponentReadIdnCommand() : base(DeviceCommandResponseCode.ReadIdn)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
+{
+    public enum BatteryState : int
+    {
+        Good,
+        Replace,
+        AlmostEmpty
+    }
+}

@@ -1,0 +1,8 @@
+namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
+{
+    public enum Technology : int
+    {
+        Legic,
+        Desfire
+    }
+}

@@ -1,0 +1,15 @@
+using GalleTec.Protocols.Utility;
+
+namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
+{
+    /// <summary>
+    /// Acknowledgement with no payload; it only confirms the command.
+    /// </summary>
+    public class DisconnectComponentResponse : EmptyPeripheralResponseBase
+    {
+        public DisconnectComponentResponse() :
+            base(CommandCode.DisconnectComponent)
+        {
+        }
+    }
+}

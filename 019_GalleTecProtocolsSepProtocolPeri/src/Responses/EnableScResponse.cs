@@ -1,0 +1,10 @@
+namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
+{
+    public class EnableScResponse : EmptyPeripheralResponseBase
+    {
+        public EnableScResponse() :
+            base(CommandCode.EnableSc)
+        {
+        }
+    }
+}

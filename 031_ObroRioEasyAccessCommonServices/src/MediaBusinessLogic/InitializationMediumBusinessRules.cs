@@ -1,0 +1,34 @@
+namespace ObroRio.EasyAccess.Common.Services.MediaBusinessLogic
+{
+    /// <summary>
+    /// Rules for an initialization medium. It supports no access profile, communication, validity,
+    /// validation or events.
+    /// </summary>
+    public class InitializationMediumBusinessRules : IFocusProMediumBusinessRules
+    {
+        public bool CanAssignAccessProfile
+        {
+            get { return false; }
+        }
+
+        public bool IsCommunicationSupported
+        {
+            get { return false; }
+        }
+
+        public bool IsValiditySupported
+        {
+            get { return false; }
+        }
+
+        public bool IsValidationSupported
+        {
+            get { return false; }
+        }
+
+        public EventsSupport EventsSupport
+        {
+            get { return EventsSupport.NotSupported; }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+using ObroRio.EasyAccess.Communication.Job.Helpers;
+using GalleTec.Protocols.Utility;
+
+namespace ObroRio.EasyAccess.Communication.Job.CommandResponses.Medium
+{
+	/// <summary>Response for Write start-end date
+	/// </summary>
+	public class WriteStartEndDateResponse : CommandResult
+	{
+		/// <summary>Constructor
+		/// </summary>
+		/// <param name="commandCode">command code</param>
+		/// <param name="data64">data as base64 string</param>
+		public WriteStartEndDateResponse(byte commandCode, string data64) : base(commandCode, data64)
+		{
+		}
+
+		/// <summary>Parse data
+		/// </summary>
+		protected sealed override void ParseData()
+		{
+			// The first byte must echo the write start-end date command code, otherwise the reply
+			// is rejected with an exception.
+			if (Data.ReadInt(8) != 0x0B) throw new InvalidCastException("response data identification mismatch");
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Helpers
+{
+    public enum DeviceResult
+    {
+        Error,
+        NotFound,
+        Ok
+    }
+}

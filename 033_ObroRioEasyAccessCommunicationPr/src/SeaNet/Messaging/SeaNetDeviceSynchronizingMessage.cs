@@ -1,0 +1,18 @@
+namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging
+{
+    using Data.Model.SeaNet;
+
+    /// <summary>
+    /// Reports whether the device with this id is currently synchronizing.
+    /// </summary>
+    public class SeaNetDeviceSynchronizingMessage<TDevice> : SeaNetDeviceMessage<TDevice> where TDevice : SeaNetDevice
+    {
+        public bool IsSynchronizing { get; private set; }
+
+        public SeaNetDeviceSynchronizingMessage(int id, bool isSynchronizing)
+            : base(id)
+        {
+            this.IsSynchronizing = isSynchronizing;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Utility.Logging;
+using ObroRio.EasyAccess.Data.DataLayer;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.Model.Components;
+
+namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
+{
+    /// <summary>
+    /// Code table for cylinder models. All behaviour comes from the localization key code table
+    /// base.
+    /// </summary>
+    public class CylinderModelRepository : LocalizationKeyCodeTableRepository<CylinderModel>, ICylinderModelRepository
+    {
+        public CylinderModelRepository(IUnitOfWork unitOfWork, ILogger logger)
+            : base (unitOfWork, logger)
+        { }
+    }
+}

@@ -1,0 +1,32 @@
+using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators;
+using ObroRio.EasyAccess.Data.ExecutableScript;
+using ObroRio.EasyAccess.Data.Model.LockingPlan.LockToTimeProfileLock;
+using ObroRio.EasyAccess.Data.Model.TimeProfiles;
+
+namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
+{
+    /// <summary>
+    /// Despite its name, this class is marked for the Lite and Professional editions.
+    /// </summary>
+    [PhilosophySpecific(Philosophy.Lite, Philosophy.Professional)]
+    public class FocusProComponentTimeProfileRepository :
+        ComponentTimeProfileRepository,
+        IFocusProComponentTimeProfileRepository
+    {
+        private readonly TimeProfileValidator<ComponentTimeProfile> timeProfileValidator;
+
+        public FocusProComponentTimeProfileRepository(
+            IUnitOfWork unitOfWork, 
+            Utility.Logging.ILogger logger) :
+            base(unitOfWork, logger)
+        {
+            // Uses the FocusPro validator, so component profiles here follow different rules than
+            // in the Standard and Focus repository.
+            timeProfileValidator = new FocusProTimeProfileValidator<ComponentTimeProfile>();
+        }
+
+        protected override TimeProfileValidator<ComponentTimeProfile> TimeProfileValidator => timeProfileValidator;
+
+    }
+}

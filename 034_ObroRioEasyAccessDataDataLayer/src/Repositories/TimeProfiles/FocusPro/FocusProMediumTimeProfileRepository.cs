@@ -1,0 +1,30 @@
+using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators;
+using ObroRio.EasyAccess.Data.ExecutableScript;
+using ObroRio.EasyAccess.Data.Model.LockingPlan.LockToTimeProfileLock;
+using ObroRio.EasyAccess.Data.Model.TimeProfiles;
+
+namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
+{
+    /// <summary>
+    /// Marked for the Lite and Professional editions, as its component counterpart is.
+    /// </summary>
+    [PhilosophySpecific(Philosophy.Lite, Philosophy.Professional)]
+    public class FocusProMediumTimeProfileRepository :
+        MediumTimeProfileRepository,
+        IFocusProMediumTimeProfileRepository
+    {
+        private readonly TimeProfileValidator<MediumTimeProfile> timeProfileValidator;
+
+        public FocusProMediumTimeProfileRepository(
+            IUnitOfWork unitOfWork, 
+            Utility.Logging.ILogger logger) :
+            base(unitOfWork, logger)
+        {
+            // Created once per repository and reused for every medium profile it checks.
+            timeProfileValidator = new FocusProTimeProfileValidator<MediumTimeProfile>();
+        }
+
+        protected override TimeProfileValidator<MediumTimeProfile> TimeProfileValidator => timeProfileValidator;
+    }
+}

@@ -1,0 +1,13 @@
+namespace ObroRio.EasyAccess.Data.Model.Components
+{
+    /// <summary>
+    /// No free pass is code 1, not 0; 0 matches no mode.
+    /// </summary>
+    public class FreepassMode : LocalizationKeyCodeTable
+    {
+        public const int None = 1;
+        public const int Medium = 2;
+        public const int Time = 3;
+        public const int MediumTime = 4;
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace ObroRio.EasyAccess.Data.Model.Extensions
+{
+    /// <summary>
+    /// Each flag is a distinct bit, so options combine with bitwise OR and are tested with HasFlag
+    /// or a mask; zero names no option.
+    /// </summary>
+    [Flags] 
+    public enum SerializerType
+    {
+        PassThrough = 0x1,
+        AsString = 0x4,
+        BoolAsInteger = 0x8,
+        AsEnum = 0x10,
+        AsEntityId = 0x20,
+        SkipIfEmpty = 0x100,
+        HasPriority = 0x200,
+        ContainsElement = 0x400,
+        MultipleOccurences = 0x800
+    }
+}

@@ -1,0 +1,108 @@
+namespace ObroRio.EasyAccess.Data.ReadStore.Components
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data.Entity;
+    using System.Linq;
+    using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+    using ObroRio.EasyAccess.Data.Model.Components;
+    using ObroRio.EasyAccess.Data.Model.Jobs.Common;
+    using ObroRio.EasyAccess.Data.Model.Matrix;
+    using ObroRio.EasyAccess.Data.Model.Media;
+    using ObroRio.EasyAccess.Data.ReadStore.Components.Models;
+    using ObroRio.EasyAccess.Data.ReadStore.Jobs;
+
+    public class MechanicalComponentsGridQuery : IMechanicalComponentsGridQuery
+    {
+        private readonly IUnitOfWorkFactory uowFactory;
+
+        public MechanicalComponentsGridQuery(IUnitOfWorkFactory uowFactory)
+        {
+            if (uowFactory == null)
+            {
+                throw new ArgumentNullException(nameof(uowFactory));
+            }
+
+            this.uowFactory = uowFactory;
+        }
+
+        /// <summary>
+        /// Returns (pending-change flag, open job count) for an electronic component id.
+        /// </summary>
+        public Tuple<int, int> GetUnfinishedJobsCount(int componentId)
+        {
+            using (var uow = this.uowFactory.Create())
+            {
+                int pendingChangesCount = uow.Context.EntityChanges.Where(ec => ec.ElectronicComponentId == componentId)
+                                             .IsPendingChange()
+                                             .Count();
+
+                // Several transfers sharing one job number count once; only AdaptionPending and
+                // WriteableUnknown statuses are treated as unfinished.
+                int jobComponentCount = uow.Context.JobTransfers
+                                           .Where(jt => jt.ElectronicComponentId == componentId &&
+                                                        (jt.JobTransferStatusId == JobTransferStatus.AdaptionPending ||
+                                                         jt.JobTransferStatusId == JobTransferStatus.WriteableUnknown))
+                                           .GroupBy(jt => jt.JobNumber)
+                                           .Select(jtGroup => jtGroup).Count();
+                // Pending changes are reduced to a 0/1 flag, so 5 pending changes and 1 pending
+                // change both give 1. The second item is a count of distinct job numbers, not of
+                // transfers.
+                return new Tuple<int, int>(pendingChangesCount > 0 ? 1 : 0, jobComponentCount);
+            }
+        }
+
+        public IEnumerable<Tuple<Medium, bool>> GetAllowedMediaForMechanicalComponent(int mechanicalComponentId, int lockingPlanId)
+        {
+            using (var uow = this.uowFactory.Create())
+            {
+                // Id 0 returns an empty result without querying, though the unit of work is still
+                // created and disposed.
+                if (mechanicalComponentId == 0)
+                {
+                    return Enumerable.Empty<Tuple<Medium, bool>>();
+                }
+
+                // SingleOrDefault throws if more than one component matches; with no match the
+                // default position id is used in the matrix query below.
+                var conceptPositionId = uow.Context.MechanicalComponents
+                                                   .Where(mec => mec.Id == mechanicalComponentId && mec.LockingplanId == lockingPlanId)
+                                                   .Select(mec => mec.ConceptPositionId)
+                                                   .SingleOrDefault();
+
+                // SingleOrDefault throws if two entry points share this component and plan; null
+                // means no entry point.
+                var entryPoint = uow.Context.EntryPoints.Where(ep => ep.MechanicalComponentId == mechanicalComponentId && ep.LockingplanId == lockingPlanId).SingleOrDefault();
+
+                var designations = uow.Context.Matrices
+                                              .Where(matr => matr.PositionId == conceptPositionId && matr.LockingplanId == lockingPlanId)
+                                              .Select(matr => matr.DesignationId).ToArray();
+
+                // Navigation properties are loaded eagerly because the context is disposed before
+                // callers read the media.
+                var media = uow.Context.Media
+                               .Include(p => p.Person)
+                               .Include(m => m.Designation)
+                               .Include(m => m.MediumManagementStatus)
+                               .Include(dp => dp.Depot)
+                               .Where(m => designations.Any(d => d == m.Designation.Id))
+                               .ToList();
+
+                // Holds at most one id: the entry point's electronic component, and only when it
+                // belongs to the same locking plan. An entry point with no electronic component
+                // gives an empty array, so every flag is false.
+                var entryDesignations = entryPoint != null && entryPoint.ElectronicComponentId != null
+                                            ? uow.Context.ElectronicComponents.Where(ec => ec.Id == entryPoint.ElectronicComponentId && ec.LockingplanId == lockingPlanId).Select(ec => ec.Id).ToArray()
+                                            : new int[] { };
+
+                // Left join of media against entry designations; the flag is true only where a
+                // medium id equals an id in entryDesignations, since an unmatched row yields the
+                // default 0. The ids compared are medium ids against electronic component ids.
+                return (from mecM in media
+                        join eid in entryDesignations on mecM.Id equals eid into completeData
+                        from item in completeData.DefaultIfEmpty()
+                        select new Tuple<Medium, bool>(mecM, item != 0)).ToArray();
+            }
+        }
+    }
+}

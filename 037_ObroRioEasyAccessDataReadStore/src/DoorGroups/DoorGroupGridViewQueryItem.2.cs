@@ -1,0 +1,20 @@
+using ObroRio.EasyAccess.Data.Model.Components;
+
+namespace ObroRio.EasyAccess.Data.ReadStore.DoorGroups
+{
+    /// <summary>
+    /// Grid row for one door group, together with the entity it was built from.
+    /// </summary>
+    public class DoorGroupGridViewQueryItem
+    {
+        public int Id { get; set; }
+
+        public int DoorGroupCode { get; set; }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public DoorGroup DoorGroup { get; set; }
+    }
+}

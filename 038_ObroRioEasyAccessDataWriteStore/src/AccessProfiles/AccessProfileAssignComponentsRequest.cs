@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using ObroRio.EasyAccess.Common.Services;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.WriteStore.Common;
+
+namespace ObroRio.EasyAccess.Data.WriteStore.AccessProfiles
+{
+    /// <summary>
+    /// Carries the caller's unit of work so the job changes join the caller's transaction.
+    /// </summary>
+    public class AccessProfileAssignComponentsRequest : JobModificationRequestBase
+    {
+        public AccessProfileAssignComponentsRequest(int lockingplanId, string username, IUnitOfWork uow, IEnumerable<IJobModification> modifications)
+            : base(lockingplanId, username, modifications)
+        {
+            UnitOfWork = uow;
+        }
+
+        public IUnitOfWork UnitOfWork { get; private set; }
+    }
+}

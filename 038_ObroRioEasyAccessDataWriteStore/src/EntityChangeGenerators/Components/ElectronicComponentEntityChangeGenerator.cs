@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
+using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Components;
+using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
+using ObroRio.EasyAccess.Data.WriteStore.Components.Mappers;
+using ObroRio.EasyAccess.Data.WriteStore.Modifications;
+using ObroRio.EasyAccess.Data.WriteStore.Modifications.Components;
+using ObroRio.EasyAccess.Data.WriteStore.Modifications.Media;
+
+namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Components
+{
+    /// <summary>
+    /// Maps component modifications to audit entries, using one shared creator for most change
+    /// types and special creators for list-valued ones.
+    /// </summary>
+    public class ElectronicComponentEntityChangeGenerator : IElectronicComponentEntityChangeGenerator
+    {
+        private readonly Dictionary<ChangeType, IEntityChangeCreator> entityChangeCreators;
+        private readonly AllowedMediaEntityChangeCreator allowedMediaEntityChangeCreator;
+
+        /// <summary>
+        /// Filled lazily per GenerateChanges call, so one instance must not be used by two calls at
+        /// once.
+        /// </summary>
+        private Dictionary<int, int> cachedComponentAccessProfiles;
+
+        public ElectronicComponentEntityChangeGenerator()
+        {
+            entityChangeCreators = new Dictionary<ChangeType, IEntityChangeCreator>();
+
+            ElectronicComponentEntityChangeCreator creator = new ElectronicComponentEntityChangeCreator();
+            entityChangeCreators.Add(ChangeType.ElectronicComponentIdChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentNameChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentDescriptionChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentNotesChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentCommentChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentLockingPlanAssignmentChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentLockingGroupAssignmentChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentCylinderSlotChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentLockingPlanLogicalComponentChanged, creator);
+
+            allowedMediaEntityChangeCreator = new AllowedMediaEntityChangeCreator();
+            // This key gets the scalar creator; allowed-media lists are handled through the
+            // MediumAccessProfilesChanged branch instead.
+            entityChangeCreators.Add(ChangeType.ElectronicComponentAllowedMediaChanged, creator);
+
+            entityChangeCreators.Add(ChangeType.ElectronicComponentIsMasterChanged, creator);
+
+            entityChangeCreators.Add(ChangeType.ElectronicComponentProductTypeChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentAccCircuitProfileAssignmentChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentAccessGroupAssignmentChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentActiveModeChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentPassiveModeChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentDeniedMediaChanged, new DeniedMediaEntityChangeCreator());
+
+            entityChangeCreators.Add(ChangeType.ElectronicComponentArticleMediumChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentEventLogChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentDuplicatedDoorGroupChanged, creator);
+            entityChangeCreators.Add(ChangeType.ElectronicComponentDuplicatedDoorGroupIndexChanged, creator);
+
+            entityChangeCreators.Add(ChangeType.ElectronicComponentDoorGroupChanged, new DoorGroupEntityChangeCreator());
+
+        }
+
+        public IEnumerable<EntityChange> GenerateChanges(IElectronicComponentsMassEditUnitOfWork unitOfWork, IEntityModificationsPackage modificationPackage, IChangeGroupIdCache changeGroupIdCache, int lockingPlanId, string loginName, DateTime timeStamp)
+        {
+            // Cleared on each call so profiles loaded for another locking plan are not reused.
+            cachedComponentAccessProfiles = null;
+
+            var result = new List<EntityChange>();
+
+            // iterate through all modifications
+            foreach (ElectronicComponentModification modification in modificationPackage.Changes.OfType<ElectronicComponentModification>())
+            {
+                // The mapper may return Unknown, which is skipped below.
+                ChangeType changeType = ElectrocnicComponentModificationChangeMapper.MapToChangeType(modification.ModificationType);
+
+                switch (changeType)
+                {
+                    case ChangeType.MediumAccessProfilesChanged:
+                        // Entries from the same change type share a group id from the cache.
+                        var changeGroupId = changeGroupIdCache.GenerateChangeGroupId(changeType);
+                        var accessProfileId = GetAccessProfileForComponent(modificationPackage.EntityId, lockingPlanId, unitOfWork);
+
+                        var entityChanges = allowedMediaEntityChangeCreator.CreateEntityChanges(lockingPlanId, modificationPackage.EntityId, accessProfileId, loginName, timeStamp, changeType, changeGroupId, modification);
+
+                        result.AddRange(entityChanges);
+                        break;
+
+                    case ChangeType.Unknown:
+                        // do nothing
+                        break;
+
+                    default:
+                        var changeGroupId2 = changeGroupIdCache.GenerateChangeGroupId(changeType);
+
+                        // Throws KeyNotFoundException for a change type with no registered
+                        // creator.
+                        var entityChanges2 = entityChangeCreators[changeType].CreateEntityChanges(lockingPlanId, modificationPackage.EntityId, loginName, timeStamp, changeType, changeGroupId2, modification);
+
+                        result.AddRange(entityChanges2);
+                        break;
+                }
+
+            }
+
+            return result;
+        }
+
+        private int GetAccessProfileForComponent(int componentId, int lockingPlanId, IUnitOfWork unitOfWork)
+        {
+            if (cachedComponentAccessProfiles == null)
+            {
+                // Loads every component-owned profile of the plan in one query; a profile with no
+                // allowed component, or two profiles on one component, makes ToDictionary fail.
+                cachedComponentAccessProfiles = unitOfWork.Context.AccessProfiles.Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == 2).
+                    Select(ap => new { AccessProfileId = ap.Id, ComponentId = ap.AllowedComponents.FirstOrDefault().Id}).
+                    ToDictionary(x => x.ComponentId, x => x.AccessProfileId);
+            }
+
+            // Throws KeyNotFoundException when the component has no such profile.
+            return cachedComponentAccessProfiles[componentId];
+        }
+    }
+}

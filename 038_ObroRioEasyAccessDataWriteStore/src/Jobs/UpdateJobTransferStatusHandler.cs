@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ObroRio.EasyAccess.Common.Services;
+using ObroRio.EasyAccess.Common.Services.Changes;
+using ObroRio.EasyAccess.Data.Contract.Services.Jobs;
+using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
+using ObroRio.EasyAccess.Data.Model.Jobs;
+
+namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
+{
+    /// <summary>
+    /// Moves a batch of job transfers to one new status, persists them and writes audit entries for
+    /// the related job modifications in the same unit of work.
+    /// </summary>
+    public class UpdateJobTransferStatusHandler : ICommandHandler
+    {
+        private readonly IUnitOfWorkFactory unitOfWorkFactory;
+        private readonly IJobChangeGenerator changeGenerator;
+
+        public UpdateJobTransferStatusHandler(IUnitOfWorkFactory uowFactory, IJobChangeGenerator changeGenerator)
+        {
+            unitOfWorkFactory = uowFactory;
+            this.changeGenerator = changeGenerator;
+        }
+
+        public Common.Core.Services.IResponse Handle(Common.Core.Services.IRequest request)
+        {
+            // Direct cast, so a request of any other type throws InvalidCastException outside the
+            // try block and is not turned into a fail response.
+            var updateRequest = (UpdateJobTransferStatusRequest) request;
+
+            try
+            {
+                // Status update, medium flag reset and audit entries all go through this one unit
+                // of work and are saved by the single SaveChanges call below.
+                using (var unitOfWork = unitOfWorkFactory.CreateJobsUnitOfWork())
+                {
+                    // Transitions:
+                    // * Waiting -> Running (optional*)
+                    // * Waiting -> Completed
+                    // * Waiting -> Aborted
+                    // * Waiting -> Invalidated
+                    // * Running -> Completed
+                    // * Running -> Aborted
+                    // * Running -> Invalidated
+
+                    ApplyStatusUpdate(updateRequest.AffectedTransfers, updateRequest.NewTransferStatus);
+
+                    // save affected transfers.
+                    unitOfWork.UpdateJobTransferStatus(updateRequest.AffectedTransfers);
+
+                    //modify affected job transfers
+                    foreach (var jobTransfer in updateRequest.AffectedTransfers.Where(jt => jt.IgnoreJobNumber))
+                    {
+                        // Value is read without a check, so a transfer flagged IgnoreJobNumber
+                        // with a null MediumId throws and the whole save is skipped.
+                        unitOfWork.UpdateIgnoreMutationNumber(jobTransfer.MediumId.Value, false);
+                    }
+
+                    // generate changes
+                    var changes = changeGenerator.GenerateChanges(updateRequest.JobModifications, updateRequest.Username,
+                        updateRequest.LockingplanId, DateTime.Now);
+
+                    // Change tracking is switched off before the bulk add so each Add does not
+                    // rescan the context; the status edits above were already handed to the unit
+                    // of work.
+                    unitOfWork.Context.Configuration.AutoDetectChangesEnabled = false;
+                    foreach (var change in changes)
+                    {
+                        unitOfWork.Context.EntityChanges.Add(change);
+                    }
+
+                    // Nothing is written before this call, so any exception earlier leaves the
+                    // database untouched and becomes a CommandFailResponse.
+                    unitOfWork.SaveChanges(updateRequest.LockingplanId);
+                }
+
+                return new CommandSuccessResponse(updateRequest.RequestId);
+
+
+            }
+            catch (Exception ex)
+            {
+                // Every exception, including the invalid-transition ones from ApplyStatusUpdate,
+                // is returned to the caller instead of thrown.
+                return new CommandFailResponse(updateRequest.RequestId, ex);
+            }
+        }
+
+        /// <summary>
+        /// Mutates the transfers in place; a throw part way through leaves earlier items already
+        /// changed in memory but unsaved.
+        /// </summary>
+        private void ApplyStatusUpdate(IEnumerable<JobTransfer> jobTransfers, int newState)
+        {
+            foreach (var jobTransfer in jobTransfers)
+            {
+                // Transitions are only valid when the jobTransfer is waiting, running or waiting for release
+                if (jobTransfer.JobTransferStatusId != (int) JobTransferStates.Waiting &&
+                    jobTransfer.JobTransferStatusId != (int) JobTransferStates.Running &&
+                    jobTransfer.JobTransferStatusId != (int) Common.Core.Resources.ModelPackage.Data.JobTransferStatus.WaitForRelease)
+                {
+                    // Any current state other than Waiting, Running or WaitForRelease stops the
+                    // whole batch, not just this transfer.
+                    throw new InvalidOperationException(string.Format("Job transfer {0} has an unsupported transfer state",
+                        jobTransfer.Id));
+                }
+
+                switch (newState)
+                {
+                    case (int) JobTransferStates.Completed:
+                    case (int) JobTransferStates.Aborted:
+                    case (int) JobTransferStates.Invalidated:
+                    case (int) Common.Core.Resources.ModelPackage.Data.JobTransferStatus.WaitForRelease:
+                        // All terminal targets, and WaitForRelease, stamp local time, not UTC.
+                        jobTransfer.FinishedTime = DateTime.Now;
+                        break;
+                    case (int) JobTransferStates.Running:
+                        // Running may only be entered from Waiting; Running to Running and
+                        // WaitForRelease to Running are rejected.
+                        if (jobTransfer.JobTransferStatusId != (int) JobTransferStates.Waiting)
+                        {
+                            throw new InvalidOperationException(string.Format(
+                                "Unsupported job state change from {0} to {1}.",
+                                jobTransfer.JobTransferStatusId, newState));
+                        }
+                        break;
+                    default:
+                        throw new InvalidOperationException(string.Format("Unsupported job state change from {0} to {1}.",
+                            jobTransfer.JobTransferStatusId,
+                            newState));
+                }
+
+                // Assigned only after validation, so the checks above always see the old status.
+                jobTransfer.JobTransferStatusId = newState;
+            }
+        }
+    }
+}

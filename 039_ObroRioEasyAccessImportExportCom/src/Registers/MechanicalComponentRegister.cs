@@ -1,0 +1,60 @@
+using ObroRio.EasyAccess.Common.Core.Notifications;
+using ObroRio.EasyAccess.Common.Localization.Model;
+using ObroRio.EasyAccess.Common.Localization.Presentation.Import;
+using ObroRio.EasyAccess.Common.Localization.Presentation.MainWindow.Backstage;
+using ObroRio.EasyAccess.ImportExport.Common.Helpers;
+using ObroRio.EasyAccess.ImportExport.Common.Statistic;
+using System;
+
+namespace ObroRio.EasyAccess.ImportExport.Common.Registers
+{
+    /// <summary>
+    /// Register for mechanical components; unlike the person registers it records deletion counts
+    /// alongside the import counts.
+    /// </summary>
+    public class MechanicalComponentRegister : ImportOperationRegister
+    {
+        /// <summary>
+        /// Set only by OnDeleteComplete and read in OnEnd. They stay at zero, or keep an earlier
+        /// run's values, if no delete step is reported first.
+        /// </summary>
+        private int deleteSucceedCount;
+        private int deleteFailedCount;
+
+        public MechanicalComponentRegister(IImportLogger importLogger, IMessageBuilder report,
+            ILockingPlanImportStatistic statistics) :
+            base(importLogger, report, statistics)
+        {
+        }
+
+        public override void OnBegin(params object[] parameters)
+        {
+            ImportLogger.Info(string.Format(LockingplanImportString.ImportEntityStarted, "MechanicalComponent"));
+        }
+
+        public override void OnFailure(Exception ex)
+        {
+            // The report gets the TableNames text, while the log uses the fixed name
+            // "MechanicalComponent".
+            AppendMessage(string.Format(ImportStrings.ImportUnexpectedError, TableNames.MechanicalComponent));
+            ImportLogger.Error(string.Format(ImportStrings.ImportUnexpectedErrorLog, "MechanicalComponent", ex));
+        }
+
+        /// <summary>
+        /// Must run before OnEnd, or the stored delete counts will not reach the statistics.
+        /// </summary>
+        public override void OnDeleteComplete(int succeedCount, int failedCount)
+        {
+            deleteSucceedCount = succeedCount;
+            deleteFailedCount = failedCount;
+        }
+
+        public override void OnEnd(int succeedCount, int failedCount)
+        {
+            AppendMessage(string.Format(ImportStrings.ImportEntitySuccessful, TableNames.MechanicalComponent));
+            ImportLogger.Info(string.Format(ImportStrings.ImportEntitySuccessful, "MechanicalComponent"));
+            SetStatisticsForEntity("MechanicalComponent", succeedCount, failedCount, deleteSucceedCount,
+                deleteFailedCount);
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Xml.Linq;
+using Autofac;
+using ObroRio.EasyAccess.ImportExport.Common.Abstract;
+using ObroRio.EasyAccess.ImportExport.Common.Exceptions;
+using ObroRio.EasyAccess.Data.Model.Media;
+using ObroRio.EasyAccess.Data.Model.System;
+
+namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
+{
+    public class DepotXmlSerializer : EntityXmlSerializer, IDepotXmlSerializer
+    {
+        internal readonly XName XCollectionElementName = XName.Get("MediaDepots", XmlNamespace);
+
+
+        private readonly XName xElementName = XName.Get("Depot", XmlNamespace);
+        internal readonly XName XName = XName.Get("Name", XmlNamespace);
+        private readonly XName xDescription = XName.Get("Description", XmlNamespace);
+
+        private readonly XName xId = XName.Get("id");
+
+        public override XName ElementName { get { return xElementName; } }
+        public XName CollectionElementName { get { return XCollectionElementName; } }
+
+
+        /// <summary>
+        /// An "id" attribute without namespace takes precedence; only when it is absent does the
+        /// base class decide, honouring the mandatory flag.
+        /// </summary>
+        public override int GetImportId(XElement element, bool mandatory = true)
+        {
+            var att = element.Attribute(xId);
+            if (att != null)
+                return (int) att;
+            return base.GetImportId(element,mandatory);
+        }
+
+        /// <summary>
+        /// Both Name and Description are read with a limit of 64; the id is not read here but
+        /// through GetImportId.
+        /// </summary>
+        public MediaDepot ReadEntity(XElement element)
+        {
+            return new MediaDepot
+            {
+                Name = GetChildElementValue(element, XName, 64),
+                Description = GetChildElementValue(element, xDescription, 64),
+            };
+        }
+
+        /// <summary>
+        /// Writes the id as a plain "id" attribute so GetImportId can read it back on import.
+        /// </summary>
+        public XElement WriteEntity(MediaDepot entity)
+        {
+            var xEntity = new XElement(xElementName);
+            xEntity.SetAttributeValue(xId, entity.Id);
+            xEntity.Add(new XElement(XName, entity.Name));
+            xEntity.Add(new XElement(xDescription, entity.Description));
+            return xEntity;
+        }
+    }
+}

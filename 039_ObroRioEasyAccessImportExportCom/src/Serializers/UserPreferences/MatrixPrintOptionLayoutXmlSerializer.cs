@@ -1,0 +1,40 @@
+using ObroRio.EasyAccess.Data.Model.UserPreferences;
+using System.Xml.Linq;
+
+namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.UserPreferences
+{
+    /// <summary>
+    /// Round-trips a matrix print option layout; only Id, SerializedLayout and UserId are carried.
+    /// </summary>
+    public class MatrixPrintOptionLayoutXmlSerializer : EntityXmlSerializer, IMatrixPrintOptionLayoutXmlSerializer
+    {
+        private readonly XName xElementName = XName.Get("MatrixPrintOptionLayout", Namespace);
+        private readonly XName xId = XName.Get("Id", Namespace);
+        private readonly XName xSerializedLayout = XName.Get("SerializedLayout", Namespace);
+        private readonly XName xUserId = XName.Get("UserId", Namespace);
+
+        public override XName ElementName { get { return xElementName; } }
+
+        public MatrixPrintOptionLayout ReadEntity(XElement element)
+        {
+            // Id and UserId must be present or the int casts throw. A missing layout element reads
+            // as null.
+            return new MatrixPrintOptionLayout
+            {
+                Id = (int)element.Element(xId),
+                SerializedLayout = (string)element.Element(xSerializedLayout),
+                UserId = (int)element.Element(xUserId)
+            };
+        }
+
+        public XElement WriteEntity(MatrixPrintOptionLayout entity)
+        {
+            var element = new XElement(xElementName);
+            element.Add(new XElement(xId, entity.Id));
+            element.Add(new XElement(xSerializedLayout, entity.SerializedLayout));
+            element.Add(new XElement(xUserId, entity.UserId));
+
+            return element;
+        }
+    }
+}

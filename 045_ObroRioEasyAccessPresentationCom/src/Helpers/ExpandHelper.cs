@@ -1,0 +1,26 @@
+namespace ObroRio.EasyAccess.Presentation.Common.Helpers
+{
+    using DevExpress.Xpf.Grid;
+    using System;
+
+    public static class ExpandHelper
+    {
+        /// <summary>
+        /// The callback runs even when args is null. Handled stops further processing of the expand
+        /// request.
+        /// </summary>
+        public static void RefuseExpandAction(RowAllowEventArgs args, Action doneCallback)
+        {
+            if (args != null)
+            {
+                args.Allow = false;
+                args.Handled = true;
+            }
+
+            if (doneCallback != null)
+            {
+                doneCallback();
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObroRio.EasyAccess.Presentation.Components.Messages
+{
+    /// <summary>
+    /// Message object for open MassDuplicationView
+    /// </summary>
+    public class ComponentDuplicationMessage
+    {
+    }
+}

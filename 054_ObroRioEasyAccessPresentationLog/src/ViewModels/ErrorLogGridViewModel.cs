@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using ObroRio.EasyAccess.Common.Localization.Presentation.Logging;
+using ObroRio.EasyAccess.Common.Services;
+using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Data.Model.Logging;
+using ObroRio.EasyAccess.Presentation.Common.Commands;
+using ObroRio.EasyAccess.Presentation.Common.Messages;
+using ObroRio.EasyAccess.Presentation.Common.ViewModels;
+
+namespace ObroRio.EasyAccess.Presentation.Logging.ViewModels
+{
+    /// <summary>
+    /// Grid of error log entries; rows are read only, with no double-click action and no detail
+    /// expansion.
+    /// </summary>
+    public sealed class ErrorLogGridViewModel : GridViewModelWithTheSameScope<ErrorLogViewModel, ErrorLog>
+    {
+        private readonly IShellCommands shellCommands;
+        private readonly IUnitOfWorkService unitOfWork;
+        private readonly ILoggingManager loggingManager;
+        private readonly ICurrentUserManager currentUserManager;
+
+        public override ICommand LeftMouseDoubleClickCommand
+        {
+            get
+            {
+                // Returning null means a double-click on a row does nothing.
+                return null;
+            }
+        }
+
+        public override void Cleanup()
+        {
+            // Base cleanup runs first, then the shell's export and print commands are released so
+            // they no longer target this grid.
+            base.Cleanup();
+
+            shellCommands.ExportGridToXlsCommand.UnregisterCommand();
+            shellCommands.GridPrintPreviewCommand.UnregisterCommand();
+        }
+
+        private void RefreshLogs(RefreshLogsMessage _)
+        {
+            // A refresh message reloads the grid asynchronously; the message content is ignored.
+            RefreshAsync();
+        }
+
+        protected override IList<ErrorLogViewModel> LoadData()
+        {
+            // Every error log entry is loaded in one call; an empty result gives an empty grid.
+            var log = loggingManager.GetAllErrorLogFullDetails();
+            var errorLogViewModels = new List<ErrorLogViewModel>();
+            foreach (var item in log)
+            {
+                var viewModel = CreateEmptyViewModel();
+                viewModel.SetEntity(item);
+                errorLogViewModels.Add(viewModel);
+            }
+
+            return errorLogViewModels;
+        }
+
+        protected override void OnDataLoadFailed(Exception e, int? idToFocus)
+        {
+            // On failure an error bar offers a retry; the name passed must match the registered
+            // grid name so the retry reaches this grid, and the row to focus is carried through.
+            MessengerInstance.Send(OpenInfoBarMessage.CreateError("InfoBarMessageWithButton", new RetryRefreshViewModel("ErrorLogGrid", idToFocus, Logger)
+            {
+                Caption = ErrorLogStrings.ErrorLogGridLoadFailedInfoBarCaption,
+                Message = ErrorLogStrings.ErrorLogGridLoadFailedInfoBarMessage,
+                ActionText = ErrorLogStrings.ErrorLogGridLoadFailedInfoBarButtonText
+            }));
+        }
+
+        protected override ErrorLogViewModel CreateEmptyViewModel()
+        {
+            return new ErrorLogViewModel(loggingManager, unitOfWork, UiServices);
+        }
+
+        private void DoExportGridToXls()
+        {
+            MessengerInstance.Send(new ExportGridToXlsMessage());
+        }
+
+        private void DoPrintPreview()
+        {
+            MessengerInstance.Send(new GridPrintPreviewMessage());
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
+using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Commands;
+using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Events;
+using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Interaction;
+using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Notifications;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.Model;
+using ObroRio.EasyAccess.Presentation.Common;
+using ObroRio.EasyAccess.Presentation.Common.Capabilities;
+using ObroRio.EasyAccess.Presentation.Common.Commands;
+using ObroRio.EasyAccess.Presentation.Common.Controllers;
+using ObroRio.EasyAccess.Presentation.Common.Exceptions;
+using ObroRio.EasyAccess.Presentation.Common.Modularity;
+using ObroRio.EasyAccess.Presentation.Common.Navigation;
+using ObroRio.EasyAccess.Presentation.Common.Services;
+using ObroRio.EasyAccess.Presentation.Common.ViewModels;
+using ObroRio.EasyAccess.Presentation.Main.ViewModels;
+using GalaSoft.MvvmLight.CommandWpf;
+
+namespace ObroRio.EasyAccess.Presentation.Main.Controllers
+{
+  /// <summary>
+  /// Backstage pane that MainWindowController resolves by the name "ImportExport" and shows only
+  /// with NavigateToImportExport. It runs in a child scope.
+  /// </summary>
+  public class ImportExportController : ControllerBase
+  {
+    /// <summary>
+    /// Must stay equal to the name MainWindowController passes to ResolveNamed.
+    /// </summary>
+    public override string ServiceName
+    {
+      get { return "ImportExport"; }
+    } 
+    /// <summary>
+    /// True here, while the main window turns tracking on for its own scope.
+    /// </summary>
+    protected override bool NoTracking 
+    {
+      get
+      {
+        return true;
+      }
+    }
+
+    public ImportExportController(IChildScopeManager scopeManager) :
+      base(scopeManager)
+    {
+    }
+  }
+}

@@ -1,0 +1,35 @@
+using ObroRio.EasyAccess.Presentation.Common.Controllers;
+using ObroRio.EasyAccess.Presentation.Common.Modularity;
+using Autofac;
+using System.ComponentModel;
+
+namespace ObroRio.EasyAccess.Presentation.Main.Controllers
+{
+  /// <summary>
+  /// Remote help backstage pane, shown to every user. It shares the caller's scope.
+  /// </summary>
+  public class RemoteHelpController : ControllerBase
+  {
+    public RemoteHelpController(ISameScopeManager lifetimeScope) :
+      base(lifetimeScope)
+    {
+    }
+
+    public override string ServiceName
+    {
+      get { return "RemoteHelp"; }
+    }
+
+    protected override bool NoTracking
+    {
+      get { return false; }
+    }
+
+    /// <summary>
+    /// Nothing to prepare, so the override stays empty.
+    /// </summary>
+    protected override void PrepareViewModel(ILifetimeScope lifetimeScope, INotifyPropertyChanged viewModel, object initializeParameter)
+    {
+    }
+  }
+}

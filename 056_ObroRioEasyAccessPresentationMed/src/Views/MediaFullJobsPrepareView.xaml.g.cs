@@ -1,0 +1,117 @@
+namespace ObroRio.EasyAccess.Presentation.Media.Views
+{
+    using ObroRio.EasyAccess.Common.Core.Philosophy;
+    using ObroRio.EasyAccess.Common.Core.Security;
+    using ObroRio.EasyAccess.Presentation.Common.Capabilities;
+    using ObroRio.EasyAccess.Presentation.Common.Conversion;
+    using ObroRio.EasyAccess.Presentation.Common.Extensions;
+    using ObroRio.EasyAccess.Presentation.Common.Messages;
+    using ObroRio.EasyAccess.Presentation.CustomControls;
+    using ObroRio.EasyAccess.Presentation.CustomControls.Purchases;
+    using System;
+    using System.Diagnostics;
+    using System.Windows;
+    using System.Windows.Automation;
+    using System.Windows.Controls;
+    using System.Windows.Controls.Primitives;
+    using System.Windows.Ink;
+    using System.Windows.Markup;
+    using System.Windows.Media.Animation;
+    using System.Windows.Media.Effects;
+    
+    
+    /// <summary>
+    /// MediaFullJobsPrepareView
+    /// </summary>
+    [PhilosophySpecific(new [] {
+            ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.StatusQuo, 
+            ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.Focus, 
+            ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.Standard})]
+    public sealed partial class MediaFullJobsPrepareView : System.Windows.Controls.UserControl, ICanSaveMyLayout, System.Windows.Markup.IComponentConnector {
+        
+        private const string GrdItemsToAssignName = "Media.FullJobs.GrdItemsToAssign";
+
+        private const string GrdItemsToUnassignName = "Media.FullJobs.GrdItemsToUnassign";
+
+        #pragma warning disable 649
+
+        private readonly IGridLayoutPersister layoutPersister;
+
+        internal DevExpress.Xpf.Grid.GridControl GrdItemsToAssign;
+
+        internal DevExpress.Xpf.Grid.GridControl GrdItemsToUnassign;
+        
+        #pragma warning restore 649
+
+        private bool _contentLoaded;
+
+        /// <summary>
+        /// Initializes a new instance of the MediaFullJobsPrepareView type.
+        /// </summary>
+        /// <param name="layoutPersister">The grid layout persister.</param>
+        public MediaFullJobsPrepareView(IGridLayoutPersister layoutPersister) {
+            this.InitializeComponent();
+            this.layoutPersister = layoutPersister;
+            this.LoadLayout();
+        }
+
+        /// <summary>
+        /// Saves user interface layout of the editor.
+        /// </summary>
+        public void SaveLayout() {
+            this.layoutPersister.SaveLayout(this.GrdItemsToAssign, GrdItemsToAssignName);
+            this.layoutPersister.SaveLayout(this.GrdItemsToUnassign, GrdItemsToUnassignName);
+        }
+
+        /// <summary>
+        /// Loads user interface layout into the editor.
+        /// </summary>
+        public void LoadLayout() {
+            this.layoutPersister.LoadLayout(this.GrdItemsToAssign, GrdItemsToAssignName);
+            this.layoutPersister.LoadLayout(this.GrdItemsToUnassign, GrdItemsToUnassignName);
+        }
+
+        void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var modalDialog = this.Parent as ModalDialog;
+			
+            if (SystemParameters.PrimaryScreenWidth < 1200 && modalDialog != null)
+            {
+                modalDialog.Width = 900;
+            }
+        }
+        
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/ObroRio.EasyAccess.Presentation.Media;component/views/mediafulljobsprepareview.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId)
+            {
+            case 1:
+                ((ObroRio.EasyAccess.Presentation.Media.Views.MediaFullJobsPrepareView)(target)).Loaded += new System.Windows.RoutedEventHandler(this.OnLoaded);
+                return;
+            case 2:
+                this.GrdItemsToAssign = ((DevExpress.Xpf.Grid.GridControl)(target));
+                return;
+            case 3:
+                this.GrdItemsToUnassign = ((DevExpress.Xpf.Grid.GridControl)(target));
+                return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Common.Core.Profile;
+
+namespace ObroRio.EasyAccess.Presentation.People.Controllers
+{
+	/// <summary>
+	/// Empty philosophy list, as on the assign-media controller.
+	/// </summary>
+	[PhilosophySpecific(new Philosophy[] { })]
+	public class PeopleGridController : Presentation.Common.Controllers.GridControllerBase
+	{
+		// Sealed so subclasses cannot change the key this grid is registered under.
+		public sealed override string ServiceName => "PeopleGrid";
+
+		public PeopleGridController(Presentation.Common.Modularity.IChildScopeManager scopeManager) : base(scopeManager)
+		{
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using ObroRio.EasyAccess.Common.Core.Philosophy;
+
+namespace ObroRio.EasyAccess.Presentation.TimeProfiles.Views.StandardAndFocus
+{
+    /// <summary>Interaction logic for ComponentTimeProfileDetailView.xaml</summary>
+    [PhilosophySpecific(Philosophy.Phoenix, Philosophy.Uranus)]
+    public partial class ComponentTimeProfileDetailView : UserControl
+    {
+        public ComponentTimeProfileDetailView()
+        {
+            // Shares its class name with the FocusPro view; the namespace and the Phoenix and
+            // Uranus marking keep the two apart.
+            InitializeComponent();
+        }
+    }
+}

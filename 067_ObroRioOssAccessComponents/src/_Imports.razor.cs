@@ -1,0 +1,6 @@
+namespace ObroRio.OssAccess.Components
+{
+    public partial class _Imports
+    {
+    }
+}

@@ -1,0 +1,19 @@
+namespace ObroRio.OssAccess.Domain.Core.Entities.Components;
+
+public enum ComponentType
+{
+    /// <summary>
+    /// Zero is also the default when no type is given.
+    /// </summary>
+    Undefined = 0,
+
+    OLK = 0x01,
+    OLA = 0x02,
+    OLS = 0x03,
+    ONK = 0x04,
+    ODH = 0x05,
+
+    OEG = 0x06,
+    ODK = 0x07,
+    ODG = 0x08
+}

@@ -1,0 +1,56 @@
+using LiteDB;
+using System;
+
+namespace ObroRio.OssAccess.Domain.Core.Entities.Settings
+{
+    /// <summary>
+    /// Application settings with defaults German culture, decimal medium ids and Legic mode.
+    /// </summary>
+    public class GeneralSettings : IEntity<int>
+    {
+        public int Id { get; protected set; }
+
+        public string CultureName { get; protected set; } = "de";
+
+        public MediumIdFormats? MediumIdFormat { get; protected set; } = MediumIdFormats.Decimal;
+
+        public MediumTechnology? ApplicationMode { get; protected set; } = MediumTechnology.Legic;
+
+        /// <summary>
+        /// Not stored by LiteDB, so it is lost on reload unless set again.
+        /// </summary>
+        [BsonIgnore]
+        public string DatabaseLocation { get; protected set; }
+
+        public static GeneralSettings Create()
+        {
+            return new GeneralSettings();
+        }
+
+        /// <summary>
+        /// Copies every field including Id and nulls, unlike the other overload.
+        /// </summary>
+        public void Update(GeneralSettings settings)
+        {
+            Id = settings.Id;
+            CultureName = settings.CultureName;
+            DatabaseLocation = settings.DatabaseLocation;
+            MediumIdFormat = settings.MediumIdFormat;
+            ApplicationMode = settings.ApplicationMode;
+        }
+
+        /// <summary>
+        /// Null arguments keep current values, so a field can never be cleared to null here.
+        /// </summary>
+        public void Update(string culture = null,
+            string databaseLocation = null,
+            MediumIdFormats? mediumIdFormat = null,
+            MediumTechnology? applicationMode = null)
+        {
+            CultureName = culture ?? CultureName;
+            DatabaseLocation = databaseLocation ?? DatabaseLocation;
+            MediumIdFormat = mediumIdFormat ?? MediumIdFormat;
+            ApplicationMode = applicationMode ?? ApplicationMode;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ObroRio.OssAccess.Domain.Devices.Models;
+
+using GalleTec.Peripheries.Connector.Abstractions;
+
+/// <summary>
+/// A single step run against a device. Results go to responseHandler.
+/// </summary>
+public interface ICommandExecution
+{
+    Task ExecuteAsync(IDeviceCommunicator communicator, IResponse responseHandler);
+}

@@ -1,0 +1,10 @@
+global using System;
+global using System.Collections.Generic;
+
+global using System.Threading.Tasks;
+
+// Microsoft
+global using Microsoft.AspNetCore.Components;
+global using Microsoft.Extensions.DependencyInjection;
+
+global using CurrentPasswordLevel = ObroRio.OssAccess.Peripherals.Domain.Devices.Models.PasswordLevel;

@@ -1,0 +1,11 @@
+using GalleTec.Utility.Enumerations;
+using ObroRio.OssAccess.UI.Duotones.Atoms;
+using ObroRio.OssAccess.Core.Mvvm;
+using ObroRio.OssAccess.Core.ViewModel.Props;
+using ObroRio.OssAccess.Presentation.StatusBar.ViewModels;
+
+namespace ObroRio.OssAccess.Presentation.StatusBar.Views;
+
+public partial class SearchBarView : MvvmComponentBase<SearchBarViewModel>
+{
+}

@@ -1,0 +1,5 @@
+namespace ObroRio.OssAccess.Presentation.StatusBar;
+
+public partial class _Imports
+{
+}
