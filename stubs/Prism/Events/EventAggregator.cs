@@ -1,0 +1,48 @@
+// Stand-in for Prism.Events (Prism.Core), which no registry here serves: only the members the project calls.
+using System;
+using System.Collections.Generic;
+
+namespace Prism.Events
+{
+    public interface IEventAggregator
+    {
+        TEventType GetEvent<TEventType>() where TEventType : EventBase, new();
+    }
+
+    /// <summary>Holds one instance of each event type, created on first use.</summary>
+    public class EventAggregator : IEventAggregator
+    {
+        private readonly Dictionary<Type, EventBase> events = new Dictionary<Type, EventBase>();
+
+        public TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
+        {
+            lock (events)
+            {
+                if (!events.TryGetValue(typeof(TEventType), out var existing))
+                {
+                    existing = new TEventType();
+                    events[typeof(TEventType)] = existing;
+                }
+                return (TEventType)existing;
+            }
+        }
+    }
+
+    public enum ThreadOption
+    {
+        PublisherThread,
+        UIThread,
+        BackgroundThread
+    }
+
+    public class SubscriptionToken : IEquatable<SubscriptionToken>
+    {
+        private readonly Guid token = Guid.NewGuid();
+
+        public bool Equals(SubscriptionToken other) => other != null && token == other.token;
+
+        public override bool Equals(object obj) => Equals(obj as SubscriptionToken);
+
+        public override int GetHashCode() => token.GetHashCode();
+    }
+}
