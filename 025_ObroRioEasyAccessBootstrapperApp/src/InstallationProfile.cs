@@ -64,9 +64,9 @@ namespace ObroRio.EasyAccess.Bootstrapper.Application
 
         public static bool CanInstallSql(SqlServerVersion currentSqlServerVersion)
         {
-            // This is false only for SQL Server Express on a 32-bit operating system; any other
-            // version allows a database.
-            return currentSqlServerVersion != SqlServerVersion.SqlServerExpress ||
+            // This is false only for SQL Server 2019 Express, which is 64-bit only, on a 32-bit
+            // operating system; any other version allows a database.
+            return currentSqlServerVersion != SqlServerVersion.SqlExpress2019 ||
                    Environment.Is64BitOperatingSystem;
         }
 
