@@ -31,6 +31,8 @@ namespace GalleTec.Protocols.InterCom.Net
         public const int PrsHeaderLength= 1;
         public const int PrsFooterLength= 1;
         public const int AppOffset      = 13;
+        public const int HeaderSerializedLength = AppOffset;
+        public const int HeaderDataOffset = AppOffset;
 
         private const int HeaderBackupOffset = 1;
 

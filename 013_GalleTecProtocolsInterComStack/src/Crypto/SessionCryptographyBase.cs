@@ -18,7 +18,7 @@ namespace GalleTec.Protocols.InterCom.Stack.Crypto
         {
             switch (settings.Mode)
             {
-                case EncryptionMode.NoCrypto:
+                case EncryptionMode.None:
                     return new NoCryptography(settings);
                 case EncryptionMode.RsaRc4:
                     return new RsaRc4Cryptography(settings);
