@@ -242,7 +242,7 @@ namespace ox.SpeedyMatrix.EasyAccess
 				zalvimex3Settings.EAAuth = (ox.SpeedyMatrix.Print.ZALVIMEXSettings.eAuthentication)mMain.msSEAAuth;
 				zalvimex3Settings.EAUser = mMain.msSEAUser;
 				zalvimex3Settings.EAPassword = mMain.msSEAPW;
-				zalvimex3Settings.OutPutType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.eOutPutType.File;
+				zalvimex3Settings.OutPutType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.eOutPutType.FileExport;
 				zalvimex3Settings.OutPutPath = mMain.msOutputpath;
 				zalvimex3Settings.PlanNumber = mMain.msSP;
 				zalvimex3Settings.ShowPreview = (mMain.miPreview != 0);
@@ -250,7 +250,7 @@ namespace ox.SpeedyMatrix.EasyAccess
 				// The single /prti switch controls both the debitor and the object information.
 				zalvimex3Settings.PrintDebitorInformation = (mMain.miPrintInformations != 0);
 				zalvimex3Settings.PrintObjectInformation = (mMain.miPrintInformations != 0);
-				zalvimex3Settings.Origin = 2;
+				zalvimex3Settings.Origin = ox.SpeedyMatrix.Print.ZALVIMEXSettings.DocOrigin.XML;
 				zalvimex3Settings.Format = (ox.SpeedyMatrix.Print.ZALVIMEXSettings.eFormat)mMain.miFormat;
 				// Only "cp" in any case selects the concept plan; every other value, including an
 				// empty one, falls back to the room plan. The same test is repeated below and must
@@ -267,11 +267,11 @@ namespace ox.SpeedyMatrix.EasyAccess
 				{
 					// The pagination options /opt, /sop and /repb apply only to room plans and are
 					// ignored for concept plans.
-					filters.FilterType = ox.SpeedyMatrix.Print.ZALVIMEXFilters.ENFilterType.CauserOfCosts;
+					filters.FilterType = ox.SpeedyMatrix.Print.ZALVIMEXFilters.ENFilterType.ftKein_Filter;
 				}
 				else
 				{
-					filters.FilterType = ox.SpeedyMatrix.Print.ZALVIMEXFilters.ENFilterType.OutlinePagination;
+					filters.FilterType = ox.SpeedyMatrix.Print.ZALVIMEXFilters.ENFilterType.ftAlle_Zylinder_einer_Gliederung;
 					filters.OutlinePagination = (ox.SpeedyMatrix.Print.ZALVIMEXFilters.ENOutlinePaginationOptions)mMain.miOutlinePaginationType;
 					filters.SelectedOutlinePagination = mMain.msSelectecOutlinePagination;
 					filters.RemoveEmptyPaginationBezeichnung = mMain.miRemoveEmptyPaginationBezeichnung;
