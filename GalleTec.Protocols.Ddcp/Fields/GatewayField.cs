@@ -1,0 +1,11 @@
+using System.Net;
+
+namespace GalleTec.Protocols.Ddcp.Fields
+{
+    public class GatewayField : IPv4Field
+    {
+        public GatewayField(IPAddress value) : base(FieldType.Gateway, value)
+        {
+        }
+    }
+}
