@@ -40,15 +40,11 @@ namespace ObroRio.DdcpService.Client
 
 		public DdcpServiceClient()
 		{
-			ClientBase<IDdcpService>.CacheSetting = CacheSetting.AlwaysOn;
-
-			var binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None)
-			{
-				OpenTimeout = WcfTimeout,
-				CloseTimeout = WcfTimeout,
-				ReceiveTimeout = WcfTimeout,
-				SendTimeout = WcfTimeout
-			};
+			var binding = DdcpServiceInfo.CreateBinding();
+			binding.OpenTimeout = WcfTimeout;
+			binding.CloseTimeout = WcfTimeout;
+			binding.ReceiveTimeout = WcfTimeout;
+			binding.SendTimeout = WcfTimeout;
 
 			_factory = new DuplexChannelFactory<IDdcpService>(this, binding, DdcpServiceInfo.Endpoint);
 

@@ -12,9 +12,9 @@ namespace ObroRio.DdcpService.Core
                 typeof(DdcpServiceImpl),
                 new Uri(DdcpServiceInfo.BaseUri))
         {
-            // Named-pipe endpoint with security mode None, reachable only by processes on the same
-            // machine, at BaseUri plus the service name.
-            AddServiceEndpoint(typeof(IDdcpService), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None),
+            // Endpoint with security mode None at BaseUri plus the service name: a named pipe,
+            // reachable only by processes on the same machine, unless the settings give another address.
+            AddServiceEndpoint(typeof(IDdcpService), DdcpServiceInfo.CreateBinding(),
                 DdcpServiceInfo.Name);
         }
     }
