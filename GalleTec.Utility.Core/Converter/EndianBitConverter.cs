@@ -46,6 +46,9 @@ namespace GalleTec.Utility.Core.Converter
         /// <summary>Copies a byte sequence as it is; byte order does not apply to it.</summary>
         public void CopyBytes(byte[] value, byte[] buffer, int index) => Buffer.BlockCopy(value, 0, buffer, index, value.Length);
 
+        /// <summary>Copies the text as ASCII, one byte a character; byte order does not apply to it.</summary>
+        public void CopyBytes(string value, byte[] buffer, int index) => CopyBytes(System.Text.Encoding.ASCII.GetBytes(value), buffer, index);
+
         public byte[] GetBytes(long value, int bytes)
         {
             var result = new byte[bytes];
@@ -94,6 +97,8 @@ namespace GalleTec.Utility.Core.Converter
         public ushort ToUInt16(byte[] value, int startIndex) => (ushort)ToInt64(value, startIndex, 2);
 
         public int ToInt32(byte[] value, int startIndex) => unchecked((int)ToInt64(value, startIndex, 4));
+
+        public int ToInt32(byte[] value, int startIndex, int bytes) => unchecked((int)ToInt64(value, startIndex, bytes));
 
         public uint ToUInt32(byte[] value, int startIndex) => (uint)ToInt64(value, startIndex, 4);
 

@@ -12,7 +12,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
       : base(new byte[1])
     {
       // The single payload byte holds the mode. Its zero default means Off.
-      this.Command = (byte)DeviceCommandResponseCode.FreePassOff;
+      this.Command = (byte)DeviceCommandResponseCode.FreepassOff;
     }
 
     /// <summary>

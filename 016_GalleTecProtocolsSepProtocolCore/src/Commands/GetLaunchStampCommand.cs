@@ -16,7 +16,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
       : base(new byte[1])
     {
       // The one payload byte is the index that follows the command byte.
-      this.Command = (byte)DeviceCommandResponseCode.ReadLaunchStampEx;
+      this.Command = (byte)DeviceCommandResponseCode.GetLaunchStamp;
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
     {
       // It uses the same code as ReadFreePassZZVisionCommand, so the payload length distinguishes
       // the two.
-      this.Command = (byte)DeviceCommandResponseCode.ReadFreePassZZ;
+      this.Command = (byte)DeviceCommandResponseCode.ReadFreepassZZ;
     }
   }
 }

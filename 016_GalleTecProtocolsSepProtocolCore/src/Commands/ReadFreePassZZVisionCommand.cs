@@ -27,7 +27,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
       : base(new byte[1])
     {
       // This sets the same command code as the FocusPro variant, but with a 1-byte payload.
-      this.Command = (byte)DeviceCommandResponseCode.ReadFreePassZZ;
+      this.Command = (byte)DeviceCommandResponseCode.ReadFreepassZZ;
     }
   }
 }

@@ -11,7 +11,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
     public ReadLEDModeConfigCommand()
     {
       // This command has no payload fields; only the command code is set.
-      Command = (byte) DeviceCommandResponseCode.ReadLEDMode;
+      Command = (byte) DeviceCommandResponseCode.ReadOperationLEDMode;
     }
   }
 }

@@ -36,14 +36,14 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
 
         public uint MediumCode
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mediumCodeIndex, 3); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mediumCodeIndex, 3); }
             // Unlike the other medium-code commands, this setter replaces the whole Data array
             // instead of writing into the existing one.
             set {
                 if (value < _mcMin || value > _mcMax) {
                     value = _mcMin;
                 }
-                Data = Utility.Core.Converter.EndianBitConverter.Little.GetBytes((int)value, 3, true); }
+                Data = global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.GetBytes((int)value, 3, true); }
         }
     }
 }

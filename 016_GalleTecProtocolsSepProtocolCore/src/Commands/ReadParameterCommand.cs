@@ -26,8 +26,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         {
             // The parameter number is two bytes, low byte first, at offset 0 of the 2-byte
             // payload.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _parameterIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _parameterIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _parameterIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _parameterIndex); }
         }
 
         /// <summary>

@@ -31,8 +31,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
 
         public ushort TAL
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _talIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _talIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _talIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _talIndex); }
         }
 
         public ReadTalCommand() : base(new byte[3])

@@ -29,8 +29,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         {
             // The medium code occupies 3 little-endian bytes. Bits above 24 are not stored, so
             // 0x01000005 reads back as 5.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mcIndex, 3); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, 3, Data, _mcIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mcIndex, 3); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, 3, Data, _mcIndex); }
         }
     }
 }

@@ -28,8 +28,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         public UInt32 Address
         {
             // The address is 24-bit little-endian. For example, 0x012345 is stored as 45 23 01.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, 0, 3); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, 3, Data, 0); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, 0, 3); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, 3, Data, 0); }
         }
     }
 }

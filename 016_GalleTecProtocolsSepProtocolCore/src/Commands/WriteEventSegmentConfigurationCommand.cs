@@ -14,20 +14,20 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
 
         public bool EnableTAs
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enableTAsIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _enableTAsIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enableTAsIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _enableTAsIndex); }
         }
 
         public bool EnableBatteryWarnings
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enableBatteryIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _enableBatteryIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enableBatteryIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _enableBatteryIndex); }
         }
 
         public bool OpenOnWriteError
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _openOnWriteErrorIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _openOnWriteErrorIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _openOnWriteErrorIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _openOnWriteErrorIndex); }
         }
 
         public byte TaCount

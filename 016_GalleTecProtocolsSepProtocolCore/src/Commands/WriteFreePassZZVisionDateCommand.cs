@@ -33,10 +33,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         public MediumDate Date
         {
             // Bytes 1 to 4 hold the enable flag, day, month and a two-digit year.
-            get { return new MediumDate(Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enable), GetDateTimeSepFormat.Get4LetterYear(Data[_year]), Data[_month], Data[_day]); }
+            get { return new MediumDate(global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enable), GetDateTimeSepFormat.Get4LetterYear(Data[_year]), Data[_month], Data[_day]); }
             set
             {
-                Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value.IsEnabled, Data, _enable);
+                global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value.IsEnabled, Data, _enable);
 
                 // A date of null is encoded as day, month and year all 0, and the enable flag is
                 // still written.

@@ -7,8 +7,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         public ushort JobNumber
         {
             // The job number is 16-bit little-endian. For example, 300 is stored as 2C 01.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _jobNumberIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _jobNumberIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _jobNumberIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _jobNumberIndex); }
         }
 
         public WriteJobNumberCommand() : base(new byte[2])

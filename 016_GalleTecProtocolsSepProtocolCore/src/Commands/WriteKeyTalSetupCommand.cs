@@ -7,8 +7,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         public bool Setup
         {
             // The flag takes a full byte.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _setupIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _setupIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _setupIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _setupIndex); }
         }
 
         public WriteKeyTalSetupCommand() : base(new byte[1])

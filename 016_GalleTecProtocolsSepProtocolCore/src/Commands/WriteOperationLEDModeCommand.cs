@@ -7,8 +7,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         public bool Configuration
         {
             // The flag takes a full byte.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _configurationIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _configurationIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _configurationIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _configurationIndex); }
         }
 
         public WriteOperationLEDModeCommand() : base(new byte[1])

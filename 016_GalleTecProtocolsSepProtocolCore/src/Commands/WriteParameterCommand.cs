@@ -12,8 +12,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
 
         public UInt16 Parameter
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _parameterIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _parameterIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _parameterIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _parameterIndex); }
         }
 
         public byte Value

@@ -25,8 +25,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         public uint MediumCode
         {
             // The 3-byte little-endian medium code follows the result byte at offset 1.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mcIndex, 3); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, 3, Data, _mcIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mcIndex, 3); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, 3, Data, _mcIndex); }
         }
 
         public WriteSpecialTACommand() : base(new byte[4])

@@ -11,8 +11,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
 
         public bool Status
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _statusIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _statusIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _statusIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _statusIndex); }
         }
 
         public byte? Year

@@ -35,20 +35,20 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         /// </summary>
         public bool Enabled
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enabledIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _enabledIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _enabledIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _enabledIndex); }
         }
 
         public bool Overwrite
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _overwriteIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _overwriteIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _overwriteIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _overwriteIndex); }
         }
 
         public ushort TalSize
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _sizeIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _sizeIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _sizeIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _sizeIndex); }
         }
 
         public WriteTalSetupCommand() : base(new byte[4])

@@ -137,7 +137,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 		{
 			var day = data[offset].GetBits(0, 5);
 			var month = data[offset + 1].AppendBits(0, 1, data[offset], 5, 3);
-			var year = data[offset + 1].GetBits(1, 7).Get4LetterYear();
+			var year = ((int)data[offset + 1].GetBits(1, 7)).Get4LetterYear();
 			var min = data[offset + 2].GetBits(0, 6);
 			var hour = data[offset + 3].AppendBits(0, 3, data[offset + 2], 6, 2);
 

@@ -61,5 +61,12 @@ namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
         ErrSepNoComponent = 0x90, // No key is present
 
         ErrSepDifferentFacilityCode = 0xC0, // NAK5 key and lock have different facility codes AC
+
+        // Set by this library when no device error code is at hand; above the byte range, so no
+        // received code equals them.
+        NoError = 0x100, // the error reply held no error code
+        GeneralError = 0x101, // an unexpected reply
+        ErrorInCommunication = 0x102, // a reply of another type than the one expected
+        GeneralErrorHandling = 0x103, // an error raised without a device reply
     }
 }

@@ -67,7 +67,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
         /// Years of 1900 and above pass through; 81 to 99 map to 1981 to 1999, and 0 to 80 map to
         /// 2000 to 2080, e.g. 80 gives 2080.
         /// </summary>
-        public static int Get4LetterYear(int year)
+        public static int Get4LetterYear(this int year)
         {
             if ((year / _min4DigYear) != 0)
                 return year;
@@ -79,7 +79,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
         /// Values of 100 or more keep the last two digits, e.g. 2024 gives 24; smaller values pass
         /// through.
         /// </summary>
-        public static int Get2LetterYear(int year)
+        public static int Get2LetterYear(this int year)
         {
             if ((year / _max2DigYear) != 0)
                 return year % _max2DigYear;

@@ -2,7 +2,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
 {
     public class ComponentReadIdnCommand : DeviceCommand
     {
-        public ComponentReadIdnCommand() : base(DeviceCommandResponseCode.ReadIdn)
+        public ComponentReadIdnCommand() : base(DeviceCommandResponseCode.ReadIdentification)
         {
         }
     }

@@ -42,8 +42,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses
             // SM63 and SM64 use their own layout, and every other product uses the generic one, so
             // only one of the two info properties is set.
             switch (ProductType) {
-                case ProductType.SM64:
-                case ProductType.SM63:
+                case ProductType.SM6310:
+                case ProductType.SM6300:
                     LegicOs6xInfo = r.ReadLegicSM6xOsInfo ();
                     break;
                 default:

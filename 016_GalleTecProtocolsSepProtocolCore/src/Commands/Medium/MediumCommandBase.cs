@@ -28,7 +28,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium
         internal MediumCommandBase(MediumSubCommandResponseCode subCommand, byte[] data)
             : base(data)
         {
-            Command = (byte)DeviceCommandResponseCode.Medial;
+            Command = (byte)DeviceCommandResponseCode.MediumExtensionCommand;
             Data[0] = (byte)subCommand;
         }
 

@@ -38,7 +38,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium
 
                 // Growing the array to 10 bytes keeps the existing bytes and zero-fills the second
                 // date slot.
-                if (value == StartEndDateSelector.All)
+                if (value == StartEndDateSelector.Both)
                 {
                     if (Data.Length != 10)
                     {

@@ -33,35 +33,35 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Peripherie
 
         public bool CanSearchOnSerialInterface
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchOnSerialInterfaceIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchOnSerialInterfaceIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchOnSerialInterfaceIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchOnSerialInterfaceIndex); }
         }
 
         public bool CanSearchOnRadioInterface
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchOnRadioInterfaceIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchOnRadioInterfaceIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchOnRadioInterfaceIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchOnRadioInterfaceIndex); }
         }
 
         public bool CanSearchOnInfraredInterface
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchOnInfraredInterfaceIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchOnInfraredInterfaceIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchOnInfraredInterfaceIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchOnInfraredInterfaceIndex); }
         }
 
         public uint MediumCodeOfWakeupMedium
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mediumCodeOfWakeupMediumIndex, 3); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt32(Data, _mediumCodeOfWakeupMediumIndex, 3); }
             // The value is converted to 4 bytes and only the low 3 are copied. Bits above 24 are
             // lost, so 0x01000005 is stored as 5.
-            set { System.Array.Copy(Utility.Core.Converter.EndianBitConverter.Little.GetBytes(value), 0, Data, _mediumCodeOfWakeupMediumIndex, 3); }
+            set { System.Array.Copy(global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.GetBytes(value), 0, Data, _mediumCodeOfWakeupMediumIndex, 3); }
         }
 
         public ushort FacilityCode
         {
             // The facility code is 16-bit little-endian in bytes 7 and 8.
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _facilityCodeIndex); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _facilityCodeIndex); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToUInt16(Data, _facilityCodeIndex); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _facilityCodeIndex); }
         }
 
         public byte SystemCode
@@ -78,14 +78,14 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Peripherie
 
         public bool SearchNeutralComponents
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchNeutralComponents); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchNeutralComponents); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _canSearchNeutralComponents); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _canSearchNeutralComponents); }
         }
 
         public bool IsEmergencyPowerSupplySwitchedOn
         {
-            get { return Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _isEmergencyPowerSupplySwitchedOn); }
-            set { Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _isEmergencyPowerSupplySwitchedOn); }
+            get { return global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.ToBoolean(Data, _isEmergencyPowerSupplySwitchedOn); }
+            set { global::GalleTec.Utility.Core.Converter.EndianBitConverter.Little.CopyBytes(value, Data, _isEmergencyPowerSupplySwitchedOn); }
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses.Medium
         {
             // The sub-command byte must be written so that SubCommand reads back this response
             // type.
-            Data[0] = (byte)MediumSubCommandResponseCode.ReadMutationSegmentInfoResponse;
+            Data[0] = (byte)MediumSubCommandResponseCode.ReadMutationSegmentInfo;
             EndianBitConverter.Little.CopyBytes(responseStart, Data, 1);
             EndianBitConverter.Little.CopyBytes(nextCommand, Data, 3);
             EndianBitConverter.Little.CopyBytes(nextResponse, Data, 5);

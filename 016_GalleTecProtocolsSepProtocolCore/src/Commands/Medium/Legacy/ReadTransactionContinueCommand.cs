@@ -14,7 +14,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium.Legacy
 
         public ReadTransactionContinueCommand()
         {
-            Command = (byte)DeviceCommandResponseCode.ReadTQCont;
+            Command = (byte)DeviceCommandResponseCode.ReadTransactionContinue;
         }
 
         #endregion Public Methods

@@ -14,7 +14,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium.Legacy
 
         public ReadTransactionListCommand()
         {
-            Command = (byte)DeviceCommandResponseCode.ReadTQList;
+            Command = (byte)DeviceCommandResponseCode.ReadTransactionList;
         }
 
         #endregion Public Methods

@@ -33,7 +33,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium.Legacy
         /// </summary>
         public WriteTimeZoneDateCommand() : base(new byte[5])
         {
-            Command = (byte)DeviceCommandResponseCode.WriteTimeZone;
+            Command = (byte)DeviceCommandResponseCode.WriteTimeZoneDate;
         }
 
         #endregion Public Methods

@@ -15,7 +15,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium.Legacy
 
         public WriteTimeZoneZonesCommand() : base(new byte[11])
         {
-            Command = (byte)DeviceCommandResponseCode.WriteTimeZone;
+            Command = (byte)DeviceCommandResponseCode.WriteTimeZoneDate;
         }
 
         #endregion Public Methods
