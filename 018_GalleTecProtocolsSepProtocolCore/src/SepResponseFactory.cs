@@ -20,9 +20,11 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams
             CommandReader reader = new CommandReader (data);
             var commandResponseCode = (DeviceCommandResponseCode)reader.ReadByte ();
             var response = CreateEmptyResponse (commandResponseCode, data);
-            // Null-conditional only guards the call; CreateEmptyResponse shown here returns an
-            // instance or throws.
-            response?.LoadPayload (reader);
+            // The reply keeps its code and raw payload beside the fields that LoadPayload reads.
+            response.ResponseCode = commandResponseCode;
+            response.Data = new byte[data.Length - 1];
+            Array.Copy (data, 1, response.Data, 0, response.Data.Length);
+            response.LoadPayload (reader);
             return response;
         }
 

@@ -15,6 +15,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 		Wednesday = 8,
 		Thursday = 0x10,
 		Friday = 0x20,
-		Saturday = 0x40
+		Saturday = 0x40,
+		Weekday = Monday | Tuesday | Wednesday | Thursday | Friday
 	}
 }

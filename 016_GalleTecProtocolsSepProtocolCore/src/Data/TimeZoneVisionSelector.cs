@@ -14,6 +14,18 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 		Sunday,
 		Holidays,
 		StartDate,
-		EndDate
+		EndDate,
+
+		// The same selectors by number, as the peripheral telegrams name them.
+		One = Monday,
+		Two = Tuesday,
+		Three = Wednesday,
+		Four = Thursday,
+		Five = Friday,
+		Six = Saturday,
+		Seven = Sunday,
+		Eight = Holidays,
+		Nine = StartDate,
+		Ten = EndDate
 	}
 }

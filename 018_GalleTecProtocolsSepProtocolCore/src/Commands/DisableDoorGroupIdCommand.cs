@@ -21,5 +21,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
             // Only the low 16 bits of DoorGroupId are sent, so 70000 goes out as 4464.
             writer.Write(unchecked((short)this.DoorGroupId), 16);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            DoorGroupId = reader.ReadInt(16);
+        }
     }
 }

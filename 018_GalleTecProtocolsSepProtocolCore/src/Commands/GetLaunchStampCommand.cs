@@ -20,5 +20,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
             // Index is written as a single 8-bit field.
             writer.Write(Index, 8);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            Index = reader.ReadByte();
+        }
     }
 }

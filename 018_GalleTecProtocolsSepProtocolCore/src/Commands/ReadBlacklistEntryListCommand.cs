@@ -20,5 +20,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
             // Only 8 bits are written, so a block number above 255 is truncated.
             writer.Write(this.Blocknummer, 8);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            Blocknummer = reader.ReadInt(8);
+        }
     }
 }

@@ -19,5 +19,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
         {
             writer.Write(unchecked((short)this.DoorGroupId), 16);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            DoorGroupId = reader.ReadInt(16);
+        }
     }
 }

@@ -19,5 +19,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
         {
             writer.Write(this.Blocknummer, 8);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            Blocknummer = reader.ReadInt(8);
+        }
     }
 }

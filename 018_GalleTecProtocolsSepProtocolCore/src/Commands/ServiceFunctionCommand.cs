@@ -24,5 +24,11 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
             // Pads the two flags out to a full byte.
             writer.Write(false, 6);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            BatteryChange = reader.ReadBool(1);
+            Demount = reader.ReadBool(1);
+        }
     }
 }

@@ -19,5 +19,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
         {
             writer.Write(this.Status, 8);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            Status = reader.ReadBool(8);
+        }
     }
 }

@@ -24,5 +24,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
             SerialNumberSepFormat.SetSerialNumber(SerialNumber, serialNumberRaw, 0);
             writer.Write(serialNumberRaw);
         }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            SerialNumber = SerialNumberSepFormat.GetSerialNumber(reader.ReadBytes(SerialNumberLength), 0, SerialNumberLength);
+        }
     }
 }

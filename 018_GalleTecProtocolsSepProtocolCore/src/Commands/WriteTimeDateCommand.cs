@@ -1,6 +1,7 @@
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.Utility;
 using System;
+using GalleTec.Utility.Core.Data;
 
 namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
 {
@@ -36,6 +37,21 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
             writer.Write((byte)(date.Year % 100), 8);
 
             writer.Write((byte)GetDateTimeSepFormat.GetCurrentDayOfTheWeek(date), 8);
+        }
+
+        internal override void LoadPayload(CommandReader reader)
+        {
+            var second = reader.ReadInt(8);
+            var minute = reader.ReadInt(8);
+            var hour = reader.ReadInt(8);
+            var day = reader.ReadInt(8);
+            var month = reader.ReadInt(8);
+            var year = reader.ReadInt(8).Get4LetterYear();
+
+            // The weekday byte that follows is derived from the date, and the texts take the
+            // current culture that SavePayload parses them with.
+            Time = DateTimeFactory.Create(year, month, day, hour, minute, second).ToLongTimeString();
+            Date = DateTimeFactory.Create(year, month, day).ToShortDateString();
         }
     }
 }

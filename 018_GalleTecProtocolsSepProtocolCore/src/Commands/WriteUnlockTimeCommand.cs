@@ -21,5 +21,11 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
             writer.Write((byte)ExtendedSeconds, 8);
         }
 
+        internal override void LoadPayload(CommandReader reader)
+        {
+            DefaultSeconds = reader.ReadInt(8);
+            ExtendedSeconds = reader.ReadInt(8);
+        }
+
     }
 }
