@@ -13,6 +13,16 @@ namespace GalleTec.Protocols.Seams.Core.Data
       /// <summary>
       /// Connection status is OK.
       /// </summary>
-      ConnectionOk = 1
+      ConnectionOk = 1,
+
+      /// <summary>
+      /// No ELA connected (the name the EasyAccess ELM handling uses).
+      /// </summary>
+      NotConnected = NoElaConnected,
+
+      /// <summary>
+      /// Connection status is OK (the name the EasyAccess ELM handling uses).
+      /// </summary>
+      Connected = ConnectionOk
    }
 }

@@ -13,6 +13,11 @@ namespace GalleTec.Protocols.Seams.Core.Data
       /// <summary>
       /// Job was executed.
       /// </summary>
-      JobExecuted = 1
+      JobExecuted = 1,
+
+      /// <summary>
+      /// Job was executed (the name the EasyAccess ELM handling uses).
+      /// </summary>
+      Completed = JobExecuted
    }
 }

@@ -33,6 +33,35 @@ namespace GalleTec.Protocols.Seams.Core.Data
       /// <summary>
       /// Bad parameter.
       /// </summary>
-      BadParameter = 0x43
+      BadParameter = 0x43,
+
+      //
+      // The names the EasyAccess ELM handling compares with (same codes as above)
+      //
+
+      /// <summary>
+      /// Reception and processing ok.
+      /// </summary>
+      OK = Ok,
+
+      /// <summary>
+      /// Reception and processing ok (status response).
+      /// </summary>
+      Success = Ok,
+
+      /// <summary>
+      /// The job to delete is not on the device.
+      /// </summary>
+      NotAvailableOnDevice = JobNotFound,
+
+      /// <summary>
+      /// The device reports a general (software) error.
+      /// </summary>
+      SoftwareError = GeneralError,
+
+      /// <summary>
+      /// The facility code of a status command is not the device's locking plan company.
+      /// </summary>
+      InvalidLockingPlanCompany = BadParameter
    }
 }
