@@ -1,5 +1,7 @@
 // Stand-in for Prism.Commands (Prism.Core), which no registry here serves: only the members the project calls.
 using System;
+using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Windows.Input;
 
 namespace Prism.Commands
@@ -17,12 +19,36 @@ namespace Prism.Commands
         protected abstract bool CanExecute(object parameter);
 
         protected abstract void Execute(object parameter);
+
+        /// <summary>
+        /// Raises CanExecuteChanged whenever a property along the expression's member chain (e.g.
+        /// () => IsEditPending or () => Data.Title) reports a change through INotifyPropertyChanged.
+        /// </summary>
+        protected void ObservesPropertyInternal(LambdaExpression propertyExpression)
+        {
+            var body = propertyExpression.Body is UnaryExpression unary ? unary.Operand : propertyExpression.Body;
+            if (!(body is MemberExpression member))
+                throw new ArgumentException("The expression must be a property access, e.g. () => IsBusy.", nameof(propertyExpression));
+            for (; member != null; member = member.Expression as MemberExpression)
+            {
+                if (member.Expression == null) continue;
+                var owner = Expression.Lambda(member.Expression).Compile().DynamicInvoke();
+                if (owner is INotifyPropertyChanged notifier)
+                {
+                    var name = member.Member.Name;
+                    notifier.PropertyChanged += (_, e) =>
+                    {
+                        if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name) RaiseCanExecuteChanged();
+                    };
+                }
+            }
+        }
     }
 
     public class DelegateCommand : DelegateCommandBase
     {
         private readonly Action executeMethod;
-        private readonly Func<bool> canExecuteMethod;
+        private Func<bool> canExecuteMethod;
 
         public DelegateCommand(Action executeMethod) : this(executeMethod, () => true) { }
 
@@ -35,6 +61,20 @@ namespace Prism.Commands
         public void Execute() => executeMethod();
 
         public bool CanExecute() => canExecuteMethod();
+
+        public DelegateCommand ObservesProperty<TType>(Expression<Func<TType>> propertyExpression)
+        {
+            ObservesPropertyInternal(propertyExpression);
+            return this;
+        }
+
+        /// <summary>The expression becomes the can-execute condition and is observed like ObservesProperty.</summary>
+        public DelegateCommand ObservesCanExecute(Expression<Func<bool>> canExecuteExpression)
+        {
+            canExecuteMethod = canExecuteExpression.Compile();
+            ObservesPropertyInternal(canExecuteExpression);
+            return this;
+        }
 
         protected override bool CanExecute(object parameter) => CanExecute();
 
@@ -57,6 +97,12 @@ namespace Prism.Commands
         public void Execute(T parameter) => executeMethod(parameter);
 
         public bool CanExecute(T parameter) => canExecuteMethod(parameter);
+
+        public DelegateCommand<T> ObservesProperty<TType>(Expression<Func<TType>> propertyExpression)
+        {
+            ObservesPropertyInternal(propertyExpression);
+            return this;
+        }
 
         protected override bool CanExecute(object parameter) => CanExecute((T)parameter);
 

@@ -35,9 +35,22 @@ namespace Prism.Events
         BackgroundThread
     }
 
-    public class SubscriptionToken : IEquatable<SubscriptionToken>
+    /// <summary>Identifies one subscription; disposing it removes the subscription from its event.</summary>
+    public class SubscriptionToken : IEquatable<SubscriptionToken>, IDisposable
     {
         private readonly Guid token = Guid.NewGuid();
+        private Action<SubscriptionToken> unsubscribeAction;
+
+        public SubscriptionToken(Action<SubscriptionToken> unsubscribeAction)
+        {
+            this.unsubscribeAction = unsubscribeAction;
+        }
+
+        public void Dispose()
+        {
+            unsubscribeAction?.Invoke(this);
+            unsubscribeAction = null;
+        }
 
         public bool Equals(SubscriptionToken other) => other != null && token == other.token;
 

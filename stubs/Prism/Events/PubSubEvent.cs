@@ -25,7 +25,7 @@ namespace Prism.Events
         internal SubscriptionToken Add(Delegate action, ThreadOption threadOption, Func<object, bool> filter)
         {
             if (action == null) throw new ArgumentNullException(nameof(action));
-            var subscription = new Subscription { Token = new SubscriptionToken(), Action = action, ThreadOption = threadOption, Filter = filter };
+            var subscription = new Subscription { Token = new SubscriptionToken(Unsubscribe), Action = action, ThreadOption = threadOption, Filter = filter };
             lock (subscriptions) subscriptions.Add(subscription);
             return subscription.Token;
         }
