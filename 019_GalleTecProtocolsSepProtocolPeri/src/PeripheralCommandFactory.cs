@@ -159,6 +159,11 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams {
                 case CommandCode.UpdateFlashErase: return new UpdateFlashEraseCommand();
                 case CommandCode.UpdateFrame: return new UpdateFrameCommand();
                 case CommandCode.ReadBleRssi: return new ReadBleRssiCommand();
+                case CommandCode.ReadTxpType: return new ReadTxpTypeCommand();
+                case CommandCode.ReadLegicInfo: return new ReadLegicInfoCommand();
+                case CommandCode.ReadBleMac: return new ReadBleMacCommand();
+                case CommandCode.ReadBootloaderInfo: return new ReadBootloaderInfoCommand();
+                case CommandCode.GetCertificatePassword: return new GetCertificatePasswordCommand();
                 default:
                     // The code is shown as at least two hex digits. For example, 10 prints as
                     // "0x0A" and 171 prints as "0xAB".

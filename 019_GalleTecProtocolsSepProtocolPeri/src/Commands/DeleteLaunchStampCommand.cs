@@ -46,7 +46,8 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands
 
         internal override void LoadPayload(CommandReader reader)
         {
-            OssStamp = reader.ReadBytes(OssStampLength).ToString();
+            OssStamp = BitConverter.ToString(reader.ReadBytes(OssStampLength)).Replace("-", "");
+            Password = reader.ReadAsciiString(PasswordLenth);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using GalleTec.Protocols.SepProtocol.Core.Telegrams.Data.MediumBegin;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Data;
 
 namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands

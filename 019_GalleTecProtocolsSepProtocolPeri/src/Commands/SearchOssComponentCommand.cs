@@ -1,3 +1,4 @@
+using System;
 using NLog;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
@@ -67,8 +68,8 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands
             SearchSerialInterface = reader.ReadBool(8);
             SearchRadioInterface = reader.ReadBool(8);
             EnableEmergencyPower = reader.ReadBool(8);
-            Identifier = reader.ReadBytes(IdentifierLength).ToString();
-            CredentialUid = reader.ReadBytes(UidLength).ToString();
+            Identifier = BitConverter.ToString(reader.ReadBytes(IdentifierLength)).Replace("-", "");
+            CredentialUid = BitConverter.ToString(reader.ReadBytes(UidLength)).Replace("-", "");
         }
 
     }

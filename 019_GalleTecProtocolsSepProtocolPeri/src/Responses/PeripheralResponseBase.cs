@@ -1,5 +1,4 @@
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Responses;
-using GalleTec.Protocols.Utility.Extensions;
 
 namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
 {

@@ -21,7 +21,7 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
         /// Fields are read in wire order. SavePayload must write the same fields, at the same
         /// widths and in the same order.
         /// </summary>
-        protected internal override void LoadPayload(CommandReader reader)
+        internal override void LoadPayload(CommandReader reader)
         {
             FacilityCode = reader.ReadInt(16);
             SystemCode = reader.ReadByte();

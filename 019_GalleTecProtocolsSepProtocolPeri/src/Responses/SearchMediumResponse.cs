@@ -17,7 +17,7 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
         /// Wire order differs from property order: type, facility, system, medium code, and type
         /// code last.
         /// </summary>
-        protected internal override void LoadPayload(CommandReader reader)
+        internal override void LoadPayload(CommandReader reader)
         {
             MediumType = (MediumType) reader.ReadByte();
             FacilityCode = reader.ReadInt(16);

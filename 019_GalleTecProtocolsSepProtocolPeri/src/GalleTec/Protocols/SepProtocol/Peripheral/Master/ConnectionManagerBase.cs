@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using GalleTec.Protocols.InterCom.Net.Network;
 using GalleTec.Protocols.InterCom.Net.Presentation;
 using GalleTec.Protocols.InterCom.Service;
@@ -117,6 +118,26 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Master
             // The value comes from the async result, which completes with either the response or
             // the stored exception.
             return asyncResult.Value;
+        }
+
+        /// <summary>
+        /// BeginSendReceive and EndSendReceive as one task; a send that fails at once throws here,
+        /// and a failure after that, such as an error reply or a lost connection, faults the task.
+        /// </summary>
+        public Task<TResponse> SendReceiveAsync<TResponse>(TCommandBase command) where TResponse : TResponseBase, new()
+        {
+            return Task.Factory.FromAsync(
+                (callback, state) => BeginSendReceive<TResponse>(command, callback, state),
+                EndSendReceive<TResponse>,
+                null);
+        }
+
+        /// <summary>
+        /// The same as SendReceiveAsync, under the name the older callers use.
+        /// </summary>
+        public Task<TResponse> SendReceive<TResponse>(TCommandBase command) where TResponse : TResponseBase, new()
+        {
+            return SendReceiveAsync<TResponse>(command);
         }
 
         protected abstract ArraySegment<byte> SerializeCommand(TCommandBase command);
