@@ -44,6 +44,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
         /// </summary>
         ErrSepSegmentNotSelected = 0x3D, // segment not selected
         CmdExecFailed = 0x3E, // Command execution failed
+        ObjectNotFound = 0x3F, // the peripheral found no medium or key to work on; the sub-code tells which (value assigned here, no source gives it)
         DataOutOfRange = 0x44, // the data value is not in the valid range
         KeyStatusResetWriteOk = 0x45, // writing SMH5 key data was possible but the SMH5 key is now in CleanState and will not be used in lock
         ZylFcSystemCodeNok = 0x4A, // The cylinders are all of the same system code but the cylinders do not accept the key

@@ -21,5 +21,9 @@ namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
         WrongTypeCode = 0x0D, // Dual mode: Medium type code not accepted
         WrongSegment = 0x0E, // Dual mode: Segment not accepted by reader
         WrongTxp = 0x0F, // Dual mode: Vision segment type not accepted
+        // Sub-codes of ObjectNotFound that the medium search tells apart (values assigned here, no source gives them)
+        NoSigningKeyFound = 0x10, // the medium holds no OSS stamp yet
+        EmptyRfidData = 0x11, // no medium in the field
+        TransponderTimeout = 0x12, // the medium did not answer in time
     }
 }

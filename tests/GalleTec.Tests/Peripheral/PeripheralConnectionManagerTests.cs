@@ -73,15 +73,15 @@ public class PeripheralConnectionManagerTests
         var manager = await ConnectAsync(link, command => new[]
         {
             command is SearchDesStartupMediumCommand
-                ? PeripheralTelegramTests.ErrorReply(command.CommandCode, CommandError.CmdExecFailed, CommandErrorSubCode.Timeout)
+                ? PeripheralTelegramTests.ErrorReply(command.CommandCode, CommandError.ObjectNotFound, CommandErrorSubCode.NoSigningKeyFound)
                 : new ReadSerialNumberResponse { SerialNumber = "0000000000000007" }.Save().GetBinaryData(),
         });
         var search = new SearchDesStartupMediumCommand { Identities = { new DesfireIdentifier { Aid = "F51234", Key = new string('0', 32) } } };
 
         var error = await Assert.ThrowsAsync<ErrorMessageException>(() => manager.SendReceive<SearchDesStartupMediumResponse>(search).WaitAsync(Wait));
 
-        Assert.Equal(CommandError.CmdExecFailed, error.Error);
-        Assert.Equal(CommandErrorSubCode.Timeout, error.Response.SubCode);
+        Assert.Equal(CommandError.ObjectNotFound, error.Error);
+        Assert.Equal(CommandErrorSubCode.NoSigningKeyFound, error.Response.SubCode);
         var next = await manager.SendReceiveAsync<ReadSerialNumberResponse>(new ReadSerialNumberCommand()).WaitAsync(Wait);
         Assert.Equal("0000000000000007", next.SerialNumber);
         manager.Dispose();
