@@ -4,8 +4,8 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams
     /// First byte of every peripheral telegram; a response carries the code of its command.
     /// ReadIdentification to SearchComponent keep the numbers of the peripherie sub-commands of the
     /// older SEP core. ErrorMessage and the three update codes have the values both SEP code
-    /// enumerations give them. The rest are numbered in the order of PeripheralCommandFactory, then
-    /// the codes only PeripheralResponseFactory and PeripheralIndicationFactory know.
+    /// enumerations give them. The rest are numbered in the order PeripheralCommandFactory listed
+    /// them, then the codes first listed by PeripheralResponseFactory and PeripheralIndicationFactory.
     /// </summary>
     public enum CommandCode : byte
     {
