@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public int LockingplanId { get; set; }
 
         [LocalizedMaxLength(30,
-            PropertyNameResourceType = typeof(Common.Localization.Model.Component.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.Component.PropertyNames))]
         public string ArticleNumber { get; set; }
 
         [ForeignKey(nameof(StatusId))]
@@ -28,11 +28,11 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public int? StatusId { get; set; }
 
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.Component.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.Component.PropertyNames))]
         public string Description1 { get; set; }
 
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.Component.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.Component.PropertyNames))]
         public string Description2 { get; set; }
 
         /// <summary>
@@ -41,14 +41,14 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public int Count { get; set; }
 
         [LocalizedMaxLength(512,
-            PropertyNameResourceType = typeof(Common.Localization.Model.Component.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.Component.PropertyNames))]
         public string Note { get; set; }
 
         /// <summary>
         /// Negative order numbers fail validation; zero is allowed.
         /// </summary>
         [LocalizedRange(0, int.MaxValue,
-            PropertyNameResourceType = typeof(Common.Localization.Model.Component.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.Component.PropertyNames))]
         public int OrderNumber { get; set; }
     }
 }

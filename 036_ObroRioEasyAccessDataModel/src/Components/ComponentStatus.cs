@@ -21,13 +21,13 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public int? ImportKey { get; set; }
 
         [LocalizedMaxLength(64,
-            PropertyNameResourceType = typeof(Common.Localization.Model.ComponentStatus.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.ComponentStatus.PropertyNames))]
         [LocalizedRequired(
-            PropertyNameResourceType = typeof(Common.Localization.Model.ComponentStatus.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.ComponentStatus.PropertyNames))]
         public string Name { get; set; }
 
         [LocalizedMaxLength(64,
-            PropertyNameResourceType = typeof(Common.Localization.Model.ComponentStatus.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.ComponentStatus.PropertyNames))]
         public string Description { get; set; }
 
         public ICollection<Component> ComponentsWithStatus { get; set; }

@@ -20,13 +20,13 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public int DoorGroupCode { get; set; }
 
         [LocalizedMaxLength(64,
-            PropertyNameResourceType = typeof(Common.Localization.Model.DoorGroup.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.DoorGroup.PropertyNames))]
         [LocalizedRequired(
-            PropertyNameResourceType = typeof(Common.Localization.Model.DoorGroup.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.DoorGroup.PropertyNames))]
         public string Name { get; set; }
 
         [LocalizedMaxLength(500,
-            PropertyNameResourceType = typeof(Common.Localization.Model.DoorGroup.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.DoorGroup.PropertyNames))]
         public string Description { get; set; }
 
         /// <summary>

@@ -32,47 +32,47 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         /// fields.
         /// </summary>
         [LocalizedMaxLength(64,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("ZY_RaumBez", 7)]
         public string RoomName { get; set; }
 
         [LocalizedMaxLength(64,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("ZY_Tuernummer", 8)]
         public string DoorNumber { get; set; }
 
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("Type", 9, SerializerType.SkipIfEmpty)]
         public string Type { get; set; }
 
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("Info", 10, SerializerType.SkipIfEmpty)]
         public string Info { get; set; }
 
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("Side", 11, SerializerType.SkipIfEmpty)]
         public string Side { get; set; }
 
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("LockType", 12, SerializerType.SkipIfEmpty)]
         public string LockType { get; set; }
 
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("Accessories", 13, SerializerType.SkipIfEmpty)]
         public string Accessories { get; set; }
 
         [LocalizedMaxLength(500,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("Note", 14, SerializerType.SkipIfEmpty)]
         public string Note { get; set; }
 
         [LocalizedRange(0, int.MaxValue,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("ZY_ZylReihenfolge", 1)]
         public int OrderNumber { get; set; }
 

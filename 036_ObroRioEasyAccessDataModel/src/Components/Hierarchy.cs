@@ -12,7 +12,7 @@ namespace ObroRio.EasyAccess.Data.Model.Components
     public class Hierarchy : EntityBase
     {
         [LocalizedMaxLength(50,
-            PropertyNameResourceType = typeof(Common.Localization.Model.EntryPoint.PropertyNames))]
+            PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]
         [Serializer("Name", 0)]
         public string Name { get; set; }
 

@@ -17,6 +17,18 @@ namespace ObroRio.EasyAccess.Data.Model.Extensions
         SkipIfEmpty = 0x100,
         HasPriority = 0x200,
         ContainsElement = 0x400,
-        MultipleOccurences = 0x800
+        MultipleOccurences = 0x800,
+
+        /// <summary>
+        /// Mask of the bits that say how a value is written (PassThrough to AsEntityId); the bits
+        /// above it only modify that.
+        /// </summary>
+        SerializerTypeFlag = 0xFF,
+        Default = 0x1000,
+        Complex = 0x2000,
+        Localized = 0x4000,
+        SerializeFromEntity = 0x8000,
+        Serializer = 0x10000,
+        Xml = 0x20000
     }
 }

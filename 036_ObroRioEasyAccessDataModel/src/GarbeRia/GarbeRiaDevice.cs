@@ -50,7 +50,7 @@ namespace ObroRio.EasyAccess.Data.Model.GarbeRia
         /// Gets or sets the functional status.
         /// </summary>
         [ForeignKey("FunctionalStatusId")]
-        public GarbeRiaFunctionalStatus FunctionalStatus { get; set; }
+        public SeaNetFunctionalStatus FunctionalStatus { get; set; }
 
         /// <summary>
         /// Gets or sets the functional status ID.

@@ -1,11 +1,9 @@
 namespace ObroRio.EasyAccess.Data.Model.LockingPlans
 {
-    using GalleTec.Utility.Core.DataAccess;
     using ObroRio.EasyAccess.Common.Localization.Model.LockingPlans;
     using ObroRio.EasyAccess.Data.Model.Common;
     using ObroRio.EasyAccess.Data.Model.Media;
     using Localization;
-    using Media.Synchronization;
     using System;
     using System.ComponentModel.DataAnnotations.Schema;
 

@@ -4,7 +4,6 @@ using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Extensions;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.People;
-using GalleTec.Utility.Core.DataAccess;
 using ObroRio.EasyAccess.Data.Model.Localization;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;
 

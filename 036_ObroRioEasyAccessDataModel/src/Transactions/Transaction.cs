@@ -20,10 +20,10 @@ namespace ObroRio.EasyAccess.Data.Model.Transactions
         /// The order values fix the field sequence when a transaction is serialized; keep them
         /// unique and contiguous when adding fields.
         /// </summary>
-        [Serializer(tag: "DateTime", order: 0)]
+        [Serializer("DateTime", 0)]
         public DateTime TransactionDate { get; set; }
 
-        [Serializer(tag: "ResultCode", order: 1)]
+        [Serializer("ResultCode", 1)]
         public int ResultCode { get; set; }
 
         [ForeignKey("TransactionTypeId")]
@@ -33,31 +33,31 @@ namespace ObroRio.EasyAccess.Data.Model.Transactions
         /// Written as an enum name rather than a number; the value must match a TransactionType
         /// constant.
         /// </summary>
-        [Serializer(tag: "TransactionType", order: 2, type: SerializerType.AsEnum)]
+        [Serializer("TransactionType", 2, SerializerType.AsEnum)]
         public int TransactionTypeId { get; set; }
 
         [ForeignKey("MediumTypeId")]
         public KeyType MediumType { get; set; }
 
-        [Serializer(tag: "MediumType", order: 3, type: SerializerType.AsEnum)]
+        [Serializer("MediumType", 3, SerializerType.AsEnum)]
         public int MediumTypeId { get; set; }
 
-        [Serializer(tag: "MediumCode", order: 4)]
+        [Serializer("MediumCode", 4)]
         public int MediumCode { get; set; }
 
-        [Serializer(tag: "CylinderCode", order: 5)]
+        [Serializer("CylinderCode", 5)]
         public int CylinderCode { get; set; }
 
         [MaxLength(200)]
-        [Serializer(tag: "PersonName", order: 6)]
+        [Serializer("PersonName", 6)]
         public string PersonName { get; set; }
 
         [MaxLength(64)]
-        [Serializer(tag: "RoomName", order: 7)]
+        [Serializer("RoomName", 7)]
         public string RoomName { get; set; }
 
         [MaxLength(16)]
-        [Serializer(tag: "RawData", order: 8)]
+        [Serializer("RawData", 8)]
         public string RawData { get; set; }
     }
 }

@@ -470,5 +470,14 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.LockingPlans {
                 return ResourceManager.GetString("Vinet", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Foreign system.
+        /// </summary>
+        public static string ForeignSystem {
+            get {
+                return ResourceManager.GetString("ForeignSystem", resourceCulture);
+            }
+        }
     }
 }

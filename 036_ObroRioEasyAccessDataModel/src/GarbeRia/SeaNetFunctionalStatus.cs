@@ -3,7 +3,7 @@ namespace ObroRio.EasyAccess.Data.Model.GarbeRia
     /// <summary>
     /// Contains codes for functional status of the GarbeRia devices.
     /// </summary>
-    public class GarbeRiaFunctionalStatus : LocalizationKeyCodeTable
+    public class SeaNetFunctionalStatus : LocalizationKeyCodeTable
     {
         /// <summary>
         /// The status <code>Recorded</code>.

@@ -1,0 +1,7 @@
+namespace ObroRio.EasyAccess.Data.Model.Media
+{
+    public interface IMechanicalMedium : IMedium
+    {
+        int MechanicalMediaId { get; set; }
+    }
+}

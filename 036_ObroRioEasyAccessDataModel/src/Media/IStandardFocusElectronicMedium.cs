@@ -1,0 +1,6 @@
+namespace ObroRio.EasyAccess.Data.Model.Media
+{
+    public interface IStandardFocusElectronicMedium : IStandardUseElectronicMedium
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ObroRio.EasyAccess.Data.Model.TimeProfiles
+{
+    public interface IComponentTimeProfile
+    {
+    }
+}
