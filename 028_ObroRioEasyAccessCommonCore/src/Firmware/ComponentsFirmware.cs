@@ -306,7 +306,7 @@ namespace ObroRio.EasyAccess.Common.Core.Firmware
 
             if (this.HasBatteryOffStatusFunction(cylinderType, softwareVersion))
             {
-                availableValues.Add((int)BatteryOffStatus.Close);
+                availableValues.Add((int)BatteryOffStatus.Closed);
                 availableValues.Add((int)BatteryOffStatus.Open);
             }
 

@@ -14,5 +14,6 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public const int Open = 1;
         public const int Closed = 2;
         public const int Unknown = 3;
+        public const int Disabled = 4;
     }
 }

@@ -9,5 +9,6 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public const int Medium = 2;
         public const int Time = 3;
         public const int MediumTime = 4;
+        public const int Permanent = 5;
     }
 }
