@@ -12,7 +12,19 @@ namespace ObroRio.EasyAccess.Common.Licensing
         SingleUserLicenseIsAlreadyUsed,
         NeedsPermissionToOverwriteLicense,
         LicenseIsAlreadyActivatedOnClient,
-        MultiUserCannotBeOverwritten
+        MultiUserCannotBeOverwritten,
+        AlreadyActivated = 6,
+        AlreadyInUse = 7,
+        CannotChange = 8,
+        CorruptedLicenceKey = 9,
+        Current = 10,
+        InvalidLicenceKey = 11,
+        InvalidLicense = 12,
+        LicenseAlreadyActive = 13,
+        LicenseExpired = 14,
+        LicenseNotFound = 15,
+        Other = 16,
+        Success = 17
     }
 
     /// <summary>
@@ -22,5 +34,9 @@ namespace ObroRio.EasyAccess.Common.Licensing
     {
         DeactivationSuccessful,
         DeactivationFailed,
+        CommunicationError = 2,
+        Current = 3,
+        NoLicenseFound = 4,
+        Success = 5
     }
 }

@@ -13,7 +13,11 @@ namespace ObroRio.EasyAccess.Common.Core.Helpers
     /// </summary>
     public static class TimeZoneHelper
     {
-        private static readonly Day[] AllDays = (Day[])Enum.GetValues(typeof(Day));
+        private static readonly Day[] AllDays =
+        {
+            Day.Monday, Day.Tuesday, Day.Wednesday, Day.Thursday, Day.Friday, Day.Saturday, Day.Sunday,
+            Day.Free1, Day.Free2, Day.Free3, Day.Free4
+        };
 
         /// <summary>
         /// Monday to Sunday, then Free1 to Free4.

@@ -17,5 +17,6 @@ namespace ObroRio.EasyAccess.Data.Model.AccessProfiles
         /// Component acess profile id.
         /// </summary>
         public const int Component = 2;
+        public const int ElectronicMedium = 3;
     }
 }

@@ -46,7 +46,7 @@ namespace ObroRio.EasyAccess.Data.Model.Jobs
         public int? MediumId { get; set; }
 
         [ForeignKey("MediumId")]
-        public Medium Medium { get; set; }
+        public StandardUseElectronicMedium Medium { get; set; }
 
         public int? UiuDeviceId { get; set; }
 
@@ -62,6 +62,11 @@ namespace ObroRio.EasyAccess.Data.Model.Jobs
         /// True for a change that takes back an earlier one.
         /// </summary>
         public bool IsRevert { get; set; }
+
+        /// <summary>
+        /// A <see cref="JobTransferStatus"/> code: whether the change is still waiting for its job.
+        /// </summary>
+        public int JobTransferStatusId { get; set; }
 
         public int? RelatedRevertedChangeId { get; set; }
 

@@ -42,7 +42,7 @@ namespace ObroRio.EasyAccess.Data.Model.Jobs
         public int? MediumId { get; set; }
 
         [ForeignKey("MediumId")]
-        public Medium Medium { get; set; }
+        public StandardUseElectronicMedium Medium { get; set; }
 
         /// <summary>
         /// The mutation medium that carries the job, when it is transferred that way.
@@ -50,7 +50,7 @@ namespace ObroRio.EasyAccess.Data.Model.Jobs
         public int? MutationMediumId { get; set; }
 
         [ForeignKey("MutationMediumId")]
-        public Medium MutationMedium { get; set; }
+        public MutationMedium MutationMedium { get; set; }
 
         /// <summary>
         /// The programming device that transferred the job.

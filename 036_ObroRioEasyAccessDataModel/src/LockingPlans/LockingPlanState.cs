@@ -58,5 +58,9 @@ namespace ObroRio.EasyAccess.Data.Model.LockingPlans
         /// Indicates that a <see cref="Lockingplan"/> is being backupped.
         /// </summary>
         public const int Backup = 5;
+        public const int Active = 6;
+        public const int ConfigImportRequired = 7;
+        public const int InEdition = 8;
+        public const int SuspendedForImport = 9;
     }
 }

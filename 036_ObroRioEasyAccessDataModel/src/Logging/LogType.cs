@@ -19,6 +19,7 @@ namespace ObroRio.EasyAccess.Data.Model.Logging
         /// Management log.
         /// </summary>
         public const int ManagementLog = 2;
+        public const int System = 3;
 
         #endregion
     }

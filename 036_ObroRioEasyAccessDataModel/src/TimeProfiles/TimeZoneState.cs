@@ -14,6 +14,10 @@ namespace ObroRio.EasyAccess.Data.Model.TimeProfiles
 		public const int Limited = 4;
 
 		public const int Unlimited = 5;
+		public const int Enabled = 6;
+		public const int HolidayEnabled = 7;
+		public const int HolidayOnly = 8;
+		public const int Undefined = 9;
 
 		/// <summary>
 		/// Lower values sort first; Inactive and unknown ids fall to 70, between Limited and

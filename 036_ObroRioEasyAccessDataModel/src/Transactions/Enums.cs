@@ -90,7 +90,9 @@ namespace ObroRio.EasyAccess.Data.Model.Transactions
         Low = 1,
         Empty = 2,
         PowerSupplyPowered = 3,
-        EmergencyBatteryPowered = 4
+        EmergencyBatteryPowered = 4,
+        EndOfLife = 5,
+        Warning = 6
     }
     /// <summary>
     /// Numbering starts at 1; zero has no meaning.

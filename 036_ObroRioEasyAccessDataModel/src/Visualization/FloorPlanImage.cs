@@ -1,6 +1,3 @@
-using System.ComponentModel.DataAnnotations;
-using System.ComponentModel.DataAnnotations.Schema;
-
 namespace ObroRio.EasyAccess.Data.Model.Visualization
 {
     /// <summary>
@@ -9,11 +6,13 @@ namespace ObroRio.EasyAccess.Data.Model.Visualization
     /// </summary>
     public class FloorPlanImage : IEntity<int>
     {
-        [Key, ForeignKey("FloorPlan")]
         public int Id { get; set; }
 
         public byte[] Bitmap { get; set; }
 
-        public FloorPlan FloorPlan { get; set; }
+        /// <summary>
+        /// The floor plan this is the picture of.
+        /// </summary>
+        public FloorPlan ImageOf { get; set; }
     }
 }

@@ -75,6 +75,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Medium.ServiceFunction {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Maintenance.
+        /// </summary>
+        public static string Maintenance {
+            get {
+                return ResourceManager.GetString("Maintenance", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Mutation.
         /// </summary>
         public static string Mutation {
@@ -98,6 +107,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Medium.ServiceFunction {
         public static string Removal {
             get {
                 return ResourceManager.GetString("Removal", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Service.
+        /// </summary>
+        public static string Service {
+            get {
+                return ResourceManager.GetString("Service", resourceCulture);
             }
         }
     }

@@ -48,6 +48,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.Time.Calendar {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Add calendar details title.
+        /// </summary>
+        public static string AddCalendarDetailsTitle {
+            get {
+                return ResourceManager.GetString("AddCalendarDetailsTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Assign electronic component to calendar title: {0}.
         /// </summary>
         public static string AssignElectronicComponentToCalendarTitle {
@@ -125,6 +134,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.Time.Calendar {
         public static string CalendarGridLoadFailedInfoBarMessage {
             get {
                 return ResourceManager.GetString("CalendarGridLoadFailedInfoBarMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit calendar details title.
+        /// </summary>
+        public static string EditCalendarDetailsTitle {
+            get {
+                return ResourceManager.GetString("EditCalendarDetailsTitle", resourceCulture);
             }
         }
         

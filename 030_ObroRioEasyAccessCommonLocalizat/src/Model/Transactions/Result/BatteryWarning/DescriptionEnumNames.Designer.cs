@@ -66,6 +66,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Transactions.Result.Batte
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to End of life.
+        /// </summary>
+        public static string EndOfLife {
+            get {
+                return ResourceManager.GetString("EndOfLife", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Low.
         /// </summary>
         public static string Low {
@@ -89,6 +98,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Transactions.Result.Batte
         public static string PowerSupplyPowered {
             get {
                 return ResourceManager.GetString("PowerSupplyPowered", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning.
+        /// </summary>
+        public static string Warning {
+            get {
+                return ResourceManager.GetString("Warning", resourceCulture);
             }
         }
     }

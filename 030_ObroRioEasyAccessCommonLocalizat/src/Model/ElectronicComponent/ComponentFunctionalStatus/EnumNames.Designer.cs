@@ -1,4 +1,4 @@
-namespace ObroRio.EasyAccess.Common.Localization.Model.GarbeRia {
+namespace ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ComponentFunctionalStatus {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -9,14 +9,14 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.GarbeRia {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    public class GarbeRiaDeviceStrings {
+    public class EnumNames {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
         private static global::System.Globalization.CultureInfo resourceCulture;
         
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal GarbeRiaDeviceStrings() {
+        internal EnumNames() {
         }
         
         /// <summary>
@@ -26,7 +26,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.GarbeRia {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if ((resourceMan == null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ObroRio.EasyAccess.Common.Localization.Model.GarbeRia.GarbeRiaDeviceStrings", typeof(GarbeRiaDeviceStrings).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ComponentFunctionalStatus.EnumNames", typeof(EnumNames).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,11 +48,29 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.GarbeRia {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Device not available.
+        ///   Looks up a localized string similar to In construction.
         /// </summary>
-        public static string DeviceNotAvailable {
+        public static string InConstruction {
             get {
-                return ResourceManager.GetString("DeviceNotAvailable", resourceCulture);
+                return ResourceManager.GetString("InConstruction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Programmed.
+        /// </summary>
+        public static string Programmed {
+            get {
+                return ResourceManager.GetString("Programmed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recorded.
+        /// </summary>
+        public static string Recorded {
+            get {
+                return ResourceManager.GetString("Recorded", resourceCulture);
             }
         }
     }
