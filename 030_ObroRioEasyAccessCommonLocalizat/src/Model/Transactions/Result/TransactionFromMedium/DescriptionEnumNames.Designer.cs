@@ -111,6 +111,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Transactions.Result.Trans
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Key ok mc0.
+        /// </summary>
+        public static string KeyOkMc0 {
+            get {
+                return ResourceManager.GetString("KeyOkMc0", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Key profile parity err.
         /// </summary>
         public static string KeyProfileParityErr {
