@@ -18,7 +18,7 @@ namespace ObroRio.EasyAccess.Common.Core.Extensions
         {
             JobAgeComparer = Comparer<int>.Create((a, b) =>
                 {
-                    return a == b ? 0 : (a == 0 ? -1 : (b == 0 ? -1 : (Math.Abs(a - b) < 32768 ? (a > b ? 1 : -1) : (a < b ? 1 : -1))));
+                    return a == b ? 0 : (a == 0 ? -1 : (b == 0 ? 1 : (Math.Abs(a - b) < 32768 ? (a > b ? 1 : -1) : (a < b ? 1 : -1))));
                 });
         }
 

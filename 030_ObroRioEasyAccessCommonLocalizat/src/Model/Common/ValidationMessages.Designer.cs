@@ -48,7 +48,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Max length message.
+        ///   Looks up a localized string similar to The field {0} must not be longer than {1} characters..
         /// </summary>
         public static string MaxLengthMessage {
             get {
@@ -57,7 +57,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Range message.
+        ///   Looks up a localized string similar to The field {0} must be between {1} and {2}..
         /// </summary>
         public static string RangeMessage {
             get {
@@ -66,7 +66,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Required message.
+        ///   Looks up a localized string similar to The field {0} is required..
         /// </summary>
         public static string RequiredMessage {
             get {
