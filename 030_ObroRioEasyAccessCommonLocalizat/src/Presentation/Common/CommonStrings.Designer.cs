@@ -93,7 +93,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to BelvoVia (*.seaxml)|*.seaxml.
+        ///   Looks up a localized string similar to BelvoVia backup (*.*)|*.*.
         /// </summary>
         public static string BelvoViaFileFilter {
             get {
@@ -120,7 +120,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to CSV {0} (*.csv)|*.csv|.
+        ///   Looks up a localized string similar to CSV {0} (*.csv)|*.csv.
         /// </summary>
         public static string CSVFileFilter {
             get {
@@ -408,7 +408,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to SeaData {0} (*.seadata)|*.seadata|CSV {0} (*.csv)|*.csv|.
+        ///   Looks up a localized string similar to SeaData and CSV {0} (*.seadata;*.csv)|*.seadata;*.csv.
         /// </summary>
         public static string SeadataCSVFileFilter {
             get {
@@ -417,7 +417,7 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.Common {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to SeaData {0} (*.seadata)|*.seadata|.
+        ///   Looks up a localized string similar to SeaData {0} (*.seadata)|*.seadata.
         /// </summary>
         public static string SeaDataFileFilter {
             get {

@@ -57,6 +57,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.GarbeRia {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Connection not successful.
+        /// </summary>
+        public static string ConnectionNotSuccessful {
+            get {
+                return ResourceManager.GetString("ConnectionNotSuccessful", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Device not available.
         /// </summary>
         public static string DeviceNotAvailable {
@@ -71,6 +80,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.GarbeRia {
         public static string InactiveCaption {
             get {
                 return ResourceManager.GetString("InactiveCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown synchronization error.
+        /// </summary>
+        public static string UnknownSynchronizationError {
+            get {
+                return ResourceManager.GetString("UnknownSynchronizationError", resourceCulture);
             }
         }
         
