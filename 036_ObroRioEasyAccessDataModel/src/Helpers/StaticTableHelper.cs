@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Data.Model.Helpers
     /// </summary>
     public static class StaticTableHelper
     {
-        public static IDictionary<int, string> GetTableIdToNameMapping(Type localizationKeyCodeTableType)
+        public static Dictionary<int, string> GetTableIdToNameMapping(Type localizationKeyCodeTableType)
         {
             return localizationKeyCodeTableType
                 .GetFields(BindingFlags.Public | BindingFlags.Static)

@@ -1,33 +1,37 @@
 namespace ObroRio.EasyAccess.Data.Model.Jobs
 {
     /// <summary>
-    /// State of a job transfer (table Jobs.JobTransferStatusCodeList). A failed transfer has the
-    /// code 3, which the job managers count when they decide whether to give up a job.
+    /// State of a job transfer (table Jobs.JobTransferStatusCodeList). Available, Edited and
+    /// Transferred jobs are active, StoredInJob and Finished ones archived; a job transferred again
+    /// and again without finishing counts as failing. The ids 1 to 5 are those the job lists switch on.
     /// </summary>
     public class JobTransferStatus : LocalizationKeyCodeTable
     {
-        public const int Pending = 1;
-        public const int InProgress = 2;
-        public const int TransmissionFailed = 3;
-        public const int Finished = 4;
-        public const int Cancelled = 5;
-        public const int Reverted = 6;
-        public const int Transferring = 7;
-        public const int Transferred = 8;
-        public const int BackTransferring = 9;
-        public const int WaitForRelease = 10;
-        public const int AdaptionPending = 11;
-        public const int Confirmed = 12;
-        public const int Completed = 13;
-        public const int Done = 14;
-        public const int Ok = 15;
-        public const int Fail = 16;
-        public const int Error = 17;
-        public const int Aborted = 18;
-        public const int WriteableUnknown = 19;
-        public const int Uebertragung = 20;
-        public const int Erledigt = 21;
-        public const int Gescheitert = 22;
-        public const int KeinBedarf = 23;
+        public const int Available = 1;
+        public const int Edited = 2;
+        public const int Transferred = 3;
+        public const int StoredInJob = 4;
+        public const int Finished = 5;
+        public const int Pending = 6;
+        public const int InProgress = 7;
+        public const int TransmissionFailed = 8;
+        public const int Cancelled = 9;
+        public const int Reverted = 10;
+        public const int Transferring = 11;
+        public const int BackTransferring = 12;
+        public const int WaitForRelease = 13;
+        public const int AdaptionPending = 14;
+        public const int Confirmed = 15;
+        public const int Completed = 16;
+        public const int Done = 17;
+        public const int Ok = 18;
+        public const int Fail = 19;
+        public const int Error = 20;
+        public const int Aborted = 21;
+        public const int WriteableUnknown = 22;
+        public const int Uebertragung = 23;
+        public const int Erledigt = 24;
+        public const int Gescheitert = 25;
+        public const int KeinBedarf = 26;
     }
 }

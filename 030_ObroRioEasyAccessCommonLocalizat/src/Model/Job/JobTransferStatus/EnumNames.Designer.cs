@@ -66,6 +66,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Available.
+        /// </summary>
+        public static string Available {
+            get {
+                return ResourceManager.GetString("Available", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Back transferring.
         /// </summary>
         public static string BackTransferring {
@@ -107,6 +116,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus {
         public static string Done {
             get {
                 return ResourceManager.GetString("Done", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edited.
+        /// </summary>
+        public static string Edited {
+            get {
+                return ResourceManager.GetString("Edited", resourceCulture);
             }
         }
         
@@ -197,6 +215,15 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus {
         public static string Reverted {
             get {
                 return ResourceManager.GetString("Reverted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stored in job.
+        /// </summary>
+        public static string StoredInJob {
+            get {
+                return ResourceManager.GetString("StoredInJob", resourceCulture);
             }
         }
         
