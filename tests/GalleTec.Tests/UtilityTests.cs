@@ -16,7 +16,7 @@ public class LoggerExtensionsTests
     {
         var target = new MemoryTarget { Layout = "${level}|${message}|${exception:format=Message}" };
         var config = new LoggingConfiguration();
-        config.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, target);
+        config.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, target, typeof(LoggerExtensionsTests).FullName);
         LogManager.Configuration = config;
         var logger = LogHelper.GetLogger<LoggerExtensionsTests>();
 
