@@ -17,5 +17,9 @@ public enum ConnectionTypes
     /// <summary>
     /// As bluetooth is an abstract invocation mechanism and does not carry any serialized data by definition.
     /// </summary>
-    Bluetooth
+    Bluetooth,
+    /// <summary>
+    /// A serial device found by the platform's device watcher.
+    /// </summary>
+    SERIAL_UDP
 }

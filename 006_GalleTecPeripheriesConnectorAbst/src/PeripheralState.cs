@@ -46,5 +46,26 @@ public enum PeripheralState
     /// <summary>
     /// After component connection was terminated.
     /// </summary>
-    ComponentDisconnected
+    ComponentDisconnected,
+
+    /// <summary>
+    /// The states of the peripheral state machine; ConnectingOff is its start.
+    /// </summary>
+    ConnectingOff,
+    Connect,
+    ReconnectingWaitingForMediumUnregister,
+    OperateOffline,
+    OperateOnUnregisteredMedium,
+    OperateOnRegisteredMedium,
+    PartiallyConnected,
+    OperateOnline,
+    OperateAllConnected = ComponentConnected,
+
+    /// <summary>
+    /// The state groups the controller asks for are the states that hold them: no link yet,
+    /// peripheral link up, medium registered.
+    /// </summary>
+    BusPowered = ConnectingOff,
+    JumpSupplyActive = OperateOffline,
+    Operational = OperateOnRegisteredMedium
 }
