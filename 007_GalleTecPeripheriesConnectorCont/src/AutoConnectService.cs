@@ -141,7 +141,7 @@ public sealed class AutoConnectService : IAutoConnectService
 			// act on.
 			connectedDeviceInfo = null;
 			ProtocolConnectionSettingsUsb deviceInfo = new(WasResetByJumpStart: false, args.Port);
-			await peripheralController.ConnectAsync(ConnectionTypes.Usb, JsonSerializer.Serialize(deviceInfo));
+			await peripheralController.ConnectAsync(ConnectionTypes.Serial, JsonSerializer.Serialize(deviceInfo));
 			connectedDeviceInfo = args;
 		}
 		catch (Exception e)

@@ -12,6 +12,8 @@ using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Indications;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;
 using GalleTec.Utility.Core;
 using GalleTec.Utility.IoC.Abstractions;
+using ReadSerialNumberCommand = GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands.ReadSerialNumberCommand;
+using ReadSerialNumberResponse = GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses.ReadSerialNumberResponse;
 
 namespace GalleTec.Peripheries.Connector.Controller;
 

@@ -108,6 +108,7 @@ internal sealed class SerialConnectionHandler(
         private readonly AsyncLock sendReceiveLock = new();
         private readonly TaskCompletionSource<IRoutingTable> routingTableTcs = new();
         private IRoutingTable? routingTable;
+        private NetworkAddress componentAddress;
 
         public ComponentConnectionHandler(TConnectionManager connectionManager, IInterComService interComService, 
             NetworkAddress peripheralRemoteAddress)
@@ -115,6 +116,12 @@ internal sealed class SerialConnectionHandler(
             this.connectionManager = connectionManager;
             this.interComService = interComService;
             this.peripheralRemoteAddress = peripheralRemoteAddress;
+        }
+
+        public event EventHandler Disconnected
+        {
+            add { connectionManager.Disconnected += value; }
+            remove { connectionManager.Disconnected -= value; }
         }
 
         /// <summary>
@@ -132,6 +139,9 @@ internal sealed class SerialConnectionHandler(
             // Not awaited; completion is observed only through the events.
             connectionManager.ConnectAsync(settings);
             await tcs.Task;
+            // The peripheral's routing table lists the components behind it, with their hop counts.
+            componentAddress = settings.address;
+            interComService.SendRoutingTableRequest(peripheralRemoteAddress, RoutingTableResult, RoutingTableException);
         }
         public async Task<TResponse> SendReceiveAsync<TResponse>(TCommandBase command) 
             where TResponse : TResponseBase, new()
@@ -157,8 +167,8 @@ internal sealed class SerialConnectionHandler(
         {
             // Waits for the first routing table and caches it; later calls reuse the cached one.
             routingTable ??= await routingTableTcs.Task;
-            // Throws when no entry matches the device's link address.
-            return routingTable.First(rt => rt.LinkManagerLayerAddress == peripheralRemoteAddress.LinkAddress).Hops;
+            // Throws when no entry matches the component's address.
+            return routingTable.First(rt => rt.Address.Value == componentAddress.Value).Hops;
 
         }
 
