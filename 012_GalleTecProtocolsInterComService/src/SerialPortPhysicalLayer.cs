@@ -119,7 +119,7 @@ namespace GalleTec.Protocols.InterCom.Service
                     if (handler != null)
                         handler(this, new DataEventArgs<byte>((byte)value));
                 }
-                catch (InvalidOperationException ex)
+                catch (InvalidOperationException ex) when (serialPort != null)
                 {
                     Logger.Error(ex, "InterCom data handling queue full, discarding buffer");
                     serialPort.DiscardInBuffer();
