@@ -74,8 +74,8 @@ namespace ObroRio.EasyAccess.Data.DataLayer
 
             // One unit of work per lifetime scope, so every consumer in a scope shares its pending
             // changes.
-            builder.Register(cr => new UnitOfWork("IxdaNix"))
-                .As<IUnitOfWork>()
+            builder.Register(cr => new Repositories.UnitOfWork("IxdaNix"))
+                .As<Repositories.IUnitOfWork>()
                 .AsSelf()
                  .InstancePerLifetimeScope()
                 .OnActivating(e =>

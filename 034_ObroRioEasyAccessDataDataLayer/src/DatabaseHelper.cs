@@ -3,7 +3,6 @@ namespace ObroRio.EasyAccess.Data.DataLayer
     using System.Data.Entity;
 
     using ObroRio.EasyAccess.Data.DataLayer.Contexts;
-    using ObroRio.EasyAccess.Data.DataLayer.Helpers;
     using ObroRio.EasyAccess.Data.DataLayer.Initializers;
 
     using Utility.Logging;

@@ -1,6 +1,5 @@
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Configurations;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Configurations.AccessProfiles;
-using ObroRio.EasyAccess.Data.DataLayer.Contexts.Configurations.Calendars;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Configurations.Components;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Configurations.Media;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Mappings.Components;

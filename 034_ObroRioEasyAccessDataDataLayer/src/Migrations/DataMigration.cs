@@ -1,9 +1,9 @@
+using ObroRio.EasyAccess.Common.Core.Firmware;
 using System;
 using System.Data.Entity;
 using System.Linq;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts;
 using ObroRio.EasyAccess.Data.Model.Components;
-using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using System.Xml.Linq;
 using System.Text.RegularExpressions;
 
@@ -75,17 +75,17 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
         {
             // Only the two cylinder types are changed. Their transaction limit is raised or
             // lowered to the maximum, and both log counts are set to 5.
-            foreach (var ec in context.ElectronicComponents.Where(c => c.TransactionLimit != c.MaxTransactionLimit && (c.TypeId == (int) ElectronicComponentType.CylinderOutdatedOffline || c.TypeId == (int) ElectronicComponentType.CylinderUpdateable)))
+            foreach (var ec in context.ElectronicComponents.Where(c => c.TransactionLimit != c.MaxTransactionLimit && (c.TypeId == (int) ComponentType.CylinderStandard || c.TypeId == (int) ComponentType.CylinderAdvanced)))
             {
                 ec.TransactionLimit = ec.MaxTransactionLimit;
             }
 
-            foreach (var ec in context.ElectronicComponents.Where(c => c.LogBatteryStatusCount != 5 && (c.TypeId == (int) ElectronicComponentType.CylinderOutdatedOffline || c.TypeId == (int) ElectronicComponentType.CylinderUpdateable)))
+            foreach (var ec in context.ElectronicComponents.Where(c => c.LogBatteryStatusCount != 5 && (c.TypeId == (int) ComponentType.CylinderStandard || c.TypeId == (int) ComponentType.CylinderAdvanced)))
             {
                 ec.LogBatteryStatusCount = 5;
             }
 
-            foreach (var ec in context.ElectronicComponents.Where(c => c.LogTransactionsCount != 5 && (c.TypeId == (int) ElectronicComponentType.CylinderOutdatedOffline || c.TypeId == (int) ElectronicComponentType.CylinderUpdateable)))
+            foreach (var ec in context.ElectronicComponents.Where(c => c.LogTransactionsCount != 5 && (c.TypeId == (int) ComponentType.CylinderStandard || c.TypeId == (int) ComponentType.CylinderAdvanced)))
             {
                 ec.LogTransactionsCount = 5;
             }
@@ -93,7 +93,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
             // Every electronic component, whatever plan it belongs to, takes the summer time
             // setting of each airport or hotel plan in turn. With several such plans, the last one
             // enumerated wins.
-            foreach (var lockingplan in context.Lockingplans.Where(lp => lp.PhilosophyId == (int) LockingPlanPhilosophy.Airport || lp.PhilosophyId == (int) LockingPlanPhilosophy.Hotel))
+            foreach (var lockingplan in context.Lockingplans.Where(lp => lp.PhilosophyId == Model.LockingPlans.MediaPhilosophy.FocusProSmall || lp.PhilosophyId == Model.LockingPlans.MediaPhilosophy.FocusProBig))
             {
                 foreach (var ec in context.ElectronicComponents.Where(ec => ec.SummerTime != lockingplan.Summertime))
                 {

@@ -5,7 +5,6 @@ using System.Reflection;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
-using ObroRio.EasyAccess.Data.Model.BaseData;
 using ObroRio.EasyAccess.Data.Model.Calendars;
 using ObroRio.EasyAccess.Data.Model.Common;
 using ObroRio.EasyAccess.Data.Model.Components;

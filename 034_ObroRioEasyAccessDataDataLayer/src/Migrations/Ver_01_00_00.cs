@@ -6,6 +6,15 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
     public sealed partial class Ver_01_00_00 : DbMigration, IMigrationMetadata
     {
         /// <summary>
+        /// Applies the migration. The first version's CreateTable calls are not among the sources;
+        /// what they are followed by, the constraints, functions and procedures of ManualUp, is.
+        /// </summary>
+        public override void Up()
+        {
+            ManualUp();
+        }
+
+        /// <summary>
         /// Reverts the migration
         /// </summary>
         public override void Down()

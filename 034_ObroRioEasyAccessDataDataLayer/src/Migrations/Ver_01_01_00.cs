@@ -1,4 +1,3 @@
-using ObroRio.EasyAccess.Data.DataLayer.Helpers;
 using System.CodeDom.Compiler;
 using System.Data.Entity.Migrations;
 using System.Data.Entity.Migrations.Infrastructure;

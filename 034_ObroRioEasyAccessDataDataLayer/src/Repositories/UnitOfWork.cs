@@ -72,7 +72,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories
 			// until commit. Single throws if the plan row is missing, which also rolls back.
 			return SaveChangesInTransaction(IsolationLevel.Serializable, c => {
 				var ls = c.LockingPlanStates.AsNoTracking().Single(l => l.Id == lockingPlanId);
-				if (ls.Status != LockingPlanState.Statuses.Open)
+				if (ls.Status != LockingPlanStatus.Edit)
 					throw new LockingPlanEditException(lockingPlanId, ls.Status);
 			});
 		}

@@ -8,7 +8,7 @@ namespace ObroRio.EasyAccess.Data.Model.Components
     /// <summary>
     /// Named group within one locking plan, linking electronic components and access profiles.
     /// </summary>
-    public class DoorGroup : EntityBase, IDoorGroup
+    public class DoorGroup : EntityBase, IDoorGroup, IEntityWithLockingPlan<int>
     {
         public Lockingplan Lockingplan { get; set; }
 

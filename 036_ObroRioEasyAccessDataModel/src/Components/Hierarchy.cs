@@ -9,7 +9,7 @@ namespace ObroRio.EasyAccess.Data.Model.Components
     /// Tree node within one locking plan; Name messages reuse the EntryPoint property-name
     /// resources.
     /// </summary>
-    public class Hierarchy : EntityBase
+    public class Hierarchy : EntityBase, IEntityWithLockingPlan<int>
     {
         [LocalizedMaxLength(50,
             PropertyNameResourceType = typeof(EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames))]

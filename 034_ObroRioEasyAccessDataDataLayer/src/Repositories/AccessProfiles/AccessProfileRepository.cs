@@ -1,3 +1,4 @@
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -342,7 +343,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.AccessProfiles
             // A pending change that either sets or replaces this profile for a job owner blocks
             // deletion, so both the old and the new value are checked.
             var changesOfTypeJobownerAccessProfile =
-                GetPendingOrTransferredEntityChanges().Where(ch => ch.ChangeTypeId == (int)ChangeType.AccessProfileOfJobownerSet && (ch.OriginalValue == entityIdString ||  ch.NewValue == entityIdString)).Any();
+                GetPendingOrTransferredEntityChanges().Where(ch => ch.ChangeTypeId == (int)ChangeType.Medium_AccessProfiles && (ch.OriginalValue == entityIdString ||  ch.NewValue == entityIdString)).Any();
 
             if (changesOfTypeChangeprofile || changesOfTypeJobownerAccessProfile)
             {

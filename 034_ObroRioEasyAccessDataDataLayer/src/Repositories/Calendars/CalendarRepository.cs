@@ -6,6 +6,7 @@ using System.Linq;
 using System;
 using System.Linq.Expressions;
 using System.Globalization;
+using Calendar = ObroRio.EasyAccess.Data.Model.Calendars.Calendar;
 using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Calendars

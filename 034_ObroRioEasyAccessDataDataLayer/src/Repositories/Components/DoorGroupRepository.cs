@@ -1,3 +1,4 @@
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -216,10 +217,10 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
             // comparison. DCDel changes refer to the group through EntityId instead.
             var entityIdString = entity.Id.ToString(CultureInfo.InvariantCulture);
             if (GetPendingOrTransferredEntityChanges().Where(
-                ch => ((ch.ChangeTypeId == JobChangeTypeId.DCM ||
-                        ch.ChangeTypeId == JobChangeTypeId.DataTransferToOtherLock) &&
+                ch => ((ch.ChangeTypeId == (int)ChangeType.Component_DoorGroups ||
+                        ch.ChangeTypeId == (int)ChangeType.AccessProfile_AllowedDoorGroups) &&
                        (ch.OriginalValue == entityIdString || ch.NewValue == entityIdString)) ||
-                      (ch.ChangeTypeId == JobChangeTypeId.DCDel && ch.EntityId == entity.Id)).Any())
+                      (ch.ChangeTypeId == (int)ChangeType.DoorGroup_DoorGroupCode && ch.EntityId == entity.Id)).Any())
             {
                 returnValue.EntityValidationErrors.Add(ErrorMessages.DoorGroupIsUsedInPendingOrTransferredJob);
             }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using ObroRio.EasyAccess.Data.DataLayer.Comparer;
 using ObroRio.EasyAccess.Data.DataLayer.Extensions;
-using ObroRio.EasyAccess.Data.DataLayer.ModelDelete;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.Components;
 using Utility.Logging;

@@ -5,10 +5,8 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.LockingPlans
     using System.Data.Entity;
     using System.Globalization;
     using System.Linq;
-    using Model.Enums;
     using Model.LockingPlans;
     using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
-    using Utility.CollectionWalking;
     using Utility.Logging;
     using Model.Security;
 

@@ -3,7 +3,6 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Matrix
     using System.Data.Entity;
     using Model.Matrix;
     using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
-    using Utility.CollectionWalking;
     using Utility.Logging;
 
     /// <summary>

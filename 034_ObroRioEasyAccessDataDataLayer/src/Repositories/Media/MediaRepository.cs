@@ -13,7 +13,6 @@ using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Media;
 using Utility.Logging;
-using ErrorMessages = ObroRio.EasyAccess.Common.Localization.Errors;
 using MediumTypeNames = ObroRio.EasyAccess.Common.Localization.Model.Medium.MediumType.EnumNames;
 
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Media

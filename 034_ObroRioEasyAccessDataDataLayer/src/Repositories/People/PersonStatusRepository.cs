@@ -6,7 +6,6 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.People
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
 
-    using Common.Core.Constants;
 
     using Data.Model.People;
     using DataLayer.Repositories.Validation;

@@ -1,11 +1,5 @@
 using System.Data.SqlClient;
-using Localization.Localizing;
-using GalleTec.Utility.Core.Component;
-using GalleTec.Utility.Core.Component.RealtimeMonitoring;
 using ObroRio.EasyAccess.Common.Core;
-using ObroRio.EasyAccess.Data.ExecutableScript;
-using ObroRio.EasyAccess.Data.ExecutableScript.Hadler;
-using ObroRio.EasyAccess.Data.Model.Component;
 using ObroRio.EasyAccess.Data.Model.Security;
 
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Security

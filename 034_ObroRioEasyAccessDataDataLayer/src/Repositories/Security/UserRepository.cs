@@ -99,7 +99,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Security
 
             // An administrator must cover every locking plan; a restricted admin is rejected
             // rather than widened silently.
-            if (entity.RoleId == (int) GlobalConstants.Roles.EasyAccessAdministrator)
+            if (entity.RoleId == Role.Administrator)
             {
                 if (!entity.HasAllLockingPlanPermission)
                 {
@@ -152,10 +152,10 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Security
             {
                 returnValue.EntityValidationErrors.Add(ErrorMessages.UserCannotDeleteItself);
             }
-            else if (entity.RoleId == (int)GlobalConstants.Roles.EasyAccessAdministrator)
+            else if (entity.RoleId == Role.Administrator)
             {
                 // has another user the admin role
-                bool hasOtherAdmins = All.Any(u => u.RoleId == (int)GlobalConstants.Roles.EasyAccessAdministrator && u.Id != entity.Id);
+                bool hasOtherAdmins = All.Any(u => u.RoleId == Role.Administrator && u.Id != entity.Id);
                 // Only other administrators count; with one admin left, deleting him would leave
                 // no one holding the role.
                 if (!hasOtherAdmins)
@@ -170,7 +170,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Security
                 // The query is kept as an IQueryable so the nested count below is translated into
                 // one database query instead of loading every user.
                 var allUsers = All;
-                var allLockingplan = this.lockingplanRepository.GetAllLockingPlans(isReadOnly: false);
+                var allLockingplan = this.lockingplanRepository.GetAllLockingPlans(asNoTracking: false);
                 // A plan fails the rule when four-eyes is on and fewer than two other non-admin
                 // users can open it. An empty UnblockedLockingPlans list is counted as access to
                 // every plan. For example, with users A, B and C all on the plan, deleting A
@@ -181,7 +181,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Security
                           ((otherUser.UnblockedLockingPlans.Contains(lp)
                             || otherUser.UnblockedLockingPlans.Count == 0)
                            && otherUser.Id != userId
-                           && otherUser.RoleId != (int)GlobalConstants.Roles.EasyAccessAdministrator)) < 2;
+                           && otherUser.RoleId != Role.Administrator)) < 2;
                 // A user with an empty list is treated as covering all plans, so every plan is
                 // tested for him; otherwise only his own plans are tested.
                 bool isUserGettingToDeleteHasValidLockingplans = allUsers.Where(u => u.Id == userId &&
@@ -225,7 +225,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Security
             // Locking plans are included so the loop below can check membership without loading
             // them per user.
             var allUsers = GetAllUsersWithAssignedLockingplans();
-            var allLockingplans = lockingplanRepository.GetAllLockingPlans(isReadOnly: false);
+            var allLockingplans = lockingplanRepository.GetAllLockingPlans(asNoTracking: false);
 
             var hasLockingplan4EyesRuleTransaction = false;
             int transactionCapableUsersCount = 0;

@@ -1,3 +1,4 @@
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using System;
 using System.Data.Entity;
 using System.Globalization;
@@ -73,7 +74,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles
             // Also blocks deletion while a pending or transferred job has updated this profile
             // itself.
             bool utpWithEntityIdPendingOrTransferred = GetPendingOrTransferredEntityChanges().Any(ch =>
-                                                                                                 ch.ChangeTypeId == (int)ChangeType.UpdatedComponentTimeProfile &&
+                                                                                                 ch.ChangeTypeId == (int)ChangeType.ComponentTimeProfile_TimeZones &&
                                                                                                  ch.EntityId == entity.Id);
             // Component reassignment changes store profile Ids as strings, so the Id is formatted
             // invariantly to match, e.g. 12 becomes "12".
@@ -81,7 +82,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles
             // A job that moved a component to or from this profile also keeps it from being
             // deleted.
             bool referenceToUtpWithEntityIdInPendingOrTransferredJob = GetPendingOrTransferredEntityChanges().Any(ch =>
-                                                                                                                 ch.ChangeTypeId == (int)ChangeType.UpdatedComponentsComponentTimeProfile &&
+                                                                                                                 ch.ChangeTypeId == (int)ChangeType.Component_TimeProfile &&
                                                                                                                  (ch.OriginalValue == entityIdString ||
                                                                                                                   ch.NewValue == entityIdString));
 

@@ -18,7 +18,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports
     using EasyAccess.Data.Model.Matrix;
     using EasyAccess.Data.Model.Media;
     using EasyAccess.Data.Model.People;
-    using EasyAccess.Data.Model.SeaNet;
+    using EasyAccess.Data.Model.GarbeRia;
     using EasyAccess.Data.Model.TimeProfiles;
     using EasyAccess.Data.Model.Transactions;
 

@@ -1,10 +1,7 @@
 using System.Data.Entity;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators;
-using ObroRio.EasyAccess.Data.ExecutableScript;
-using ObroRio.EasyAccess.Data.Model.LockingPlan.LockToTimeProfileLock;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
-using ObroRio.EasyAccess.Data.Model.TimeProfiles.FocusPro;
 
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
 {

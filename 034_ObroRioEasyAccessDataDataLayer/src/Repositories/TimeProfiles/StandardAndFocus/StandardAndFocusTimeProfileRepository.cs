@@ -1,7 +1,5 @@
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators;
-using ObroRio.EasyAccess.Data.ExecutableScript;
-using ObroRio.EasyAccess.Data.Model.LockingPlan.LockToTimeProfileLock;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.StandardAndFocus

@@ -1,16 +1,9 @@
 using System;
 using System.Globalization;
 using System.Resources;
-using Localization.Localizing;
-using Localization.Localizing.Loaders.Application;
-using Localization.Localizing.Loaders.Utility;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
-using ObroRio.EasyAccess.Data.Model.Utility.Attributes;
-using ObroRio.EasyAccess.Data.Model.Utility.PropertyValidationRules;
-using ObroRio.EasyAccess.Data.Model.Utility.PropertyValidationRules.Enums;
-using ObroRio.EasyAccess.Data.Model.Utility.Validators;
 using TimeZone = ObroRio.EasyAccess.Data.Model.TimeProfiles.TimeZone;
 
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators

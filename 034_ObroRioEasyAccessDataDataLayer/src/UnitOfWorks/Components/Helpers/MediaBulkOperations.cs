@@ -1,5 +1,6 @@
 namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Components.Helpers
 {
+    using ObroRio.EasyAccess.Data.Model.AccessProfiles;
     using System.Data;
     using System.Data.SqlClient;
     using System.Linq;
@@ -92,7 +93,7 @@ VALUES {0};
                 Parameters =
                 {
                     ParameterHelper.CreateSqlParameter("@componentId", electronicComponentId, DbType.Int32),
-                    ParameterHelper.CreateSqlParameter("@ownerType", AccessProfileMapping.Type.UnitData, DbType.Int32)
+                    ParameterHelper.CreateSqlParameter("@ownerType", AccessProfileOwnerType.Component, DbType.Int32)
                 }
             };
 
@@ -115,7 +116,7 @@ JOIN @mediaIds M ON MA.[{AccessProfileMapping.AssignedMediaAccessProfileId}] = @
                 Parameters =
                 {
                     ParameterHelper.CreateSqlParameter("@componentId", electronicComponentId, DbType.Int32),
-                    ParameterHelper.CreateSqlParameter("@ownerType", AccessProfileMapping.Type.UnitData, DbType.Int32)
+                    ParameterHelper.CreateSqlParameter("@ownerType", AccessProfileOwnerType.Component, DbType.Int32)
                 }
             };
 

@@ -1,3 +1,4 @@
+using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Mappings.AccessProfiles;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Mappings.Components;
@@ -115,7 +116,7 @@ VALUES {0};";
 				Parameters =
 				{
 					ParameterHelper.CreateSqlParameter("@mediumId", focusMediumId, DbType.Int32), // do not parametrize table or columns
-					ParameterHelper.CreateSqlParameter("@ownerTypeId", OwnerTypeId.FocusPhilosophy, DbType.Int32)
+					ParameterHelper.CreateSqlParameter("@ownerTypeId", AccessProfileOwnerType.Medium, DbType.Int32)
 				}
 			};
 			return sqlCommand;
@@ -132,7 +133,7 @@ JOIN @componentIds M ON MA.[{AccessProfileMapping.AllowedComponentsAccessProfile
 				Parameters =
 				{
 					ParameterHelper.CreateSqlParameter("@mediumId", mediumId, DbType.Int32), // do not parametrize table or columns
-					ParameterHelper.CreateSqlParameter("@ownerTypeId", OwnerTypeId.FocusPhilosophy, DbType.Int32)
+					ParameterHelper.CreateSqlParameter("@ownerTypeId", AccessProfileOwnerType.Medium, DbType.Int32)
 				}
 			};
 			return sqlCommand;
@@ -154,7 +155,7 @@ JOIN @componentIds C on AC.[{AccessProfileMapping.AllowedComponentsComponentId}]
 				Parameters =
 				{
 					ParameterHelper.CreateSqlParameter("@mediumId", standardMediumId, DbType.Int32), // do not parametrize table or columns
-					ParameterHelper.CreateSqlParameter("@ownerTypeId", OwnerTypeId.StandardPhilosophy, DbType.Int32)
+					ParameterHelper.CreateSqlParameter("@ownerTypeId", AccessProfileOwnerType.Component, DbType.Int32)
 				}
 			};
 			return sqlCommand;
@@ -177,7 +178,7 @@ JOIN @componentIds C ON AC.[{AccessProfileMapping.AllowedComponentsComponentId}]
 				Parameters =
 				{
 					ParameterHelper.CreateSqlParameter("@mediumId", mediumId, DbType.Int32), // do not parametrize table or columns
-					ParameterHelper.CreateSqlParameter("@ownerTypeId", OwnerTypeId.StandardPhilosophy, DbType.Int32)
+					ParameterHelper.CreateSqlParameter("@ownerTypeId", AccessProfileOwnerType.Component, DbType.Int32)
 				}
 			};
 			return sqlCommand;

@@ -1,3 +1,4 @@
+using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts.Mappings.AccessProfiles;
 using System;
@@ -121,7 +122,7 @@ JOIN @mediaIds MID on APM.[{AccessProfileMapping.AssignedMediaMediumId}] = MID.[
 				Parameters =
 				{
 					ParameterHelper.CreateSqlParameter("@value", timeProfileId, System.Data.DbType.Int32), // do not parametrize table or columns
-					ParameterHelper.CreateSqlParameter("@ownerTypeId", OwnerTypeId.FocusPhilosophy, DbType.Int32)
+					ParameterHelper.CreateSqlParameter("@ownerTypeId", AccessProfileOwnerType.Medium, DbType.Int32)
 				}
 			};
 			return sqlCommand;

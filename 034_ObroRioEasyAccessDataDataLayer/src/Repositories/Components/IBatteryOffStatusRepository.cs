@@ -1,0 +1,13 @@
+using ObroRio.EasyAccess.Data.Model.Components;
+using Utility.Logging;
+
+namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
+{
+    /// <summary>
+    /// The members callers use of <see cref="BatteryOffStatusRepository"/>.
+    /// </summary>
+    public interface IBatteryOffStatusRepository : ILocalizationKeyCodeTableRepository<BatteryOffStatus>
+    {
+
+    }
+}

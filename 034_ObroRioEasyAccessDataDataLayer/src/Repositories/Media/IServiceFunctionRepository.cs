@@ -1,0 +1,13 @@
+using ObroRio.EasyAccess.Data.Model.Media;
+using Utility.Logging;
+
+namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Media
+{
+    /// <summary>
+    /// The members callers use of <see cref="ServiceFunctionRepository"/>.
+    /// </summary>
+    public interface IServiceFunctionRepository : ILocalizationKeyCodeTableRepository<ServiceFunction>
+    {
+
+    }
+}

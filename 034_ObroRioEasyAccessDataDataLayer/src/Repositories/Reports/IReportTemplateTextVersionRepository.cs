@@ -1,0 +1,13 @@
+namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Reports
+{
+    using Data.Model.Reports;
+    using Utility.Logging;
+
+    /// <summary>
+    /// The members callers use of <see cref="ReportTemplateTextVersionRepository"/>.
+    /// </summary>
+    public interface IReportTemplateTextVersionRepository : ILocalizationKeyCodeTableRepository<ReportTemplateTextVersion>
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators;
+using ObroRio.EasyAccess.Data.Model.TimeProfiles;
+
+namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
+{
+    /// <summary>
+    /// The members callers use of <see cref="FocusProMediumTimeProfileRepository"/>.
+    /// </summary>
+    public interface IFocusProMediumTimeProfileRepository : IMediumTimeProfileRepository
+    {
+
+    }
+}
