@@ -19,12 +19,12 @@ namespace ObroRio.EasyAccess.Data.DataLayer.ModelExtensions
                     return Philosophy.Standard;
                 case 2:
                 case 4:
-                    return Philosophy.Endurance;
+                    return Philosophy.Focus;
                 case 5:
                 case 6:
-                    return Philosophy.IplusS;
+                    return Philosophy.FocusPro;
                 case 7:
-                    return Philosophy.ECLESIA;
+                    return Philosophy.Foreign;
                 default:
                     throw new Exception("Locking plan is not initialized.");
             }

@@ -11,9 +11,9 @@ using Utility.Logging;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 {
     /// <summary>
-    /// Registered only for the ProFocus philosophy.
+    /// Registered only for the Focus philosophy.
     /// </summary>
-    [PhilosophySpecific(Philosophy.ProFocus)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class FocusComponentRepository : ElectronicComponentRepository, IFocusComponentRepository
     {
         public FocusComponentRepository(IComponentsFirmware componentsFirmware, IUnitOfWork unitOfWork, ILogger logger) : base(componentsFirmware, unitOfWork, logger)

@@ -6,9 +6,9 @@ using Utility.Logging;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 {
     /// <summary>
-    /// Used for Easy and ProGuard, with only the base electronic component validation.
+    /// Used for FocusPro and Foreign, with only the base electronic component validation.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Easy, Philosophy.ProGuard)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class FocusProComponentRepository : ElectronicComponentRepository, IFocusProComponentRepository
     {
         public FocusProComponentRepository(IComponentsFirmware componentsFirmware, IUnitOfWork unitOfWork, ILogger logger) : base(componentsFirmware, unitOfWork, logger)

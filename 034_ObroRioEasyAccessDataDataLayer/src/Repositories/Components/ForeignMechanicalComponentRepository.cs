@@ -8,10 +8,10 @@ using System.Globalization;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 {
     /// <summary>
-    /// ProGuard variant of the mechanical component repository, which also requires a foreign
+    /// Foreign variant of the mechanical component repository, which also requires a foreign
     /// position.
     /// </summary>
-    [PhilosophySpecific(Philosophy.ProGuard)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class ForeignMechanicalComponentRepository : MechanicalComponentRepository, IForeignMechanicalComponentRepository
     {
         private readonly string positionPropertyName;

@@ -5,11 +5,11 @@ using Utility.Logging;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 {
     /// <summary>
-    /// Registered for the Easy, Local24000 and ProFocus philosophies. ProGuard uses the foreign
+    /// Registered for the FocusPro, Standard and Focus philosophies. Foreign uses the foreign
     /// subclass instead.
     /// </summary>
     [PhilosophySpecific(
-        Philosophy.Easy, Philosophy.Local24000, Philosophy.ProFocus)]
+        Philosophy.FocusPro, Philosophy.Standard, Philosophy.Focus)]
     public class MechanicalComponentRepository : RepositoryForLockingplan<MechanicalComponent, int>, IMechanicalComponentRepository
     {
         public MechanicalComponentRepository(IUnitOfWork unitOfWork, ILogger logger) : base(unitOfWork, logger)

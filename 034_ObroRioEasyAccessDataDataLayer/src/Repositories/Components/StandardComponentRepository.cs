@@ -9,9 +9,9 @@ using Utility.Logging;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 {
     /// <summary>
-    /// Registered only for the Local24000 philosophy.
+    /// Registered only for the Standard philosophy.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Local24000)]
+    [PhilosophySpecific(Philosophy.Standard)]
     public class StandardComponentRepository : ElectronicComponentRepository, IStandardComponentRepository
     {
         public StandardComponentRepository(IComponentsFirmware componentsFirmware, IUnitOfWork unitOfWork, ILogger logger) : base(componentsFirmware, unitOfWork, logger)

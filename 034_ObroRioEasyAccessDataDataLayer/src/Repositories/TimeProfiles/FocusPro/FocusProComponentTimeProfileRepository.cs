@@ -5,9 +5,9 @@ using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
 {
     /// <summary>
-    /// Despite its name, this class is marked for the Lite and Professional editions.
+    /// Marked for the FocusPro and Foreign philosophies.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Lite, Philosophy.Professional)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class FocusProComponentTimeProfileRepository :
         ComponentTimeProfileRepository,
         IFocusProComponentTimeProfileRepository

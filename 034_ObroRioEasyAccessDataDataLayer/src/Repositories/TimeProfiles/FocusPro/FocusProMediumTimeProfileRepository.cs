@@ -5,9 +5,9 @@ using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
 {
     /// <summary>
-    /// Marked for the Lite and Professional editions, as its component counterpart is.
+    /// Marked for the FocusPro and Foreign philosophies, as its component counterpart is.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Lite, Philosophy.Professional)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class FocusProMediumTimeProfileRepository :
         MediumTimeProfileRepository,
         IFocusProMediumTimeProfileRepository

@@ -6,10 +6,10 @@ using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
 {
     /// <summary>
-    /// Time zone repository for the Lite and Professional editions; its range-3 rules come from
+    /// Time zone repository for the FocusPro and Foreign philosophies; its range-3 rules come from
     /// FocusProTimeZoneValidator.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Lite, Philosophy.Professional)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class FocusProTimeZoneRepository :
         TimeZoneRepository,
         IFocusProTimeZoneRepository
