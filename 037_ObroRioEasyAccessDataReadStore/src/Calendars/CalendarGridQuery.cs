@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Helpers;
@@ -15,6 +17,41 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Calendars
         public CalendarGridQuery(IUnitOfWorkFactory uowFactory)
         {
             this.uowFactory = uowFactory;
+        }
+
+        /// <summary>
+        /// The plan's electronic components that use the calendar, with their entry point's names
+        /// and the mechanical component mounted there.
+        /// </summary>
+        public IEnumerable<ElectronicComponentGridRowItem> GetComponentsForCalendar(int lockingPlanId, int calendarId)
+        {
+            using (var uow = uowFactory.Create())
+            {
+                uow.Context.Hierarchies.Where(h => h.LockingplanId == lockingPlanId).ToList();
+                var rows = (from ec in uow.Context.ElectronicComponents
+                            where ec.LockingplanId == lockingPlanId && ec.CalendarId == calendarId
+                            join ep in uow.Context.EntryPoints on (int?)ec.Id equals ep.ElectronicComponentId into eps
+                            from ep in eps.DefaultIfEmpty()
+                            select new { Component = ec, EntryPoint = ep, MechanicalComponent = ep.MechanicalComponent }).ToList();
+
+                return rows.Select(r => new ElectronicComponentGridRowItem
+                {
+                    Id = r.Component.Id,
+                    CylinderCode = r.Component.CylinderCode,
+                    StatusId = r.Component.StatusId,
+                    FunctionalStatusId = r.Component.FunctionalStatusId,
+                    SwConfigId = r.Component.SwConfigId,
+                    EntryPointDoorNumber = r.EntryPoint?.DoorNumber,
+                    EntryPointRoomName = r.EntryPoint?.RoomName,
+                    EntryPointPropertyName = r.EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.PropertyName),
+                    EntryPointBuildingName = r.EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.BuildingName),
+                    EntryPointFloorName = r.EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.FloorName),
+                    EntryPointTenantCompany = r.EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.TenantCompany),
+                    HierarchyId = r.EntryPoint?.HierarchyId,
+                    MechanicalComponentCount = r.MechanicalComponent?.Count,
+                    MechanicalComponentArticleNumber = r.MechanicalComponent?.ArticleNumber
+                }).ToList();
+            }
         }
     }
 
@@ -56,5 +93,6 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Calendars
     public interface ICalendarGridQuery
     {
         IEnumerable<ElectronicComponentGridRowItem> GetComponentsForCalendar(int lockingPlanId, int calendarId);
-    }
+    
+}
 }

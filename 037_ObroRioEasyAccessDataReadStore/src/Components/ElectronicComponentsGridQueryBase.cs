@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
+using ObroRio.EasyAccess.Data.Model.Helpers;
+using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 
@@ -36,7 +39,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                                          select ec).IsPendingChange().Count();
                 var jobTransferGroups = (from jt in df.Context.JobTransfers
                                          where jt.ElectronicComponentId== componentId &&
-                                                 (jt.JobTransferStatusId == (int)TransferStatus.Inprogress || jt.JobTransferStatusId == (int)TransferStatus.Failed)
+                                                 (jt.JobTransferStatusId == (int)JobTransferStatus.InProgress || jt.JobTransferStatusId == (int)JobTransferStatus.Fail)
                                          group jt by jt.JobNumber into jtGroup
                                          select jtGroup).Count();
 
@@ -65,7 +68,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
 
                 var jobTransferGroups = from jt in df.Context.JobTransfers
                     where jt.ElectronicComponent != null && jt.LockingplanId == lockinplanId &&
-                          (jt.JobTransferStatusId == (int)TransferStatus.Inprogress || jt.JobTransferStatusId == (int)TransferStatus.Failed)
+                          (jt.JobTransferStatusId == (int)JobTransferStatus.InProgress || jt.JobTransferStatusId == (int)JobTransferStatus.Fail)
                     group jt by new { jt.ElectronicComponentId, jt.JobNumber }
                     into jtGroup
                     select new { Id = jtGroup.Key.ElectronicComponentId, jtGroup.Key.JobNumber, Count = jtGroup.Count() };
@@ -83,6 +86,113 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
 
                 return unfinishedJobsResult;
             }
+        }
+
+        /// <summary>
+        /// Every electronic component of the plan with its entry point, if it has one; the entry
+        /// point's hierarchy is loaded up to the property level.
+        /// </summary>
+        public IEnumerable<ElectronicComponentGridRowItem> GetAllElectronicComponents(int lockingPlanId)
+        {
+            using (var df = UowFactory.Create())
+            {
+                return QueryRows(df, df.Context.ElectronicComponents.Where(ec => ec.LockingplanId == lockingPlanId));
+            }
+        }
+
+        /// <summary>
+        /// The grid row of one component, or null when there is no such component.
+        /// </summary>
+        public ElectronicComponentGridRowItem GetElectronicComponent(int electronicComponentId)
+        {
+            using (var df = UowFactory.Create())
+            {
+                return QueryRows(df, df.Context.ElectronicComponents.Where(ec => ec.Id == electronicComponentId)).FirstOrDefault();
+            }
+        }
+
+        private static List<ElectronicComponentGridRowItem> QueryRows(IUnitOfWork df, IQueryable<ElectronicComponent> components)
+        {
+            var rows = (from ec in components
+                        join ep in df.Context.EntryPoints on (int?)ec.Id equals ep.ElectronicComponentId into eps
+                        from ep in eps.DefaultIfEmpty()
+                        select new ElectronicComponentGridRowItem { ElectronicComponent = ec, EntryPoint = ep }).ToList();
+
+            // Loading the plans' hierarchy nodes lets the context link each entry point to its
+            // node and each node to its parent.
+            var lockingPlanIds = rows.Select(r => r.ElectronicComponent.LockingplanId).Distinct().ToArray();
+            df.Context.Hierarchies.Where(h => lockingPlanIds.Contains(h.LockingplanId)).ToList();
+            return rows;
+        }
+
+        /// <summary>
+        /// Media assigned to a component-owned access profile that allows the component.
+        /// </summary>
+        protected IEnumerable<ElectronicMediumDetailsItem> GetMediaOfComponentAccessProfiles(int electronicComponentId)
+        {
+            using (var df = UowFactory.Create())
+            {
+                return ToDetailsItems(df.Context.AccessProfiles
+                    .Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component && ap.AllowedComponents.Any(c => c.Id == electronicComponentId))
+                    .SelectMany(ap => ap.AssignedMedia));
+            }
+        }
+
+        /// <summary>
+        /// Media the component denies.
+        /// </summary>
+        protected IEnumerable<ElectronicMediumDetailsItem> GetDeniedMedia(int electronicComponentId)
+        {
+            using (var df = UowFactory.Create())
+            {
+                return ToDetailsItems(df.Context.ElectronicComponents
+                    .Where(ec => ec.Id == electronicComponentId)
+                    .SelectMany(ec => ec.DeniedMedia));
+            }
+        }
+
+        /// <summary>
+        /// Media whose own access profile allows the component, directly or, when
+        /// <paramref name="throughDoorGroups"/> is set, through one of its door groups, and does not
+        /// deny it.
+        /// </summary>
+        protected IEnumerable<ElectronicMediumDetailsItem> GetMediaOfMediumAccessProfiles(int electronicComponentId, bool throughDoorGroups)
+        {
+            using (var df = UowFactory.Create())
+            {
+                return ToDetailsItems(df.Context.AccessProfiles
+                    .Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Medium
+                                 && (ap.AllowedComponents.Any(c => c.Id == electronicComponentId)
+                                     || (throughDoorGroups && ap.AllowedDoorGroups.Any(dg => dg.ElectronicComponents.Any(c => c.Id == electronicComponentId))))
+                                 && ap.DeniedComponents.All(c => c.Id != electronicComponentId))
+                    .SelectMany(ap => ap.AssignedMedia));
+            }
+        }
+
+        private static List<ElectronicMediumDetailsItem> ToDetailsItems<TMedium>(IQueryable<TMedium> media) where TMedium : ElectronicMediumBase
+        {
+            var items = media.Select(m => new ElectronicMediumDetailsItem
+            {
+                Id = m.Id,
+                MediumCode = m.MediumCode,
+                DesignationCode = m.Designation.Code,
+                DesignationName = m.Designation.Name,
+                PersonFirstName = m.Person == null ? null : m.Person.FirstName,
+                PersonLastName = m.Person == null ? null : m.Person.LastName,
+                PersonGroup = m.Person == null || m.Person.Group == null ? null : m.Person.Group.Name,
+                ManagementStatusId = m.MediumManagementStatusId,
+                DepotName = m.Depot == null ? null : m.Depot.Name,
+                DepotPlace = m.DepotPlace
+            }).Distinct().ToList();
+
+            // The status text is the localized name of the status code.
+            var statusNames = StaticTableHelper.GetTableIdToNameMapping(typeof(MediaManagementStatus));
+            foreach (var item in items)
+            {
+                item.ManagementStatus = statusNames.TryGetValue(item.ManagementStatusId, out var name) ? name : null;
+            }
+
+            return items;
         }
 
         public abstract IEnumerable<ElectronicMediumDetailsItem> GetWhiteListedMedia(int electronicComponentId);
@@ -106,9 +216,9 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                 // Only Pending and Failed transfers are taken here, unlike the counting queries,
                 // which use InProgress and Failed.
                 var jobTransfers = from jt in df.Context.JobTransfers
-                    where jt.JobTypeId == (int) JobTypes.AwContentUpdate && jt.ElectronicComponentId == electronicComponentId &&
-                          (jt.JobTransferStatusId == (int) TransferStatus.Pending ||
-                           jt.JobTransferStatusId == (int) TransferStatus.Failed)
+                    where jt.JobTypeId == JobType.ElectronicComponent && jt.ElectronicComponentId == electronicComponentId &&
+                          (jt.JobTransferStatusId == (int)JobTransferStatus.Pending ||
+                           jt.JobTransferStatusId == (int)JobTransferStatus.Fail)
                     select new {Transfer = jt, jt.Changes}; // select changes explicitly which can be loaded from cache, safes one subquery for entity framework
 
                 var changes = from ec in df.Context.EntityChanges
@@ -138,8 +248,8 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                     {
                         Id = propMaxJobTransfer,
                         Changes = changeList,
-                        JobTransferStatusId = (int) TransferStatus.Pending,
-                        JobTypeId = (int) JobTypes.AwContentUpdate,
+                        JobTransferStatusId = (int)JobTransferStatus.Pending,
+                        JobTypeId = JobType.ElectronicComponent,
                         TransferTime = DateTime.MinValue
                     });
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model;
-using ObroRio.EasyAccess.Data.Model.Access;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Helpers;
 using ObroRio.EasyAccess.Data.Model.Jobs;

@@ -6,7 +6,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
     using System.Linq;
     using ObroRio.EasyAccess.Data.DataLayer.Repositories;
     using ObroRio.EasyAccess.Data.Model.Components;
-    using ObroRio.EasyAccess.Data.Model.Jobs.Common;
+    using ObroRio.EasyAccess.Data.Model.Jobs;
     using ObroRio.EasyAccess.Data.Model.Matrix;
     using ObroRio.EasyAccess.Data.Model.Media;
     using ObroRio.EasyAccess.Data.ReadStore.Components.Models;
@@ -104,5 +104,52 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                         select new Tuple<Medium, bool>(mecM, item != 0)).ToArray();
             }
         }
-    }
+    
+        /// <summary>
+        /// Every mechanical component of the plan with its entry point, concept position, hierarchy
+        /// node and status.
+        /// </summary>
+        public IEnumerable<MechanicalComponentGridRowItem> GetAllMechanicalComponents(int lockingPlanId)
+        {
+            using (var uow = this.uowFactory.Create())
+            {
+                return QueryRows(uow, uow.Context.MechanicalComponents.Where(mc => mc.LockingplanId == lockingPlanId));
+            }
+        }
+
+        /// <summary>
+        /// The grid row of one mechanical component, or null when there is no such component.
+        /// </summary>
+        public MechanicalComponentGridRowItem GetMechanicalComponentWithId(int mechanicalComponentId)
+        {
+            using (var uow = this.uowFactory.Create())
+            {
+                return QueryRows(uow, uow.Context.MechanicalComponents.Where(mc => mc.Id == mechanicalComponentId)).FirstOrDefault();
+            }
+        }
+
+        private static List<MechanicalComponentGridRowItem> QueryRows(IUnitOfWork uow, IQueryable<MechanicalComponent> components)
+        {
+            return (from mc in components
+                    join ep in uow.Context.EntryPoints on (int?)mc.Id equals ep.MechanicalComponentId into eps
+                    from ep in eps.DefaultIfEmpty()
+                    select new MechanicalComponentGridRowItem
+                    {
+                        Id = mc.Id,
+                        CylinderNumber = mc.CylinderNumber,
+                        ConceptPositionId = mc.ConceptPositionId,
+                        DoorNumber = ep.DoorNumber,
+                        RoomName = ep.RoomName,
+                        MechanicalComponent = mc,
+                        EntryPoint = ep,
+                        ConceptPosition = mc.ConceptPosition,
+                        ArticleNumber = mc.ArticleNumber,
+                        Description1 = mc.Description1,
+                        Description2 = mc.Description2,
+                        Hierarchy = ep.Hierarchy,
+                        ElectronicComponent = ep.ElectronicComponent,
+                        Status = mc.Status
+                    }).ToList();
+        }
+}
 }

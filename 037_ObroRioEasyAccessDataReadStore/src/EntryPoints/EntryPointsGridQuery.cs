@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
@@ -100,5 +101,31 @@ namespace ObroRio.EasyAccess.Data.ReadStore.EntryPoints
                      .ToList();
             }
         }
-    }
+    
+        /// <summary>
+        /// Every entry point of the plan with its hierarchy node and the names of the property,
+        /// building, floor and tenant above it.
+        /// </summary>
+        public IEnumerable<EntryPointGridViewQueryItem> GetAllEntryPoints(int lockingPlanId)
+        {
+            using (var uow = this.uowFactory.Create())
+            {
+                uow.Context.Hierarchies.Where(h => h.LockingplanId == lockingPlanId).ToList();
+                return uow.Context.EntryPoints.Where(ep => ep.LockingplanId == lockingPlanId).ToList()
+                    .Select(ep => new EntryPointGridViewQueryItem
+                    {
+                        Id = ep.Id,
+                        DoorNumber = ep.DoorNumber,
+                        RoomName = ep.RoomName,
+                        PropertyName = ep.GetHierarchyNameAtLevel(HierarchyDepthIndex.PropertyName),
+                        BuildingName = ep.GetHierarchyNameAtLevel(HierarchyDepthIndex.BuildingName),
+                        FloorName = ep.GetHierarchyNameAtLevel(HierarchyDepthIndex.FloorName),
+                        TenantName = ep.GetHierarchyNameAtLevel(HierarchyDepthIndex.TenantCompany),
+                        Hierarchy = ep.Hierarchy,
+                        ElectronicComponentId = ep.ElectronicComponentId,
+                        EntryPoint = ep
+                    }).ToList();
+            }
+        }
+}
 }

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model;
-using ObroRio.EasyAccess.Data.Model.Access;
-using ObroRio.EasyAccess.Data.Model.Exchange;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Data.ReadStore.Jobs.Model;
 
 namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
 {

@@ -1,6 +1,9 @@
 namespace ObroRio.EasyAccess.Data.ReadStore.Media
 {
+    using System.Collections.Generic;
+    using System.Linq;
     using DataLayer.Repositories;
+    using Filters;
     using Model;
 
     /// <summary>
@@ -69,5 +72,30 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Media
         {
             this.uowFactory = uowFactory;
         }
-    }
+    
+        /// <summary>
+        /// The plan's media of the given type that are still in use, with designation and person.
+        /// </summary>
+        public IEnumerable<MediaFullJobsPrepareItem> GetAllElectronicMedia<TMedium>(int lockingPlanId) where TMedium : Model.Media.StandardUseElectronicMedium
+        {
+            using (var uow = this.uowFactory.Create())
+            {
+                return uow.Context.ElectronicMedia.OfType<TMedium>()
+                    .Where(m => m.LockingplanId == lockingPlanId)
+                    .ManagementStatusOk()
+                    .Select(m => new MediaFullJobsPrepareItem
+                    {
+                        Id = m.Id,
+                        MediaCode = m.MediumCode,
+                        IgnoreMutationNumber = m.IgnoreMutationNumber,
+                        DesignationCode = m.Designation.Code,
+                        DesignationName = m.Designation.Name,
+                        PersonGroup = m.Person == null || m.Person.Group == null ? null : m.Person.Group.Name,
+                        PersonFirstName = m.Person == null ? null : m.Person.FirstName,
+                        PersonLastName = m.Person == null ? null : m.Person.LastName
+                    })
+                    .ToList();
+            }
+        }
+}
 }

@@ -61,5 +61,40 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components.Common
                 return uow.Context.ComponentTimeProfiles.Where(c => c.LockingplanId == lockingPlanId).ToArray();
             }
         }
-    }
+    
+        /// <summary>
+        /// The electronic components of a locking plan.
+        /// </summary>
+        protected static IQueryable<ElectronicComponent> PreFilteredElectronicComponents(IUnitOfWork uow, int lockingPlanId)
+        {
+            return uow.Context.ElectronicComponents.Where(ec => ec.LockingplanId == lockingPlanId);
+        }
+
+        /// <summary>
+        /// Loads the given components with their entry point (null when they have none) and the
+        /// media they deny; one row per component and entry point.
+        /// </summary>
+        protected static IEnumerable<ComponentRow> Query(IUnitOfWork uow, IQueryable<ElectronicComponent> components)
+        {
+            return (from ec in components
+                    join ep in uow.Context.EntryPoints on (int?)ec.Id equals ep.ElectronicComponentId into eps
+                    from ep in eps.DefaultIfEmpty()
+                    select new { ElectronicComponent = ec, EntryPoint = ep, ec.DeniedMedia })
+                .ToList()
+                .Select(r => new ComponentRow { ElectronicComponent = r.ElectronicComponent, EntryPoint = r.EntryPoint, DeniedMedia = r.DeniedMedia })
+                .ToList();
+        }
+
+        /// <summary>
+        /// A component as <see cref="Query"/> loads it.
+        /// </summary>
+        protected class ComponentRow
+        {
+            public ElectronicComponent ElectronicComponent { get; set; }
+
+            public EntryPoint EntryPoint { get; set; }
+
+            public IEnumerable<Model.Media.ElectronicMediumBase> DeniedMedia { get; set; }
+        }
+}
 }

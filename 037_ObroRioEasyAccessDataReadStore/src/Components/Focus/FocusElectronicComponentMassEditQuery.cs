@@ -26,7 +26,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components.Focus
                                                         join[Components].[Component] C on C.Id = AC.ComponentId
                                                         join[AccessProfiles].[Media_AccessProfiles] AM on A.Id = AM.AccesProfileId";
 
-        public Models.MassEdit.Focus.FocusMechatronicComponent[] GetMechatronicComponents(int lockingPlanId)
+        public IEnumerable<Models.MassEdit.Focus.FocusMechatronicComponent> GetAllElectronicComponentsWithDetails(int lockingPlanId)
         {
             using (var uow = UowFactory.Create())
             {
@@ -37,7 +37,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components.Focus
                     .ToArray();
                 var hierarchies = uow.Context.Hierarchies;
 
-                var query = from i in Query(uow, PreFilteredElectronicComponents)
+                var query = from i in Query(uow, PreFilteredElectronicComponents(uow, lockingPlanId))
                     select new Models.MassEdit.Focus.FocusMechatronicComponent()
                     {
                         ElectronicComponent = i.ElectronicComponent,

@@ -5,6 +5,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components.Standard
     using System.Linq;
 
     using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+    using ObroRio.EasyAccess.Data.Model.AccessProfiles;
     using ObroRio.EasyAccess.Data.Model.Components;
     using ObroRio.EasyAccess.Data.Model.Media;
     using ObroRio.EasyAccess.Data.ReadStore.Components.Common;
@@ -30,5 +31,29 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components.Standard
                           .ToList();
             }
         }
-    }
+    
+        /// <summary>
+        /// The plan's components with their entry point and the media their own access profile
+        /// allows.
+        /// </summary>
+        public IEnumerable<StandardMechatronicComponent> GetAllElectronicComponentsWithDetails(int lockingPlanId)
+        {
+            using (var uow = this.UowFactory.Create())
+            {
+                var allowedMedia = uow.Context.AccessProfiles
+                    .Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == AccessProfileOwnerType.Component)
+                    .SelectMany(ap => ap.AllowedComponents.SelectMany(c => ap.AssignedMedia.Select(m => new { ComponentId = c.Id, MediumId = m.Id })))
+                    .ToList();
+
+                return Query(uow, PreFilteredElectronicComponents(uow, lockingPlanId))
+                    .Select(i => new StandardMechatronicComponent
+                    {
+                        ElectronicComponent = i.ElectronicComponent,
+                        EntryPoint = i.EntryPoint,
+                        AllowedMedia = allowedMedia.Where(am => am.ComponentId == i.ElectronicComponent.Id).Select(am => am.MediumId).Distinct().ToArray()
+                    })
+                    .ToList();
+            }
+        }
+}
 }

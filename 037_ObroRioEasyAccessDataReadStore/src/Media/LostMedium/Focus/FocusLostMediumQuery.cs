@@ -50,5 +50,27 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Media.LostMedium.Focus
                         lockingPlanId, mediumToDeny).ToList();
             }
         }
-    }
+    
+        /// <summary>
+        /// The plan's components with their entry point, the media they deny and the media whose
+        /// own access profile (owner type 1) allows them.
+        /// </summary>
+        public IEnumerable<FocusMechatronicComponent> GetAllElectronicComponentsWithDetails(int lockingPlanId)
+        {
+            using (var uow = UowFactory.Create())
+            {
+                var allowedMedia = uow.Context.Database.SqlQuery<ComponentMediumRelationship>(AllowedMediaSqlCommand, lockingPlanId, 1).ToArray();
+
+                return Query(uow, PreFilteredElectronicComponents(uow, lockingPlanId))
+                    .Select(i => new FocusMechatronicComponent
+                    {
+                        ElectronicComponent = i.ElectronicComponent,
+                        EntryPoint = i.EntryPoint,
+                        DeniedMedia = i.DeniedMedia.Select(m => m.Id).ToArray(),
+                        AllowedMedia = allowedMedia.Where(am => am.ElectronicComponentId == i.ElectronicComponent.Id).Select(am => am.MediumId).ToArray()
+                    })
+                    .ToArray();
+            }
+        }
+}
 }

@@ -3,7 +3,6 @@ using ObroRio.EasyAccess.Data.ReadStore.Components.Common;
 using ObroRio.EasyAccess.Data.ReadStore.Components.Models;
 using ObroRio.EasyAccess.Data.ReadStore.Components.Models.MassEdit.Focus;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Data.Model.Media.StaticsDataType;
 
 namespace ObroRio.EasyAccess.Data.ReadStore.Media.LostMedium.Focus
 {

@@ -1,7 +1,5 @@
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
-using ObroRio.EasyAccess.Data.Model.Access;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Data.Model.Media.StaticsDataType;
 
 namespace ObroRio.EasyAccess.Data.ReadStore.Media.MassEdit.Focus
 {
