@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using Moq;
+using ObroRio.EasyAccess.Data.DataLayer.Contexts;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.Model.Components;
+using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.Media;
+using ObroRio.EasyAccess.Data.ReadStore.EntryPoints;
+using ObroRio.EasyAccess.Data.ReadStore.Jobs;
+using ObroRio.EasyAccess.Data.ReadStore.Media.Filters;
+using Xunit;
+using StandardGridQuery = ObroRio.EasyAccess.Data.ReadStore.Components.Standard.ElectronicComponentsGridQuery;
+
+namespace EasyAccess.Tests.DataAccess
+{
+    public class ReadStoreQueryTests
+    {
+        private static EntityChange Change(int componentId, params int[] transferStates)
+        {
+            return new EntityChange
+            {
+                ElectronicComponentId = componentId,
+                LockingplanId = 1,
+                JobTransfers = transferStates.Select(s => new JobTransfer { JobTransferStatusId = s }).ToList()
+            };
+        }
+
+        /// <summary>
+        /// A context whose sets are replaced by in-memory ones; its model is never built.
+        /// </summary>
+        private static SoltaTra Context()
+        {
+            return new SoltaTra("Data Source=localhost,1;Initial Catalog=EasyAccess;Connect Timeout=1");
+        }
+
+        private static IUnitOfWorkFactory Factory(SoltaTra context)
+        {
+            var uow = new Mock<IUnitOfWork>();
+            uow.Setup(u => u.Context).Returns(context);
+            var factory = new Mock<IUnitOfWorkFactory>();
+            factory.Setup(f => f.Create()).Returns(uow.Object);
+            return factory.Object;
+        }
+
+        [Fact]
+        public void IsPendingChange_KeepsChangesWhoseTransfersAllFailedOrWereNotNeeded()
+        {
+            var changes = new List<EntityChange>
+            {
+                Change(1),
+                Change(2, JobTransferStatus.Gescheitert, JobTransferStatus.KeinBedarf),
+                Change(3, JobTransferStatus.Gescheitert, JobTransferStatus.Erledigt)
+            };
+
+            var pending = changes.AsQueryable().IsPendingChange().Select(c => c.ElectronicComponentId).ToArray();
+
+            Assert.Equal(new int?[] { 1, 2 }, pending);
+        }
+
+        [Fact]
+        public void ManagementStatusOk_LeavesOutLostDestroyedAndDefectiveMedia()
+        {
+            var media = new[] { 1, 2, 3, 4, 5, 6 }.Select(s => new StandardFocusElectronicMedium { Id = s, MediumManagementStatusId = s }).AsQueryable();
+
+            Assert.Equal(new[] { 1, 2, 3 }, media.ManagementStatusOk().Select(m => m.Id).ToArray());
+        }
+
+        [Fact]
+        public void UnfinishedJobsCount_FlagsPendingChangesAndCountsEachOpenJobOnce()
+        {
+            var component7 = new ElectronicComponent { Id = 7 };
+            var component8 = new ElectronicComponent { Id = 8 };
+            JobTransfer Transfer(ElectronicComponent c, int job, int state) =>
+                new JobTransfer { ElectronicComponent = c, ElectronicComponentId = c.Id, LockingplanId = 1, JobNumber = job, JobTransferStatusId = state };
+            var context = Context();
+            context.EntityChanges = new InMemoryDbSet<EntityChange>(Change(7), Change(7, JobTransferStatus.Erledigt), Change(8, JobTransferStatus.Erledigt));
+            context.JobTransfers = new InMemoryDbSet<JobTransfer>(
+                Transfer(component7, 4, JobTransferStatus.Fail),
+                Transfer(component7, 4, JobTransferStatus.InProgress),
+                Transfer(component8, 5, JobTransferStatus.InProgress),
+                Transfer(component8, 6, JobTransferStatus.Fail),
+                Transfer(component8, 9, JobTransferStatus.Pending));
+
+            var counts = new StandardGridQuery(Factory(context)).GetAllUnfinishedJobsCount(1);
+
+            Assert.Equal(new System.Tuple<int, int>(1, 1), counts[7]);
+            Assert.Equal(new System.Tuple<int, int>(0, 2), counts[8]);
+        }
+
+        [Fact]
+        public void EntryPointsGrid_NamesThePropertyBuildingFloorAndTenantAboveEachEntryPoint()
+        {
+            var property = new Hierarchy { Id = 1, Name = "Campus", LockingplanId = 1 };
+            var building = new Hierarchy { Id = 2, Name = "House A", Parent = property, LockingplanId = 1 };
+            var floor = new Hierarchy { Id = 3, Name = "Ground floor", Parent = building, LockingplanId = 1 };
+            var entryPoint = new EntryPoint { Id = 10, LockingplanId = 1, DoorNumber = "A-001", Hierarchy = floor, HierarchyId = 3, ElectronicComponentId = 7 };
+            var context = Context();
+            context.Hierarchies = new InMemoryDbSet<Hierarchy>(property, building, floor);
+            context.EntryPoints = new InMemoryDbSet<EntryPoint>(entryPoint, new EntryPoint { Id = 11, LockingplanId = 2 });
+
+            var row = new EntryPointsGridQuery(Factory(context)).GetAllEntryPoints(1).Single();
+
+            Assert.Equal(new[] { "Campus", "House A", "Ground floor", null }, new[] { row.PropertyName, row.BuildingName, row.FloorName, row.TenantName });
+            Assert.Equal("A-001", row.DoorNumber);
+            Assert.Equal(7, row.ElectronicComponentId);
+        }
+    }
+}
