@@ -55,11 +55,3 @@ namespace EasyAccess.Tests.DataAccess
         }
     }
 }
-namespace EasyAccess.Tests.DataAccess
-{
-    public class ZrProbe
-    {
-        [Xunit.Fact]
-        public void Probe() { Xunit.Assert.Single(System.Linq.Queryable.Select(System.Linq.Queryable.AsQueryable(new[] { 1 }), x => x + 1)); }
-    }
-}
