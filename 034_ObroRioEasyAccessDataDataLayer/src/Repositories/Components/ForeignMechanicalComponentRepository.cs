@@ -1,7 +1,5 @@
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Data.DataLayer.Comparer;
 using ObroRio.EasyAccess.Data.DataLayer.Extensions;
-using ObroRio.EasyAccess.Data.DataLayer.ModelDelete;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.Components;
 using Utility.Logging;
@@ -10,10 +8,10 @@ using System.Globalization;
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 {
     /// <summary>
-    /// ProGuard variant of the mechanical component repository, which also requires a foreign
+    /// Foreign variant of the mechanical component repository, which also requires a foreign
     /// position.
     /// </summary>
-    [PhilosophySpecific(Philosophy.ProGuard)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class ForeignMechanicalComponentRepository : MechanicalComponentRepository, IForeignMechanicalComponentRepository
     {
         private readonly string positionPropertyName;

@@ -1,18 +1,15 @@
 using System.Data.Entity;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators;
-using ObroRio.EasyAccess.Data.ExecutableScript;
-using ObroRio.EasyAccess.Data.Model.LockingPlan.LockToTimeProfileLock;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
-using ObroRio.EasyAccess.Data.Model.TimeProfiles.FocusPro;
 
 namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.FocusPro
 {
     /// <summary>
-    /// Time zone repository for the Lite and Professional editions; its range-3 rules come from
+    /// Time zone repository for the FocusPro and Foreign philosophies; its range-3 rules come from
     /// FocusProTimeZoneValidator.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Lite, Philosophy.Professional)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class FocusProTimeZoneRepository :
         TimeZoneRepository,
         IFocusProTimeZoneRepository
