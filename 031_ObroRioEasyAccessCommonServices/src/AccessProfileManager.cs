@@ -8,9 +8,7 @@ namespace ObroRio.EasyAccess.Common.Services
     using System.Linq;
     using Autofac;
 
-    using GalleTec.Protocols.Utility.Extensions;
     using GalleTec.Utility.Core.Collections;
-    using GalleTec.Utility.Core.Extensions;
     using ObroRio.EasyAccess.Common.Core.Philosophy;
     using ObroRio.EasyAccess.Common.Core.Validations;
     using ObroRio.EasyAccess.Common.Services.Manipulators;
@@ -110,7 +108,7 @@ namespace ObroRio.EasyAccess.Common.Services
             var newAccessProfile = this.accessProfileRepository.CreateNew();
             // New profiles always belong to the electronic locking plan owner type and to the
             // user's current locking plan.
-            newAccessProfile.OwnerTypeId = (int)OwnerType.ElectronicLockingPlan;
+            newAccessProfile.OwnerTypeId = AccessProfileOwnerType.Medium;
             newAccessProfile.LockingplanId = this.userManager.GetCurrentLockingplanId();
             return newAccessProfile;
         }
@@ -216,7 +214,7 @@ namespace ObroRio.EasyAccess.Common.Services
                     .ToList(ec => new ElectronicComponent { CylinderCode = ec });
 
                 ap.AssignedMedia = mediaMapping[ap.Id]
-                    .ToList(mc => new StandardFocusElectronicMedium { MediumCode = mc });
+                    .ToList(mc => (StandardUseElectronicMedium)new StandardFocusElectronicMedium { MediumCode = mc });
             });
 
             return all;
@@ -463,8 +461,8 @@ namespace ObroRio.EasyAccess.Common.Services
             // the medium. This covers media just unassigned from the profile but not yet written,
             // so they are reported alongside the currently assigned ones.
             var scheduledEntities =
-                this.entityChangeRepository.AllUnfinishedForLockingPlan(lockingPlanId, EntityChangeType.AccessProfileChange)
-                    .Where(c => c.ChangeTypeId == (int)EntityChangeAttributeType.MediumAccessProfiles && c.OriginalValue == accessProfileIdStr)
+                this.entityChangeRepository.AllUnfinishedForLockingPlan(lockingPlanId, JobType.Medium)
+                    .Where(c => c.ChangeTypeId == (int)Data.Model.Jobs.Helpers.ChangeType.ElectronicMediumAccessProfiles && c.OriginalValue == accessProfileIdStr)
                     .Select(c => c.EntityId)
                     .Distinct()
                     .ToArray();

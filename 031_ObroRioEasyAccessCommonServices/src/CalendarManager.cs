@@ -14,6 +14,7 @@ using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.Calendars;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
+using Calendar = ObroRio.EasyAccess.Data.Model.Calendars.Calendar;
 
 namespace ObroRio.EasyAccess.Common.Services
 {

@@ -8,6 +8,7 @@ using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Components;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Jobs;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
@@ -77,7 +78,7 @@ namespace ObroRio.EasyAccess.Common.Services
              UserManager.GetCurrentLockingplanId(),
              a => a.AllowedComponents,
              a => a.AssignedMedia)
-             .Where(a => a.OwnerTypeId == OwnerType.AccessProfile && a.AllowedComponents.Any(c => c.Id == ec.Id)).ToList();
+             .Where(a => a.OwnerTypeId == AccessProfileOwnerType.Component && a.AllowedComponents.Any(c => c.Id == ec.Id)).ToList();
         }
 
         /// <summary>
@@ -95,8 +96,8 @@ namespace ObroRio.EasyAccess.Common.Services
 
             var timeProfileChangesElementIds =
             entityChangesRepository
-                                .AllUnfinishedForLockingPlan(lockingPlanId, (int)EntityType.ElectronicComponent)
-                                .Where(c => c.ChangeTypeId == ChangeType.ElectronicComponentFreepassTimeProfile && c.OriginalValue.Trim() == timeProfileIdStr && c.ElectronicComponentId.HasValue)
+                                .AllUnfinishedForLockingPlan(lockingPlanId, JobType.ElectronicComponent)
+                                .Where(c => c.ChangeTypeId == (int)ChangeType.ElectronicComponentTimeProfile && c.OriginalValue.Trim() == timeProfileIdStr && c.ElectronicComponentId.HasValue)
                                 .Select(c => c.ElectronicComponentId.Value).ToArray();
 
             // Union removes duplicates, so a component that both uses the profile and has a

@@ -6,8 +6,6 @@ using System.Transactions;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.Model.Components;
-using ObroRio.EasyAccess.Data.Model.DbViews;
-using ObroRio.EasyAccess.Data.Model.Locks;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Data.ReadStore;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.Entity;
 
-using ObroRio.EasyAccess.Common.Extensions;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Calendars;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Components;

@@ -4,30 +4,19 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
-using GalleTec.Utility.Core.Types;
 
-using ObroRio.EasyAccess.Common.Core.IdTableClasses;
 using ObroRio.EasyAccess.Data.DataLayer;
-using ObroRio.EasyAccess.Data.DataLayer.Helpers;
-using ObroRio.EasyAccess.Data.DataLayer.Helpers.ExpressionMapping;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
-using ObroRio.EasyAccess.Data.DataLayer.Specification;
-using ObroRio.EasyAccess.Common.Licensing.Managers;
-using ObroRio.EasyAccess.Common.Core.Commands;
-using ObroRio.EasyAccess.Common.Core.QueryArguments;
-using ObroRio.EasyAccess.Common.Core.QueryResults;
-using ObroRio.EasyAccess.Common.Core.Security;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Extensions;
 using ObroRio.EasyAccess.Data.Model.Security;
-using ObroRio.EasyAccess.Data.Model.Timing;
-using ObroRio.EasyAccess.Common.Core.Specification;
-using ObroRio.EasyAccess.Data.DataLayer.Repositories.ReadRepositories;
 using ObroRio.EasyAccess.Common.Localization;
 using ObroRio.EasyAccess.Data.Model.Media;
+using Component = ObroRio.EasyAccess.Data.Model.Components.Component;
 
 namespace ObroRio.EasyAccess.Common.Services
 {
@@ -62,6 +51,46 @@ namespace ObroRio.EasyAccess.Common.Services
             var result = new Tuple<ElectronicComponent, EntryPoint>(electronicComponentWithClosingDevice,
                                                                     entryPointWithPathFromRootToEntryPoint);
             return result;
+        }
+
+        public IEnumerable<Tuple<ElectronicComponent, EntryPoint>> GetAllElectronicComponentsWithEntryPoints()
+        {
+            return this.GetElectronicComponentsWithEntryPoints(ElectronicComponentRepository.AllForLockingplan(UserManager.GetCurrentLockingplanId()), false);
+        }
+
+        public IEnumerable<Tuple<ElectronicComponent, EntryPoint>> GetElectronicComponentsAndEntryPointsInCurrentLockingPlan()
+        {
+            return this.GetAllElectronicComponentsWithEntryPoints();
+        }
+
+        public IEnumerable<Tuple<ElectronicComponent, EntryPoint>> GetElectronicComponentsWithDetailsInCurrentLockingPlanForDoorGroup(int doorGroupId, bool asNoTracking = false)
+        {
+            var components = ElectronicComponentRepository.AllForLockingplan(UserManager.GetCurrentLockingplanId())
+                                                          .Where(ec => ec.DoorGroups.Any(dg => dg.Id == doorGroupId));
+            return this.GetElectronicComponentsWithEntryPoints(components, asNoTracking);
+        }
+
+        /// <summary>
+        /// Pairs each component with its entry point (null when it has none), loading the hierarchy
+        /// path three levels up; the component query is materialized first and joined in memory.
+        /// </summary>
+        private IEnumerable<Tuple<ElectronicComponent, EntryPoint>> GetElectronicComponentsWithEntryPoints(IQueryable<ElectronicComponent> components, bool asNoTracking)
+        {
+            var entryPoints = EntryPointRepository.AllForLockingplanIncluding(UserManager.GetCurrentLockingplanId(),
+                                                                              ep => ep.Hierarchy.Parent.Parent.Parent,
+                                                                              ep => ep.MechanicalComponent)
+                                                  .Where(ep => ep.ElectronicComponentId != null);
+            if (asNoTracking)
+            {
+                components = components.AsNoTracking();
+                entryPoints = entryPoints.AsNoTracking();
+            }
+
+            var entryPointList = entryPoints.ToList();
+            return (from ec in components.ToList()
+                    join ep in entryPointList on ec.Id equals ep.ElectronicComponentId into epGroup
+                    from item in epGroup.DefaultIfEmpty()
+                    select new Tuple<ElectronicComponent, EntryPoint>(ec, item)).ToList();
         }
 
         public List<EntryPoint> GetEntryPointsByElectronicComponentIds(IEnumerable<int> electronicComponentIds)

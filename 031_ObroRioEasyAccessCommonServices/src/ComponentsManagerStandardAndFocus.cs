@@ -71,7 +71,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			// Single throws unless exactly one component-owned profile in the plan lists this
 			// component, so zero matches or duplicates fail here.
 			return this.AccessProfileRepository.AllForLockingplanIncluding(this.UserManager.GetCurrentLockingplanId(), ap => ap.AssignedMedia)
-				.Single(ap => ap.OwnerTypeId == (int)Common.Core.OwnerType.ElectronicComponent && ap.AllowedComponents.Any(ec => ec.Id == componentId));
+				.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component && ap.AllowedComponents.Any(ec => ec.Id == componentId));
 		}
 
 		public IEnumerable<ElectronicComponent> GetComponentsWithBlacklistedMedium(int mediumId)
@@ -83,7 +83,7 @@ namespace ObroRio.EasyAccess.Common.Services
 		public IEnumerable<AccessProfile> GetComponentAccessProfilesWithAssignedMedium(int mediumId)
 		{
 			return this.AccessProfileRepository.AllForLockingplan(this.UserManager.GetCurrentLockingplanId()).Include(ap => ap.AssignedMedia)
-				.Where(ap => ap.OwnerTypeId == (int)Common.Core.OwnerType.ElectronicComponent && ap.AssignedMedia.Any(em => em.Id == mediumId)).ToList();
+				.Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component && ap.AssignedMedia.Any(em => em.Id == mediumId)).ToList();
 		}
 
 		/// <summary>
@@ -140,7 +140,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			{
 				// Single throws if a component has no component-owned profile or has more than
 				// one, which stops the loop partway through.
-				component.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == (int)Common.Core.OwnerType.ElectronicComponent).AssignedMedia.Remove(medium);
+				component.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component).AssignedMedia.Remove(medium);
 			}
 		}
 

@@ -112,7 +112,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // * Delete acknowledged, cancelled and confirmed job transfers of the device being deleted
             // * Set the device ID of open, opened and printed job transfers of the device being deleted to null
             List<JobTransfer> jobTransfersToDelete = this.jobManager
-                .GetJobTransfers(new[] { JobTransferState.Acknowledged, JobTransferState.Cancelled, JobTransferState.Confirmed }, null)
+                .GetJobTransfers(new[] { JobTransferStatus.StoredInJob, JobTransferStatus.Finished, JobTransferStatus.Cancelled }, null)
                 .Where(jt => jt.DeviceId == deviceId)
                 .ToList();
 
@@ -120,7 +120,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // Transfers still in progress keep their job history and only lose the device
             // reference, so deleting the device does not discard pending work.
             this.jobManager.BulkUpdateJobTransfersDeviceIdNull(
-                new[] { JobTransferState.Open, JobTransferState.Opened, JobTransferState.Printed },
+                new[] { JobTransferStatus.Edited, JobTransferStatus.Transferred, JobTransferStatus.InProgress },
                 deviceId);
 
             // Now delete device details

@@ -138,6 +138,22 @@ namespace ObroRio.EasyAccess.Common.Services
         }
 
         /// <summary>
+        /// Get electronic components which are not assigned to an entry point
+        /// </summary>
+        public IList<ElectronicComponent> GetAllNotAssignedElectronicComponents()
+        {
+            int lockingplanId = this.userManager.GetCurrentLockingplanId();
+
+            IQueryable<EntryPoint> entryPointWithElectronicQuery =
+               this.entryPointRepository.AllForLockingplanIncluding(lockingplanId)
+               .Where(e => e.ElectronicComponentId != null);
+
+            return this.electrCompRepository.AllForLockingplan(lockingplanId)
+                       .Where(ec => !entryPointWithElectronicQuery.Any(ep => ep.ElectronicComponentId == ec.Id))
+                       .ToList();
+        }
+
+        /// <summary>
         /// Updates order numbers for given entryPoints
         /// </summary>
         /// <param name="changedOrderEntryPoints">Changed entry points</param>

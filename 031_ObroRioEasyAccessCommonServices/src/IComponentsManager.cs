@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using ObroRio.EasyAccess.Common.Core.BatteryStatus;
 using ObroRio.EasyAccess.Common.Core.Firmware;
-using ObroRio.EasyAccess.Common.Core.FreepassModes;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.DataLayer.Facades;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;

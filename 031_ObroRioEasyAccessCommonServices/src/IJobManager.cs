@@ -203,14 +203,14 @@ namespace ObroRio.EasyAccess.Common.Services
         /// <param name="referenceTransfer">The reference transfer.</param>
         /// <param name="vntDevice">The VNT device.</param>
         /// <param name="ignoreResetFlag">Allows or denies the resetting of ids.</param>
-        Model.Jobs.JobTransfer CreateNewJobTransfer(Model.Jobs.JobTransfer referenceTransfer, Model.SeaNet.VntDevice vntDevice, bool ignoreResetFlag = false);
+        Model.Jobs.JobTransfer CreateNewJobTransfer(Model.Jobs.JobTransfer referenceTransfer, Model.GarbeRia.VntDevice vntDevice, bool ignoreResetFlag = false);
 
         /// <summary>
         /// Creates a new <see cref="Model.Jobs.JobTransfer"/>.
         /// </summary>
         /// <param name="referenceTransfer">The reference transfer.</param>
         /// <param name="uiuDevice">The UIU device.</param>
-        Model.Jobs.JobTransfer CreateNewJobTransfer(Model.Jobs.JobTransfer referenceTransfer, Model.SeaNet.UiuDevice uiuDevice);
+        Model.Jobs.JobTransfer CreateNewJobTransfer(Model.Jobs.JobTransfer referenceTransfer, Model.GarbeRia.UiuDevice uiuDevice);
 
         /// <summary>
         /// Creates a new <see cref="Model.Jobs.JobTransfer"/>.

@@ -8,7 +8,6 @@ using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Manipulators;
-using ObroRio.EasyAccess.Common.Services.Ranges;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.DataLayer.Facades;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Components;
@@ -24,7 +23,6 @@ using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;
-using ObroRio.EasyAccess.Data.ReadStore.DataAccessLayer;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 using Utility.Logging;
 
@@ -451,7 +449,7 @@ namespace ObroRio.EasyAccess.Common.Services
 						.ToList();
 					break;
 
-				case ConfigurationIntegrityKind.SeaNet:
+				case ConfigurationIntegrityKind.GarbeRia:
 					// For other philosophies SeaNet integrity does nothing, and modifications
 					// stays null.
 					if (lpPhilosophy == Philosophy.SeaJyEasyScan ||
@@ -1485,7 +1483,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				// The negative component id case selects all component transfers in the plan,
 				// matching GetChangesQuery.
 				return jobTransferRepository.GetAllForComponentJobTransfer()
-					.Where(jt => jt.LockingplanId == lockingPlanId.Value && jt.JobTypeId == JobTransferTypes.ComponentJobTransfer);
+					.Where(jt => jt.LockingplanId == lockingPlanId.Value && jt.JobTypeId == JobType.ElectronicComponent);
 			}
 			if (lockingPlanId.HasValue)
 			{
@@ -1604,7 +1602,7 @@ namespace ObroRio.EasyAccess.Common.Services
 						ElectronicComponent = group.First().ElectronicComponent,
 						ElectronicComponentId = group.Key.Value,
 						JobTransferStatusId = JobTransferStatus.Pending,
-						JobTypeId = JobTransferTypes.ComponentJobTransfer,
+						JobTypeId = JobType.ElectronicComponent,
 						LockingplanId = group.First().LockingplanId,
 						IgnoreJobNumber = group.First().ElectronicComponent.IgnoreMutationNumber
 					}
@@ -1620,7 +1618,7 @@ namespace ObroRio.EasyAccess.Common.Services
 						Medium = group.First().Medium,
 						MediumId = group.Key.Value,
 						JobTransferStatusId = JobTransferStatus.Pending,
-						JobTypeId = JobTransferTypes.MediumJobTransfer,
+						JobTypeId = JobType.Medium,
 						LockingplanId = group.First().LockingplanId,
 						IgnoreJobNumber = group.First().Medium.IgnoreMutationNumber
 					}
@@ -1636,7 +1634,7 @@ namespace ObroRio.EasyAccess.Common.Services
 						UiuDevice = group.First().UiuDevice,
 						UiuDeviceId = group.Key.Value,
 						JobTransferStatusId = JobTransferStatus.Pending,
-						JobTypeId = JobTransferTypes.UiuJobTransfer,
+						JobTypeId = JobType.UiuDevice,
 						LockingplanId = group.First().LockingplanId
 					}
 				);
@@ -1651,7 +1649,7 @@ namespace ObroRio.EasyAccess.Common.Services
 						VntDevice = group.First().VntDevice,
 						VntDeviceId = group.Key.Value,
 						JobTransferStatusId = JobTransferStatus.Pending,
-						JobTypeId = JobTransferTypes.VntJobTransfer,
+						JobTypeId = JobType.VntDevice,
 						LockingplanId = group.First().LockingplanId
 					}
 				);
@@ -1667,7 +1665,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			return jobTransferRepository
 				.GetAllForMediumJobTransfer()
 				.Where(jt => jt.LockingplanId == lockingPlanId &&
-					jt.JobTypeId == JobTransferTypes.MediumJobTransfer &&
+					jt.JobTypeId == JobType.Medium &&
 					jt.JobTransferStatusId == 3
 				).ToList();
 		}
@@ -1678,7 +1676,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobTransfers = jobTransferRepository
 				.GetAllForMediumJobTransfer()
 				.Where(jt => jt.LockingplanId == lockingPlanId &&
-					jt.JobTypeId == JobTransferTypes.MediumJobTransfer &&
+					jt.JobTypeId == JobType.Medium &&
 					jt.JobTransferStatusId == 3
 				).ToList();
 
@@ -1727,7 +1725,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			int lockingPlanId = userManager.GetCurrentLockingplanId();
 			return jobTransferRepository
 				.AllForLockingPlan(lockingPlanId)
-				.Where(jt => jt.JobTypeId == JobTransferTypes.ComponentJobTransfer &&
+				.Where(jt => jt.JobTypeId == JobType.ElectronicComponent &&
 					jt.JobTransferStatusId == 3
 				).ToList();
 		}

@@ -11,9 +11,9 @@ using ObroRio.EasyAccess.Data.DataLayer.Repositories.Licensing;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Security;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Licensing;
+using ObroRio.EasyAccess.Data.Model.Logging;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.People;
-using ObroRio.EasyAccess.Language;
 using Utility.Logging;
 using System.Transactions;
 using ObroRio.EasyAccess.Common.Localization.Services;
@@ -200,7 +200,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				}
 			}
 
-			this.loggingManager.CreateNewSystemLog(SystemLogEntryType.LicensingChanges, string.Format(SystemLogMessage.LicensingChanges, clientName), true);
+			this.loggingManager.CreateNewSystemLog(LogEvent.LicensingChanges, string.Format(SystemLogMessage.LicensingChanges, clientName), true);
 
 			return ActivationResult.Current;
 		}

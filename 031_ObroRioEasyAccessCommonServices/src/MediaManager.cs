@@ -27,6 +27,7 @@ using ObroRio.EasyAccess.Data.Model.People;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.LockingPlans;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.People;
 using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.Model.Matrix;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Matrix;
@@ -377,8 +378,8 @@ namespace ObroRio.EasyAccess.Common.Services
             // unknown media are excluded.
             return MediaRepository.AllForLockingplanIncluding(this.UserManager.GetCurrentLockingplanId(), 
                                                               m => m.Designation, m => m.Article, m => m.Article.ServiceFunction)
-                                                              .Where(m => m.Article.KeyTypeId == keyTypeId && m.MediumManagementStatusId != (int)MediaStatus.LostMedium && 
-                                                                          m.MediumManagementStatusId != (int)MediaStatus.UnknownMedium);
+                                                              .Where(m => m.Article.KeyTypeId == keyTypeId && m.MediumManagementStatusId != MediaManagementStatus.Lost && 
+                                                                          m.MediumManagementStatusId != MediaManagementStatus.Defect);
         }
 
         /// <summary>
@@ -599,7 +600,7 @@ namespace ObroRio.EasyAccess.Common.Services
                                   .Include(m => m.Designation)
                                   .Include(m => m.Article)
                                   .Include(m => m.AccessProfiles)
-                                  .Where(m => m.AccessProfiles.FirstOrDefault(a => a.OwnerTypeId == (int)OwnerType.Medium).MediumTimeProfileId == timeProfileId)
+                                  .Where(m => m.AccessProfiles.FirstOrDefault(a => a.OwnerTypeId == AccessProfileOwnerType.Medium).MediumTimeProfileId == timeProfileId)
                                   .ToList();
         }
 
@@ -613,9 +614,9 @@ namespace ObroRio.EasyAccess.Common.Services
 
             // Lost, unknown and destroyed media are left out of a full mutation.
             return this.MediaRepository.GetAllElectronicForLockingPlanWithDetails(lockingPlanId)
-                                       .Where(m => m.MediumManagementStatusId != (int)MediaStatus.LostMedium
-                                                   && m.MediumManagementStatusId != (int)MediaStatus.UnknownMedium
-                                                   && m.MediumManagementStatusId != (int)MediaStatus.Destroyed)
+                                       .Where(m => m.MediumManagementStatusId != MediaManagementStatus.Lost
+                                                   && m.MediumManagementStatusId != MediaManagementStatus.Defect
+                                                   && m.MediumManagementStatusId != MediaManagementStatus.Destroyed)
                                        .ToList();
         }
 
@@ -643,7 +644,7 @@ namespace ObroRio.EasyAccess.Common.Services
                                                .Select(em => new
                                                              {
                                                                  Medium = em,
-                                                                 ProfileDetails = em.AccessProfiles.Where(ap => ap.OwnerTypeId == (int)OwnerType.Medium)
+                                                                 ProfileDetails = em.AccessProfiles.Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Medium)
                                                                                                    .Select(ap => new
                                                                                                                  {
                                                                                                                      Profile = ap,
@@ -677,7 +678,7 @@ namespace ObroRio.EasyAccess.Common.Services
                                                .Select(em => new
                                                              {
                                                                  Medium = em,
-                                                                 ProfileDetails = em.AccessProfiles.Where(ap => ap.OwnerTypeId == (int)OwnerType.Medium)
+                                                                 ProfileDetails = em.AccessProfiles.Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Medium)
                                                                                                    .Select(ap => new
                                                                                                                  {
                                                                                                                      Profile = ap,
@@ -1106,7 +1107,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
                 // Issued media get a log format that also carries the person text as its last
                 // argument. All other statuses use the shorter formats below.
-                if (entity.MediumManagementStatusId == (int) MediaStatus.Issued)
+                if (entity.MediumManagementStatusId == MediaManagementStatus.HandedOver)
                 {
                     if (entity is ElectronicMediumBase)
                     {
@@ -1411,7 +1412,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
             // access profiles in BO changes to assign media which has THIS access profile:
             var boChangesMediaIds = this.entityChangeRepository.AllUnfinishedForLockingPlan(lockingPlanId, 1)
-                                                               .Where(c => c.ChangeTypeId == (int)ChangeType.AddMediaToAccessProfile 
+                                                               .Where(c => c.ChangeTypeId == (int)ChangeType.ElectronicMediumTimeProfile 
                                                                             && c.OriginalValue.Trim() == timeProfileIdStr
                                                                             && c.MediumId.HasValue)
                                                                .Select(c => c.MediumId.Value)
@@ -1427,7 +1428,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // Empty OriginalValue entries are excluded, so change records that carry no access
             // profile id never match.
             var mediaIdsFromAccessProfilesCreatedInBO = this.entityChangeRepository.AllUnfinishedForLockingPlan(lockingPlanId, 1)
-                                                                                   .Where(c => c.ChangeTypeId == (int)ChangeType.AssignAccessProfileToMedium 
+                                                                                   .Where(c => c.ChangeTypeId == (int)ChangeType.ElectronicMediumAccessProfiles 
                                                                                                 && c.OriginalValue.Trim() != string.Empty 
                                                                                                 && accessProfileIds.Contains(c.OriginalValue.Trim()) 
                                                                                                 && c.MediumId.HasValue)
@@ -1536,7 +1537,7 @@ namespace ObroRio.EasyAccess.Common.Services
             newTimeZone.Time3 = new TimeRange();
 
             // Active
-            newTimeZone.TimeZoneStateId = (int)TimeZoneStateType.Active;
+            newTimeZone.TimeZoneStateId = TimeZoneState.Limited;
 
             return newTimeZone;
         }
@@ -1549,7 +1550,7 @@ namespace ObroRio.EasyAccess.Common.Services
         newTimeZone.Time1.EndTime = TimeRange.MaximumTime;  
 
             // To be defined
-            newTimeZone.TimeZoneStateId = (int)TimeZoneStateType.ToBeDefined;
+            newTimeZone.TimeZoneStateId = TimeZoneState.ToBeDefined;
 
             return newTimeZone;
         }
@@ -1559,7 +1560,7 @@ namespace ObroRio.EasyAccess.Common.Services
             var newTimeZone = CreateNewTimeZone();
 
             // Inactive
-            newTimeZone.TimeZoneStateId = (int)TimeZoneStateType.Inactive;
+            newTimeZone.TimeZoneStateId = TimeZoneState.Inactive;
 
             return newTimeZone;
         }
@@ -1664,7 +1665,7 @@ namespace ObroRio.EasyAccess.Common.Services
             foreach (var m in this.MediaRepository.AllForLockingplan(lockingPlanId).ToArray())
             {
                 m.PersonId = null;
-                m.MediumManagementStatusId = (int)MediaStatus.New;
+                m.MediumManagementStatusId = MediaManagementStatus.Delivered;
             }
         }
 

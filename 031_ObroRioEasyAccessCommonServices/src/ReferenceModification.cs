@@ -1,4 +1,3 @@
-using ObroRio.EasyAccess.Common.Core.Protocol;
 
 namespace ObroRio.EasyAccess.Common.Services
 {

@@ -7,10 +7,10 @@ using System.Linq;
 using System.Resources;
 using System.Text;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Core.Security;
 using ObroRio.EasyAccess.Common.Localization.Model.Common;
 using ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
@@ -141,31 +141,31 @@ namespace ObroRio.EasyAccess.Common.Services
 		private IDictionary<int, string> GetCylinderTypeItems(string searchterm)
 		{
 			var items = componentsManager.GetCylinderTypesIdsAndNames();
-			return GetLocalizedMatchedItems(items, searchterm, CylinderType.EnumNames.ResourceManager);
+			return GetLocalizedMatchedItems(items, searchterm, Localization.Model.ElectronicComponent.CylinderType.EnumNames.ResourceManager);
 		}
 
 		private IDictionary<int, string> GetCylinderModelItems(string searchterm)
 		{
 			var items = componentsManager.GetCylinderModelsIdsAndNames();
-			return GetLocalizedMatchedItems(items, searchterm, CylinderModel.EnumNames.ResourceManager);
+			return GetLocalizedMatchedItems(items, searchterm, Localization.Model.ElectronicComponent.CylinderModel.EnumNames.ResourceManager);
 		}
 
 		private IDictionary<int, string> GetCylinderMountingTypeItems(string searchterm)
 		{
 			var items = componentsManager.GetCylinderMountingTypesIdsAndNames();
-			return GetLocalizedMatchedItems(items, searchterm, CylinderMountingType.EnumNames.ResourceManager);
+			return GetLocalizedMatchedItems(items, searchterm, Localization.Model.ElectronicComponent.CylinderMountingType.EnumNames.ResourceManager);
 		}
 
 		private IDictionary<int, string> GetFreepassModeItems(string searchterm)
 		{
 			var items = componentsManager.GetFreepassModeIdsAndNames();
-			return GetLocalizedMatchedItems(items, searchterm, FreepassMode.EnumNames.ResourceManager);
+			return GetLocalizedMatchedItems(items, searchterm, Localization.Model.ElectronicComponent.FreepassMode.EnumNames.ResourceManager);
 		}
 
 		private IDictionary<int, string> GetSoftwareConfigurationItems(string searchterm)
 		{
 			var items = componentsManager.GetSoftwareConfigurationsIdsAndNames();
-			return GetLocalizedMatchedItems(items, searchterm, SoftwareConfiguration.EnumNames.ResourceManager);
+			return GetLocalizedMatchedItems(items, searchterm, Localization.Model.ElectronicComponent.SoftwareConfiguration.EnumNames.ResourceManager);
 
 		}
 
@@ -241,12 +241,12 @@ namespace ObroRio.EasyAccess.Common.Services
 			// Access profiles and door groups are searched only under the Lockingplan philosophy.
 			// The other sections do not depend on it.
 			bool isLockingplanSearch = currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Lockingplan;
-			if (isLockingplanSearch && currentUserManager.CanExecute(SecurityOperations.AccessProfilesRead))
+			if (isLockingplanSearch && currentUserManager.CanExecute(AccessProfilesActions.AccessProfilesManagementRead))
 			{
 				// Access profile descriptions and names
 				CreateSearchTableSql(queryBuilder, "AccessProfiles", "AccessProfile", new[] { "Description", "Name" }, true);
 				// Component time profile descriptions and names
-				if (currentUserManager.CanExecute(SecurityOperations.MediumTimeProfilesRead))
+				if (currentUserManager.CanExecute(TimeProfileActions.MediaTimeProfileManagementRead))
 				{
 					// Both access-profile entries read the AccessProfiles schema. The nesting
 					// means component time profiles also require AccessProfilesRead.
@@ -254,19 +254,19 @@ namespace ObroRio.EasyAccess.Common.Services
 				}
 			}
 
-			if (currentUserManager.CanExecute(SecurityOperations.CalendarRead))
+			if (currentUserManager.CanExecute(TimeProfileActions.CalendarTimeProfileManagementRead))
 			{
 				// Calendars names and descriptions
 				CreateSearchTableSql(queryBuilder, "Calendars", "Calendar", new[] { "Name", "Description" }, true);
 			}
 
 			// Doorgroup names and descriptions
-			if (isLockingplanSearch && currentUserManager.CanExecute(SecurityOperations.DoorGroupRead))
+			if (isLockingplanSearch && currentUserManager.CanExecute(ComponentsActions.DoorGroupsManagementRead))
 			{
 				CreateSearchTableSql(queryBuilder, ComponentsSchema, "DoorGroup", new[] { "Name", "Description" }, true);
 			}
 			//entrypoints content
-			if (currentUserManager.CanExecute(SecurityOperations.EntryPointRead))
+			if (currentUserManager.CanExecute(ComponentsActions.EntryPointsManagementRead))
 			{
 				CreateSearchTableSql(queryBuilder, ComponentsSchema, "EntryPoint", new[] { "DoorNumber", "RoomName" }, true);
 				CreateEntryPointPropertySearchQuery(queryBuilder);
@@ -276,8 +276,8 @@ namespace ObroRio.EasyAccess.Common.Services
 			}
 
 			//components content
-			if (currentUserManager.CanExecute(SecurityOperations.ComponentRead) &&
-				currentUserManager.CanExecute(SecurityOperations.ElectronicComponentRead))
+			if (currentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementRead) &&
+				currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsManagementRead))
 			{
 				// Component rows report the concrete subtype as TableName. The EXISTS test
 				// classifies any component without an ElectronicComponent row as mechanical.
@@ -287,7 +287,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				CreateSearchLinkedSpecialTableSql(queryBuilder, ComponentsSchema, "Component", "Status", ComponentsSchema, "Status", "Name", "T.[StatusId] = LT.[Id]",
 						"CASE WHEN EXISTS (SELECT EC.Id FROM [Components].[ElectronicComponent] EC WHERE EC.[Id] = T.[Id]) THEN N'ElectronicComponent' ELSE N'MechanicalComponent' END", true);
 			}
-			if (currentUserManager.CanExecute(SecurityOperations.ComponentRead))
+			if (currentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementRead))
 			{
 				// The subtype tables apparently have no LockingplanId of their own, so plan
 				// filtering goes through the Component row with the same Id instead of
@@ -305,7 +305,7 @@ namespace ObroRio.EasyAccess.Common.Services
 						false, " T.[Id] in (SELECT C.[Id] FROM [Components].[Component] AS C WHERE C.[LockingplanId] = @LockingplanId) ");
 			}
 			// electronic component
-			if (currentUserManager.CanExecute(SecurityOperations.ElectronicComponentRead))
+			if (currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsManagementRead))
 			{
 				CreateSearchNumberSql(queryBuilder, ComponentsSchema, "ElectronicComponent", "UiuNumber", "UiuNumber", false,
 					" T.[Id] in (SELECT C.[Id] FROM [Components].[Component] AS C WHERE C.[LockingplanId] = @LockingplanId) ");
@@ -324,7 +324,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			}
 
 			//MediaManagement
-			if (currentUserManager.CanExecute(SecurityOperations.MediumManagementRead))
+			if (currentUserManager.CanExecute(MediaActions.MediaManagementRead))
 			{
 				// Medium description and code
 				CreateSearchTableSql(queryBuilder, "Media", "Medium", new[] { "Description" }, true);
@@ -342,7 +342,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			}
 
 			//personnel management
-			if (currentUserManager.CanExecute(SecurityOperations.PersonRead))
+			if (currentUserManager.CanExecute(PeopleActions.PersonManagementRead))
 			{
 				// person names
 				var personTable = "People";

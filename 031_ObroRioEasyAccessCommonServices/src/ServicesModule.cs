@@ -2,7 +2,6 @@
 
 using Autofac;
 using Autofac.Features.Metadata;
-using IModule = Autofac.IModule;
 
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Changes;
@@ -21,7 +20,6 @@ using ObroRio.EasyAccess.Data.DataLayer.Facades;
 using ObroRio.EasyAccess.Data.Model.Calendars;
 using ObroRio.EasyAccess.Data.Model.Logging;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Common.Services.Logging;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;

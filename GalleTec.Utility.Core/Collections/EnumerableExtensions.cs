@@ -38,6 +38,18 @@ namespace GalleTec.Utility.Core.Collections
             if (chunk.Count > 0) yield return chunk.ToArray();
         }
 
+        /// <summary>Cuts the items into consecutive lists of at most batchSize items.</summary>
+        public static IEnumerable<IList<T>> GenerateBatches<T>(this IEnumerable<T> source, int batchSize)
+        {
+            return source.Split(batchSize).Select(chunk => (IList<T>)chunk.ToList());
+        }
+
+        /// <summary>A new list of the selector's result for each item.</summary>
+        public static List<TResult> ToList<T, TResult>(this IEnumerable<T> source, Func<T, TResult> selector)
+        {
+            return source.Select(selector).ToList();
+        }
+
         /// <summary>Keeps the first of each group of items that the comparison calls equal.</summary>
         public static IEnumerable<T> DistinctBy<T>(this IEnumerable<T> source, Func<T, T, bool> equals)
         {

@@ -46,7 +46,7 @@ namespace ObroRio.EasyAccess.Common.Core.Helpers
             }
         }
 
-        public static void SetActive(TimeZone timeZone, Day day, bool active)
+        public static void SetActive(this TimeZone timeZone, Day day, bool active)
         {
             switch (day)
             {

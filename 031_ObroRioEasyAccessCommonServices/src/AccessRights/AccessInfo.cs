@@ -9,8 +9,8 @@ namespace ObroRio.EasyAccess.Common.Services.AccessRights
     {
         public AccessInfo(IReadOnlyList<AccessTimeRestriction> timeRestrictions)
         {
-            // An empty restriction list means plain Allowed, not AllowedWithTimeRestriction.
-            Status = timeRestrictions.Count > 0 ? AccessRightStatus.AllowedWithTimeRestriction : AccessRightStatus.Allowed;
+            // An empty restriction list means plain Allowed, not TimeLimited.
+            Status = timeRestrictions.Count > 0 ? AccessRightStatus.TimeLimited : AccessRightStatus.Allowed;
 
             AccessTimeRestrictions = timeRestrictions;
         }

@@ -189,14 +189,14 @@ namespace ObroRio.EasyAccess.Common.Services.AccessRights
         /// </summary>
         protected bool IsPhysicallyCompatible(Medium medium, ElectronicComponent component)
         {
-            // Non-Primion components accept only media whose article is of the Salto or SaltoShip
-            // multi-application type.
-            if (component.ModelId != (int)ComponentModel.Primion)
+            // Components other than cylinders accept only media whose article is of the Symbio or
+            // SymbioLight multi-application type.
+            if (component.ModelId != CylinderModel.Cylinder)
             {
-                return medium.Article.MultiApplicationId is (int)ArticleMultiApplicationType.Salto or (int)ArticleMultiApplicationType.SaltoShip;
+                return medium.Article.MultiApplicationId is MultiApplication.Symbio or MultiApplication.SymbioLight;
             }
 
-            // Primion components accept only card media.
+            // Cylinders accept only media of type 1 (keys).
             if (medium.MediumTypeId != CardMediumTypeId)
             {
                 return false;

@@ -6,7 +6,7 @@ using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Common.Services.Security;
-using AccessTimeRestriction = ObroRio.EasyAccess.Common.Services.Security.AccessTimeRestriction;
+using AccessTimeRestriction = ObroRio.EasyAccess.Common.Services.AccessRights.AccessTimeRestriction;
 namespace ObroRio.EasyAccess.Common.Services.AccessRights
 {
     /// <summary>

@@ -57,6 +57,14 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
         /// <summary>
         /// .ctor
         /// </summary>
+        /// <param name="media">Измененные носители</param>
+        public AffectedEntities(IEnumerable<int> media) : this(media, null)
+        {
+        }
+
+        /// <summary>
+        /// .ctor
+        /// </summary>
         /// <param name="entityKind">Тип сущности</param>
         /// <param name="entityIdentifiers">Идентификаторы измененных сущностей</param>
         public AffectedEntities(AffectedEntityKind entityKind, IEnumerable<int> entityIdentifiers) : this()

@@ -15,8 +15,8 @@ using ObroRio.EasyAccess.Data.Model.GarbeRia;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Core;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.SeaNet;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Services.GarbeRia;
 using TimeZone = ObroRio.EasyAccess.Data.Model.TimeProfiles.TimeZone;
 
 namespace ObroRio.EasyAccess.Common.Services.Changes
@@ -924,7 +924,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             // Logging and error-access settings are registered only when the current locking plan
             // is GarbeRia, and this check is independent of the philosophy checks above.
-            if (userManager.IsCurrentLockingPlanGarbeRia())
+            if (userManager.IsCurrentLockingPlanSeaNet())
             {
                 handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.LogBatteryStatus, ChangeType.ElectronicComponentLogBatteryStatus, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);

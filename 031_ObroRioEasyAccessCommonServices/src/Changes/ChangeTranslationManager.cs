@@ -17,6 +17,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
     using Localization.Presentation.Jobs.Change;
     using Localization.Presentation.Time.Days;
     using Utils;
+    using VntLanguage = Localization.Model.GarbeRia.VntLanguage;
     using TimeZone = Data.Model.TimeProfiles.TimeZone;
 
     /// <summary>
@@ -180,7 +181,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             var changePath = this.changeHandlerManager.ChangeTypeToModifiedEntityTypeAndPath(changeType);
             // The entity type chosen by the handler picks the wording; change types not listed in
             // a branch fall back to the raw path text from Item2.
-            if (changePath.Item1 == ModifiedEntityType.Medium)
+            if (changePath.Item1 == ModifiedEntityType.ElectronicMedium)
             {
                 switch (changeType)
                 {

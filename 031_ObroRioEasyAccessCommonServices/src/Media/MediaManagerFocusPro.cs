@@ -7,10 +7,6 @@ namespace ObroRio.EasyAccess.Common.Services.Media
     using ObroRio.EasyAccess.Data.Model;
     using ObroRio.EasyAccess.Common.Services.Security;
     using ObroRio.EasyAccess.Common.Core;
-    using ObroRio.EasyAccess.Common.Core.Entities;
-    using ObroRio.EasyAccess.Common.Core.Entities.Media;
-    using ObroRio.EasyAccess.Common.Core.Entities.Security;
-    using ObroRio.EasyAccess.Data.ReadStore.ReadModels;
     using ObroRio.EasyAccess.Data.ReadStore;
     using ObroRio.EasyAccess.Common.Core.Exceptions;
     using GalleTec.Utility.Core;

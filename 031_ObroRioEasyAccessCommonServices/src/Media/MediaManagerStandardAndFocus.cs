@@ -2,25 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
-using ObroRio.EasyAccess.Common.Services.Licensing;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Services.TransactionRecording;
 using ObroRio.EasyAccess.Data.DataLayer.Resolvers;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
-using ObroRio.EasyAccess.Data.Model.Accesses;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.ReadStore;
 
 namespace ObroRio.EasyAccess.Common.Services.Media {
   public class MediaManagerStandardAndFocus : MediaManager, IMediaManagerStandardAndFocus {
-    public MediaManagerStandardAndFocus(IRepositoryFactory repositoryFactory, ICurrentUserManager userManager, IAccessRightsManager accessRightsManager, Utility.Logging.ILoggingManager loggingManager)
+    public MediaManagerStandardAndFocus(IRepositoryFactory repositoryFactory, ICurrentUserManager userManager, IAccessRightsManager accessRightsManager, ILoggingManager loggingManager)
       : base(repositoryFactory, userManager, accessRightsManager, loggingManager) { }
 
     public IEnumerable<ObroRio.EasyAccess.Data.Model.Media.Medium> GetAllStandardUseElectronicNonServiceMediaFullDetailsForLockingPlan(int lockingplanId) {
       // The service-function filter runs after the repository call. ToList makes the result a
       // fixed list.
-      return MediaRepository.GetAllElectronicForLockingPlanWithDetails(lockingplanId).Where(m => m.Article.ServiceFunctionId == (int)ObroRio.EasyAccess.Data.ReadStore.Base.ServiceFunctionType.NoService).ToList();
+      return MediaRepository.GetAllElectronicForLockingPlanWithDetails(lockingplanId).Where(m => m.Article.ServiceFunctionId == ServiceFunction.None).ToList();
     }
 
     public AccessProfile GetMediumAccessProfileWithStandardAndFocusDetails(int? mediumId, bool asNoTracking = false) {

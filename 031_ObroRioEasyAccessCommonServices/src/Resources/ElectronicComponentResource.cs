@@ -3,8 +3,6 @@ using System.Linq;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Helpers;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
-using ObroRio.EasyAccess.Common.Localization.Model.Electronic;
-using ObroRio.EasyAccess.Common.Localization.Properties;
 
 namespace ObroRio.EasyAccess.Common.Services.Resources
 {

@@ -188,7 +188,7 @@ namespace ObroRio.EasyAccess.Common.Services.SeaNet
         /// The software version.
         /// </param>
         private void ModifyDevice<TType>(ILifetimeScope scope, int deviceId, DateTime lastSynchronization, string softwareVersion)
-            where TType : SeaNetDevice
+            where TType : GarbeRiaDevice
         {
             var repository = scope.Resolve<IRepository<TType, int>>();
             // If the id is unknown, device is null here and the resulting exception is swallowed

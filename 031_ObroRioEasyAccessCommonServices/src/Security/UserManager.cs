@@ -1,11 +1,11 @@
 using ObroRio.EasyAccess.Common.Services.Manipulators;
 using ObroRio.EasyAccess.Common.Services.Utils;
-using ObroRio.EasyAccess.Data.DataLayer.Entities;
 using ObroRio.EasyAccess.Data.DataLayer.Facades;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.LockingPlans;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Security;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
+using ObroRio.EasyAccess.Data.Model.Logging;
 using ObroRio.EasyAccess.Data.Model.Security;
 using System;
 using System.Collections.Generic;
@@ -273,7 +273,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
             // logged.
             if (originalUser != null && !String.Equals(user.Password, originalUser.Password, StringComparison.Ordinal))
             {
-                loggingManager.CreateNewSystemLog(SystemLogDomain.SSO, String.Format(SystemLogMessage.PasswordChanges, user.Login));
+                loggingManager.CreateNewSystemLog(LogEvent.PasswordChanges, String.Format(SystemLogMessage.PasswordChanges, user.Login));
             }
             // A null original means a new user, which is logged as a role change with a null
             // previous role name.
@@ -282,7 +282,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
                 roleRepository.GetIdsAndNamesDictionary();
                 string originalRoleName = originalUser != null ? this.GetRoleLocalization(originalUser.RoleId, RoleLocalization.EnumNames.ResourceManager) : null;
                 var roleName = this.GetRoleLocalization(user.RoleId, RoleLocalization.EnumNames.ResourceManager);
-                loggingManager.CreateNewSystemLog(SystemLogDomain.User, String.Format(SystemLogMessage.UserRoleChanges, user.Login, originalRoleName, roleName));
+                loggingManager.CreateNewSystemLog(LogEvent.UserRoleChanges, String.Format(SystemLogMessage.UserRoleChanges, user.Login, originalRoleName, roleName));
             }
         }
     }

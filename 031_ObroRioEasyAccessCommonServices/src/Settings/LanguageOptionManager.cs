@@ -26,7 +26,7 @@ namespace ObroRio.EasyAccess.Common.Services.Settings
             var allLanguageOptions = languageOptionRepository
                                          .GetIdsAndNamesDictionary()
                                          .Where(x => x.Key != (int)Language.Unknown)
-                                         .Select(x => new KeyValuePair<int, string>(x.Key, LanguageOption.EnumNames.ResourceManager.GetString(x.Value)))
+                                         .Select(x => new KeyValuePair<int, string>(x.Key, Localization.Model.Common.LanguageOption.EnumNames.ResourceManager.GetString(x.Value)))
                                          .ToDictionary(
                                          x => x.Key,
                                          x => x.Value);

@@ -6,7 +6,6 @@ namespace ObroRio.EasyAccess.Common.Services.SpeedyMatrix
     using ObroRio.EasyAccess.Data.Model;
     using ObroRio.EasyAccess.Data.Model.Components;
     using ObroRio.EasyAccess.Data.Model.Matrix;
-    using ObroRio.EasyAccess.Data.Model.Mle;
     using System;
     using System.Collections.Generic;
     using System.Configuration;
@@ -15,7 +14,6 @@ namespace ObroRio.EasyAccess.Common.Services.SpeedyMatrix
     using System.IO;
     using System.Linq;
     using System.Text;
-    using EntityState = ObroRio.EasyAccess.Data.Model.EntityState;
 
     public class MatrixManager : IMatrixManager
     {

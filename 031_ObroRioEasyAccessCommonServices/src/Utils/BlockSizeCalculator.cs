@@ -80,8 +80,8 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         /// <inheritdoc />
         public int CalculateTimeZoneWeight(TimeZone timeZone)
         {
-            // Disabled, not-cyclic and off zones need no storage.
-            if (timeZone == null || timeZone.TimeZoneStateId == (int)TimeZoneStates.Disabled || timeZone.TimeZoneStateId == (int)TimeZoneStates.NotCyclic || timeZone.TimeZoneStateId == (int)TimeZoneStates.Off)
+            // Forbidden, undefined and inactive zones need no storage.
+            if (timeZone == null || timeZone.TimeZoneStateId == TimeZoneState.Forbidden || timeZone.TimeZoneStateId == TimeZoneState.ToBeDefined || timeZone.TimeZoneStateId == TimeZoneState.Inactive)
                 return 0;
 
             // Using the third time range doubles the weight of a zone.

@@ -22,7 +22,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         {
             // Unlike the other lookups, a missing key gives null here and the text is not passed
             // through the resource manager.
-            return componentsManager.GetComponentStatusIdsAndNames(getFromDatabase: false).TryGetValue(componentStatusKey, out var result)
+            return componentsManager.GetComponentStatusIdsAndNames(refresh: false).TryGetValue(componentStatusKey, out var result)
                 ? result
                 : null;
         }
@@ -195,7 +195,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
             // Only here can the caller choose the text for an unknown id; a null state still gives
             // an empty string.
             return timeZoneState.HasValue
-                ? timeZoneManager.GetTimeZoneStateIdsAndNames(getFromDatabase: false).GetLocalization(timeZoneState.Value, resourceManager, notExistingValue)
+                ? timeZoneManager.GetTimeZoneStateIdsAndNames(refresh: false).GetLocalization(timeZoneState.Value, resourceManager, notExistingValue)
                 : string.Empty;
         }
 
@@ -210,7 +210,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         {
             // The key is not nullable, so the lookup always runs; unknown roles give an empty
             // string.
-            return usersManager.GetRoleIdsAndNames(getFromDatabase: false)
+            return usersManager.GetRoleIdsAndNames(refresh: false)
                 .GetLocalization(userRoleKey, resourceManager);
         }
 
@@ -270,7 +270,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         {
             // A null status gives an empty string; unknown ids also give an empty string.
             return seaNetFunctionalStatus.HasValue
-                ? seaNetManager.GetSeaNetFunctionalStatusIdsAndNames(getFromDatabase: false).GetLocalization(seaNetFunctionalStatus.Value, resourceManager)
+                ? seaNetManager.GetSeaNetFunctionalStatusIdsAndNames(refresh: false).GetLocalization(seaNetFunctionalStatus.Value, resourceManager)
                 : string.Empty;
         }
 
@@ -285,7 +285,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         {
             // A null ELM status gives an empty string; unknown ids also give an empty string.
             return elmStatus.HasValue
-                ? elmManager.GetElmStatusIdsAndNames(getFromDatabase: false).GetLocalization(elmStatus.Value, resourceManager)
+                ? elmManager.GetElmStatusIdsAndNames(refresh: false).GetLocalization(elmStatus.Value, resourceManager)
                 : string.Empty;
         }
 
@@ -300,7 +300,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         {
             // The key is not nullable, so the lookup always runs; unknown ids give an empty
             // string.
-            return lockingPlanManager.GetMediaPhilosophyIdsAndNames(getFromDatabase: false)
+            return lockingPlanManager.GetMediaPhilosophyIdsAndNames(refresh: false)
                 .GetLocalization(mediaPhilosophyId, resourceManager);
         }
 
@@ -315,7 +315,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         {
             // The key is not nullable, so the lookup always runs; unknown ids give an empty
             // string.
-            return lockingPlanManager.GetMechanicalSystemIdsAndNames(getFromDatabase: false)
+            return lockingPlanManager.GetMechanicalSystemIdsAndNames(refresh: false)
                 .GetLocalization(mechanicalSystemId, resourceManager);
         }
 
@@ -330,7 +330,7 @@ namespace ObroRio.EasyAccess.Common.Services.Utils
         {
             // The key is not nullable, so the lookup always runs; unknown ids give an empty
             // string.
-            return lockingPlanManager.GetPlanningTypeIdsAndNames(getFromDatabase: false)
+            return lockingPlanManager.GetPlanningTypeIdsAndNames(refresh: false)
                 .GetLocalization(planningTypeId, resourceManager);
         }
 

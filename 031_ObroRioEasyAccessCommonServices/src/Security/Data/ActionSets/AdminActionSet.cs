@@ -1,4 +1,3 @@
-using ObroRio.EasyAccess.Common.Services.Security.Data.LockingPlanWizard;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -34,7 +33,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security.Data.ActionSets
             CreateActionList(actionList, typeof(LicensingActions));
             CreateActionList(actionList, typeof(BackupRestoreActions));
             CreateActionList(actionList, typeof(WizardActions));
-            CreateActionList(actionList, typeof(GarbeRiaActions));
+            CreateActionList(actionList, typeof(SeaNetActions));
             CreateActionList(actionList, typeof(VisualizationActions));
             CreateActionList(actionList, typeof(DevicesActions));
             return actionList;
