@@ -20,7 +20,7 @@ namespace ObroRio.EasyAccess.Common.Services
         /// </summary>
         /// <param name="licenseKey">License key.</param>
         /// <param name="overrideLicense">Indicates if the license must be "synchronized" (false) or forcibly "overridden" (true).</param>
-        /// <returns>If the specified license key is properly encoded it will return an <see cref="ActivationResult.Succeeded"/> otherwise the respective failure reason within the <see cref="ActivationResult"/>.</returns>
+        /// <returns>If the specified license key is properly encoded it will return an <see cref="ActivationResult.Success"/> otherwise the respective failure reason within the <see cref="ActivationResult"/>.</returns>
         ActivationResult ActivateLicense(string licenseKey, bool overrideLicense = false);
 
         /// <summary>

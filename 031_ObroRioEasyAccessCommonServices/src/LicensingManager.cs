@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -26,7 +27,11 @@ namespace ObroRio.EasyAccess.Common.Services
 	/// </summary>
 	public class LicensingManager : ILicensingManager
 	{
-		private const string SendMacAddressUrl = "https://license.vendor.example/RegisterLicense.ashx?LicenseKey={0}&MAC={1}";
+		/// <summary>
+		/// The licence server's registration address, from the appSetting "LicenseRegistrationUrl";
+		/// unset, it points at this machine.
+		/// </summary>
+		private static string SendMacAddressUrl => ConfigurationManager.AppSettings["LicenseRegistrationUrl"] ?? "http://127.0.0.1/RegisterLicense.ashx?LicenseKey={0}&MAC={1}";
 		private readonly ILogger logger;
 		private readonly ILicenseRepository licenseRepository;
 		private readonly IPeopleManager peopleManager;
@@ -101,14 +106,14 @@ namespace ObroRio.EasyAccess.Common.Services
 		{
 			if (string.IsNullOrWhiteSpace(licenseKey))
 			{
-				return ActivationResult.InvalidLicense;
+				return ActivationResult.InvalidLicenceKey;
 			}
 
 			LicenseInfo licenseInfo = this.licenseKeyProvider.GetLicenseInfo(licenseKey);
 
 			if (licenseInfo == null)
 			{
-				return ActivationResult.InvalidLicense;
+				return ActivationResult.InvalidLicenceKey;
 			}
 
 			Guid clientId = this.clientIdStore.GetClientId();
@@ -150,7 +155,7 @@ namespace ObroRio.EasyAccess.Common.Services
 					}
 					else
 					{
-						return ActivationResult.AlreadyActivated;
+						return ActivationResult.AlreadyInUse;
 					}
 				}
 
@@ -176,7 +181,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				}
 				else
 				{
-					return ActivationResult.AlreadyActivated;
+					return ActivationResult.AlreadyInUse;
 				}
 			}
 
@@ -202,7 +207,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
 			this.loggingManager.CreateNewSystemLog(LogEvent.LicensingChanges, string.Format(SystemLogMessage.LicensingChanges, clientName), true);
 
-			return ActivationResult.Current;
+			return ActivationResult.Success;
 		}
 
 		/// <summary>
@@ -366,7 +371,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
 				this.unitOfWork.SaveChanges();
 				
-				return DeactivationResult.Current;
+				return DeactivationResult.Success;
 			}
 
 			return DeactivationResult.NoLicenseFound;

@@ -20,7 +20,9 @@ using ObroRio.EasyAccess.Data.DataLayer.Facades;
 using ObroRio.EasyAccess.Data.Model.Calendars;
 using ObroRio.EasyAccess.Data.Model.Logging;
 using ObroRio.EasyAccess.Data.Model.Media;
+using ObroRio.EasyAccess.Common.Core.Firmware;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Common.Core.Validations;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;
 
@@ -44,6 +46,9 @@ namespace ObroRio.EasyAccess.Common.Services
             builder.RegisterType<JobCleanUpManager>().As<IJobCleanUpManager>().InstancePerLifetimeScope();
             builder.RegisterType<LogCleanUpManager>().As<ILogCleanUpManager>().InstancePerLifetimeScope();
             builder.RegisterType<BlockSizeCalculator>().As<IBlockSizeCalculator>().InstancePerLifetimeScope();
+            // The firmware table and the data limits the managers and repositories take.
+            builder.RegisterType<ComponentsFirmware>().As<IComponentsFirmware>().SingleInstance();
+            builder.RegisterType<DataValidation>().As<IDataValidation>().SingleInstance();
             builder.RegisterType<LanguageOptionManager>().As<ILanguageOptionManager>().InstancePerLifetimeScope();
             builder.RegisterType<UnitOfWorkService>().As<IUnitOfWorkService>().InstancePerLifetimeScope();
             builder.RegisterType<PeopleManager>().As<IPeopleManager>().InstancePerLifetimeScope();
