@@ -1,3 +1,4 @@
+using System;
 using Autofac;
 using Moq;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
@@ -25,7 +26,7 @@ namespace EasyAccess.Tests.Services
             return new SoltaTra("Data Source=localhost,1;Initial Catalog=EasyAccess;Connect Timeout=1");
         }
 
-        public static IContainer Build(SoltaTra context, Philosophy philosophy)
+        public static IContainer Build(SoltaTra context, Philosophy philosophy, Action<ContainerBuilder> register = null)
         {
             var user = new Mock<ICurrentUserManager> { DefaultValue = DefaultValue.Mock };
             user.Setup(u => u.GetCurrentLockingplanId()).Returns(LockingPlanId);
@@ -39,6 +40,7 @@ namespace EasyAccess.Tests.Services
             builder.RegisterInstance(unitOfWork.Object).As<IUnitOfWork>();
             builder.RegisterInstance(user.Object).As<ICurrentUserManager>();
             builder.RegisterInstance(new NullLogger()).As<ILogger>();
+            register?.Invoke(builder);
             return builder.Build();
         }
     }
