@@ -126,9 +126,9 @@ namespace ObroRio.EasyAccess.Common.Services
                 .Include(c => c.AllowedAccessProfiles)
                 .FirstOrDefault();
             // AssignedMedia is loaded only when a component was found and the current locking
-            // plan's philosophy is not PZE. Single throws unless exactly one allowed access
+            // plan's philosophy is not FocusPro. Single throws unless exactly one allowed access
             // profile has OwnerTypeId 2, so a component with none or several of them fails here.
-            if (ecs != null && UserManager.GetCurrentLockingPlanPhilosophy() != Common.Core.Philosophy.Philosophy.PZE)
+            if (ecs != null && UserManager.GetCurrentLockingPlanPhilosophy() != Common.Core.Philosophy.Philosophy.FocusPro)
             {
                 AccessProfileRepository.LoadCollection(ecs.AllowedAccessProfiles.Single(a => a.OwnerTypeId == 2), ac => ac.AssignedMedia);
             }

@@ -23,7 +23,7 @@ namespace ObroRio.EasyAccess.Common.Services
         /// </summary>
         public Tuple<ElectronicComponent, IEnumerable<ElectronicMediumBase>, IEnumerable<StandardUseElectronicMedium>, IEnumerable<TimeZone>, IEnumerable<Data.Model.Calendars.CalendarDetail>> GetElectronicComponentForMutationFull(int electronicComponentId, Philosophy philosophy)
         {
-            if (philosophy == Philosophy.System)
+            if (philosophy == Philosophy.Standard)
             {
                 // Runs as one query projected to an anonymous type, so the related collections are
                 // loaded in the same round trip without Include. First throws if no component with
@@ -39,7 +39,7 @@ namespace ObroRio.EasyAccess.Common.Services
                         CalendarDetails = ec.Calendar.Details
                     })
                     .First();
-                // System mode returns no denied media, so the second item is always null here.
+                // Standard returns no denied media, so the second item is always null here.
                 return new Tuple<ElectronicComponent, IEnumerable<ElectronicMediumBase>, IEnumerable<StandardUseElectronicMedium>, IEnumerable<TimeZone>, IEnumerable<Data.Model.Calendars.CalendarDetail>>(
                     items.component,
                     null,
@@ -47,9 +47,9 @@ namespace ObroRio.EasyAccess.Common.Services
                     items.TimeProfile,
                     items.CalendarDetails);
             }
-            if (philosophy == Philosophy.Admin)
+            if (philosophy == Philosophy.Focus)
             {
-                // Same query as the System branch plus DeniedMedia. Only the first access profile
+                // Same query as the Standard branch plus DeniedMedia. Only the first access profile
                 // with OwnerTypeId 2 supplies the allowed media; if none exists the projection
                 // yields null for AllowedMedia.
                 var items = ComponentsRepository

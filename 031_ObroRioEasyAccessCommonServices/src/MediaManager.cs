@@ -633,10 +633,10 @@ namespace ObroRio.EasyAccess.Common.Services
 
         public Tuple<StandardUseElectronicMedium, AccessProfile, IEnumerable<TimeZone>> GetElectronicMediumForMutation(int id, Philosophy philosophy)
         {
-            // Only FocusOne and FocusPro return the medium-owned access profile and its time
+            // Only Standard and Focus return the medium-owned access profile and its time
             // zones. For every other philosophy, the last two items are null. First throws if the
             // id is not found in the current plan.
-            if (philosophy == Philosophy.FocusOne || philosophy == Philosophy.FocusPro)
+            if (philosophy == Philosophy.Focus || philosophy == Philosophy.Standard)
             {
                 var data = this.MediaRepository.AllForLockingplanIncluding(this.UserManager.GetCurrentLockingplanId())
                                                .OfType<StandardUseElectronicMedium>()
@@ -1251,11 +1251,11 @@ namespace ObroRio.EasyAccess.Common.Services
             // added to this switch.
             switch (philospophy)
             {
-                    case Philosophy.FocusPro:
-                    case Philosophy.FocusOne:
+                    case Philosophy.Standard:
+                    case Philosophy.Focus:
                         newProfile = this.mediumTimeProfileRepository.CreateNew<Data.Model.TimeProfiles.StandardAndFocus.StandardAndFocusMediumTimeProfile>();
                     break;
-                    case Philosophy.Standard:
+                    case Philosophy.FocusPro:
                          newProfile = this.mediumTimeProfileRepository.CreateNew<Data.Model.TimeProfiles.FocusProMediumTimeProfile>();
                     break;
                     default:

@@ -238,9 +238,9 @@ namespace ObroRio.EasyAccess.Common.Services
 			)
 		{
 			var queryBuilder = new StringBuilder();
-			// Access profiles and door groups are searched only under the Lockingplan philosophy.
+			// Access profiles and door groups are searched only under the FocusPro philosophy.
 			// The other sections do not depend on it.
-			bool isLockingplanSearch = currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Lockingplan;
+			bool isLockingplanSearch = currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro;
 			if (isLockingplanSearch && currentUserManager.CanExecute(AccessProfilesActions.AccessProfilesManagementRead))
 			{
 				// Access profile descriptions and names

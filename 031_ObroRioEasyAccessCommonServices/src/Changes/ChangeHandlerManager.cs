@@ -334,7 +334,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
         }
 
         /// <summary>
-        /// Handlers for virtual network devices. In an eCliq locking plan this returns an empty
+        /// Handlers for virtual network devices. In a FocusPro locking plan this returns an empty
         /// table, so every VntDevice path lookup there fails with "Unknown property path."
         /// </summary>
         private Dictionary<string, IChangeHandler> InitVntDeviceChangeHandler()
@@ -352,7 +352,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             Func<int, object> defaultGetEntity = id => vntDeviceManager.GetVntWithDetails(id);
 
             // Checked after the delegates are built but before any handler is created.
-            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Philosophy_eCliq)
+            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
                 return handlerCache;
             }
@@ -453,14 +453,14 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
 
         /// <summary>
-        /// Handlers for the six UIU components of a device. In an eCliq locking plan no handlers
+        /// Handlers for the six UIU components of a device. In a FocusPro locking plan no handlers
         /// are registered. For every other philosophy, the stored values carry a '|' separated
         /// prefix that is stripped before parsing.
         /// </summary>
         private Dictionary<string, IChangeHandler> InitUiuDeviceChangeHandler()
         {
             var handlerCache = new Dictionary<string, IChangeHandler>();
-            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Philosophy_eCliq)
+            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
                 return handlerCache;
             }
@@ -887,9 +887,9 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.CalendarId, ChangeType.ElectronicComponentCalendar, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            // Door group membership and the battery and validation modes exist only in eCliq. The
+            // Door group membership and the battery and validation modes exist only in FocusPro. The
             // medium transaction and LED settings exist only outside it.
-            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Philosophy_eCliq)
+            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
                 handler = CreateChangeHandler<ElectronicComponent, ICollection<DoorGroup>>(c => c.DoorGroups, ChangeType.ElectronicComponentDoorGroups, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<ElectronicComponent, DoorGroup>(ec => ec.DoorGroups, componentsManager.GetDoorGroup));
                 handlerCache.Add(propertyName, handler);
@@ -909,7 +909,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 handlerCache.Add(propertyName, handler);
             }
 
-            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Philosophy_SALTO)
+            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standard)
             {
                 handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.CylinderCodeListOnMedium, ChangeType.ComponentCylinderCodeListOnMedium, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
@@ -996,7 +996,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.ValidationActive, ChangeType.ElectronicMediumValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Philosophy_eCliq)
+            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
                 // Registered with FocusPlusElectronicMedium as the model type, while the entity
                 // loaded for reverts comes from GetElectronicMediumFullDetails.
@@ -1008,7 +1008,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             }
             else
             {
-                // Outside eCliq the article can be changed, but undoing the change leaves the
+                // Outside FocusPro the article can be changed, but undoing the change leaves the
                 // entity untouched.
                 handler = CreateChangeHandler<StandardUseElectronicMedium, int>(x => x.ArticleId, ChangeType.ElectronicMediumArticle, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
                 handlerCache.Add(propertyName, handler);
@@ -1039,8 +1039,8 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
         }
 
         /// <summary>
-        /// Handlers for access profile changes. eCliq has a full set scoped to its media, while
-        /// SALTO and obteLin have a smaller set. Where both branches register the same path,
+        /// Handlers for access profile changes. FocusPro has a full set scoped to its media, while
+        /// Standard and obteLin have a smaller set. Where both branches register the same path,
         /// MediumTimeProfileId, it is tied to a different ChangeType.
         /// </summary>
         private Dictionary<string, IChangeHandler> InitAccessProfileChangeHandler()
@@ -1052,9 +1052,9 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             Func<int, object> defaultGetEntity = id => accessProfileManager.GetAccessProfileWithDetails(id);
 
-            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Philosophy_eCliq)
+            if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
-                // eCliq forward changes are limited to media in the current locking plan. Reverts
+                // FocusPro forward changes are limited to media in the current locking plan. Reverts
                 // take all media assigned to the profile.
                 Func<IJobModification, AffectedEntities> defaultAffectedEntities = (mod) =>
                     new AffectedEntities(accessProfileManager.GetAffectedElectronicMediaIdInCurrentLockingPlanForAccessProfile(mod.ModificationEntityId));
@@ -1085,7 +1085,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
                 handler = CreateChangeHandler<AccessProfile, int?>(ap => ap.MediumTimeProfileId, ChangeType.AccessProfileMediumTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
-            } // Salto or obteLin
+            } // Standard or obteLin
             else
             {
                 Func<IJobModification, AffectedEntities> defaultAffectedEntities = (mod) =>
@@ -1097,7 +1097,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 handler = CreateChangeHandler<AccessProfile, int?> (ap => ap.MediumTimeProfileId, ChangeType.ElectronicMediumTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Philosophy_SALTO)
+                if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standard)
                 {
                     handler = CreateChangeHandler<AccessProfile, ICollection<ElectronicComponent>>(ap => ap.AllowedComponents, ChangeType.ElectronicMediumAllowedComponents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, ElectronicComponent>(ap => ap.AllowedComponents, componentsManager.GetElectronicComponent));
                     handlerCache.Add(propertyName, handler);
