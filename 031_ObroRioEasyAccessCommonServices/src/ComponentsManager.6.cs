@@ -6,8 +6,6 @@ using System.Transactions;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.Model.Components;
-using ObroRio.EasyAccess.Data.Model.DbViews;
-using ObroRio.EasyAccess.Data.Model.Locks;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Data.ReadStore;
@@ -25,7 +23,7 @@ namespace ObroRio.EasyAccess.Common.Services
         /// </summary>
         public Tuple<ElectronicComponent, IEnumerable<ElectronicMediumBase>, IEnumerable<StandardUseElectronicMedium>, IEnumerable<TimeZone>, IEnumerable<Data.Model.Calendars.CalendarDetail>> GetElectronicComponentForMutationFull(int electronicComponentId, Philosophy philosophy)
         {
-            if (philosophy == Philosophy.System)
+            if (philosophy == Philosophy.Standard)
             {
                 // Runs as one query projected to an anonymous type, so the related collections are
                 // loaded in the same round trip without Include. First throws if no component with
@@ -41,7 +39,7 @@ namespace ObroRio.EasyAccess.Common.Services
                         CalendarDetails = ec.Calendar.Details
                     })
                     .First();
-                // System mode returns no denied media, so the second item is always null here.
+                // Standard returns no denied media, so the second item is always null here.
                 return new Tuple<ElectronicComponent, IEnumerable<ElectronicMediumBase>, IEnumerable<StandardUseElectronicMedium>, IEnumerable<TimeZone>, IEnumerable<Data.Model.Calendars.CalendarDetail>>(
                     items.component,
                     null,
@@ -49,9 +47,9 @@ namespace ObroRio.EasyAccess.Common.Services
                     items.TimeProfile,
                     items.CalendarDetails);
             }
-            if (philosophy == Philosophy.Admin)
+            if (philosophy == Philosophy.Focus)
             {
-                // Same query as the System branch plus DeniedMedia. Only the first access profile
+                // Same query as the Standard branch plus DeniedMedia. Only the first access profile
                 // with OwnerTypeId 2 supplies the allowed media; if none exists the projection
                 // yields null for AllowedMedia.
                 var items = ComponentsRepository
