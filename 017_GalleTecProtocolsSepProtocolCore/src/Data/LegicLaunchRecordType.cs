@@ -2,7 +2,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
 {
     public enum LegicLaunchRecordType
     {
-        NoValid = 0,
+        NoValidLaunchDataRecord = 0,
         PrimeZoneA = 1,
         AdvantZoneA = 2,
         AdvantZoneBC = 3

@@ -5,8 +5,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data
     /// </summary>
     public enum LegicLaunchZone
     {
-        ZoneA = 0,
-        ZoneB = 574,
-        ZoneC = 830
+        MasterTokenZoneA = 0,
+        MasterTokenZoneB = 574,
+        MasterTokenZoneC = 830
     }
 }

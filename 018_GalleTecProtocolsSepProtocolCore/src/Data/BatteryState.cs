@@ -2,8 +2,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
 {
     public enum BatteryState : int
     {
-        Good,
-        Replace,
-        AlmostEmpty
+        BatteryGood,
+        BatteryReplace,
+        BatteryAlmostEmpty
     }
 }

@@ -14,6 +14,6 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
         BlacklistFull,
         AccessGranted,
         AccessDenied,
-        CRCError
+        CrcError
     }
 }

@@ -6,5 +6,11 @@ namespace ObroRio.OssAccess.Domain.Core.ValueObjects;
 public enum ImageSource
 {
     Database,
-    WwwRoot
+    WwwRoot,
+
+    /// <summary>
+    /// The names the UI loads images by: the database file storage and a file under the web root.
+    /// </summary>
+    FileStorage = Database,
+    File = WwwRoot
 }

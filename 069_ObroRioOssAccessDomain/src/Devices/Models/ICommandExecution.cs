@@ -1,7 +1,5 @@
 namespace ObroRio.OssAccess.Domain.Devices.Models;
 
-using GalleTec.Peripheries.Connector.Abstractions;
-
 /// <summary>
 /// A single step run against a device. Results go to responseHandler.
 /// </summary>

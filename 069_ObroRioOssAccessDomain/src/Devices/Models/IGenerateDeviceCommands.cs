@@ -1,7 +1,5 @@
 namespace ObroRio.OssAccess.Domain.Devices.Models;
 
-using GalleTec.Peripheries.Connector.Abstractions;
-
 public interface IGenerateDeviceCommands
 {
     string Status { get; }

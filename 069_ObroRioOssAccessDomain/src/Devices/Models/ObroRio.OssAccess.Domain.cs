@@ -7,7 +7,6 @@ using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses;
 using GalleTec.Protocols.SepProtocol.Peripheral;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;
-using GalleTec.Protocols.SepProtocol.Protocols.OssAccess;
 
 public record GenericResponse<T>(T Value) : IResponse
 {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
+using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses;
+using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 
 namespace ObroRio.OssAccess.Domain.Devices.Models;
@@ -38,6 +40,13 @@ DateTime? LastCounterReset = null,
 IReadOnlyList<BlackListEntry>? BlackListEntries = null)
     : IResponse
 {
+    /// <summary>
+    /// The snapshot is built complete, so it never takes partial responses.
+    /// </summary>
+    public void Add(DeviceResponse response) => throw new NotSupportedException();
+
+    public void Add(PeripheralResponseBase response) => throw new NotSupportedException();
+
     /// <summary>
     /// Always reports success, because the record holds no error state to check.
     /// </summary>

@@ -15,5 +15,32 @@ public enum ComponentType
 
     OEG = 0x06,
     ODK = 0x07,
-    ODG = 0x08
+    ODG = 0x08,
+
+    /// <summary>
+    /// The names the views, filters and the device code use: no type given, the hardware families,
+    /// the kinds of site element, and a firmware version too short to name a type.
+    /// </summary>
+    None = Undefined,
+    Knob = 0x09,
+    ReaderPress,
+    Polyboard,
+    ReaderCompact,
+    ReaderSecurity,
+    ReaderSecurityAntenna,
+    DigiGrip,
+    SecurityFitting,
+    MK2,
+    Odk010001,
+    AccessBoard,
+    AccessPoint,
+    DoorGroup,
+    DoorLock,
+    Gate,
+    Interface,
+    OperationBoard,
+    Process,
+    Reader,
+    UnlockingBoard,
+    Unknown
 }

@@ -6,5 +6,5 @@ namespace ObroRio.OssAccess.Domain.Core.Entities.Settings;
 public enum MediumIdFormats
 {
     Decimal,
-    Hex
+    Hexadecimal
 }

@@ -3,7 +3,6 @@ using Blazored.Modal;
 using Blazored.Modal.Services;
 using Microsoft.AspNetCore.Components;
 using ObroRio.OssAccess.UI.Duotones.Atoms;
-using ObroRio.OssAccess.UI.Duotones.Models;
 using ObroRio.OssAccess.UI.Duotones.Molecules.Modales;
 
 namespace ObroRio.OssAccess.UI.Duotones;

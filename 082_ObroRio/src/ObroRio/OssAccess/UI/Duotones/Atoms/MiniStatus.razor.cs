@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.CompilerServices;
-using ObroRio.OssAccess.Domain.MainModule.Utilities.ProjectModule;
 
 namespace ObroRio.OssAccess.UI.Duotones.Atoms;
 /// <summary>

@@ -12,7 +12,7 @@ namespace ObroRio.OssAccess.UI.Duotones.Molecules;
 /// Renders two tiles: a blue status tile with header, update info, image and action, status list
 /// and device info, then a separate info tile.
 /// </summary>
-public class StatusDetail<TStatusItem> : ComponentBase where TStatusItem : IStatusDetailItem
+public class StatusDetail<TData> : ComponentBase where TData : IStatusDetailItem
 {
     [Parameter]
     public string Title { get; set; }
@@ -27,13 +27,13 @@ public class StatusDetail<TStatusItem> : ComponentBase where TStatusItem : IStat
     public string InfoTitle { get; set; }
 
     [Parameter]
-    public IEnumerable<TStatusItem> StatusItems { get; set; }
+    public IEnumerable<TData> StatusItems { get; set; }
 
     [Parameter]
     public RenderFragment ActionTemplate { get; set; }
 
     [Parameter]
-    public RenderFragment<TStatusItem> StatusTemplate { get; set; }
+    public RenderFragment<TData> StatusTemplate { get; set; }
 
     [Parameter]
     public RenderFragment UpdateInfoTemplate { get; set; }
@@ -87,7 +87,7 @@ public class StatusDetail<TStatusItem> : ComponentBase where TStatusItem : IStat
 
         builder.OpenElement(23, "ul");
         // A null StatusItems renders as an empty list rather than throwing.
-        var items = StatusItems ?? Enumerable.Empty<TStatusItem>();
+        var items = StatusItems ?? Enumerable.Empty<TData>();
         // The built-in rendering skips items whose Visible is false. A custom StatusTemplate
         // receives every item, including invisible ones, so it must handle visibility itself.
         if (StatusTemplate == null)

@@ -3,7 +3,6 @@ using Microsoft.JSInterop;
 using Microsoft.Extensions.Localization;
 using ObroRio.OssAccess.Localization.Strings;
 using ObroRio.OssAccess.UI.Duotones.Atoms;
-using ObroRio.OssAccess.UI.Duotones.Interface;
 using ObroRio.OssAccess.UI.Duotones.Molecules;
 using ObroRio.OssAccess.UI.Duotones.Molecules.InputTypeahead;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;

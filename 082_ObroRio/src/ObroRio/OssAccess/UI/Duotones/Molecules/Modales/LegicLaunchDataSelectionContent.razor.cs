@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Prism.Commands;
 using ObroRio.OssAccess.Domain.Core.Entities;
-using ObroRio.OssAccess.Domain.Core.Types;
 using ObroRio.OssAccess.Localization.Strings;
 using ObroRio.OssAccess.UI.Duotones.Atoms;
 using ObroRio.OssAccess.UI.Duotones.Commands;

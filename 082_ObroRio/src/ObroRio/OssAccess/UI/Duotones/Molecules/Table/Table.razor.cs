@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using ObroRio.OssAccess.UI.Duotones.Atoms;
-using ObroRio.OssAccess.UI.Filters;
 
 namespace ObroRio.OssAccess.UI.Duotones.Molecules.Table;
 /// <summary>
