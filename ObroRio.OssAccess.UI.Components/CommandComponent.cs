@@ -5,7 +5,7 @@ namespace ObroRio.OssAccess.UI.Components;
 
 /// <summary>
 /// Base of the components bound to a command: they are disabled when Disabled is set or the command
-/// cannot execute, and re-render when the command's CanExecute changes.
+/// cannot execute with Parameter, and re-render when the command's CanExecute changes.
 /// </summary>
 public abstract class CommandComponent : ComponentBase, IDisposable
 {
@@ -14,10 +14,16 @@ public abstract class CommandComponent : ComponentBase, IDisposable
     [Parameter]
     public ICommand Command { get; set; }
 
+    /// <summary>
+    /// Handed to the command's CanExecute and Execute.
+    /// </summary>
+    [Parameter]
+    public object Parameter { get; set; }
+
     [Parameter]
     public bool? Disabled { get; set; }
 
-    public bool IsDisabled => Disabled == true || (Command != null && !Command.CanExecute(null));
+    public bool IsDisabled => Disabled == true || (Command != null && !Command.CanExecute(Parameter));
 
     protected override void OnParametersSet()
     {
@@ -36,7 +42,7 @@ public abstract class CommandComponent : ComponentBase, IDisposable
     public void Execute()
     {
         if (!IsDisabled)
-            Command?.Execute(null);
+            Command?.Execute(Parameter);
     }
 
     private void OnCanExecuteChanged(object sender, EventArgs e) => _ = InvokeAsync(StateHasChanged);

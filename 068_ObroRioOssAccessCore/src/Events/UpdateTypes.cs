@@ -16,5 +16,14 @@ public enum UpdateTypes
     /// <summary>
     /// Some aspect of the application was updated.
     /// </summary>
-    Application
+    Application,
+
+    /// <summary>
+    /// The names the updaters and views use: the Jarvis (the peripheral device) and the remote
+    /// component.
+    /// </summary>
+    PERIPHERAL = Peripheral,
+    PeripheralUpdate = Peripheral,
+    Device = Peripheral,
+    Remote = Component
 }

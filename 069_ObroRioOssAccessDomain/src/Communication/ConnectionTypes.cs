@@ -7,5 +7,7 @@ public enum ConnectionTypes
 {
     None,
     Serial,
-    Bluetooth
+    Bluetooth,
+
+    SerialPort = Serial
 }

@@ -6,7 +6,6 @@ namespace ObroRio.OssAccess.Domain.Communication;
 /// </summary>
 public enum PeripheralState
 {
-    Disconnected,
     MediumUnregisterTimeoutReached,
     MediumUnregisterTimeoutStart,
     Connected,
@@ -14,5 +13,47 @@ public enum PeripheralState
     NotReadyToConnectComponent,
     ReadyToConnectComponent,
     ComponentConnected,
-    ComponentDisconnected
+    ComponentDisconnected,
+
+    /// <summary>
+    /// The states of the peripheral state machine (073), a hierarchy: NoConnection holds
+    /// NoPeripheral and WaitForDisconnect; NoMedium (the peripheral is connected) holds
+    /// MediumRegistered, Connected and Ready (a medium is registered), which holds WithoutComponent
+    /// and WithComponent.
+    /// </summary>
+    NoConnection,
+    NoPeripheral,
+    WaitForDisconnect,
+    NoMedium,
+    MediumRegistered,
+    Ready,
+    WithoutComponent,
+    WithComponent,
+
+    /// <summary>
+    /// States the views name that the state machine has no state for.
+    /// </summary>
+    Error,
+    Prepared,
+    Outdated,
+    Scanning,
+    FirmwareUpdateAvailable,
+
+    /// <summary>
+    /// The names the views and services ask for, each the state machine's state that holds it.
+    /// </summary>
+    Disconnected = NoConnection,
+    NotConnected = NoConnection,
+    Offline = NoConnection,
+    Peripheral = NoMedium,
+    Command = NoMedium,
+    FirmwareUpdatePossible = NoMedium,
+    Medium = Ready,
+    Legic = Ready,
+    Component = WithComponent,
+    Authenticated = WithComponent,
+    Online = WithComponent,
+    Unlocked = WithComponent,
+    CurrentComponentReseted = WithoutComponent,
+    Locked = WithoutComponent
 }

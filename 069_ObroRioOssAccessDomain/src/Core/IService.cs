@@ -4,7 +4,7 @@ public interface IService<TEntity, in TKey> where TEntity : IEntity<TKey> where 
 {
     void Update(TEntity entity, string mimeType = default, byte[] imageData = default);
 
-    TEntity Get(int? id, bool eagerLoading = true, int eagerDepth = -1);
+    TEntity Get(int? id, bool simpleDataGrid = true, int eagerDepth = -1);
 
     void Delete(int? id);
 

@@ -40,5 +40,11 @@ public static class ApplicationInformation
 
 	public static string SeaOssAccessStamp => "D32551000000000000000000";
 
+	/// <summary>
+	/// Subject name of the certificate whose private key decrypts the update files, looked up in
+	/// the user's certificate store.
+	/// </summary>
+	public static string CertificateName { get; set; } = "ObroRio OssAccess";
+
 
 }

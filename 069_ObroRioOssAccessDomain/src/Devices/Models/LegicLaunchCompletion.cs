@@ -7,5 +7,13 @@ public enum LegicLaunchCompletion
     /// </summary>
     None,
     Added,
-    Removed
+    Removed,
+
+    /// <summary>
+    /// The names the medium search reports by: the launch data was already on the Jarvis, it was
+    /// launched, or the medium has to be presented again.
+    /// </summary>
+    AlreadyExists = None,
+    Launched = Added,
+    RequiresNewibutton
 }

@@ -48,6 +48,25 @@ IReadOnlyList<BlackListEntry>? BlackListEntries = null)
     public void Add(PeripheralResponseBase response) => throw new NotSupportedException();
 
     /// <summary>
+    /// Installation data the component detail shows; null while the device has not reported it.
+    /// </summary>
+    public string? Vin { get; init; }
+
+    public int? OpenCurrent { get; init; }
+
+    public int? ShortCurrent { get; init; }
+
+    public bool? IsNtlSetupShunt { get; init; }
+
+    public bool? IsIalawPossible { get; init; }
+
+    public bool? IsDalcPossible { get; init; }
+
+    public bool? IsPyroMismatch { get; init; }
+
+    public bool? IsConnectingShuntInserted { get; init; }
+
+    /// <summary>
     /// Always reports success, because the record holds no error state to check.
     /// </summary>
     public bool HasSucceeded()

@@ -20,4 +20,9 @@ public record StartupMedium(Identifier Identifier, string? Uid, LegicLaunchInfo?
     public bool IsNeutral =>
         this.Identifier.Identity?.All(a => a == '0') is true or null
         || this.Identifier.Identity == string.Empty;
+
+    /// <summary>
+    /// The stamp the medium carries: its identity.
+    /// </summary>
+    public string Stamp => this.Identifier.Identity;
 }

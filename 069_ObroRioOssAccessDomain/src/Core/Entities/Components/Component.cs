@@ -97,11 +97,11 @@ public class Component : EntityBase<int>, IProjectDependedEntity<int>
     /// </summary>
     public void Update(
         int doorId,
-        int[] doorGroupList,
-        string doorName,
-        string remark,
+        int[] doorGroups,
+        string name,
+        string description,
         int? unlockTime,
-        int? timeExtended,
+        int? extendedUnlockTime,
         ComponentType? componentType = default,
         string serialNumber = default,
         string firmwareVersion = default,
@@ -112,13 +112,13 @@ public class Component : EntityBase<int>, IProjectDependedEntity<int>
     {
         this.DoorId = doorId;
 
-        ICollection<int> doorGroupsCollection = doorGroupList;
+        ICollection<int> doorGroupsCollection = doorGroups;
         this.DoorGroups = doorGroupsCollection ?? this.DoorGroups;
 
-        this.Name = doorName ?? Name;
-        this.Description = remark ?? Description;
+        this.Name = name ?? Name;
+        this.Description = description ?? Description;
         this.DefaultUnlockTime = unlockTime;
-        this.ExtendedUnlockTime = timeExtended;
+        this.ExtendedUnlockTime = extendedUnlockTime;
         this.ComponentType = componentType ?? this.ComponentType;
         this.SerialNumber = serialNumber ?? SerialNumber;
         this.FirmwareVersion = firmwareVersion ?? FirmwareVersion;

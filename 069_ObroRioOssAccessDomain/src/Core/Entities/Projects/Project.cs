@@ -45,6 +45,28 @@ public class Project : EntityBase<int>
 
     public DateTime UpdatedDate { get; private set; }
 
+    /// <summary>
+    /// Not stored. The names the project detail shows the dates by.
+    /// </summary>
+    [BsonIgnore]
+    public DateTime CreationDateTime => CreatedDate;
+
+    [BsonIgnore]
+    public DateTime? ModificationDateTime => UpdatedDate;
+
+    /// <summary>
+    /// The customer's identification of the project; the detail shows each one that is set.
+    /// </summary>
+    public string ProjectIdentification { get; private set; }
+
+    public string ProjectIdentificationDescription { get; private set; }
+
+    public string ProjectIdentificationCustomerId { get; private set; }
+
+    public string ProjectIdentificationCustomerDescription { get; private set; }
+
+    public string ProjectIdentificationCustomerChange { get; private set; }
+
     public string Aid { get; private set; }
     
     public string DesFireKey { get; private set; }

@@ -42,12 +42,12 @@ namespace ObroRio.OssAccess.Domain.Core.Entities.Settings
         /// <summary>
         /// Null arguments keep current values, so a field can never be cleared to null here.
         /// </summary>
-        public void Update(string culture = null,
+        public void Update(string cultureName = null,
             string databaseLocation = null,
             MediumIdFormats? mediumIdFormat = null,
             MediumTechnology? applicationMode = null)
         {
-            CultureName = culture ?? CultureName;
+            CultureName = cultureName ?? CultureName;
             DatabaseLocation = databaseLocation ?? DatabaseLocation;
             MediumIdFormat = mediumIdFormat ?? MediumIdFormat;
             ApplicationMode = applicationMode ?? ApplicationMode;

@@ -7,5 +7,10 @@ namespace ObroRio.OssAccess.Domain.Core.Entities.Settings;
 public enum MediumTechnology
 {
     Legic,
-    Desfire
+    Desfire,
+    Hid,
+    LegicPrime,
+    None,
+
+    DesFire = Desfire
 }

@@ -20,6 +20,15 @@ public class ReleaseNoteEntry
     public string Version { get; set; } = string.Empty;
 
     public TranslatedText? Description { get; set; }
+
+    /// <summary>
+    /// The names the release note views read the title and the description by.
+    /// </summary>
+    [XmlIgnore]
+    public TranslatedText? Headline => Title;
+
+    [XmlIgnore]
+    public TranslatedText? Content => Description;
 }
 
 [XmlRoot("ReleaseNotes")]
