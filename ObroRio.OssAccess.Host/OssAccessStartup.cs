@@ -1,0 +1,66 @@
+using System.Reflection;
+using Autofac;
+using ObroRio.Common.Persistence;
+using ObroRio.Common.Persistence.Storage;
+using ObroRio.Common.UpdateDownload;
+using ObroRio.OssAccess.Core.Culture;
+using ObroRio.OssAccess.Core.Modularity;
+using ObroRio.OssAccess.Domain.Core.Entities.Settings;
+using ObroRio.OssAccess.UI.Duotones;
+using Prism.Events;
+
+namespace ObroRio.OssAccess.Host;
+
+/// <summary>
+/// What the program registers and starts beside the ASP.NET Core services: the modules of the
+/// parts, recorded in the module catalog, and the services no module registers.
+/// </summary>
+public static class OssAccessStartup
+{
+    /// <summary>
+    /// The assemblies whose pages the router serves, besides the host's own.
+    /// </summary>
+    public static Assembly[] RoutableAssemblies { get; } = [];
+
+    public static IModuleCatalog ConfigureContainer(ContainerBuilder builder, string dataDirectory)
+    {
+        var catalog = builder.AddModularity();
+
+        builder.AddModule<UIDuotonesModule>(catalog);
+        builder.AddModule<UpdateDownloadModule>(catalog);
+        // The modules of the later parts follow here, in this order: InfrastructureModule (071),
+        // LiteDbModule (072), CommunicationModule (073), InterComSerialModule (074),
+        // ApplicationUpdateModule (066), ComponentModule (067), ImportExportHostSystemModule (070),
+        // PeripheralModule (075), DashboardModule (077), GlobalSearchModule (078), the projects
+        // module (079), SettingsModule (080), StatusBarModule (081). With the infrastructure part
+        // come the platform adapters: builder.RegisterModule(new PlatformAdaptersModule(
+        // dataDirectory, Path.Combine(dataDirectory, "files"))) (Adapters/, built with 071).
+
+        builder.RegisterType<RegionManager>().As<IRegionManager>().SingleInstance();
+        builder.RegisterType<CultureManager>().As<ICultureManager>().SingleInstance();
+        builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
+
+        // The update download writes what the updaters read: both keep to the same folder.
+        var updateDirectory = Path.Combine(dataDirectory, "updates");
+        builder.RegisterInstance(new FilePersistenceService(updateDirectory)).As<IPersistenceService>();
+        builder.RegisterInstance(new FileStorageAdapter(updateDirectory)).As<IStorageAdapter>();
+
+        return catalog;
+    }
+
+    /// <summary>
+    /// Once the container is built, each module fills its regions; then the configured culture
+    /// applies (its settings come with the infrastructure part).
+    /// </summary>
+    public static void Initialize(IModuleCatalog catalog, IServiceProvider services)
+    {
+        foreach (var module in catalog.Modules)
+        {
+            if (module.Module is GalleTec.Utility.IoC.Abstractions.IModule initializable)
+                initializable.OnInitialized(services);
+        }
+
+        if (services.GetService(typeof(ISettingsService)) != null)
+            ((ICultureManager)services.GetService(typeof(ICultureManager))).ApplyCurrentCulture();
+    }
+}

@@ -1,0 +1,87 @@
+using Autofac;
+using Autofac.Extensions.DependencyInjection;
+using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
+using ObroRio.OssAccess.Core.Extensions;
+using ObroRio.OssAccess.Core.Modularity;
+using ObroRio.OssAccess.Core.Regions;
+using ObroRio.OssAccess.Host;
+using ObroRio.OssAccess.UI.Components;
+using ObroRio.OssAccess.UI.Duotones.Layouts;
+using ObroRio.OssAccess.UI.Duotones.Molecules;
+using Xunit;
+
+namespace OssAccess.Tests;
+
+/// <summary>
+/// The program's start: the modules in the catalog fill the regions once the container is built,
+/// and the layout renders what they registered.
+/// </summary>
+public class RegionTests
+{
+    /// <summary>
+    /// A module as the parts write them: it puts a view into the logo bar and a navigation entry
+    /// (data, no view) beside it.
+    /// </summary>
+    public class LogoBarModule : Autofac.Module, GalleTec.Utility.IoC.Abstractions.IModule
+    {
+        public void OnInitialized(IServiceProvider serviceProvider)
+        {
+            var regionManager = serviceProvider.GetRequiredService<IRegionManager>();
+            regionManager.RegisterViewWithRegion(Regions.LogoBar, () => new NavigationItem("Component", "/component"));
+            regionManager.RegisterViewWithRegion<Counter>(Regions.LogoBar, new() { ["Title"] = "Jarvis", ["Count"] = 3 });
+        }
+    }
+
+    private static async Task<string> RenderAsync<TComponent>(IServiceProvider services, Dictionary<string, object> parameters)
+        where TComponent : IComponent
+    {
+        await using var renderer = new HtmlRenderer(services, NullLoggerFactory.Instance);
+        return await renderer.Dispatcher.InvokeAsync(async () =>
+            (await renderer.RenderComponentAsync<TComponent>(ParameterView.FromDictionary(parameters))).ToHtmlString());
+    }
+
+    private static IServiceProvider Start()
+    {
+        var builder = new ContainerBuilder();
+        var catalog = OssAccessStartup.ConfigureContainer(builder, Directory.CreateTempSubdirectory().FullName);
+        builder.AddModule<LogoBarModule>(catalog);
+        var services = new AutofacServiceProvider(builder.Build());
+        OssAccessStartup.Initialize(catalog, services);
+        return services;
+    }
+
+    [Fact]
+    public async Task TheLayoutShowsWhatTheModulesRegisteredInItsRegions()
+    {
+        var services = Start();
+
+        var html = await RenderAsync<DuotonesLayout>(services, new()
+        {
+            [nameof(DuotonesLayout.Body)] = (RenderFragment)(body => body.AddContent(0, "the page"))
+        });
+
+        Assert.Matches(new Regex("<header class=\"header\"><div class=\"counter\">.*Jarvis.*3.*</header>\\s*the page", RegexOptions.Singleline), html);
+        Assert.DoesNotContain("/component", html);
+    }
+
+    [Fact]
+    public async Task ARegionHandsItsOwnParametersOverTheRegisteredOnes()
+    {
+        var services = Start();
+
+        var html = await RenderAsync<RegionComponent>(services, new()
+        {
+            [nameof(RegionComponent.Region)] = Regions.LogoBar,
+            [nameof(RegionComponent.Parameters)] = new Dictionary<string, object> { ["Title"] = "Peripheral" }
+        });
+
+        Assert.Contains("Peripheral", html);
+        Assert.DoesNotContain("Jarvis", html);
+        Assert.Contains(">3<", html);
+        Assert.Empty(await RenderAsync<RegionComponent>(services, new() { [nameof(RegionComponent.Region)] = Regions.StatusBar }));
+    }
+}
