@@ -54,7 +54,7 @@ public class Component : EntityBase<int>, IProjectDependedEntity<int>
         int? timeExtended,
         ComponentType? componentType = default)
     {
-        // If componentType is null, ComponentType keeps its default of Undefined.
+        // If componentType is null, ComponentType keeps its default of None.
         return (componentType != default)
             ? new Component
             {

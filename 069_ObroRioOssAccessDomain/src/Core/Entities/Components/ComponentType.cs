@@ -5,7 +5,7 @@ public enum ComponentType
     /// <summary>
     /// Zero is also the default when no type is given.
     /// </summary>
-    Undefined = 0,
+    None = 0,
 
     OLK = 0x01,
     OLA = 0x02,
@@ -18,10 +18,9 @@ public enum ComponentType
     ODG = 0x08,
 
     /// <summary>
-    /// The names the views, filters and the device code use: no type given, the hardware families,
-    /// the kinds of site element, and a firmware version too short to name a type.
+    /// The names the views, filters and the device code use: the hardware families, the kinds of
+    /// site element, and a firmware version too short to name a type.
     /// </summary>
-    None = Undefined,
     Knob = 0x09,
     ReaderPress,
     Polyboard,

@@ -10,7 +10,5 @@ public enum MediumTechnology
     Desfire,
     Hid,
     LegicPrime,
-    None,
-
-    DesFire = Desfire
+    None
 }
