@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
+using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses;
+using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 
 namespace ObroRio.OssAccess.Domain.Devices.Models;
@@ -38,6 +40,32 @@ DateTime? LastCounterReset = null,
 IReadOnlyList<BlackListEntry>? BlackListEntries = null)
     : IResponse
 {
+    /// <summary>
+    /// The snapshot is built complete, so it never takes partial responses.
+    /// </summary>
+    public void Add(DeviceResponse response) => throw new NotSupportedException();
+
+    public void Add(PeripheralResponseBase response) => throw new NotSupportedException();
+
+    /// <summary>
+    /// Installation data the component detail shows; null while the device has not reported it.
+    /// </summary>
+    public string? Vin { get; init; }
+
+    public int? OpenCurrent { get; init; }
+
+    public int? ShortCurrent { get; init; }
+
+    public bool? IsNtlSetupShunt { get; init; }
+
+    public bool? IsIalawPossible { get; init; }
+
+    public bool? IsDalcPossible { get; init; }
+
+    public bool? IsPyroMismatch { get; init; }
+
+    public bool? IsConnectingShuntInserted { get; init; }
+
     /// <summary>
     /// Always reports success, because the record holds no error state to check.
     /// </summary>

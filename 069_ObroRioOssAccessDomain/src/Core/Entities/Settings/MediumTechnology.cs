@@ -7,5 +7,8 @@ namespace ObroRio.OssAccess.Domain.Core.Entities.Settings;
 public enum MediumTechnology
 {
     Legic,
-    Desfire
+    Desfire,
+    Hid,
+    LegicPrime,
+    None
 }
