@@ -70,7 +70,7 @@ public sealed class LockComponent : InterComServiceBase
 
     public int ManufacturerId => 26;
 
-    public BatteryState Battery { get; set; } = BatteryState.Good;
+    public BatteryState Battery { get; set; } = BatteryState.BatteryGood;
 
     public int UnlockSeconds { get; set; } = 5;
 
@@ -244,7 +244,7 @@ public sealed class LockComponent : InterComServiceBase
         }),
         WriteDoorDescriptionCommand c => Ack(command, () => DoorName = Telegram.Text(c.Data)),
         GetLaunchStampCommand c => Reply(command, w => Telegram.Write(w, c.Index == 0 && SetupState != SetupState.Neutral && Technology == Technology.Legic
-            ? new LaunchStamp(LegicLaunchZone.ZoneA, LegicLaunchRecordType.PrimeZoneA, StampLength, Stamp)
+            ? new LaunchStamp(LegicLaunchZone.MasterTokenZoneA, LegicLaunchRecordType.PrimeZoneA, StampLength, Stamp)
             : null)),
         EmergencyOpenCommand => Ack(command, () => Counters[3]++),
         EmergencyCloseCommand => Ack(command, () => Counters[4]++),
@@ -252,7 +252,7 @@ public sealed class LockComponent : InterComServiceBase
         {
             if (c.BatteryChange)
             {
-                Battery = BatteryState.Good;
+                Battery = BatteryState.BatteryGood;
                 Events.Add(new Event(Now, new string('0', 20), EventTransactionType.BatteryReplaced, 0));
             }
         }),

@@ -39,7 +39,7 @@ public sealed class Peripheral : IDisposable
                 e.Data.WriteData(PacketBuffer.CreateFromAppData(reply, 0, reply.Length));
             };
         Component = new LockComponent(componentLine);
-        LaunchStamps[0] = new LaunchStamp(LegicLaunchZone.ZoneA, LegicLaunchRecordType.PrimeZoneA, 6, Medium.Stamps[0]);
+        LaunchStamps[0] = new LaunchStamp(LegicLaunchZone.MasterTokenZoneA, LegicLaunchRecordType.PrimeZoneA, 6, Medium.Stamps[0]);
     }
 
     public string SerialNumber => "0000000000424242";

@@ -65,7 +65,7 @@ internal static class Telegram
     public static void Write(CommandWriter writer, LaunchStamp stamp)
     {
         writer.Write((int)(stamp?.Zone ?? 0), 16);
-        writer.Write((int)(stamp?.RecordType ?? LegicLaunchRecordType.NoValid), 8);
+        writer.Write((int)(stamp?.RecordType ?? LegicLaunchRecordType.NoValidLaunchDataRecord), 8);
         writer.Write(stamp?.Length ?? 0, 8);
         writer.Write(stamp == null ? new byte[12] : Hex(stamp.Stamp, 12));
     }
