@@ -33,7 +33,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Common
 
                     // Only jobs in New, Assigned or Error status qualify; any other status is
                     // never deleted here.
-                    var jobTransfers = uow.Context.JobTransfers.Where(job => job.LockingplanId == command.LockingplanId && (job.JobTransferStatusId == (int)JobTransferStatusEnum.New || job.JobTransferStatusId == (int)JobTransferStatusEnum.Assigned || job.JobTransferStatusId == (int)JobTransferStatusEnum.Error));
+                    var jobTransfers = uow.Context.JobTransfers.Where(job => job.LockingplanId == command.LockingplanId && (job.JobTransferStatusId == JobTransferStatus.Pending || job.JobTransferStatusId == JobTransferStatus.InProgress || job.JobTransferStatusId == JobTransferStatus.Error));
 
                     // The query runs once via ToList, so removing entries does not change the set
                     // being iterated.

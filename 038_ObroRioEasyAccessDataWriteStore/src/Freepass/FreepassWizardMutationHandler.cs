@@ -1,5 +1,4 @@
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
-using ObroRio.EasyAccess.Data.Model.TrackedEntities.Components;
 using ObroRio.EasyAccess.Data.WriteStore.Components;
 using ObroRio.EasyAccess.Data.WriteStore.Components.FocusPro;
 using ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Components;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
-using ObroRio.EasyAccess.Data.Contract.Services.Jobs;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 
@@ -24,7 +23,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
             this.changeGenerator = changeGenerator;
         }
 
-        public Common.Core.Services.IResponse Handle(Common.Core.Services.IRequest request)
+        public IResponse Handle(IRequest request)
         {
             // Direct cast, so a request of any other type throws InvalidCastException outside the
             // try block and is not turned into a fail response.
@@ -97,9 +96,9 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
             foreach (var jobTransfer in jobTransfers)
             {
                 // Transitions are only valid when the jobTransfer is waiting, running or waiting for release
-                if (jobTransfer.JobTransferStatusId != (int) JobTransferStates.Waiting &&
-                    jobTransfer.JobTransferStatusId != (int) JobTransferStates.Running &&
-                    jobTransfer.JobTransferStatusId != (int) Common.Core.Resources.ModelPackage.Data.JobTransferStatus.WaitForRelease)
+                if (jobTransfer.JobTransferStatusId != JobTransferStatus.Pending &&
+                    jobTransfer.JobTransferStatusId != JobTransferStatus.InProgress &&
+                    jobTransfer.JobTransferStatusId != JobTransferStatus.WaitForRelease)
                 {
                     // Any current state other than Waiting, Running or WaitForRelease stops the
                     // whole batch, not just this transfer.
@@ -109,17 +108,17 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
 
                 switch (newState)
                 {
-                    case (int) JobTransferStates.Completed:
-                    case (int) JobTransferStates.Aborted:
-                    case (int) JobTransferStates.Invalidated:
-                    case (int) Common.Core.Resources.ModelPackage.Data.JobTransferStatus.WaitForRelease:
+                    case JobTransferStatus.Completed:
+                    case JobTransferStatus.Aborted:
+                    case JobTransferStatus.Cancelled:
+                    case JobTransferStatus.WaitForRelease:
                         // All terminal targets, and WaitForRelease, stamp local time, not UTC.
                         jobTransfer.FinishedTime = DateTime.Now;
                         break;
-                    case (int) JobTransferStates.Running:
+                    case JobTransferStatus.InProgress:
                         // Running may only be entered from Waiting; Running to Running and
                         // WaitForRelease to Running are rejected.
-                        if (jobTransfer.JobTransferStatusId != (int) JobTransferStates.Waiting)
+                        if (jobTransfer.JobTransferStatusId != JobTransferStatus.Pending)
                         {
                             throw new InvalidOperationException(string.Format(
                                 "Unsupported job state change from {0} to {1}.",

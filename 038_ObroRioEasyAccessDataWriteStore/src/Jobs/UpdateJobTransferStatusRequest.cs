@@ -9,7 +9,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
     /// Carries one target status for all transfers plus the modifications to record as audit
     /// entries.
     /// </summary>
-    public class UpdateJobTransferStatusRequest : Common.Core.Services.IRequest
+    public class UpdateJobTransferStatusRequest : IRequest
     {
         public UpdateJobTransferStatusRequest(int lockingplanId, string username,
             IEnumerable<JobTransfer> transfers, int newTransferStatus, IEnumerable<IJobModification> modifications)

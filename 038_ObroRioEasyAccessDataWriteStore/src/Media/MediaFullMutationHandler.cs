@@ -1,21 +1,18 @@
-using GalleTec.Utility.Core.Exceptions;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
-using ObroRio.EasyAccess.Data.Model.Common.Mutations;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.WriteStore.Common;
-using ObroRio.EasyAccess.Identity;
 
 
 namespace ObroRio.EasyAccess.Data.WriteStore.Media
 {
     /// <summary>
-    /// Handles MediaFullMutationCommand through JobModificationHandlerBase and keeps no state of
+    /// Handles MediaFullMutationRequest through JobModificationHandlerBase and keeps no state of
     /// its own.
     /// </summary>
     public class MediaFullMutationHandler :
         JobModificationHandlerBase,
-        ICommandHandler<MediaFullMutationCommand>
+        ICommandHandler
     {
         /// <summary>
         /// Both dependencies go straight to the base constructor; nothing is stored here.

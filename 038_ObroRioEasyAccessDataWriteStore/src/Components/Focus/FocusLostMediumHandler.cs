@@ -255,11 +255,11 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 		{
 			// An already awaiting medium keeps its person and depot, so repeating the request does
 			// not overwrite the stored old values.
-			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediumManagementStatusType.AwaitingCheckIn)
+			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediaManagementStatus.Lost)
 			{
 				this.UpdatePersonAndDepot(lostMedium);
 
-				lostMedium.MediumManagementStatusId = (int)Model.Media.MediumManagementStatusType.AwaitingCheckIn;
+				lostMedium.MediumManagementStatusId = (int)Model.Media.MediaManagementStatus.Lost;
 			}
 		}
 
@@ -278,14 +278,14 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 		{
 			// Runs only on the first loss report; a medium already awaiting check-in keeps its
 			// jobs.
-			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediumManagementStatusType.AwaitingCheckIn)
+			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediaManagementStatus.Lost)
 			{
 				// Delete adding jobs
 				foreach (var jobeTransfer in
 					uow.Context.JobTransfers
 					.Where(jt => jt.MediumId == lostMedium.Id
-					&& (jt.JobTransferStatusId == (int)Model.Jobs.JobTransferStatusType.Active
-					|| jt.JobTransferStatusId == (int)Model.Jobs.JobTransferStatusType.Aborted))
+					&& (jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Pending
+					|| jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Aborted))
 					.ToList())
 				{
 					uow.Context.Entry(jobeTransfer).State = System.Data.Entity.EntityState.Deleted;

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using GalleTec.Utility.Core.Validations;
-using ObroRio.EasyAccess.Data.DataLayer.Filters;
-using ObroRio.EasyAccess.Data.DataLayer.Services.Components;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Components;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.Components;
+using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.WriteStore.Appliers.Components;
@@ -154,7 +152,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 			return new CommandSuccessResponse(request.RequestId);
 		}
 
-		private void ClearMediumOptions(StandardUseElectronicMedium lostMedium)
+		internal static void ClearMediumOptions(StandardUseElectronicMedium lostMedium)
 		{
 			if (lostMedium != null)
 			{
@@ -166,19 +164,19 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 			}
 		}
 
-		private void UpdateMediumStatus(StandardUseElectronicMedium lostMedium)
+		internal static void UpdateMediumStatus(StandardUseElectronicMedium lostMedium)
 		{
 			// A medium that is already lost keeps its current person, depot and old values, so
 			// repeating the call changes nothing here.
-			if (lostMedium.MediumManagementStatusId != (int)MediumManagementStatus.Lost)
+			if (lostMedium.MediumManagementStatusId != (int)MediaManagementStatus.Lost)
 			{
 				UpdatePersonAndDepot(lostMedium);
 
-				lostMedium.MediumManagementStatusId = (int)MediumManagementStatus.Lost;
+				lostMedium.MediumManagementStatusId = (int)MediaManagementStatus.Lost;
 			}
 		}
 
-		private void ResetOccupiedBlocks(StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
+		internal static void ResetOccupiedBlocks(StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
 		{
 			if (lostMedium != null)
 			{
@@ -190,17 +188,17 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 			}
 		}
 
-		private void DeleteJobs(StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
+		internal static void DeleteJobs(StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
 		{
 			// Deletes only jobs that are not approved or cannot be activated, then changes for
 			// this medium that belong to no job transfer. Other jobs are kept.
-			if (lostMedium.MediumManagementStatusId != (int)MediumManagementStatus.Lost)
+			if (lostMedium.MediumManagementStatusId != (int)MediaManagementStatus.Lost)
 			{
 				var filteredJobTransfers = uow.Context.JobTransfers
 					.Where(jt =>
 						jt.MediumId == lostMedium.Id &&
-						(jt.JobTransferStatusId == (int)JobTransferStatuses.NotApproved ||
-						 jt.JobTransferStatusId == (int)JobTransferStatuses.NotActivatable))
+						(jt.JobTransferStatusId == JobTransferStatus.WaitForRelease ||
+						 jt.JobTransferStatusId == JobTransferStatus.Pending))
 					.ToList();
 
 				foreach (var jobTransfer in filteredJobTransfers)
@@ -225,7 +223,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 		/// them. An Old field is overwritten only when the current value is non-null and differs
 		/// from it.
 		/// </summary>
-		private void UpdatePersonAndDepot(StandardUseElectronicMedium lostMedium)
+		private static void UpdatePersonAndDepot(StandardUseElectronicMedium lostMedium)
 		{
 			//Save the old depot if it changed and a new one has been defined 
 			if (lostMedium.OldDepotId != lostMedium.DepotId && lostMedium.DepotId != null)

@@ -1,7 +1,5 @@
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
 using ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Components;
-using ObroRio.EasyAccess.Data.WriteStore.Managers;
-using ObroRio.EasyAccess.Data.WriteStore.ModificationAppliers;
 
 namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 {

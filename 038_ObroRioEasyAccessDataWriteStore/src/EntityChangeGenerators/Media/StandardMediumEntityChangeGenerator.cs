@@ -70,7 +70,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
             // ToDictionary throws if two profiles share a first component. A profile with no
             // components yields a null Id, which would also fail the int projection.
             var componentAccessProfiles = unitOfWork.Context.AccessProfiles
-                .Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == (int)AccessProfileOwner.LockingplanTemplate)
+                .Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == AccessProfileOwnerType.Component)
                 .Select(ap => new {
                     ap.Id,
                     ComponentId = ap.AllowedComponents.FirstOrDefault().Id
