@@ -21,42 +21,42 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Mappers
 		{
 			Map = new Dictionary<ElectronicComponentModificationType, ChangeType>()
 			{
-				{ ElectronicComponentModificationType.StartDate, ChangeType.ElectronicComponentStartDate },
-				{ ElectronicComponentModificationType.StartDateActive, ChangeType.ElectronicComponentStartDateActive },
-				{ ElectronicComponentModificationType.EndDate, ChangeType.ElectronicComponentEndDate },
-				{ ElectronicComponentModificationType.EndDateActive, ChangeType.ElectronicComponentEndDateActive },
-				{ ElectronicComponentModificationType.Calendar, ChangeType.RGMComponentCalendar },
-				{ ElectronicComponentModificationType.FreepassMode, ChangeType.ReleaseComponentMode },
-				{ ElectronicComponentModificationType.TimeProfile, ChangeType.RGMComponentProfileIndex },
-				{ ElectronicComponentModificationType.TransactionLimit, ChangeType.ElectronicComponentTransactionlimit },
-				{ ElectronicComponentModificationType.OperationModeLed, ChangeType.OperationModeLed },
-				{ ElectronicComponentModificationType.LogBatteryStatus, ChangeType.LogBatteryStatus },
-				{ ElectronicComponentModificationType.LogBatteryStatusCount, ChangeType.LogBatteryVoltageMeasurementCountMaximum },
-				{ ElectronicComponentModificationType.LogTransactions, ChangeType.LogTransactions },
-				{ ElectronicComponentModificationType.LogTransactionsCount, ChangeType.LogTransactionsCountMaximum },
-				{ ElectronicComponentModificationType.AllowAccessOnError, ChangeType.RGMComponentMode },
-				{ ElectronicComponentModificationType.AddAllowedMedia, ChangeType.ElectronicComponentMedium },
-				{ ElectronicComponentModificationType.RemoveAllowedMedia, ChangeType.ElectronicComponentMedium },
-				{ ElectronicComponentModificationType.WriteTransactionOnMedium, ChangeType.WriteTransactionOnMedium },
-				{ ElectronicComponentModificationType.AddDeniedMedia, ChangeType.ElectronicComponentDeniedMedium },
-				{ ElectronicComponentModificationType.RemoveDeniedMedia, ChangeType.ElectronicComponentDeniedMedium },
-				{ ElectronicComponentModificationType.SoundSignaling, ChangeType.ElectronicComponentSoundSignaling },
-				{ ElectronicComponentModificationType.BatteryOffStatus, ChangeType.BatteryOffStatus },
-				{ ElectronicComponentModificationType.VisualSignaling, ChangeType.ElectronicComponentVisualSignaling },
-				{ ElectronicComponentModificationType.ValidationMode, ChangeType.ValidationMode },
-				{ ElectronicComponentModificationType.AddDoorGroup, ChangeType.ElectronicComponentDoordGroup },
-				{ ElectronicComponentModificationType.RemoveDoorGroup, ChangeType.ElectronicComponentDoordGroup }
+				{ ElectronicComponentModificationType.StartDate, ChangeType.Component_StartDate },
+				{ ElectronicComponentModificationType.StartDateActive, ChangeType.Component_StartDateActive },
+				{ ElectronicComponentModificationType.EndDate, ChangeType.Component_EndDate },
+				{ ElectronicComponentModificationType.EndDateActive, ChangeType.Component_EndDateActive },
+				{ ElectronicComponentModificationType.Calendar, ChangeType.Component_Calendar },
+				{ ElectronicComponentModificationType.FreepassMode, ChangeType.Component_FreepassMode },
+				{ ElectronicComponentModificationType.TimeProfile, ChangeType.Component_TimeProfile },
+				{ ElectronicComponentModificationType.TransactionLimit, ChangeType.Component_TransactionLimit },
+				{ ElectronicComponentModificationType.OperationModeLed, ChangeType.Component_OperationModeLed },
+				{ ElectronicComponentModificationType.LogBatteryStatus, ChangeType.Component_SeaNet_RecordBatteryWarnings },
+				{ ElectronicComponentModificationType.LogBatteryStatusCount, ChangeType.Component_SeaNet_TransmitWarningsCount },
+				{ ElectronicComponentModificationType.LogTransactions, ChangeType.Component_SeaNet_RecordTransactions },
+				{ ElectronicComponentModificationType.LogTransactionsCount, ChangeType.Component_SeaNet_TransmitTransactionsCount },
+				{ ElectronicComponentModificationType.AllowAccessOnError, ChangeType.Component_SeaNet_AllowAccessOnError },
+				{ ElectronicComponentModificationType.AddAllowedMedia, ChangeType.Component_AllowedMedia },
+				{ ElectronicComponentModificationType.RemoveAllowedMedia, ChangeType.Component_AllowedMedia },
+				{ ElectronicComponentModificationType.WriteTransactionOnMedium, ChangeType.Component_WriteTransactionsToMedia },
+				{ ElectronicComponentModificationType.AddDeniedMedia, ChangeType.Component_DeniedMedia },
+				{ ElectronicComponentModificationType.RemoveDeniedMedia, ChangeType.Component_DeniedMedia },
+				{ ElectronicComponentModificationType.SoundSignaling, ChangeType.Component_SoundSignaling },
+				{ ElectronicComponentModificationType.BatteryOffStatus, ChangeType.Component_BatteryOffStatus },
+				{ ElectronicComponentModificationType.VisualSignaling, ChangeType.Component_VisualSignaling },
+				{ ElectronicComponentModificationType.ValidationMode, ChangeType.Component_ValidationMode },
+				{ ElectronicComponentModificationType.AddDoorGroup, ChangeType.Component_DoorGroups },
+				{ ElectronicComponentModificationType.RemoveDoorGroup, ChangeType.Component_DoorGroups }
 			};
 		}
 
 		/// <summary>
-		/// A type without an entry yields ChangeType.Unchanged rather than throwing. A new
-		/// modification type that is not added here is therefore silently recorded as unchanged.
+		/// A type without an entry yields ChangeType.Unknown rather than throwing, and the change
+		/// generator records nothing for it.
 		/// </summary>
 		public static ChangeType MapToChangeType(ElectronicComponentModificationType modificationType)
 		{
 			if (!Map.ContainsKey(modificationType))
-				return ChangeType.Unchanged;
+				return ChangeType.Unknown;
 
 			return Map[modificationType];
 		}

@@ -32,36 +32,36 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Components
             entityChangeCreators = new Dictionary<ChangeType, IEntityChangeCreator>();
 
             ElectronicComponentEntityChangeCreator creator = new ElectronicComponentEntityChangeCreator();
-            entityChangeCreators.Add(ChangeType.ElectronicComponentIdChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentNameChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentDescriptionChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentNotesChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentCommentChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentLockingPlanAssignmentChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentLockingGroupAssignmentChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentCylinderSlotChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentLockingPlanLogicalComponentChanged, creator);
+            entityChangeCreators.Add(ChangeType.Component_TransactionLimit, creator);
+            entityChangeCreators.Add(ChangeType.Component_StartDate, creator);
+            entityChangeCreators.Add(ChangeType.Component_StartDateActive, creator);
+            entityChangeCreators.Add(ChangeType.Component_EndDate, creator);
+            entityChangeCreators.Add(ChangeType.Component_EndDateActive, creator);
+            entityChangeCreators.Add(ChangeType.Component_FreepassMode, creator);
+            entityChangeCreators.Add(ChangeType.Component_VisualSignaling, creator);
+            entityChangeCreators.Add(ChangeType.Component_TimeProfile, creator);
+            entityChangeCreators.Add(ChangeType.Component_SoundSignaling, creator);
 
             allowedMediaEntityChangeCreator = new AllowedMediaEntityChangeCreator();
             // This key gets the scalar creator; allowed-media lists are handled through the
-            // MediumAccessProfilesChanged branch instead.
-            entityChangeCreators.Add(ChangeType.ElectronicComponentAllowedMediaChanged, creator);
+            // Component_AllowedMedia branch of GenerateChanges instead.
+            entityChangeCreators.Add(ChangeType.Component_AllowedMedia, creator);
 
-            entityChangeCreators.Add(ChangeType.ElectronicComponentIsMasterChanged, creator);
+            entityChangeCreators.Add(ChangeType.Component_Calendar, creator);
 
-            entityChangeCreators.Add(ChangeType.ElectronicComponentProductTypeChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentAccCircuitProfileAssignmentChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentAccessGroupAssignmentChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentActiveModeChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentPassiveModeChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentDeniedMediaChanged, new DeniedMediaEntityChangeCreator());
+            entityChangeCreators.Add(ChangeType.Component_WriteTransactionsToMedia, creator);
+            entityChangeCreators.Add(ChangeType.Component_OperationModeLed, creator);
+            entityChangeCreators.Add(ChangeType.Component_BatteryOffStatus, creator);
+            entityChangeCreators.Add(ChangeType.Component_ValidationMode, creator);
+            entityChangeCreators.Add(ChangeType.Component_SeaNet_RecordBatteryWarnings, creator);
+            entityChangeCreators.Add(ChangeType.Component_DeniedMedia, new DeniedMediaEntityChangeCreator());
 
-            entityChangeCreators.Add(ChangeType.ElectronicComponentArticleMediumChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentEventLogChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentDuplicatedDoorGroupChanged, creator);
-            entityChangeCreators.Add(ChangeType.ElectronicComponentDuplicatedDoorGroupIndexChanged, creator);
+            entityChangeCreators.Add(ChangeType.Component_SeaNet_TransmitWarningsCount, creator);
+            entityChangeCreators.Add(ChangeType.Component_SeaNet_RecordTransactions, creator);
+            entityChangeCreators.Add(ChangeType.Component_SeaNet_TransmitTransactionsCount, creator);
+            entityChangeCreators.Add(ChangeType.Component_SeaNet_AllowAccessOnError, creator);
 
-            entityChangeCreators.Add(ChangeType.ElectronicComponentDoorGroupChanged, new DoorGroupEntityChangeCreator());
+            entityChangeCreators.Add(ChangeType.Component_DoorGroups, new DoorGroupEntityChangeCreator());
 
         }
 
@@ -75,12 +75,12 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Components
             // iterate through all modifications
             foreach (ElectronicComponentModification modification in modificationPackage.Changes.OfType<ElectronicComponentModification>())
             {
-                // The mapper may return Unknown, which is skipped below.
+                // The mapper returns Unknown for an unmapped type, which is skipped below.
                 ChangeType changeType = ElectrocnicComponentModificationChangeMapper.MapToChangeType(modification.ModificationType);
 
                 switch (changeType)
                 {
-                    case ChangeType.MediumAccessProfilesChanged:
+                    case ChangeType.Component_AllowedMedia:
                         // Entries from the same change type share a group id from the cache.
                         var changeGroupId = changeGroupIdCache.GenerateChangeGroupId(changeType);
                         var accessProfileId = GetAccessProfileForComponent(modificationPackage.EntityId, lockingPlanId, unitOfWork);

@@ -37,7 +37,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
 					componentId,
 					loginName,
 					timeStamp,
-					ChangeType.MediumAllowedComponent,
+					changeType,
 					changeGroupId,
 					originalValue,
 					newValue);

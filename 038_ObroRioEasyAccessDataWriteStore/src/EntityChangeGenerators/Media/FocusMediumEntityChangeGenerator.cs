@@ -20,13 +20,13 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
 		public FocusMediumEntityChangeGenerator()
 		{
 			var mediumEntityChangeCreator = new MediumEntityChangeCreator();
-			EntityChangeCreators.Add(ChangeType.MediumSetAssigned, mediumEntityChangeCreator);
-			EntityChangeCreators.Add(ChangeType.MediumName, mediumEntityChangeCreator);
+			EntityChangeCreators.Add(ChangeType.Medium_CollectBatteryStatus, mediumEntityChangeCreator);
+			EntityChangeCreators.Add(ChangeType.Medium_AutoUpdateDateActive, mediumEntityChangeCreator);
 			// Access profile changes get the dummy creator because their records are built
 			// separately in GenerateMediumAllowedComponentChanges.
-			EntityChangeCreators.Add(ChangeType.MediumAccessProfile, new DummyEntityChangeCreator());
-			EntityChangeCreators.Add(ChangeType.MediumAccessProfileUnassigned, new DummyEntityChangeCreator());
-			EntityChangeCreators.Add(ChangeType.MediumAllowedComponent, new ComponentDeniedDeniedMediaEntityChangeCreator());
+			EntityChangeCreators.Add(ChangeType.AccessProfile_AllowedComponents, new DummyEntityChangeCreator());
+			EntityChangeCreators.Add(ChangeType.AccessProfile_MediumTimeProfile, new DummyEntityChangeCreator());
+			EntityChangeCreators.Add(ChangeType.Component_DeniedMedia, new ComponentDeniedDeniedMediaEntityChangeCreator());
 		}
 
 		protected override IEnumerable<EntityChange> CreateExtendedEntityChanges(
@@ -59,10 +59,10 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
 		{
 			var entityChanges = new List<EntityChange>();
 
-			// Keeps only modifications the mapper turns into MediumAccessProfile, paired with the
+			// Keeps only modifications the mapper turns into AccessProfile_AllowedComponents, paired with the
 			// medium id of their package.
 			var electronicMediumModifications = modificationPackages.SelectMany(p =>
-				p.Changes.OfType<MediumModification>().Where(m => modificationChangeMapper.MapToChangeType(m.ModificationType) == ChangeType.MediumAccessProfile)
+				p.Changes.OfType<MediumModification>().Where(m => modificationChangeMapper.MapToChangeType(m.ModificationType) == ChangeType.AccessProfile_AllowedComponents)
 				.Select(m => new { EntityId = p.EntityId, MediumModification = m })
 				).ToArray();
 

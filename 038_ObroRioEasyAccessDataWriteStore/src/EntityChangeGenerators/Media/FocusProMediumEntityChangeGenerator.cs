@@ -13,11 +13,11 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
 			var mediumEntityChangeCreator = new MediumEntityChangeCreator();
 			// A single creator instance serves position, set and name changes, all keyed on the
 			// medium.
-			EntityChangeCreators.Add(ChangeType.MediumPosition, mediumEntityChangeCreator);
-			EntityChangeCreators.Add(ChangeType.MediumSetAssigned, mediumEntityChangeCreator);
-			EntityChangeCreators.Add(ChangeType.MediumName, mediumEntityChangeCreator);
-			EntityChangeCreators.Add(ChangeType.MediumAccessProfileAssigned, new MediumAccessProfilesEntityChangeCreator());
-			EntityChangeCreators.Add(ChangeType.MediumAllowedComponent, new ComponentDeniedDeniedMediaEntityChangeCreator());
+			EntityChangeCreators.Add(ChangeType.Medium_CollectBatteryStatus, mediumEntityChangeCreator);
+			EntityChangeCreators.Add(ChangeType.Medium_AutoUpdateDateActive, mediumEntityChangeCreator);
+			EntityChangeCreators.Add(ChangeType.Medium_AutoUpdateDistance, mediumEntityChangeCreator);
+			EntityChangeCreators.Add(ChangeType.Medium_AccessProfiles, new MediumAccessProfilesEntityChangeCreator());
+			EntityChangeCreators.Add(ChangeType.Component_DeniedMedia, new ComponentDeniedDeniedMediaEntityChangeCreator());
 		}
 	}
 }

@@ -28,12 +28,12 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
             // Unknown makes the per-modification lookup throw KeyNotFoundException.
             this.entityChangeCreators = new Dictionary<ChangeType, IEntityChangeCreator>();
             var mec = new MediumEntityChangeCreator();
-            this.entityChangeCreators.Add(ChangeType.MediumValidity, mec);
-            this.entityChangeCreators.Add(ChangeType.MediumBlockState, mec);
-            this.entityChangeCreators.Add(ChangeType.MediumOwnerChange, mec);
-            this.entityChangeCreators.Add(ChangeType.MediumErrorReadThreshold, mec);
-            this.entityChangeCreators.Add(ChangeType.MediumErrorThreshold, mec);
-            this.entityChangeCreators.Add(ChangeType.MediumValidationInterval, mec);
+            this.entityChangeCreators.Add(ChangeType.Medium_StartDate, mec);
+            this.entityChangeCreators.Add(ChangeType.Medium_StartDateActive, mec);
+            this.entityChangeCreators.Add(ChangeType.Medium_EndDate, mec);
+            this.entityChangeCreators.Add(ChangeType.Medium_EndDateActive, mec);
+            this.entityChangeCreators.Add(ChangeType.Medium_CollectEvents, mec);
+            this.entityChangeCreators.Add(ChangeType.Medium_CommunicationFunction, mec);
         }
 
         protected Dictionary<ChangeType, IEntityChangeCreator> EntityChangeCreators
@@ -70,9 +70,9 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
 
         private IEnumerable<EntityChange> CreateEntityChanges(IMassEditUnitOfWork unitOfWork, IEntityModificationsPackage[] modificationPackages, IMediumModificationToChangeTypeMapper modificationChangeMapper, Dictionary<int, MediumChangeGroupIdCache> changeGroupIdCache, int lockingPlanId, string loginName, DateTime timeStamp)
         {
-            // Only packages holding a modification mapped to MediumDesignation get access-profile
+            // Only packages holding a modification mapped to AccessProfile_MediumTimeProfile get access-profile
             // records; without any, the database is not queried.
-            var designationPackages = modificationPackages.Where(p => p.Changes.OfType<MediumModification>().Any(m => modificationChangeMapper.MapToChangeType(m.ModificationType) == ChangeType.MediumDesignation)).ToArray();
+            var designationPackages = modificationPackages.Where(p => p.Changes.OfType<MediumModification>().Any(m => modificationChangeMapper.MapToChangeType(m.ModificationType) == ChangeType.AccessProfile_MediumTimeProfile)).ToArray();
             if (!designationPackages.Any())
             {
                 return new EntityChange[] { };
@@ -97,10 +97,10 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
                             // Single throws if the package holds no MediumTimeProfile modification
                             // or more than one.
                             var designationModification = item.Package.Changes.OfType<MediumModification>().Single(m => m.ModificationType == MediumModificationType.MediumTimeProfile);
-                            // Asks the medium's cache for a MediumDesignation group id once per
+                            // Asks the medium's cache for an AccessProfile_MediumTimeProfile group id once per
                             // access profile of that medium.
-                            var changeGroupId = changeGroupIdCache[item.Package.EntityId].GenerateChangeGroupId(ChangeType.MediumDesignation);
-                            return mediumTimeProfileEntityChangeCreator.CreateEntityChanges(lockingPlanId, item.AccessProfileId, item.Package.EntityId, loginName, timeStamp, ChangeType.MediumDesignation, changeGroupId, designationModification);
+                            var changeGroupId = changeGroupIdCache[item.Package.EntityId].GenerateChangeGroupId(ChangeType.AccessProfile_MediumTimeProfile);
+                            return mediumTimeProfileEntityChangeCreator.CreateEntityChanges(lockingPlanId, item.AccessProfileId, item.Package.EntityId, loginName, timeStamp, ChangeType.AccessProfile_MediumTimeProfile, changeGroupId, designationModification);
                         }).ToList();
         }
 

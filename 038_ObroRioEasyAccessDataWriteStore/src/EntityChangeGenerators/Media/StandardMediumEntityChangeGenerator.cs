@@ -21,8 +21,8 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
         {
             // Both types get placeholder creators so the base pass skips them; electronic
             // components are handled separately in CreateExtendedEntityChanges.
-            EntityChangeCreators.Add(ChangeType.E_Media_ElectronicComponents, new DummyEntityChangeCreator());
-            EntityChangeCreators.Add(ChangeType.E_Media_ExtendedComponents, new DummyEntityChangeCreator());
+            EntityChangeCreators.Add(ChangeType.Component_AllowedMedia, new DummyEntityChangeCreator());
+            EntityChangeCreators.Add(ChangeType.AccessProfile_MediumTimeProfile, new DummyEntityChangeCreator());
         }
 
         protected override IEnumerable<EntityChange> CreateExtendedEntityChanges(
@@ -59,7 +59,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
                     .Changes
                     .OfType<MediumModification>()
                     .Where(m => modificationChangeMapper
-                        .MapToChangeType(m.ModificationType) == ChangeType.E_Media_ElectronicComponents)
+                        .MapToChangeType(m.ModificationType) == ChangeType.Component_AllowedMedia)
                     .Select(m => new Tuple<int, MediumModification>(p.EntityId, m))).ToArray();
 
             // With no electronic-component modifications, the access-profile query is skipped

@@ -17,13 +17,13 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Media.MassEdit.Focus
         {
             // Allowed and denied component edits map to separate change types, while Add and
             // Remove of each share one change type.
-            this.Map.Add(MediumModificationType.MediumTimeProfile, ChangeType.MediumTimeProfileChanged);
-            this.Map.Add(MediumModificationType.CollectBatteryStatus, ChangeType.FocusMediumCollectBatteryStatusChanged);
-            this.Map.Add(MediumModificationType.AutoUpdateDateActive, ChangeType.FocusMediumAutoUpdateDateActiveChanged);
-            this.Map.Add(MediumModificationType.AddAllowedComponents, ChangeType.FocusMediumMediaConfigurationAllowedChanged);
-            this.Map.Add(MediumModificationType.RemoveAllowedComponents, ChangeType.FocusMediumMediaConfigurationAllowedChanged);
-            this.Map.Add(MediumModificationType.AddDeniedComponents, ChangeType.FocusMediumMediaConfigurationDeniedChanged);
-            this.Map.Add(MediumModificationType.RemoveDeniedComponents, ChangeType.FocusMediumMediaConfigurationDeniedChanged);
+            this.Map.Add(MediumModificationType.MediumTimeProfile, ChangeType.AccessProfile_MediumTimeProfile);
+            this.Map.Add(MediumModificationType.CollectBatteryStatus, ChangeType.Medium_CollectBatteryStatus);
+            this.Map.Add(MediumModificationType.AutoUpdateDateActive, ChangeType.Medium_AutoUpdateDateActive);
+            this.Map.Add(MediumModificationType.AddAllowedComponents, ChangeType.AccessProfile_AllowedComponents);
+            this.Map.Add(MediumModificationType.RemoveAllowedComponents, ChangeType.AccessProfile_AllowedComponents);
+            this.Map.Add(MediumModificationType.AddDeniedComponents, ChangeType.Component_DeniedMedia);
+            this.Map.Add(MediumModificationType.RemoveDeniedComponents, ChangeType.Component_DeniedMedia);
         }
     }
 }

@@ -17,9 +17,9 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Media.MassEdit.Standard
         {
             // Add and Remove of allowed components map to the same change type, so both kinds of
             // edit produce the same change record kind.
-            this.Map.Add(MediumModificationType.MediumTimeProfile, ChangeType.MediumTimeProfileChanged);
-            this.Map.Add(MediumModificationType.AddAllowedComponents, ChangeType.StandardMediumMediaConfigurationChanged);
-            this.Map.Add(MediumModificationType.RemoveAllowedComponents, ChangeType.StandardMediumMediaConfigurationChanged);
+            this.Map.Add(MediumModificationType.MediumTimeProfile, ChangeType.AccessProfile_MediumTimeProfile);
+            this.Map.Add(MediumModificationType.AddAllowedComponents, ChangeType.Component_AllowedMedia);
+            this.Map.Add(MediumModificationType.RemoveAllowedComponents, ChangeType.Component_AllowedMedia);
         }
     }
 }
