@@ -31,7 +31,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Common
                 {
                     uow.Context.Configuration.AutoDetectChangesEnabled = false;
 
-                    // Only jobs in New, Assigned or Error status qualify; any other status is
+                    // Only pending, in-progress or failed jobs qualify; any other status is
                     // never deleted here.
                     var jobTransfers = uow.Context.JobTransfers.Where(job => job.LockingplanId == command.LockingplanId && (job.JobTransferStatusId == JobTransferStatus.Pending || job.JobTransferStatusId == JobTransferStatus.InProgress || job.JobTransferStatusId == JobTransferStatus.Error));
 

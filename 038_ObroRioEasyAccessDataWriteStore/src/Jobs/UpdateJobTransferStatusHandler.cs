@@ -36,13 +36,13 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
                 using (var unitOfWork = unitOfWorkFactory.CreateJobsUnitOfWork())
                 {
                     // Transitions:
-                    // * Waiting -> Running (optional*)
-                    // * Waiting -> Completed
-                    // * Waiting -> Aborted
-                    // * Waiting -> Invalidated
-                    // * Running -> Completed
-                    // * Running -> Aborted
-                    // * Running -> Invalidated
+                    // * Pending -> InProgress (optional*)
+                    // * Pending -> Completed
+                    // * Pending -> Aborted
+                    // * Pending -> Cancelled
+                    // * InProgress -> Completed
+                    // * InProgress -> Aborted
+                    // * InProgress -> Cancelled
 
                     ApplyStatusUpdate(updateRequest.AffectedTransfers, updateRequest.NewTransferStatus);
 
@@ -100,7 +100,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
                     jobTransfer.JobTransferStatusId != JobTransferStatus.InProgress &&
                     jobTransfer.JobTransferStatusId != JobTransferStatus.WaitForRelease)
                 {
-                    // Any current state other than Waiting, Running or WaitForRelease stops the
+                    // Any current state other than Pending, InProgress or WaitForRelease stops the
                     // whole batch, not just this transfer.
                     throw new InvalidOperationException(string.Format("Job transfer {0} has an unsupported transfer state",
                         jobTransfer.Id));
@@ -116,8 +116,8 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
                         jobTransfer.FinishedTime = DateTime.Now;
                         break;
                     case JobTransferStatus.InProgress:
-                        // Running may only be entered from Waiting; Running to Running and
-                        // WaitForRelease to Running are rejected.
+                        // InProgress may only be entered from Pending; InProgress to InProgress and
+                        // WaitForRelease to InProgress are rejected.
                         if (jobTransfer.JobTransferStatusId != JobTransferStatus.Pending)
                         {
                             throw new InvalidOperationException(string.Format(

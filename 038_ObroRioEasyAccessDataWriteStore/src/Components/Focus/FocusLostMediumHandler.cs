@@ -12,7 +12,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 
 	/// <summary>
 	/// Revokes a lost medium's rights on every component that grants them, records change jobs,
-	/// clears the medium's options and jobs, and marks it awaiting check-in, all in one unit of
+	/// clears the medium's options and jobs, and marks it lost, all in one unit of
 	/// work.
 	/// </summary>
 	public class FocusLostMediumHandler : ICommandHandler
@@ -189,7 +189,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 					this.RemoveAccessProfileAssociations(entry.Entity, uow);
 					this.ClearMediumOptions(entry.Entity);
 					// The order matters: DeleteJobs and UpdateMediumStatus both test the status
-					// before it is set to AwaitingCheckIn, so UpdateMediumStatus must stay last.
+					// before it is set to Lost, so UpdateMediumStatus must stay last.
 					this.ResetOccupiedBlocks(entry.Entity, uow);
 					this.DeleteJobs(entry.Entity, uow);
 
@@ -276,7 +276,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 
 		private void DeleteJobs(Model.Media.StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
 		{
-			// Runs only on the first loss report; a medium already awaiting check-in keeps its
+			// Runs only on the first loss report; a medium already marked lost keeps its
 			// jobs.
 			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediaManagementStatus.Lost)
 			{

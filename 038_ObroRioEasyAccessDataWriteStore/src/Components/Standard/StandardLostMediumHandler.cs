@@ -190,7 +190,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 
 		internal static void DeleteJobs(StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
 		{
-			// Deletes only jobs that are not approved or cannot be activated, then changes for
+			// Deletes only jobs waiting for release or still pending, then changes for
 			// this medium that belong to no job transfer. Other jobs are kept.
 			if (lostMedium.MediumManagementStatusId != (int)MediaManagementStatus.Lost)
 			{
