@@ -12,7 +12,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 
 	/// <summary>
 	/// Revokes a lost medium's rights on every component that grants them, records change jobs,
-	/// clears the medium's options and jobs, and marks it awaiting check-in, all in one unit of
+	/// clears the medium's options and jobs, and marks it lost, all in one unit of
 	/// work.
 	/// </summary>
 	public class FocusLostMediumHandler : ICommandHandler
@@ -189,7 +189,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 					this.RemoveAccessProfileAssociations(entry.Entity, uow);
 					this.ClearMediumOptions(entry.Entity);
 					// The order matters: DeleteJobs and UpdateMediumStatus both test the status
-					// before it is set to AwaitingCheckIn, so UpdateMediumStatus must stay last.
+					// before it is set to Lost, so UpdateMediumStatus must stay last.
 					this.ResetOccupiedBlocks(entry.Entity, uow);
 					this.DeleteJobs(entry.Entity, uow);
 
@@ -255,11 +255,11 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 		{
 			// An already awaiting medium keeps its person and depot, so repeating the request does
 			// not overwrite the stored old values.
-			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediumManagementStatusType.AwaitingCheckIn)
+			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediaManagementStatus.Lost)
 			{
 				this.UpdatePersonAndDepot(lostMedium);
 
-				lostMedium.MediumManagementStatusId = (int)Model.Media.MediumManagementStatusType.AwaitingCheckIn;
+				lostMedium.MediumManagementStatusId = (int)Model.Media.MediaManagementStatus.Lost;
 			}
 		}
 
@@ -276,16 +276,16 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 
 		private void DeleteJobs(Model.Media.StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
 		{
-			// Runs only on the first loss report; a medium already awaiting check-in keeps its
+			// Runs only on the first loss report; a medium already marked lost keeps its
 			// jobs.
-			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediumManagementStatusType.AwaitingCheckIn)
+			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediaManagementStatus.Lost)
 			{
 				// Delete adding jobs
 				foreach (var jobeTransfer in
 					uow.Context.JobTransfers
 					.Where(jt => jt.MediumId == lostMedium.Id
-					&& (jt.JobTransferStatusId == (int)Model.Jobs.JobTransferStatusType.Active
-					|| jt.JobTransferStatusId == (int)Model.Jobs.JobTransferStatusType.Aborted))
+					&& (jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Pending
+					|| jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Aborted))
 					.ToList())
 				{
 					uow.Context.Entry(jobeTransfer).State = System.Data.Entity.EntityState.Deleted;
