@@ -15,6 +15,12 @@ namespace GalleTec.Utility.Core.Collections
             }
         }
 
+        /// <summary>Runs the action for each item, in order.</summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            source.ForEach2(action);
+        }
+
         /// <summary>The source itself when it is already a List, otherwise a new list of its items.</summary>
         public static List<T> CastToList<T>(this IEnumerable<T> source)
         {

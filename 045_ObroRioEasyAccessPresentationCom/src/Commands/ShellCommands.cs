@@ -319,10 +319,10 @@ namespace ObroRio.EasyAccess.Presentation.Common.Commands
                 Hint = Time.Ribbon.RibbonStrings.MediumTimeProfileAssignAccessProfileHint,
                 Name = "MediumTimeProfileAssignAccessProfile"
             };
-            // This is the only command built with explicit Philosophy values, Pro and Premium.
-            // Adding or removing a value changes what CommandWrapper is given for this command
-            // alone.
-            MediumTimeProfileAssignMediumCommand = new CommandWrapper(logger, Philosophy.Philosophy.Pro, Philosophy.Philosophy.Premium)
+            // This is the only command built with explicit Philosophy values, Standard and Focus,
+            // whose medium time profile grid registers it. Adding or removing a value changes what
+            // CommandWrapper is given for this command alone.
+            MediumTimeProfileAssignMediumCommand = new CommandWrapper(logger, Philosophy.Philosophy.Standard, Philosophy.Philosophy.Focus)
             {
                 Caption = Time.Ribbon.RibbonStrings.MediumTimeProfileAssignMediumCaption,
                 SmallGlyph = GlyphHelper.GetGlyph("/Images/timeprofile-assign-medium-16.png"),
@@ -825,7 +825,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Commands
         public ICommandWrapper DeleteMediumTimeProfileCommand { get; }
         public ICommandWrapper MediumTimeProfileAssignAccessProfileCommand { get; }
         /// <summary>
-        /// This command is built with Philosophy values Pro and Premium.
+        /// This command is built with Philosophy values Standard and Focus.
         /// </summary>
         public ICommandWrapper MediumTimeProfileAssignMediumCommand { get; }
         public ICommandWrapper NewComponentTimeProfileCommand { get; }

@@ -8,7 +8,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Controllers
     using Autofac;
     using Autofac.Core;
     using Capabilities;
-    using Common.Core.Philosophy;
+    using global::ObroRio.EasyAccess.Common.Core.Philosophy;
     using Data.DataLayer.Repositories;
     using GalaSoft.MvvmLight;
     using Modularity;

@@ -3,8 +3,8 @@ namespace ObroRio.EasyAccess.Presentation.Common.Controllers
     using System;
     using Autofac;
     using Autofac.Core;
-    using Common.Core.Philosophy;
-    using Common.Services.Security;
+    using global::ObroRio.EasyAccess.Common.Core.Philosophy;
+    using global::ObroRio.EasyAccess.Common.Services.Security;
 
     /// <summary>
     /// Picks the service registration that matches the current locking plan philosophy.

@@ -9,7 +9,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Helpers
         /// The callback runs even when args is null. Handled stops further processing of the expand
         /// request.
         /// </summary>
-        public static void RefuseExpandAction(RowAllowEventArgs args, Action doneCallback)
+        public static void RefuseExpandAction(RowAllowEventArgs args = null, Action doneCallback = null)
         {
             if (args != null)
             {

@@ -29,8 +29,8 @@ namespace ObroRio.EasyAccess.Presentation.Common.Helpers
         private static readonly Dictionary<Type, ModifiedEntityType> TypeToModifiedEntityType =
             new Dictionary<Type, ModifiedEntityType>
             {
-                {typeof(AccessProfile), ModifiedEntityType.IntegratedAccessProfile},
-                {typeof(IAccessProfile), ModifiedEntityType.IntegratedAccessProfile},
+                {typeof(AccessProfile), ModifiedEntityType.AccessProfile},
+                {typeof(IAccessProfile), ModifiedEntityType.AccessProfile},
                 {typeof(IStandardUseElectronicMedium), ModifiedEntityType.ElectronicMedium},
                 {typeof(StandardUseElectronicMedium), ModifiedEntityType.ElectronicMedium},
                 {typeof(IFocusPlusElectronicMedium), ModifiedEntityType.ElectronicMedium},
@@ -39,7 +39,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Helpers
                 {typeof(TimeZone), ModifiedEntityType.TimeZone},
                 {typeof(MediumTimeProfile), ModifiedEntityType.MediumTimeProfile},
                 {typeof(ComponentTimeProfile), ModifiedEntityType.ComponentTimeProfile},
-                {typeof(DoorGroup), ModifiedEntityType.DoorEnvironment},
+                {typeof(DoorGroup), ModifiedEntityType.DoorGroup},
                 {typeof(Calendar), ModifiedEntityType.Calendar},
                 {typeof(UiuDevice), ModifiedEntityType.UiuDevice},
                 {typeof(VntDevice), ModifiedEntityType.VntDevice}

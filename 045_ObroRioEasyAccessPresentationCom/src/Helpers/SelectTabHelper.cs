@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
+using ObroRio.EasyAccess.Presentation.Common.Utils;
 
 namespace ObroRio.EasyAccess.Presentation.Common.Helpers
 {
@@ -35,7 +36,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Helpers
         private static void DetailTabControlOnSelectionChanged(object sender, TabControlSelectionChangedEventArgs e)
         {
             DetailTabControl tabControl = (DetailTabControl)sender;
-            TableView tableView = SeaTreeHelper.TryFindParent<TableView>(tabControl);
+            TableView tableView = tabControl.GetParent<TableView>();
             // The tab switch is ignored while nothing has keyboard focus or while the column
             // chooser tree itself holds it.
             if (Keyboard.FocusedElement == null || Keyboard.FocusedElement is ExtendedColumnChooserTreeListView)

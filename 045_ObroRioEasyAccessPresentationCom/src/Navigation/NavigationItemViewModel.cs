@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows.Media;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Navigation.Filter;
 using ObroRio.EasyAccess.Presentation.Common.Ribbon;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;

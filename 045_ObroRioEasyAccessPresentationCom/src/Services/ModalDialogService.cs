@@ -11,7 +11,6 @@ namespace ObroRio.EasyAccess.Presentation.Common.Services
 
 	using GalaSoft.MvvmLight.Messaging;
 
-	using GalleTec.Utility.Core.Assertions;
 	using ObroRio.EasyAccess.Presentation.Common.Messages;
 
 	/// <summary>

@@ -71,7 +71,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
     private void InitalizeElectronicComponents(IEnumerable<Tuple<ElectronicComponent, EntryPoint>> eleComEntryPointTuple)
     {
       ElectronicComponents = new ObservableCollection<ElectronicComponentItem>(
-          eleComEntryPointTuple.Select(ecEp => new ElectronicComponentItem(ecEp.Item1, ComponentsManager, ecEp.Item2, isPinVisible: false, isEditable: false)));
+          eleComEntryPointTuple.Select(ecEp => new ElectronicComponentItem(ecEp.Item1, ComponentsManager, ecEp.Item2, isFromComponent: false, isFromMedium: false)));
     }
 
     private IEnumerable<Tuple<ElectronicComponent, EntryPoint>> LoadDetails()

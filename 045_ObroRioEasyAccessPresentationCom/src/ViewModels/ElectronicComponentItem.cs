@@ -75,7 +75,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
         public string FunctionalStatus
             =>
                 this.componentsManager.GetComponentFunctionalStatusLocalization(this.Entity.FunctionalStatusId,
-                    ComponentFunctionalStatus.EnumNames.ResourceManager);
+                    ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ComponentFunctionalStatus.EnumNames.ResourceManager);
 
         /// <summary>
         /// Gets the cylinder status localization.
@@ -102,7 +102,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
         public string SwConfig
             =>
                 this.componentsManager.GetSoftwareConfigurationLocalization(this.Entity.SwConfigId,
-                    SoftwareConfiguration.EnumNames.ResourceManager);
+                    ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.SoftwareConfiguration.EnumNames.ResourceManager);
 
         /// <summary>
         /// Gets the cylinder entry point door number.

@@ -67,13 +67,13 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
         public string Floor => this.EntryPoint == null ? string.Empty : this.hierarchyLogic.GetHierarchyNameAtLevel(this.EntryPoint, 2);
 
         public string TenantCompany => this.EntryPoint == null ? string.Empty : this.hierarchyLogic.GetHierarchyNameAtLevel(this.EntryPoint, 3);
-        public string FunctionalStatus => this.componentsManager.GetComponentFunctionalStatusLocalization(this.ElectronicComponent.FunctionalStatusId, ComponentFunctionalStatus.EnumNames.ResourceManager);
+        public string FunctionalStatus => this.componentsManager.GetComponentFunctionalStatusLocalization(this.ElectronicComponent.FunctionalStatusId, ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ComponentFunctionalStatus.EnumNames.ResourceManager);
         /// <summary>
         /// An empty string means no status is set. NotAvailable means a status id exists but has no
         /// localization.
         /// </summary>
         public string Status => this.ElectronicComponent.StatusId.HasValue ? (componentsManager.GetComponentStatusLocalization(this.ElectronicComponent.StatusId.Value) ?? CommonStrings.NotAvailable) : string.Empty;
-        public string SwConfig => this.componentsManager.GetSoftwareConfigurationLocalization(this.ElectronicComponent.SwConfigId, SoftwareConfiguration.EnumNames.ResourceManager);
+        public string SwConfig => this.componentsManager.GetSoftwareConfigurationLocalization(this.ElectronicComponent.SwConfigId, ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.SoftwareConfiguration.EnumNames.ResourceManager);
         public bool SummerTime => this.ElectronicComponent.SummerTime;
         public bool? StartDateActive => this.ElectronicComponent.StartDate.IsActive;
         public DateTime? StartDate => this.ElectronicComponent.StartDate.Date;

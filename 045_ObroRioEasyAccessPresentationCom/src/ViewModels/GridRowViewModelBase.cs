@@ -4,7 +4,6 @@ using ObroRio.EasyAccess.Common.Core.Helpers;
 using System;
 using System.ComponentModel;
 using DevExpress.Xpf.Grid;
-using ObroRio.EasyAccess.Common.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.LifeTimeScope;
 using ObroRio.EasyAccess.Data.Model;
 

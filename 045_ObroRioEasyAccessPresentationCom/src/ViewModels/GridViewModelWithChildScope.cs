@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight.Messaging;
 using ObroRio.EasyAccess.Common.Core.Services;
 using DevExpress.Xpf.Grid;
-using ObroRio.EasyAccess.Common.Core.Collections;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using Utility.Logging;

@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Windows.Input;
 using ObroRio.EasyAccess.Common.Core.Helpers;
-using ObroRio.EasyAccess.Common.Core.Interfaces;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Presentation.Common.Commands;

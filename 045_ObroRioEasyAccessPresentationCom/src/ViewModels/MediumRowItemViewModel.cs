@@ -53,7 +53,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels {
             {
                 // return the translated string
                 var nameKey = mediaManager.GetMediaManagementStatusIdAndName()[medium.ManagementStatusId];
-                return LocalizeKeyCode(nameKey, MediaManagementStatus.EnumNames.ResourceManager);
+                return LocalizeKeyCode(nameKey, ObroRio.EasyAccess.Common.Localization.Model.Medium.MediaManagementStatus.EnumNames.ResourceManager);
             }
         }
        

@@ -1,9 +1,7 @@
 using System.Windows.Input;
-using ObroRio.EasyAccess.Presentation.Common.Communication;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using Utility.Logging;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
-using ObroRio.EasyAccess.Presentation.Common.Localization;
 
 namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
 {

@@ -12,7 +12,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
     {
         private readonly IUserManager userManager;
         public int Id { get; }
-        public string Name { get { return userManager.GetRoleLocalization(this.Id, Role.EnumNames.ResourceManager); } }
+        public string Name { get { return userManager.GetRoleLocalization(this.Id, ObroRio.EasyAccess.Common.Localization.Model.Security.Role.EnumNames.ResourceManager); } }
 
         public RoleItem(int id, IUserManager userManager)
         {

@@ -1,8 +1,6 @@
-using ObroRio.EasyAccess.Common.Localization.Presentation.Commissioning;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
-using ObroRio.EasyAccess.Presentation.Common.Localization;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,8 @@
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Localization.Model.TimeProfiles;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
-using ObroRio.EasyAccess.Common.Localization.Presentation.Commissioning;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
-using ObroRio.EasyAccess.Presentation.Common.Localization;
 using System;
 using System.Collections.Generic;
 using TimeZone = ObroRio.EasyAccess.Data.Model.TimeProfiles.TimeZone;

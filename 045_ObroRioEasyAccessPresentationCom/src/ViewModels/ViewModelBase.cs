@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Resources;
 using System.Windows;
 using ObroRio.EasyAccess.Common.Core.Helpers;
-using ObroRio.EasyAccess.Presentation.Common.Localization;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using GalaSoft.MvvmLight.Messaging;
 
@@ -108,7 +107,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
 
         /// <summary>Raises the <see cref="PropertyChanged" /> event.</summary>
         /// <param name="propertyExpression">An expression identifying the property that changed.</param>
-        protected override void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
+        public override void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
         {
             if (this.DoNotRaisePropertyChanged)
                 return;
@@ -116,7 +115,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
             base.RaisePropertyChanged(propertyExpression);
         }
 
-        protected override void RaisePropertyChanged<T>(string propertyName, T oldValue, T newValue, bool broadcast)
+        public override void RaisePropertyChanged<T>(string propertyName, T oldValue, T newValue, bool broadcast)
         {
             if (this.DoNotRaisePropertyChanged)
                 return;
@@ -129,7 +128,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
         /// only the validating properties. Both lists are built by reflection once per instance,
         /// then cached.
         /// </summary>
-        protected override void RaisePropertyChanged(string propertyName)
+        public override void RaisePropertyChanged(string propertyName)
         {
             if (this.DoNotRaisePropertyChanged)
                 return;
@@ -164,7 +163,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
             }
         }
 
-        protected override void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression, T oldValue, T newValue, bool broadcast)
+        public override void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression, T oldValue, T newValue, bool broadcast)
         {
             if (this.DoNotRaisePropertyChanged)
                 return;

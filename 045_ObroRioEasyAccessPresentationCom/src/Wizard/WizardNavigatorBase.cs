@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using Autofac;
 using GalaSoft.MvvmLight.Messaging;
-using GalleTec.Utility.Core.Assertions;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
