@@ -603,9 +603,9 @@ namespace ObroRio.EasyAccess.Presentation.Common.Messages
     {
         /// <summary>
         /// This constructor rejects a null, empty or whitespace name with ArgumentNullException and
-        /// leaves EntityId at 0.
+        /// leaves EntityId at 0; without parameters they are default(T).
         /// </summary>
-        public OpenModalDialogMessage(string dialogName, T parameters)
+        public OpenModalDialogMessage(string dialogName, T parameters = default(T))
         {
             if (String.IsNullOrWhiteSpace(dialogName))
             {

@@ -13,6 +13,9 @@ namespace DevExpress.Xpf.Grid
             DependencyProperty.Register("FocusedRow", typeof(object), typeof(DataViewBase),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
+        public static readonly DependencyProperty FocusedRowHandleProperty =
+            DependencyProperty.Register("FocusedRowHandle", typeof(int), typeof(DataViewBase), new PropertyMetadata(int.MinValue));
+
         public static readonly DependencyProperty IsColumnChooserVisibleProperty =
             DependencyProperty.Register("IsColumnChooserVisible", typeof(bool), typeof(DataViewBase));
 
@@ -23,6 +26,13 @@ namespace DevExpress.Xpf.Grid
         {
             get { return GetValue(FocusedRowProperty); }
             set { SetValue(FocusedRowProperty, value); }
+        }
+
+        /// <summary>The handle (index in the bound list) of the focused row; int.MinValue for none.</summary>
+        public int FocusedRowHandle
+        {
+            get { return (int)GetValue(FocusedRowHandleProperty); }
+            set { SetValue(FocusedRowHandleProperty, value); }
         }
 
         public bool IsColumnChooserVisible
