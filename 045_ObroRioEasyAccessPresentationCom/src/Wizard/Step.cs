@@ -23,7 +23,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Wizard
 
         readonly IDictionary<string, Step> commandList = new Dictionary<string, Step>();
 
-        public Step(string stepName, bool requiresNewScope)
+        public Step(string stepName, bool requiresNewScope = false)
         {
             RequiresNewScope = requiresNewScope;
             ServiceName = stepName;
