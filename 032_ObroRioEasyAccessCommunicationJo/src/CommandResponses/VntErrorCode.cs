@@ -11,9 +11,18 @@ namespace ObroRio.EasyAccess.Communication.Job.CommandResponses
 		/// </summary>
 		NoError = 0x00,
 
+		/// <summary>The command was carried out (the names callers use for <see cref="NoError"/>)
+		/// </summary>
+		Ok = NoError,
+		Success = NoError,
+
 		/// <summary>Unknown code
 		/// </summary>
 		UnknownCode = -1,
+
+		/// <summary>No answer came, or the connection closed
+		/// </summary>
+		Unknown = UnknownCode,
 
 		/// <summary>Unknown command
 		/// </summary>

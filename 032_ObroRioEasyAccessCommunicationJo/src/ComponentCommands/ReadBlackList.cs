@@ -6,7 +6,7 @@ namespace ObroRio.EasyAccess.Communication.Job.ComponentCommands
 	public class ReadBlackList : ComponentCommand
 	{
 	    /// <inheritdoc />
-        public override byte OpCode => (byte)ComponentCommandType.ReadBlackList;
+        public override byte OpCode => (byte)ComponentCommandCodes.ReadBlacklist;
 
         /// <summary>
         /// Constructor for the <see cref="ReadBlackList" /> class.

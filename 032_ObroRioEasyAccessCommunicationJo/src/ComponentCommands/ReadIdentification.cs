@@ -6,7 +6,7 @@ namespace ObroRio.EasyAccess.Communication.Job.ComponentCommands
 	public class ReadIdentification : ComponentCommand
 	{
         /// <inheritdoc />
-        public override byte OpCode => (byte)ComponentCommandType.ReadCompIdent;
+        public override byte OpCode => (byte)ComponentCommandCodes.ReadIdentification;
 
 		/// <summary>
 		/// Constructor for the <see cref="ReadIdentification" /> class.

@@ -13,7 +13,7 @@ namespace ObroRio.EasyAccess.Communication.Job.MediumCommands.FocusPro
 		/// </summary>
 		public WriteBlock()
 		{
-			Writer.Write((int)MediumCommandType.WriteBlock, 8);
+			Writer.Write((int)FocusProMediumCommandCode.WriteBlock, 8);
 		}
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace ObroRio.EasyAccess.Communication.Job.MediumCommands.FocusPro
 		/// </summary>
 		public WriteJobNumber()
 		{
-			Writer.Write((int)MediumCommandType.WritePlanNumber, 8);
+			Writer.Write((int)FocusProMediumCommandCode.WriteMutationNumber, 8);
 		}
 
 		/// <summary>

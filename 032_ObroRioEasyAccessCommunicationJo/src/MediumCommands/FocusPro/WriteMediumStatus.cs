@@ -13,7 +13,7 @@ namespace ObroRio.EasyAccess.Communication.Job.MediumCommands.FocusPro
 		/// </summary>
 		public WriteMediumStatus(bool freePassOffFunction, int segmentVersion, bool communicationFunction, bool batteryExchangeFunction, bool removalFunction, bool validation)
 		{
-			Writer.Write((int)MediumCommandType.SetStatus, 8);
+			Writer.Write((int)FocusProMediumCommandCode.WriteMediumStatus, 8);
 			Writer.Write(freePassOffFunction, 1);
 			Writer.Write(segmentVersion, 3);
 			Writer.Write(communicationFunction, 1);

@@ -32,7 +32,7 @@ namespace ObroRio.EasyAccess.Communication.Job.MediumCommands.FocusPro
                 throw new ArgumentException("incorrect address values");
             }
 
-            Writer.Write((int)MediumCommandType.SetSegmentInfo, 8);
+            Writer.Write((int)FocusProMediumCommandCode.WriteMutationSegmentInfo, 8);
             Writer.Write(responseStartAddress, 16);
             Writer.Write(nextCommandAddress, 16);
             Writer.Write(nextResponseAddress, 16);

@@ -15,7 +15,7 @@ namespace ObroRio.EasyAccess.Communication.Job.MediumCommands.FocusPro
 		/// <param name="endDate">The end <see cref="ActivableDate"/>.</param>
 		public WriteStartEndDate(ActivableDate startDate, ActivableDate endDate)
 		{
-			Writer.Write((int)MediumCommandType.SetValidityPeriod, 8);
+			Writer.Write((int)FocusProMediumCommandCode.WriteStartEndDate, 8);
 			SetStartEndDate(startDate, endDate);
 		}
 

@@ -14,7 +14,7 @@ namespace ObroRio.EasyAccess.Communication.Job.MediumCommands.FocusPro
 		/// <param name="validationDistance">The validation distance in days.</param>
 		public WriteValidation(DateTime validationDate, int validationDistance)
 		{
-			Writer.Write((int)MediumCommandType.WriteValidation, 8);
+			Writer.Write((int)FocusProMediumCommandCode.WriteValidation, 8);
 			if (validationDistance < 1 || validationDistance > 500)
 			{
 				throw new ArgumentOutOfRangeException(nameof(validationDistance));
