@@ -10,9 +10,9 @@ using ObroRio.EasyAccess.Communication.Job.CommandResponses.Medium;
 using ObroRio.EasyAccess.Communication.Job.ComponentCommands;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.Calendars;
-using ObroRio.EasyAccess.Data.Model.CardTypes;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.Model.Media;
 
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
@@ -35,13 +35,14 @@ using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.Model.Calendars;
-using ObroRio.EasyAccess.Data.Model.CardTypes;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Communication.Job.ComponentCommands;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Core.Firmware;
 using ObroRio.EasyAccess.Communication.Job.UiuCommands;
+using ObroRio.EasyAccess.Communication.Job.VntCommands;
 using ObroRio.EasyAccess.Communication.Job;
 using ObroRio.EasyAccess.Communication.Job.SepCommands;
 
@@ -80,7 +81,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
         {
             List<MediumCommand> commands = new List<MediumCommand>();
 
-            var data = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.InternalSymbio);
+            var data = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.Focus);
             var accessProfile = data.Item2;
             var timeZones = data.Item3;
             var cylinderList = data.Item4;
@@ -112,7 +113,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             commands.Add(new WriteCommunicationStatus(medium.HasCommunicationFunction));
 
             // write MediumStatus2
-            commands.Add(new WriteMediumStatus2(medium.ValidationActive, medium.Article.ServiceFunctionId == (int)ServiceFunction.Service, medium.Article.ServiceFunctionId == (int)ServiceFunction.Maintenance));
+            commands.Add(new WriteMediumStatus2(medium.ValidationActive, medium.Article.ServiceFunctionId == ServiceFunction.BatteryChange, medium.Article.ServiceFunctionId == ServiceFunction.Removal));
 
             // write start date
             commands.Add(new WriteTimeZone(true, medium.StartDate));
@@ -139,9 +140,9 @@ namespace ObroRio.EasyAccess.Data.Formatters
                 {
                     // Zones in any other state are skipped. Each accepted zone is expanded into
                     // one record per active day.
-                    if (zone.TimeZoneStateId == (int)TimeZoneState.Enabled ||
-                        zone.TimeZoneStateId == (int)TimeZoneState.HolidayEnabled ||
-                        zone.TimeZoneStateId == (int)TimeZoneState.HolidayOnly)
+                    if (zone.TimeZoneStateId == TimeZoneState.Limited ||
+                        zone.TimeZoneStateId == TimeZoneState.Unlimited ||
+                        zone.TimeZoneStateId == TimeZoneState.Forbidden)
                     {
                         unprocessedTimeZones.AddRange(TimeZoneHelper.CreateActiveDaysList(zone).Select(dayId => { return new VisionTimeZoneRecord(dayId, zone); }));
                     }
@@ -178,6 +179,14 @@ namespace ObroRio.EasyAccess.Data.Formatters
             return commands;
         }
 
+
+        /// <summary>
+        /// Generates the commands to write a medium; the medium is rewritten in full.
+        /// </summary>
+        public IEnumerable<MediumCommand> GenerateMediumCommands(StandardUseElectronicMedium medium, IEnumerable<EntityChange> mediumChanges)
+        {
+            return this.GenerateMediumCommandsFull(medium);
+        }
 
         /// <summary>
         /// Generates the live job commands for a given medium.
@@ -227,7 +236,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
                 throw new ArgumentException("component");
             }
 
-            var data = this.componentsManager.GetElectronicComponentForMutationFull(component.Id, Philosophy.InternalSymbio);
+            var data = this.componentsManager.GetElectronicComponentForMutationFull(component.Id, Philosophy.Focus);
             // The parameter is replaced by the freshly fetched component, so every later check
             // uses the fetched values rather than the caller's.
             component = data.Item1;
@@ -240,7 +249,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
 
             commands.Add(new ReadIdentification());
 
-            if (ComponentFirmware.HasOperationModeLed(Philosophy.InternalSymbio, component.SwVersion))
+            if (ComponentFirmware.HasOperationModeLed((int)Philosophy.Focus, component.SwVersion))
             {
                 var entity = new WriteLedConfig(component.OperationModeLed);
                 commands.Add(entity);
@@ -254,7 +263,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             // add whitelist for medium profiles
             mediaFromBothProfiles.ForEach2(medium =>
             {
-                commands.Add(new EnableMedium(medium.MediumCode, Philosophy.InternalSymbio));
+                commands.Add(new EnableMedium(medium.MediumCode, Philosophy.Focus));
             });
 
             // The whitelist is erased before the InsertMedium commands are added. Keep this order,
@@ -310,10 +319,10 @@ namespace ObroRio.EasyAccess.Data.Formatters
                     }
 
                     // write the start date
-                    commands.Add(new WriteFreepassTimeZone(true, component.StartDate, Philosophy.InternalSymbio));
+                    commands.Add(new WriteFreepassTimeZone(true, component.StartDate, Philosophy.Focus));
 
                     // write the end date
-                    commands.Add(new WriteFreepassTimeZone(false, component.EndDate, Philosophy.InternalSymbio));
+                    commands.Add(new WriteFreepassTimeZone(false, component.EndDate, Philosophy.Focus));
                 }
             }
 
@@ -355,6 +364,31 @@ namespace ObroRio.EasyAccess.Data.Formatters
             return commands;
         }
 
+        /// <summary>
+        /// Generates the commands to write a component; the component is rewritten in full.
+        /// </summary>
+        public override IEnumerable<ComponentCommand> GenerateComponentCommands(ElectronicComponent component, IEnumerable<EntityChange> componentChanges)
+        {
+            return this.GenerateComponentCommandsFull(component);
+        }
+
+        /// <summary>
+        /// Generates the network unit commands for a medium job: the medium parameters, a full
+        /// mutation of the medium and the save of the profiles.
+        /// </summary>
+        public override IEnumerable<VntCommand> GenerateSeaNetMediumCommands(JobTransfer mediumJobTransfer, string vntAddress, bool forceFullMutation)
+        {
+            var medium = mediumJobTransfer.Medium;
+            var mutationsData = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.Focus);
+
+            return new List<VntCommand>
+            {
+                new SetMediumParameters(medium, vntAddress),
+                new MediumFullMutation(mutationsData, mediumJobTransfer.JobNumber),
+                new SaveAllProfiles(vntAddress)
+            };
+        }
+
         #region IProtocolCommandFormatter<...> Members
 
         /// <summary>
@@ -370,10 +404,10 @@ namespace ObroRio.EasyAccess.Data.Formatters
             var commands = new List<UiuCommand>();
 
             // Each change group is tested on its own, so several commands can result from one
-            // call. MediumProfileChanged triggers both the allowed and the denied lists.
+            // call. A full rewrite triggers both the allowed and the denied lists.
             if (componentChanges.Any(c => WriteLockDataCommandChangeTypes.Contains(c.ChangeTypeId)))
             {
-                commands.Add(new WriteLockDataCommand(component, lockingPlanCompanyCode, 0, Philosophy.InternalSymbio));
+                commands.Add(new WriteLockDataCommand(component, lockingPlanCompanyCode, 0, Philosophy.Focus));
             }
 
             if (componentChanges.Any(c => WriteExtendedLockDataCommandChangeTypes.Contains(c.ChangeTypeId)))
@@ -381,7 +415,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
                 commands.Add(new WriteExtendedLockDataCommand(component, lockingPlanCompanyCode));
             }
 
-            if (componentChanges.Any(c => c.ChangeTypeId == (int)ChangeType.MediumProfilesChanged || c.ChangeTypeId == (int)ChangeType.MediumProfileChanged))
+            if (componentChanges.Any(c => c.ChangeTypeId == (int)ChangeType.Component_AllowedMedia || c.ChangeTypeId == (int)ChangeType.Component_FullRewrite))
             {
                 // Only the cylinder's own whitelist is read; the whole list is resent on every
                 // change.
@@ -389,7 +423,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
                 commands.AddRange(whiteListamount);
             }
 
-            if (componentChanges.Any(c => c.ChangeTypeId == (int)ChangeType.ComponentMediumProfilesChanged || c.ChangeTypeId == (int)ChangeType.MediumProfileChanged))
+            if (componentChanges.Any(c => c.ChangeTypeId == (int)ChangeType.Component_DeniedMedia || c.ChangeTypeId == (int)ChangeType.Component_FullRewrite))
             {
                 // Only the cylinder's own blacklist is read; the whole list is resent on every
                 // change.

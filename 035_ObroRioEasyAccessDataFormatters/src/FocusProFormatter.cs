@@ -35,7 +35,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
     public IList<IJobCommand> GenerateMediumCommandsLive(StandardUseElectronicMedium medium, IEnumerable<EntityChange> mediumChanges) {
       var commands = new List<IJobCommand> {
         new SearchMedium(false, true),
-        new ConnectSegment(SegmentType.AccessProfileAndSpecialPermissions),
+        new ConnectSegment(SegmentType.FocusProAccessProfileSegment),
         new WriteSegmentStatus(true)
       };
       
@@ -57,7 +57,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
 
       // The medium is reloaded in full. The type check above is repeated on the loaded object.
       var focusPlusMedium = mediaManager
-        .GetElectronicMediumForMutationFull(medium.Id, Philosophy.Editor)
+        .GetElectronicMediumForMutationFull(medium.Id, Philosophy.FocusPro)
         .Item1 as FocusPlusElectronicMedium;
 
       if (focusPlusMedium == null) {
@@ -99,7 +99,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
         blockDataStart += blockCommand.SetBlockData(blockDataStart, block);
       }
 
-      result.Add(new ConnectSegment (SegmentType.SpecialPermissionsAndEvents));
+      result.Add(new ConnectSegment (SegmentType.FocusProEventSegment));
       result.Add(new WriteEventStatus(null, medium.DoesCollectEvents, medium.DoesCollectBatteryStatus));
 
       return result;
@@ -107,7 +107,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
 
     public JobTransferCommand GenerateJobTransferCommand(FocusPlusElectronicMedium medium) {
       var focusPlusMedium = mediaManager
-        .GetElectronicMediumForMutationFull(medium.Id, Philosophy.Editor)
+        .GetElectronicMediumForMutationFull(medium.Id, Philosophy.FocusPro)
         .Item1 as FocusPlusElectronicMedium;
 
       if (focusPlusMedium == null) {
@@ -155,8 +155,8 @@ namespace ObroRio.EasyAccess.Data.Formatters {
         var accessProfileBlock = new BaseAccessProfileBlock();
         jobList.Add(new Tuple<int, IBlock>(kommAlloweds, accessProfileBlock));
         
-        var flags = BaseProfileBlockFlags.AccessAlwaysAllowed;
-        flags |= accessProfile.MediumTimeProfile != null ? BaseProfileBlockFlags.ConfigureTimeProfile : 0;
+        var flags = BaseProfileBlockFlags.GeneralReleaseOfProfile;
+        flags |= accessProfile.MediumTimeProfile != null ? BaseProfileBlockFlags.TimeZoneFunction : 0;
         accessProfileBlock.SetBlockFlags((int)flags);
 
         accessProfileBlock.SetStartAndEndDate(accessProfile.StartDate, accessProfile.EndDate);
@@ -283,52 +283,52 @@ namespace ObroRio.EasyAccess.Data.Formatters {
 
       // The component is reloaded in full, so the commands reflect the stored editor state rather
       // than the object passed in.
-      component = componentsManager.GetElectronicComponentForMutationFull(component.Id, Philosophy.Editor).Item1 as ElectronicComponent;
+      component = componentsManager.GetElectronicComponentForMutationFull(component.Id, Philosophy.FocusPro).Item1 as ElectronicComponent;
 
       List<ComponentCommand> commands = new List<ComponentCommand> { new ReadIdentification() };
 
-      var paramValue = ParameterValue.Zero;
+      var paramValue = ParameterValue.SignalizationDisabled;
 
       // Visual and sound signaling together map to Three, sound alone to Two, visual alone to One,
       // and neither to Zero.
       if (component.VisualSignaling && component.SoundSignaling) {
-        paramValue = ParameterValue.Three;
+        paramValue = ParameterValue.SignalizationAll;
       }
       else if (component.SoundSignaling) {
-        paramValue = ParameterValue.Two;
+        paramValue = ParameterValue.SignalizationTone;
       }
       else if (component.VisualSignaling) {
-        paramValue = ParameterValue.One;
+        paramValue = ParameterValue.SignalizationVisual;
       }
       
-      commands.Add(new WriteParameter(ParameterKind.PermanentOpenRelease, paramValue));
+      commands.Add(new WriteParameter(ParameterKind.SignalizationSchema, paramValue));
       
       if (componentFirmware.HasBatteryOffStatusFunction(component.TypeId, component.SwVersion)) {
-        paramValue = ParameterValue.Zero;
+        paramValue = ParameterValue.CylinderBehaviorUndefined;
 
         // BatteryOffStatusId 1 maps to Two, 2 to One, and any other value to Zero.
         switch (component.BatteryOffStatusId) {
           case 1:
-            paramValue = ParameterValue.Two;
+            paramValue = ParameterValue.CylinderBehaviorOpen;
             break;
           case 2:
-            paramValue = ParameterValue.One;
+            paramValue = ParameterValue.CylinderBehaviorClosed;
             break;
         }
 
-        commands.Add(new WriteParameter(ParameterKind.OpenWithEmptyBattery, paramValue));
+        commands.Add(new WriteParameter(ParameterKind.LowBatteryBehavior, paramValue));
       }
 
       if (componentFirmware.SupportsValidationMode(component.TypeId)) {
         // ValidationModeId 2 maps to One, 3 to Two, and anything else to Zero.
         if (component.ValidationModeId == 2) {
-          paramValue = ParameterValue.One;
+          paramValue = ParameterValue.ValidationOffline;
         }
         else if (component.ValidationModeId == 3) {
-          paramValue = ParameterValue.Two;
+          paramValue = ParameterValue.ValidationIgnore;
         }
         else {
-          paramValue = ParameterValue.Zero;
+          paramValue = ParameterValue.ValidationRegular;
         }
 
         commands.Add(new WriteParameter(ParameterKind.ValidationMode, paramValue));
@@ -340,7 +340,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
       commands.Add(eraseBlacklistCommand);
 
       foreach (var medium in component.DeniedMedia) {
-        var enableMediumCommand = new EnableMedium(medium.MediumCode, Philosophy.Editor);
+        var enableMediumCommand = new EnableMedium(medium.MediumCode, Philosophy.FocusPro);
         commands.Add(enableMediumCommand);
       }
 
@@ -362,8 +362,8 @@ namespace ObroRio.EasyAccess.Data.Formatters {
             RemoveFreePassTimeProfileCommands(commands);
           }
 
-          commands.Add(new WriteFreepassTimeZone(true, component.StartDate, Philosophy.Editor));
-          commands.Add(new WriteFreepassTimeZone(false, component.EndDate, Philosophy.Editor));
+          commands.Add(new WriteFreepassTimeZone(true, component.StartDate, Philosophy.FocusPro));
+          commands.Add(new WriteFreepassTimeZone(false, component.EndDate, Philosophy.FocusPro));
         }
       }
 
@@ -372,7 +372,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
 
 
       foreach (var doorGroup in component.DoorGroups) {
-        commands.Add(new EnableDoorGroup(doorGroup.DoorGroupCode, DoorGroupCategory.FocusPro));
+        commands.Add(new EnableDoorGroup(doorGroup.DoorGroupCode, DoorGroupCategory.Category3));
       }
 
       // Transactionliste (KME1)
@@ -403,6 +403,13 @@ namespace ObroRio.EasyAccess.Data.Formatters {
       return commands;
     }
 
+    /// <summary>
+    /// The component is rewritten in full from its stored data, whatever changed.
+    /// </summary>
+    public IEnumerable<ComponentCommand> GenerateComponentCommands(ElectronicComponent component, IEnumerable<EntityChange> componentChanges) {
+      return GenerateComponentCommandsFull(component, component.MutationNumber);
+    }
+
     public IEnumerable<IJobCommand> GenerateComponentCommandsLive(ElectronicComponent component, IEnumerable<EntityChange> changes, int companyCode) {
       var commands = new List<IJobCommand> {
         new SearchComponent(component.SwVersion, companyCode, 0, 1, false, true)
@@ -424,7 +431,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
     public IEnumerable<MediumCommand> GenerateComponentCommandsForMutationMedium(
       IEnumerable<Tuple<ElectronicComponent, IEnumerable<ComponentCommand>, int>> components) {
       var commands = new List<MediumCommand> {
-        new ConnectSegment(SegmentType.ComponentJobSegment)
+        new ConnectSegment(SegmentType.FocusProMutationSegment)
       };
 
       // Component job data starts at offset 16 in the job segment. One job block may span several
@@ -467,7 +474,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
     public IEnumerable<IJobCommand> ReadJobResponsesFromMediumInit() {
       return new List<IJobCommand> {
         new SearchMedium(false, true),
-        new ConnectSegment(SegmentType.ComponentJobSegment),
+        new ConnectSegment(SegmentType.FocusProMutationSegment),
         new ReadMutationSegmentInfo()
       };
     }
@@ -475,7 +482,7 @@ namespace ObroRio.EasyAccess.Data.Formatters {
     public IEnumerable<IJobCommand> ReadJobResponsesFromMedium(ReadMutationSegmentInfoResponse segmentInfo) {
       var newCommands = new List<IJobCommand> {
         new SearchMedium(false, true),
-        new ConnectSegment(SegmentType.ComponentJobSegment)
+        new ConnectSegment(SegmentType.FocusProMutationSegment)
       };
 
       segmentInfo.Parse();

@@ -5,8 +5,6 @@ namespace ObroRio.EasyAccess.Data.Formatters
 
     using global::Autofac;
 
-    using ObroRio.EasyAccess.Common.Services.Interfaces;
-    using ObroRio.EasyAccess.Common.Services.ReferenceData.ModelObjects;
     using ObroRio.EasyAccess.Data.Model.Jobs;
     using GalleTec.Utility.Core.Collections;
     using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;

@@ -19,7 +19,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
         /// When forceFullMutation is set, the full mutation is requested instead of only the
         /// pending changes.
         /// </summary>
-        IEnumerable<VntCommand> GenerateSeaNetMediumCommands(JobTransfer mediumJobTransfer, string vntAddress, bool forceFullMutation);
+        IEnumerable<VntCommand> GenerateSeaNetMediumCommands(JobTransfer mediumJobTransfer, string vntAddress, bool forceFullMutation = false);
 
         IEnumerable<UiuCommand> GenerateSeaNetComponentCommands(ElectronicComponent component, IEnumerable<EntityChange> componentChanges);
 

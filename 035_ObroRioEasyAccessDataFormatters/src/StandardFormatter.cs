@@ -20,6 +20,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
     using ObroRio.EasyAccess.Data.Model.Jobs;
     using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
     using ObroRio.EasyAccess.Data.Model.Media;
+    using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 
     using System;
     using System.Collections.Generic;
@@ -183,7 +184,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             // zones from it, rather than using the change values.
             if (hasMinorChanges)
             {
-                var mutationsData = this.mediaManager.GetElectronicMediumForMutation(medium.Id, Philosophy.Vision);
+                var mutationsData = this.mediaManager.GetElectronicMediumForMutation(medium.Id, Philosophy.Standard);
                 // The status is written even when the profile is removed, so the medium is told
                 // that no time zones apply.
                 commands.Add(new WriteTimeZoneStatus(mutationsData.Item2.MediumTimeProfileId.HasValue));
@@ -195,9 +196,9 @@ namespace ObroRio.EasyAccess.Data.Formatters
                         // Only zones in these three states are written. Each zone gives one record
                         // per active day, so a zone active on 5 days adds 5 WriteTimeZone
                         // commands.
-                        if (zone.TimeZoneStateId == (int)TimeZoneState.TimeProfileTimezone
-                            || zone.TimeZoneStateId == (int)TimeZoneState.MediumTimezone
-                            || zone.TimeZoneStateId == (int)TimeZoneState.PackageTimezone)
+                        if (zone.TimeZoneStateId == TimeZoneState.Limited
+                            || zone.TimeZoneStateId == TimeZoneState.Unlimited
+                            || zone.TimeZoneStateId == TimeZoneState.Forbidden)
                         {
                             tzrs.AddRange(TimeZoneHelper.CreateActiveDaysList(zone).Select(dayId => new VisionTimeZoneRecord(dayId, zone)));
                         }
@@ -254,9 +255,9 @@ namespace ObroRio.EasyAccess.Data.Formatters
 
             // Dates and time zones are written only to VisionSymbio keys. Other key types get just
             // the select and communication status.
-            if (medium.Article.KeyTypeId == (int)KeyTypeId.VisionSymbio)
+            if (medium.Article.KeyTypeId == KeyType.Comfort)
             {
-                var mutationsData = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.Vision);
+                var mutationsData = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.Standard);
                 commands.Add(new WriteTimeZone(true, medium.StartDate));
                 commands.Add(new WriteTimeZone(false, medium.EndDate));
                 commands.Add(new WriteTimeZoneStatus(mutationsData.Item2.MediumTimeProfileId.HasValue));
@@ -265,9 +266,9 @@ namespace ObroRio.EasyAccess.Data.Formatters
                     var tzrs = new List<VisionTimeZoneRecord>();
                     foreach (var zone in mutationsData.Item3)
                     {
-                        if (zone.TimeZoneStateId == (int)TimeZoneState.TimeProfileTimezone
-                            || zone.TimeZoneStateId == (int)TimeZoneState.MediumTimezone
-                            || zone.TimeZoneStateId == (int)TimeZoneState.PackageTimezone)
+                        if (zone.TimeZoneStateId == TimeZoneState.Limited
+                            || zone.TimeZoneStateId == TimeZoneState.Unlimited
+                            || zone.TimeZoneStateId == TimeZoneState.Forbidden)
                         {
                             tzrs.AddRange(TimeZoneHelper.CreateActiveDaysList(zone).Select(dayId => new VisionTimeZoneRecord(dayId, zone)));
                         }
@@ -331,6 +332,24 @@ namespace ObroRio.EasyAccess.Data.Formatters
         }
 
         /// <summary>
+        /// The generate component commands: the component is rewritten in full from its stored
+        /// data, whatever changed.
+        /// </summary>
+        /// <param name="component">
+        /// The component.
+        /// </param>
+        /// <param name="componentChanges">
+        /// The component changes.
+        /// </param>
+        /// <returns>
+        /// The <see cref="IEnumerable{ComponentCommand}"/>.
+        /// </returns>
+        public override IEnumerable<ComponentCommand> GenerateComponentCommands(ElectronicComponent component, IEnumerable<EntityChange> componentChanges)
+        {
+            return this.GenerateComponentCommandsFull(component);
+        }
+
+        /// <summary>
         /// The generate component commands full.
         /// </summary>
         /// <param name="component">
@@ -343,7 +362,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
         {
             // The component is replaced by the freshly loaded one, so all settings below come from
             // stored data and not from the caller's instance.
-            var data = this.componentsManager.GetElectronicComponentForMutationFull(component.Id, Philosophy.Vision);
+            var data = this.componentsManager.GetElectronicComponentForMutationFull(component.Id, Philosophy.Standard);
             component = data.Item1;
 
             var whiteListedMedia = data.Item3;
@@ -353,7 +372,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             var commands = new List<ComponentCommand>();
             commands.Add(new ReadIdentification());
 
-            if (this.ComponentFirmware.HasOperationModeLed((int)LockingPlanCompanyCode.Vision, component.SwVersion))
+            if (this.ComponentFirmware.HasOperationModeLed((int)Philosophy.Standard, component.SwVersion))
             {
                 var writeLedConfig = new WriteLedConfig(component.OperationModeLed);
                 commands.Add(writeLedConfig);
@@ -364,7 +383,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             var eraseBlacklist = new EraseBlacklist();
             commands.Add(eraseBlacklist);
 
-            whiteListedMedia.ForEach2(m => commands.Add(new EnableMedium(m.MediumCode, Philosophy.Vision)));
+            whiteListedMedia.ForEach2(m => commands.Add(new EnableMedium(m.MediumCode, Philosophy.Standard)));
 
             if (this.ComponentFirmware.FreepassModeEnabled(component.SwVersion))
             {
@@ -390,8 +409,8 @@ namespace ObroRio.EasyAccess.Data.Formatters
                         this.GenerateFrepassTimeZoneCommands(null, commands);
                     }
 
-                    commands.Add(new WriteFreepassTimeZone(true, component.StartDate, Philosophy.Vision));
-                    commands.Add(new WriteFreepassTimeZone(false, component.EndDate, Philosophy.Vision));
+                    commands.Add(new WriteFreepassTimeZone(true, component.StartDate, Philosophy.Standard));
+                    commands.Add(new WriteFreepassTimeZone(false, component.EndDate, Philosophy.Standard));
                 }
             }
 
@@ -412,7 +431,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
                         component.LogBatteryStatusCount));
             }
 
-            if (this.ComponentFirmware.CanWriteTransactionLogOnMedium((int)LockingPlanCompanyCode.Vision, component.SwVersion))
+            if (this.ComponentFirmware.CanWriteTransactionLogOnMedium((int)Philosophy.Standard, component.SwVersion))
             {
                 commands.Add(new WriteKeyTransactionListSetup(component.WriteTransactionOnMedium));
             }
@@ -455,11 +474,11 @@ namespace ObroRio.EasyAccess.Data.Formatters
             // when the change list has at least one entry. An empty list never takes this path.
             if (changes.Any(ch => ch.ChangeTypeId == (int)ChangeType.MediaControl || ch.ChangeTypeId == (int)ChangeType.CancellationLock || forceFullMutation))
             {
-                var mutationsData = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.Vision);
+                var mutationsData = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.Standard);
 
                 commands.Add(new SetMediumParameters(medium, vntAddress));
 
-                if (medium.Article.KeyTypeId == (int)KeyTypeId.VisionSymbio)
+                if (medium.Article.KeyTypeId == KeyType.Comfort)
                 {
                     commands.Add(new MediumFullMutation(mutationsData, mediumJobTransfer.JobNumber));
                 }
@@ -554,7 +573,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
 
             if (hasMinorChanges)
             {
-                var mutationsData = this.mediaManager.GetElectronicMediumForMutation(medium.Id, Philosophy.Vision);
+                var mutationsData = this.mediaManager.GetElectronicMediumForMutation(medium.Id, Philosophy.Standard);
                 commands.Add(new SetMediumTimeProfile(medium.MediumCode, mediumJobTransfer.JobNumber, mutationsData.Item3));
             }
 
@@ -596,7 +615,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             // Several such changes still produce a single command.
             if (componentChanges.Any(c => WriteLockDataCommandChangeTypes.Contains(c.ChangeTypeId)))
             {
-                commands.Add(new WriteLockDataCommand(component, configCode, 0, 1));
+                commands.Add(new WriteLockDataCommand(component, configCode, 0, Philosophy.Standard));
             }
 
             if (componentChanges.Any(c => WriteExtendedLockDataCommandChangeTypes.Contains(c.ChangeTypeId)))

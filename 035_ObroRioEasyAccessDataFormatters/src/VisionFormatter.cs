@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -6,6 +7,8 @@ using ObroRio.EasyAccess.Common.Core.Firmware;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Communication.Job;
+using ObroRio.EasyAccess.Communication.Job.CommandResponses.Medium;
+using ObroRio.EasyAccess.Communication.Job.MediumCommands;
 using ObroRio.EasyAccess.Communication.Job.ComponentCommands;
 using ObroRio.EasyAccess.Communication.Job.ComponentCommands.Vision;
 using ObroRio.EasyAccess.Communication.Job.SepCommands;
@@ -108,6 +111,21 @@ namespace ObroRio.EasyAccess.Data.Formatters
         public abstract IEnumerable<ComponentCommand> GenerateComponentCommands(ElectronicComponent component, IEnumerable<EntityChange> componentChanges);
 
         public abstract IEnumerable<VntCommand> GenerateSeaNetMediumCommands(JobTransfer mediumJobTransfer, string vntAddress, bool forceFullMutation);
+
+        /// <summary>
+        /// Mutation media belong to FocusPro plans; a Vision plan has none to write or read.
+        /// </summary>
+        public IEnumerable<MediumCommand> GenerateComponentCommandsForMutationMedium(IEnumerable<Tuple<ElectronicComponent, IEnumerable<ComponentCommand>, int>> components) {
+            throw new NotSupportedException("Vision plans have no mutation media.");
+        }
+
+        public IEnumerable<IJobCommand> ReadJobResponsesFromMediumInit() {
+            throw new NotSupportedException("Vision plans have no mutation media.");
+        }
+
+        public IEnumerable<IJobCommand> ReadJobResponsesFromMedium(ReadMutationSegmentInfoResponse segmentInfo) {
+            throw new NotSupportedException("Vision plans have no mutation media.");
+        }
 
         /// <summary>
         /// The holiday list is always erased first, so the component ends up holding exactly the

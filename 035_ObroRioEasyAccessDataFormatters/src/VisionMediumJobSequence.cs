@@ -7,6 +7,12 @@ namespace ObroRio.EasyAccess.Data.Formatters
     {
         VisionKey,
         VisionSymbioKey,
-        PureLegicMedium
+        PureLegicMedium,
+
+        /// <summary>
+        /// Sequences that select the contact part of the medium (SelectMedium(false)) first.
+        /// </summary>
+        UiuMedium,
+        Initial
     }
 }
