@@ -668,9 +668,9 @@ namespace ObroRio.EasyAccess.Common.Services
 
         public Tuple<StandardUseElectronicMedium, AccessProfile, IEnumerable<TimeZone>, IEnumerable<ElectronicComponent>> GetElectronicMediumForMutationFull(int id, Philosophy philosophy)
         {
-            // Only FocusPro also returns the allowed components. The other philosophies delegate
-            // and leave the fourth item null.
-            if (philosophy == Philosophy.FocusPro)
+            // FocusPro and Focus also return the allowed components (a Focus medium carries them as
+            // its cylinder list). The other philosophies delegate and leave the fourth item null.
+            if (philosophy == Philosophy.FocusPro || philosophy == Philosophy.Focus)
             {
                 var data = this.MediaRepository.AllForLockingplanIncluding(this.UserManager.GetCurrentLockingplanId())
                                                .OfType<StandardUseElectronicMedium>()
