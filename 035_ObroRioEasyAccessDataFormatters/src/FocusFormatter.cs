@@ -35,7 +35,6 @@ using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model.Jobs;
-using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.Model.Calendars;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Communication.Job.ComponentCommands;
