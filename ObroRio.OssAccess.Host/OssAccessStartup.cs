@@ -3,9 +3,14 @@ using Autofac;
 using ObroRio.Common.Persistence;
 using ObroRio.Common.Persistence.Storage;
 using ObroRio.Common.UpdateDownload;
+using ObroRio.OssAccess.ApplicationUpdate;
 using ObroRio.OssAccess.Core.Culture;
 using ObroRio.OssAccess.Core.Modularity;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
+using ObroRio.OssAccess.Host.Adapters;
+using ObroRio.OssAccess.Infrastructure;
+using ObroRio.OssAccess.Infrastructure.LiteDb;
+using ObroRio.OssAccess.Presentation.Dashboard;
 using ObroRio.OssAccess.UI.Duotones;
 using Prism.Events;
 
@@ -20,7 +25,7 @@ public static class OssAccessStartup
     /// <summary>
     /// The assemblies whose pages the router serves, besides the host's own.
     /// </summary>
-    public static Assembly[] RoutableAssemblies { get; } = [];
+    public static Assembly[] RoutableAssemblies { get; } = [typeof(DashboardModule).Assembly];
 
     public static IModuleCatalog ConfigureContainer(ContainerBuilder builder, string dataDirectory)
     {
@@ -28,13 +33,16 @@ public static class OssAccessStartup
 
         builder.AddModule<UIDuotonesModule>(catalog);
         builder.AddModule<UpdateDownloadModule>(catalog);
-        // The modules of the later parts follow here, in this order: InfrastructureModule (071),
-        // LiteDbModule (072), CommunicationModule (073), InterComSerialModule (074),
-        // ApplicationUpdateModule (066), ComponentModule (067), ImportExportHostSystemModule (070),
-        // PeripheralModule (075), DashboardModule (077), GlobalSearchModule (078), the projects
-        // module (079), SettingsModule (080), StatusBarModule (081). With the infrastructure part
-        // come the platform adapters: builder.RegisterModule(new PlatformAdaptersModule(
-        // dataDirectory, Path.Combine(dataDirectory, "files"))) (Adapters/, built with 071).
+        builder.AddModule<InfrastructureModule>(catalog);
+        builder.AddModule<LiteDbModule>(catalog);
+        // CommunicationModule (073) and InterComSerialModule (074) follow here.
+        builder.AddModule<ApplicationUpdateModule>(catalog);
+        // ComponentModule (067), ImportExportHostSystemModule (070) and PeripheralModule (075)
+        // follow here.
+        builder.AddModule<DashboardModule>(catalog);
+        // GlobalSearchModule (078), the projects module (079), SettingsModule (080) and
+        // StatusBarModule (081) follow here.
+        builder.RegisterModule(new PlatformAdaptersModule(dataDirectory, Path.Combine(dataDirectory, "files")));
 
         builder.RegisterType<RegionManager>().As<IRegionManager>().SingleInstance();
         builder.RegisterType<CultureManager>().As<ICultureManager>().SingleInstance();

@@ -4,6 +4,7 @@ using MvvmBlazor.Extensions;
 using ObroRio.OssAccess.Core.Modularity;
 using ObroRio.OssAccess.Domain.Models;
 using ObroRio.OssAccess.Host;
+using ObroRio.OssAccess.Host.Adapters;
 using ObroRio.OssAccess.Host.Components;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -15,8 +16,7 @@ var dataDirectory = builder.Configuration["OssAccess:DataDirectory"] is { Length
     ? configured
     : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "OssAccess");
 Directory.CreateDirectory(dataDirectory);
-if (string.IsNullOrEmpty(builder.Configuration["AppSettings:ConnectionString"]))
-    builder.Configuration["AppSettings:ConnectionString"] = $"Filename={Path.Combine(dataDirectory, "database.db")};Connection=shared";
+builder.Configuration.Sources.Add(new DatabaseLocationConfiguration(dataDirectory));
 // The UI kit reads its icons from here.
 builder.Configuration["host.ContentRootPath"] = builder.Environment.WebRootPath;
 

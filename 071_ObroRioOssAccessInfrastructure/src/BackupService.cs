@@ -1,5 +1,6 @@
 using ObroRio.Common.Persistence.Storage;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
+using ObroRio.OssAccess.Infrastructure.Adapters;
 using System;
 using System.IO;
 using System.Threading.Tasks;

@@ -3,6 +3,7 @@ using Autofac.Core;
 using GalleTec.Utility.IoC.Abstractions;
 using ObroRio.Common.Cryptography;
 using ObroRio.OssAccess.Core.Events;
+using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 using ObroRio.OssAccess.Domain.Core.Entities.FileStorage;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
@@ -49,6 +50,15 @@ namespace ObroRio.OssAccess.Infrastructure
             // database location when it runs.
             builder.RegisterType<BackupService>().As<IBackupService>().InstancePerDependency();
             builder.RegisterType<ProjectExportService>().As<IProjectExportService>().InstancePerLifetimeScope();
+
+            // Connects the peripheral when a serial device comes up; it starts with the container
+            // once the device link has registered the peripheral controller.
+            builder.RegisterType<AutoConnectService>().SingleInstance();
+            builder.RegisterBuildCallback(scope =>
+            {
+                if (scope.IsRegistered<IPeripheralController>())
+                    scope.Resolve<AutoConnectService>();
+            });
 
             builder.RegisterType<EventLogger>()
                 .As<IEventLogger>()

@@ -3,7 +3,6 @@ using Autofac;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Extensions.Localization;
 using ObroRio.Common.Persistence.Storage;
-using ObroRio.OssAccess.Core.ProjectExport;
 using ObroRio.OssAccess.Domain.Core;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 using ObroRio.OssAccess.Domain.Core.Entities.FileStorage;
@@ -11,6 +10,7 @@ using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
 using ObroRio.OssAccess.Domain.Core.ValueObjects;
+using ObroRio.OssAccess.Infrastructure.Adapters;
 using ObroRio.OssAccess.Infrastructure.LiteDb;
 using ObroRio.OssAccess.Localization.Strings;
 
@@ -121,7 +121,7 @@ public class ProjectExportService : IProjectExportService, IDisposable
 					continue;
 				}
 
-				if (newComponent.Image?.ImageSource == ImageSource.File)
+				if (newComponent.Image?.ImageSource == ImageSource.Database)
 				{
 					componentService.Add(newSite.Id, newComponent, newComponent.Image?.ContentType,
 						await GetFromZipIfExistingAsync(zipFile, component.Image?.ImagePath));
@@ -168,7 +168,7 @@ public class ProjectExportService : IProjectExportService, IDisposable
 
 			foreach (Component component in site.Components)
 			{
-				if (component.Image?.ImageSource != ImageSource.File)
+				if (component.Image?.ImageSource != ImageSource.Database)
 				{
 					continue;
 				}

@@ -22,7 +22,6 @@ global using Microsoft.Extensions.Localization;
 global using Microsoft.Extensions.Logging;
 global using MvvmBlazor.Components;
 global using MvvmBlazor.ViewModel;
-global using Prism;
 global using ObroRio.OssAccess.Localization.Strings;
 global using ObroRio.OssAccess.Presentation.Common;
 global using ObroRio.OssAccess.Presentation.Common.ViewModels;

@@ -14,7 +14,7 @@ namespace ObroRio.OssAccess.Presentation.Dashboard;
 /// Autofac module that also acts as an app module: Load registers view models, and OnInitialized
 /// wires the dashboard views into their regions once the service provider exists.
 /// </summary>
-public class DashboardModule : Module, IModule
+public class DashboardModule : Autofac.Module, IModule
 {
     public void OnInitialized(IServiceProvider serviceProvider)
     {

@@ -13,15 +13,6 @@ namespace Blazored.Modal.Services
         IModalReference Show<TComponent>(string title, ModalParameters parameters, ModalOptions options) where TComponent : IComponent;
     }
 
-    public interface IModalReference
-    {
-        /// <summary>Completes when the modal closes.</summary>
-        Task<ModalResult> Result { get; }
-
-        /// <summary>Closes the modal from code; its result is <see cref="ModalResult.Ok()"/>.</summary>
-        void Close();
-    }
-
     /// <summary>
     /// Keeps the open modals in the order they were shown. Every <see cref="CascadingBlazoredModal"/>
     /// that uses this service renders them and is told when the list changes.
@@ -84,5 +75,17 @@ namespace Blazored.Modal.Services
         internal void Close(ModalResult modalResult) => service.Close(this, modalResult);
 
         internal void Complete(ModalResult modalResult) => result.TrySetResult(modalResult);
+    }
+}
+
+namespace Blazored.Modal
+{
+    public interface IModalReference
+    {
+        /// <summary>Completes when the modal closes.</summary>
+        Task<Services.ModalResult> Result { get; }
+
+        /// <summary>Closes the modal from code; its result is <see cref="Services.ModalResult.Ok()"/>.</summary>
+        void Close();
     }
 }

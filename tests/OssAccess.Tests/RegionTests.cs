@@ -20,6 +20,7 @@ namespace OssAccess.Tests;
 /// The program's start: the modules in the catalog fill the regions once the container is built,
 /// and the layout renders what they registered.
 /// </summary>
+[Collection(nameof(TestHost))]
 public class RegionTests
 {
     /// <summary>
@@ -44,15 +45,8 @@ public class RegionTests
             (await renderer.RenderComponentAsync<TComponent>(ParameterView.FromDictionary(parameters))).ToHtmlString());
     }
 
-    private static IServiceProvider Start()
-    {
-        var builder = new ContainerBuilder();
-        var catalog = OssAccessStartup.ConfigureContainer(builder, Directory.CreateTempSubdirectory().FullName);
-        builder.AddModule<LogoBarModule>(catalog);
-        var services = new AutofacServiceProvider(builder.Build());
-        OssAccessStartup.Initialize(catalog, services);
-        return services;
-    }
+    private static IServiceProvider Start() =>
+        TestHost.Start(Directory.CreateTempSubdirectory().FullName, (builder, catalog) => builder.AddModule<LogoBarModule>(catalog));
 
     [Fact]
     public async Task TheLayoutShowsWhatTheModulesRegisteredInItsRegions()

@@ -6,6 +6,11 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
         Initialized,
         Sealed,
         Bootloader,
-        Lockdown
+        Lockdown,
+        // The states the service functions (076) look for.
+        Closed,
+        Undefined,
+        Restart,
+        OpenProcess
     };
 }

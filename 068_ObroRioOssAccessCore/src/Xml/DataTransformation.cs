@@ -8,18 +8,18 @@ namespace ObroRio.OssAccess.Core.Xml;
 /// Loads XmlSerializer-mapped objects from a stream, an XElement or a file path. A new serializer
 /// is built on every call; malformed XML makes Deserialize throw InvalidOperationException.
 /// </summary>
-public class DataTransformation
+public static class DataTransformation
 {
     /// <summary>
     /// The caller keeps ownership of the stream; it is not disposed here.
     /// </summary>
-    public static T? Deserialize<T>(Stream fileStream)
+    public static T? Deserialize<T>(this Stream fileStream)
         where T : class, new()
     {
         return DeserializeStream<T>(fileStream);
     }
 
-    public static T? Deserialize<T>(XElement xElement)
+    public static T? Deserialize<T>(this XElement xElement)
         where T : class, new()
     {
         return DeserializeStream<T>(xElement.CreateReader());

@@ -17,16 +17,16 @@ public interface IFilePickerAdapter
 {
     Task<FileInfo?> PickFileAsync();
 
-    Task<FileInfo?> PickFileAsync(string[] fileTypeFilter);
+    Task<FileInfo?> PickFileAsync(params string[] allowedFileExtenstions);
 
     Task<FileInfo?> PickImageAsync();
 }
 
 public interface IFileSavePickerAdapter
 {
-    Task<bool> PickSaveFileAsync(string filename, FileInfo stream);
+    Task<bool> PickSaveFileAsync(string fileName, FileInfo stream);
 
-    Task<bool> PickSaveFileAsync(string filename, Stream stream);
+    Task<bool> PickSaveFileAsync(string fileName, Stream stream);
 }
 
 public interface IFolderPickerAdapter
@@ -46,7 +46,7 @@ public interface IPreferencesAdapter
 {
     void Set<T>(string key, T value);
 
-    T? Get<T>(string key, T defaultValue);
+    T? Get<T>(string key, T defaultValue = default);
 }
 
 public interface IWingetAdapter : IApplicationUpdate

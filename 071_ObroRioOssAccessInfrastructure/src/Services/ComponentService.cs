@@ -31,6 +31,74 @@ public class ComponentService : IComponentService
 	}
 	
 	/// <inheritdoc />
+	public void Add(int? siteId, Component component, string mimeType, byte[] imageData)
+	{
+		this.ValidateId(siteId);
+		Site? site = siteRepository.Find(siteId!.Value);
+		if (site is null)
+		{
+			throw new ServiceException(localizer["SiteIdNotFound", siteId]);
+		}
+
+		// The site holds each door id once.
+		if (!site.AddComponent(component))
+		{
+			throw new ServiceException(localizer["DoorIdAlreadyRegistered", component.DoorId]);
+		}
+
+		try
+		{
+			unitOfWork.BeginTransaction();
+			componentRepository.Insert(component);
+			if (imageData != null)
+			{
+				this.AddImage(site, component, mimeType, imageData);
+			}
+			else if (component.Image == null)
+			{
+				this.SetDefaultImage(component);
+			}
+
+			componentRepository.Insert(component);
+			siteRepository.Insert(site);
+			unitOfWork.CommitTransaction();
+		}
+		catch
+		{
+			unitOfWork.RollbackTransaction();
+			this.DeleteImage(component.Id);
+			throw;
+		}
+	}
+
+	/// <inheritdoc />
+	public void Update(Component component, string mimeType, byte[] imageData)
+	{
+		if (componentRepository.Find(component.Id, false) is null)
+		{
+			throw new ServiceException($"Component was not found with this Id: {component.Id}");
+		}
+
+		if (componentRepository.Find(new ComponentAlreadyRegisteredSpec(component.SiteId, component.Id, component.DoorId), false) != null)
+		{
+			throw new ServiceException(localizer["DoorIdAlreadyRegistered", component.DoorId]);
+		}
+
+		try
+		{
+			unitOfWork.BeginTransaction();
+			this.AddImage(siteRepository.Find(component.SiteId, false)!, component, mimeType, imageData);
+			componentRepository.Insert(component);
+			unitOfWork.CommitTransaction();
+		}
+		catch
+		{
+			unitOfWork.RollbackTransaction();
+			throw;
+		}
+	}
+
+	/// <inheritdoc />
 	public void Add(int? siteId, IReadOnlyCollection<Component> components)
 	{
 		this.ValidateId(siteId);

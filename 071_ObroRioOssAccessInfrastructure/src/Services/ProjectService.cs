@@ -175,7 +175,7 @@ public class ProjectService : IProjectService
     }
 
     /// <inheritdoc cref="IProjectService.GetComponentCountAndInitializedCount(int?)"/>
-    public (int Count, int InitializedCount) GetComponentCountAndInitializedCount(int? id)
+    public (int, int) GetComponentCountAndInitializedCount(int? id)
     {
         this.ValidateId(id);
         var objects = this.projectRepository.GetComponentsLastInit(id.Value);

@@ -1,4 +1,4 @@
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Domain.Devices;
 using ObroRio.Common.Persistence.Storage;
 using ObroRio.OssAccess.Domain.Devices.Entities.Job;
 using ObroRio.OssAccess.Domain.Devices.Models;

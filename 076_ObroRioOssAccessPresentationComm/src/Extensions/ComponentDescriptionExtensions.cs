@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Localization;
-using ObroRio.OssAccess.Domain.Core.Entities.Components;
+using Component = ObroRio.OssAccess.Domain.Core.Entities.Components.Component;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 
 namespace ObroRio.OssAccess.Presentation.Common.Extensions;

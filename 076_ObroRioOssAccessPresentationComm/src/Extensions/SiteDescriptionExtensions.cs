@@ -4,7 +4,7 @@ using Microsoft.Extensions.Localization;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using ObroRio.OssAccess.UI.Duotones.Atoms.ImageHeaderInfos;
-using ObroRio.OssAccess.UI.Duotones.Icons;
+using ObroRio.OssAccess.UI.Duotones;
 
 namespace ObroRio.OssAccess.Presentation.Common.Extensions;
 
@@ -28,7 +28,7 @@ public static class SiteDescriptionExtensions
     yield return new
     {
       Value = $"{site.GetInitializedComponents().Count()}/{site.Components.Count}",
-      ImageSource = InterfaceIcon.ReaderHardware,
+      Icon = Icons.ReaderHardware,
     }.ActLike<IImageHeaderInfoItem>();
   }
 }

@@ -2,7 +2,8 @@ using Microsoft.Extensions.Localization;
 
 using Prism.Events;
 
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Core.Events;
+using ObroRio.OssAccess.Domain.Communication;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses;

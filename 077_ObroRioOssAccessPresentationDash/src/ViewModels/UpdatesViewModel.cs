@@ -12,7 +12,6 @@ using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Mvvm;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Devices;
-using ObroRio.OssAccess.Presentation.Common.Navigation;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using Microsoft.Extensions.Localization;
 using ObroRio.OssAccess.Localization.Strings;
@@ -108,13 +107,9 @@ public class UpdatesViewModel : ViewModel, IViewDispose
     {
         foreach (var releaseNote in releaseNotes)
         {
-            yield return new DescriptionListItem()
-            {
-                Headline  = releaseNote.Headline?.CultureInvariantValue(languageCode),
-                Content   = releaseNote.Content?.CultureInvariantValue(languageCode), 
-                Icon      = null,
-                Alignment = ObroRio.OssAccess.UI.Duotones.Duotone.DL
-            };
+            yield return new DescriptionListItem(
+                releaseNote.Headline?.GetLocalized(languageCode),
+                [new DescriptionListItemValue(releaseNote.Content?.GetLocalized(languageCode))]);
         }
     }
 

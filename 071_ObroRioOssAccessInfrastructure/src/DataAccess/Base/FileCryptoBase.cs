@@ -1,6 +1,7 @@
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 
+using ObroRio.Common.Cryptography;
 using ObroRio.OssAccess.Core.Extensions;
 using ObroRio.OssAccess.Domain.Models;
 

@@ -1,20 +1,21 @@
 using System.Xml.Linq;
+using ObroRio.Common.Cryptography;
 
 namespace ObroRio.OssAccess.Infrastructure.DataAccess.Base;
 
-public static class XElementCrypto
+public class XElementCrypto : IElementCrypto
 {
 	/// <summary>
 	/// One shared instance; it holds no state, so concurrent loads do not interfere.
 	/// </summary>
 	private static readonly XElementFileCrypto Crypto = new XElementFileCrypto();
 
-	public static XElement Load(string filePathName)
+	public XElement Load(string filePathName)
 	{
 		return Crypto.Load(filePathName);
 	}
 
-	public static XElement Load(Stream input)
+	public XElement Load(Stream input)
 	{
 		return Crypto.Load(input);
 	}
