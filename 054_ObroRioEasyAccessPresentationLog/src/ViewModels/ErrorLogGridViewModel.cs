@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Logging;
+using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.Model.Logging;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
+using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Logging.ViewModels
 {
@@ -21,6 +23,27 @@ namespace ObroRio.EasyAccess.Presentation.Logging.ViewModels
         private readonly IUnitOfWorkService unitOfWork;
         private readonly ILoggingManager loggingManager;
         private readonly ICurrentUserManager currentUserManager;
+
+        public ErrorLogGridViewModel(ILoggingManager loggingManager, IUnitOfWorkService unitOfWork, ICurrentUserManager currentUserManager,
+            IUiServicesFacade uiServices, IShellCommands shellCommands, ILogger logger)
+            : base(uiServices, shellCommands, logger)
+        {
+            if (loggingManager == null) throw new ArgumentNullException("loggingManager");
+            if (unitOfWork == null) throw new ArgumentNullException("unitOfWork");
+            if (currentUserManager == null) throw new ArgumentNullException("currentUserManager");
+            if (shellCommands == null) throw new ArgumentNullException("shellCommands");
+
+            this.loggingManager = loggingManager;
+            this.unitOfWork = unitOfWork;
+            this.currentUserManager = currentUserManager;
+            this.shellCommands = shellCommands;
+
+            // The shell's export and print commands act on this grid until Cleanup releases them.
+            this.shellCommands.ExportGridToXlsCommand.RegisterCommand(new SafeRelayCommand(DoExportGridToXls, CanExecute));
+            this.shellCommands.GridPrintPreviewCommand.RegisterCommand(new SafeRelayCommand(DoPrintPreview, CanExecute));
+
+            MessengerInstance.Register<RefreshLogsMessage>(this, RefreshLogs);
+        }
 
         public override ICommand LeftMouseDoubleClickCommand
         {

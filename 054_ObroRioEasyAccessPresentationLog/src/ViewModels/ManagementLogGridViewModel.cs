@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Logging;
+using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Data.Model.Logging;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
+using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Logging.ViewModels
 {
@@ -19,6 +21,25 @@ namespace ObroRio.EasyAccess.Presentation.Logging.ViewModels
         private readonly IShellCommands shellCommands;
         private readonly IUnitOfWorkService unitOfWork;
         private readonly ILoggingManager loggingManager;
+
+        public ManagementLogGridViewModel(ILoggingManager loggingManager, IUnitOfWorkService unitOfWork,
+            IUiServicesFacade uiServices, IShellCommands shellCommands, ILogger logger)
+            : base(uiServices, shellCommands, logger)
+        {
+            if (loggingManager == null) throw new ArgumentNullException("loggingManager");
+            if (unitOfWork == null) throw new ArgumentNullException("unitOfWork");
+            if (shellCommands == null) throw new ArgumentNullException("shellCommands");
+
+            this.loggingManager = loggingManager;
+            this.unitOfWork = unitOfWork;
+            this.shellCommands = shellCommands;
+
+            // The shell's export and print commands act on this grid until Cleanup releases them.
+            this.shellCommands.ExportGridToXlsCommand.RegisterCommand(new SafeRelayCommand(DoExportGridToXls, CanExecute));
+            this.shellCommands.GridPrintPreviewCommand.RegisterCommand(new SafeRelayCommand(DoPrintPreview, CanExecute));
+
+            MessengerInstance.Register<RefreshLogsMessage>(this, RefreshLogs);
+        }
 
         public override ICommand LeftMouseDoubleClickCommand
         {
@@ -47,9 +68,8 @@ namespace ObroRio.EasyAccess.Presentation.Logging.ViewModels
 
         protected override IList<ManagementLogViewModel> LoadData()
         {
-            // Only entries of the management type are fetched, selected by the enum value cast to
-            // int.
-            var log = loggingManager.GetAllLogEntryFullDetails((int)LogEntryType.Management);
+            // Only entries of the management type are fetched, selected by its log type id.
+            var log = loggingManager.GetAllLogEntryFullDetails(LogType.ManagementLog);
             var systemLogViewModels = new List<ManagementLogViewModel>();
             foreach (var item in log)
             {
