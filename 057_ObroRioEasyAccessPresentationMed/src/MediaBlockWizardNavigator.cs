@@ -10,7 +10,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard
     /// <summary>
     /// The media block wizard navigator.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Easy)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediaBlockWizardNavigator : WizardNavigatorBase
     {
         /// <summary>

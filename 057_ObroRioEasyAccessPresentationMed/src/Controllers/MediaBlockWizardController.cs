@@ -8,8 +8,6 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using GalaSoft.MvvmLight.Command;
-using ObroRio.EasyAccess.Presentation.Common.Xpf;
-using ObroRio.EasyAccess.Presentation.Common.UserInteraction;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 
 namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.Controllers
@@ -18,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.Controllers
     /// Opens the media block wizard and gives its view model the navigator registered under this
     /// service name.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Sea)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediaBlockWizardController : ControllerBase
     {
         public MediaBlockWizardController(IChildScopeManager scopeManager)

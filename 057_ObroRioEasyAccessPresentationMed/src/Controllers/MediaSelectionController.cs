@@ -6,10 +6,7 @@ using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using CommonStrings = ObroRio.EasyAccess.Common.Localization.Presentation.Body.BodyStrings;
 using ObroRio.EasyAccess.Presentation.Common.Wizard;
-using ObroRio.EasyAccess.Presentation.Common.UserInteraction;
-using ObroRio.EasyAccess.Presentation.Common.Controllers.DialogControllers;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 
@@ -19,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.Controllers
     /// One controller serves both wizard pages, so the selection and summary pages use the same
     /// view model.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Sea)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediaSelectionController : WizardControllerBase
     {
         public override IEnumerable<string> ViewServiceNames => new List<string>() { "MediaSelection", "BlockedMediaSummary" };

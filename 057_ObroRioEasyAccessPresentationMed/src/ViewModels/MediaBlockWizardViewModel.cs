@@ -1,12 +1,12 @@
 using ObroRio.EasyAccess.Presentation.Common.Wizard;
 using GalaSoft.MvvmLight;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
-using ObroRio.EasyAccess.Common.Localization.Presentation.Wizard;
+using MediaBlockSteps = ObroRio.EasyAccess.Common.Localization.Presentation.Wizard.MediaBlockSteps;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 
 namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels
 {
-    [PhilosophySpecific(Philosophy.Sea)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediaBlockWizardViewModel : WizardViewModelBase
     {
         /// <summary>

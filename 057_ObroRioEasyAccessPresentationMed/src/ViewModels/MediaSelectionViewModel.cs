@@ -6,7 +6,6 @@ using GalaSoft.MvvmLight;
 using ObroRio.EasyAccess.Common.Services;
 using GalaSoft.MvvmLight.Command;
 using System.Windows.Input;
-using ObroRio.EasyAccess.Data.Model.Body;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Data.Model.Components;
@@ -33,8 +32,8 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels
     /// Wizard step view model for both the media selection page and the blocked-locks summary page;
     /// on Save it marks the chosen media lost and queues the resulting update jobs.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Sea)]
-    public class MediaSelectionViewModel : ViewModelBase, INavigationPage, INotifyPropertyChanged,IJobTriggeringViewModel
+    [PhilosophySpecific(Philosophy.FocusPro)]
+    public class MediaSelectionViewModel : ObroRio.EasyAccess.Presentation.Common.ViewModels.ViewModelBase, INavigationPage, INotifyPropertyChanged,IJobTriggeringViewModel
     {
         private readonly IMediaManager mediaManager;
         private readonly IComponentsManager componentsManager;

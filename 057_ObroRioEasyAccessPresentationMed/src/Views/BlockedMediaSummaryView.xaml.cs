@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.Views
     #endregion
 
     /// <summary> The blocked media summary view. </summary>
-    [PhilosophySpecific(Philosophy.Easy)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public sealed partial class BlockedMediaSummaryView : UserControl, ICanSaveMyLayout
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.Views
     #endregion
 
     /// <summary> The media selection view. </summary>
-    [PhilosophySpecific(Philosophy.Easy)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public sealed partial class MediaSelectionView : UserControl, ICanSaveMyLayout
     {
         /// <summary>
