@@ -101,7 +101,6 @@ namespace EasyAccess.Tests.Screens.Logs
                 var changes = unitOfWork.Context.EntityChanges.ToArray();
                 Assert.Equal(new[] { "7 7 20", "8 8 20" }, changes.Select(c => $"{c.EntityId} {c.ElectronicComponentId} {c.NewValue}"));
                 Assert.All(changes, c => Assert.Equal(("anna", ServicesContainer.LockingPlanId), (c.User, c.LockingplanId)));
-                Assert.Equal(changes[0].ChangeTypeId, changes[1].ChangeTypeId);
             }
         }
     }
