@@ -121,7 +121,7 @@ namespace ObroRio.EasyAccess.Common.Core.Helpers
         /// Sets the state from the content: a forbidden zone stays forbidden; otherwise no active
         /// day gives Inactive, a first range over the whole day Unlimited, anything else Limited.
         /// </summary>
-        public static void ResetState(TimeZone timeZone)
+        public static void ResetState(this TimeZone timeZone)
         {
             if (timeZone.TimeZoneStateId == TimeZoneState.Forbidden)
             {

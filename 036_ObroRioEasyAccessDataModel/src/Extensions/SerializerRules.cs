@@ -111,9 +111,9 @@ namespace ObroRio.EasyAccess.Data.Model.Extensions
         /// within child entities, as the position is shared by the entity path.).</param>
         /// <param name="serializationFunction">The serialization function. This enables marshall of the original data from serialized/deserialized polymorphism,
         /// from string to object and vice-versa. SEE: UtilsConverter for usability.</param>
-        /// <param name="deserializationFunction">The deserialization function.</param>
+        /// <param name="deserializationFunction">The deserialization function; without one the property is only written.</param>
         /// <param name="serializerOverride">The serializer override.</param>
-        public void AddPropertySerializationRule(string serializedName, int position, Func<IEntity<int>, object> serializationFunction, Action<string, IEntity<int>> deserializationFunction, SerializerType serializerOverride = SerializerType.SkipIfEmpty)
+        public void AddPropertySerializationRule(string serializedName, int position, Func<IEntity<int>, object> serializationFunction, Action<string, IEntity<int>> deserializationFunction = null, SerializerType serializerOverride = SerializerType.SkipIfEmpty)
         {
             // The list is created lazily on the first rule, so it stays null on an instance that
             // never receives a property rule.

@@ -125,7 +125,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
 
             // Writes to the system log on both success and failure. On failure it includes the
             // exception message.
-            this.loggingManager.CreateNewSystemLog((int)LogSetting.ExportData, string.Format(SystemLogMessage.ExportCsv, resultMsg), true);
+            this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.ExportCsv, string.Format(SystemLogMessage.ExportCsv, resultMsg), true);
 
             if (isSuccess)
             {

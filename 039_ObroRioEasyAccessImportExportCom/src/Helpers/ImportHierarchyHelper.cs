@@ -25,19 +25,19 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
                 return null;
             }
 
-            Hierarchy result = FindOrCreateHierarchy(string.IsNullOrWhiteSpace(propertyName) ? EntryPoint.PropertyNames.DefaultPropertyName : propertyName, 0, lockingplanId, availableHierarchyList: availableHierarchyList);
+            Hierarchy result = FindOrCreateHierarchy(string.IsNullOrWhiteSpace(propertyName) ? EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames.DefaultPropertyName : propertyName, 0, lockingplanId, availableHierarchyList: availableHierarchyList);
             if (!hasBuilding)
             {
                 return result;
             }
 
-            result = FindOrCreateHierarchy(string.IsNullOrWhiteSpace(buildingName) ? EntryPoint.PropertyNames.DefaultBuildingName : buildingName, 1, lockingplanId, result, availableHierarchyList);
+            result = FindOrCreateHierarchy(string.IsNullOrWhiteSpace(buildingName) ? EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames.DefaultBuildingName : buildingName, 1, lockingplanId, result, availableHierarchyList);
             if (!hasFloor)
             {
                 return result;
             }
 
-            result = FindOrCreateHierarchy(string.IsNullOrWhiteSpace(floorName) ? EntryPoint.PropertyNames.DefaultFloorName : floorName, 2, lockingplanId, result, availableHierarchyList);
+            result = FindOrCreateHierarchy(string.IsNullOrWhiteSpace(floorName) ? EasyAccess.Common.Localization.Model.EntryPoint.PropertyNames.DefaultFloorName : floorName, 2, lockingplanId, result, availableHierarchyList);
             if (!hasTenantCompany)
             {
                 return result;

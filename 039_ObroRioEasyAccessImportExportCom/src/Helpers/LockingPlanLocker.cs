@@ -35,7 +35,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
         }
 
         /// <summary>
-        /// Throws LockingPlanDisabledException when the plan is missing or not OPEN, so a second
+        /// Throws LockingPlanDisabledException when the plan is missing or not open (Edit), so a second
         /// locker on the same plan fails instead of overwriting the status.
         /// </summary>
         public LockingPlanLocker(IOperationRegister register, ObroRio.EasyAccess.Data.DataLayer.Repositories.IUnitOfWorkFactory unitOfWorkFactory, int lockingplanId, int newStatus)
@@ -44,14 +44,14 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
             this.unitOfWorkFactory = unitOfWorkFactory;
             this.lockingplanId = lockingplanId;
 
-            // The read of the status and the write of newStatus share one transaction, so the OPEN
+            // The read of the status and the write of newStatus share one transaction, so the open
             // check and the status change commit together.
             using (TransactionScope ts = new TransactionScope())
             {
                 using (ObroRio.EasyAccess.Data.DataLayer.Repositories.IUnitOfWork uow = unitOfWorkFactory.Create())
                 {
                     var lockingplanstate = uow.Context.LockingPlanStates.SingleOrDefault(lp => lp.Id == lockingplanId);
-                    if (lockingplanstate == null || lockingplanstate.Status != LockingPlanState.OPEN)
+                    if (lockingplanstate == null || lockingplanstate.Status != LockingPlanStatus.Edit)
                     {
                         throw new LockingPlanDisabledException(lockingplanId);
                     }
@@ -90,7 +90,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
             using (var uow = unitOfWorkFactory.CreateImportUnitOfWork())
             {
                 var lockingplanstate = uow.Context.LockingPlanStates.SingleOrDefault(lp => lp.Id == lockingplanId);
-                if (lockingplanstate == null || lockingplanstate.Status != LockingPlanState.OPEN)
+                if (lockingplanstate == null || lockingplanstate.Status != LockingPlanStatus.Edit)
                 {
                     throw new LockingPlanDisabledException(lockingplanId);
                 }
@@ -126,7 +126,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
                 using (ObroRio.EasyAccess.Data.DataLayer.Repositories.IUnitOfWork uow = this.unitOfWorkFactory.Create())
                 {
                     var lockingPlanState = uow.Context.LockingPlanStates.Single(s => s.Id == lockingPlanId);
-                    lockingPlanState.Status = LockingPlanState.OPEN;
+                    lockingPlanState.Status = LockingPlanStatus.Edit;
                     uow.SaveChanges();
                 }
 
@@ -136,7 +136,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
             }
             catch (Exception e)
             {
-                this.register.OnFailure(new LockingPlanStatusException(e, lockingPlanId, LockingPlanState.OPEN));
+                this.register.OnFailure(new LockingPlanStatusException(e, lockingPlanId, LockingPlanStatus.Edit));
             }
         }
 
@@ -151,7 +151,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
                 using (var uow = this.newUnitOfWorkFactory.CreateImportUnitOfWork())
                 {
                     var lockingPlanState = uow.Context.LockingPlanStates.Single(s => s.Id == lockingPlanId);
-                    lockingPlanState.Status = LockingPlanState.OPEN;
+                    lockingPlanState.Status = LockingPlanStatus.Edit;
                     uow.SaveChanges();
                 }
 
@@ -159,7 +159,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
             }
             catch (Exception e)
             {
-                this.register.OnFailure(new LockingPlanStatusException(e, lockingPlanId, LockingPlanState.OPEN));
+                this.register.OnFailure(new LockingPlanStatusException(e, lockingPlanId, LockingPlanStatus.Edit));
             }
         }
 

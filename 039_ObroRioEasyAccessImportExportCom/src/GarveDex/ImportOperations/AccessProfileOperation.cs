@@ -8,7 +8,7 @@ using ObroRio.EasyAccess.Data.Model.Import;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
-using ObroRio.EasyAccess.ImportExport.Common.Registers.Implementation;
+//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Registers.Implementation;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers.AccessProfiles;
 using System;
 using System.Collections.Generic;
@@ -176,7 +176,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                     .ToDictionary(t => t.Id, t => t.Sum);
             }
 
-            var batches = media.GenerateBatches().ToArray();
+            var batches = media.GenerateBatches(1000).ToArray();
             int batchCounter = 0;
             foreach (var batch in batches)
             {

@@ -5,7 +5,7 @@ using ObroRio.EasyAccess.Data.Model.Import;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
-using ObroRio.EasyAccess.ImportExport.Common.Registers.Implementation;
+//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Registers.Implementation;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers.Components;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 using System.Xml.Linq;
 using ObroRio.EasyAccess.Data.Model.Components;

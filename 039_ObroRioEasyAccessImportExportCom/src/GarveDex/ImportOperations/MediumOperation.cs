@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
+using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using ObroRio.EasyAccess.Data.Model.Media;

@@ -6,10 +6,11 @@ using System.Xml.Linq;
 using System.Collections;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
-using ObroRio.EasyAccess.Data.Model.Base;
+//DEADUSING using ObroRio.EasyAccess.Data.Model.Base;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Common.Core.Firmware;
+using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
@@ -45,7 +46,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
             int?[] dbElecComponentsByKeyCode;
             using (var uow = ServiceProvider.UnitOfWorkFactory.CreateImportUnitOfWork())
             {
-                dbElecComponentsByKeyCode = uow.Context.ElectronicComponents.AsNoTracking().Where(m => m.LockingplanId == LockingPlanId).Select(m => m.CylinderCode).ToArray();
+                dbElecComponentsByKeyCode = uow.Context.ElectronicComponents.AsNoTracking().Where(m => m.LockingplanId == LockingPlanId).Select(m => (int?)m.CylinderCode).ToArray();
             }
 
             // The join keys each file component on its cylinder code against the codes already
@@ -113,7 +114,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
                         // Only components whose status is Destroyed are removed; a missing status
                         // also counts as not destroyed, so the component is kept and counted as a
                         // failed delete.
-                        if (component.Status?.ImportKey != Status.ComponentStatus.Destroyed)
+                        if (component.Status?.ImportKey != ComponentStatus.DestroyedImportKey)
                         {
                             Register.Warn("Component with CylinderCode:{0} is not set to 'destroyed'", component.CylinderCode);
                             failed++;
@@ -222,7 +223,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
         /// </summary>
         protected void ResolveFreepass(ElectronicComponent component, int freepassModeId, int? timeProfileId)
         {
-            var defaultFreepass = (int) Freepass.PermanentOpening;
+            var defaultFreepass = (int) FreepassMode.Permanent;
             component.FreepassModeId = defaultFreepass;
             component.ComponentTimeProfileId = null;
 
@@ -233,7 +234,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
             {
                 // A time profile is kept only when operating mode or inverse operating mode is
                 // available.
-                if (availableFreepass.Contains((int) Freepass.OperatingMode) || availableFreepass.Contains((int) Freepass.InverseOperatingMode))
+                if (availableFreepass.Contains((int) FreepassMode.Time) || availableFreepass.Contains((int) FreepassMode.MediumTime))
                 {
                     component.ComponentTimeProfileId = timeProfileId;
                 }
@@ -242,7 +243,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
             if (availableFreepass.Contains(freepassModeId)) component.FreepassModeId = freepassModeId;
 
             // ResolveStartDateFreepass
-            if (availableFreepass.Contains((int) Freepass.OperatingMode) || availableFreepass.Contains((int) Freepass.InverseOperatingMode))
+            if (availableFreepass.Contains((int) FreepassMode.Time) || availableFreepass.Contains((int) FreepassMode.MediumTime))
             {
                 return;
             }
@@ -256,7 +257,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
         protected bool IsTimeProfileEnabled(ElectronicComponent component)
         {
             var availableFreepass = ComponentsFirmware.AvailableFreepassModeValues(component.TypeId, component.SwVersion);
-            return availableFreepass.Contains((int) Freepass.OperatingMode) || availableFreepass.Contains((int) Freepass.InverseOperatingMode);
+            return availableFreepass.Contains((int) FreepassMode.Time) || availableFreepass.Contains((int) FreepassMode.MediumTime);
         }
 
         protected Dictionary<int, IEnumerable<int>> ProcessBlackList(XElement element)

@@ -14,34 +14,34 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.AccessProfiles
     /// </summary>
     public class FocusProAccessProfileXmlSerializer : EntityXmlSerializer, IFocusProAccessProfileXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("FocusProAccessRightsProfile", XmlNamespace);
-        private readonly XName xCollectionElementName = XName.Get("FocusProAccessRightsProfiles", XmlNamespace);
+        private readonly XName xElementName = XName.Get("FocusProAccessRightsProfile", Namespace);
+        private readonly XName xCollectionElementName = XName.Get("FocusProAccessRightsProfiles", Namespace);
 
-        private readonly XName xName = XName.Get("Name", XmlNamespace);
-        internal readonly XName XOwnerTypeId = XName.Get("OwnerTypeId", XmlNamespace);
-        private readonly XName xDescription = XName.Get("Description", XmlNamespace);
-        private readonly XName xStartDate = XName.Get("StartDate", XmlNamespace);
-        private readonly XName xEndDate = XName.Get("EndDate", XmlNamespace);
-        private readonly XName xBlockSize = XName.Get("BlockSize", XmlNamespace);
-        private readonly XName xTimeProfileSize = XName.Get("TimeProfileSize", XmlNamespace);
-        private readonly XName xDoorGroupsSize = XName.Get("DoorGroupsSize", XmlNamespace);
-        private readonly XName xComponentsSize = XName.Get("ComponentsSize", XmlNamespace);
+        private readonly XName xName = XName.Get("Name", Namespace);
+        internal readonly XName XOwnerTypeId = XName.Get("OwnerTypeId", Namespace);
+        private readonly XName xDescription = XName.Get("Description", Namespace);
+        private readonly XName xStartDate = XName.Get("StartDate", Namespace);
+        private readonly XName xEndDate = XName.Get("EndDate", Namespace);
+        private readonly XName xBlockSize = XName.Get("BlockSize", Namespace);
+        private readonly XName xTimeProfileSize = XName.Get("TimeProfileSize", Namespace);
+        private readonly XName xDoorGroupsSize = XName.Get("DoorGroupsSize", Namespace);
+        private readonly XName xComponentsSize = XName.Get("ComponentsSize", Namespace);
 
-        private readonly XName xMediumTimeProfileId = XName.Get("MediaTimeProfileIdx", XmlNamespace);
+        private readonly XName xMediumTimeProfileId = XName.Get("MediaTimeProfileIdx", Namespace);
 
-        private readonly XName xAllowedDoorGroups = XName.Get("AllowedDoorGroups", XmlNamespace);
-        private readonly XName xDoorGroupId = XName.Get("DoorGroupIdx", XmlNamespace);
+        private readonly XName xAllowedDoorGroups = XName.Get("AllowedDoorGroups", Namespace);
+        private readonly XName xDoorGroupId = XName.Get("DoorGroupIdx", Namespace);
 
-        internal readonly XName XAllowedComponents = XName.Get("AllowedComponents", XmlNamespace);
-        internal readonly XName XCylinderCode = XName.Get("ZylCode", XmlNamespace);
+        internal readonly XName XAllowedComponents = XName.Get("AllowedComponents", Namespace);
+        internal readonly XName XCylinderCode = XName.Get("ZylCode", Namespace);
 
-        private readonly XName xDeniedComponents = XName.Get("DeniedComponents", XmlNamespace);
+        private readonly XName xDeniedComponents = XName.Get("DeniedComponents", Namespace);
 
-        internal readonly XName XAssignedMedia = XName.Get("AssignedMedia", XmlNamespace);
-        internal readonly XName XMediumCode = XName.Get("KE_KeyCode", XmlNamespace);
+        internal readonly XName XAssignedMedia = XName.Get("AssignedMedia", Namespace);
+        internal readonly XName XMediumCode = XName.Get("KE_KeyCode", Namespace);
 
-        private readonly XName xIsActive = XName.Get("IsActive", XmlNamespace);
-        private readonly XName xDate = XName.Get("Date", XmlNamespace);
+        private readonly XName xIsActive = XName.Get("IsActive", Namespace);
+        private readonly XName xDate = XName.Get("Date", Namespace);
 
         public override XName ElementName => this.xElementName;
 

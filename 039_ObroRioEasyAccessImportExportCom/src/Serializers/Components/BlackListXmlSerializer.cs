@@ -7,10 +7,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
 
     public class BlackListXmlSerializer : EntityXmlSerializer, IBlackListXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("Pair", XMlNamespace);
-        private readonly XName xCollectionElementName = XName.Get("BlackList", XMlNamespace);
-        private readonly XName xMediumCode = XName.Get("KE_KeyCode", XMlNamespace);
-        private readonly XName xCylinderCode = XName.Get("ZY_ZylCode", XMlNamespace);
+        private readonly XName xElementName = XName.Get("Pair", Namespace);
+        private readonly XName xCollectionElementName = XName.Get("BlackList", Namespace);
+        private readonly XName xMediumCode = XName.Get("KE_KeyCode", Namespace);
+        private readonly XName xCylinderCode = XName.Get("ZY_ZylCode", Namespace);
 
         public override XName ElementName
         {

@@ -5,10 +5,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
 {
     public class ComponentStatusXmlSerializer : EntityXmlSerializer, IComponentStatusXmlSerializer
     {
-        private readonly XName xCollectionElementName = XName.Get("ComponentVStatuses", XMlNamespace);
-        private readonly XName xElementName = XName.Get("ComponentVStatus", XMlNamespace);
-        private readonly XName xName = XName.Get("Name", XMlNamespace);
-        private readonly XName xDescription = XName.Get("Description", XMlNamespace);
+        private readonly XName xCollectionElementName = XName.Get("ComponentVStatuses", Namespace);
+        private readonly XName xElementName = XName.Get("ComponentVStatus", Namespace);
+        private readonly XName xName = XName.Get("Name", Namespace);
+        private readonly XName xDescription = XName.Get("Description", Namespace);
 
         public override XName ElementName
         {

@@ -6,13 +6,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
 {
     public class DoorGroupXmlSerializer : EntityXmlSerializer, IDoorGroupXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("DoorGroup", XMlNamespace);
-        private readonly XName xCollectionElementName = XName.Get("DoorGroups", XMlNamespace);
-        private readonly XName xName = XName.Get("Name", XMlNamespace);
-        private readonly XName xCode = XName.Get("Code", XMlNamespace);
-        private readonly XName xDescription = XName.Get("Description", XMlNamespace);
-        private readonly XName xComponents = XName.Get("ElComponents", XMlNamespace);
-        private readonly XName xComponentCode = XName.Get("ZylCode", XMlNamespace);
+        private readonly XName xElementName = XName.Get("DoorGroup", Namespace);
+        private readonly XName xCollectionElementName = XName.Get("DoorGroups", Namespace);
+        private readonly XName xName = XName.Get("Name", Namespace);
+        private readonly XName xCode = XName.Get("Code", Namespace);
+        private readonly XName xDescription = XName.Get("Description", Namespace);
+        private readonly XName xComponents = XName.Get("ElComponents", Namespace);
+        private readonly XName xComponentCode = XName.Get("ZylCode", Namespace);
 
         public override XName ElementName
         {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using ObroRio.EasyAccess.Common.Core.Utils;
+//DEADUSING using ObroRio.EasyAccess.Common.Core.Utils;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Media;
 
@@ -343,17 +343,17 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
             switch (XmlConvert.ToInt32(xmlValue))
             {
                 case 0:
-                    return FunctionalStatusId.Functional;
+                    return ComponentFunctionalStatus.Recorded;
                 case 1:
-                    return FunctionalStatusId.BatteryWarning;
+                    return ComponentFunctionalStatus.Programmed;
                 case 2:
-                    return FunctionalStatusId.Defect;
+                    return ComponentFunctionalStatus.InConstruction;
             }
 
-            // Unknown values fall back to BatteryWarning in release builds; Debug.Fail only
+            // Unknown values fall back to Programmed in release builds; Debug.Fail only
             // signals in debug builds.
             Debug.Fail("Unsupported FunctionalStatusId");
-            return FunctionalStatusId.BatteryWarning;
+            return ComponentFunctionalStatus.Programmed;
         }
 
         /// <summary>
@@ -363,16 +363,16 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
         {
             switch (value)
             {
-                case FunctionalStatusId.Functional:
+                case ComponentFunctionalStatus.Recorded:
                     return 0;
-                case FunctionalStatusId.BatteryWarning:
+                case ComponentFunctionalStatus.Programmed:
                     return 1;
-                case FunctionalStatusId.Defect:
+                case ComponentFunctionalStatus.InConstruction:
                     return 2;
             }
 
             Debug.Fail("Unsupported FunctionalStatusId");
-            // 1 is the XML code for BatteryWarning, matching the read-side fallback.
+            // 1 is the XML code for Programmed, matching the read-side fallback.
             return 1;
         }
 
@@ -386,31 +386,31 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
             switch (XmlConvert.ToInt32(xmlValue))
             {
                 case 0:
-                    return CylinderModelId.Line10A;
+                    return CylinderModel.Cylinder;
                 case 1:
-                    return CylinderModelId.Line12A;
+                    return CylinderModel.Reader;
                 case 2:
-                    return CylinderModelId.Line10B;
+                    return CylinderModel.DigiLocker;
                 case 3:
-                    return CylinderModelId.Line12B;
+                    return CylinderModel.ProgrammingMachine;
                 case 4:
-                    return CylinderModelId.Line13A;
+                    return CylinderModel.Unknown;
                 case 5:
-                    return CylinderModelId.Line13B;
+                    return CylinderModel.DigiCylinder;
                 case 6:
-                    return CylinderModelId.Line13P;
+                    return CylinderModel.None;
                 case 7:
-                    return CylinderModelId.Line15A;
+                    return CylinderModel.Empty;
                 case 8:
-                    return CylinderModelId.Line15B;
+                    return CylinderModel.DigiGrip;
                 case 9:
-                    return CylinderModelId.Line15P;
+                    return CylinderModel.SeLockDigiLocker;
             }
 
             Debug.Fail("Unsupported CylinderModelId");
-            // Unknown model codes fall back to Line13P, whose XML code 6 is also the write-side
+            // Unknown model codes fall back to None, whose XML code 6 is also the write-side
             // fallback.
-            return CylinderModelId.Line13P;
+            return CylinderModel.None;
         }
 
         /// <summary>
@@ -420,25 +420,25 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
         {
             switch (cylinderModelId)
             {
-                case CylinderModelId.Line10A:
+                case CylinderModel.Cylinder:
                     return 0;
-                case CylinderModelId.Line12A:
+                case CylinderModel.Reader:
                     return 1;
-                case CylinderModelId.Line10B:
+                case CylinderModel.DigiLocker:
                     return 2;
-                case CylinderModelId.Line12B:
+                case CylinderModel.ProgrammingMachine:
                     return 3;
-                case CylinderModelId.Line13A:
+                case CylinderModel.Unknown:
                     return 4;
-                case CylinderModelId.Line13B:
+                case CylinderModel.DigiCylinder:
                     return 5;
-                case CylinderModelId.Line13P:
+                case CylinderModel.None:
                     return 6;
-                case CylinderModelId.Line15A:
+                case CylinderModel.Empty:
                     return 7;
-                case CylinderModelId.Line15B:
+                case CylinderModel.DigiGrip:
                     return 8;
-                case CylinderModelId.Line15P:
+                case CylinderModel.SeLockDigiLocker:
                     return 9;
             }
 
@@ -527,19 +527,19 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
             switch (XmlConvert.ToInt32(xmlValue))
             {
                 case 0:
-                    return BatteryStatusId.New;
+                    return BatteryStatus.Good;
                 case 1:
-                    return BatteryStatusId.Changed;
+                    return BatteryStatus.Reset;
                 case 2:
-                    return BatteryStatusId.CalculationBased;
+                    return BatteryStatus.Low;
                 case 3:
-                    return BatteryStatusId.Exhausted;
+                    return BatteryStatus.Empty;
             }
 
             Debug.Fail("Unsupported BatteryStatusId");
-            // Unknown codes fall back to CalculationBased, XML code 2, the same as the write-side
+            // Unknown codes fall back to Low, XML code 2, the same as the write-side
             // fallback.
-            return BatteryStatusId.CalculationBased;
+            return BatteryStatus.Low;
         }
 
         /// <summary>
@@ -549,13 +549,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
         {
             switch (batteryStatusId)
             {
-                case BatteryStatusId.New:
+                case BatteryStatus.Good:
                     return 0;
-                case BatteryStatusId.Changed:
+                case BatteryStatus.Reset:
                     return 1;
-                case BatteryStatusId.CalculationBased:
+                case BatteryStatus.Low:
                     return 2;
-                case BatteryStatusId.Exhausted:
+                case BatteryStatus.Empty:
                     return 3;
             }
 

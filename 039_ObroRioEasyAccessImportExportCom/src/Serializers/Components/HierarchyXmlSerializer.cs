@@ -6,8 +6,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
 {
     public class HierarchyXmlSerializer : EntityXmlSerializer, IHierarchyXmlSerializer
     {
-        private readonly XName xElement = XName.Get("HierarchyNode", XMlNamespace);
-        private readonly XName xCollectionElementName = XName.Get("EntryPointHierarchyTree", XMlNamespace);
+        private readonly XName xElement = XName.Get("HierarchyNode", Namespace);
+        private readonly XName xCollectionElementName = XName.Get("EntryPointHierarchyTree", Namespace);
         public override XName ElementName
         {
             get

@@ -5,11 +5,11 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Devices
 {
     public class DeviceDetailXmlSerializer : EntityXmlSerializer, IDeviceDetailXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("Detail", XMlNamespace);
-        private readonly XName xCollectionElementName = XName.Get("Details", XMlNamespace);
-        private readonly XName xIsSynchronized = XName.Get("IsSynchronized", XMlNamespace);
-        private readonly XName xLastSynchronization = XName.Get("LastSynchronization", XMlNamespace);
-        private readonly XName xMemoryUsed = XName.Get("MemoryUsedByLockingPlan", XMlNamespace);
+        private readonly XName xElementName = XName.Get("Detail", Namespace);
+        private readonly XName xCollectionElementName = XName.Get("Details", Namespace);
+        private readonly XName xIsSynchronized = XName.Get("IsSynchronized", Namespace);
+        private readonly XName xLastSynchronization = XName.Get("LastSynchronization", Namespace);
+        private readonly XName xMemoryUsed = XName.Get("MemoryUsedByLockingPlan", Namespace);
 
         public override XName ElementName
         {

@@ -7,14 +7,14 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Devices
 {
     public class DeviceXmlSerializer : EntityXmlSerializer, IDeviceXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("Device", XMlNamespace);
-        private readonly XName xCollectionElementName = XName.Get("Devices", XMlNamespace);
-        private readonly XName xName = XName.Get("Name", XMlNamespace);
-        private readonly XName xSerialNumber = XName.Get("SerialNumber", XMlNamespace);
-        private readonly XName xFirmware = XName.Get("FirmwareVersion", XMlNamespace);
-        private readonly XName xMemoryUsed = XName.Get("MemoryUsed", XMlNamespace);
-        private readonly XName xInstalledMemory = XName.Get("InstalledMemory", XMlNamespace);
-        private readonly XName xInstalledRam = XName.Get("InstalledRam", XMlNamespace);
+        private readonly XName xElementName = XName.Get("Device", Namespace);
+        private readonly XName xCollectionElementName = XName.Get("Devices", Namespace);
+        private readonly XName xName = XName.Get("Name", Namespace);
+        private readonly XName xSerialNumber = XName.Get("SerialNumber", Namespace);
+        private readonly XName xFirmware = XName.Get("FirmwareVersion", Namespace);
+        private readonly XName xMemoryUsed = XName.Get("MemoryUsed", Namespace);
+        private readonly XName xInstalledMemory = XName.Get("InstalledMemory", Namespace);
+        private readonly XName xInstalledRam = XName.Get("InstalledRam", Namespace);
         private readonly IDeviceDetailXmlSerializer detailSerializer;
 
         /// <summary>

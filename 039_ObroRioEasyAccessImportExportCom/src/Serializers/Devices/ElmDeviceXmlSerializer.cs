@@ -4,7 +4,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Devices
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
-    using GalleTec.Utility.Core.Utility;
+    //DEADUSING using GalleTec.Utility.Core.Utility;
     using ObroRio.EasyAccess.Data.Model;
     using ObroRio.EasyAccess.Data.Model.Devices;
     using ObroRio.EasyAccess.Data.Model.Extensions;
@@ -13,10 +13,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Devices
     public class ElmDeviceXmlSerializer : EntityXmlSerializer, IElmDeviceXmlSerializer
     {
         private readonly SerializerRules rules;
-        private readonly XName xElementName = XName.Get("ElmDevice", XMlNamespace);
-        private readonly XName xCollectionElementName = XName.Get("ElmDevices", XMlNamespace);
-        private readonly XName xDeniedMediaCollectionName = XName.Get("DeniedMedia", XMlNamespace);
-        private readonly XName xDeniedMediumCodeName = XName.Get("MediumCode", XMlNamespace);
+        private readonly XName xElementName = XName.Get("ElmDevice", Namespace);
+        private readonly XName xCollectionElementName = XName.Get("ElmDevices", Namespace);
+        private readonly XName xDeniedMediaCollectionName = XName.Get("DeniedMedia", Namespace);
+        private readonly XName xDeniedMediumCodeName = XName.Get("MediumCode", Namespace);
 
         /// <summary>
         /// The status id goes through explicit converters, so only values 1 to 6 round-trip. Any

@@ -185,7 +185,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Jobs
         /// </summary>
         public JobTransfer ReadEntity(XElement element)
         {
-            return element.DeserializeAlsarenEntity<JobTransfer>(rules, false);
+            return element.DeserializeSeaEntity<JobTransfer>(rules, false);
         }
 
         public XElement WriteEntity(JobTransfer entity)

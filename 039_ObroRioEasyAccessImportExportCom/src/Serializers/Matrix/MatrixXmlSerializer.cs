@@ -6,11 +6,11 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Matrix
 
     public class MatrixXmlSerializer : EntityXmlSerializer, IMatrixXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("Matrix", XMlNamespace);
-        internal readonly XName XDesignationId = XName.Get("ID_Bezeichnung", XMlNamespace);
-        internal readonly XName XPositionId = XName.Get("ID_Position", XMlNamespace);
-        internal readonly XName XDesignationName = XName.Get("KM_Bezeichnung", XMlNamespace);
-        internal readonly XName XPositionName = XName.Get("Position", XMlNamespace);
+        private readonly XName xElementName = XName.Get("Matrix", Namespace);
+        internal readonly XName XDesignationId = XName.Get("ID_Bezeichnung", Namespace);
+        internal readonly XName XPositionId = XName.Get("ID_Position", Namespace);
+        internal readonly XName XDesignationName = XName.Get("KM_Bezeichnung", Namespace);
+        internal readonly XName XPositionName = XName.Get("Position", Namespace);
 
         public override XName ElementName
         {

@@ -1,20 +1,20 @@
 using System.Xml.Linq;
 using Autofac;
-using ObroRio.EasyAccess.ImportExport.Common.Abstract;
-using ObroRio.EasyAccess.ImportExport.Common.Exceptions;
+//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Abstract;
+//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Exceptions;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Data.Model.System;
+//DEADUSING using ObroRio.EasyAccess.Data.Model.System;
 
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
 {
     public class DepotXmlSerializer : EntityXmlSerializer, IDepotXmlSerializer
     {
-        internal readonly XName XCollectionElementName = XName.Get("MediaDepots", XmlNamespace);
+        internal readonly XName XCollectionElementName = XName.Get("MediaDepots", Namespace);
 
 
-        private readonly XName xElementName = XName.Get("Depot", XmlNamespace);
-        internal readonly XName XName = XName.Get("Name", XmlNamespace);
-        private readonly XName xDescription = XName.Get("Description", XmlNamespace);
+        private readonly XName xElementName = XName.Get("Depot", Namespace);
+        internal readonly XName XName = XName.Get("Name", Namespace);
+        private readonly XName xDescription = XName.Get("Description", Namespace);
 
         private readonly XName xId = XName.Get("id");
 

@@ -1,8 +1,8 @@
 using System.Xml.Linq;
 using Autofac;
-using ObroRio.EasyAccess.Data.Model.System;
+//DEADUSING using ObroRio.EasyAccess.Data.Model.System;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.ImportExport.Common.Abstract;
+//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Abstract;
 using SerializerExtensions = ObroRio.EasyAccess.Data.Model.Extensions.SerializerExtensions;
 using SerializerRules = ObroRio.EasyAccess.Data.Model.Extensions.SerializerRules;
 using SerializerType = ObroRio.EasyAccess.Data.Model.Extensions.SerializerType;
@@ -12,12 +12,12 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
 {
     public class DesignationXmlSerializer : EntityXmlSerializer, IDesignationXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("KBez", XmlNamespace);
+        private readonly XName xElementName = XName.Get("KBez", Namespace);
 
-        internal readonly XName XCode = XName.Get("KB_ID", XmlNamespace);
-        internal readonly XName XName = XName.Get("KM_Bezeichnung", XmlNamespace);
-        internal readonly XName XSequential = XName.Get("KM_KeyReihenfolge", XmlNamespace);
-        internal readonly XName XUsage = XName.Get("Benutzung", XmlNamespace);
+        internal readonly XName XCode = XName.Get("KB_ID", Namespace);
+        internal readonly XName XName = XName.Get("KM_Bezeichnung", Namespace);
+        internal readonly XName XSequential = XName.Get("KM_KeyReihenfolge", Namespace);
+        internal readonly XName XUsage = XName.Get("Benutzung", Namespace);
 
         private readonly SerializerRules rules;
 

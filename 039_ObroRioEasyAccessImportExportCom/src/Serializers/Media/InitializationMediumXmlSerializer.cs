@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using ObroRio.EasyAccess.ImportExport.Common.Abstract;
+//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Abstract;
 using Autofac;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.ImportExport.Common.Services;
+//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Services;
 
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
 {
@@ -13,17 +13,17 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
     {
         public override XName ElementName { get { return xElementName; } }
 
-        private readonly XName xElementName = XName.Get("InitialisationMedia", XmlNamespace);
-        internal readonly XName XId = XName.Get("KE_KeyElNr", XmlNamespace);
-        private readonly XName xCode = XName.Get("KE_KeyCode", XmlNamespace);
+        private readonly XName xElementName = XName.Get("InitialisationMedia", Namespace);
+        internal readonly XName XId = XName.Get("KE_KeyElNr", Namespace);
+        private readonly XName xCode = XName.Get("KE_KeyCode", Namespace);
 
-        private readonly XName xFirstSc = XName.Get("SCBeginnend", XmlNamespace);
-        private readonly XName xNumberSc = XName.Get("AnzahlSC", XmlNamespace);
+        private readonly XName xFirstSc = XName.Get("SCBeginnend", Namespace);
+        private readonly XName xNumberSc = XName.Get("AnzahlSC", Namespace);
 
 
-        private readonly XName xResult = XName.Get("Results", XmlNamespace);
-        private readonly XName xResultDateTime = XName.Get("DateTime", XmlNamespace);
-        private readonly XName xResultCylinderCode = XName.Get("CylinderCode", XmlNamespace);
+        private readonly XName xResult = XName.Get("Results", Namespace);
+        private readonly XName xResultDateTime = XName.Get("DateTime", Namespace);
+        private readonly XName xResultCylinderCode = XName.Get("CylinderCode", Namespace);
         
 
         /// <summary>

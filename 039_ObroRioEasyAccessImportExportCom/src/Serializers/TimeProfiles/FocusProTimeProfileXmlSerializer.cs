@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Services.Interfaces.TimeProfiles;
+//DEADUSING using ObroRio.EasyAccess.Common.Services.Interfaces.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 
@@ -112,57 +112,57 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 		/// <summary>
 		/// Gets the xml time profile name element.
 		/// </summary>
-		internal readonly XName XName = XName.Get("Name", EasyAccessNamespace.Namespace);
+		internal readonly XName XName = XName.Get("Name", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile description element.
 		/// </summary>
-		internal readonly XName XDescription = XName.Get("Description", EasyAccessNamespace.Namespace);
+		internal readonly XName XDescription = XName.Get("Description", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile time zones collection element.
 		/// </summary>
-		internal readonly XName XTimeZones = XName.Get("TimeZones", EasyAccessNamespace.Namespace);
+		internal readonly XName XTimeZones = XName.Get("TimeZones", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile time zone element.
 		/// </summary>
-		internal readonly XName XTimeZone = XName.Get("TimeZone", EasyAccessNamespace.Namespace);
+		internal readonly XName XTimeZone = XName.Get("TimeZone", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile time range1 element.
 		/// </summary>
-		internal readonly XName XTimeRange1 = XName.Get("Time1Range", EasyAccessNamespace.Namespace);
+		internal readonly XName XTimeRange1 = XName.Get("Time1Range", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile time range 2 element.
 		/// </summary>
-		internal readonly XName XTimeRange2 = XName.Get("Time2Range", EasyAccessNamespace.Namespace);
+		internal readonly XName XTimeRange2 = XName.Get("Time2Range", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile time range 3 element.
 		/// </summary>
-		private readonly XName xTimeRange3 = XName.Get("Time3Range", EasyAccessNamespace.Namespace);
+		private readonly XName xTimeRange3 = XName.Get("Time3Range", Namespace);
 
 		/// <summary>
 		/// Gets the xml time zone day element.
 		/// </summary>
-		internal readonly XName XTimeZoneDay = XName.Get("TimeZoneDay", EasyAccessNamespace.Namespace);
+		internal readonly XName XTimeZoneDay = XName.Get("TimeZoneDay", Namespace);
 
 		/// <summary>
 		/// Gets the xml time zone state element.
 		/// </summary>
-		private readonly XName xTimeZoneState = XName.Get("State", EasyAccessNamespace.Namespace);
+		private readonly XName xTimeZoneState = XName.Get("State", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile time range start time element.
 		/// </summary>
-		internal readonly XName XStartTime = XName.Get("Start", EasyAccessNamespace.Namespace);
+		internal readonly XName XStartTime = XName.Get("Start", Namespace);
 
 		/// <summary>
 		/// Gets the xml time profile time range time element.
 		/// </summary>
-		internal readonly XName XEndTime = XName.Get("End", EasyAccessNamespace.Namespace);
+		internal readonly XName XEndTime = XName.Get("End", Namespace);
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="FocusProTimeProfileXmlSerializer"/> class.
@@ -383,12 +383,12 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 		private void AddRequiredTimeZones(TimeProfile timeProfile)
 		{
 			// make sure that the required time zones are available
-			if (!timeProfile.TimeZones.Any(tz => tz.TimeZoneStateId == TimeZoneState.ForbiddenTimeZoneStateId))
+			if (!timeProfile.TimeZones.Any(tz => tz.TimeZoneStateId == TimeZoneState.Forbidden))
 			{
 				// there's missing a forbidden time zone
 				var forbiddenTimeZone = new TimeZone
 				{
-					TimeZoneStateId = TimeZoneState.ForbiddenTimeZoneStateId,
+					TimeZoneStateId = TimeZoneState.Forbidden,
 					Time1 = new TimeRange(),
 					Time2 = new TimeRange(),
 					Time3 = new TimeRange(),
@@ -403,7 +403,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 				// there's missing a to be defined time zone
 				var unlimitedTimeZone = new TimeZone
 				{
-					TimeZoneStateId = TimeZoneState.ToBeDefinedTimeZoneStateId,
+					TimeZoneStateId = TimeZoneState.ToBeDefined,
 					// but it's necessary to give the time zone some usable values:
 					Time1 = new TimeRange { EndTime = TimeRange.MaximumTime },
 					Time2 = new TimeRange(),
@@ -428,9 +428,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 		{
 			// Forbidden zones are kept only when at least one of the eleven day flags is set;
 			// Limited and Unlimited zones are always kept.
-			return timeZone.TimeZoneStateId != TimeZoneState.InactiveTimeZoneStateId
-				&& timeZone.TimeZoneStateId != TimeZoneState.ToBeDefinedTimeZoneStateId
-				&& (timeZone.TimeZoneStateId != TimeZoneState.ForbiddenTimeZoneStateId
+			return timeZone.TimeZoneStateId != TimeZoneState.Inactive
+				&& timeZone.TimeZoneStateId != TimeZoneState.ToBeDefined
+				&& (timeZone.TimeZoneStateId != TimeZoneState.Forbidden
 					|| timeZone.MondayActive || timeZone.TuesdayActive || timeZone.WednesdayActive
 					|| timeZone.ThursdayActive || timeZone.FridayActive || timeZone.SaturdayActive
 					|| timeZone.SundayActive || timeZone.Free1Active || timeZone.Free2Active
@@ -557,19 +557,19 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 			switch (xmlValue)
 			{
 				case TimeZoneStateInactive:
-					return TimeZoneState.InactiveTimeZoneStateId;
+					return TimeZoneState.Inactive;
 
 				case TimeZoneStateToBeDefined:
-					return TimeZoneState.ToBeDefinedTimeZoneStateId;
+					return TimeZoneState.ToBeDefined;
 
 				case TimeZoneStateForbidden:
-					return TimeZoneState.ForbiddenTimeZoneStateId;
+					return TimeZoneState.Forbidden;
 
 				case TimeZoneStateLimited:
-					return TimeZoneState.LimitedTimeZoneStateId;
+					return TimeZoneState.Limited;
 
 				case TimeZoneStateUnlimited:
-					return TimeZoneState.UnlimitedTimeZoneStateId;
+					return TimeZoneState.Unlimited;
 
 				default:
 					throw new ArgumentException(nameof(xmlValue));
@@ -584,19 +584,19 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 		{
 			switch (timeZoneStateId)
 			{
-				case TimeZoneState.InactiveTimeZoneStateId:
+				case TimeZoneState.Inactive:
 					return TimeZoneStateInactive;
 
-				case TimeZoneState.ToBeDefinedTimeZoneStateId:
+				case TimeZoneState.ToBeDefined:
 					return TimeZoneStateToBeDefined;
 
-				case TimeZoneState.ForbiddenTimeZoneStateId:
+				case TimeZoneState.Forbidden:
 					return TimeZoneStateForbidden;
 
-				case TimeZoneState.LimitedTimeZoneStateId:
+				case TimeZoneState.Limited:
 					return TimeZoneStateLimited;
 
-				case TimeZoneState.UnlimitedTimeZoneStateId:
+				case TimeZoneState.Unlimited:
 					return TimeZoneStateUnlimited;
 
 				default:

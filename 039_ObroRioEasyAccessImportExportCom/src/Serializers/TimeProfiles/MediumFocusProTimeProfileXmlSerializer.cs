@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Services.Interfaces.TimeProfiles;
+//DEADUSING using ObroRio.EasyAccess.Common.Services.Interfaces.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles.StandardAndFocus;
 
@@ -19,7 +19,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 		/// <summary>
 		/// the xml element name.
 		/// </summary>
-		private readonly System.Xml.Linq.XName xElementName = System.Xml.Linq.XName.Get("FocusProMediaTimeProfile", EasyAccessNamespace.Namespace);
+		private readonly System.Xml.Linq.XName xElementName = System.Xml.Linq.XName.Get("FocusProMediaTimeProfile", Namespace);
 
 		/// <summary>
 		/// Gets the xml element name for a Medium.
@@ -32,7 +32,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles
 		/// <summary>
 		/// the xml element name.
 		/// </summary>
-		private readonly System.Xml.Linq.XName xCollectionElementName = System.Xml.Linq.XName.Get("FocusProMediaTimeProfiles", EasyAccessNamespace.Namespace);
+		private readonly System.Xml.Linq.XName xCollectionElementName = System.Xml.Linq.XName.Get("FocusProMediaTimeProfiles", Namespace);
 
 		/// <summary>
 		/// Gets the xml element name for a Medium collection.

@@ -14,8 +14,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
     using ObroRio.EasyAccess.ImportExport.Common.Serializers.Matrix;
     using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
     using ObroRio.EasyAccess.ImportExport.Common.Registers;
-    using ObroRio.EasyAccess.EasyAccessResources;
-    using GalleTec.Utility.ExceptionHandling.Exceptions;
+    //DEADUSING using ObroRio.EasyAccess.EasyAccessResources;
+    //DEADUSING using GalleTec.Utility.ExceptionHandling.Exceptions;
 
 
 

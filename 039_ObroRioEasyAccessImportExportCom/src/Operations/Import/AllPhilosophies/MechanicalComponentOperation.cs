@@ -118,7 +118,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
             using (var unitOfWork = this.ServiceProvider.UnitOfWorkFactory.CreateImportUnitOfWork())
             {
                 mechComponentsFromDb = unitOfWork.Context.MechanicalComponents.AsNoTracking()
-                    .Where(m => m.LockingplanId == this.LockingPlanId).Select(m => m.CylinderNumber).ToArray();
+                    .Where(m => m.LockingplanId == this.LockingPlanId).Select(m => (int?)m.CylinderNumber).ToArray();
             }
 
             // Updates or inserts values into the db

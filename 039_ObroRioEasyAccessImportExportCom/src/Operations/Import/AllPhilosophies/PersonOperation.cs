@@ -170,5 +170,14 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
 
             Register.OnEnd(Counter, FailedCounter);
         }
+
+        /// <summary>
+        /// A follow-up import handles people as the first one does: known people are matched,
+        /// the others added.
+        /// </summary>
+        public override void ExecuteNachImport(XElement element)
+        {
+            Execute(element);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
@@ -48,7 +49,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Focus
 				// database round trip; the context is disposed before the loop runs.
 				mediaAccessProfiles = unitOfWork.Context.ElectronicMedia
 					.Where(m => m.LockingplanId == LockingPlanId)
-					.Select(m => new { MediumCode = m.MediumCode, AccessProfile = m.AccessProfiles.FirstOrDefault(a => a.OwnerTypeId == (int)OwnerType.Medium) })
+					.Select(m => new { MediumCode = m.MediumCode, AccessProfile = m.AccessProfiles.FirstOrDefault(a => a.OwnerTypeId == AccessProfileOwnerType.Medium) })
 					.Select(x => new MediumAccessProfile
 					{
 						MediumCode = x.MediumCode,

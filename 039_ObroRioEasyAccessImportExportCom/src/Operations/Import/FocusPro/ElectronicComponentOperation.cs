@@ -206,18 +206,18 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.FocusPro
 
         /// <summary>
         /// The requested freepass mode is kept only if the firmware offers it for this type and
-        /// software version; otherwise the component falls back to KeyAlwaysClosed. The time
+        /// software version; otherwise the component falls back to None. The time
         /// profile is linked whenever a period mode is offered, whatever mode ends up chosen.
         /// </summary>
         void ResolveFreepass(ElectronicComponent component, int freepassModeId, ComponentTimeProfile timeProfile)
         {
-            component.FreepassModeId = (int)FreepassModeType.KeyAlwaysClosed;
+            component.FreepassModeId = (int)FreepassMode.None;
             int[] freePassModeValues = ComponentsFirmware.AvailableFreepassModeValues(component.TypeId, component.SwVersion);
 
             if (timeProfile !=  null)
             {
-                if (freePassModeValues.Contains((int)FreepassModeType.KeyOpenDuringPeriod) ||
-                    freePassModeValues.Contains((int)FreepassModeType.KeyClosedDuringPeriod))
+                if (freePassModeValues.Contains((int)FreepassMode.Time) ||
+                    freePassModeValues.Contains((int)FreepassMode.MediumTime))
                 {
                     component.ComponentTimeProfileId = timeProfile.Id;
                 }
@@ -227,8 +227,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.FocusPro
             {
                 component.FreepassModeId = freepassModeId;
             }
-            if (freePassModeValues.Contains((int)FreepassModeType.KeyOpenDuringPeriod) ||
-                freePassModeValues.Contains((int)FreepassModeType.KeyClosedDuringPeriod))
+            if (freePassModeValues.Contains((int)FreepassMode.Time) ||
+                freePassModeValues.Contains((int)FreepassMode.MediumTime))
             {
                 return;
             }

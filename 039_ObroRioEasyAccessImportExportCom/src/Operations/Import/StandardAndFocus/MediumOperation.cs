@@ -2,11 +2,12 @@
 
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 using System.Xml.Linq;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Helpers;
-using ObroRio.EasyAccess.Data.DataLayer.Repositories.Generic;
+//DEADUSING using ObroRio.EasyAccess.Data.DataLayer.Repositories.Generic;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;

@@ -76,7 +76,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                 if (!mediaApIds.Any()) return false;
                 // Only access profiles of the current locking plan owned by media employees are
                 // linked; ids found for other owners or plans are ignored.
-                var mediaAPs = accessProfiles.Where(a => a.LockingplanId == LockingPlanId && a.OwnerTypeId == (int)OwnerType.MediaEmployee && mediaApIds.Contains(a.Id)).ToArray();
+                var mediaAPs = accessProfiles.Where(a => a.LockingplanId == LockingPlanId && a.OwnerTypeId == Data.Model.AccessProfiles.AccessProfileOwnerType.Medium && mediaApIds.Contains(a.Id)).ToArray();
                 if (!mediaAPs.Any()) return false;
 
                 foreach (var mAP in mediaAPs)

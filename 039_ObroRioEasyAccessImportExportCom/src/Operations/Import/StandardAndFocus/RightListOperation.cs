@@ -7,6 +7,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
     using System.Xml.Linq;
     using Data.DataLayer.UnitOfWorks.Imports;
     using Registers;
+    using GalleTec.Utility.Core.Collections;
     using ObroRio.EasyAccess.Common.Core.Helpers;
     using Operations.Import.Common;
     using Serializers.Components.StandardFocus;

@@ -14,12 +14,12 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Calendars.StandardA
     [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class CalendarXmlSerializer : EntityXmlSerializer, ICalendarXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("Calendar", XmlNamespace);
+        private readonly XName xElementName = XName.Get("Calendar", Namespace);
 
-        internal readonly XName XName = XName.Get("KalenderName", XmlNamespace);
-        internal readonly XName XDescription = XName.Get("KalenderBeschreibung", XmlNamespace);
-        internal readonly XName XDateDetails = XName.Get("Datum", XmlNamespace);
-        internal readonly XName XDate = XName.Get("Wert", XmlNamespace);
+        internal readonly XName XName = XName.Get("KalenderName", Namespace);
+        internal readonly XName XDescription = XName.Get("KalenderBeschreibung", Namespace);
+        internal readonly XName XDateDetails = XName.Get("Datum", Namespace);
+        internal readonly XName XDate = XName.Get("Wert", Namespace);
 
         public override XName ElementName => this.xElementName;
 

@@ -8,11 +8,11 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media.StandardFocus
     [PhilosophySpecific(Philosophy.PSA, Philosophy.DD)]
     public class ScListXmlSerializer : EntityXmlSerializer, IScListXmlSerializer
     {
-        private readonly XName xElementName = XName.Get("SCListe", XMlNamespace);
+        private readonly XName xElementName = XName.Get("SCListe", Namespace);
 
-        internal readonly XName XMediumCode = XName.Get("KE_KeyCode", XMlNamespace);
+        internal readonly XName XMediumCode = XName.Get("KE_KeyCode", Namespace);
 
-        internal readonly XName XCylinderCode = XName.Get("ZY_ZylCode", XMlNamespace);
+        internal readonly XName XCylinderCode = XName.Get("ZY_ZylCode", Namespace);
 
         public override XName ElementName
         {

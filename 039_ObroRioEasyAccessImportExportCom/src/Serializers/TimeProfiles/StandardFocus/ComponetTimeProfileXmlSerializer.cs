@@ -18,75 +18,75 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles.Standa
     [PhilosophySpecific(Philosophy.CleanRoom, Philosophy.StandardFocus)]
     public class ComponetTimeProfileXmlSerializer : EntityXmlSerializer, IComponentTimeProfileXmlSerializer
     {
-        private readonly XName elementName = XName.Get("CompTimeProf", NamespaceDataImport);
+        private readonly XName elementName = XName.Get("CompTimeProf", Namespace);
 
-        internal readonly XName XCompTimeProfileName                = XName.Get("KompZeitprofilName", NamespaceDataImport);
-        internal readonly XName XCompTimeProfileDescription         = XName.Get("KompZeitprofilBeschreibung", NamespaceDataImport);
+        internal readonly XName XCompTimeProfileName                = XName.Get("KompZeitprofilName", Namespace);
+        internal readonly XName XCompTimeProfileDescription         = XName.Get("KompZeitprofilBeschreibung", Namespace);
 
         // Monday
-        internal readonly XName XMondayIsActive1                      = XName.Get("ZY_Mo_Bereich1", NamespaceDataImport);
-        internal readonly XName XMondayStartDate1                     = XName.Get("ZY_Mo_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XMondayStopDate1                      = XName.Get("ZY_Mo_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XMondayIsActive2                      = XName.Get("ZY_Mo_Bereich2", NamespaceDataImport);
-        internal readonly XName XMondayStartDate2                     = XName.Get("ZY_Mo_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XMondayStopDate2                      = XName.Get("ZY_Mo_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XMondayIsActive1                      = XName.Get("ZY_Mo_Bereich1", Namespace);
+        internal readonly XName XMondayStartDate1                     = XName.Get("ZY_Mo_ZeitVon1", Namespace);
+        internal readonly XName XMondayStopDate1                      = XName.Get("ZY_Mo_ZeitBis1", Namespace);
+        internal readonly XName XMondayIsActive2                      = XName.Get("ZY_Mo_Bereich2", Namespace);
+        internal readonly XName XMondayStartDate2                     = XName.Get("ZY_Mo_ZeitVon2", Namespace);
+        internal readonly XName XMondayStopDate2                      = XName.Get("ZY_Mo_ZeitBis2", Namespace);
 
         // Tuesday
-        internal readonly XName XTuesdayIsActive1                    = XName.Get("ZY_Di_Bereich1", NamespaceDataImport);
-        internal readonly XName XTuesdayStartDate1                   = XName.Get("ZY_Di_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XTuesdayStopDate1                    = XName.Get("ZY_Di_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XTuesdayIsActive2                    = XName.Get("ZY_Di_Bereich2", NamespaceDataImport);
-        internal readonly XName XTuesdayStartDate2                   = XName.Get("ZY_Di_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XTuesdayStopDate2                    = XName.Get("ZY_Di_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XTuesdayIsActive1                    = XName.Get("ZY_Di_Bereich1", Namespace);
+        internal readonly XName XTuesdayStartDate1                   = XName.Get("ZY_Di_ZeitVon1", Namespace);
+        internal readonly XName XTuesdayStopDate1                    = XName.Get("ZY_Di_ZeitBis1", Namespace);
+        internal readonly XName XTuesdayIsActive2                    = XName.Get("ZY_Di_Bereich2", Namespace);
+        internal readonly XName XTuesdayStartDate2                   = XName.Get("ZY_Di_ZeitVon2", Namespace);
+        internal readonly XName XTuesdayStopDate2                    = XName.Get("ZY_Di_ZeitBis2", Namespace);
 
 
         // Wednesday
-        internal readonly XName XWednesdayIsActive1                  = XName.Get("ZY_Mi_Bereich1", NamespaceDataImport);
-        internal readonly XName XWednesdayStartDate1                 = XName.Get("ZY_Mi_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XWednesdayStopDate1                  = XName.Get("ZY_Mi_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XWednesdayIsActive2                  = XName.Get("ZY_Mi_Bereich2", NamespaceDataImport);
-        internal readonly XName XWednesdayStartDate2                 = XName.Get("ZY_Mi_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XWednesdayStopDate2                  = XName.Get("ZY_Mi_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XWednesdayIsActive1                  = XName.Get("ZY_Mi_Bereich1", Namespace);
+        internal readonly XName XWednesdayStartDate1                 = XName.Get("ZY_Mi_ZeitVon1", Namespace);
+        internal readonly XName XWednesdayStopDate1                  = XName.Get("ZY_Mi_ZeitBis1", Namespace);
+        internal readonly XName XWednesdayIsActive2                  = XName.Get("ZY_Mi_Bereich2", Namespace);
+        internal readonly XName XWednesdayStartDate2                 = XName.Get("ZY_Mi_ZeitVon2", Namespace);
+        internal readonly XName XWednesdayStopDate2                  = XName.Get("ZY_Mi_ZeitBis2", Namespace);
 
         // Thursday
-        internal readonly XName XThursdayIsActive1                   = XName.Get("ZY_Do_Bereich1", NamespaceDataImport);
-        internal readonly XName XThursdayStartDate1                  = XName.Get("ZY_Do_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XThursdayStopDate1                   = XName.Get("ZY_Do_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XThursdayIsActive2                   = XName.Get("ZY_Do_Bereich2", NamespaceDataImport);
-        internal readonly XName XThursdayStartDate2                  = XName.Get("ZY_Do_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XThursdayStopDate2                   = XName.Get("ZY_Do_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XThursdayIsActive1                   = XName.Get("ZY_Do_Bereich1", Namespace);
+        internal readonly XName XThursdayStartDate1                  = XName.Get("ZY_Do_ZeitVon1", Namespace);
+        internal readonly XName XThursdayStopDate1                   = XName.Get("ZY_Do_ZeitBis1", Namespace);
+        internal readonly XName XThursdayIsActive2                   = XName.Get("ZY_Do_Bereich2", Namespace);
+        internal readonly XName XThursdayStartDate2                  = XName.Get("ZY_Do_ZeitVon2", Namespace);
+        internal readonly XName XThursdayStopDate2                   = XName.Get("ZY_Do_ZeitBis2", Namespace);
 
         // Friday
-        internal readonly XName XFridayIsActive1                     = XName.Get("ZY_Fr_Bereich1", NamespaceDataImport);
-        internal readonly XName XFridayStartDate1                    = XName.Get("ZY_Fr_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XFridayStopDate1                     = XName.Get("ZY_Fr_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XFridayIsActive2                     = XName.Get("ZY_Fr_Bereich2", NamespaceDataImport);
-        internal readonly XName XFridayStartDate2                    = XName.Get("ZY_Fr_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XFridayStopDate2                     = XName.Get("ZY_Fr_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XFridayIsActive1                     = XName.Get("ZY_Fr_Bereich1", Namespace);
+        internal readonly XName XFridayStartDate1                    = XName.Get("ZY_Fr_ZeitVon1", Namespace);
+        internal readonly XName XFridayStopDate1                     = XName.Get("ZY_Fr_ZeitBis1", Namespace);
+        internal readonly XName XFridayIsActive2                     = XName.Get("ZY_Fr_Bereich2", Namespace);
+        internal readonly XName XFridayStartDate2                    = XName.Get("ZY_Fr_ZeitVon2", Namespace);
+        internal readonly XName XFridayStopDate2                     = XName.Get("ZY_Fr_ZeitBis2", Namespace);
 
         // Saturday
-        internal readonly XName XSaturdayIsActive1                   = XName.Get("ZY_Sa_Bereich1", NamespaceDataImport);
-        internal readonly XName XSaturdayStartDate1                  = XName.Get("ZY_Sa_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XSaturdayStopDate1                   = XName.Get("ZY_Sa_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XSaturdayIsActive2                   = XName.Get("ZY_Sa_Bereich2", NamespaceDataImport);
-        internal readonly XName XSaturdayStartDate2                  = XName.Get("ZY_Sa_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XSaturdayStopDate2                   = XName.Get("ZY_Sa_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XSaturdayIsActive1                   = XName.Get("ZY_Sa_Bereich1", Namespace);
+        internal readonly XName XSaturdayStartDate1                  = XName.Get("ZY_Sa_ZeitVon1", Namespace);
+        internal readonly XName XSaturdayStopDate1                   = XName.Get("ZY_Sa_ZeitBis1", Namespace);
+        internal readonly XName XSaturdayIsActive2                   = XName.Get("ZY_Sa_Bereich2", Namespace);
+        internal readonly XName XSaturdayStartDate2                  = XName.Get("ZY_Sa_ZeitVon2", Namespace);
+        internal readonly XName XSaturdayStopDate2                   = XName.Get("ZY_Sa_ZeitBis2", Namespace);
 
         // Sunday
-        internal readonly XName XSundayIsActive1                     = XName.Get("ZY_So_Bereich1", NamespaceDataImport);
-        internal readonly XName XSundayStartDate1                    = XName.Get("ZY_So_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XSundayStopDate1                     = XName.Get("ZY_So_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XSundayIsActive2                     = XName.Get("ZY_So_Bereich2", NamespaceDataImport);
-        internal readonly XName XSundayStartDate2                    = XName.Get("ZY_So_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XSundayStopDate2                     = XName.Get("ZY_So_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XSundayIsActive1                     = XName.Get("ZY_So_Bereich1", Namespace);
+        internal readonly XName XSundayStartDate1                    = XName.Get("ZY_So_ZeitVon1", Namespace);
+        internal readonly XName XSundayStopDate1                     = XName.Get("ZY_So_ZeitBis1", Namespace);
+        internal readonly XName XSundayIsActive2                     = XName.Get("ZY_So_Bereich2", Namespace);
+        internal readonly XName XSundayStartDate2                    = XName.Get("ZY_So_ZeitVon2", Namespace);
+        internal readonly XName XSundayStopDate2                     = XName.Get("ZY_So_ZeitBis2", Namespace);
 
         // Free
-        internal readonly XName XFreeIsActive1                       = XName.Get("ZY_Fe_Bereich1", NamespaceDataImport);
-        internal readonly XName XFreeStartDate1                      = XName.Get("ZY_Fe_ZeitVon1", NamespaceDataImport);
-        internal readonly XName XFreeStopDate1                       = XName.Get("ZY_Fe_ZeitBis1", NamespaceDataImport);
-        internal readonly XName XFreeIsActive2                       = XName.Get("ZY_Fe_Bereich2", NamespaceDataImport);
-        internal readonly XName XFreeStartDate2                      = XName.Get("ZY_Fe_ZeitVon2", NamespaceDataImport);
-        internal readonly XName XFreeStopDate2                       = XName.Get("ZY_Fe_ZeitBis2", NamespaceDataImport);
+        internal readonly XName XFreeIsActive1                       = XName.Get("ZY_Fe_Bereich1", Namespace);
+        internal readonly XName XFreeStartDate1                      = XName.Get("ZY_Fe_ZeitVon1", Namespace);
+        internal readonly XName XFreeStopDate1                       = XName.Get("ZY_Fe_ZeitBis1", Namespace);
+        internal readonly XName XFreeIsActive2                       = XName.Get("ZY_Fe_Bereich2", Namespace);
+        internal readonly XName XFreeStartDate2                      = XName.Get("ZY_Fe_ZeitVon2", Namespace);
+        internal readonly XName XFreeStopDate2                       = XName.Get("ZY_Fe_ZeitBis2", Namespace);
 
         public override XName ElementName
         {
