@@ -381,9 +381,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.EtlProcess
                 case OperationType.Medium:
                     switch (planInfo.Philosophy)
                     {
-                        case EasyAccess.Common.Core.Philosophy.Philosophy.FocusPRO:
+                        case EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro:
                             return new Operations.Import.FocusPro.MediumOperation(CreateRegister(operationType), serviceProvider);
-                        case EasyAccess.Common.Core.Philosophy.Philosophy.ForeignPlan:
+                        case EasyAccess.Common.Core.Philosophy.Philosophy.Foreign:
                             return new Operations.Import.Foreign.MediumOperation(CreateRegister(operationType), serviceProvider);
                         default:
                             return new Operations.Import.StandardAndFocus.MediumOperation(CreateRegister(operationType), serviceProvider);
@@ -397,7 +397,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.EtlProcess
                 case OperationType.ComponentTimeProfile:
                     return new ComponentTimeProfileOperation(CreateRegister(operationType), serviceProvider);
                 case OperationType.ElectronicComponent:
-                    return planInfo.Philosophy == EasyAccess.Common.Core.Philosophy.Philosophy.FocusPRO
+                    return planInfo.Philosophy == EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro
                                ? (IImportOperation)new ElectronicComponentOperation(CreateRegister(operationType), serviceProvider, componentsFirmware)
                                : new ElecComponentOperation(CreateRegister(operationType), serviceProvider, componentsFirmware);
                 case OperationType.EntryPoint:
@@ -405,21 +405,21 @@ namespace ObroRio.EasyAccess.ImportExport.Common.EtlProcess
                 case OperationType.Person:
                     return new Operations.Import.AllPhilosophies.PersonOperation(CreateRegister(operationType), serviceProvider);
                 case OperationType.RightsList:
-                    return planInfo.Philosophy == EasyAccess.Common.Core.Philosophy.Philosophy.FocusPRO
+                    return planInfo.Philosophy == EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro
                                ? (IImportOperation)new Operations.Import.FocusPro.AccessProfileOperation(CreateRegister(operationType), serviceProvider)
                                : new RightListOperation(CreateRegister(operationType), serviceProvider);
                 case OperationType.ScList:
-                    return planInfo.Philosophy == EasyAccess.Common.Core.Philosophy.Philosophy.FocusAM90
+                    return planInfo.Philosophy == EasyAccess.Common.Core.Philosophy.Philosophy.Focus
                         ? (IImportOperation)new ScListOperation(CreateRegister(operationType), serviceProvider)
                         : new Operations.Import.Common.EmptyImportOperation(serviceProvider);
                 case OperationType.UiuDevice:
                     // UIU and VNT devices are imported only for plans with IsSeaNet set that are
-                    // not FocusPRO.
-                    return planInfo.Philosophy != EasyAccess.Common.Core.Philosophy.Philosophy.FocusPRO && planInfo.IsSeaNet
+                    // not FocusPro.
+                    return planInfo.Philosophy != EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro && planInfo.IsSeaNet
                         ? (IImportOperation)new UiuDeviceOperation(CreateRegister(operationType), serviceProvider)
                         : new Operations.Import.Common.EmptyImportOperation(serviceProvider);
                 case OperationType.VntDevice:
-                    return planInfo.Philosophy != EasyAccess.Common.Core.Philosophy.Philosophy.FocusPRO && planInfo.IsSeaNet
+                    return planInfo.Philosophy != EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro && planInfo.IsSeaNet
                         ? (IImportOperation)new VntDeviceOperation(CreateRegister(operationType), serviceProvider)
                         : new Operations.Import.Common.EmptyImportOperation(serviceProvider);
                 case OperationType.Job:

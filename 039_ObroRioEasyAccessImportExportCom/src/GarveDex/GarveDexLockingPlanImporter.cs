@@ -231,9 +231,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex
 
         private void ProcessVntDevices(XElement element)
         {
-            // VNT devices are imported only for the Focus and SeaProtec philosophies. For any
+            // VNT devices are imported only for the Standard and Focus philosophies. For any
             // other philosophy this step is skipped silently and adds nothing to the statistics.
-            var philosophiesAllowsVntDevices = new List<Philosophy>() { Philosophy.Focus, Philosophy.SeaProtec };
+            var philosophiesAllowsVntDevices = new List<Philosophy>() { Philosophy.Standard, Philosophy.Focus };
             if (!philosophiesAllowsVntDevices.Contains(importOperationServiceProvider.LockingPlanInfo.Philosophy))
             {
                 return;
@@ -249,7 +249,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex
         {
             // The UIU step uses the same philosophy gate as VNT devices. For other philosophies
             // any UIU data in the XML is ignored.
-            var philosophiesAllowsUiu = new List<Philosophy>() { Philosophy.Focus, Philosophy.SeaProtec };
+            var philosophiesAllowsUiu = new List<Philosophy>() { Philosophy.Standard, Philosophy.Focus };
             if (!philosophiesAllowsUiu.Contains(importOperationServiceProvider.LockingPlanInfo.Philosophy))
             {
                 return;

@@ -34,9 +34,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
         }
 
         /// <summary>
-        /// Blacklists are not supported under the EcuLock philosophy.
+        /// Blacklists are not supported under the Standard philosophy.
         /// </summary>
-        public bool IsBlackListSupported => ServiceProvider.LockingPlanInfo.Philosophy != ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.EcuLock;
+        public bool IsBlackListSupported => ServiceProvider.LockingPlanInfo.Philosophy != ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.Standard;
 
         public override void ExecuteNachImport(XElement element)
         {

@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.GarbeRia
     /// Serializes interface units to and from the exchange XML, including the cylinder components
     /// assigned to each unit's interfaces.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Factory, Philosophy.LocalHost)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class UiuDeviceSerializer : EntityXmlSerializer, IUiuDeviceSerializer
     {
         public override XName ElementName { get { return xElementName; } }

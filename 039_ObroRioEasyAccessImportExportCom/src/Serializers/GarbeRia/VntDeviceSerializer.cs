@@ -10,7 +10,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.GarbeRia
     /// Serializes network terminals, covering network settings, timeouts, event collection and
     /// auto-update, to and from the exchange XML.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Factory, Philosophy.LocalHost)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class VntDeviceSerializer : EntityXmlSerializer, IVntDeviceSerializer
     {
         public override XName ElementName { get { return xElementName; } }

@@ -13,9 +13,9 @@ using ObroRio.EasyAccess.Data.Model;
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
 {
     /// <summary>
-    /// The serializer is used for the Default and Retail philosophies.
+    /// The serializer is used for the FocusPro and Foreign philosophies.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Default, Philosophy.Retail)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class MediumXmlSerializer : EntityXmlSerializer, IMediumXmlSerializer
     {
         private const string Delivered = "Delivered";

@@ -95,9 +95,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
         {
             var lockingPlanInfo = ServiceProvider.LockingPlanInfo;
 
-            // Only networked StandardAndFocus2 plans get their logging values clamped. All other
+            // Only networked Standard plans get their logging values clamped. All other
             // plans keep the imported values.
-            if (lockingPlanInfo.Philosophy != Philosophy.StandardAndFocus2 || !lockingPlanInfo.IsSeaNet)
+            if (lockingPlanInfo.Philosophy != Philosophy.Standard || !lockingPlanInfo.IsSeaNet)
             {
                 return;
             }
@@ -401,9 +401,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
         {
             base.ElectronicComponentOverwrite(dbElecComponent, elecComponent, uow);
 
-            // Only StandardAndFocus2 copies the cylinder code list held on media. The overwrite is
+            // Only Standard copies the cylinder code list held on media. The overwrite is
             // reported as done in every case.
-            if (ServiceProvider.LockingPlanInfo.Philosophy != Philosophy.StandardAndFocus2)
+            if (ServiceProvider.LockingPlanInfo.Philosophy != Philosophy.Standard)
             {
                 return true;
             }

@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components.Standard
         public int[] MediaCodes { get; set; }
 
     }
-    [PhilosophySpecific(Philosophy.StandardFocus, Philosophy.StandardFocusTemporary)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class RightsListXmlSerializer : EntityXmlSerializer, IRightsListXmlSerializer
     {
         readonly XName xElementName = XName.Get("RightsList", Namespace);

@@ -8,9 +8,9 @@ using ObroRio.EasyAccess.Data.Model.Media;
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media.StandardFocus
 {
 	/// <summary>
-	/// Marked for the PSA and DD philosophies only.
+	/// Marked for the Standard and Focus philosophies only.
 	/// </summary>
-	[PhilosophySpecific(Philosophy.PSA, Philosophy.DD)]
+	[PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class MediumXmlSerializer : Serializers.Media.MediumXmlSerializer
 	{
         readonly IList<int> validServiceFunctionIds = new[] { 1, 2, 3 };

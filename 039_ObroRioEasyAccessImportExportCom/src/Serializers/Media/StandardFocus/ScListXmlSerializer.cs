@@ -5,7 +5,7 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media.StandardFocus
 {
-    [PhilosophySpecific(Philosophy.PSA, Philosophy.DD)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class ScListXmlSerializer : EntityXmlSerializer, IScListXmlSerializer
     {
         private readonly XName xElementName = XName.Get("SCListe", Namespace);

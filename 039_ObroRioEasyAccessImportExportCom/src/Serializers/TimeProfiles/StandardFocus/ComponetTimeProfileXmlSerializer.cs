@@ -12,10 +12,10 @@ using TimeZone = ObroRio.EasyAccess.Data.Model.TimeProfiles.TimeZone;
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles.StandardFocus
 {
     /// <summary>
-    /// Marked for the CleanRoom and StandardFocus philosophies; the import pipeline is expected to
+    /// Marked for the Standard and Focus philosophies; the import pipeline is expected to
     /// use this serializer only under those.
     /// </summary>
-    [PhilosophySpecific(Philosophy.CleanRoom, Philosophy.StandardFocus)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class ComponetTimeProfileXmlSerializer : EntityXmlSerializer, IComponentTimeProfileXmlSerializer
     {
         private readonly XName elementName = XName.Get("CompTimeProf", Namespace);

@@ -18,7 +18,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles.Standa
     /// <summary>
     /// Allows xml structure to be deserialized to entity. Mostly from xml file to database
     /// </summary>
-    [PhilosophySpecific(Philosophy.Focus, Philosophy.ExtendedFocus)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class MediumTimeProfileXmlSerializer : EntityXmlSerializer, IMediumTimeProfileXmlSerializer
     {
         #region Fields
