@@ -70,7 +70,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                     // This line is only reached after the success flag was set, so the system log
                     // entry here always carries the success result.
                     var resultKey = stats.IsSuccessfulExport ? SystemLogMessage.BackupSuccessResult : SystemLogMessage.BackupFailedResult;
-                    this.loggingManager.CreateNewSystemLog(SystemLogMessage.EntityTypeDatabase, string.Format(SystemLogMessage.BackupResult, resultKey), true);
+                    this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.Backup, string.Format(SystemLogMessage.BackupResult, resultKey), true);
                 }
                 catch (Exception exception)
                 {

@@ -128,7 +128,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                 Message.Clear();
 
                 // set locking plan state to "locked" so no changes can be made
-                if (!SetLockingPlanStatus(lockingplanExportFacade.LockingplanManager.GetCurrentLockingplanDetails().Id, LockingPlanState.State.Locked, LockingPlanState.State.Default))
+                if (!SetLockingPlanStatus(lockingplanExportFacade.LockingplanManager.GetCurrentLockingplanDetails().Id, LockingPlanStatus.Export, LockingPlanStatus.Edit))
                 {
                     Message.AppendLine(ExportStrings.ExportAbortedLockingPlanDisabled);
                     exportLogger.Info(ExportStrings.ExportAbortedLockingPlanDisabled);
@@ -170,7 +170,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                 finally
                 {
                     // set locking plan state back to default
-                    this.SetLockingPlanStatus(lockingplanExportFacade.LockingplanManager.GetCurrentLockingplanDetails().Id, LockingPlanState.State.Default, LockingPlanState.State.Locked);
+                    this.SetLockingPlanStatus(lockingplanExportFacade.LockingplanManager.GetCurrentLockingplanDetails().Id, LockingPlanStatus.Edit, LockingPlanStatus.Export);
                 }
 
                 // Runs for both supported and unsupported extensions, so a statistic and a system
@@ -179,7 +179,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 
                 Message.AppendLine(statisticString);
                 this.exportLogger.Info(statisticString);
-                this.loggingManager.CreateNewSystemLog(SystemLogMessage.EntityTypeLockingPlan, string.Format(SystemLogMessage.ExportComplete, lockingplan.LockingplanNumber,
+                this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.ExportComplete, string.Format(SystemLogMessage.ExportComplete, lockingplan.LockingplanNumber,
                     stats.IsSuccessfulExport ? SystemLogMessage.ExportCompleteSuccessResult : SystemLogMessage.ExportCompleteFailedResult), true);
                 IsSuccessful = stats.IsSuccessfulExport;
             }
@@ -320,7 +320,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 
 	            var login = currentUserManager.GetCurrentUserLogin();
 
-	            myXDocument.Add(lockingplanExporter.ExportLockingplanToXDocument(this.Message, login, tempIndicator, exportStatistic, lockingPlanExportOperation, this.exportLogger, archive));
+	            myXDocument.Add(lockingplanExporter.ExportLockingplanToXDocument(this.Message, login, tempIndicator, exportStatistic, lockingPlanExportOperation, this.exportLogger, archive, 100, 0));
 	        }
 	        return myXDocument;
 	    }
@@ -384,7 +384,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 		/// stored status equals requiredCurrentState. Returns false on a mismatch or on any
 		/// exception.
 		/// </summary>
-		private bool SetLockingPlanStatus(int lockingPlanId, LockingPlanState.State newStatus, LockingPlanState.State requiredCurrentState)
+		private bool SetLockingPlanStatus(int lockingPlanId, int newStatus, int requiredCurrentState)
 		{
 			try
 			{
@@ -395,13 +395,13 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 						// Single throws when no state row, or more than one, matches the id. This
 						// is caught below and reported as a failure.
 						var state = unitOfWork.Context.LockingPlanStates.Single(s => s.Id == lockingPlanId);
-						if ((LockingPlanState.State)state.Status != requiredCurrentState)
+						if (state.Status != requiredCurrentState)
 						{
 							// Returning here without Complete rolls back the transaction scope, so
 							// nothing is written.
 							return false;
 						}
-						state.Status = (int)newStatus;
+						state.Status = newStatus;
 
 						unitOfWork.SaveChanges();
 					}

@@ -20,7 +20,6 @@ using ObroRio.EasyAccess.Data.DataLayer.Repositories.LockingPlans;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Media;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.People;
 using ObroRio.EasyAccess.Data.Model.Components;
-using ObroRio.EasyAccess.Data.Model.EasyFinish;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.People;
@@ -31,8 +30,6 @@ using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Schema;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers;
 using ObroRio.EasyAccess.ImportExport.Common.Statistic;
-using ObroRio.EasyAccess.ImportExport.Common.Templates.Main;
-using ObroRio.EasyAccess.ImportExport.Common.Templates.Xml;
 using ObroRio.EasyAccess.ImportExport.Services.Import;
 using ObroRio.EasyAccess.ImportExport.Services.Notifications;
 using ObroRio.EasyAccess.ImportExport.Services.Statistic;
@@ -305,11 +302,11 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                         csvImporter.ReportResult.AppendLine(resultMessageBuilder.ToString());
 
                         systemImportResultLog = SystemLogMessage.ImportCsvSuccessResult;
-                        // Any rejected row downgrades the result to SucceedWithInvalidData, even
+                        // Any rejected row downgrades the result to SuccessWithDataErrors, even
                         // though the save itself succeeded.
                         localPeopleImportStatistic.Status = localPeopleImportStatistic.NotImportedRecords > 0
-                            ? ImportStatisticStatus.SucceedWithInvalidData
-                            : ImportStatisticStatus.Succeeded;
+                            ? ImportStatisticStatus.SuccessWithDataErrors
+                            : ImportStatisticStatus.Success;
                     }
                     catch (Exception exception)
                     {
@@ -345,7 +342,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                 PeopleImportInfo = csvImporter.ResultMessage;
 
                 loggingManager.CreateNewSystemLog(
-                    (int)SystemLogType.FileImport,
+                    Data.Model.Logging.LogEvent.ImportCsv,
                     string.Format(SystemLogMessage.ImportCsv, systemImportResultLog),
                     true);
 
@@ -361,7 +358,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
             {
                 reportMessage.AppendLine("nothing to import");
                 importLogger.Info("nothing to import");
-                LockingPlanImportStatus = ImportStatus.NothingToImport;
+                LockingPlanImportStatus = ImportStatus.ImportFailed;
 
                 return null;
             }
@@ -395,12 +392,12 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 
             string importResultMessage;
 
-            // Both Succeeded and SucceedWithInvalidData count as success in the system log. Every
+            // Both Success and SuccessWithDataErrors count as success in the system log. Every
             // other status is logged as failed.
             switch (importStatistic.Status)
             {
-                case ImportStatisticStatus.Succeeded:
-                case ImportStatisticStatus.SucceedWithInvalidData:
+                case ImportStatisticStatus.Success:
+                case ImportStatisticStatus.SuccessWithDataErrors:
                     importResultMessage = SystemLogMessage.ImportNavisionSuccessResult;
                     break;
                 default:
@@ -409,7 +406,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
             }
 
             loggingManager.CreateNewSystemLog(
-                (int)SystemLogType.FileImportLocking,
+                Data.Model.Logging.LogEvent.ImportFromNavision,
                 string.Format(
                     SystemLogMessage.ImportNavision,
                     lockingPlan.LockingplanNumber,
@@ -829,7 +826,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 
             Message.AppendLine(LockingplanImportString.OpeningSeaDataFileSucceed);
 
-            if (!schemaValidator.IsValidFile(backupData.Data, SchemaType.MainTemplate))
+            if (!schemaValidator.IsValidFile(backupData.Data, SchemaType.LockingPlan))
             {
                 importLogger.Error(
                     "Xml file is not valid.{0}{1}",
@@ -837,7 +834,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                         string.Join(Environment.NewLine, schemaValidator.ValidationErrorsAndWarnings.Take(10)));
 
                 Message.AppendLine(ImportStrings.NotValidXmlMessage);
-                LockingPlanImportStatus = ImportStatus.NothingToImport;
+                LockingPlanImportStatus = ImportStatus.ImportFailed;
                 return null;
             }
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Transactions;
 using System.Xml.Linq;
 using Autofac;
-using ObroRio.EasyAccess.Common.Core.Aggregators;
 using ObroRio.EasyAccess.Common.Core.Notifications;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
@@ -208,7 +207,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                 {
                     this.restoreLogger.Error("Sea data file opening error {0}", ex);
                     Message.AppendLine(LockingplanImportString.OpeningSeaDataFileFailed);
-                    this.loggingManager.CreateNewSystemLog(SystemErrorEventCategory.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
+                    this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
                     return null;
                 }
 
@@ -218,7 +217,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                 {
                     this.restoreLogger.Error("Sea data file opening error. (Export file cannot be restored. Only Backup file is supported.)");
                     Message.AppendLine(LockingplanImportString.OpeningSeaDataFileFailed);
-                    this.loggingManager.CreateNewSystemLog(SystemErrorEventCategory.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
+                    this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
                     return null;
                 }
 
@@ -244,25 +243,25 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                 {
                     Message.AppendLine(ImportStrings.NotValidXmlMessage);
                     
-                    this.loggingManager.CreateNewSystemLog(SystemErrorEventCategory.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
+                    this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
                     return null;
                 }
 
                 var peopleBackupData = dataFilesToExtract.FirstOrDefault(f => f.Name == "People.seaxml");
-                if (peopleBackupData != null && !this.schemaValidator.IsValidFile(peopleBackupData.Data, SchemaType.PeopleBackup))
+                if (peopleBackupData != null && !this.schemaValidator.IsValidFile(peopleBackupData.Data, SchemaType.People))
                 {
                     Message.AppendLine(ImportStrings.NotValidXmlMessage);
                     this.restoreLogger.Error("Xml with people is not valid");
-                    this.loggingManager.CreateNewSystemLog(SystemErrorEventCategory.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
+                    this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
                     return null;
                 }
 
                 var settingsBackupData = dataFilesToExtract.FirstOrDefault(f => f.Name == "SystemDataFile.seaxml");
-                if (settingsBackupData != null && !this.schemaValidator.IsValidFile(settingsBackupData.Data, SchemaType.Settings))
+                if (settingsBackupData != null && !this.schemaValidator.IsValidFile(settingsBackupData.Data, SchemaType.SystemData))
                 {
                     Message.AppendLine(ImportStrings.NotValidXmlMessage);
                     this.restoreLogger.Error("Xml with users is not valid");
-                    this.loggingManager.CreateNewSystemLog(SystemErrorEventCategory.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
+                    this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.Restore, String.Format(SystemLogMessage.RestoreResult, SystemLogMessage.RestoreFailedResult), true);
                     return null;
                 }
 
@@ -339,20 +338,20 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 
                     // Restored plans move from Restoring to Ready only if every one of them is
                     // still in Restoring.
-                    this.SetLockingPlansStatus(restoredLockingplanIds.ToArray(), (int)LockingPlanStatusEnum.Ready, (int)LockingPlanStatusEnum.Restoring);
+                    this.SetLockingPlansStatus(restoredLockingplanIds.ToArray(), Data.Model.LockingPlans.LockingPlanStatus.Edit, Data.Model.LockingPlans.LockingPlanStatus.Restore);
 
                     string logMessage;
-                    // Error takes precedence over CriticalError. Any status other than Ok, Error
-                    // or CriticalError falls through to a failed result.
-                    if (resultDictionary.Any(v => v.Value == ImportStatisticStatus.Error))
+                    // Failed takes precedence over SuccessWithDataErrors. Any status other than Success, Failed
+                    // or SuccessWithDataErrors falls through to a failed result.
+                    if (resultDictionary.Any(v => v.Value == ImportStatisticStatus.Failed))
                     {
                         logMessage = SystemLogMessage.RestoreFailedResult;
                     }
-                    else if (resultDictionary.Any(v => v.Value == ImportStatisticStatus.CriticalError))
+                    else if (resultDictionary.Any(v => v.Value == ImportStatisticStatus.SuccessWithDataErrors))
                     {
                         logMessage = SystemLogMessage.RestoreSuccessWithDataErrors;
                     }
-                    else if (resultDictionary.All(v => v.Value == ImportStatisticStatus.Ok))
+                    else if (resultDictionary.All(v => v.Value == ImportStatisticStatus.Success))
                     {
                         logMessage = SystemLogMessage.RestoreSuccessResult;
                     }
@@ -361,7 +360,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                         logMessage = SystemLogMessage.RestoreFailedResult;
                     }
 
-                    this.loggingManager.CreateNewSystemLog(SystemErrorEventCategory.Restore, String.Format(SystemLogMessage.RestoreResult, logMessage), true);
+                    this.loggingManager.CreateNewSystemLog(Data.Model.Logging.LogEvent.Restore, String.Format(SystemLogMessage.RestoreResult, logMessage), true);
                 }
 
                 Message.AppendLine(restoreStatistic.GetStatisticString());

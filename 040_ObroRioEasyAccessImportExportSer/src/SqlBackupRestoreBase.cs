@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Text;
 using System.Data.Sql;
-using ObroRio.EasyAccess.Data.Model.Dtos;
 
 namespace ObroRio.EasyAccess.ImportExport.Services
 {

@@ -196,8 +196,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Export
                     this.ComputeDonePercent();
                 }
 
-                // This step and the VNT step return at once unless the plan uses a Vision2 or
-                // Vision3 philosophy and has Vinet enabled. Even then, the progress bar still
+                // This step and the VNT step return at once unless the plan uses a Standard or
+                // Focus philosophy and has Vinet enabled. Even then, the progress bar still
                 // moves on after them.
                 this.ProcessUiuDevicesWithComponents(xLockingPlan, lockingplanForExport);
                 this.ComputeDonePercent();
@@ -250,8 +250,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Export
         {
             var philosophy = lockingplan.GetPhilosophy();
             // && binds tighter than ||, so this reads as: return when the philosophy is neither
-            // Vision2 nor Vision3, or when Vinet is off.
-            if (philosophy != Philosophy.Vision2 && philosophy != Philosophy.Vision3 || !lockingplan.Vinet)
+            // Standard nor Focus, or when Vinet is off.
+            if (philosophy != Philosophy.Standard && philosophy != Philosophy.Focus || !lockingplan.Vinet)
             {
                 return;
             }
@@ -288,7 +288,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Export
         private void ProcessUiuDevicesWithComponents(XElement element, Lockingplan lockingplan)
         {
             var philosophy = lockingplan.GetPhilosophy();
-            if (philosophy != Philosophy.Vision2 && philosophy != Philosophy.Vision3 || !lockingplan.Vinet)
+            if (philosophy != Philosophy.Standard && philosophy != Philosophy.Focus || !lockingplan.Vinet)
             {
                 return;
             }

@@ -81,7 +81,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Export
             // Users without the permission to see personal data outside the current locking plan
             // only get people assigned to that plan. Users with the permission get every person,
             // including people in no plan at all.
-            if (!this.currentUserManager.CanExecute(PermissionNames.Personal_Data_Allow_access_not_assigned_to_current_lockingplan))
+            if (!this.currentUserManager.CanExecute(EasyAccess.Common.Services.Security.Data.PeopleActions.ManageForOtherLockingPlans))
             {
                 int lockingPlanId = this.currentUserManager.GetCurrentLockingplanId();
                 // The filter stays on the IQueryable, so it runs in the database instead of after

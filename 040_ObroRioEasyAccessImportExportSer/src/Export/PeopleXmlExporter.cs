@@ -58,8 +58,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Export
         /// <exception cref="System.InvalidOperationException">unsupported export operation</exception>
         public IEnumerable<XElement> ExportPeopleToXDocument(IMessageBuilder reportMessage, IProgressIndicator progressIndicator, ExportLockingplanStatistic exportStatistic, LockingPlanExportOperation lockingPlanExportOperation, IExportLogger exportLogger, BackupArchiveBuilder archive, int lockingplanId)
         {
-            // None does not select any data set, so it is rejected before any state is changed.
-            if (lockingPlanExportOperation == LockingPlanExportOperation.None)
+            // NotIncludingPersonalData selects no people, so it is rejected before any state is changed.
+            if (lockingPlanExportOperation == LockingPlanExportOperation.NotIncludingPersonalData)
             {
                 throw new InvalidOperationException("unsupported export operation");
             }

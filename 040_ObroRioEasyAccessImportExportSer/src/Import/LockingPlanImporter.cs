@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -122,7 +123,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
 
                 ReportProgress(100, 100);
 
-                return ImportStatus.IncompatibleVersion;
+                return ImportStatus.FileVersionNotCompatible;
             }
 
             Lockingplan lockingPlan;
@@ -141,7 +142,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
                 // show the failure even though nothing was imported.
                 this.SetStatisticsForEntity("Lockingplan", 0, 1);
 
-                return ImportStatus.PermanentFail;
+                return ImportStatus.ImportFailed;
             }
 
             // SeaIs plans go to their own importer and return early. They skip the existing-plan
@@ -156,18 +157,18 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
 
                 switch (garveDexStatus)
                 {
-                    case ImportStatus.Success:
+                    case ImportStatus.ImportSuccessful:
                         importStatistic.Status = ImportStatisticStatus.Success;
                         GarveDexApplication.LastImportedPlanId = lockingPlan.Id;
                         break;
-                    // CyclicFail still counts as imported: the plan id is recorded as last
-                    // imported, and the statistic is a Warning instead of a Failure.
-                    case ImportStatus.CyclicFail:
-                        importStatistic.Status = ImportStatisticStatus.Warning;
+                    // ImportSuccessfulWithDataErrors still counts as imported: the plan id is recorded as last
+                    // imported, and the statistic is SuccessWithDataErrors instead of Failed.
+                    case ImportStatus.ImportSuccessfulWithDataErrors:
+                        importStatistic.Status = ImportStatisticStatus.SuccessWithDataErrors;
                         GarveDexApplication.LastImportedPlanId = lockingPlan.Id;
                         break;
                     default:
-                        importStatistic.Status = ImportStatisticStatus.Failure;
+                        importStatistic.Status = ImportStatisticStatus.Failed;
                         break;
                 };
 
@@ -197,17 +198,17 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
                     isPhilosophyUpgrade = (existPhilosophy != currentPhilosophy);
 
                     // A change of philosophy on an existing plan is allowed only when the incoming
-                    // plan is Cl500. Any other philosophy change is rejected before any importer
+                    // plan is FocusPro. Any other philosophy change is rejected before any importer
                     // runs.
                     if (isPhilosophyUpgrade
-                        && currentPhilosophy != Philosophy.Cl500)
+                        && currentPhilosophy != Philosophy.FocusPro)
                     {
                         AppendMessage(string.Format(ImportStrings.ImportUnexpectedError, TableNames.Lockingplan));
                         importLoggerService.Error(string.Format(
                                 ImportStrings.ImportUnexpectedErrorLog, "Lockingplan", string.Format("Upgrade {0} -> {1}", existPhilosophy, currentPhilosophy)));
 
                         SetStatisticsForEntity("Lockingplan", 0, 1);
-                        return ImportStatus.PermanentFail;
+                        return ImportStatus.ImportFailed;
                     }
 
                     // Copying the Id and State makes the importers below update the stored plan
@@ -248,11 +249,11 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
 
                     break;
 
-                case Philosophy.Cl500:
+                case Philosophy.FocusPro:
                     ReportProgress(0, 100);
 
                     // The philosophy-upgrade check comes before the plain-upgrade check, because
-                    // both flags are set when an existing plan changes to Cl500.
+                    // both flags are set when an existing plan changes to FocusPro.
                     if (isPhilosophyUpgrade)
                         status = _focusProLockingPlanImporter.UpgradeLockingPlan(element, ReportProgress, CreateRegisters(), changeTracker, lockingPlan);
                     else if (isUpgrade)
@@ -264,13 +265,13 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
 
                 default:
                     importLoggerService.Error("Undefined philosophy id. {0}", lockingPlan.PhilosophyId);
-                    status = ImportStatus.PermanentFail;
+                    status = ImportStatus.ImportFailed;
                     break;
             };
 
-            // Both Success and CyclicFail mark the plan as last imported. A refresh is requested
+            // Both ImportSuccessful and ImportSuccessfulWithDataErrors mark the plan as last imported. A refresh is requested
             // only when an existing plan was updated.
-            if (status == ImportStatus.Success || status == ImportStatus.CyclicFail)
+            if (status == ImportStatus.ImportSuccessful || status == ImportStatus.ImportSuccessfulWithDataErrors)
             {
                 GarveDexApplication.LastImportedPlanId = lockingPlan.Id;
                 if (isUpgrade)
@@ -281,14 +282,14 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
 
             switch (status)
             {
-                case ImportStatus.Success:
+                case ImportStatus.ImportSuccessful:
                     importStatistic.Status = ImportStatisticStatus.Success;
                     break;
-                case ImportStatus.CyclicFail:
-                    importStatistic.Status = ImportStatisticStatus.Warning;
+                case ImportStatus.ImportSuccessfulWithDataErrors:
+                    importStatistic.Status = ImportStatisticStatus.SuccessWithDataErrors;
                     break;
                 default:
-                    importStatistic.Status = ImportStatisticStatus.Failure;
+                    importStatistic.Status = ImportStatisticStatus.Failed;
                     break;
             }
 
@@ -313,7 +314,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
             {
                 // For electronic components, only changes to these three logging and access flags
                 // produce value-modification jobs. Changes to other properties are ignored here.
-                GenerateJobChanges<ElectronicComponent>(changesTracker, jobManager, ModifiedEntityType.Component,
+                GenerateJobChanges<ElectronicComponent>(changesTracker, jobManager, ModifiedEntityType.ElectronicComponent,
                     PropertyHelper.GetPropertiesName<ElectronicComponent, bool>(c => c.LogBatteryStatus),
                     PropertyHelper.GetPropertiesName<ElectronicComponent, bool>(c => c.LogTransactions),
                     PropertyHelper.GetPropertiesName<ElectronicComponent, bool>(c => c.AllowAccessOnError));
@@ -346,7 +347,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
             };
 
             // Property names are compared ordinally, so they must match exactly, including case.
-            var generateChanges = changesTracker.GetAllModifiedEntities<UiuDevice>().Where(e => e.Changes.Any(c => findChanges.Contains(c.PropertyName, System.StringComparer.Ordinal))).Select(e => new FullRewriteModificationBlocking(ModifiedEntityType.Device, (int)e.Id)).ToArray();
+            var generateChanges = changesTracker.GetAllModifiedEntities<UiuDevice>().Where(e => e.Changes.Any(c => findChanges.Contains(c.PropertyName, System.StringComparer.Ordinal))).Select(e => new FullRewriteModificationBlocking(ModifiedEntityType.UiuDevice, (int)e.Id)).ToArray();
 
             jobManager.GenerateChanges(generateChanges);
         }
@@ -382,24 +383,24 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
         {
             return new Dictionary<OperationType, IOperationRegister>()
             {
-                { OperationType.DeleteLockingPlan, new LockingPlanRegister(importLoggerService, report, statistics) },
-                { OperationType.DeleteConceptPosition,new ConceptPositionRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteMatrix, new MatrixRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteDesignation, new DesignationRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteMediumTimeProfile, new MediumTimeProfileRegister(importLoggerService, report, statistics)},
-                { OperationType.DeleteMedium, new MediumRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteInitializationMedium, new InitializationMediumRegister(importLoggerService, report, statistics)},
-                { OperationType.DeleteMechanicalComponent, new MechanicalComponentRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteCalendar, new CalendarRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteComponentTimeProfile, new ComponentTimeProfileRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteElectronicComponent, new ElectronicComponentRegister(importLoggerService, report,statistics)},
-                { OperationType.DeleteEntryPoint, new EntryPointRegister(importLoggerService, report,statistics)},
-                { OperationType.DeletePerson, new PersonRegister(importLoggerService, report, statistics)},
-                { OperationType.DeleteRightList, new RightListRegister(importLoggerService, report, statistics)},
-                { OperationType.DeleteScList, new ScListRegister(importLoggerService, report, statistics)},
-                { OperationType.DeleteUiuDevice, new UiuDeviceRegister(importLoggerService, report, statistics)},
-                { OperationType.DeleteVntDevice, new VntDeviceRegister(importLoggerService, report, statistics)},
-                { OperationType.DeleteJob, new JobRegister(importLoggerService, report, statistics)},
+                { OperationType.LockingPlan, new LockingPlanRegister(importLoggerService, report, statistics) },
+                { OperationType.ConceptPosition,new ConceptPositionRegister(importLoggerService, report,statistics)},
+                { OperationType.Matrix, new MatrixRegister(importLoggerService, report,statistics)},
+                { OperationType.Designation, new DesignationRegister(importLoggerService, report,statistics)},
+                { OperationType.MediumTimeProfile, new MediumTimeProfileRegister(importLoggerService, report, statistics)},
+                { OperationType.Medium, new MediumRegister(importLoggerService, report,statistics)},
+                { OperationType.InitializationMedium, new InitializationMediumRegister(importLoggerService, report, statistics)},
+                { OperationType.MechanicalComponent, new MechanicalComponentRegister(importLoggerService, report,statistics)},
+                { OperationType.Calendar, new CalendarRegister(importLoggerService, report,statistics)},
+                { OperationType.ComponentTimeProfile, new ComponentTimeProfileRegister(importLoggerService, report,statistics)},
+                { OperationType.ElectronicComponent, new ElectronicComponentRegister(importLoggerService, report,statistics)},
+                { OperationType.EntryPoint, new EntryPointRegister(importLoggerService, report,statistics)},
+                { OperationType.Person, new PersonRegister(importLoggerService, report, statistics)},
+                { OperationType.RightsList, new RightListRegister(importLoggerService, report, statistics)},
+                { OperationType.ScList, new ScListRegister(importLoggerService, report, statistics)},
+                { OperationType.UiuDevice, new UiuDeviceRegister(importLoggerService, report, statistics)},
+                { OperationType.VntDevice, new VntDeviceRegister(importLoggerService, report, statistics)},
+                { OperationType.Job, new JobRegister(importLoggerService, report, statistics)},
             };
         }
 

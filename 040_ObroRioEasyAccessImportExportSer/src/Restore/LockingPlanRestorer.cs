@@ -213,22 +213,22 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 
 			// The status is partial when any table reported rows that were not restored. Otherwise
 			// it is successful.
-			restoreStatistic.IsSuccessful = restoreStatistic.ContainsNotRestoredData ? ImportStatisticStatus.PartiallyRestored : ImportStatisticStatus.Successful;
+			restoreStatistic.IsSuccessful = restoreStatistic.ContainsNotRestoredData ? ImportStatisticStatus.SuccessWithDataErrors : ImportStatisticStatus.Success;
             return lockingplanId;
         }
 
         private void ProcessVntDevices(ImportProcess importer, XElement element, Lockingplan lockingPlan)
         {
-            // UIU and VNT devices are imported only for the FocusPro and FocusPro2 philosophies.
+            // UIU and VNT devices are imported only for the Standard and Focus philosophies.
             // For the others they are skipped entirely.
-            if (lockingPlan.GetPhilosophy() != Philosophy.FocusPro2 && lockingPlan.GetPhilosophy() != Philosophy.FocusPro)
+            if (lockingPlan.GetPhilosophy() != Philosophy.Standard && lockingPlan.GetPhilosophy() != Philosophy.Focus)
             {
                 return;
             }
 
             OperationDefinition[] definitions = new[]
             {
-                new OperationDefinition {Type = OperationType.ImportVntDevice}
+                new OperationDefinition {Type = OperationType.VntDevice}
             };
 
             // Progress from the import process is ignored, because the caller reports fixed
@@ -242,22 +242,22 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
             // must be built after those fields are set.
             return new Dictionary<OperationType, IOperationRegister>
                     {
-                        { OperationType.ImportConceptPosition, new ConceptPositionRegister(restoreLogger, report, restoreStatistic)}
-                        , { OperationType.ImportMatrix, new MatrixRegister(restoreLogger, report, restoreStatistic)}
-                        , { OperationType.ImportUiuDevice, new UiuDeviceRegister(restoreLogger, report, restoreStatistic)}
-                        , { OperationType.ImportVntDevice, new VntDeviceRegister(restoreLogger, report, restoreStatistic)}
+                        { OperationType.ConceptPosition, new Registers.ConceptPositionRegister(restoreLogger, report, restoreStatistic)}
+                        , { OperationType.Matrix, new Registers.MatrixRegister(restoreLogger, report, restoreStatistic)}
+                        , { OperationType.UiuDevice, new UiuDeviceRegister(restoreLogger, report, restoreStatistic)}
+                        , { OperationType.VntDevice, new VntDeviceRegister(restoreLogger, report, restoreStatistic)}
                     };
         }
 
         private void ProcessUiuDevices(ImportProcess importer, XElement element, Lockingplan lockingPlan)
         {
-            if (lockingPlan.GetPhilosophy() != Philosophy.FocusPro2 && lockingPlan.GetPhilosophy() != Philosophy.FocusPro)
+            if (lockingPlan.GetPhilosophy() != Philosophy.Standard && lockingPlan.GetPhilosophy() != Philosophy.Focus)
             {
                 return;
             }
 
             OperationDefinition[] definitions = new[] {
-                new OperationDefinition{ Type  = OperationType.ImportUiuDevice}
+                new OperationDefinition{ Type  = OperationType.UiuDevice}
             };
 
             importer.RunImport(lockingPlan, element, (done, total) => { }, definitions, false, false);
@@ -266,7 +266,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
         private void ProcessMatrices(ImportProcess importer, XElement element, Lockingplan lockingPlan)
         {
             OperationDefinition[] definitions = new[] {
-                new OperationDefinition{ Type  = OperationType.ImportMatrix}
+                new OperationDefinition{ Type  = OperationType.Matrix}
             };
 
             importer.RunImport(lockingPlan, element, (done, total) => { }, definitions, false, false);
@@ -275,7 +275,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
         private void ProcessConceptPositions(ImportProcess importer, XElement element, Lockingplan lockingPlan)
         {
             OperationDefinition[] definitions = new[] {
-                new OperationDefinition {Type = OperationType.ImportConceptPosition}
+                new OperationDefinition {Type = OperationType.ConceptPosition}
             };
 
             importer.RunImport(lockingPlan, element, (done, total) => { }, definitions, false, false);
@@ -1766,7 +1766,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 					// Status 4 marks a restored plan as decommissioned when it is inserted.
 					importedLockingPlan.State = new LockingPlanState
 					{
-						Status = 4 //Restored lp is inserted in Decommissioned mode
+						Status = LockingPlanStatus.Restore //Restored lp is inserted in Decommissioned mode
 					};
 
 					unitOfWork.SetEntityState(importedLockingPlan, EntityState.Added);

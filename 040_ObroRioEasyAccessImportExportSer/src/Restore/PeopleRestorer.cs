@@ -75,8 +75,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
             // The outcome is incomplete if any step recorded data that was not restored, whether
             // here or earlier in the same statistic.
             restoreStatistic.IsSuccessful = restoreStatistic.ContainsNotRestoredData
-                ? ImportStatisticStatus.Unvollständig
-                : ImportStatisticStatus.Erfolgreich;
+                ? ImportStatisticStatus.SuccessWithDataErrors
+                : ImportStatisticStatus.Success;
         }
 
         private void AppendMessage(string message) => report?.AppendLine(message);

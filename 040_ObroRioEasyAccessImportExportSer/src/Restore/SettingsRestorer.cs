@@ -104,7 +104,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
             // The overall status is Warning as soon as any step has counted a not-restored item,
             // and Success only when none has. A step that throws outside its per-item catch ends
             // the whole restore before this line.
-            statistic.IsSuccessful = statistic.ContainsNotRestoredData ? ImportStatisticStatus.Warning : ImportStatisticStatus.Success;
+            statistic.IsSuccessful = statistic.ContainsNotRestoredData ? ImportStatisticStatus.SuccessWithDataErrors : ImportStatisticStatus.Success;
         }
 
         /// <summary>

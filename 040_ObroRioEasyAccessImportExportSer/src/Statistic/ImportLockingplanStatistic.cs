@@ -3,7 +3,6 @@ using System.Linq;
 using ObroRio.EasyAccess.Common.Localization.Model;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Import;
-using ObroRio.EasyAccess.Common.Localization.Presentation.Tables;
 using ObroRio.EasyAccess.ImportExport.Common.Statistic;
 using System.Text;
 
@@ -24,7 +23,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Statistic
         {
             // Starts as not imported; the summary shows failed until Status is set to a successful
             // value.
-            Status = ImportStatisticStatus.IsNotImported;
+            Status = ImportStatisticStatus.Failed;
 
             statisticEntry = new Dictionary<string, StatisticRow>
               {
@@ -111,14 +110,14 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Statistic
             stringBuilder.AppendLine();
 
             string status;
-            // Every status other than the two successful ones, including IsNotImported, is
+            // Every status other than the two successful ones, including the initial Failed, is
             // reported as failed.
             switch (Status)
             {
-                case ImportStatisticStatus.Successful:
+                case ImportStatisticStatus.Success:
                     status = ImportStrings.ImportSuccessful;
                     break;
-                case ImportStatisticStatus.SuccessfulWithErrors:
+                case ImportStatisticStatus.SuccessWithDataErrors:
                     status = ImportStrings.ImportSuccessfulWithDataErrors;
                     break;
                 default:

@@ -18,7 +18,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Statistic
         {
             ImportedRecords = 0;
             NotImportedRecords = 0;
-            Status = ImportStatisticStatus.IsNotImported;
+            Status = ImportStatisticStatus.Failed;
         }
 
         public string GetStatisticString()
@@ -32,10 +32,10 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Statistic
             string status;
             switch (Status)
             {
-                case ImportStatisticStatus.Successful:
+                case ImportStatisticStatus.Success:
                     status = ImportStrings.ImportSuccessful;
                     break;
-                case ImportStatisticStatus.SuccessfulWithErrors:
+                case ImportStatisticStatus.SuccessWithDataErrors:
                     status = ImportStrings.ImportSuccessfulWithDataErrors;
                     break;
                 default:

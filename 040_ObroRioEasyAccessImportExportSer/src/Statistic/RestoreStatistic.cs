@@ -110,7 +110,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Statistic
                 case ImportStatisticStatus.Success:
                     statusStr = RestoreStrings.RestoreSuccessful;
                     break;
-                case ImportStatisticStatus.SuccessWithErrors:
+                case ImportStatisticStatus.SuccessWithDataErrors:
                     statusStr = RestoreStrings.RestoreSuccessfulWithDataErrors;
                     break;
                 default:

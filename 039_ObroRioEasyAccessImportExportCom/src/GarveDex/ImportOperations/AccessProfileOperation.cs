@@ -8,7 +8,6 @@ using ObroRio.EasyAccess.Data.Model.Import;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Registers.Implementation;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers.AccessProfiles;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using ObroRio.EasyAccess.Data.Model.Media;
-//DEADUSING using GalleTec.Utility.Entity.Extensions.Operators;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers.Media;

@@ -2,7 +2,6 @@ using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using System;
 using System.Linq;
 using System.Xml.Linq;
-//DEADUSING using GalleTec.Utility.Entity.Extensions.Operators;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers.Devices;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using ObroRio.EasyAccess.Data.Model.Components;
-//DEADUSING using GalleTec.Utility.Extensions.Collections;
-//DEADUSING using GalleTec.Utility.Extensions.Collections.Operators;
 using ObroRio.EasyAccess.Data.Model.Import;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using ObroRio.EasyAccess.Data.Model.Devices;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Mappers;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers;

@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using System.Collections;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
-//DEADUSING using ObroRio.EasyAccess.Data.Model.Base;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Common.Core.Firmware;

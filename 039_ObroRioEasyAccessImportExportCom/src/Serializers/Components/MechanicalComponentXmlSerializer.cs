@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Extensions;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Logging;
 using Utility.Logging;
 
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components

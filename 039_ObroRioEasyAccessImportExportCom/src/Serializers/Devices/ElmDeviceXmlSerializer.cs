@@ -4,7 +4,6 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Devices
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml.Linq;
-    //DEADUSING using GalleTec.Utility.Core.Utility;
     using ObroRio.EasyAccess.Data.Model;
     using ObroRio.EasyAccess.Data.Model.Devices;
     using ObroRio.EasyAccess.Data.Model.Extensions;

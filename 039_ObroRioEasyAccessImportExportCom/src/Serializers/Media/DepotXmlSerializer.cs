@@ -1,9 +1,6 @@
 using System.Xml.Linq;
 using Autofac;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Abstract;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Exceptions;
 using ObroRio.EasyAccess.Data.Model.Media;
-//DEADUSING using ObroRio.EasyAccess.Data.Model.System;
 
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
 {

@@ -1,8 +1,6 @@
 using System.Xml.Linq;
 using Autofac;
-//DEADUSING using ObroRio.EasyAccess.Data.Model.System;
 using ObroRio.EasyAccess.Data.Model.Media;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Abstract;
 using SerializerExtensions = ObroRio.EasyAccess.Data.Model.Extensions.SerializerExtensions;
 using SerializerRules = ObroRio.EasyAccess.Data.Model.Extensions.SerializerRules;
 using SerializerType = ObroRio.EasyAccess.Data.Model.Extensions.SerializerType;

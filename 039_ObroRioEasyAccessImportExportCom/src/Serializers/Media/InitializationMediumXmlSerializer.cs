@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Abstract;
 using Autofac;
 using ObroRio.EasyAccess.Data.Model.Media;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Services;
 
 namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
 {

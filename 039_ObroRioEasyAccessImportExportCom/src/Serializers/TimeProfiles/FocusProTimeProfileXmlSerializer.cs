@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Linq;
 
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-//DEADUSING using ObroRio.EasyAccess.Common.Services.Interfaces.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-//DEADUSING using ObroRio.EasyAccess.Common.Services.Interfaces.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles.StandardAndFocus;
 

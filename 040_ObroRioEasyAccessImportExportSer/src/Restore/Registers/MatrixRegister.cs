@@ -1,4 +1,3 @@
-using ObroRio.EasyAccess.Common.Core.Base;
 using ObroRio.EasyAccess.Common.Core.Notifications;
 using ObroRio.EasyAccess.Common.Localization.Model;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Restore;

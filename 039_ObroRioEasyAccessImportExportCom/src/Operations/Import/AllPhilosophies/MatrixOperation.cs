@@ -14,8 +14,6 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
     using ObroRio.EasyAccess.ImportExport.Common.Serializers.Matrix;
     using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
     using ObroRio.EasyAccess.ImportExport.Common.Registers;
-    //DEADUSING using ObroRio.EasyAccess.EasyAccessResources;
-    //DEADUSING using GalleTec.Utility.ExceptionHandling.Exceptions;
 
 
 

@@ -5,13 +5,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common
     /// </summary>
     public class ModifiedEntity
     {
-        public ModifiedEntity(long entityId, ModifiedEntityChange[] changes)
+        public ModifiedEntity(long id, ModifiedEntityChange[] changes)
         {
-            EntityId = entityId;
+            Id = id;
             Changes = changes;
         }
 
-        public long EntityId { get; private set; }
+        public long Id { get; private set; }
 
         public ModifiedEntityChange[] Changes { get; private set; }
     }

@@ -6,17 +6,17 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common
     /// </summary>
     public class ModifiedEntityChange
     {
-        public ModifiedEntityChange(string propertyName, object originalValue, object currentValue)
+        public ModifiedEntityChange(string propertyName, object oldValue, object newValue)
         {
             PropertyName = propertyName;
-            OriginalValue = originalValue;
-            CurrentValue = currentValue;
+            OldValue = oldValue;
+            NewValue = newValue;
         }
 
         public string PropertyName { get; private set; }
 
-        public object OriginalValue { get; private set; }
+        public object OldValue { get; private set; }
 
-        public object CurrentValue { get; private set; }
+        public object NewValue { get; private set; }
     }
 }

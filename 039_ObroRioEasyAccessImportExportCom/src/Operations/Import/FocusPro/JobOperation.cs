@@ -1,15 +1,12 @@
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
-//DEADUSING using ObroRio.EasyAccess.Data.Model.EventLogs;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using System.Linq;
 using System.Xml.Linq;
-//DEADUSING using ObroRio.EasyAccess.ImportExport.Common.Operations.Export.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Registers;
 using ObroRio.EasyAccess.ImportExport.Common.Serializers.Jobs;
 using System.Collections.Generic;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
-//DEADUSING using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Exports;
 
 namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.FocusPro
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Xml.Linq;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Helpers;
-//DEADUSING using ObroRio.EasyAccess.Data.DataLayer.Repositories.Generic;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;

@@ -1,5 +1,4 @@
 using System;
-using ObroRio.EasyAccess.Common.Core.Base;
 using ObroRio.EasyAccess.Common.Core.Notifications;
 using ObroRio.EasyAccess.Common.Localization.Model;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Restore;

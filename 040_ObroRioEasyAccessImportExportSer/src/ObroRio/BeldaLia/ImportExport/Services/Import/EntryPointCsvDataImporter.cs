@@ -3,18 +3,15 @@ using Autofac;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using ObroRio.BeldaLia.Common.Localization.ViewModel;
 
-using ObroRio.BeldaLia.Data.DataLayer.Repositories.Module_ImportExport;
-using ObroRio.BeldaLia.Data.DataLayer.Repositories.Module_LockingPlanCore;
-using ObroRio.BeldaLia.Data.Model.Components;
-using ObroRio.BeldaLia.ImportExport.Common.Helpers;
+using ObroRio.EasyAccess.Data.Model.Components;
+using ObroRio.EasyAccess.ImportExport.Common.Helpers;
 
-using LocalizedEntryPoint = ObroRio.BeldaLia.Common.Localization.Model.EntryPoint;
+using LocalizedEntryPoint = ObroRio.EasyAccess.Common.Localization.Model.EntryPoint;
 
 using Utility.Logging;
 
-namespace ObroRio.BeldaLia.ImportExport.Services.Import
+namespace ObroRio.EasyAccess.ImportExport.Services.Import
 {
     /// <summary>
     /// Data import from csv-file to table <see cref="EntryPoint"/>.
@@ -161,7 +158,7 @@ namespace ObroRio.BeldaLia.ImportExport.Services.Import
                     LockingplanId = lockingPlanId
                 },
 
-                Purpose = ImportItemPurpose.AddToDatabase
+                Purpose = ImportItemPurpose.Add
             };
 
             // Every item is marked AddToDatabase; an Id of 0 stands for a row that had no Id.

@@ -2,20 +2,17 @@ using Autofac;
 
 using System.Collections.Generic;
 using System.Globalization;
-using ObroRio.BeldaLia.Common.Localization.ViewModel;
 
-using LocalizedComponent = ObroRio.BeldaLia.Common.Localization.Model.Component;
-using LocalizedMechanicalComponent = ObroRio.BeldaLia.Common.Localization.Model.MechanicalComponent;
+using LocalizedComponent = ObroRio.EasyAccess.Common.Localization.Model.Component;
+using LocalizedMechanicalComponent = ObroRio.EasyAccess.Common.Localization.Model.MechanicalComponent;
 
-using ObroRio.BeldaLia.Data.DataLayer.Repositories.Module_ImportExport;
-using ObroRio.BeldaLia.Data.DataLayer.Repositories.Module_LockingPlanCore;
-using ObroRio.BeldaLia.Data.Model.Components;
-using ObroRio.BeldaLia.ImportExport.Common.Helpers;
+using ObroRio.EasyAccess.Data.Model.Components;
+using ObroRio.EasyAccess.ImportExport.Common.Helpers;
 
 using Utility.Logging;
-using ObroRio.BeldaLia.Data.Model;
+using ObroRio.EasyAccess.Data.Model;
 
-namespace ObroRio.BeldaLia.ImportExport.Services.Import
+namespace ObroRio.EasyAccess.ImportExport.Services.Import
 {
     /// <summary>
     /// Data import from csv-file to table <see cref="MechanicalComponent"/>.
@@ -142,7 +139,7 @@ namespace ObroRio.BeldaLia.ImportExport.Services.Import
                     Note = string.IsNullOrWhiteSpace(data[8]) ? null : data[8],
                     LockingplanId = lockingPlanId
                 },
-                Purpose = ImportItemPurpose.AddToDatabase
+                Purpose = ImportItemPurpose.Add
             };
 
             // Always marked AddToDatabase; an Id of 0 marks a row given without an Id.
