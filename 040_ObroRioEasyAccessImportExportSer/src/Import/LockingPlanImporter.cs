@@ -145,10 +145,10 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Import
                 return ImportStatus.ImportFailed;
             }
 
-            // SeaIs plans go to their own importer and return early. They skip the existing-plan
+            // Plans exported by this program go to their own importer and return early. They skip the existing-plan
             // lookup, the philosophy dispatch and job generation, and they never set
             // IsDataRefreshAfterImportRequired.
-            if (lockingPlan.SourceType == SourceType.SeaIs)
+            if (lockingPlan.SourceType == SourceType.GarveDexAccess)
             {
 
                 ImportStatus garveDexStatus =

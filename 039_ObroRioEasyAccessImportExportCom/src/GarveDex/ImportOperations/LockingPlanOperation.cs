@@ -74,7 +74,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                 // The Id exists only after SaveChanges. It must be published before other
                 // operations resolve the plan.
                 ServiceProvider.LockingPlanInfo.SetId(lockingPlan.Id);
-                ImportStatus = ImportStatus.ImportRunining;
+                ImportStatus = ImportStatus.ImportSuccessful;
             }
             catch (LockingPlanExistsException exception)
             {

@@ -225,7 +225,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.LockingPlans
 		{
 			lockingPlan.SetAttributeValue("ExportedDate", DateTime.Today.ToString("yyMMdd"));
 			lockingPlan.SetAttributeValue("ExportedTime", DateTime.Now.ToString("HHmmss"));
-			lockingPlan.SetAttributeValue(this.xSourceType, SourceType.Export);
+			lockingPlan.SetAttributeValue(this.xSourceType, SourceType.GarveDexAccess);
 			lockingPlan.SetAttributeValue("FileFormatVersion", "1.0");
 			lockingPlan.SetAttributeValue("ExportedBy", this.currentUser);
 			lockingPlan.SetAttributeValue("ExportedVersion", ObroRio.EasyAccess.Common.Core.Helpers.SeaSystemInfo.GetApplicationVersion());
