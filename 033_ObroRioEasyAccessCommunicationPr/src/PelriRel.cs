@@ -149,7 +149,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice
                 // sync; TryAdd ignores a second concurrent sync of the same Id.
                 syncingDevices.TryAdd(device.Id, seaDevice);
 
-                messenger.Send(new DeviceSyncingMessage { SyncingState = DeviceSyncingState.Starting, Device = device, IsConnected = IsConnectedDevice(device) });
+                messenger.Send(new DeviceSyncingMessage { SyncingState = DeviceSyncingState.StartedSep, Device = device, IsConnected = IsConnectedDevice(device) });
 
                 var isSuccessFinish = await seaDevice.SynchronizeAsync();
 
@@ -161,7 +161,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice
                 messenger.Send(new DeviceSyncingMessage
                 {
                     IsConnected = IsConnectedDevice(device),
-                    SyncingState = isSuccessFinish ? DeviceSyncingState.Completed : DeviceSyncingState.Failed,
+                    SyncingState = isSuccessFinish ? DeviceSyncingState.FinishedSep : DeviceSyncingState.FailedSep,
                     Device = device
                 });
 

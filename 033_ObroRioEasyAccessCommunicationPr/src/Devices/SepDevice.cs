@@ -1,5 +1,4 @@
 using Autofac;
-using ObroRio.DdcpService.Common.Exceptions;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Communication.Job.CommandResponses.Medium;
@@ -314,9 +313,9 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Devices
                         var uow = scope.Resolve<IUnitOfWork>();
                         var jm = scope.Resolve<IJobManager>();
 
-                        foreach (var job in jm.GetActiveComponentJobTransfersInCurrentLockingPlan().Where(job => job.MutationMediumId == medium.Id && job.JobTransferStatusId == JobTransferStatuses.ReadyForJob))
+                        foreach (var job in jm.GetActiveComponentJobTransfersInCurrentLockingPlan().Where(job => job.MutationMediumId == medium.Id && job.JobTransferStatusId == JobTransferStatus.Transferred))
                         {
-                            jm.UpdateJobTransferStatus(job, JobTransferStatuses.DeletedNoMediaExist);
+                            jm.UpdateJobTransferStatus(job, JobTransferStatus.Cancelled);
                         }
 
                         try

@@ -18,6 +18,7 @@ using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.DataLayer.Extensions;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model.Devices;
+using ObroRio.EasyAccess.Data.Model.Jobs;
 using GalaSoft.MvvmLight.Messaging;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using Utility.Logging;
@@ -267,7 +268,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                 // claimed. A device another instance touched within the last 70 s keeps that
                 // instance as its requester. Scrapping devices are never claimed.
                 foreach (ElmDevice elm in elmManager.GetElmsForCurrentLockingPlan().Where(e =>
-                    (!e.LastStatusRequest.HasValue || e.LastStatusRequest.Value < now - RefreshTimeout) && e.ElmStatusId != (int)ElmStatusEnum.PendingScrapping))
+                    (!e.LastStatusRequest.HasValue || e.LastStatusRequest.Value < now - RefreshTimeout) && e.ElmStatusId != ElmStatus.Deleting))
                 {
                     elm.StatusRequestedBy = RequesterId;
                 }
@@ -295,7 +296,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                 // instance overwrote in the meantime drops out here, so the last writer wins and
                 // only one instance polls it. Stamping LastStatusRequest renews this instance's
                 // claim for the next 70 s.
-                foreach (ElmDevice elm in scope.Resolve<IElmManager>().GetElmsForCurrentLockingPlan().Where(e => e.StatusRequestedBy == RequesterId && e.ElmStatusId != (int)ElmStatusEnum.PendingScrapping))
+                foreach (ElmDevice elm in scope.Resolve<IElmManager>().GetElmsForCurrentLockingPlan().Where(e => e.StatusRequestedBy == RequesterId && e.ElmStatusId != ElmStatus.Deleting))
                 {
                     elm.LastStatusRequest = now;
                     ret.Add(elm);
@@ -330,7 +331,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                 for (int i = 0; i < stauses.Length; i++)
                 {
                     ElmDevice elm = transientElms[elms[i].Id];
-                    if (elm.ElmStatusId != (int)ElmStatusEnum.PendingScrapping)
+                    if (elm.ElmStatusId != ElmStatus.Deleting)
                     {
                         bool connected;
                         if (UpdateElmFromStatus(elm, stauses[i], FindMatch(ddcpInfo, elm), out connected))
@@ -428,7 +429,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
 
                 // This is some kind of a "catch up" run. It's used when a connection to a device is available at startup and a failure occurred during the last usage.
                 // We wanted to avoid some special code to handle the start-up case.
-                foreach (var jobsByElm in jobManager.GetJobTransfers(new [] { (int)TransferModeEnum.Owner }, currentUserManager.GetCurrentLockingplanId()).Where(t => t.ElmDevice != null && t.ElmDevice.ElmStatusId == (int)ElmStatusEnum.Connected && !t.RemovedFromElm).GroupBy(t => t.ElmDevice.Id))
+                foreach (var jobsByElm in jobManager.GetJobTransfers(new [] { JobStatus.Overwritten }, currentUserManager.GetCurrentLockingplanId()).Where(t => t.ElmDevice != null && t.ElmDevice.ElmStatusId == ElmStatus.Connected && !t.RemovedFromElm).GroupBy(t => t.ElmDevice.Id))
                 {
                     if (devices.TryGetValue(jobsByElm.Key, out ElmDevice elm))
                     {
@@ -484,29 +485,29 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
             int elmStatusId;
             if (status == null)
             {
-                elmStatusId = (int)ElmStatusEnum.Disconnected;
+                elmStatusId = ElmStatus.Disconnected;
                 isConnected = false;
             }
             else if (!string.IsNullOrEmpty(elm.SerialNumber) && status.SerialNumber != elm.SerialNumber)
             {
                 logger.Warn("Got wrong serial number from {0}, expected {1} but got {2}", elm.Ip, elm.SerialNumber, status.SerialNumber);
                 status = null;
-                elmStatusId = (int)ElmStatusEnum.Disconnected;
+                elmStatusId = ElmStatus.Disconnected;
                 isConnected = false;
             }
             else if (status.StatusCode != StatusCode.Success)
             {
-                elmStatusId = (int)ElmStatusEnum.Error;
+                elmStatusId = ElmStatus.DeviceError;
                 isConnected = false;
             }
             else if (status.AntennaStatus == AntennaStatus.Connected)
             {
-                elmStatusId = (int)ElmStatusEnum.Connected;
+                elmStatusId = ElmStatus.Connected;
                 isConnected = true;
             }
             else
             {
-                elmStatusId = (int)ElmStatusEnum.NotConnected;
+                elmStatusId = ElmStatus.NoAntenna;
                 // An antenna reporting NotConnected still counts as reachable, so the device is
                 // synchronized.
                 isConnected = true;
@@ -515,9 +516,9 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
             // A single failed poll keeps the stored status for one cycle. Only a second
             // consecutive failure writes Disconnected. A Disposed device stays Disposed. Any
             // non-failed result clears the flag again.
-            if (elmStatusId == (int)ElmStatusEnum.Disconnected)
+            if (elmStatusId == ElmStatus.Disconnected)
             {
-                if (elm.ElmStatusId == (int)ElmStatusEnum.Disposed)
+                if (elm.ElmStatusId == ElmStatus.Deleting)
                 {
                     elmStatusId = elm.ElmStatusId;
                 }

@@ -1,6 +1,7 @@
 using Autofac;
 using GalaSoft.MvvmLight.Messaging;
 using GalleTec.Protocols.Seams.Core.Command;
+using GalleTec.Protocols.Seams.Core.Data;
 using GalleTec.Protocols.Seams.Core.Response;
 using GalleTec.Utility.Async;
 using GalleTec.Utility.Core.Collections;
@@ -301,6 +302,14 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
         private void SendRefreshViewMessage(string viewName, params int[] entityIds)
         {
             refreshDelayers[viewName].Enqueue(entityIds);
+        }
+
+        /// <summary>
+        /// Messages for the views are sent on the UI thread.
+        /// </summary>
+        private void SendGuiMessage<TMessage>(TMessage message)
+        {
+            this.dispatcherService.BeginInvoke(() => this.messenger.Send(message));
         }
 
         #endregion

@@ -59,11 +59,11 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
         /// <summary>
         /// Sends all jobs for the device
         /// </summary>
-        Task<bool> SendDeviceJobs(System.Threading.CancellationToken cancellationToken);
+        Task<bool> SendDeviceJobs(System.Threading.CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Synchronize current device. Returns a list of file ids which were successfully synchronized
         /// </summary>
-        Task<IEnumerable<int>> Synchronize(System.Threading.CancellationToken cancellationToken);
+        Task<IEnumerable<int>> Synchronize(System.Threading.CancellationToken cancellationToken = default);
     }
 }

@@ -28,7 +28,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
     /// broadcasts every change.
     /// </summary>
     public abstract class SeaNetDeviceManager<TDevice> : ISeaNetDeviceManager, IDisposable
-        where TDevice : SeaNetDevice
+        where TDevice : GarbeRiaDevice
     {
         #region Constants
 

@@ -522,7 +522,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                 {
                     // The first request opens the read. Later pages use the continue command,
                     // which carries only the cylinder code.
-                    command = new ReadTransactionsCommand(cylinderCode, false, this.VntAuthPort);
+                    command = new ReadTransactionsCommand(cylinderCode, false, VntAuthPort);
                 }
                 else
                 {
@@ -620,6 +620,23 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
             this.SyncLogger.Debug(string.Format("{0}: Received error response for command 0x{1:X}. Error Code 0x{2:X}", 
                                                 this.Name, (int)errorResponse.ResponseCode, errorResponse.ErrorCode));
             return true;
-        }        
+        }
+
+        /// <summary>
+        /// Returns true when the result is of the expected response type; any other result is
+        /// logged as unexpected.
+        /// </summary>
+        private bool CheckValidResponse<TResponse>(CommandResult response, UiuCommandCodes commandCode)
+            where TResponse : CommandResult
+        {
+            if (response is TResponse)
+            {
+                return true;
+            }
+
+            this.SyncLogger.Debug(string.Format("{0}: Received unexpected response for command 0x{1:X}. Response Code 0x{2:X}",
+                                                this.Name, commandCode, (int)response.ResponseCode));
+            return false;
+        }
     }
 }

@@ -11,7 +11,6 @@ using GalaSoft.MvvmLight.Messaging;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Extensions;
 using ObroRio.EasyAccess.Common.Core.Helpers;
-using ObroRio.EasyAccess.Common.Services.Configuration;
 using ObroRio.EasyAccess.Common.Services.SeaNet;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Common.Services.Transactions;
@@ -24,6 +23,7 @@ using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Pooling;
 using ObroRio.EasyAccess.Data.Formatters;
 using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
@@ -326,7 +326,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
         /// <summary>
         /// Handles only the first pending device-level transfer per call. It returns true when
         /// there is nothing to send or when the formatter is not an ISeaNetFormatter. The copy is
-        /// marked Done only after every command returned Ok.
+        /// marked Finished only after every command returned Ok.
         /// </summary>
         protected override bool SynchronizeDeviceJobs()
         {
@@ -352,7 +352,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                         }
 
                         var newTransfer = scope.JobManager.CreateNewJobTransfer(transfer, Device);
-                        scope.JobManager.UpdateJobTransferStatus(newTransfer, JobTransferStatu.Done);
+                        scope.JobManager.UpdateJobTransferStatus(newTransfer, JobTransferStatus.Finished);
                         scope.UnitOfWork.SaveChanges();
                         return true;
                     }
@@ -449,12 +449,12 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                         userManager.GetCurrentLockingplanId(), 
                         userManager.GetCurrentUserLogin(),
                         jobTransesToDelete,
-                        JobTransferStatu.Done,
+                        JobTransferStatus.Completed,
                         jobModifications.JobModifications);
-                    Task<Response> task = commandBus.Send(cmd);
+                    Task<IResponse> task = commandBus.Send(cmd);
                     // Blocks until the command bus has handled the status update, so the re-queue
                     // check below runs after it.
-                    Response response = task.Result;
+                    IResponse response = task.Result;
 
                     // If the medium itself reported a different job number than the newest
                     // transfer the terminal called done, each finished transfer is queued again
@@ -495,7 +495,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
             {
                 var unfinishedTransfers =
                     scope.JobManager.GetUnfinishedMediumJobTransfersInCurrentLockingPlan().CastToList();
-                transferredToThisTerminalDevice = unfinishedTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatu.Transferred && jt.VntDeviceId == Id).ToArray();
+                transferredToThisTerminalDevice = unfinishedTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred && jt.VntDeviceId == Id).ToArray();
 
                 mediumIds = unfinishedTransfers.Where(jt => !transferredToThisTerminalDevice.Any(alreadyTransferred => alreadyTransferred.MediumId == jt.MediumId && alreadyTransferred.JobNumber == jt.JobNumber)).GroupBy(jt => jt.MediumId).Select(kvp => kvp.Key.Value).ToList();
 
@@ -604,7 +604,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
 
                 // EfSave changes are sent in batches of at most 32. For example, 70 changes give
                 // three jobs of 32, 32 and 6.
-                foreach (IList<EntityChange> batch in referenceTransfer.Changes.Where(x => x.ChangeTypeId == ChangeType.EfSave).GenerateBatches(32))
+                foreach (IList<EntityChange> batch in referenceTransfer.Changes.Where(x => x.ChangeTypeId == (int)ChangeType.EfSave).GenerateBatches(32))
                 {
                     var newJob = scope.JobManager.CreateNewJobTransfer(referenceTransfer, Device, true);
 
@@ -621,7 +621,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                 }
 
                 // Every other change type is sent as a job holding that single change.
-                foreach (var change in referenceTransfer.Changes.Where(x => x.ChangeTypeId != ChangeType.EfSave))
+                foreach (var change in referenceTransfer.Changes.Where(x => x.ChangeTypeId != (int)ChangeType.EfSave))
                 {
                     var newJob = scope.JobManager.CreateNewJobTransfer(referenceTransfer, Device, true);
                     newJob.Changes.Clear();
@@ -642,7 +642,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                         }
                     }
 
-                    scope.JobManager.UpdateJobTransferStatus(transfer, JobTransferStatu.Transferred);
+                    scope.JobManager.UpdateJobTransferStatus(transfer, JobTransferStatus.Transferred);
                     transfer.TransferTime = DateTime.Now;
                 }
             }
@@ -687,7 +687,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                 }
             }
 
-            scope.JobManager.UpdateJobTransferStatus(transfer, JobTransferStatu.Transferred);
+            scope.JobManager.UpdateJobTransferStatus(transfer, JobTransferStatus.Transferred);
             transfer.TransferTime = DateTime.Now;
             return VntErrorCode.Ok;
         }

@@ -10,8 +10,6 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Crons
     using Common.Core.Services;
     using Common.Services.SeaNet;
 
-    using Data.Model.SeaNet;
-
     using Pooling;
 
     using GalleTec.Utility.Core.Collections;

@@ -7,8 +7,6 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Crons
 
     using Common.Services.SeaNet;
 
-    using Data.Model.SeaNet;
-
     using Messaging;
 
     using Pooling;

@@ -2,12 +2,12 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging
 {
     using System;
 
-    using Data.Model.SeaNet;
+    using Data.Model.GarbeRia;
 
     /// <summary>
     /// Carries the time of the device's last completed synchronization.
     /// </summary>
-    public class SeaNetDeviceSynchronizationTimeMessage<TDevice> : SeaNetDeviceMessage<TDevice> where TDevice : SeaNetDevice
+    public class SeaNetDeviceSynchronizationTimeMessage<TDevice> : SeaNetDeviceMessage<TDevice> where TDevice : GarbeRiaDevice
     {
         public DateTime LastSynchronization { get; private set; }
 

@@ -526,6 +526,7 @@ namespace ObroRio.EasyAccess.Data.Model.Jobs.Helpers
         Workflow_RemoveStep = 1405,
         Workflow_RemoveStepWithDependent = 1406,
         WriteTransactionOnMedium = 1407,
+        EfSave = 1408,
         /// <summary>
         /// Sentinel set far above every block so new ranges can grow without colliding.
         /// </summary>
