@@ -462,7 +462,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // so they are reported alongside the currently assigned ones.
             var scheduledEntities =
                 this.entityChangeRepository.AllUnfinishedForLockingPlan(lockingPlanId, JobType.Medium)
-                    .Where(c => c.ChangeTypeId == (int)Data.Model.Jobs.Helpers.ChangeType.ElectronicMediumAccessProfiles && c.OriginalValue == accessProfileIdStr)
+                    .Where(c => c.ChangeTypeId == (int)Data.Model.Jobs.Helpers.ChangeType.Medium_AccessProfiles && c.OriginalValue == accessProfileIdStr)
                     .Select(c => c.EntityId)
                     .Distinct()
                     .ToArray();

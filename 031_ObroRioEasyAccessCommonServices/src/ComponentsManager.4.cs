@@ -97,7 +97,7 @@ namespace ObroRio.EasyAccess.Common.Services
             var timeProfileChangesElementIds =
             entityChangesRepository
                                 .AllUnfinishedForLockingPlan(lockingPlanId, JobType.ElectronicComponent)
-                                .Where(c => c.ChangeTypeId == (int)ChangeType.ElectronicComponentTimeProfile && c.OriginalValue.Trim() == timeProfileIdStr && c.ElectronicComponentId.HasValue)
+                                .Where(c => c.ChangeTypeId == (int)ChangeType.Component_TimeProfile && c.OriginalValue.Trim() == timeProfileIdStr && c.ElectronicComponentId.HasValue)
                                 .Select(c => c.ElectronicComponentId.Value).ToArray();
 
             // Union removes duplicates, so a component that both uses the profile and has a

@@ -1412,7 +1412,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
             // access profiles in BO changes to assign media which has THIS access profile:
             var boChangesMediaIds = this.entityChangeRepository.AllUnfinishedForLockingPlan(lockingPlanId, 1)
-                                                               .Where(c => c.ChangeTypeId == (int)ChangeType.ElectronicMediumTimeProfile 
+                                                               .Where(c => c.ChangeTypeId == (int)ChangeType.AccessProfile_MediumTimeProfile 
                                                                             && c.OriginalValue.Trim() == timeProfileIdStr
                                                                             && c.MediumId.HasValue)
                                                                .Select(c => c.MediumId.Value)
@@ -1428,7 +1428,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // Empty OriginalValue entries are excluded, so change records that carry no access
             // profile id never match.
             var mediaIdsFromAccessProfilesCreatedInBO = this.entityChangeRepository.AllUnfinishedForLockingPlan(lockingPlanId, 1)
-                                                                                   .Where(c => c.ChangeTypeId == (int)ChangeType.ElectronicMediumAccessProfiles 
+                                                                                   .Where(c => c.ChangeTypeId == (int)ChangeType.Medium_AccessProfiles 
                                                                                                 && c.OriginalValue.Trim() != string.Empty 
                                                                                                 && accessProfileIds.Contains(c.OriginalValue.Trim()) 
                                                                                                 && c.MediumId.HasValue)

@@ -107,9 +107,9 @@ namespace ObroRio.EasyAccess.Data.Formatters
                 throw new ArgumentNullException("mediumChanges");
             }
 
-            // A media control or cancellation lock change forces a full rewrite of the medium.
+            // A full rewrite change, plain or blocking, forces a full rewrite of the medium.
             // Every other change on the list is ignored in that case.
-            if (mediumChanges.Any(ch => ch.ChangeTypeId == (int)ChangeType.MediaControl || ch.ChangeTypeId == (int)ChangeType.CancellationLock))
+            if (mediumChanges.Any(ch => ch.ChangeTypeId == (int)ChangeType.Medium_FullRewrite || ch.ChangeTypeId == (int)ChangeType.Medium_FullRewriteBlocking))
             {
                 return this.GenerateMediumCommandsFull(medium);
             }
@@ -143,23 +143,23 @@ namespace ObroRio.EasyAccess.Data.Formatters
             {
                 switch ((ChangeType)change.ChangeTypeId)
                 {
-                    case ChangeType.StartDate:
-                    case ChangeType.StartDateTimeZone:
+                    case ChangeType.Medium_StartDate:
+                    case ChangeType.Medium_StartDateActive:
                         hasStartDateChange = true;
                         break;
-                    case ChangeType.EndDate:
-                    case ChangeType.EndDateTimeZone:
+                    case ChangeType.Medium_EndDate:
+                    case ChangeType.Medium_EndDateActive:
                         hasEndDateChange = true;
                         break;
-                    case ChangeType.Communication:
+                    case ChangeType.Medium_CommunicationFunction:
                         // Boolean.Parse throws on null or on text other than "True"/"False"
                         // (case-insensitive). Communication changes must store the new value in
                         // that form.
                         bool newValue = Boolean.Parse(change.NewValue);
                         commands.Add(new WriteCommunicationStatus(newValue));
                         break;
-                    case ChangeType.TimeProfile:
-                    case ChangeType.TimeProfileDetails:
+                    case ChangeType.AccessProfile_MediumTimeProfile:
+                    case ChangeType.MediumTimeProfile_TimeZones:
                         hasMinorChanges = true;
                         break;
                     default:
@@ -472,7 +472,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
 
             // forceFullMutation sits inside the Any predicate, so it forces the full path only
             // when the change list has at least one entry. An empty list never takes this path.
-            if (changes.Any(ch => ch.ChangeTypeId == (int)ChangeType.MediaControl || ch.ChangeTypeId == (int)ChangeType.CancellationLock || forceFullMutation))
+            if (changes.Any(ch => ch.ChangeTypeId == (int)ChangeType.Medium_FullRewrite || ch.ChangeTypeId == (int)ChangeType.Medium_FullRewriteBlocking || forceFullMutation))
             {
                 var mutationsData = this.mediaManager.GetElectronicMediumForMutationFull(medium.Id, Philosophy.Standard);
 
@@ -508,26 +508,26 @@ namespace ObroRio.EasyAccess.Data.Formatters
             {
                 switch ((ChangeType)change.ChangeTypeId)
                 {
-                    case ChangeType.Cancellation:
+                    case ChangeType.Medium_DisableJobNumberReset:
                         hasCancellationChanges = true;
                         break;
-                    case ChangeType.Communication:
+                    case ChangeType.Medium_CommunicationFunction:
                         hasCommunicationChange = Boolean.Parse(change.NewValue);
                         break;
-                    case ChangeType.Matchcode:
+                    case ChangeType.Medium_AutoUpdateDateActive:
                     case ChangeType.AccessDeletion:
                         hasMatchcodeChanges = true;
                         break;
-                    case ChangeType.TimeProfile:
-                    case ChangeType.TimeProfileDetails:
+                    case ChangeType.AccessProfile_MediumTimeProfile:
+                    case ChangeType.MediumTimeProfile_TimeZones:
                         hasMinorChanges = true;
                         break;
-                    case ChangeType.StartDate:
-                    case ChangeType.StartDateTimeZone:
+                    case ChangeType.Medium_StartDate:
+                    case ChangeType.Medium_StartDateActive:
                         hasStartDateChanges = true;
                         break;
-                    case ChangeType.EndDate:
-                    case ChangeType.EndDateTimeZone:
+                    case ChangeType.Medium_EndDate:
+                    case ChangeType.Medium_EndDateActive:
                         hasEndDateChanges = true;
                         break;
                     default:
@@ -545,7 +545,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             if (hasMatchcodeChanges)
             {
                 commands.Add(new SetMediumParameters(medium, vntAddress));
-                // Matchcode and access deletion changes resend the medium parameters and the end
+                // Validation and access deletion changes resend the medium parameters and the end
                 // date.
                 commands.Add(new WriteMediumEndDate(medium.MediumCode, mediumJobTransfer.JobNumber, medium.EndDate));
             }
@@ -623,9 +623,9 @@ namespace ObroRio.EasyAccess.Data.Formatters
                 commands.Add(new WriteExtendedLockDataCommand(component, configCode));
             }
 
-            // Whitelisting changes resend the complete allowed-media list from stored data, not
+            // Allowed-media changes resend the complete allowed-media list from stored data, not
             // just the difference.
-            if (componentChanges.Any(c => c.ChangeTypeId == (int)ChangeType.Whitelisting))
+            if (componentChanges.Any(c => c.ChangeTypeId == (int)ChangeType.Component_AllowedMedia))
             {
                 var writeMediaListCommands = this.GenerateAllowedMediaCommands(component.Id, component.CylinderCode);
                 commands.AddRange(writeMediaListCommands);

@@ -364,7 +364,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             // nothing on the loaded entity.
             handler = CreateChangeHandler<VntDevice, int>(
                 d => d.Id,
-                ChangeType.CreateVirtualDevice, 
+                ChangeType.VntDevice_FullRewriteBlocking, 
                 defaultAffectedEntities, 
                 defaultRevertAffectedEntities, 
                 defaultGetEntity, 
@@ -377,7 +377,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             handler = CreateChangeHandler<VntDevice, bool>(
                 d => d.ValidationActive, 
-                ChangeType.VntSystemValidationActive, 
+                ChangeType.VntDevice_ValidationActive, 
                 defaultAffectedEntities, 
                 defaultRevertAffectedEntities, 
                 defaultGetEntity, 
@@ -389,7 +389,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             handler = CreateChangeHandler<VntDevice, int>(
                 d => d.ValidationDays, 
-                ChangeType.VntSystemValidationDays, 
+                ChangeType.VntDevice_ValidationDays, 
                 defaultAffectedEntities, 
                 defaultRevertAffectedEntities, 
                 defaultGetEntity, 
@@ -401,7 +401,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             handler = CreateChangeHandler<VntDevice, bool>(
                 d => d.CollectsEvents, 
-                ChangeType.VntSystemCollectAllEvents, 
+                ChangeType.VntDevice_CollectsEvents, 
                 defaultAffectedEntities, 
                 defaultRevertAffectedEntities, 
                 defaultGetEntity, 
@@ -413,7 +413,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             handler = CreateChangeHandler<VntDevice, int>(
                 d => d.EventsCount, 
-                ChangeType.VntSystemMaxLogEvents, 
+                ChangeType.VntDevice_EventsCount, 
                 defaultAffectedEntities, 
                 defaultRevertAffectedEntities, 
                 defaultGetEntity, 
@@ -425,7 +425,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             handler = CreateChangeHandler<VntDevice, int>(
                 d => d.LanguageId, 
-                ChangeType.VntSystemDisplayLanguage, 
+                ChangeType.VntDevice_Language, 
                 defaultAffectedEntities, 
                 defaultRevertAffectedEntities, 
                 defaultGetEntity, 
@@ -438,7 +438,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             // empty key allowed for VntDevice, and its values are kept as raw strings.
             handler = CreateChangeHandler<VntDevice, VntDevice>(
                 d => d, 
-                ChangeType.VntSystemAllLockers, 
+                ChangeType.VntDevice_DeleteJob, 
                 defaultAffectedEntities, 
                 defaultRevertAffectedEntities, 
                 defaultGetEntity, 
@@ -483,22 +483,22 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             {
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, bool>>,
-                    ChangeType>(d => d.UiuComponent1.Status, ChangeType.UiuState1),
+                    ChangeType>(d => d.UiuComponent1.Status, ChangeType.UiuDevice_Component1_Status),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, bool>>,
-                    ChangeType>(d => d.UiuComponent2.Status, ChangeType.UiuState2),
+                    ChangeType>(d => d.UiuComponent2.Status, ChangeType.UiuDevice_Component2_Status),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, bool>>,
-                    ChangeType>(d => d.UiuComponent3.Status, ChangeType.UiuState3),
+                    ChangeType>(d => d.UiuComponent3.Status, ChangeType.UiuDevice_Component3_Status),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, bool>>,
-                    ChangeType>(d => d.UiuComponent4.Status, ChangeType.UiuState4),
+                    ChangeType>(d => d.UiuComponent4.Status, ChangeType.UiuDevice_Component4_Status),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, bool>>,
-                    ChangeType>(d => d.UiuComponent5.Status, ChangeType.UiuState5),
+                    ChangeType>(d => d.UiuComponent5.Status, ChangeType.UiuDevice_Component5_Status),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, bool>>,
-                    ChangeType>(d => d.UiuComponent6.Status, ChangeType.UiuState6),
+                    ChangeType>(d => d.UiuComponent6.Status, ChangeType.UiuDevice_Component6_Status),
             };
 
             // Open and lock timeouts for each of the six slots, all parsed as int after the prefix
@@ -507,42 +507,42 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             {
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent1.OpenTimeout, ChangeType.UiuOpenPeriod1),
+                    ChangeType>(d => d.UiuComponent1.OpenTimeout, ChangeType.UiuDevice_Component1_OpenTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent2.OpenTimeout, ChangeType.UiuOpenPeriod2),
+                    ChangeType>(d => d.UiuComponent2.OpenTimeout, ChangeType.UiuDevice_Component2_OpenTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent3.OpenTimeout, ChangeType.UiuOpenPeriod3),
+                    ChangeType>(d => d.UiuComponent3.OpenTimeout, ChangeType.UiuDevice_Component3_OpenTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent4.OpenTimeout, ChangeType.UiuOpenPeriod4),
+                    ChangeType>(d => d.UiuComponent4.OpenTimeout, ChangeType.UiuDevice_Component4_OpenTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent5.OpenTimeout, ChangeType.UiuOpenPeriod5),
+                    ChangeType>(d => d.UiuComponent5.OpenTimeout, ChangeType.UiuDevice_Component5_OpenTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent6.OpenTimeout, ChangeType.UiuOpenPeriod6),
+                    ChangeType>(d => d.UiuComponent6.OpenTimeout, ChangeType.UiuDevice_Component6_OpenTimeout),
 
 
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent1.LockTimeout, ChangeType.UiuReleasePeriod1),
+                    ChangeType>(d => d.UiuComponent1.LockTimeout, ChangeType.UiuDevice_Component1_LockTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent2.LockTimeout, ChangeType.UiuReleasePeriod2),
+                    ChangeType>(d => d.UiuComponent2.LockTimeout, ChangeType.UiuDevice_Component2_LockTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent3.LockTimeout, ChangeType.UiuReleasePeriod3),
+                    ChangeType>(d => d.UiuComponent3.LockTimeout, ChangeType.UiuDevice_Component3_LockTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent4.LockTimeout, ChangeType.UiuReleasePeriod4),
+                    ChangeType>(d => d.UiuComponent4.LockTimeout, ChangeType.UiuDevice_Component4_LockTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent5.LockTimeout, ChangeType.UiuReleasePeriod5),
+                    ChangeType>(d => d.UiuComponent5.LockTimeout, ChangeType.UiuDevice_Component5_LockTimeout),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int>>,
-                    ChangeType>(d => d.UiuComponent6.LockTimeout, ChangeType.UiuReleasePeriod6),
+                    ChangeType>(d => d.UiuComponent6.LockTimeout, ChangeType.UiuDevice_Component6_LockTimeout),
             };
 
             // Sensor assignment per slot. The stored value has three parts, and the component id
@@ -551,26 +551,26 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             {
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int?>>,
-                    ChangeType>(d => d.UiuComponent1.ElectronicComponentId, ChangeType.UiuSensor1),
+                    ChangeType>(d => d.UiuComponent1.ElectronicComponentId, ChangeType.UiuDevice_Component1_CylinderCode),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int?>>,
-                    ChangeType>(d => d.UiuComponent2.ElectronicComponentId, ChangeType.UiuSensor2),
+                    ChangeType>(d => d.UiuComponent2.ElectronicComponentId, ChangeType.UiuDevice_Component2_CylinderCode),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int?>>,
-                    ChangeType>(d => d.UiuComponent3.ElectronicComponentId, ChangeType.UiuSensor3),
+                    ChangeType>(d => d.UiuComponent3.ElectronicComponentId, ChangeType.UiuDevice_Component3_CylinderCode),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int?>>,
-                    ChangeType>(d => d.UiuComponent4.ElectronicComponentId, ChangeType.UiuSensor4),
+                    ChangeType>(d => d.UiuComponent4.ElectronicComponentId, ChangeType.UiuDevice_Component4_CylinderCode),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int?>>,
-                    ChangeType>(d => d.UiuComponent5.ElectronicComponentId, ChangeType.UiuSensor5),
+                    ChangeType>(d => d.UiuComponent5.ElectronicComponentId, ChangeType.UiuDevice_Component5_CylinderCode),
                 Tuple.Create<
                     System.Linq.Expressions.Expression<Func<UiuDevice, int?>>,
-                    ChangeType>(d => d.UiuComponent6.ElectronicComponentId, ChangeType.UiuSensor6),
+                    ChangeType>(d => d.UiuComponent6.ElectronicComponentId, ChangeType.UiuDevice_Component6_CylinderCode),
             };
 
             // Device creation is keyed by "Id" with an empty revert.
-            handler = CreateChangeHandler<UiuDevice, int>(d => d.Id, ChangeType.CreateUiu, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
+            handler = CreateChangeHandler<UiuDevice, int>(d => d.Id, ChangeType.UiuDevice_FullRewriteBlocking, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
             handlerCache.Add(propertyName, handler);
 
             foreach (var item in changeTypeAndPathMap)
@@ -663,7 +663,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             handler = CreateChangeHandler<TimeProfile, ICollection<TimeZone>>(
                                 tp => tp.TimeZones,
-                                ChangeType.ComponentTimeProfile,
+                                ChangeType.ComponentTimeProfile_TimeZones,
                                 defaultAffectedEntities,
                                 defaultRevertAffectedEntities,
                                 defaultGetEntity,
@@ -723,7 +723,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             handler = CreateChangeHandler<Calendar, ICollection<CalendarDetail>>(
                                 cal => cal.Details,
-                                ChangeType.Calendar,
+                                ChangeType.Calendar_Details,
                                 defaultAffectedEntities,
                                 defaultRevertAffectedEntities,
                                 defaultGetEntity,
@@ -810,7 +810,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             IChangeHandler handler = CreateChangeHandler<DoorGroup, int>(
                                             dg => dg.DoorGroupCode,
-                                            ChangeType.DoorGroup,
+                                            ChangeType.DoorGroup_DoorGroupCode,
                                             defaultAffectedEntities,
                                             defaultRevertAffectedEntities,
                                             defaultGetEntity,
@@ -843,82 +843,82 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             // The identity selector takes the empty key and the Id selector takes "Id". Both have
             // empty reverts, so undoing creation or selection does not touch the entity.
-            handler = CreateChangeHandler<ElectronicComponent, ElectronicComponent>(x => x, ChangeType.CreateElectronicComponent, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
+            handler = CreateChangeHandler<ElectronicComponent, ElectronicComponent>(x => x, ChangeType.Component_FullRewrite, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, int>(x => x.Id, ChangeType.SelectElectronicComponent, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
+            handler = CreateChangeHandler<ElectronicComponent, int>(x => x.Id, ChangeType.Component_FullRewriteBlocking, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.TransactionLimit, ChangeType.ElectronicComponentTransactionLimit, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.TransactionLimit, ChangeType.Component_TransactionLimit, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.FunctionalStatusId, ChangeType.ElectronicComponentFunctionalState, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.FunctionalStatusId, ChangeType.Component_FunctionalStatus, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
             
             // Nested selectors such as StartDate.Date produce a dotted path, which keeps them
             // apart from StartDate.IsActive.
-            handler = CreateChangeHandler<ElectronicComponent, DateTime?>(c => c.StartDate.Date, ChangeType.ElectronicComponentStartDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, DateTime?>(c => c.StartDate.Date, ChangeType.Component_StartDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, bool?>(c => c.StartDate.IsActive, ChangeType.ElectronicComponentStartDateValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, bool?>(c => c.StartDate.IsActive, ChangeType.Component_StartDateActive, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, DateTime?>(c => c.EndDate.Date, ChangeType.ElectronicComponentEndDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, DateTime?>(c => c.EndDate.Date, ChangeType.Component_EndDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, bool?>(c => c.EndDate.IsActive, ChangeType.ElectronicComponentEndDateValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, bool?>(c => c.EndDate.IsActive, ChangeType.Component_EndDateActive, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, int>(c => c.FreepassModeId, ChangeType.ElectronicComponentFreepassMode, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, int>(c => c.FreepassModeId, ChangeType.Component_FreepassMode, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
             
-            handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.VisualSignaling, ChangeType.ElectronicComponentVisualSignal, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.VisualSignaling, ChangeType.Component_VisualSignaling, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.SoundSignaling, ChangeType.ElectronicComponentSoundSignal, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.SoundSignaling, ChangeType.Component_SoundSignaling, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.ComponentTimeProfileId, ChangeType.ElectronicComponentTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.ComponentTimeProfileId, ChangeType.Component_TimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.SummerTime, ChangeType.ElectronicComponentSummerTime, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.SummerTime, ChangeType.Component_SummerTime, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.CalendarId, ChangeType.ElectronicComponentCalendar, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.CalendarId, ChangeType.Component_Calendar, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
             // Door group membership and the battery and validation modes exist only in FocusPro. The
             // medium transaction and LED settings exist only outside it.
             if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
-                handler = CreateChangeHandler<ElectronicComponent, ICollection<DoorGroup>>(c => c.DoorGroups, ChangeType.ElectronicComponentDoorGroups, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<ElectronicComponent, DoorGroup>(ec => ec.DoorGroups, componentsManager.GetDoorGroup));
+                handler = CreateChangeHandler<ElectronicComponent, ICollection<DoorGroup>>(c => c.DoorGroups, ChangeType.Component_DoorGroups, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<ElectronicComponent, DoorGroup>(ec => ec.DoorGroups, componentsManager.GetDoorGroup));
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<ElectronicComponent, int>(c => c.BatteryOffStatusId, ChangeType.ElectronicComponentBatteryOnOffStatus, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, int>(c => c.BatteryOffStatusId, ChangeType.Component_BatteryOffStatus, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.ValidationModeId, ChangeType.ElectronicComponentValidationMode, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, int?>(c => c.ValidationModeId, ChangeType.Component_ValidationMode, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
             }
             else
             {
-                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.WriteTransactionOnMedium, ChangeType.ComponentWriteTransactionOnMedium, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.WriteTransactionOnMedium, ChangeType.Component_WriteTransactionsToMedia, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
                 
-                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.OperationModeLed, ChangeType.ElectronicComponentOperationModeLED, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.OperationModeLed, ChangeType.Component_OperationModeLed, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
             }
 
             if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standard)
             {
-                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.CylinderCodeListOnMedium, ChangeType.ComponentCylinderCodeListOnMedium, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.CylinderCodeListOnMedium, ChangeType.Component_WriteEnabledScToMedia, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
             }
 
             // Denied media are tracked for every philosophy except obteLin.
             if (userManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Philosophy_obteLin)
             {
-                handler = CreateChangeHandler<ElectronicComponent, ICollection<ElectronicMediumBase>>(c => c.DeniedMedia, ChangeType.ElectronicComponentDeniedMedia, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<ElectronicComponent, ElectronicMediumBase>(ec => ec.DeniedMedia, mediaManager.GetElectronicMediumBase));
+                handler = CreateChangeHandler<ElectronicComponent, ICollection<ElectronicMediumBase>>(c => c.DeniedMedia, ChangeType.Component_DeniedMedia, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<ElectronicComponent, ElectronicMediumBase>(ec => ec.DeniedMedia, mediaManager.GetElectronicMediumBase));
                 handlerCache.Add(propertyName, handler);
             }
 
@@ -926,19 +926,19 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             // is GarbeRia, and this check is independent of the philosophy checks above.
             if (userManager.IsCurrentLockingPlanSeaNet())
             {
-                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.LogBatteryStatus, ChangeType.ElectronicComponentLogBatteryStatus, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.LogBatteryStatus, ChangeType.Component_SeaNet_RecordBatteryWarnings, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
                 
-                handler = CreateChangeHandler<ElectronicComponent, int>(c => c.LogBatteryStatusCount, ChangeType.ElectronicComponentLogBatteryStatusCount, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, int>(c => c.LogBatteryStatusCount, ChangeType.Component_SeaNet_TransmitWarningsCount, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
                 
-                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.LogTransactions, ChangeType.ElectronicComponentLogTransactions, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.LogTransactions, ChangeType.Component_SeaNet_RecordTransactions, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
                 
-                handler = CreateChangeHandler<ElectronicComponent, int>(c => c.LogTransactionsCount, ChangeType.ElectronicComponentLogTransactionsCount, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, int>(c => c.LogTransactionsCount, ChangeType.Component_SeaNet_TransmitTransactionsCount, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
                 
-                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.AllowAccessOnError, ChangeType.ElectronicComponentAllowedAccessOnError, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<ElectronicComponent, bool>(c => c.AllowAccessOnError, ChangeType.Component_SeaNet_AllowAccessOnError, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
             }
 
@@ -965,52 +965,52 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             Func<int, object> defaultGetEntity = id => mediaManager.GetElectronicMediumFullDetails(id);
 
             // The empty-key identity handler and the "Id" handler have empty reverts.
-            handler = CreateChangeHandler<StandardUseElectronicMedium, StandardUseElectronicMedium>(x => x, ChangeType.CreateElectronicMedium, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
+            handler = CreateChangeHandler<StandardUseElectronicMedium, StandardUseElectronicMedium>(x => x, ChangeType.Medium_FullRewrite, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, int>(x => x.Id, ChangeType.SelectElectronicMedium, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
+            handler = CreateChangeHandler<StandardUseElectronicMedium, int>(x => x.Id, ChangeType.Medium_FullRewriteBlocking, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
             handlerCache.Add(propertyName, handler);
 
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.DoesCollectBatteryStatus, ChangeType.ElectronicMediumCollectBatteryStatus, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.DoesCollectBatteryStatus, ChangeType.Medium_CollectBatteryStatus, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.DoesCollectEvents, ChangeType.ElectronicMediumCollectEvents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.DoesCollectEvents, ChangeType.Medium_CollectEvents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.HasCommunicationFunction, ChangeType.ElectronicMediumCommunicationFunction, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.HasCommunicationFunction, ChangeType.Medium_CommunicationFunction, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, DateTime?>(x => x.StartDate.Date, ChangeType.ElectronicMediumStartDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, DateTime?>(x => x.StartDate.Date, ChangeType.Medium_StartDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, bool?>(x => x.StartDate.IsActive, ChangeType.ElectronicMediumStartDateValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, bool?>(x => x.StartDate.IsActive, ChangeType.Medium_StartDateActive, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, DateTime?>(x => x.EndDate.Date, ChangeType.ElectronicMediumEndDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, DateTime?>(x => x.EndDate.Date, ChangeType.Medium_EndDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, bool?>(x => x.EndDate.IsActive, ChangeType.ElectronicMediumEndDateValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, bool?>(x => x.EndDate.IsActive, ChangeType.Medium_EndDateActive, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
-            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.ValidationActive, ChangeType.ElectronicMediumValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+            handler = CreateChangeHandler<StandardUseElectronicMedium, bool>(x => x.ValidationActive, ChangeType.Medium_AutoUpdateDateActive, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
             handlerCache.Add(propertyName, handler);
 
             if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
                 // Registered with FocusPlusElectronicMedium as the model type, while the entity
                 // loaded for reverts comes from GetElectronicMediumFullDetails.
-                handler = CreateChangeHandler<FocusPlusElectronicMedium, int?>(x => x.AutoUpdateDistance, ChangeType.ElectronicMediumUpdateDesignEngineering, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<FocusPlusElectronicMedium, int?>(x => x.AutoUpdateDistance, ChangeType.Medium_AutoUpdateDistance, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<StandardUseElectronicMedium, ICollection<AccessProfile>>(x => x.AccessProfiles, ChangeType.ElectronicMediumAccessProfiles, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateAccessProfilesRevertChange());
+                handler = CreateChangeHandler<StandardUseElectronicMedium, ICollection<AccessProfile>>(x => x.AccessProfiles, ChangeType.Medium_AccessProfiles, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateAccessProfilesRevertChange());
                 handlerCache.Add(propertyName, handler);
             }
             else
             {
                 // Outside FocusPro the article can be changed, but undoing the change leaves the
                 // entity untouched.
-                handler = CreateChangeHandler<StandardUseElectronicMedium, int>(x => x.ArticleId, ChangeType.ElectronicMediumArticle, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
+                handler = CreateChangeHandler<StandardUseElectronicMedium, int>(x => x.ArticleId, ChangeType.Medium_DisableJobNumberReset, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, (entity, originalValue, newValue, entityChange) => { });
                 handlerCache.Add(propertyName, handler);
             }
 
@@ -1041,7 +1041,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
         /// <summary>
         /// Handlers for access profile changes. FocusPro has a full set scoped to its media, while
         /// Standard and obteLin have a smaller set. Where both branches register the same path,
-        /// MediumTimeProfileId, it is tied to a different ChangeType.
+        /// MediumTimeProfileId, it is tied to the same ChangeType, the one the data layer reads.
         /// </summary>
         private Dictionary<string, IChangeHandler> InitAccessProfileChangeHandler()
         {
@@ -1062,28 +1062,28 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 Func<EntityChange, AffectedEntities> defaultRevertAffectedEntities = (mod) =>
                     new AffectedEntities(accessProfileManager.GetAccessProfileWithAssignedMedia(mod.EntityId).AssignedMedia.Select(medium => medium.Id));
 
-                handler = CreateChangeHandler<AccessProfile, ICollection<ElectronicComponent>>(ap => ap.AllowedComponents, ChangeType.AccessProfileAllowedComponents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, ElectronicComponent>(ap => ap.AllowedComponents, componentsManager.GetElectronicComponent));
+                handler = CreateChangeHandler<AccessProfile, ICollection<ElectronicComponent>>(ap => ap.AllowedComponents, ChangeType.AccessProfile_AllowedComponents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, ElectronicComponent>(ap => ap.AllowedComponents, componentsManager.GetElectronicComponent));
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<AccessProfile, ICollection<ElectronicComponent>>(ap => ap.DeniedComponents, ChangeType.AccessProfileDeniedComponents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, ElectronicComponent>(ap => ap.DeniedComponents, componentsManager.GetElectronicComponent));
+                handler = CreateChangeHandler<AccessProfile, ICollection<ElectronicComponent>>(ap => ap.DeniedComponents, ChangeType.AccessProfile_DeniedComponents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, ElectronicComponent>(ap => ap.DeniedComponents, componentsManager.GetElectronicComponent));
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<AccessProfile, ICollection<DoorGroup>>(ap => ap.AllowedDoorGroups, ChangeType.AccessProfileAllowedDoorGroups, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, DoorGroup>(ap => ap.AllowedDoorGroups, componentsManager.GetDoorGroup));
+                handler = CreateChangeHandler<AccessProfile, ICollection<DoorGroup>>(ap => ap.AllowedDoorGroups, ChangeType.AccessProfile_AllowedDoorGroups, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, DoorGroup>(ap => ap.AllowedDoorGroups, componentsManager.GetDoorGroup));
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<AccessProfile, DateTime?>(ap => ap.StartDate.Date, ChangeType.AccessProfileStartDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<AccessProfile, DateTime?>(ap => ap.StartDate.Date, ChangeType.AccessProfile_StartDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<AccessProfile, bool?>(ap => ap.StartDate.IsActive, ChangeType.AccessProfileStartDateValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<AccessProfile, bool?>(ap => ap.StartDate.IsActive, ChangeType.AccessProfile_StartDateActive, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<AccessProfile, DateTime?>(ap => ap.EndDate.Date, ChangeType.AccessProfileEndDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<AccessProfile, DateTime?>(ap => ap.EndDate.Date, ChangeType.AccessProfile_EndDate, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<AccessProfile, bool?>(ap => ap.EndDate.IsActive, ChangeType.AccessProfileEndDateValidation, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<AccessProfile, bool?>(ap => ap.EndDate.IsActive, ChangeType.AccessProfile_EndDateActive, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                handler = CreateChangeHandler<AccessProfile, int?>(ap => ap.MediumTimeProfileId, ChangeType.AccessProfileMediumTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<AccessProfile, int?>(ap => ap.MediumTimeProfileId, ChangeType.AccessProfile_MediumTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
             } // Standard or obteLin
             else
@@ -1094,12 +1094,13 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 Func<EntityChange, AffectedEntities> defaultRevertAffectedEntities = (mod) =>
                     new AffectedEntities(accessProfileManager.GetAccessProfileWithAssignedMedia(mod.EntityId).AssignedMedia.Select(medium => medium.Id));
 
-                handler = CreateChangeHandler<AccessProfile, int?> (ap => ap.MediumTimeProfileId, ChangeType.ElectronicMediumTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
+                handler = CreateChangeHandler<AccessProfile, int?> (ap => ap.MediumTimeProfileId, ChangeType.AccessProfile_MediumTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
 
-                if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standard)
+                // A Focus medium keeps its allowed locks on its own profile, as its mass edit records them.
+                if (userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standard || userManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Focus)
                 {
-                    handler = CreateChangeHandler<AccessProfile, ICollection<ElectronicComponent>>(ap => ap.AllowedComponents, ChangeType.ElectronicMediumAllowedComponents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, ElectronicComponent>(ap => ap.AllowedComponents, componentsManager.GetElectronicComponent));
+                    handler = CreateChangeHandler<AccessProfile, ICollection<ElectronicComponent>>(ap => ap.AllowedComponents, ChangeType.AccessProfile_AllowedComponents, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, ElectronicComponent>(ap => ap.AllowedComponents, componentsManager.GetElectronicComponent));
                     handlerCache.Add(propertyName, handler);
                 }
 
@@ -1111,7 +1112,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 Func<EntityChange, AffectedEntities> defaultRevertAffectedEntitiesMediaAP = (mod) =>
                     new AffectedEntities(null, accessRightsManager.GetAllowedComponentIdsForAccessProfile(mod.EntityId));
 
-                handler = CreateChangeHandler<AccessProfile, ICollection<StandardUseElectronicMedium>>(ap => ap.AssignedMedia, ChangeType.SelectMediumToAccessProfile, defaultAffectedEntitiesMediaAP, defaultRevertAffectedEntitiesMediaAP, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, StandardUseElectronicMedium>(ap => ap.AssignedMedia, mediaManager.GetElectronicMedium));
+                handler = CreateChangeHandler<AccessProfile, ICollection<StandardUseElectronicMedium>>(ap => ap.AssignedMedia, ChangeType.Component_AllowedMedia, defaultAffectedEntitiesMediaAP, defaultRevertAffectedEntitiesMediaAP, defaultGetEntity, out propertyName, CreateCollectionRevertChange<AccessProfile, StandardUseElectronicMedium>(ap => ap.AssignedMedia, mediaManager.GetElectronicMedium));
                 handlerCache.Add(propertyName, handler);
             }
             
@@ -1150,7 +1151,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             var changeHandler = CreateChangeHandler<TimeProfile, ICollection<TimeZone>>(
                                 tp => tp.TimeZones, 
-                                ChangeType.MediumTimeProfile, 
+                                ChangeType.MediumTimeProfile_TimeZones, 
                                 defaultAffectedEntities,
                                 defaultRevertAffectedEntities,
                                 defaultGetEntity,

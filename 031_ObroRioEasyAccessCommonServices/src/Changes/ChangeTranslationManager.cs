@@ -185,43 +185,43 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             {
                 switch (changeType)
                 {
-                    case ChangeType.Mediums_DoesCollectBatteryStatus:
+                    case ChangeType.Medium_CollectBatteryStatus:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.DoesCollectBatteryStatus);
                         break;
-                    case ChangeType.Mediums_DoesCollectEvents:
+                    case ChangeType.Medium_CollectEvents:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.DoesCollectEvents);
                         break;
-                    case ChangeType.Mediums_HasCommunicationFunction:
+                    case ChangeType.Medium_CommunicationFunction:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.HasCommunicationFunction);
                         break;
-                    case ChangeType.Mediums_AllowedAccessProfiles:
+                    case ChangeType.Medium_AccessProfiles:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.AccessProfiles);
                         break;
-                    case ChangeType.Mediums_AutoUpdateDistance:
+                    case ChangeType.Medium_AutoUpdateDistance:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.AutoUpdateDistance);
                         break;
-                    case ChangeType.Mediums_AutoUpdateDistanceActive:
+                    case ChangeType.Medium_AutoUpdateDateActive:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.AutoUpdateDistanceActive);
                         break;
-                    case ChangeType.Mediums_MediumStartDate:
+                    case ChangeType.Medium_StartDate:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.StartDate);
                         break;
-                    case ChangeType.Mediums_MediumStartDateActive:
+                    case ChangeType.Medium_StartDateActive:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.StartDateActive);
                         break;
-                    case ChangeType.Mediums_MediumEndDate:
+                    case ChangeType.Medium_EndDate:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.EndDate);
                         break;
-                    case ChangeType.Mediums_MediumEndDateActive:
+                    case ChangeType.Medium_EndDateActive:
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, Localization.Model.Medium.PropertyNames.EndDateActive);
                         break;
-                    case ChangeType.Mediums_Rewrite:
+                    case ChangeType.Medium_FullRewriteBlocking:
                     // A rewrite has no single property, so the bare label is used without the
                     // "change of" format.
                     case ChangeType.Medium_FullRewrite:
                         changedProperty = Localization.Model.Medium.PropertyNames.FullRewrite;
                         break;
-                    case ChangeType.Vnt_AutoResetJobNextNumber:
+                    case ChangeType.Medium_DisableJobNumberReset:
                         // The format string has no arguments here, so the localized text is used
                         // as is.
                         changedProperty = string.Format(ChangeStrings.ChangeVntDisableJobNumberReset);
@@ -236,103 +236,103 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 string property;
                 switch (changeType)
                 {
-                    case ChangeType.CyEvelina_Transaction_Limit:
+                    case ChangeType.Component_TransactionLimit:
                         property = Localization.Model.ElectronicComponent.PropertyNames.TransactionLimit;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.CyEvelina_Settings_Functionality:
+                    case ChangeType.Component_FunctionalStatus:
                         property = Localization.Model.ElectronicComponent.PropertyNames.FunctionalStatus;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.CyEvelina_Settings_FreepassOn:
+                    case ChangeType.Component_FreepassMode:
                         property = Localization.Model.ElectronicComponent.PropertyNames.CylinderFreePassMode;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.CyEvelina_Settings_SignalingOpticalEnabled:
+                    case ChangeType.Component_VisualSignaling:
                         property = Localization.Model.ElectronicComponent.PropertyNames.VisualSignaling;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.CyEvelina_Settings_SignalingAcousticalEnabled:
+                    case ChangeType.Component_SoundSignaling:
                         property = Localization.Model.ElectronicComponent.PropertyNames.SoundSignaling;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_Timeprofil:
+                    case ChangeType.Component_TimeProfile:
                         property = Localization.Model.ElectronicComponent.PropertyNames.TimeProfile;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_CardDeniedList:
+                    case ChangeType.Component_DeniedMedia:
                         property = Localization.Model.ElectronicComponent.PropertyNames.DeniedMedia;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_DoorGroups:
+                    case ChangeType.Component_DoorGroups:
                         property = Localization.Model.ElectronicComponent.PropertyNames.DoorGroups;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_SummerTime:
+                    case ChangeType.Component_SummerTime:
                         property = Localization.Model.ElectronicComponent.PropertyNames.SummerTime;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_StartDate:
+                    case ChangeType.Component_StartDate:
                         property = Localization.Model.ElectronicComponent.PropertyNames.StartDate;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_StartDateActive:
+                    case ChangeType.Component_StartDateActive:
                         property = Localization.Model.ElectronicComponent.PropertyNames.StartDateActive;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_EndDate:
+                    case ChangeType.Component_EndDate:
                         property = Localization.Model.ElectronicComponent.PropertyNames.EndDate;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_EndDateActive:
+                    case ChangeType.Component_EndDateActive:
                         property = Localization.Model.ElectronicComponent.PropertyNames.EndDateActive;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_HolidayCalendar:
+                    case ChangeType.Component_Calendar:
                         property = Localization.Model.ElectronicComponent.PropertyNames.Calendar;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_Rewrite:
-                    case ChangeType.Components_FullRewrite:
+                    case ChangeType.Component_FullRewriteBlocking:
+                    case ChangeType.Component_FullRewrite:
                         changedProperty = Localization.Model.ElectronicComponent.PropertyNames.FullRewrite;
                         break;
-                    case ChangeType.Components_TransactionsCanBeStoredOnMedium:
+                    case ChangeType.Component_WriteTransactionsToMedia:
                         property = Localization.Model.ElectronicComponent.PropertyNames.WriteTransactionOnMedium;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_SCCanBeStoredOnMedium:
+                    case ChangeType.Component_WriteEnabledScToMedia:
                         property = Localization.Model.ElectronicComponent.PropertyNames.CylinderCodeListOnMedium;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_LedForAccessAttempts:
+                    case ChangeType.Component_OperationModeLed:
                         property = Localization.Model.ElectronicComponent.PropertyNames.OperationModeLED;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_ClosingByLowBattery:
+                    case ChangeType.Component_BatteryOffStatus:
                         property = Localization.Model.ElectronicComponent.PropertyNames.CloseOnLowBattery;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_Area:
+                    case ChangeType.Component_ValidationMode:
                         property = Localization.Model.ElectronicComponent.PropertyNames.ValidationMode;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_SeaNetParams_RecordBatteryWarnings:
+                    case ChangeType.Component_SeaNet_RecordBatteryWarnings:
                         property = Localization.Model.ElectronicComponent.PropertyNames.SeaNet_RecordBatteryWarnings;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_SeaNetParams_TransmitWarningsCount:
+                    case ChangeType.Component_SeaNet_TransmitWarningsCount:
                         property = Localization.Model.ElectronicComponent.PropertyNames.SeaNet_TransmitWarningsCount;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_SeaNetParams_RecordTransactions:
+                    case ChangeType.Component_SeaNet_RecordTransactions:
                         property = Localization.Model.ElectronicComponent.PropertyNames.SeaNet_RecordTransactions;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_SeaNetParams_TransmitTransactionsCount:
+                    case ChangeType.Component_SeaNet_TransmitTransactionsCount:
                         property = Localization.Model.ElectronicComponent.PropertyNames.SeaNet_TransmitTransactionsCount;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
-                    case ChangeType.Components_SeaNetParams_AllowAccessOnError:
+                    case ChangeType.Component_SeaNet_AllowAccessOnError:
                         property = Localization.Model.ElectronicComponent.PropertyNames.SeaNet_AllowAccessOnError;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
@@ -344,7 +344,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             }
             else if (changePath.Item1 == ModifiedEntityType.DoorGroup)
             {
-                if (changeType == ChangeType.DoorGroups_DoorGroupCode)
+                if (changeType == ChangeType.DoorGroup_DoorGroupCode)
                 {
                     var property = Localization.Model.DoorGroup.PropertyNames.DoorGroupCode;
                     string name = SafeGetName(this.doorGroupsCache, change.EntityId);
@@ -357,7 +357,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             }
             else if (changePath.Item1 == ModifiedEntityType.ComponentTimeProfile)
             {
-                if (changeType == ChangeType.ComponentTimeProfile_TimeZone)
+                if (changeType == ChangeType.ComponentTimeProfile_TimeZones)
                 {
                     changedProperty = this.LocalizeTimeZones(change, this.componentTimeProfileCache, ref originalValue, ref newValue);
                 }
@@ -368,7 +368,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             }
             else if (changePath.Item1 == ModifiedEntityType.MediumTimeProfile)
             {
-                if (changeType == ChangeType.MediumTimeProfile_TimeZone)
+                if (changeType == ChangeType.MediumTimeProfile_TimeZones)
                 {
                     changedProperty = this.LocalizeTimeZones(change, this.mediumTimeProfileCache, ref originalValue, ref newValue);
                 }
@@ -382,41 +382,33 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 string property;
                 switch (changeType)
                 {
-                    case ChangeType.AccessProfiles_MediumTimeProfile:
+                    case ChangeType.AccessProfile_MediumTimeProfile:
                         property = Localization.Model.AccessProfile.PropertyNames.MediumTimeProfile;
                         break;
-                    case ChangeType.AccessProfiles_StartDate:
+                    case ChangeType.AccessProfile_StartDate:
                         property = Localization.Model.AccessProfile.PropertyNames.APStartDate;
                         break;
-                    case ChangeType.AccessProfiles_StartDateActive:
+                    case ChangeType.AccessProfile_StartDateActive:
                         property = Localization.Model.AccessProfile.PropertyNames.APStartDateActive;
                         break;
-                    case ChangeType.AccessProfiles_EndDate:
+                    case ChangeType.AccessProfile_EndDate:
                         property = Localization.Model.AccessProfile.PropertyNames.APEndDate;
                         break;
-                    case ChangeType.AccessProfiles_EndDateActive:
+                    case ChangeType.AccessProfile_EndDateActive:
                         property = Localization.Model.AccessProfile.PropertyNames.APEndDateActive;
                         break;
-                    case ChangeType.AccessProfiles_DoorGroupList:
+                    case ChangeType.AccessProfile_AllowedDoorGroups:
                         property = Localization.Model.AccessProfile.PropertyNames.AllowedDoorGroups;
                         break;
-                    case ChangeType.AccessProfiles_AllowedComponents:
+                    case ChangeType.AccessProfile_AllowedComponents:
                         property = Localization.Model.AccessProfile.PropertyNames.AllowedComponents;
                         break;
-                    case ChangeType.AccessProfiles_DeniedComponents:
+                    case ChangeType.AccessProfile_DeniedComponents:
                         property = Localization.Model.AccessProfile.PropertyNames.DeniedComponents;
                         break;
-                    // These medium and component cases set changedProperty directly, so the
-                    // access-profile-name form below is skipped for them.
-                    case ChangeType.Mediums_TimeProfile:
-                        property = Localization.Model.AccessProfile.PropertyNames.MediumTimeProfile;
-                        changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
-                        break;
-                    case ChangeType.Mediums_AllowedComponents:
-                        property = Localization.Model.AccessProfile.PropertyNames.AllowedComponents;
-                        changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
-                        break;
-                    case ChangeType.Components_CardAllowList:
+                    // This component case sets changedProperty directly, so the access-profile-name
+                    // form below is skipped for it.
+                    case ChangeType.Component_AllowedMedia:
                         property = Localization.Model.ElectronicComponent.PropertyNames.AllowedMedia;
                         changedProperty = string.Format(ChangeStrings.ChangeOf_PropertyName, property);
                         break;
@@ -435,7 +427,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             else if (changePath.Item1 == ModifiedEntityType.Calendar)
             {
                 string property;
-                if (changeType == ChangeType.Calendars_Entry)
+                if (changeType == ChangeType.Calendar_Details)
                 {
                     property = Localization.Model.Calendars.PropertyNames.Day;
                     CalendarDetail detail;
@@ -482,7 +474,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             string deviceName = SafeGetName(this.vntDeviceCache, change.EntityId);
             var changeType = (ChangeType)change.ChangeTypeId;
             // A full rewrite returns before the device name is used in any message.
-            if (changeType == ChangeType.VntDevice_FullRewrite)
+            if (changeType == ChangeType.VntDevice_FullRewriteBlocking)
             {
                 return ChangeStrings.VntDevice_FullRewrite;
             }
@@ -494,15 +486,15 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
             switch (changeType)
             {
-                case ChangeType.VntDevice_EventSavingMode:
+                case ChangeType.VntDevice_CollectsEvents:
                     return GetPropertyName(Localization.Model.SeaNet.PropertyNames.CollectEvents);
-                case ChangeType.VntDevice_MaxEventsStored:
+                case ChangeType.VntDevice_EventsCount:
                     return GetPropertyName(Localization.Model.SeaNet.PropertyNames.EventsCount);
-                case ChangeType.VntDevice_ValidationMode:
+                case ChangeType.VntDevice_ValidationActive:
                     return GetPropertyName(Localization.Model.SeaNet.PropertyNames.Validation);
-                case ChangeType.VntDevice_ValidationLimitDays:
+                case ChangeType.VntDevice_ValidationDays:
                     return GetPropertyName(Localization.Model.SeaNet.PropertyNames.ValidationDays);
-                case ChangeType.VntDevice_ComLanguage:
+                case ChangeType.VntDevice_Language:
                     return GetPropertyName(Localization.Model.SeaNet.PropertyNames.Language);
                 case ChangeType.VntDevice_DeleteJob:
                     // The new value is expected to look like "MC123|JN45": up to six digits of
@@ -534,46 +526,46 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
         {
             string deviceName = SafeGetName(this.uiuDeviceCache, change.EntityId);
             var changeType = (ChangeType)change.ChangeTypeId;
-            if (changeType == ChangeType.UiuDevice_FullRewrite)
+            if (changeType == ChangeType.UiuDevice_FullRewriteBlocking)
             {
                 return ChangeStrings.UiuDevice_FullRewrite;
             }
 
             switch (changeType)
             {
-                case ChangeType.UiuDevice_Status1_Medium:
-                case ChangeType.UiuDevice_Status1_Calyps:
-                case ChangeType.UiuDevice_Status1_Card:
-                case ChangeType.UiuDevice_Status1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_Status1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_Status1_ExternalKeyControl2:
+                case ChangeType.UiuDevice_Component1_Status:
+                case ChangeType.UiuDevice_Component2_Status:
+                case ChangeType.UiuDevice_Component3_Status:
+                case ChangeType.UiuDevice_Component4_Status:
+                case ChangeType.UiuDevice_Component5_Status:
+                case ChangeType.UiuDevice_Component6_Status:
                     // UIU values are pipe-separated. Field 0 goes into the property label, and
                     // field 1 is used as the displayed value in SetOriginalAndNewValue; a value
                     // with no pipe throws there.
                     var status = change.NewValue.Split('|')[0];
                     return string.Format(ChangeStrings.ChangeOf_Status_OnUiuDevice, status, deviceName);
-                case ChangeType.UiuDevice_OpenTime1_Medium:
-                case ChangeType.UiuDevice_OpenTime1_Calyps:
-                case ChangeType.UiuDevice_OpenTime1_Card:
-                case ChangeType.UiuDevice_OpenTime1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_OpenTime1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_OpenTime1_ExternalKeyControl2:
+                case ChangeType.UiuDevice_Component1_CylinderCode:
+                case ChangeType.UiuDevice_Component2_CylinderCode:
+                case ChangeType.UiuDevice_Component3_CylinderCode:
+                case ChangeType.UiuDevice_Component4_CylinderCode:
+                case ChangeType.UiuDevice_Component5_CylinderCode:
+                case ChangeType.UiuDevice_Component6_CylinderCode:
                     var cyclinderCoe = change.NewValue.Split('|')[0];
                     return string.Format(ChangeStrings.ChangeOf_CylinderCode_OnUiuDevice, cyclinderCoe, deviceName);
-                case ChangeType.UiuDevice_Timeout1_Medium:
-                case ChangeType.UiuDevice_Timeout1_Calyps:
-                case ChangeType.UiuDevice_Timeout1_Card:
-                case ChangeType.UiuDevice_Timeout1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_Timeout1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_Timeout1_ExternalKeyControl2:
+                case ChangeType.UiuDevice_Component1_OpenTimeout:
+                case ChangeType.UiuDevice_Component2_OpenTimeout:
+                case ChangeType.UiuDevice_Component3_OpenTimeout:
+                case ChangeType.UiuDevice_Component4_OpenTimeout:
+                case ChangeType.UiuDevice_Component5_OpenTimeout:
+                case ChangeType.UiuDevice_Component6_OpenTimeout:
                     var timeout = change.NewValue.Split('|')[0];
                     return string.Format(ChangeStrings.ChangeOf_OpenTimeout_OnUiuDevice, timeout, deviceName);
-                case ChangeType.UiuDevice_LockTime1_Medium:
-                case ChangeType.UiuDevice_LockTime1_Calyps:
-                case ChangeType.UiuDevice_LockTime1_Card:
-                case ChangeType.UiuDevice_LockTime1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_LockTime1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_LockTime1_ExternalKeyControl2:
+                case ChangeType.UiuDevice_Component1_LockTimeout:
+                case ChangeType.UiuDevice_Component2_LockTimeout:
+                case ChangeType.UiuDevice_Component3_LockTimeout:
+                case ChangeType.UiuDevice_Component4_LockTimeout:
+                case ChangeType.UiuDevice_Component5_LockTimeout:
+                case ChangeType.UiuDevice_Component6_LockTimeout:
                     var locktimeout = change.NewValue.Split('|')[0];
                     return string.Format(ChangeStrings.ChangeOf_LockTimeout_OnUiuDevice, locktimeout, deviceName);
                 default:
@@ -586,24 +578,24 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
             var changeType = (ChangeType)change.ChangeTypeId;
             switch (changeType)
             {
-                case ChangeType.Mediums_MediumStartDate:
-                case ChangeType.Mediums_MediumEndDate:
-                case ChangeType.Components_StartDate:
-                case ChangeType.Components_EndDate:
-                case ChangeType.AccessProfiles_StartDate:
-                case ChangeType.AccessProfiles_EndDate:
+                case ChangeType.Medium_StartDate:
+                case ChangeType.Medium_EndDate:
+                case ChangeType.Component_StartDate:
+                case ChangeType.Component_EndDate:
+                case ChangeType.AccessProfile_StartDate:
+                case ChangeType.AccessProfile_EndDate:
                     // Dates are stored in invariant form and shown in the current culture; text
                     // that does not parse is passed through unchanged.
                     originalValue = DateStringToChangeTranslation(change.OriginalValue);
                     newValue = DateStringToChangeTranslation(change.NewValue);
                     break;
-                case ChangeType.CyEvelina_Settings_FreepassOn:
+                case ChangeType.Component_FreepassMode:
                     // Free-pass values must be integer text; a null or non-numeric value throws,
                     // unlike the TryParse-based cases below.
                     originalValue = this.changeHandlerManager.GetFreepassModeLocalization(int.Parse(change.OriginalValue), Localization.Model.ElectronicComponent.FreepassMode.EnumNames.ResourceManager);
                     newValue = this.changeHandlerManager.GetFreepassModeLocalization(int.Parse(change.NewValue), Localization.Model.ElectronicComponent.FreepassMode.EnumNames.ResourceManager);
                     break;
-                case ChangeType.Components_Timeprofil:
+                case ChangeType.Component_TimeProfile:
                     int timeProfileId;
                     // The same out variable is reused for both parses. Non-numeric input gives an
                     // empty string, and an unknown id gives the not-available text, so empty means
@@ -611,48 +603,46 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                     originalValue = int.TryParse(change.OriginalValue, out timeProfileId) ? SafeGetName(this.componentTimeProfileCache, timeProfileId) : string.Empty;
                     newValue = int.TryParse(change.NewValue, out timeProfileId) ? SafeGetName(this.componentTimeProfileCache, timeProfileId) : string.Empty;
                     break;
-                case ChangeType.Mediums_TimeProfile:
-                case ChangeType.AccessProfiles_MediumTimeProfile:
+                case ChangeType.AccessProfile_MediumTimeProfile:
                     int mediumTimeProfileId;
                     originalValue = int.TryParse(change.OriginalValue, out mediumTimeProfileId) ? SafeGetName(this.mediumTimeProfileCache, mediumTimeProfileId) : string.Empty;
                     newValue = int.TryParse(change.NewValue, out mediumTimeProfileId) ? SafeGetName(this.mediumTimeProfileCache, mediumTimeProfileId) : string.Empty;
                     break;
-                case ChangeType.Components_DoorGroups:
-                case ChangeType.AccessProfiles_DoorGroupList:
+                case ChangeType.Component_DoorGroups:
+                case ChangeType.AccessProfile_AllowedDoorGroups:
                     int doorGroupId;
                     originalValue = int.TryParse(change.OriginalValue, out doorGroupId) ? SafeGetName(this.doorGroupsCache, doorGroupId) : string.Empty;
                     newValue = int.TryParse(change.NewValue, out doorGroupId) ? SafeGetName(this.doorGroupsCache, doorGroupId) : string.Empty;
                     break;
-                case ChangeType.Components_HolidayCalendar:
+                case ChangeType.Component_Calendar:
                     int calendarId;
                     originalValue = int.TryParse(change.OriginalValue, out calendarId) ? SafeGetName(this.calendarsCache, calendarId) : string.Empty;
                     newValue = int.TryParse(change.NewValue, out calendarId) ? SafeGetName(this.calendarsCache, calendarId) : string.Empty;
                     break;
-                case ChangeType.Mediums_AllowedComponents:
-                case ChangeType.AccessProfiles_AllowedComponents:
-                case ChangeType.AccessProfiles_DeniedComponents:
+                case ChangeType.AccessProfile_AllowedComponents:
+                case ChangeType.AccessProfile_DeniedComponents:
                     originalValue = this.TransformComponentId(change.OriginalValue);
                     newValue = this.TransformComponentId(change.NewValue);
                     break;
-                case ChangeType.Components_CardDeniedList:
-                case ChangeType.Components_CardAllowList:
+                case ChangeType.Component_DeniedMedia:
+                case ChangeType.Component_AllowedMedia:
                     originalValue = this.TransformMediumId(change.OriginalValue);
                     newValue = this.TransformMediumId(change.NewValue);
                     break;
-                case ChangeType.Mediums_AllowedAccessProfiles:
+                case ChangeType.Medium_AccessProfiles:
                     int accessProfileId;
                     originalValue = int.TryParse(change.OriginalValue, out accessProfileId) ? SafeGetName(this.accessProfilesCache, accessProfileId) : string.Empty;
                     newValue = int.TryParse(change.NewValue, out accessProfileId) ? SafeGetName(this.accessProfilesCache, accessProfileId) : string.Empty;
                     break;
-                case ChangeType.Components_ClosingByLowBattery:
+                case ChangeType.Component_BatteryOffStatus:
                     originalValue = this.TransformBatteryOffStatus(change.OriginalValue);
                     newValue = this.TransformBatteryOffStatus(change.NewValue);
                     break;
-                case ChangeType.Components_Area:
+                case ChangeType.Component_ValidationMode:
                     originalValue = this.TransformValidationMode(change.OriginalValue);
                     newValue = this.TransformValidationMode(change.NewValue);
                     break;
-                case ChangeType.VntDevice_ComLanguage:
+                case ChangeType.VntDevice_Language:
                     var lang = new Dictionary<int, string>
                         {
                             { 1, VntLanguage.EnumNames.German },     // De
@@ -668,30 +658,30 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                     originalValue = string.IsNullOrWhiteSpace(change.OriginalValue) ? string.Empty : lang[int.Parse(change.OriginalValue)];
                     newValue = string.IsNullOrWhiteSpace(change.NewValue) ? string.Empty : lang[int.Parse(change.NewValue)];
                     break;
-                case ChangeType.UiuDevice_Status1_Medium:
-                case ChangeType.UiuDevice_Status1_Calyps:
-                case ChangeType.UiuDevice_Status1_Card:
-                case ChangeType.UiuDevice_Status1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_Status1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_Status1_ExternalKeyControl2:
-                case ChangeType.UiuDevice_Timeout1_Medium:
-                case ChangeType.UiuDevice_Timeout1_Calyps:
-                case ChangeType.UiuDevice_Timeout1_Card:
-                case ChangeType.UiuDevice_Timeout1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_Timeout1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_Timeout1_ExternalKeyControl2:
-                case ChangeType.UiuDevice_LockTime1_Medium:
-                case ChangeType.UiuDevice_LockTime1_Calyps:
-                case ChangeType.UiuDevice_LockTime1_Card:
-                case ChangeType.UiuDevice_LockTime1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_LockTime1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_LockTime1_ExternalKeyControl2:
-                case ChangeType.UiuDevice_OpenTime1_Medium:
-                case ChangeType.UiuDevice_OpenTime1_Calyps:
-                case ChangeType.UiuDevice_OpenTime1_Card:
-                case ChangeType.UiuDevice_OpenTime1_ExternalKeySwitch:
-                case ChangeType.UiuDevice_OpenTime1_ExternalKeyControl1:
-                case ChangeType.UiuDevice_OpenTime1_ExternalKeyControl2:
+                case ChangeType.UiuDevice_Component1_Status:
+                case ChangeType.UiuDevice_Component2_Status:
+                case ChangeType.UiuDevice_Component3_Status:
+                case ChangeType.UiuDevice_Component4_Status:
+                case ChangeType.UiuDevice_Component5_Status:
+                case ChangeType.UiuDevice_Component6_Status:
+                case ChangeType.UiuDevice_Component1_OpenTimeout:
+                case ChangeType.UiuDevice_Component2_OpenTimeout:
+                case ChangeType.UiuDevice_Component3_OpenTimeout:
+                case ChangeType.UiuDevice_Component4_OpenTimeout:
+                case ChangeType.UiuDevice_Component5_OpenTimeout:
+                case ChangeType.UiuDevice_Component6_OpenTimeout:
+                case ChangeType.UiuDevice_Component1_LockTimeout:
+                case ChangeType.UiuDevice_Component2_LockTimeout:
+                case ChangeType.UiuDevice_Component3_LockTimeout:
+                case ChangeType.UiuDevice_Component4_LockTimeout:
+                case ChangeType.UiuDevice_Component5_LockTimeout:
+                case ChangeType.UiuDevice_Component6_LockTimeout:
+                case ChangeType.UiuDevice_Component1_CylinderCode:
+                case ChangeType.UiuDevice_Component2_CylinderCode:
+                case ChangeType.UiuDevice_Component3_CylinderCode:
+                case ChangeType.UiuDevice_Component4_CylinderCode:
+                case ChangeType.UiuDevice_Component5_CylinderCode:
+                case ChangeType.UiuDevice_Component6_CylinderCode:
                     // Both values must contain at least one '|'; otherwise index 1 throws
                     // IndexOutOfRangeException, and a null value throws on Split.
                     originalValue = change.OriginalValue.Split('|')[1];

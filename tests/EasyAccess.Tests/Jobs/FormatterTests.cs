@@ -74,7 +74,7 @@ namespace EasyAccess.Tests.Jobs
                 Article = new ManufacturedArticle { MultiApplicationId = 2, ContactTechnologyId = 1, KeyTypeId = KeyType.Standard },
                 StartDate = new ActivableDate { IsActive = true, Date = new DateTime(2024, 6, 1) },
             };
-            var changes = new[] { Change(1, ChangeType.Communication, "True"), Change(2, ChangeType.StartDate), Change(3, ChangeType.Communication, "False") };
+            var changes = new[] { Change(1, ChangeType.Medium_CommunicationFunction, "True"), Change(2, ChangeType.Medium_StartDate), Change(3, ChangeType.Medium_CommunicationFunction, "False") };
 
             using (var container = Build(Philosophy.Standard))
             {
@@ -189,7 +189,7 @@ namespace EasyAccess.Tests.Jobs
                 LockingplanId = ServicesContainer.LockingPlanId, OwnerTypeId = AccessProfileOwnerType.Component,
                 AllowedComponents = new[] { component }, AssignedMedia = media.Cast<StandardUseElectronicMedium>().ToList(),
             };
-            var changes = new[] { Change(1, ChangeType.Component_FullRewrite), Change(2, ChangeType.Whitelisting) };
+            var changes = new[] { Change(1, ChangeType.Component_FullRewrite), Change(2, ChangeType.Component_AllowedMedia) };
 
             using (var container = Build(Philosophy.Standard, componentProfile))
             {
@@ -203,7 +203,7 @@ namespace EasyAccess.Tests.Jobs
                 Assert.Equal(new[] { "1 0", "0 0", "0 1" }, lists.Select(l => l[4] + " " + l[5]));
 
                 componentProfile.AssignedMedia.Clear();
-                var clear = Assert.Single(formatter.GenerateSeaNetComponentCommands(component, new[] { Change(3, ChangeType.Whitelisting) }));
+                var clear = Assert.Single(formatter.GenerateSeaNetComponentCommands(component, new[] { Change(3, ChangeType.Component_AllowedMedia) }));
                 Assert.Equal(new byte[] { 0x67, 0x12, 0, 0, 1, 1 }, clear.BinaryData);
             }
         }
@@ -212,7 +212,7 @@ namespace EasyAccess.Tests.Jobs
         public void SeaNetMediumJob_SavesProfilesOnlyAfterNewParameters()
         {
             var medium = new StandardFocusElectronicMedium { MediumCode = 123, EndDate = new ActivableDate { IsActive = true, Date = new DateTime(2025, 1, 31) } };
-            var transfer = new JobTransfer { Medium = medium, JobNumber = 45, IgnoreJobNumber = true, Changes = new[] { Change(1, ChangeType.Cancellation), Change(2, ChangeType.EndDate) } };
+            var transfer = new JobTransfer { Medium = medium, JobNumber = 45, IgnoreJobNumber = true, Changes = new[] { Change(1, ChangeType.Medium_DisableJobNumberReset), Change(2, ChangeType.Medium_EndDate) } };
 
             using (var container = Build(Philosophy.Standard))
             {
@@ -223,7 +223,7 @@ namespace EasyAccess.Tests.Jobs
                     formatter.GenerateSeaNetMediumCommands(transfer, "10.0.0.5").Select(c => c.Data));
 
                 transfer.IgnoreJobNumber = false;
-                transfer.Changes = new[] { Change(3, ChangeType.Communication, "True") };
+                transfer.Changes = new[] { Change(3, ChangeType.Medium_CommunicationFunction, "True") };
                 Assert.Equal(new[] { "MCF 123,45,1#" }, formatter.GenerateSeaNetMediumCommands(transfer, "10.0.0.5").Select(c => c.Data));
             }
         }

@@ -50,13 +50,13 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Mappers
 		}
 
 		/// <summary>
-		/// A type without an entry yields ChangeType.Unknown rather than throwing, and the change
+		/// A type without an entry yields ChangeType.No_Change rather than throwing, and the change
 		/// generator records nothing for it.
 		/// </summary>
 		public static ChangeType MapToChangeType(ElectronicComponentModificationType modificationType)
 		{
 			if (!Map.ContainsKey(modificationType))
-				return ChangeType.Unknown;
+				return ChangeType.No_Change;
 
 			return Map[modificationType];
 		}

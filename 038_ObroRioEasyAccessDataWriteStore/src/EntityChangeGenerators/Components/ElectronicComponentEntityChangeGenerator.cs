@@ -75,7 +75,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Components
             // iterate through all modifications
             foreach (ElectronicComponentModification modification in modificationPackage.Changes.OfType<ElectronicComponentModification>())
             {
-                // The mapper returns Unknown for an unmapped type, which is skipped below.
+                // The mapper returns No_Change for an unmapped type, which is skipped below.
                 ChangeType changeType = ElectrocnicComponentModificationChangeMapper.MapToChangeType(modification.ModificationType);
 
                 switch (changeType)
@@ -90,7 +90,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Components
                         result.AddRange(entityChanges);
                         break;
 
-                    case ChangeType.Unknown:
+                    case ChangeType.No_Change:
                         // do nothing
                         break;
 

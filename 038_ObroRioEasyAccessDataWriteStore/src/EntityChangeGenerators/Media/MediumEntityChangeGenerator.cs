@@ -25,7 +25,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
         protected MediumEntityChangeGenerator()
         {
             // Only the change types listed here have a creator; any other mapped type except
-            // Unknown makes the per-modification lookup throw KeyNotFoundException.
+            // No_Change makes the per-modification lookup throw KeyNotFoundException.
             this.entityChangeCreators = new Dictionary<ChangeType, IEntityChangeCreator>();
             var mec = new MediumEntityChangeCreator();
             this.entityChangeCreators.Add(ChangeType.Medium_StartDate, mec);
@@ -114,7 +114,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
             foreach(var modification in modificationPackage.Changes.OfType<MediumModification>())
             {
                 var changeType = modificationChangeMapper.MapToChangeType(modification.ModificationType);
-                if (changeType == ChangeType.Unknown)
+                if (changeType == ChangeType.No_Change)
                 {
                     continue;
                 }

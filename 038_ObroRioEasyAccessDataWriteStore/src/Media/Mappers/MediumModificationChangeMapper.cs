@@ -29,7 +29,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Media.Mappers
         public ChangeType MapToChangeType(MediumModificationType modificationType)
         {
             ChangeType changeType;
-            return Map.TryGetValue(modificationType, out changeType) ? changeType : ChangeType.Unknown;
+            return Map.TryGetValue(modificationType, out changeType) ? changeType : ChangeType.No_Change;
         }
     }
 }
