@@ -12,7 +12,11 @@ namespace ObroRio.EasyAccess.Data.Model.Jobs
         public const int Transferred = 3;
         public const int StoredInJob = 4;
         public const int Finished = 5;
-        public const int Pending = 6;
+        /// <summary>
+        /// The name the job manager gives an Available job (one made of changes not yet sent); not a
+        /// constant of its own, so the id-to-name table keeps one name for id 1.
+        /// </summary>
+        public static readonly int Pending = Available;
         public const int InProgress = 7;
         public const int TransmissionFailed = 8;
         public const int Cancelled = 9;
