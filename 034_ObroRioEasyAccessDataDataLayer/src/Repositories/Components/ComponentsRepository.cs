@@ -246,10 +246,9 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
         {
             // Both maxima are taken over all components, not only those of the given locking plan,
             // so lockinplanId has no effect on the result.
-            var electronicMax = AllElectronicComponents.Max(ec => ec.OrderNumber);
-            // Max over an empty set of a non-nullable column throws, so this needs at least one
-            // electronic and one mechanical component to exist.
-            var mechanicalMax = AllMechanicalComponents.Max(mc => mc.OrderNumber);
+            var electronicMax = AllElectronicComponents.Max(ec => (int?)ec.OrderNumber) ?? 0;
+            // Taken as nullable, so that no components of a kind count as 0 instead of throwing.
+            var mechanicalMax = AllMechanicalComponents.Max(mc => (int?)mc.OrderNumber) ?? 0;
 
             // On a tie the mechanical value is returned, which is the same number; for example 12
             // and 9 give 12.
