@@ -39,6 +39,15 @@ namespace EasyAccess.Tests.Services
         }
 
         [Fact]
+        public void FirstComponentOfAPlan_StartsTheOrderNumbersAtZero()
+        {
+            using (var container = Build())
+            {
+                Assert.Equal(0, container.Resolve<IComponentsManager>().CreateNewMechanicalComponent().OrderNumber);
+            }
+        }
+
+        [Fact]
         public void CylinderAndDoorGroupCodes_MayNotRepeatWithinAPlan()
         {
             using (var container = Build(

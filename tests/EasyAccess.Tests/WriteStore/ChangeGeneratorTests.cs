@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Autofac;
 using EasyAccess.Tests.DataAccess;
 using EasyAccess.Tests.Services;
 using Moq;
+using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Common.Services.Changes;
+using ObroRio.EasyAccess.Communication.Job.UiuCommands;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Components;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Media;
+using ObroRio.EasyAccess.Data.Formatters;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
@@ -96,6 +101,56 @@ namespace EasyAccess.Tests.WriteStore
                 "AccessProfile_MediumTimeProfile entity 50 component  medium 20: '1' -> '2'",
                 "AccessProfile_AllowedComponents entity 50 component  medium 20: '' -> '7'"
             }, inserted.Select(Describe));
+        }
+
+        [Fact]
+        public void ComponentMassEdit_IsWhatTheFormatterWritesAndWhatTheChangeHandlersShowAndRevert()
+        {
+            var medium = new StandardFocusElectronicMedium { Id = 5, LockingplanId = 1, MediumCode = 105 };
+            var component = new ElectronicComponent
+            {
+                Id = 7, LockingplanId = 1, CylinderCode = 4711, FreepassModeId = FreepassMode.None,
+                StartDate = new ActivableDate { IsActive = true, Date = new DateTime(2030, 5, 1) },
+            };
+            var profile = new AccessProfile
+            {
+                Id = 40, LockingplanId = 1, OwnerTypeId = AccessProfileOwnerType.Component,
+                AllowedComponents = new List<ElectronicComponent> { component }, AssignedMedia = new List<StandardUseElectronicMedium> { medium },
+            };
+            var context = ServicesContainer.Context();
+            context.AccessProfiles = new InMemoryDbSet<AccessProfile>(profile);
+            context.ElectronicComponents = new InMemoryDbSet<ElectronicComponent>(component);
+            context.Media = new InMemoryDbSet<Medium>(medium);
+            var uow = new Mock<IElectronicComponentsMassEditUnitOfWork>();
+            uow.Setup(u => u.Context).Returns(context);
+            var package = new EntityModificationsPackage(7, 0, new[]
+            {
+                new ElectronicComponentModification(component.StartDate.Date, null, ElectronicComponentModificationType.StartDate),
+                new ElectronicComponentModification(new[] { 5 }, new int[0], ElectronicComponentModificationType.AddAllowedMedia)
+            });
+            var groupIds = new Mock<IChangeGroupIdCache>();
+
+            var changes = new ElectronicComponentEntityChangeGenerator().GenerateChanges(uow.Object, package, groupIds.Object, 1, "anna", DateTime.Now).ToArray();
+
+            using (var container = ServicesContainer.Build(context, Philosophy.Standard, b => b.RegisterModule<FormattersModule>()))
+            {
+                // The lock gets its new start date and its allowed-media list.
+                var formatter = (ISeaNetFormatter)container.Resolve<IFormattersManager>().GetFormatter();
+                Assert.Equal(new[] { UiuCommandCodes.WriteExtendedLockData, UiuCommandCodes.WriteMediaList },
+                    formatter.GenerateSeaNetComponentCommands(component, changes).Select(c => c.CommandCode).ToArray());
+
+                var handlers = container.Resolve<IChangeHandlerManager>();
+                Assert.Equal("MC105", new ChangeTranslationManager(handlers).TranslateChange(changes[1]).Item3);
+                foreach (var change in changes)
+                {
+                    var handler = handlers.GetChangeHandler((ChangeType)change.ChangeTypeId);
+                    // Loading a lock also loads its profile's media from the database: the lock in hand stands for it.
+                    var entity = change.EntityId == component.Id ? component : handler.GetEntity(change.EntityId);
+                    handler.RevertChange(entity, handler.ConvertValue(change.OriginalValue), handler.ConvertValue(change.NewValue), new EntityChangeInfo(change));
+                }
+                Assert.Null(component.StartDate.Date);
+                Assert.Empty(profile.AssignedMedia);
+            }
         }
     }
 }

@@ -11,6 +11,7 @@ using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Components;
 using ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Jobs;
+using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Jobs.Helpers;
 using ObroRio.EasyAccess.Data.WriteStore;
@@ -19,6 +20,7 @@ using ObroRio.EasyAccess.Data.WriteStore.Jobs;
 using ObroRio.EasyAccess.Data.WriteStore.Modifications;
 using ObroRio.EasyAccess.Data.WriteStore.Modifications.Components;
 using Xunit;
+using JobTransferStatusModel = ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus;
 
 namespace EasyAccess.Tests.WriteStore
 {
@@ -28,10 +30,11 @@ namespace EasyAccess.Tests.WriteStore
     /// </summary>
     public class CommandBusTests
     {
-        private static IContainer Build(IUnitOfWorkFactory unitOfWorkFactory)
+        private static IContainer Build(IUnitOfWorkFactory unitOfWorkFactory, params EntityChange[] changes)
         {
             var context = ServicesContainer.Context();
-            context.EntityChanges = new InMemoryDbSet<EntityChange>();
+            context.EntityChanges = new InMemoryDbSet<EntityChange>(changes);
+            context.JobTransfers = new InMemoryDbSet<JobTransfer>();
             return ServicesContainer.Build(context, Philosophy.Standard, builder =>
             {
                 builder.RegisterModule<WriteStoreModule>();
@@ -110,6 +113,34 @@ namespace EasyAccess.Tests.WriteStore
                 Assert.IsType<InvalidOperationException>(Assert.IsType<CommandFailResponse>(refused).Exception);
                 Assert.Equal(JobTransferStatus.Completed, finished.JobTransferStatusId);
                 jobs.Verify(u => u.SaveChanges(ServicesContainer.LockingPlanId), Times.Once());
+            }
+        }
+
+        [Fact]
+        public async Task PendingComponentJob_IsTheAvailableJobTheScreensListAndCanBeStarted()
+        {
+            var component = new ElectronicComponent { Id = 7, LockingplanId = ServicesContainer.LockingPlanId };
+            var change = new EntityChange
+            {
+                Id = 1, LockingplanId = ServicesContainer.LockingPlanId, ElectronicComponentId = 7, ElectronicComponent = component,
+                ChangeTypeId = (int)ChangeType.Component_StartDate, JobTransfers = new List<JobTransfer>()
+            };
+            var jobs = new Mock<IJobsUnitOfWork>();
+            jobs.Setup(u => u.Context).Returns(ServicesContainer.Context());
+            var factory = new Mock<IUnitOfWorkFactory>();
+            factory.Setup(f => f.CreateJobsUnitOfWork()).Returns(jobs.Object);
+
+            using (var container = Build(factory.Object, change))
+            {
+                // The statuses the device screens ask for: transferred, edited and the unsent ones (1).
+                var pending = Assert.Single(container.Resolve<IJobManager>().GetJobTransfersForComponent(new[] { 3, 2, 1 }, 7));
+                Assert.Equal((int)JobTransferStatusModel.EnumValues.Available, pending.JobTransferStatusId);
+                Assert.Same(change, Assert.Single(pending.Changes));
+
+                var started = await container.Resolve<ICommandBus>().Send(new UpdateJobTransferStatusRequest(ServicesContainer.LockingPlanId, "anna", new[] { pending }, JobTransferStatus.InProgress, new IJobModification[0]));
+
+                Assert.IsType<CommandSuccessResponse>(started);
+                Assert.Equal(JobTransferStatus.InProgress, pending.JobTransferStatusId);
             }
         }
     }
