@@ -8,14 +8,13 @@ using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Navigation;
 using ObroRio.EasyAccess.Presentation.Common.Ribbon;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common.Navigation;
-using ObroRio.EasyAccess.Common.Localization.Presentation.Common.Views;
 using NavigationStrings = ObroRio.EasyAccess.Common.Localization.Presentation.Time.Navigation.NavigationStrings;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfiles
 {
     /// <summary>
     /// Builds the access profile entries for the shell: one navigation group and one ribbon tab.
-    /// The navigation child and the tab both use RibbonPageKey.Access and
+    /// The navigation child and the tab both use RibbonPageKey.AccessRibbonPage and
     /// ViewNames.AccessProfilesGrid.
     /// </summary>
     public class AccessProfileNavigationItems : NavigationItemsFactoryBase
@@ -41,7 +40,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles
                                                     LargeGlyph = GlyphHelper.GetGlyph("/Images/accessprofile-list-32.png")
                                                 };
 
-            var accessProfileNavigationItemViewModel = new NavigationItemViewModel(ViewNames.AccessProfilesGrid, Philosophies.Esprit)
+            var accessProfileNavigationItemViewModel = new NavigationItemViewModel(ViewNames.AccessProfilesGrid, Philosophy.FocusPro)
                                                 {
                                                     Caption = ObroRio.EasyAccess.Common.Localization.Presentation.Access.Navigation.NavigationStrings.AccessProfilesGroup,
                                                     Command = mediumTimeProfileListCommandViewModel,
@@ -49,9 +48,9 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles
                                                     MenuGlyph = GlyphHelper.GetGlyph("/Images/accessprofiles-16.png")
                                                 };
 
-            // The child's RibbonPageKey.Access and view name must stay equal to the keys passed to
+            // The child's RibbonPageKey.AccessRibbonPage and view name must stay equal to the keys passed to
             // the RibbonPageViewModel in CreateRibbonPages.
-            accessProfileNavigationItemViewModel.Children.Add(new NavigationItemViewModel(ViewNames.AccessProfilesGrid, accessProfileListCommandViewModel, RibbonPageKey.Access, Philosophies.Esprit));
+            accessProfileNavigationItemViewModel.Children.Add(new NavigationItemViewModel(ViewNames.AccessProfilesGrid, accessProfileListCommandViewModel, RibbonPageKey.AccessRibbonPage, Philosophy.FocusPro));
 
             return accessProfileNavigationItemViewModel;
         }
@@ -64,7 +63,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles
         {
             // The page key and view name here must match the navigation child created in
             // CreateRibbonPages' sibling method, CreateNavigationGroup.
-            var accessProfileListRibbonPageViewModel = new RibbonPageViewModel(RibbonStrings.AccessTab, RibbonPageKey.Access, ViewNames.AccessProfilesGrid);
+            var accessProfileListRibbonPageViewModel = new RibbonPageViewModel(RibbonStrings.AccessTab, RibbonPageKey.AccessRibbonPage, ViewNames.AccessProfilesGrid);
             var accessProfileGroupViewModel = new RibbonPageGroupViewModel(RibbonStrings.AccessProfileGroup);
 
             accessProfileGroupViewModel.Commands.Add(ShellCommands.NewAccessProfileCommand);

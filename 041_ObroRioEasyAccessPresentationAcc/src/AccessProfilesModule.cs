@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles
 			base.Load(builder);
 
 			// Adds the module's entries to the Access navigation group.
-			SeaAutofacHelper.RegisterSeaNavigation<AccessProfileNavigationItems>(builder, NavigationGroups.Access);
+			SeaAutofacHelper.RegisterSeaNavigation<AccessProfileNavigationItems>(builder, NavigationGroups.AccessProfileGroup);
 
 			// The string key must equal the component name registered below, so that the detail
 			// view and its view model resolve together.

@@ -1,4 +1,3 @@
-using GalleTec.Utility.Ranging;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Access;
@@ -9,7 +8,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 {
-	[PhilosophySpecific(Philosophy.Desktop)]
+	[PhilosophySpecific(Philosophy.FocusPro)]
 	public class AccessProfileAssignMediaDetailViewModel : DetailViewModel<AccessProfileAssignMediaViewModel, AccessProfile>
 	{
 		#region Public Properties

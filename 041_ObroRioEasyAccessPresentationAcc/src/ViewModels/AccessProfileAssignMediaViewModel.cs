@@ -29,7 +29,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
     /// Assigns electronic media to one access profile and tracks the block usage and job
     /// modifications the change causes.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Overt)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AccessProfileAssignMediaViewModel : EditableEntityViewModel<Data.Model.AccessProfiles.AccessProfile>, IInfoBarProvider, IJobTriggeringViewModel, IAssignmentViewModel, IResetEntity
     {
         private readonly JobTriggeringHandler jobTriggeringHandler = new JobTriggeringHandler();
@@ -395,7 +395,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
     /// Detail editor for an access profile. Editing is gated by a user right and warns when the
     /// profile is already on media.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Overt)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AccessProfileDetailViewModel : DetailViewModel<AccessProfileViewModelForDetail, Data.Model.AccessProfiles.AccessProfile>, IRefreshableGrid
     {
         private readonly IUiServicesFacade uiServices;
@@ -517,7 +517,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
                 return isEntityValid;
             }
 
-            SetError(EntityViewModel.Error);
+            SetError(EntityViewModel.ErrorInfo.Error);
             return isEntityValid;
         }
 

@@ -25,7 +25,7 @@ using LocalizationAccess = ObroRio.EasyAccess.Common.Localization.Presentation.A
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 {
-    [PhilosophySpecific(Philosophy.Item)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AccessProfileGridRowViewModel : EntityValidatingViewModel<AccessProfile>, IEntityViewModelWithDetails<AccessProfile>, IEditableEntityViewModel<AccessProfile>, IViewModelWithDetails, IResetEntity
     {
         private readonly IAccessProfileManager profileManager;

@@ -11,8 +11,8 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services;
-using ObroRio.EasyAccess.Common.Services.DatabaseUtility;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.DataLayer.Comparers;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
@@ -32,7 +32,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 {
 	#region Class AccessProfileViewModelForDetail
 
-	[PhilosophySpecific(Philosophy.SingleLockingPlan)]
+	[PhilosophySpecific(Philosophy.FocusPro)]
 	public class AccessProfileViewModelForDetail : CreateEntityViewModel<AccessProfile>, IResetEntity, IDatesValidatingViewModel
 	{
 		#region Fields
@@ -422,7 +422,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 		{
 			return CanExecute() &&
 				   SelectedAssignedComponents.Count > 0 &&
-				   currentUserManager.CanExecute(CommandsGroups.AccessProfilesElectronicComponentsAssignDivorce);
+				   currentUserManager.CanExecute(AccessProfilesActions.AssignAllowedComponents);
 		}
 
 		private void AssignComponent()
@@ -448,7 +448,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 		{
 			return CanExecute() &&
 				SelectedUnassignedComponents.Count > 0 &&
-				currentUserManager.CanExecute(CommandsGroups.AccessProfilesElectronicComponentsAssignDivorce);
+				currentUserManager.CanExecute(AccessProfilesActions.AssignAllowedComponents);
 		}
 
 		private void AssignDoorGroup()
@@ -497,7 +497,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 				   SelectedUnassignedDoorGroups != null &&
 				   SelectedUnassignedDoorGroups.Count > 0 &&
 				   SelectedUnassignedDoorGroups[0] != null &&
-				   currentUserManager.CanExecute(CommandsGroups.AccessProfilesDoorGroupAssignDivorce);
+				   currentUserManager.CanExecute(AccessProfilesActions.AssignDoorGroupToAccessProfile);
 		}
 
 		private void UnassignDoorGroup()
@@ -547,7 +547,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 			return CanExecute() &&
 					  SelectedAssignedDoorGroups != null &&
 					  SelectedAssignedDoorGroups.Count > 0 &&
-					  currentUserManager.CanExecute(CommandsGroups.AccessProfilesDoorGroupAssignDivorce);
+					  currentUserManager.CanExecute(AccessProfilesActions.AssignDoorGroupToAccessProfile);
 		}
 
 		/// <summary>

@@ -3,19 +3,40 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Access;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using DevExpress.Mvvm.DataAnnotations;
 using System;
 using System.Linq;
 using GalaSoft.MvvmLight.Messaging;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
+using ObroRio.EasyAccess.Common.Core.Helpers;
+using ObroRio.EasyAccess.Common.Core.Services;
+using ObroRio.EasyAccess.Common.Services;
+using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
+using ObroRio.EasyAccess.Data.WriteStore;
+using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 {
-    [PhilosophySpecific(Philosophy.Item)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AccessProfilesGridViewModel : AccessProfilesGridViewModelBase
     {
         private readonly IShellCommands shellCommands;
+
+        /// <summary>
+        /// Registers the grid's handlers on the shell commands that Cleanup unregisters.
+        /// </summary>
+        public AccessProfilesGridViewModel(IAccessProfileManager accessProfileManager, IEntryPointsManager entryPointManager, IComponentsManager componentsManager, IMediaManager mediaManager, ICurrentUserManager currentUserManager, IUnitOfWorkService unitOfWork, IUiServicesFacade uiServices, IHierarchyLogic hierarchyLogic, ILogger logger, IDatesValidator datesValidator, ICommandBus commandBus, IShellCommands shellCommands)
+            : base(accessProfileManager, entryPointManager, componentsManager, mediaManager, currentUserManager, unitOfWork, uiServices, hierarchyLogic, logger, datesValidator, commandBus, shellCommands)
+        {
+            this.shellCommands = shellCommands;
+            shellCommands.NewAccessProfileCommand.RegisterCommand(new SafeRelayCommand(OnNewAccessProfileExecute, OnNewAccessProfileCanExecute));
+            shellCommands.ModifyAccessProfileCommand.RegisterCommand(new SafeRelayCommand(OnModifyAccessProfileExecute, OnModifyAccessProfileCanExecute));
+            shellCommands.DeleteAccessProfileCommand.RegisterCommand(new SafeRelayCommand(DeleteProfiles, () => CanExecuteForAllSelectedItems() && CurrentUserManager.CanExecute(AccessProfilesActions.AccessProfilesManagementDelete)));
+            shellCommands.AssignMediumToAccessProfileCommand.RegisterCommand(new SafeRelayCommand(OnAssignMediumToAccessProfilesExecute, OnAssignMediumToAccessProfileCanExecute));
+            shellCommands.GridPrintPreviewCommand.RegisterCommand(new SafeRelayCommand(OnPrintPreviewExecute, OnPrintPreviewCanExecute));
+        }
 
         /// <summary>
         /// Double-clicking a row runs the same command as the modify action, with the same rights

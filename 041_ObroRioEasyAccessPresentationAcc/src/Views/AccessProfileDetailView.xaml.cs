@@ -7,7 +7,7 @@ using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfiles.Views
 {
-	[PhilosophySpecific(Philosophy.Desktop)]
+	[PhilosophySpecific(Philosophy.FocusPro)]
 	public sealed partial class AccessProfileDetailView : UserControl, ICanSaveMyLayout
 	{
 		/// <summary>

@@ -8,7 +8,7 @@ using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfiles.Views
 {
-	[PhilosophySpecific(Philosophy.Desktop)]
+	[PhilosophySpecific(Philosophy.FocusPro)]
 	public sealed partial class AccessProfilesGridView : UserControl, ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid
 	{
 		/// <summary>
