@@ -4,7 +4,8 @@ using System.Text;
 using FastWpfGrid;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalleTec.Utility.Core.Collections;
-using ObroRio.EasyAccess.Common.Localization.Model;
+using EntryPoint = ObroRio.EasyAccess.Common.Localization.Model.EntryPoint;
+using Medium = ObroRio.EasyAccess.Common.Localization.Model.Medium;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 
@@ -167,14 +168,14 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels {
       Data.Model.Calendars.Calendar calendar)
     {
       // The status is computed against the filter time, if one is set, and the component's
-      // calendar. Unknown statuses are drawn like Undefined.
+      // calendar. Unknown statuses are drawn like NoAccess.
       var filter = new TimedAccessStatusFilter(this.FilterDateTime, calendar);
       switch (filter.ComputeAccessRightStatus(accessInfo)) {
-        case AccessRightStatus.Undefined:
+        case AccessRightStatus.NoAccess:
           return Empty;
-        case AccessRightStatus.Granted:
+        case AccessRightStatus.Allowed:
           return Granted;
-        case AccessRightStatus.Timed:
+        case AccessRightStatus.TimeLimited:
           return Timed;
         case AccessRightStatus.Denied:
           return Denied;

@@ -44,7 +44,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels
         {
             // Only restricted rights depend on time; every other status, and any call without a
             // filter date, passes through unchanged.
-            if (accessInfo.Status != AccessRightStatus.AccessRestricted || !this.filterDate.HasValue)
+            if (accessInfo.Status != AccessRightStatus.TimeLimited || !this.filterDate.HasValue)
             {
                 return accessInfo.Status;
             }
@@ -53,7 +53,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels
 
             // if no times have been configured -> always denied
             // a time without zones allows access inside its date range, otherwise its zones will be checked
-            var status = AccessRightStatus.AccessDenied;
+            var status = AccessRightStatus.Denied;
             foreach (var restriction in accessInfo.AccessTimeRestrictions)
             {
                 // Both bounds are inclusive and compared against the full date-time, so an EndDate
@@ -69,21 +69,21 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels
                     }
 
                     // a restriction without zones outside of its time range denies access:
-                    return AccessRightStatus.AccessDenied;
+                    return AccessRightStatus.Denied;
                 }
 
                 // In range with no zones allows access for the whole day; any restriction matching
                 // here leaves the result allowed even if others fail.
                 if (restriction.TimeZones.Count == 0)
                 {
-                    status = AccessRightStatus.AccessAllowed;
+                    status = AccessRightStatus.Allowed;
                 }
 
                 // When several restrictions match, once the status is allowed it is never set back
                 // to denied, so the order of restrictions only matters for the early deny above.
                 if (restriction.TimeZones.Any(tz => this.TimeZoneMatches(tz, filter)))
                 {
-                    status = AccessRightStatus.AccessAllowed;
+                    status = AccessRightStatus.Allowed;
                 }
             }
 

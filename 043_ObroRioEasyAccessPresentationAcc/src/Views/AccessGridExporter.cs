@@ -158,14 +158,14 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.Views
         // Any other status leaves the cell empty, which means no access.
         switch (filter.ComputeAccessRightStatus(accessInfo.AccessInfo))
         {
-          case AccessRightStatus.Access:
+          case AccessRightStatus.Allowed:
             cell.Value = "X";
             break;
-          case AccessRightStatus.TimedAccess:
+          case AccessRightStatus.TimeLimited:
             cell.Value = "T";
             cell.Style.Font.FontColor = XLColor.DarkOrange;
             break;
-          case AccessRightStatus.TimedNoAccess:
+          case AccessRightStatus.Denied:
             cell.Value = "O";
             cell.Style.Font.FontColor = XLColor.Red;
             break;

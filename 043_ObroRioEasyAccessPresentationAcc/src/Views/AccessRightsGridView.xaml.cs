@@ -16,6 +16,7 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.AccessRights.Navigatio
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Presentation.AccessRights.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
+using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using Binding = System.Windows.Data.Binding;
 using LocComponent = ObroRio.EasyAccess.Common.Localization.Model.Component.PropertyNames;
@@ -236,10 +237,21 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.Views
             }
         }
 
+        /// <summary>
+        /// Once the grids have their visual trees, takes the scrolling parts of the two side grids
+        /// and the image the matrix draws on.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            this.topGridScrollElement = this.TopGrid.FindVisualChildren<FrameworkElement>().OfType<IScrollInfo>().FirstOrDefault();
+            this.leftGridScrollElement = this.LeftGrid.FindVisualChildren<FrameworkElement>().OfType<IScrollInfo>().FirstOrDefault();
+            this.fastGridImage = this.FastGrid.FindVisualChildren<Image>().FirstOrDefault();
+        }
+
         private void FastGridControlOnScrolledModelRows(object sender, EventArgs e)
         {
-            // Keeps the media list scrolled in step with the matrix rows. The field is not
-            // assigned in this code, so a scroll before it is set throws.
+            // Keeps the media list scrolled in step with the matrix rows. The field is set once
+            // the view is loaded.
             this.leftGridScrollElement.SetVerticalOffset(this.FastGrid.FirstVisibleRowScrollIndex);
         }
 

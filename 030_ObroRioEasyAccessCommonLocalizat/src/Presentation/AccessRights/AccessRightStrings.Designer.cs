@@ -136,5 +136,23 @@ namespace ObroRio.EasyAccess.Common.Localization.Presentation.AccessRights {
                 return ResourceManager.GetString("PointInTime", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Apply.
+        /// </summary>
+        public static string ApplyFilter {
+            get {
+                return ResourceManager.GetString("ApplyFilter", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Reset.
+        /// </summary>
+        public static string ResetFilter {
+            get {
+                return ResourceManager.GetString("ResetFilter", resourceCulture);
+            }
+        }
     }
 }
