@@ -4,8 +4,8 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.Controllers
 
     using Autofac;
 
-    using Common.Core.Philosophy;
-    using Common.Localization.Presentation.Time.Calendar;
+    using global::ObroRio.EasyAccess.Common.Core.Philosophy;
+    using global::ObroRio.EasyAccess.Common.Localization.Presentation.Time.Calendar;
 
     using Data.Model.Calendars;
 

@@ -2,7 +2,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.Controllers
 {
     using Autofac;
 
-    using Common.Core.Philosophy;
+    using global::ObroRio.EasyAccess.Common.Core.Philosophy;
 
     using Presentation.Common.Controllers;
     using Presentation.Common.Modularity;

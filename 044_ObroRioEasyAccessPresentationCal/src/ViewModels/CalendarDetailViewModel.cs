@@ -19,7 +19,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
 {
-    [PhilosophySpecific(Philosophy.General, Philosophy.CalendarSoftwareOnly)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class CalendarDetailViewModel : DetailViewModel<CalendarViewModel, Data.Model.Calendars.Calendar>
     {
         #region Fields
@@ -357,7 +357,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
                 // Both the entity id and the display name are set, so the id and the name shown in
                 // the grid stay in step. Type 1 is the default.
                 detail.Entity.HolidayTypeId = 1;
-                detail.HolidayType = HolidayType.EnumNames.Holiday1;
+                detail.HolidayType = ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday1;
             }
 
             if (detail.SeriesType == null)
@@ -406,7 +406,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
 
         protected virtual string GetDefaultSeriesType()
         {
-            return SeriesType.EnumNames.OneOff;
+            return ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.SeriesType.EnumNames.OneOff;
         }
 
         protected override bool OnSaveCommandCanExecute()
@@ -541,7 +541,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
             {
                 // Anonymous objects with TypeId and TypeName properties, for the view to bind to
                 // by name.
-                HolidayTypes.Add(new { TypeId = holidayType.Key, TypeName = LocalizeKeyCode(holidayType.Value, HolidayType.EnumNames.ResourceManager) });
+                HolidayTypes.Add(new { TypeId = holidayType.Key, TypeName = LocalizeKeyCode(holidayType.Value, ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.ResourceManager) });
             }
 
             holiday1Description = GetHolidayDescription(1, holidayTypes);
@@ -550,7 +550,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
             holiday4Description = GetHolidayDescription(4, holidayTypes);
             #endregion
 
-            SeriesTypes = new ObservableCollection<string> { SeriesType.EnumNames.Repetitive, SeriesType.EnumNames.OneOff };
+            SeriesTypes = new ObservableCollection<string> { ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.SeriesType.EnumNames.Repetitive, ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.SeriesType.EnumNames.OneOff };
         }
 
         private void OnEditValueChanging()
@@ -594,7 +594,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
 
             if (holidayTypes.TryGetValue(holidayTypeId, out string value))
             {
-                return LocalizeKeyCode(value, HolidayType.EnumNames.ResourceManager);
+                return LocalizeKeyCode(value, ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.ResourceManager);
             }
 
             return string.Empty;

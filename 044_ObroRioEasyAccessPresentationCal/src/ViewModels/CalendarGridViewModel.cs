@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Time.Calendar;
+using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
@@ -17,13 +18,14 @@ using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
+using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
 {
     /// <summary>
     /// Main grid view model for calendar
     /// </summary>
-    [PhilosophySpecific(Philosophy.BusAndFerry, Philosophy.Industrial)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class CalendarGridViewModel : GridViewModelBase<CalendarViewModel, Data.Model.Calendars.Calendar>
     {
         private readonly IShellCommands shellCommands;
@@ -58,6 +60,31 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
         protected ICurrentUserManager CurrentUserManager { get; private set; }
 
         #endregion
+
+        /// <summary>
+        /// Registers the grid's handlers on the shell commands that Cleanup unregisters, and
+        /// refreshes a row when its detail or assignment dialog closes.
+        /// </summary>
+        public CalendarGridViewModel(ILogger logger, ICalendarManager calendarManager, IComponentsManager componentsManager, IJobManager jobsManager, IUnitOfWorkService unitOfWork, IUiServicesFacade uiServices, IShellCommands shellCommands, ICurrentUserManager currentUserManager, ICalendarGridQuery dataQuery)
+            : base(uiServices, shellCommands, logger)
+        {
+            this.shellCommands = shellCommands;
+            this.dataQuery = dataQuery;
+            CalendarManager = calendarManager;
+            ComponentsManager = componentsManager;
+            JobsManager = jobsManager;
+            UnitOfWork = unitOfWork;
+            CurrentUserManager = currentUserManager;
+
+            shellCommands.NewCalendarCommand.RegisterCommand(new SafeRelayCommand(OpenNewCalendarDetail, CanCreateCalendar));
+            shellCommands.ModifyCalendarCommand.RegisterCommand(new SafeRelayCommand(OpenModifyCalendarDetail, CanExecuteForSingleSelectedItem));
+            shellCommands.DeleteCalendarCommand.RegisterCommand(new SafeRelayCommand(DeleteCalendars, CanExecuteForSelectedCalendars));
+            shellCommands.AssignElectronicComponentToCalendarCommand.RegisterCommand(new SafeRelayCommand(OpenAssignElectronicComponentDetail, CanExecuteForSelectedCalendar));
+            shellCommands.GridPrintPreviewCommand.RegisterCommand(new SafeRelayCommand(OpenGridPrintPreview, CanOpenGridPrintPreview));
+
+            MessengerInstance.Register<ModalDialogClosedMessage<CalendarViewModel>>(this, CalendarDetailClosed);
+            MessengerInstance.Register<ModalDialogClosedMessage<CalendarAssignElectronicComponentViewModel>>(this, ComponentsAssignDetailClosed);
+        }
 
         private void DeleteCalendars()
         {

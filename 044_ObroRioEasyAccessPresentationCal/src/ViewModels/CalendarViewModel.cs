@@ -26,9 +26,10 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels {
     /// and on row expand loads the assigned components and the dates in the background.
     /// </summary>
     [PhilosophySpecific(
-        Philosophy.Development,
-        Philosophy.VacationPlanner,
-        Philosophy.AvailibilityPlanner)]
+        Philosophy.Standard,
+        Philosophy.Focus,
+        Philosophy.FocusPro,
+        Philosophy.Foreign)]
     public class CalendarViewModel : CreateEntityViewModel<Data.Model.Calendars.Calendar>, IEntityViewModelWithDetails<Data.Model.Calendars.Calendar>, IJobTriggeringViewModel, IResetEntity {
         #region Members
 
@@ -265,6 +266,39 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels {
         #endregion
 
         #region Overrides of EntityViewModelWithDetails
+
+        /// <summary>
+        /// Writes the edited dates back to the calendar before it is saved: dates no longer listed
+        /// are removed and deleted, new ones are stored and added, and each added, changed or
+        /// removed date becomes a job change for the calendar's components.
+        /// </summary>
+        protected override void OnEndEdit() {
+            base.OnEndEdit();
+
+            var listed = Details.Select(d => d.Entity).ToList();
+            foreach (var removed in Entity.Details.Where(d => !listed.Contains(d)).ToList()) {
+                jobTriggeringHandler.ModifyJobCalendarReferenceModification(Entity, c => c.Details, removed.ToString(), null);
+                Entity.Details.Remove(removed);
+                if (calendarManager.CanDeleteCalendarDetail(removed)) {
+                    calendarManager.DeleteCalendarDetail(removed);
+                }
+            }
+
+            foreach (var date in Details) {
+                var isStored = Entity.Details.Contains(date.Entity);
+                var original = isStored ? date.EntityClone.ToString() : null;
+                if (original != date.Entity.ToString()) {
+                    jobTriggeringHandler.ModifyJobCalendarReferenceModification(Entity, c => c.Details, original, date.Entity.ToString());
+                    calendarManager.InsertOrUpdateCalendarDetail(date.Entity);
+                }
+
+                if (!isStored) {
+                    Entity.Details.Add(date.Entity);
+                }
+            }
+
+            jobsManager.GenerateChanges(JobModifications);
+        }
 
         protected override void OnCleanup() {
             // This unhooks AddingNew. Details never returns null, so this line cannot throw even

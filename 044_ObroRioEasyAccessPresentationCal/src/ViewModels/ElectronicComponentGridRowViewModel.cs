@@ -1,9 +1,9 @@
 namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
 {
-    using Common.Localization.Model.ElectronicComponent;
-    using Common.Localization.Presentation.Common;
-    using Common.Services;
-    using Common.Services.Utils;
+    using global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent;
+    using global::ObroRio.EasyAccess.Common.Localization.Presentation.Common;
+    using global::ObroRio.EasyAccess.Common.Services;
+    using global::ObroRio.EasyAccess.Common.Services.Utils;
     using Data.ReadStore.Calendars;
     using Presentation.Common.Commands;
     using Presentation.Common.Messages;
@@ -124,7 +124,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
         {
             get
             {
-                return this.componentsManager.GetComponentFunctionalStatusLocalization(this.item.FunctionalStatusId, ComponentFunctionalStatus.EnumNames.ResourceManager);
+                return this.componentsManager.GetComponentFunctionalStatusLocalization(this.item.FunctionalStatusId, global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ComponentFunctionalStatus.EnumNames.ResourceManager);
             }
         }
 
@@ -132,7 +132,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
         {
             get
             {
-                return this.componentsManager.GetSoftwareConfigurationLocalization(this.item.SwConfigId, SoftwareConfiguration.EnumNames.ResourceManager);
+                return this.componentsManager.GetSoftwareConfigurationLocalization(this.item.SwConfigId, global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.SoftwareConfiguration.EnumNames.ResourceManager);
             }
         }
 

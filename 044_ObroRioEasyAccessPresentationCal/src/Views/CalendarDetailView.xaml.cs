@@ -5,7 +5,7 @@ using ObroRio.EasyAccess.Presentation.Calendar.ViewModels;
 
 namespace ObroRio.EasyAccess.Presentation.Calendar.Views
 {
-    [PhilosophySpecific(Philosophy.SpecificSummary, Philosophy.VideoDisplayUnit)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public partial class CalendarDetailView
     {
         public CalendarDetailView()

@@ -3,12 +3,11 @@ using System.Windows;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
-using ObroRio.EasyAccess.Presentation.Common.Theming;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 
 namespace ObroRio.EasyAccess.Presentation.Calendar.Views
 {
-    [PhilosophySpecific(Philosophy.SpecificSummary, Philosophy.VideoDisplayUnit, Philosophy.SpecificFull, Philosophy.BatchEdit)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
     public sealed partial class CalendarGridView : ICanSaveMyLayout, ICanPrintPreviewGrid
     {
         #region Constants

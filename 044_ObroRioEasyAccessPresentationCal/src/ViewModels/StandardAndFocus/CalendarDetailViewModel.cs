@@ -6,11 +6,11 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels.StandardAndFocus
 
     using Autofac;
 
-    using Common.Core.Philosophy;
-    using Common.Core.Services;
-    using Common.Localization.Model.CalendarDetail;
-    using Common.Services;
-    using Common.Services.Security;
+    using global::ObroRio.EasyAccess.Common.Core.Philosophy;
+    using global::ObroRio.EasyAccess.Common.Core.Services;
+    using global::ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail;
+    using global::ObroRio.EasyAccess.Common.Services;
+    using global::ObroRio.EasyAccess.Common.Services.Security;
 
     using Data.Model.Calendars;
 
@@ -74,7 +74,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels.StandardAndFocus
 
         protected override string GetDefaultSeriesType()
         {
-            return SeriesType.EnumNames.Repetitive;
+            return ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.SeriesType.EnumNames.Repetitive;
         }
 
         protected override string GetErrorInfoBarMessage()
@@ -89,7 +89,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels.StandardAndFocus
             // added date.
             this.SeriesTypes = new ObservableCollection<string>
                               {
-                                  SeriesType.EnumNames.Repetitive
+                                  ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.SeriesType.EnumNames.Repetitive
                               };
         }
     }

@@ -2,10 +2,10 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels.StandardAndFocus
 {
     using Autofac;
 
-    using Common.Core.Philosophy;
-    using Common.Core.Services;
-    using Common.Services;
-    using Common.Services.Security;
+    using global::ObroRio.EasyAccess.Common.Core.Philosophy;
+    using global::ObroRio.EasyAccess.Common.Core.Services;
+    using global::ObroRio.EasyAccess.Common.Services;
+    using global::ObroRio.EasyAccess.Common.Services.Security;
 
     using Data.ReadStore.Calendars;
 

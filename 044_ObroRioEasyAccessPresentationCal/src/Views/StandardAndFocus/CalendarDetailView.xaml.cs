@@ -8,7 +8,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.Views.StandardAndFocus
     /// <summary>
     /// Interaction logic for CalendarDetailView.xaml
     /// </summary>    
-    [PhilosophySpecific(Philosophy.SpecificFull, Philosophy.BatchEdit)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public partial class CalendarDetailView : UserControl
     {
         public CalendarDetailView()
