@@ -110,7 +110,7 @@ namespace EasyAccess.Tests.Screens.Access
 
                 Assert.IsType<CommandSuccessResponse>(response);
                 Assert.Equal(
-                    new[] { $"{ChangeType.AccessProfileAllowedComponents} 10 3", $"{ChangeType.AccessProfileAllowedDoorGroups} 10 7", $"{ChangeType.AccessProfileDeniedComponents} 10 2" }.OrderBy(s => s),
+                    new[] { $"{ChangeType.AccessProfile_AllowedComponents} 10 3", $"{ChangeType.AccessProfile_AllowedDoorGroups} 10 7", $"{ChangeType.AccessProfile_DeniedComponents} 10 2" }.OrderBy(s => s),
                     context.EntityChanges.Select(c => $"{(ChangeType)c.ChangeTypeId} {c.MediumId} {c.NewValue}").OrderBy(s => s));
                 var rights = Assert.Single(container.Resolve<IAccessRightsManager>().GetAccessInfoForCurrentLockingPlan().AllMediumAccesses).AccessInfos;
                 Assert.Equal(new[] { AccessRightStatus.Allowed, AccessRightStatus.NoAccess, AccessRightStatus.Allowed }, rights.Select(r => r.AccessInfo.Status).ToArray());
