@@ -1,7 +1,6 @@
 using Autofac;
 using DevExpress.Xpf.Grid;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Core.Utils;
 using ObroRio.EasyAccess.Presentation.Common.Controllers;
 using ObroRio.EasyAccess.Presentation.Common.Filters;
 using ObroRio.EasyAccess.Presentation.Common.Utils;

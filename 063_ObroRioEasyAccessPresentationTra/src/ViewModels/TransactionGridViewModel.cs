@@ -28,7 +28,7 @@ namespace ObroRio.EasyAccess.Presentation.Transactions.ViewModels
     /// public list is loaded depends on admin rights, the plan's four-eyes settings, the current
     /// user's rights and a second login.
     /// </summary>
-    [PhilosophySpecific(Philosophy.ClassicPhilosophy, Philosophy.AdvancedPhilosophy)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public class TransactionGridViewModel : GridViewModelWithTheSameScope<TransactionViewModel, Transaction>
     {
         private readonly ITransactionManager transactionManager;
@@ -86,7 +86,7 @@ namespace ObroRio.EasyAccess.Presentation.Transactions.ViewModels
 
             // The shell command is enabled only while CanExecuteForLockingplansAndUsers allows it.
             // Executing it asks for a second login scoped to the transaction view.
-            this.shellCommands.ShowAllTransactionsCommand.RegisterCommand(new SafeRelayCommand(() => MessengerInstance.Send(new SecondaryLoginMessage(isAllTransactions: true, isTransactionView: true)), CanExecuteForLockingplansAndUsers));
+            this.shellCommands.ShowAllTransactionsCommand.RegisterCommand(new SafeRelayCommand(() => MessengerInstance.Send(new SecondaryLoginMessage(preserveLastWindow: true, isForTransactions: true)), CanExecuteForLockingplansAndUsers));
             // Export and print preview need the base CanExecute plus the matching user right, 7003
             // or 7004.
             this.shellCommands.ExportGridToXlsCommand.RegisterCommand(new SafeRelayCommand(() => MessengerInstance.Send(new ExportGridToXlsMessage()), () => CanExecute() && this.currentUserManager.CanExecute(7003)));

@@ -7,7 +7,6 @@ using Utility.Logging;
 
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Data.Model;
-using ObroRio.EasyAccess.Data.Model.Locations;
 using ObroRio.EasyAccess.Data.Model.Transactions;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Filters;

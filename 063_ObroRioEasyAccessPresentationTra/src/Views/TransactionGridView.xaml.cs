@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.Transactions.Views
     /// <summary>
     /// Interaction logic for TransactionGridView.xaml
     /// </summary>
-    [PhilosophySpecific(Philosophy.EnhancedWP, Philosophy.None)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public sealed partial class TransactionGridView : UserControl, ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid, ISynchronizationAware
     {
         /// <summary>

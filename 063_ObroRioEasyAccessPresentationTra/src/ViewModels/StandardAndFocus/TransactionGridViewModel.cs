@@ -24,7 +24,7 @@ namespace ObroRio.EasyAccess.Presentation.Transactions.ViewModels.StandardAndFoc
     /// Variant used for the Focus and Standard philosophies. Only the public-transaction source
     /// differs from the base grid.
     /// </summary>
-    [PhilosophySpecific(Philosophy.FocusPhilosophy, Philosophy.StandardPhilosophy)]
+    [PhilosophySpecific(Philosophy.Focus, Philosophy.Standard)]
     public class TransactionGridViewModel : Presentation.Transactions.ViewModels.TransactionGridViewModel
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.Transactions.Views.StandardAndFocus
     /// <summary>
     /// Interaction logic for TransactionGridView.xaml
     /// </summary>
-    [PhilosophySpecific(Philosophy.FocusWP, Philosophy.StandardWP)]
+    [PhilosophySpecific(Philosophy.Focus, Philosophy.Standard)]
     public sealed partial class TransactionGridView : UserControl, ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid, ISynchronizationAware
     {
         /// <summary>
