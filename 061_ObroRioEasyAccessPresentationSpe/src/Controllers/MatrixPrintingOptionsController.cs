@@ -1,6 +1,5 @@
 using Autofac;
 using ObroRio.EasyAccess.Presentation.Common.Controllers;
-using ObroRio.EasyAccess.Presentation.Common.Store;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using System.ComponentModel;
 

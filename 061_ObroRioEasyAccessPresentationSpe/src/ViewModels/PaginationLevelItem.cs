@@ -1,4 +1,3 @@
-using ObroRio.EasyAccess.Common.Localization.Model.Matrix;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using System;
 
@@ -22,7 +21,7 @@ namespace ObroRio.EasyAccess.Presentation.SpeedyMatrix.ViewModels
         {
             // Localized on each read rather than cached, so the text follows the resource
             // manager's current culture.
-            get { return LocalizeKeyCode(locKeyCode, PaginationLevel.EnumNames.ResourceManager); }
+            get { return LocalizeKeyCode(locKeyCode, ObroRio.EasyAccess.Common.Localization.Model.Matrix.PaginationLevel.EnumNames.ResourceManager); }
         }
     }
 }

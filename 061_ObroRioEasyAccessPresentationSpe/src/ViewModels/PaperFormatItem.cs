@@ -1,4 +1,3 @@
-using ObroRio.EasyAccess.Common.Localization.Model.Matrix;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using System;
 
@@ -21,7 +20,7 @@ namespace ObroRio.EasyAccess.Presentation.SpeedyMatrix.ViewModels
         public string Name
         {
             // Resolved from the paper-format resources on each read, not stored at construction.
-            get { return LocalizeKeyCode(locKeyCode, PaperFormat.EnumNames.ResourceManager); }
+            get { return LocalizeKeyCode(locKeyCode, ObroRio.EasyAccess.Common.Localization.Model.Matrix.PaperFormat.EnumNames.ResourceManager); }
         }
     }
 }
