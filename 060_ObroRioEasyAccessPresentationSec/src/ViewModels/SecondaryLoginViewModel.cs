@@ -109,7 +109,7 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
             {
                 // The message is sent before the credentials are cleared. A failed sign-in keeps
                 // the typed name so the user can retry.
-                case LoginResult.Successfull:
+                case LoginResult.Success:
                     ErrorMessage = string.Empty;
                     // The mode decides who is told. Locking-plan confirmation waits for a
                     // true/false message; any other caller gets a LoginMessage.
@@ -123,10 +123,10 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
                     }
                     ClearCredentials();
                     break;
-                case LoginResult.IncorrectLogin:
+                case LoginResult.FailureWrongLogin:
                     ErrorMessage = LoginStrings.LoginFailedIncorrectLoginMessage;
                     break;
-                case LoginResult.NoPermissions:
+                case LoginResult.FailureNoPermissions:
                     ErrorMessage = LoginStrings.LoginFailedNoPermissionsMessage;
                     break;
                 // Any result not handled above, including ones added to LoginResult later, shows

@@ -9,7 +9,6 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
     using ObroRio.EasyAccess.Common.Core.Services;
     using ObroRio.EasyAccess.Common.Localization.Presentation.Users;
     using ObroRio.EasyAccess.Common.Services.Security;
-    using ObroRio.EasyAccess.Common.Services.Security.Authorization;
     using ObroRio.EasyAccess.Data.DataLayer;
     using ObroRio.EasyAccess.Data.Model.LockingPlans;
     using ObroRio.EasyAccess.Data.Model.Security;

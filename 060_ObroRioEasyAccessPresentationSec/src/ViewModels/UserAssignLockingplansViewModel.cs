@@ -8,7 +8,6 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
     using ObroRio.EasyAccess.Common.Core.Services;
     using ObroRio.EasyAccess.Common.Services;
     using ObroRio.EasyAccess.Common.Services.Security;
-    using ObroRio.EasyAccess.Common.Services.Security.Authorization;
     using ObroRio.EasyAccess.Data.Model.LockingPlans;
     using ObroRio.EasyAccess.Data.Model.Security;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;

@@ -156,17 +156,17 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
 			// Only these three results are reported as failures; any other result is treated as
 			// success.
 			ChangePasswordResult result = this.currentUserManager.ChangeUserPassword(this.OldPassword, this.NewPassword);
-			if (result == ChangePasswordResult.InvalidFormat)
+			if (result == ChangePasswordResult.FailureFormatNotValid)
 			{
 				this.messageBoxService.ShowMessage(UserRoleStrings.FormatNotValidMessage, UserRoleStrings.ChangePasswordCaption, MessageBoxButton.OK);
 				return;
 			}
-			if (result == ChangePasswordResult.OldPasswordIncorrect)
+			if (result == ChangePasswordResult.FailureIncorrectOldPassword)
 			{
 				this.messageBoxService.ShowMessage(UserRoleStrings.OldPasswordIncorrect, UserRoleStrings.ChangePasswordCaption, MessageBoxButton.OK);
 				return;
 			}
-			if (result == ChangePasswordResult.SameAsOldPassword)
+			if (result == ChangePasswordResult.FailureTheSameOldAndNewPassword)
 			{
 				this.messageBoxService.ShowMessage(UserRoleStrings.TheSameOldAndNewPassword, UserRoleStrings.ChangePasswordCaption, MessageBoxButton.OK);
 				return;

@@ -283,7 +283,7 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
             set
             {
                 //Checks if this is a valid Role and notifies the user if it's not
-                if (!usersManager.GetRoleIdsAndNames(includeAdministrator: false).ContainsKey(value))
+                if (!usersManager.GetRoleIdsAndNames(refresh: false).ContainsKey(value))
                 {
                     ShowMessage(string.Format(ErrorMessages.RoleDoesNotExist, value));
                     return;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Users;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -21,6 +22,27 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
 	/// </summary>
 	public class UsersGridViewModel : GridViewModelBase<UserViewModel, User>
 	{
+		public UsersGridViewModel(IUserManager userManager, IUnitOfWorkService unitOfWork, IUiServicesFacade uiServices, IShellCommands shellCommands, Utility.Logging.ILogger logger)
+			: base(uiServices, shellCommands, logger)
+		{
+			if (userManager == null)
+			{
+				throw new ArgumentNullException("userManager");
+			}
+			if (unitOfWork == null)
+			{
+				throw new ArgumentNullException("unitOfWork");
+			}
+			this.userManager = userManager;
+			this.unitOfWork = unitOfWork;
+			this.shellCommands = shellCommands;
+			this.shellCommands.NewUserCommand.RegisterCommand(new SafeRelayCommand(this.NewUser, this.CanExecute));
+			this.shellCommands.ModifyUserCommand.RegisterCommand(new SafeRelayCommand(this.ModifyUser, this.CanExecuteForSingleSelectedItem));
+			this.shellCommands.DeleteUserCommand.RegisterCommand(new SafeRelayCommand(this.DeleteUser, this.CanExecuteForAllSelectedItems));
+			this.shellCommands.AssignLockingPlanToUserCommand.RegisterCommand(new SafeRelayCommand(this.AssignLockingPlan, this.CanAssignLockingPlan));
+			base.MessengerInstance.Register<ModalDialogClosedMessage<UserAssignLockingplansViewModel>>(this, this.LockingplansAssignDetailClosed);
+		}
+
 		/// <summary>
 		/// Double-clicking a row does the same as the modify command.
 		/// </summary>
