@@ -549,7 +549,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
         {
             // Reloads the time profile by id and replaces the edited entity. The component lists
             // are not reloaded here; that happens only through InitializeData.
-            SetEntity(this.componentsManager.GetTimeProfileIncludingDetails(id));
+            SetEntity(this.componentsManager.GetComponentTimeProfileIncludingDetails(id));
         }
     }
 }

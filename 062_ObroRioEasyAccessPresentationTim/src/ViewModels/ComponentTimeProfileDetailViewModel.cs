@@ -20,7 +20,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
 	/// <summary>
 	/// View model for the component time profile detail view.
 	/// </summary>
-	[PhilosophySpecific(Philosophy.Focus, Philosophy.FocusPro, Philosophy.Standard, Philosophy.Hybrid)]
+	[PhilosophySpecific(Philosophy.Focus, Philosophy.FocusPro, Philosophy.Standard, Philosophy.Foreign)]
 	public class ComponentTimeProfileDetailViewModel : DetailViewModel<ComponentTimeProfileViewModel, ComponentTimeProfile>
 	{
 		#region Constructors

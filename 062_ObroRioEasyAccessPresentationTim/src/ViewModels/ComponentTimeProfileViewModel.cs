@@ -17,7 +17,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
     /// <summary>
     ///     View model for the time profile.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Focus, Philosophy.FocusPro, Philosophy.Standard, Philosophy.Hybrid)]
+    [PhilosophySpecific(Philosophy.Focus, Philosophy.FocusPro, Philosophy.Standard, Philosophy.Foreign)]
     public class ComponentTimeProfileViewModel : TimeProfileViewModel<ComponentTimeProfile>
     {
         #region Constructors
@@ -104,10 +104,9 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
         {
             ComponentTimeProfile timeProfile;
 
-            // The Standard philosophy gets the FocusPro profile type and every other philosophy
-            // the StandardAndFocus type; the mapping is deliberately crossed and must be kept when
-            // adding philosophies.
-            if (this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standard)
+            // A FocusPro plan gets the FocusPro profile type and every other philosophy the
+            // StandardAndFocus type, as the components manager creates them.
+            if (this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
                 timeProfile = new FocusProComponentTimeProfile();
             }

@@ -5,17 +5,17 @@ using System.Windows;
 using Autofac;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Time.TimeProfiles;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.Focus;
-using ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.Standard;
 
 namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
 {
@@ -23,7 +23,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
     /// Grid of component time profiles; rows are view models wrapping ComponentTimeProfile
     /// entities, and the toolbar commands come from the shared shell commands.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.Basic, Philosophy.Professional)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
     public class ComponentTimeProfilesGridViewModel : GridViewModelWithChildScope<ComponentTimeProfileViewModel, ComponentTimeProfile>
     {
         private readonly IComponentsManager componentsManager;
@@ -35,6 +35,32 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
 
         // Left double click opens ComponentTimeProfile for editing
         public override System.Windows.Input.ICommand LeftMouseDoubleClickCommand => shellCommands.ModifyComponentTimeProfileCommand;
+
+        public ComponentTimeProfilesGridViewModel(IComponentsManager componentsManager, IUnitOfWorkService unitOfWork, IUiServicesFacade uiServices, IShellCommands shellCommands, IJobManager jobManager, ICurrentUserManager currentUserManager, IHierarchyLogic hierarchyLogic, Utility.Logging.ILogger logger)
+            : base(uiServices, shellCommands, logger)
+        {
+            if (componentsManager == null)
+                throw new ArgumentNullException("componentsManager");
+            if (unitOfWork == null)
+                throw new ArgumentNullException("unitOfWork");
+            if (shellCommands == null)
+                throw new ArgumentNullException("shellCommands");
+
+            this.componentsManager = componentsManager;
+            this.unitOfWork = unitOfWork;
+            this.shellCommands = shellCommands;
+            this.jobManager = jobManager;
+            this.currentUserManager = currentUserManager;
+            this.hierarchyLogic = hierarchyLogic;
+
+            this.shellCommands.NewComponentTimeProfileCommand.RegisterCommand(new SafeRelayCommand(CreateTimeProfile, _createTimeProfileCommandCanExecute));
+            this.shellCommands.ModifyComponentTimeProfileCommand.RegisterCommand(new SafeRelayCommand(ModifyTimeProfile, _modifyTimeProfileCommandCanExecute));
+            this.shellCommands.DeleteComponentTimeProfileCommand.RegisterCommand(new SafeRelayCommand(DeleteTimeProfiles, () => CanExecuteForAllSelectedItems() && this.currentUserManager.CanExecute(TimeProfileActions.ComponentTimeProfileManagementDelete)));
+            this.shellCommands.ComponentTimeProfileAssignElectronicComponentsCommand.RegisterCommand(new SafeRelayCommand(AssignElectronicComponentsToTimeProfile, _focusComponentAssignmentCommandCanExecute));
+            this.shellCommands.GridPrintPreviewCommand.RegisterCommand(new SafeRelayCommand(ShowPrintPreview, _printPreviewCommandCanExecute));
+
+            MessengerInstance.Register<ModalDialogClosedMessage<ComponentTimeProfileAssignElectronicComponentsViewModel>>(this, ComponentsAssignDetailClosed);
+        }
 
         private IList<ComponentTimeProfileViewModel> LoadTimeProfiles()
         {
@@ -196,21 +222,21 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
             return componentsManager.GetComponentTimeProfileIncludingDetails(id);
         }
 
-        private bool _createTimeProfileCommandCanExecute() => CreateTimeProfileCanExecute() && currentUserManager.CanExecute(SecurityComponent.TimeProfileCreate);
+        private bool _createTimeProfileCommandCanExecute() => CreateTimeProfileCanExecute() && currentUserManager.CanExecute(TimeProfileActions.ComponentTimeProfileManagementCreate);
 
         /// <summary>
         /// Modify must be allowed for every selected row and also needs the TimeProfileModify
         /// permission.
         /// </summary>
-        private bool _modifyTimeProfileCommandCanExecute() => CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(SecurityComponent.TimeProfileModify);
+        private bool _modifyTimeProfileCommandCanExecute() => CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(TimeProfileActions.ComponentTimeProfileManagementUpdate);
         /// <summary>
         /// Assigning components needs a single selected row, which matches the Single() call in
         /// AssignElectronicComponentsToTimeProfile.
         /// </summary>
-        private bool _focusComponentAssignmentCommandCanExecute() => CanExecuteForSingleSelectedItem() && currentUserManager.CanExecute(SecurityComponent.FocusComponentsForTimeProfileAssign);
+        private bool _focusComponentAssignmentCommandCanExecute() => CanExecuteForSingleSelectedItem() && currentUserManager.CanExecute(TimeProfileActions.ComponentTimeProfileAssignElectronicComponents);
 
         private void ShowPrintPreview() => MessengerInstance.Send(new GridPrintPreviewMessage());
 
-        private bool _printPreviewCommandCanExecute() => CanExecute() && currentUserManager.CanExecute(SecurityComponent.TimeProfileList);
+        private bool _printPreviewCommandCanExecute() => CanExecute() && currentUserManager.CanExecute(TimeProfileActions.GridPrintPreview);
     }
 }

@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
     /// <summary>
     ///     View model for the MediumTimeProfile detail view.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Standard)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediumTimeProfileAssignAccessProfilesDetailViewModel : DetailViewModel<MediumTimeProfileAssignAccessProfilesViewModel, MediumTimeProfile>
     {
         #region Constructors

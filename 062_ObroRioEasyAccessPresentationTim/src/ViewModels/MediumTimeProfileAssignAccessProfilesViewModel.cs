@@ -25,7 +25,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
 
     using Utility.Logging;
 
-    [PhilosophySpecific(Philosophy.ALC)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediumTimeProfileAssignAccessProfilesViewModel : EditableEntityViewModel<MediumTimeProfile>, IInfoBarProvider, IAssignmentViewModel, IResetEntity
     {
         #region Fields

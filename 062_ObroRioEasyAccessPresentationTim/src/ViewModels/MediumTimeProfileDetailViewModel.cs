@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
 
     using Utility.Logging;
 
-    [PhilosophySpecific(Philosophy.NTRC, Philosophy.NORMAL, Philosophy.ALC, Philosophy.ADVOTEC)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
     public class MediumTimeProfileDetailViewModel : DetailViewModel<MediumTimeProfileViewModel, MediumTimeProfile>
     {
         private readonly IMediaManager mediaManager;
@@ -90,15 +90,15 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
             // New profiles cannot have assignments yet, so they never get the warning.
             if (this.EntityViewModel.IsNew == false && this.hasAccessProfileAssigned)
             {
-                // ALC reports access profile size; NORMAL and NTRC report media size; other
-                // philosophies get no warning.
+                // FocusPro reports access profile size; Standard and Focus report media size;
+                // other philosophies get no warning.
                 switch (this.currentUserManager.GetCurrentLockingPlanPhilosophy())
                 {
-                    case Philosophy.ALC:
+                    case Philosophy.FocusPro:
                         this.SetWarning(TimeProfilesStrings.EditingAffectsAccessProfileSize);
                         break;
-                    case Philosophy.NORMAL:
-                    case Philosophy.NTRC:
+                    case Philosophy.Standard:
+                    case Philosophy.Focus:
                         this.SetWarning(TimeProfilesStrings.EditingAffectsMediaSize);
                         break;
                 }

@@ -14,7 +14,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.FocusPro
   /// Detail view model for FocusProCustomized and Advoice; a profile edit changes the block size of
   /// every access profile that uses it.
   /// </summary>
-  [PhilosophySpecific(Philosophy.FocusProCustomized, Philosophy.Advoice)]
+  [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
   public class MediumTimeProfileViewModel : Presentation.TimeProfiles.ViewModels.MediumTimeProfileViewModel
   {
     private readonly ICurrentUserManager currentUserManager;

@@ -21,7 +21,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.FocusPro
 {
-    [PhilosophySpecific( Common.Core.Philosophy.Philosophy.FocusPro740, Common.Core.Philosophy.Philosophy.FocusPro752 )]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public sealed class MediumTimeProfilesGridViewModel : GridViewModelBase<MediumTimeProfileViewModel, MediumTimeProfile>
     {
         private readonly IMediaManager mediaManager;

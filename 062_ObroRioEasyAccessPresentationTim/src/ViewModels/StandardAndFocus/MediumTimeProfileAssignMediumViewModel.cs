@@ -25,7 +25,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
 
     using Utility.Logging;
 
-    using ModelPermission = global::ObroRio.EasyAccess.Data.Model.Permissions.Permission;
+    using ModelPermission = global::ObroRio.EasyAccess.Common.Services.Security.Data.TimeProfileActions;
 
     /// <summary>
     /// View model for assigning access media to a standard or focus time profile, restricted to the
@@ -241,7 +241,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
 
                 // Records the job modifications for the new time profile reference; the handler's
                 // collected modifications are sent with the save request.
-                jobTriggeringHandler.AddJobReferenceModifications(electronicMedium.AccessProfiles.First().GetType(), ids, ap => ap.MediumTimeProfileId, this.Entity);
+                jobTriggeringHandler.AddJobReferenceModifications<AccessProfile, int?>(electronicMedium.AccessProfiles.First().GetType(), ids, ap => ap.MediumTimeProfileId, this.Entity);
             }
 
             SelectedUnassignedMedia.Clear();
@@ -285,7 +285,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
                 var ids = selectedMedia.Select(me => ((StandardUseElectronicMedium)me.ElectronicMedium).AccessProfiles.Single(ap => ap.OwnerTypeId == TimeProfileAccessProfileTypeId).Id)
                         .ToList();
 
-                jobTriggeringHandler.RemoveJobReferenceModifications(electronicMedium.AccessProfiles.First().GetType(), ids, ap => ap.MediumTimeProfileId, this.Entity);
+                jobTriggeringHandler.RemoveJobReferenceModifications<AccessProfile, int?>(electronicMedium.AccessProfiles.First().GetType(), ids, ap => ap.MediumTimeProfileId, this.Entity);
             }
 
             SelectedAssignedMedia.Clear();
@@ -352,7 +352,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
 
         private bool CanExecute()
         {
-            return !IsBusy && currentUserManager.CanExecute(ModelPermission.MayChangeTimeProfile);
+            return !IsBusy && currentUserManager.CanExecute(ModelPermission.MediumTimeProfileAssignMedium);
         }
 
         public void InitializeData()

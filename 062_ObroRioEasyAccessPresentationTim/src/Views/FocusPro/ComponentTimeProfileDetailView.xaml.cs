@@ -5,7 +5,7 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 namespace ObroRio.EasyAccess.Presentation.TimeProfiles.Views.FocusPro
 {
     /// <summary>Interaction logic for ComponentTimeProfileDetailView.xaml</summary>
-    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Jupiter)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public partial class ComponentTimeProfileDetailView : UserControl
     {
         public ComponentTimeProfileDetailView()

@@ -9,7 +9,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.Views.FocusPro
     /// <summary>
     /// Interaction logic for ComponentTimeProfilesGridView.xaml
     /// </summary>
-    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.FocusProPlus)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public sealed partial class ComponentTimeProfilesGridView : UserControl, ICanSaveMyLayout, ICanPrintPreviewGrid
     {
         /// <summary>

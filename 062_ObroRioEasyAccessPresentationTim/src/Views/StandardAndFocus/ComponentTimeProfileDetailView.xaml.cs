@@ -4,7 +4,7 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 namespace ObroRio.EasyAccess.Presentation.TimeProfiles.Views.StandardAndFocus
 {
     /// <summary>Interaction logic for ComponentTimeProfileDetailView.xaml</summary>
-    [PhilosophySpecific(Philosophy.Phoenix, Philosophy.Uranus)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public partial class ComponentTimeProfileDetailView : UserControl
     {
         public ComponentTimeProfileDetailView()
