@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using Autofac;
 using ObroRio.EasyAccess.Presentation.Common.Modularity;
+using ObroRio.EasyAccess.Presentation.Common.Navigation;
 using ObroRio.EasyAccess.Presentation.People.ViewModels;
 
 namespace ObroRio.EasyAccess.Presentation.People
@@ -19,7 +20,7 @@ namespace ObroRio.EasyAccess.Presentation.People
 
             // The name strings below pair each detail view model with a component registered
             // further down, so they must match exactly.
-            builder.RegisterSeaNavigation<PeopleNavigationItems>();
+            builder.RegisterSeaNavigation<PeopleNavigationItems>(NavigationGroups.PeopleGroup);
             builder.RegisterEntityViewModelForService<PersonAssignMediaViewModel>("PersonAssignMediaDetail");
             builder.RegisterEntityViewModelForService<PersonGroupAssignPeopleViewModel>("PersonGroupAssignPeopleDetail");
             builder.RegisterEntityViewModelForService<PersonViewModel>("PersonDetail");

@@ -1,5 +1,4 @@
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Core.Profile;
 
 namespace ObroRio.EasyAccess.Presentation.People.Controllers
 {

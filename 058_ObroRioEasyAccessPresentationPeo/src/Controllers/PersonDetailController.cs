@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Autofac;
 using ObroRio.EasyAccess.Presentation.People.ViewModels;
-using CommonStrings = ObroRio.EasyAccess.Common.Localization.Common.CommonStrings;
 
 namespace ObroRio.EasyAccess.Presentation.People.Controllers
 {

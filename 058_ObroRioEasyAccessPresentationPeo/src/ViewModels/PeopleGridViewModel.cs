@@ -8,7 +8,6 @@ using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;
 using GalaSoft.MvvmLight.Command;
-using ObroRio.EasyAccess.Common.Core.Aspects;
 using ObroRio.EasyAccess.Common.Core.LifeTimeScope;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
@@ -16,6 +15,7 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.People;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.People;
@@ -30,9 +30,7 @@ using System.ComponentModel;
 using System.Windows;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Common.Core.Exceptions;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.PersonStateHelper;
 
-using ObroRio.EasyAccess.Common.Core.StateValidators;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
 
 namespace ObroRio.EasyAccess.Presentation.People.ViewModels
@@ -40,7 +38,7 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 	/// <summary>
 	/// View model to show all persons.
 	/// </summary>
-	[PhilosophySpecific(Philosophy.PresentationWpfCaliburn, Philosophy.Application, Philosophy.Presentation, Philosophy.PresentationWpf)]
+	[PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
 	public class PeopleGridViewModel : GridViewModelBase<PersonRowViewModel, Person>, IEditableGrid
 	{
 		private readonly SafeRelayCommand<RowAllowEventArgs> expandSubDetailRowCommand;
@@ -111,7 +109,7 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 			this.scopeProvider = scopeProvider;
 			// Inline grid editing is shown only when the current user may check persons; this is
 			// read once when the view model is built.
-			isGridEditVisible = this.currentUserManager.CanExecute(UserAction.PersonsChecksPersons);
+			isGridEditVisible = this.currentUserManager.CanExecute(PeopleActions.PersonManagementUpdate);
 			ValidateRowCommand = new SafeRelayCommand<GridRowValidationEventArgs>(ValidateRow, this.Logger);
 
 			this.scope = scope;
@@ -187,7 +185,7 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 		{
 			// Every toolbar action is also disabled while any row is in inline edit mode, so a
 			// dialog cannot change a person whose row is being edited.
-			return CanExecute() && currentUserManager.CanExecute(UserAction.PersonsEditingPerson) &&
+			return CanExecute() && currentUserManager.CanExecute(PeopleActions.PersonManagementCreate) &&
 			       !IsGridInEditMode();
 		}
 
@@ -198,13 +196,13 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 
 		private bool CanDeletePerson()
 		{
-			return CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(UserAction.PersonsDeletingPersons) &&
+			return CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(PeopleActions.PersonManagementDelete) &&
 				   !IsGridInEditMode();
 		}
 
 		private bool CanSeePersonStatusList()
 		{
-			return CanExecute() && currentUserManager.CanExecute(UserAction.PersonsChange) && !IsGridInEditMode();
+			return CanExecute() && currentUserManager.CanExecute(PeopleActions.PersonStatus) && !IsGridInEditMode();
 		}
 
 		/// <summary>
@@ -243,23 +241,23 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 		{
 			// Media can be assigned only when inline editing is off and exactly one person is
 			// selected.
-			return CanExecuteForSingleSelectedItem() && currentUserManager.CanExecute(UserAction.PersonsChangeDuplicate) && !AllowEditing && !IsGridInEditMode();
+			return CanExecuteForSingleSelectedItem() && currentUserManager.CanExecute(PeopleActions.AssignMediumToPerson) && !AllowEditing && !IsGridInEditMode();
 		}
 
 		private bool CanExportGridToXls()
 		{
-			return CanExecute() && currentUserManager.CanExecute(UserAction.PersonsExportGrid) && !IsGridInEditMode();
+			return CanExecute() && currentUserManager.CanExecute(PeopleActions.ExportGridToXls) && !IsGridInEditMode();
 		}
 
 		private bool CanGridPrintPreview()
 		{
-			return CanExecute() && currentUserManager.CanExecute(UserAction.PersonsGridPrintPreview) &&
+			return CanExecute() && currentUserManager.CanExecute(PeopleActions.GridPrintPreview) &&
 			       !IsGridInEditMode();
 		}
 
 		private bool CanShowReport()
 		{
-			return CanExecuteForSingleSelectedItem() && currentUserManager.CanExecute(UserAction.PersonsPrint) &&
+			return CanExecuteForSingleSelectedItem() && currentUserManager.CanExecute(PeopleActions.ShowReport) &&
 				   !IsGridInEditMode();
 		}
 

@@ -170,7 +170,7 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 
             // The right is read once here. It is not re-checked if the current user's rights
             // change later.
-            this.isGridEditVisible = this.currentUserManager.CanExecute (EasyAccess.Common.Core.Security.UserCapability.PersonGroupsUpdate);
+            this.isGridEditVisible = this.currentUserManager.CanExecute (EasyAccess.Common.Services.Security.Data.PeopleActions.PersonGroupManagementUpdate);
 
             this.expandPersonRowCommand = new SafeRelayCommand<RowAllowEventArgs> (OnExpandPersonRow, Logger);
             this.collapsePersonRowCommand = new SafeRelayCommand<RowAllowEventArgs> (OnCollapsePersonRow, Logger);
@@ -492,7 +492,7 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
             // No command may start while any row is in edit mode, so a half-finished inline edit
             // is never lost or mixed with dialog changes.
             return CanExecute()
-                && this.currentUserManager.CanExecute (EasyAccess.Common.Core.Security.UserCapability.PersonGroupsAdd)
+                && this.currentUserManager.CanExecute (EasyAccess.Common.Services.Security.Data.PeopleActions.PersonGroupManagementCreate)
                 && !IsGridInEditMode();
         }
 
@@ -508,14 +508,14 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
         private bool CanDeletePersonGroup()
         {
             return CanExecuteForAllSelectedItems()
-                && this.currentUserManager.CanExecute (EasyAccess.Common.Core.Security.UserCapability.PersonGroupsDelete)
+                && this.currentUserManager.CanExecute (EasyAccess.Common.Services.Security.Data.PeopleActions.PersonGroupManagementDelete)
                 && !IsGridInEditMode();
         }
 
         private bool CanAssignPersonToPersonGroup()
         {
             return CanExecuteForSingleSelectedItem()
-                && this.currentUserManager.CanExecute (EasyAccess.Common.Core.Security.UserCapability.PersonAssignToGroup)
+                && this.currentUserManager.CanExecute (EasyAccess.Common.Services.Security.Data.PeopleActions.AssignPersonToPersonGroup)
                 && !AllowEditing
                 && !IsGridInEditMode();
         }
@@ -526,7 +526,7 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
         private bool CanGridPrintPreview()
         {
             return CanExecute()
-                && this.currentUserManager.CanExecute (EasyAccess.Common.Core.Security.UserCapability.PreviewPersonGroupsGridReport)
+                && this.currentUserManager.CanExecute (EasyAccess.Common.Services.Security.Data.PeopleActions.GridPrintPreview)
                 && !IsGridInEditMode();
         }
 

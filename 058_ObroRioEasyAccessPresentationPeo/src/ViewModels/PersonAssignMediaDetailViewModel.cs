@@ -12,7 +12,7 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
     /// <summary>
     /// Modal dialog for media.
     /// </summary>
-    [PhilosophySpecific (Philosophy.EasyAccess1, Philosophy.ModeratorMk2, Philosophy.Opto, Philosophy.Navigator1)]
+    [PhilosophySpecific (Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
     public class PersonAssignMediaDetailViewModel : DetailViewModel<PersonAssignMediaViewModel, Person>
     {
         /// <summary>

@@ -8,19 +8,18 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using ObroRio.EasyAccess.Common.Resources;
+using JetBrains.Annotations;
 using ObroRio.EasyAccess.Common.Services;
-using ObroRio.EasyAccess.Common.Services.Localization;
 using ObroRio.EasyAccess.Data.Model.People;
 using Utility.Logging;
 using ObroRio.EasyAccess.Common.Core.Services;
 
 namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 {
-    [PhilosophySpecific(Philosophy.AdminHedphone,
-                        Philosophy.AdminIndependent,
-                        Philosophy.AdminProfiler,
-                        Philosophy.AdminXLine)]
+    [PhilosophySpecific(Philosophy.Standard,
+                        Philosophy.Focus,
+                        Philosophy.FocusPro,
+                        Philosophy.Foreign)]
     public sealed class PersonAssignMediaViewModel : EditableEntityViewModel<Person>, IAssignmentViewModel, IResetEntity
     {
         private readonly IPeopleManager peopleManager;
@@ -168,9 +167,9 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
                 this.OriginalAssignedMediaList = new List<MediumItemViewModel>(assignedMediumList.ToList());
 
                 var unassignedMediumList =
-                    this.peopleManager.GetMediaWithDetailsInCurrentLockingPlanForPerson()
-                        .Where(p => p.MediumManagementStatusId == (int) EnumMediumManagementStatus.Aktiv ||
-                                    p.MediumManagementStatusId == (int) EnumMediumManagementStatus.Ersatz)
+                    this.peopleManager.GetMediaWithDetailsInCurrentLockingPlanForPerson(null)
+                        .Where(p => p.MediumManagementStatusId == Data.Model.Media.MediaManagementStatus.Delivered ||
+                                    p.MediumManagementStatusId == Data.Model.Media.MediaManagementStatus.Depot)
                         .ToList().Select(medium => new MediumItemViewModel(medium, this.mediaManager));
                 this.UnassignedMediaList = new BindingList<MediumItemViewModel>(unassignedMediumList.ToList());
             }

@@ -1,19 +1,15 @@
 using GalaSoft.MvvmLight.Command;
-using ObroRio.EasyAccess.Common.Localization.Presentation.People.Person;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.People;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
-using ObroRio.EasyAccess.Presentation.Common.Permissions;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.ModalViewModel;
 using Utility.Logging;
-using Utility.Utilities;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 

@@ -1,7 +1,6 @@
 using ObroRio.EasyAccess.Common.Localization.Presentation.People.PeopleGroups;
 using ObroRio.EasyAccess.Data.Model.People;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.ModalViewModel;
 using Utility.Logging;
 using ObroRio.EasyAccess.Common.Core.Services;
 

@@ -8,7 +8,6 @@ using ObroRio.EasyAccess.Data.Model.People;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.Helpers;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Validation;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -13,7 +13,6 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.People;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Utility;
 using ObroRio.EasyAccess.Data.Model.Common;
 using ObroRio.EasyAccess.Data.Model.Helpers;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
@@ -571,10 +570,10 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
             {
                 var peopleManager = dispatcherScope.Resolve<IPeopleManager>();
                 var jobManager = dispatcherScope.Resolve<IJobManager>();
-                // Only media whose management status is Ready are shown. Every other medium of the
+                // Only media whose management status is HandedOver are shown. Every other medium of the
                 // person in the current locking plan is left out.
                 var mediaList = peopleManager.GetMediaInCurrentLockingPlanForPerson(Id, false)
-                   .Where(m => m.MediumManagementStatusId == (int)MediumManagementStatus.Ready)
+                   .Where(m => m.MediumManagementStatusId == Data.Model.Media.MediaManagementStatus.HandedOver)
                    .Select(m => new MediumItemWithLazyLoad(m, UiServices,mediaManager))
                    .ToList();
 

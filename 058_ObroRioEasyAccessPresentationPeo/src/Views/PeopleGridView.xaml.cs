@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.People.Views
     /// <summary>
     /// Interaction logic for PeopleGridView.xaml
     /// </summary>
-    [PhilosophySpecific(Philosophy.Research)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public sealed partial class PeopleGridView : UserControl, ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid
     {
         #region Constants and Fields

@@ -7,7 +7,7 @@ namespace ObroRio.EasyAccess.Presentation.People.Views
     /// <summary>
     /// Interaction logic for PersonAssignMediaDetailView.xaml
     /// </summary>
-    [PhilosophySpecific(Philosophy.Gp2Gp, Philosophy.Assessment, Philosophy.Research)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public sealed partial class PersonAssignMediaDetailView : UserControl, ICanSaveMyLayout
     {
         #region Constants and Fields

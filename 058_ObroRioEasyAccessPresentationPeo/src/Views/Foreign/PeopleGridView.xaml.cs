@@ -135,6 +135,21 @@ namespace ObroRio.EasyAccess.Presentation.People.Views.Foreign
         /// <param name="e">
         /// The event data.
         /// </param>
+        /// <summary>
+        /// Named by the view's XAML; moving to another column needs nothing beyond the grid's own
+        /// handling.
+        /// </summary>
+        private void GridOnFocusedColumnChanged(object sender, FocusedColumnChangedEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Named by the view's XAML; every cell the grid allows may open its editor.
+        /// </summary>
+        private void GridOnShowingEditor(object sender, ShowingEditorEventArgs e)
+        {
+        }
+
         private void View_CellValueChanging(object sender, CellValueChangedEventArgs e)
         {
             (sender as TableView)?.PostEditor();
