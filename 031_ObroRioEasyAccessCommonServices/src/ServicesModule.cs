@@ -134,6 +134,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // MediaBusinessLogic is the consumer that receives the metadata-tagged rules
             // registered below.
             builder.RegisterType<MediaBusinessLogic.MediaBusinessLogic>().As<IMediaBusinessLogic>().InstancePerLifetimeScope();
+            builder.RegisterType<HierarchyLogic>().As<Common.Core.Helpers.IHierarchyLogic>().InstancePerLifetimeScope();
             // Standard, Focus and Comfort rules share one service type and are told apart only by
             // the KeyTypeId metadata: 1, 3 and 2. Consumers choose one by reading the metadata,
             // for example from Meta<T, MediumBusinessRulesMetaData>. A new key type needs its own
