@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace ObroRio.OssAccess.Presentation.GlobalSearch;
 
-public class GlobalSearchModule : Module, IModule
+public class GlobalSearchModule : Autofac.Module, IModule
 {
     public void OnInitialized(IServiceProvider serviceProvider)
     {

@@ -3,10 +3,10 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.UI.Duotones;
 using ObroRio.OssAccess.Core.Culture;
 using ObroRio.OssAccess.Core.Mvvm;
+using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
 using ObroRio.OssAccess.Domain.Models;
 using ObroRio.OssAccess.Infrastructure.Navigation;
@@ -117,9 +117,9 @@ public class SettingsGeneralViewModel : FormViewModel<SettingsFormProperties>, I
             // explicitly confirms.
             var cancelled = (await modalService.ShowConfirmation(localizer["ResetApplicationTitle"],
                 localizer["ResetApplicationDescription"],
-                    cancelText: "Cancel",
-                    confirmButtonText: "Proceed",
-                    confirmButtonColor: "danger"))
+                    secondaryName: "Cancel",
+                    primaryName: "Proceed",
+                    type: "danger"))
                 ?.Cancelled ?? true;
 
             if (cancelled) return;

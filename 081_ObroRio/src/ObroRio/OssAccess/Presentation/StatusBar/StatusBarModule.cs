@@ -12,7 +12,7 @@ namespace ObroRio.OssAccess.Presentation.StatusBar
     /// Registers the header views into their regions and the view models of this assembly with the
     /// container.
     /// </summary>
-    public class StatusBarModule : Module, IModule
+    public class StatusBarModule : Autofac.Module, IModule
     {
         public void OnInitialized(IServiceProvider serviceProvider)
         {

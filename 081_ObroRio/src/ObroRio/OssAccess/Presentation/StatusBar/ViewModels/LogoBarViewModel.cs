@@ -1,7 +1,6 @@
 using System;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Mvvm;
-using ObroRio.OssAccess.Core.ViewModel.Props;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Devices.Models;
 using ObroRio.OssAccess.Domain.Models;

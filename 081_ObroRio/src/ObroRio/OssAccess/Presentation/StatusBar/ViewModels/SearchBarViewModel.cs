@@ -1,7 +1,6 @@
 using Prism.Events;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Mvvm;
-using ObroRio.OssAccess.Core.ViewModel.Props;
 using ObroRio.OssAccess.Infrastructure.Navigation;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using Microsoft.AspNetCore.Components.Routing;

@@ -4,8 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 
 using Prism.Events;
 
-using GalleTec.Peripheries.Connector.Abstractions;
-using GalleTec.Platforms.Abstractions.Events;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Mvvm;
 using ObroRio.OssAccess.Domain.Communication;

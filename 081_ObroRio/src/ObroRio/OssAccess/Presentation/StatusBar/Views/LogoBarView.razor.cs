@@ -1,5 +1,4 @@
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.Core.Mvvm;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Models;

@@ -1,7 +1,5 @@
-using GalleTec.Utility.Enumerations;
 using ObroRio.OssAccess.UI.Duotones.Atoms;
 using ObroRio.OssAccess.Core.Mvvm;
-using ObroRio.OssAccess.Core.ViewModel.Props;
 using ObroRio.OssAccess.Presentation.StatusBar.ViewModels;
 
 namespace ObroRio.OssAccess.Presentation.StatusBar.Views;
