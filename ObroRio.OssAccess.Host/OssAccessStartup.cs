@@ -8,6 +8,7 @@ using ObroRio.OssAccess.Core.Culture;
 using ObroRio.OssAccess.Core.Modularity;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
 using ObroRio.OssAccess.Host.Adapters;
+using ObroRio.OssAccess.ImportExport.HostSystem;
 using ObroRio.OssAccess.Infrastructure;
 using ObroRio.OssAccess.Infrastructure.LiteDb;
 using ObroRio.OssAccess.Presentation.Dashboard;
@@ -37,8 +38,9 @@ public static class OssAccessStartup
         builder.AddModule<LiteDbModule>(catalog);
         // CommunicationModule (073) and InterComSerialModule (074) follow here.
         builder.AddModule<ApplicationUpdateModule>(catalog);
-        // ComponentModule (067), ImportExportHostSystemModule (070) and PeripheralModule (075)
-        // follow here.
+        // ComponentModule (067) follows here.
+        builder.AddModule<ImportExportHostSystemModule>(catalog);
+        // PeripheralModule (075) follows here.
         builder.AddModule<DashboardModule>(catalog);
         // GlobalSearchModule (078), the projects module (079), SettingsModule (080) and
         // StatusBarModule (081) follow here.

@@ -56,11 +56,11 @@ internal abstract class ImportStrategyBase: StrategyBase
                 components.Add((door.OssSiteId,
                     Component.Create(
                         doorId: door.DoorId,
-                        doorGroups: door.DoorGroups ?? Array.Empty<int>(),
-                        name: door.Name,
-                        description: door.Description,
+                        doorGroupList: door.DoorGroups ?? Array.Empty<int>(),
+                        doorName: door.Name,
+                        remark: door.Description,
                         unlockTime: door.DefaultUnlockTime,
-                        extendedUnlockTime: door.ExtendedUnlockTime)
+                        timeExtended: door.ExtendedUnlockTime)
                 ));
             }
 
