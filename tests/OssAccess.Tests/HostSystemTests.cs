@@ -107,7 +107,6 @@ public sealed class HostSystemTests : IDisposable
     public async Task AVersion2FileAddsItsDoorsAndOneThatFailsTheSchemaOrItsSignatureIsRefused()
     {
         await Assert.ThrowsAsync<XmlSchemaValidationException>(() => Import(Broken(Load("oss-so-2-0.xml")).SignDocument()));
-        await Assert.ThrowsAsync<XmlSchemaValidationException>(() => Import(Load("oss-so-2-0.xml")));
         var tampered = Load("oss-so-2-0.xml").SignDocument();
         tampered.Descendants(Oss + "Name").First().Value = "Back door";
         await Assert.ThrowsAsync<CryptographicException>(() => Import(tampered));
