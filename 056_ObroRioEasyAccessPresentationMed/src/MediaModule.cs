@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.Media
         {
             base.Load(builder);
 
-            builder.RegisterSeaNavigation<MediaNavigationItems>(NavigationGroups.CoreData);
+            builder.RegisterSeaNavigation<MediaNavigationItems>(NavigationGroups.MediaGroup);
 
             builder.RegisterType<FocusProMediumValidator>().As<IFocusProMediumValidator>().InstancePerDependency();
             builder.RegisterType<FocusMediumValidator>().As<IFocusMediumValidator>().InstancePerDependency();

@@ -42,10 +42,10 @@ namespace ObroRio.EasyAccess.Presentation.Media
             };
 
             // The first child reuses the group's key and command, so choosing the group or this
-            // entry leads to the same view. Both children name RibbonPageKey.Media, so switching
+            // entry leads to the same view. Both children name RibbonPageKey.MediaRibbonPage, so switching
             // between the two lists keeps the same tab.
-            managementGroup.Children.Add(new NavigationItemViewModel("MediaGrid", mediaCommand, RibbonPageKey.Media ));
-            managementGroup.Children.Add(new NavigationItemViewModel("InitializationMediaGrid", initMediumCommand, RibbonPageKey.Media));
+            managementGroup.Children.Add(new NavigationItemViewModel("MediaGrid", mediaCommand, RibbonPageKey.MediaRibbonPage ));
+            managementGroup.Children.Add(new NavigationItemViewModel("InitializationMediaGrid", initMediumCommand, RibbonPageKey.MediaRibbonPage));
             return managementGroup;
         }
 
@@ -53,7 +53,7 @@ namespace ObroRio.EasyAccess.Presentation.Media
         {
             // These view keys repeat the item keys from CreateNavigationGroup; renaming one
             // requires renaming the other.
-            var page = new RibbonPageViewModel(RibbonStrings.MediaTab, RibbonPageKey.Media, "MediaGrid", "InitializationMediaGrid");
+            var page = new RibbonPageViewModel(RibbonStrings.MediaTab, RibbonPageKey.MediaRibbonPage, "MediaGrid", "InitializationMediaGrid");
             var mediumGroup = new RibbonPageGroupViewModel(RibbonStrings.MediaGroup, "MediaGrid");
             page.Groups.Add(mediumGroup);
             // The media group is added first, so it comes before the common groups.

@@ -12,7 +12,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.Controllers
     /// Only used under the Nike philosophy. All of its behaviour comes from the assignment detail
     /// base class.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Nike)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediumAssignAccessProfilesDetailController : AssignmentDetailControllerBase<MediumAssignAccessProfilesViewModel, EntityViewModel<Medium>, Medium>
     {
         public override string ServiceName => "MediumAssignAccessProfilesDetail";

@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit
     /// <summary>
     /// Used only for the philosophies named in the attribute.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Homo, Philosophy.Programmus)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class DuplicateMediaDetailController : ControllerBase
     {
         public DuplicateMediaDetailController(IChildScopeManager scope)

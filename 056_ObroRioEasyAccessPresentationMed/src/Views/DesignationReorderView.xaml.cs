@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace ObroRio.EasyAccess.Presentation.Media.Views
 {
-    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.StandardAndFocus, Philosophy.Focus)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Standard, Philosophy.Focus)]
     public sealed partial class DesignationReorderView : UserControl, ICanSaveMyLayout
     {
         #region Fields

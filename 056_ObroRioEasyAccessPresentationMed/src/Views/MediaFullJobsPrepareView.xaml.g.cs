@@ -1,13 +1,9 @@
 namespace ObroRio.EasyAccess.Presentation.Media.Views
 {
     using ObroRio.EasyAccess.Common.Core.Philosophy;
-    using ObroRio.EasyAccess.Common.Core.Security;
     using ObroRio.EasyAccess.Presentation.Common.Capabilities;
-    using ObroRio.EasyAccess.Presentation.Common.Conversion;
-    using ObroRio.EasyAccess.Presentation.Common.Extensions;
     using ObroRio.EasyAccess.Presentation.Common.Messages;
     using ObroRio.EasyAccess.Presentation.CustomControls;
-    using ObroRio.EasyAccess.Presentation.CustomControls.Purchases;
     using System;
     using System.Diagnostics;
     using System.Windows;
@@ -18,16 +14,15 @@ namespace ObroRio.EasyAccess.Presentation.Media.Views
     using System.Windows.Markup;
     using System.Windows.Media.Animation;
     using System.Windows.Media.Effects;
-    
-    
+
     /// <summary>
     /// MediaFullJobsPrepareView
     /// </summary>
     [PhilosophySpecific(new [] {
-            ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.StatusQuo, 
+            ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro, 
             ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.Focus, 
             ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.Standard})]
-    public sealed partial class MediaFullJobsPrepareView : System.Windows.Controls.UserControl, ICanSaveMyLayout, System.Windows.Markup.IComponentConnector {
+    public sealed partial class MediaFullJobsPrepareView : System.Windows.Controls.UserControl, ICanSaveMyLayout {
         
         private const string GrdItemsToAssignName = "Media.FullJobs.GrdItemsToAssign";
 
@@ -37,13 +32,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.Views
 
         private readonly IGridLayoutPersister layoutPersister;
 
-        internal DevExpress.Xpf.Grid.GridControl GrdItemsToAssign;
-
-        internal DevExpress.Xpf.Grid.GridControl GrdItemsToUnassign;
-        
         #pragma warning restore 649
-
-        private bool _contentLoaded;
 
         /// <summary>
         /// Initializes a new instance of the MediaFullJobsPrepareView type.
@@ -80,38 +69,6 @@ namespace ObroRio.EasyAccess.Presentation.Media.Views
                 modalDialog.Width = 900;
             }
         }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/ObroRio.EasyAccess.Presentation.Media;component/views/mediafulljobsprepareview.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
 
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-                ((ObroRio.EasyAccess.Presentation.Media.Views.MediaFullJobsPrepareView)(target)).Loaded += new System.Windows.RoutedEventHandler(this.OnLoaded);
-                return;
-            case 2:
-                this.GrdItemsToAssign = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            case 3:
-                this.GrdItemsToUnassign = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            }
-            this._contentLoaded = true;
-        }
     }
 }

@@ -2,27 +2,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.Views
 {
     using ObroRio.EasyAccess.Common.Core;
     using ObroRio.EasyAccess.Common.Core.Philosophy;
-    using ObroRio.EasyAccess.Common.Core.Security;
     using ObroRio.EasyAccess.Common.Localization;
-    using ObroRio.EasyAccess.Common.ReferenceData;
-    using ObroRio.EasyAccess.Common.ReferenceData.Formatters;
     using ObroRio.EasyAccess.Data.Model;
     using ObroRio.EasyAccess.Data.WriteStore;
     using ObroRio.EasyAccess.Presentation.Common;
-    using ObroRio.EasyAccess.Presentation.Common.Behaviors;
     using ObroRio.EasyAccess.Presentation.Common.Capabilities;
-    using ObroRio.EasyAccess.Presentation.Common.Conversion;
-    using ObroRio.EasyAccess.Presentation.Common.Extensions;
     using ObroRio.EasyAccess.Presentation.Common.Messages;
-    using ObroRio.EasyAccess.Presentation.Common.Views;
     using ObroRio.EasyAccess.Presentation.CustomControls;
-    using ObroRio.EasyAccess.Presentation.CustomControls.Buttons;
-    using ObroRio.EasyAccess.Presentation.CustomControls.Combo;
-    using ObroRio.EasyAccess.Presentation.CustomControls.GridCellContentTemplates;
-    using ObroRio.EasyAccess.Presentation.CustomControls.Input;
-    using ObroRio.EasyAccess.Presentation.Media.Behaviors;
-    using ObroRio.EasyAccess.Presentation.Media.Conversion;
-    using ObroRio.EasyAccess.Presentation.Media.Styles;
     using ObroRio.EasyAccess.Presentation.Media.ViewModels.Common;
     using System;
     using System.Diagnostics;
@@ -34,14 +20,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.Views
     using System.Windows.Markup;
     using System.Windows.Media.Animation;
     using System.Windows.Media.Effects;
-    
-    
+
     /// <summary>
     /// MediaGridView
     /// </summary>
     [PhilosophySpecific(new [] {
-            ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.StatusQuo})]
-    public sealed partial class MediaGridView : System.Windows.Controls.UserControl, ICanSaveMyLayout, IDisposable, ICanExportGrid, ICanPrintPreviewGrid, ISynchronizationAware, ICanPrintLockinplanMatrix, System.Windows.Markup.IComponentConnector {
+            ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro})]
+    public sealed partial class MediaGridView : System.Windows.Controls.UserControl, ICanSaveMyLayout, IDisposable, ICanExportGrid, ICanPrintPreviewGrid, ISynchronizationAware, ICanPrintLockinplanMatrix {
         
         private const string ViewName = "Media.MediaGrid";
 
@@ -67,24 +52,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.Views
 
         private readonly IPrintLockingplanMatrix printLockingplanMatrix;
 
-        internal DevExpress.Xpf.Grid.GridControl MediaGrid;
-
-        internal DevExpress.Xpf.Grid.TableView MediaTable;
-
-        internal DevExpress.Xpf.Grid.GridControl GrdAccessProfiles;
-
-        internal DevExpress.Xpf.Grid.GridControl GrdBlackListElectronicComponents;
-
-        internal DevExpress.Xpf.Grid.GridControl GrdAllowedElectronicComponents;
-
-        internal DevExpress.Xpf.Grid.GridControl GrdAllowedMechanicalComponents;
-
-        internal DevExpress.Xpf.Grid.GridControl GrdJobs;
-        
         #pragma warning restore 649
 
-        private bool _contentLoaded;
-        
         /// <summary>
         /// Saves user interface layout of the grids.
         /// </summary>
@@ -199,50 +168,6 @@ namespace ObroRio.EasyAccess.Presentation.Media.Views
         public void ExportToXls() {
             this.gridExporter.ExportToXls(this.MediaGrid);
         }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/ObroRio.EasyAccess.Presentation.Media;component/views/mediagridview.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
 
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-                this.MediaGrid = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            case 2:
-                this.MediaTable = ((DevExpress.Xpf.Grid.TableView)(target));
-                return;
-            case 3:
-                this.GrdAccessProfiles = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            case 4:
-                this.GrdBlackListElectronicComponents = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            case 5:
-                this.GrdAllowedElectronicComponents = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            case 6:
-                this.GrdAllowedMechanicalComponents = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            case 7:
-                this.GrdJobs = ((DevExpress.Xpf.Grid.GridControl)(target));
-                return;
-            }
-            this._contentLoaded = true;
-        }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace ObroRio.EasyAccess.Presentation.Media.Views
 {
-    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Focus, Philosophy.StandardAndFocus)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Focus, Philosophy.Standard)]
     public sealed partial class MediaLiveJobsTransferView : UserControl, ICanSaveMyLayout
     {
         #region Fields

@@ -2,6 +2,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.Validation
 {
     using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
     using ObroRio.EasyAccess.Data.ReadStore.Media.MassEdit;
+    using ObroRio.EasyAccess.Data.ReadStore.Media.MassEdit.Focus;
+    using ObroRio.EasyAccess.Data.ReadStore.Media.MassEdit.FocusPro;
+    using ObroRio.EasyAccess.Data.ReadStore.Media.MassEdit.Standard;
 
     /// <summary>
     /// Contravariant, so a validator for the base medium type can be used for any derived type.
@@ -17,5 +20,20 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.Validation
         ValidationResult Validate(TMedium entity);
 
         #endregion Methods
+    }
+
+    /// <summary>The mass-edit validator of Standard cards (StandardMediumValidator).</summary>
+    public interface IStandardMediumValidator : IMediumValidator<StandardMedium>
+    {
+    }
+
+    /// <summary>The mass-edit validator of Focus cards (FocusMediumValidator).</summary>
+    public interface IFocusMediumValidator : IMediumValidator<FocusMedium>
+    {
+    }
+
+    /// <summary>The mass-edit validator of FocusPro cards (FocusProMediumValidator).</summary>
+    public interface IFocusProMediumValidator : IMediumValidator<FocusProMedium>
+    {
     }
 }

@@ -17,7 +17,7 @@ using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 {
-    [PhilosophySpecific(Philosophy.KeyTag, Philosophy.KeyPlan, Philosophy.MainMenu)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class DesignationReorderViewModel : ViewModelBase, IRefreshableGrid
     {
         private readonly IMediaManager mediaManager;

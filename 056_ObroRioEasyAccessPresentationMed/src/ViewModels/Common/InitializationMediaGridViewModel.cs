@@ -6,12 +6,12 @@ using System.Windows.Input;
 using System.Linq;
 using ObroRio.EasyAccess.Data.DataLayer.Facades;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Data.Model.Media;
 using GalaSoft.MvvmLight.Command;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
-using ObroRio.EasyAccess.Common.Environment;
 using ObroRio.EasyAccess.Common.Licensing;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using Utility.Logging;
@@ -71,12 +71,12 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             var exportGridToXlsCommand = new SafeRelayCommand(() =>
             {
                 MessengerInstance.Send(new ExportGridToXlsMessage());
-            }, () => CanExecute() && userManager.CanExecute((int) Operation.ExportToExcel));
+            }, () => CanExecute() && userManager.CanExecute(MediaActions.ExportGridToXls));
 
             var gridPrintPreviewCommand = new SafeRelayCommand(() =>
             {
                 MessengerInstance.Send(new GridPrintPreviewMessage());
-            }, () => CanExecute() && userManager.CanExecute((int)Operation.PrintGridPreview));
+            }, () => CanExecute() && userManager.CanExecute(MediaActions.GridPrintPreview));
 
             var printLockingplanMatrixCommand = new SafeRelayCommand(() =>
             {
@@ -96,7 +96,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             var anyCellSelected = CanExecute();
             var license = userManager.CurrentLicense;
-            var menuItemIsVisible = license != null && license.IsMechanics && userManager.CanExecute((int)Operation.PrintLockingPlanMatrix);
+            var menuItemIsVisible = license != null && license.IsMechanics && userManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix);
             return anyCellSelected && menuItemIsVisible;
         }
 
@@ -110,9 +110,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                                                          .ToList();
 
             var currentPhilosophy = userManager.GetCurrentLockingPlanPhilosophy();
-            // Only the Lib12607 philosophy has a performance profile, the localized "Big" name;
+            // Only the FocusPro philosophy has a performance profile, the localized "Big" name;
             // for any other philosophy every row gets an empty string.
-            var performanceProfile = currentPhilosophy == Philosophy.Lib12607 ? Localization.Model.ElectronicComponent.CylinderType.EnumNames.ResourceManager.GetString("Big") : string.Empty;
+            var performanceProfile = currentPhilosophy == Philosophy.FocusPro ? Localization.Model.ElectronicComponent.CylinderType.EnumNames.ResourceManager.GetString("Big") : string.Empty;
             // ToArray runs the query and builds all rows here, not lazily when the grid binds.
             return mediaManager.GetAllInitializationMediaFullDetailsForCurrentLockingPlan()
                                .Select(medium =>

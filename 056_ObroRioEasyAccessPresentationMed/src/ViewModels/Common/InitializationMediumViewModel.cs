@@ -168,7 +168,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                                                          .OrderByDescending(r => r.DateTime)
                                                          .FirstOrDefault();
 
-                details.Add(new InitializationMediumDetail(new ElectronicComponentItem(tuple.Item1, componentsManager, tuple.Item2, isLoggedInTechnician: false,isHiddenInitialization: false), result));
+                details.Add(new InitializationMediumDetail(new ElectronicComponentItem(tuple.Item1, componentsManager, tuple.Item2, isFromComponent: false,isFromMedium: false), result));
             }
             
             // The collection is replaced whole, raising one change notice instead of one per item.

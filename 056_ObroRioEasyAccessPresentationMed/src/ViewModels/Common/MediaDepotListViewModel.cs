@@ -25,7 +25,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 {
-    public class MediaDepotListViewModel : ViewModelBase, IInfoBarProvider, IRefreshableGrid
+    public class MediaDepotListViewModel : ObroRio.EasyAccess.Presentation.Common.ViewModels.ViewModelBase, IInfoBarProvider, IRefreshableGrid
     {
         private readonly IMediaManager mediaManager;
         private readonly IUnitOfWorkService unitOfWork;

@@ -1,6 +1,4 @@
 using ObroRio.EasyAccess.Common.Core.Extensions;
-using ObroRio.EasyAccess.Data.Model.Administration;
-using ObroRio.EasyAccess.Data.Model.Locking;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 

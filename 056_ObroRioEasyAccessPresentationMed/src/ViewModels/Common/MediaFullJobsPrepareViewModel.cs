@@ -175,7 +175,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
                 foreach (var chosenMedium in ChosenMedium)
                 {
-                    var modification = new FullRewriteModification(ModifiedEntityType.MediaRegistry, chosenMedium.Id);
+                    var modification = new FullRewriteModification(ModifiedEntityType.ElectronicMedium, chosenMedium.Id);
                     // Ids are collected here so the completion handler can request
                     // resynchronization after the dialog closes.
                     ModifiedEntityList.Add(chosenMedium.Id);

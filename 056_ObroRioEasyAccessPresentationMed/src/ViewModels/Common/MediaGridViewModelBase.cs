@@ -8,10 +8,7 @@ using DevExpress.Mvvm.Native;
 using GalaSoft.MvvmLight.Messaging;
 using ObroRio.EasyAccess.Common.Core;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Core.Resources;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Entities;
-using ObroRio.EasyAccess.Common.Filters.Visitor;
 using ObroRio.EasyAccess.Common.Localization.Presentation.AccessRights;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Media;
 using ObroRio.EasyAccess.Common.Services;
@@ -19,28 +16,21 @@ using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Communication.ConfigurationFile.Encryption;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Devices;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.ViewModels;
-using ObroRio.EasyAccess.Data;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Devices;
-using ObroRio.EasyAccess.Data.Model.Institution;
-using ObroRio.EasyAccess.Data.Model.Maintenance;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Data.Model.Standard;
-using ObroRio.EasyAccess.Data.Model.Visitor;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Filters;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.CustomControls.Messages;
 using ObroRio.EasyAccess.Presentation.Media.Messages;
-using ObroRio.EasyAccess.Presentation.Media.ViewModels.AccessProfiles;
 using ObroRio.EasyAccess.Reporting.Services;
 using Utility.Logging;
 
@@ -198,11 +188,11 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
 			this.designationReorderCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<DesignationReorderViewModel>(ModalDialogViewType.DesignationReorder, this.CreateEmptyDesignationReorderViewModel())),
-				() => this.CanExecute() && this.CurrentUserManager.CanExecute(AccessRightType.MediaDesignationOrder));
+				() => this.CanExecute() && this.CurrentUserManager.CanExecute(MediaActions.DesignationReorder));
 
 			this.mediaDepotListCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<MediaDepotViewModel>(ModalDialogViewType.MediaDepotList, this.CreateEmptyMediaDepotViewModel())),
-				() => this.CanExecute() && this.CurrentUserManager.CanExecute(AccessRightType.MediaDepotList));
+				() => this.CanExecute() && this.CurrentUserManager.CanExecute(MediaActions.MediaDepotList));
 
 			this.modifyMediumCommand = new SafeRelayCommand(() => this.Send(new OpenModalDialogMessage<MediumViewModel>("MediumDetail", this.SelectedItems.Single().Id)), this.CanExecuteForSingleSelectedItem);
 
@@ -216,31 +206,31 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
 			this.duplicateMediaCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<MediumDuplicateOpenMessage>(ModalDialogViewType.DuplicateMediaDetail, new MediumDuplicateOpenMessage(this.SelectedItems.Single().Id))),
-				() => this.CanExecuteForSingleSelectedElectronicMedium() && this.CanExecuteDuplicateMediumCommand() && this.CurrentUserManager.CanExecute(AccessRightType.MediaDuplicate));
+				() => this.CanExecuteForSingleSelectedElectronicMedium() && this.CanExecuteDuplicateMediumCommand() && this.CurrentUserManager.CanExecute(MediaActions.MediumDuplication));
 
 			this.assignMediumToManagementStatusCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<MediumViewModel>(ModalDialogViewType.MediumManagementStatusAssignmentDetail, this.SelectedItems.Single().Id)),
-				() => this.CanExecuteForSingleSelectedItem() && this.CurrentUserManager.CanExecute(AccessRightType.AssignManagementStatus));
+				() => this.CanExecuteForSingleSelectedItem() && this.CurrentUserManager.CanExecute(MediaActions.AssignMediumToManagementStatus));
 
 			this.giveOutMediumCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<MediumGiveOutOpenMessage>(ModalDialogViewType.MediumManagementStatusAssignmentDetail, new MediumGiveOutOpenMessage(this.SelectedItems.Single().Id))),
-				() => this.CanExecuteForSingleSelectedElectronicMedium() && this.CurrentUserManager.CanExecute(AccessRightType.GiveOutMedium));
+				() => this.CanExecuteForSingleSelectedElectronicMedium() && this.CurrentUserManager.CanExecute(MediaActions.AssignMediumToManagementStatus));
 
 			this.lostMediumWizardCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<LostMediumWizardOpenMessage>(ModalDialogViewType.LostMediumWizardDetail, new LostMediumWizardOpenMessage(this.SelectedItems.Single().Id))),
-				() => this.CanExecuteForSingleSelectedElectronicMedium() && this.CurrentUserManager.CanExecute(AccessRightType.LostMediumWizard));
+				() => this.CanExecuteForSingleSelectedElectronicMedium() && this.CurrentUserManager.CanExecute(MediaActions.LostMediumWizard));
 
 			this.assignAccessProfileToMediumCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<EntityViewModel<Medium>>(ModalDialogViewType.MediumAssignAccessProfilesDetail, this.SelectedItems.Single())),
-				() => this.CanExecuteAssignAccessProfileToMediumCommand() && this.CurrentUserManager.CanExecute(AccessRightType.AssignAccessProfileToMedium));
+				() => this.CanExecuteAssignAccessProfileToMediumCommand() && this.CurrentUserManager.CanExecute(MediaActions.AssignAccessProfileToMedium));
 
 			this.exportGridToXlsCommand = new SafeRelayCommand(
 				() => this.Send(new ExportGridToXlsMessage()),
-				() => this.CanExecute() && this.CurrentUserManager.CanExecute(AccessRightType.ExportToXLS));
+				() => this.CanExecute() && this.CurrentUserManager.CanExecute(MediaActions.ExportGridToXls));
 
 			var printPreviewCommand = new SafeRelayCommand(
 				() => this.Send(new GridPrintPreviewMessage()),
-				() => this.CanExecute() && this.CurrentUserManager.CanExecute(AccessRightType.MediumPrint));
+				() => this.CanExecute() && this.CurrentUserManager.CanExecute(MediaActions.GridPrintPreview));
 
 			this.selectMediumLiveJobsCommand = new SafeRelayCommand(
 				() => this.Send(new OpenModalDialogMessage<MediaLiveJobsTransferOpenMessage>(
@@ -248,7 +238,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 					new MediaLiveJobsTransferOpenMessage(
 						this.pelriRel.ConnectedDevices.First().Device,
 						this.SelectedItems.Single().Id))),
-				() => this.CanExecuteMediumLiveJobsCommand() && this.CurrentUserManager.CanExecute(AccessRightType.TransferMediumJobs));
+				() => this.CanExecuteMediumLiveJobsCommand() && this.CurrentUserManager.CanExecute(MediaActions.MediumLiveMutation));
 
 			this.selectMediumFullJobsCommand = new SafeRelayCommand(
 				() =>
@@ -457,7 +447,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 		private void NavigateToAccessRightsGrid()
 		{
 			var filter = new MediaComponentsFilter(this.SelectedItems.Select(c => c.Id).ToList());
-			this.MessengerInstance.Send(new OpenViewMessage(GridTypes.AccessRightsGrid, filter));
+			this.MessengerInstance.Send(new OpenViewMessage("AccessRightsGrid", filter));
 
 		    // The info bar tells the user the access rights grid is filtered, so it does not look
 		    // like an incomplete list.
@@ -533,11 +523,11 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
 		private bool CanExecuteForMediumFullJobsOption()
 		{
-			// Full jobs and mass edit are disabled when the locking plan has no access rights,
-			// since there is nothing to program or edit in bulk.
+			// Full jobs and mass edit are disabled for Foreign locking plans, which hold no
+			// electronic access rights, since there is nothing to program or edit in bulk.
 			return this.CanExecute()
-			       && this.CurrentUserManager.CanExecute(AccessRightType.MediaFullJobs)
-			       && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.NoAccessRights;
+			       && this.CurrentUserManager.CanExecute(MediaActions.MediumFullMutation)
+			       && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Foreign;
 		}
 
 		private DesignationReorderViewModel CreateEmptyDesignationReorderViewModel()
@@ -548,8 +538,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 		private bool CanExecuteMassModifyMedia()
 		{
 			return this.CanExecute()
-			       && this.CurrentUserManager.CanExecute(AccessRightType.MediaMassEdit)
-			       && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.NoAccessRights;
+			       && this.CurrentUserManager.CanExecute(MediaActions.MassModifyMedia)
+			       && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Foreign;
 		}
 
 		private bool CanExecuteDuplicateMediumCommand()
@@ -563,7 +553,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 			// Only FocusPlus and StandardFocus electronic media can be duplicated. The
 			// MediaDuplicate right is checked here and again in the command's predicate.
 			return (selected.Entity is FocusPlusElectronicMedium || selected.Entity is StandardFocusElectronicMedium)
-				   && this.CurrentUserManager.CanExecute(AccessRightType.MediaDuplicate);
+				   && this.CurrentUserManager.CanExecute(MediaActions.MediumDuplication);
 		}
 
 		private MediaDepotViewModel CreateEmptyMediaDepotViewModel()
@@ -624,7 +614,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 		{
 			// The retry view model carries the grid name and the id to focus, so the retry button
 			// can reload this grid and restore the focus.
-			this.MessengerInstance.Send(OpenInfoBarMessage.CreateError(OpenInfoBarMessage.InfoBarMessageWithButton,
+			this.MessengerInstance.Send(OpenInfoBarMessage.CreateError("InfoBarMessageWithButton",
 				new RetryRefreshViewModel("MediaGrid", idToFocus, this.Logger)
 				{
 					Caption = MediaStrings.MediaGridLoadFailedInfoBarCaption,
@@ -757,6 +747,31 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 			IKeyReport returnKeyReport = this.personReportManager.LoadReturnKeyReport(media);
 
 			this.AskAndCreateReport(returnKeyReport);
+		}
+
+		/// <summary>
+		/// Creates the report off the UI thread and opens the file it wrote, as the people grid
+		/// does; a report that writes no file opens nothing.
+		/// </summary>
+		private void CreateReport(IKeyReport report)
+		{
+			this.IsBusy = true;
+			this.UiServices.DispatcherService.RunAsyncAndContinue(
+				() => report.CreateReport(),
+				fileName =>
+				{
+					if (!string.IsNullOrWhiteSpace(fileName))
+					{
+						this.UiServices.ShellFileOpen.SafeOpenFile(fileName);
+					}
+				},
+				exception => this.UiServices.MessageBoxService.ShowMessage(exception.Message),
+				() => this.IsBusy = false);
+		}
+
+		private void Send<TMessage>(TMessage message)
+		{
+			this.MessengerInstance.Send(message);
 		}
 
 		protected override Medium GetEntity(int id)

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.DataAnnotations;
 using GalaSoft.MvvmLight;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
@@ -13,6 +12,7 @@ using ObroRio.EasyAccess.Communication.Job.CommandResponses;
 using ObroRio.EasyAccess.Communication.Job.CommandResponses.Sep;
 using ObroRio.EasyAccess.Communication.Job.JobErrors;
 using ObroRio.EasyAccess.Communication.Job.MediumCommands.FocusPro;
+using ObroRio.EasyAccess.Communication.Job.SepCommands;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Devices;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Helpers;
@@ -30,10 +30,11 @@ using System.Linq;
 using System.Transactions;
 using ObroRio.EasyAccess.Data.Model.Devices;
 using Utility.Logging;
+using ErrorCodes = ObroRio.EasyAccess.Communication.Job.CommandResponses.ErrorCodes;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 {
-    [PhilosophySpecific(Philosophy.Focus)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediaLiveJobsTransferViewModel : LiveJobsTransferViewModelBase
     {
         private readonly IJobManager jobManager;
@@ -108,13 +109,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
             if (!SearchForMedium())
             {
-                return DeviceResult.DeviceError;
+                return DeviceResult.NotFound;
             }
 
             // ----------------------------
             // create new JobTransfers
 
-            using (var transaction = scope.BeginLifetime(TransactionScopeKind.InterDeviceJobLifetime))
+            using (var transaction = scope.BeginLifetime(TransactionScopeKind.Media))
             {
                 var uow = transaction.UnitOfWork;
                 var localJobManager = transaction.JobManager;
@@ -134,7 +135,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                         string message = ConcurrentTransferOperation(JobTransfer.TargetIdentification);
                         JobErrorReport.AddErrorString(message);
 
-                        return DeviceResult.Failed;
+                        return DeviceResult.Error;
                     }
 
                     // The list was re-read inside the transaction. First throws if the medium's
@@ -162,10 +163,10 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
                 // A successful run gets status 5 and any other outcome gets 4. Transfers still at
                 // status 3 are moved to the same 5 below.
-                var status = JobExecutionResult == JobExecutionResult.Successful ? 5 : 4;
+                var status = JobExecutionResult == JobExecutionResult.Success ? 5 : 4;
                 localJobManager.UpdateJobTransferStatus(jobTransfer, status);
 
-                if (JobExecutionResult == JobExecutionResult.Successful)
+                if (JobExecutionResult == JobExecutionResult.Success)
                 {
                     var now = DateTime.Now;
                     jobTransfer.FinishedTime = now;
@@ -189,22 +190,54 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                 // returns normally.
                 switch (JobExecutionResult)
                 {
-                    case JobExecutionResult.CommunicationError:
+                    case JobExecutionResult.CommunicationFailure:
                         JobErrorReport.AddErrorString(string.Format(MediaStrings.MediumMutationLogCommunicationError, CurrentItemInfo));
                         throw new Exception("Transfer failed.");
-                    case JobExecutionResult.IncorrectResponse:
+                    case JobExecutionResult.IncorrectMedium:
                         JobErrorReport.AddErrorString(string.Format(MediaStrings.MediumMutationLogIncorrectMedium, SearchResult.MediumCode));
                         throw new Exception("Transfer failed.");
-                    case JobExecutionResult.CorruptedResult:
+                    case JobExecutionResult.CorruptedData:
                         JobErrorReport.AddErrorString(string.Format(MediaStrings.MediumMutationLogCorruptedMedium, SearchResult.MediumCode));
                         throw new Exception("Transfer failed.");
-                    case JobExecutionResult.ExecutionError:
+                    case JobExecutionResult.ExecutionFailure:
                         JobErrorReport.AddErrorString(string.Format(MediaStrings.MediumMutationLogError, CurrentItemInfo, $"{Medium.PersonFirstName} {Medium.PersonLastName}", Medium.PersonGroup));
                         throw new Exception("Transfer failed.");
                     default:
-                        return DeviceResult.Successful;
+                        return DeviceResult.Ok;
                 }
             }
+        }
+
+        /// <summary>
+        /// Asks the device for the medium it holds, as the components' live transfer searches for
+        /// its component: true when the medium of this plan with the target's medium code answers;
+        /// an error answer keeps its code for LogResult.
+        /// </summary>
+        protected virtual bool SearchForMedium()
+        {
+            TargetFound = false;
+            ErrorCode = ErrorCodes.ScmdNoError;
+            TargetCode = Medium.ElectronicMedium.MediumCode;
+            TargetLockingPlan = userManager.GetCurrentLockingPlanCompanyCode();
+
+            var doJobPacket = new DoMediumJob(TargetLockingPlan, TargetCode);
+            doJobPacket.AddSepCommand(new SearchMedium(true, true));
+            if (pelriRel.SendToDeviceAsync(Device, doJobPacket).Result is DoMediumJobResponse response)
+            {
+                var jobResult = response.JobResult;
+                if (jobResult.CommandResults.FirstOrDefault(cr => cr is SearchMediumResponse) is SearchMediumResponse searchResult)
+                {
+                    SearchResult = searchResult;
+                    TargetFound = CompareMedium(searchResult);
+                }
+                else if (jobResult.CommandResults.FirstOrDefault(cr => cr is ErrorResponse) is ErrorResponse errorResponse)
+                {
+                    ErrorCode = errorResponse.ErrorCode;
+                    JobErrorReport.AddJobResult(jobResult);
+                }
+            }
+
+            return TargetFound;
         }
 
         protected bool CompareMedium(SearchMediumResponse searchResult)
@@ -237,30 +270,29 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             
             switch (deviceResult)
             {
-                case DeviceResult.Successful:
+                case DeviceResult.Ok:
                     message = string.Format(MediaStrings.MediumMutationLogFinished, identification, fullName, group);
                     break;
-                case DeviceResult.Failed:
+                case DeviceResult.Error:
                     message = string.Format(MediaStrings.MediumMutationLogError, identification, fullName, group) + Environment.NewLine;
                     message += JobErrorReport.GetLogMessage();
                     break;
-                case DeviceResult.DeviceError:
+                case DeviceResult.NotFound:
                     switch (ErrorCode)
                     {
-                        case ErrorCodes.CMD_len_err:
+                        case ErrorCodes.CmdLengthNok:
                             message = ErrorCodesSpecial.MediumCmdLengthNok;
                             break;
-                        case ErrorCodes.Out_of_range:
-                        case ErrorCodes.Invalid_medium_status:
+                        case ErrorCodes.DataOutOfRange:
                             message = ErrorCodesSpecial.MediumDataOutOfRange;
                             break;
-                        case ErrorCodes.Medium_passive_or_invalid:
+                        case ErrorCodes.NoMediumError:
                             message = ErrorCodesSpecial.MediumNoMedium;
                             break;
-                        case ErrorCodes.No_access_profile:
+                        case ErrorCodes.SegmentNotFound:
                             message = ErrorCodesSpecial.MediumSegmentNotFound;
                             break;
-                        case ErrorCodes.More_soft_matches:
+                        case ErrorCodes.MultipleMediaError:
                             message = ErrorCodesSpecial.MediumMultipleMedia;
                             break;
                         // This branch covers device errors without a specific message, including
@@ -301,7 +333,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             jobCommands = commands.CastToList<IJobCommand>();
             // Preset so that a reply without a usable search result still counts as a
             // communication error.
-            JobExecutionResult = JobExecutionResult.CommunicationError;
+            JobExecutionResult = JobExecutionResult.CommunicationFailure;
 
             return doJob;
         }
@@ -310,7 +342,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             if (response == null)
             {
-                JobExecutionResult = JobExecutionResult.CommunicationError;
+                JobExecutionResult = JobExecutionResult.CommunicationFailure;
                 return;
             }
 
@@ -324,18 +356,18 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
                 if (searchResult == null)
                 {
-                    JobExecutionResult = JobExecutionResult.CommunicationError;
+                    JobExecutionResult = JobExecutionResult.CommunicationFailure;
                     return;
                 }
 
                 if (CompareMedium(searchResult))
                 {
-                    JobExecutionResult = JobExecutionResult.Successful;
+                    JobExecutionResult = JobExecutionResult.Success;
                 }
                 else
                 {
                     SearchResult = searchResult;
-                    JobExecutionResult = JobExecutionResult.IncorrectResponse;
+                    JobExecutionResult = JobExecutionResult.IncorrectMedium;
                     // A different medium answered, so that medium is the one flagged corrupt, not
                     // the target.
                     SaveCorruptFlag(searchResult.MediumCode, searchResult.CompanyCode);
@@ -355,7 +387,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             var searchResult = jobResult.CommandResults.FirstOrDefault(cr => cr is SearchMediumResponse) as SearchMediumResponse;
 
             // Default when the reply shows neither a corrupted target nor a wrong medium.
-            JobExecutionResult = JobExecutionResult.ExecutionError;
+            JobExecutionResult = JobExecutionResult.ExecutionFailure;
 
             if (searchResult != null)
             {
@@ -367,14 +399,14 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                     // before indexing.
                     if (jobResult.CommandResults.Count > lastIndex && jobResult.CommandResults[lastIndex] is ErrorResponse)
                     {
-                        JobExecutionResult = JobExecutionResult.CorruptedResult;
+                        JobExecutionResult = JobExecutionResult.CorruptedData;
                         SearchResult = searchResult;
                         SaveCorruptFlag(searchResult.MediumCode, searchResult.CompanyCode);
                     }
                 }
                 else
                 {
-                    JobExecutionResult = JobExecutionResult.IncorrectResponse;
+                    JobExecutionResult = JobExecutionResult.IncorrectMedium;
                     SaveCorruptFlag(searchResult.MediumCode, searchResult.CompanyCode);
                 }
             }
@@ -387,7 +419,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// </summary>
         protected void SaveCorruptFlag(int mediumCode, int companyCode)
         {
-            using (var transaction = scope.BeginLifetime(TransactionScopeKind.InterDeviceJobLifetime))
+            using (var transaction = scope.BeginLifetime(TransactionScopeKind.Media))
             {
                 var medium = transaction.MediaManager.FindMedium(mediumCode, companyCode);
                 if (medium is StandardUseElectronicMedium standardMedium)

@@ -24,6 +24,6 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
 		public int Id { get; private set; }
 
-		public string Name => LocalizeKeyCode(locKeyCode, MediaManagementStatus.EnumNames.ResourceManager);
+		public string Name => LocalizeKeyCode(locKeyCode, ObroRio.EasyAccess.Common.Localization.Model.Medium.MediaManagementStatus.EnumNames.ResourceManager);
 	}
 }

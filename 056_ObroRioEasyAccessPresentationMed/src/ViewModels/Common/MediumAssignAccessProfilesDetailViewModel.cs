@@ -4,7 +4,6 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Media;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Utility.Extensions;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Devices;
 using ObroRio.EasyAccess.Data.Model.Media;
@@ -18,7 +17,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 {
-    [PhilosophySpecific(Philosophy.Focus)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediumAssignAccessProfilesDetailViewModel : DetailViewModel<MediumAssignAccessProfilesViewModel, Medium>
     {
         private readonly IPelriRel deviceManager;

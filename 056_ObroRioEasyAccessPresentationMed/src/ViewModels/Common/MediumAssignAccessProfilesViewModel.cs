@@ -10,12 +10,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
     using GalaSoft.MvvmLight;
 
     using ObroRio.EasyAccess.Common.Core;
-    using ObroRio.EasyAccess.Common.Core.NotificationService;
     using ObroRio.EasyAccess.Data.Model.AccessProfiles;
     using ObroRio.EasyAccess.Data.Model.Media;
     using ObroRio.EasyAccess.Presentation.Common.Commands;
-    using ObroRio.EasyAccess.Presentation.Common.Enums;
-    using ObroRio.EasyAccess.Presentation.Common.Extensions;
     using ObroRio.EasyAccess.Presentation.Common.Helpers;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;
     using ObroRio.EasyAccess.Common.Services;
@@ -25,7 +22,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
     using Utility.Logging;
 
-    [PhilosophySpecific(Philosophy.DrariraSpecific)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediumAssignAccessProfilesViewModel : EditableEntityViewModel<Data.Model.Media.Medium>, IJobTriggeringViewModel, IAssignmentViewModel, IResetEntity
     {
         private readonly IMediaManager mediaManager;

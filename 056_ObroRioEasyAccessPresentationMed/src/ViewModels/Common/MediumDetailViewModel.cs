@@ -20,7 +20,7 @@ using ObroRio.EasyAccess.Presentation.Media.Messages;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 {
-    [PhilosophySpecific(Philosophy.MainMenu)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediumDetailViewModel : DetailViewModel<MediumViewModel, Medium>
     {
         private readonly IPelriRel deviceManager;
@@ -84,8 +84,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                 // is never given a null electronic medium.
                 EventsSupport eventSupport = EntityViewModel.IsElectronicMedium
                     ? MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport
-                    : EventsSupport.None;
-                return eventSupport.HasFlag(EventsSupport.BatteryEvents) || eventSupport.HasFlag(EventsSupport.Events);
+                    : EventsSupport.NotSupported;
+                return eventSupport.HasFlag(EventsSupport.BatteryWarning) || eventSupport.HasFlag(EventsSupport.Transaction);
             }
         }
 
@@ -102,17 +102,17 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         public bool IsLockingPlanSeaNet => CurrentUserManager.IsCurrentLockingPlanSeaNet();
 
         public virtual bool IsCollectBatteryStatusEditEnabled => this.isEditEnabled && EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 &&
-            MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.BatteryEvents);
+            MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.BatteryWarning);
 
         public virtual bool IsCollectEventsEditEnabled => this.isEditEnabled && EntityViewModel.IsElectronicMedium  && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 &&
-            MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Events);
+            MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Transaction);
 
         /// <summary>
         /// Depends on AutoUpdateEndDateActive, which is why that setter raises a change for this
         /// property.
         /// </summary>
         public virtual bool AutoUpdateDistanceEnabled => this.isEditEnabled && AutoUpdateEndDateActive && EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 && 
-            MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Events);
+            MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Transaction);
 
         public virtual bool StartDateEnabled => this.isEditEnabled && StartDateActive;
 

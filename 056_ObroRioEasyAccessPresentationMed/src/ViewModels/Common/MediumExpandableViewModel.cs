@@ -12,7 +12,6 @@ using DevExpress.Xpf.Grid;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Core.StringResources;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Media;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Transactions;
@@ -957,7 +956,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                             .GetBlackListElectronicComponentsForMedium(Id)
                             .Select(elec => 
                                 new ElectronicComponentItem(elec.Item1, ComponentsManager, 
-                                    elec.Item2, isManipulationAllowed: false, isRemote: false))
+                                    elec.Item2, isFromComponent: false, isFromMedium: false))
                             .ToList());
                 }
 
@@ -1043,7 +1042,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
         public Tuple<string, int> ArticleDetail => new Tuple<string, int>(this.Entity.ArticleNumber, this.Entity.MediumTypeId);
 
-        public ImageSource Icon => ArticleHelper.GetImage(this.Entity.ArticleNumber, ArticleHelper.ImageType.Default);
+        public ImageSource Icon => ArticleHelper.GetImage(this.Entity.ArticleNumber);
 
         public bool CorruptedData => this.Entity is IStandardUseElectronicMedium electronicMedium && electronicMedium.CorruptedData;
 
@@ -1166,8 +1165,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             return AccessRightsManager.GetAllowedElectronicComponentsForMedium(Id)
                 .Select(tuple =>
                     new ElectronicComponentItem(tuple.Item1, ComponentsManager, 
-                        tuple.Item2, isManipulationAllowed: false,
-                        isRemote: false))
+                        tuple.Item2, isFromComponent: false,
+                        isFromMedium: false))
                 .ToList();
         }
 

@@ -9,7 +9,7 @@ using ObroRio.EasyAccess.Presentation.Media.Messages;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 {
-    [PhilosophySpecific(Philosophy.MainMenu, Philosophy.UnIt)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
 	public class MediumManagementStatusAssignmentDetailViewModel : DetailViewModel<MediumManagementStatusAssignmentViewModel, Medium>
 	{
         /// <summary>

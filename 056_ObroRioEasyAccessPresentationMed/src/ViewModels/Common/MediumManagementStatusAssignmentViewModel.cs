@@ -144,7 +144,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// </summary>
         public bool IsChangeLostToDelivered
         {
-            get { return this.OriginalMediumManagementStatusIdId == (int)DefaultRecords.MediumManagementStatusCodes.Lost && this.currentStatusId == (int)DefaultRecords.MediumManagementStatusCodes.Delivered; }
+            get { return this.OriginalMediumManagementStatusIdId == (int)MediaManagementStatus.Lost && this.currentStatusId == (int)MediaManagementStatus.Delivered; }
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// </summary>
         public bool IsChangeAnyToLost
         {
-            get { return this.OriginalMediumManagementStatusIdId != (int)DefaultRecords.MediumManagementStatusCodes.Lost && this.currentStatusId == (int)DefaultRecords.MediumManagementStatusCodes.Lost; }
+            get { return this.OriginalMediumManagementStatusIdId != (int)MediaManagementStatus.Lost && this.currentStatusId == (int)MediaManagementStatus.Lost; }
         }
 
         public DepotItem CurrentDepot
@@ -299,7 +299,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             get
             {
-                return this.currentStatusId == (int) DefaultRecords.MediumManagementStatusCodes.Lost
+                return this.currentStatusId == (int) MediaManagementStatus.Lost
                        && this.OriginalMediumManagementStatusIdId != this.currentStatusId
                        && this.Entity is IElectronicMediumBase;
             }
@@ -322,7 +322,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             get
             {
-                return this.currentStatusId == (int) DefaultRecords.MediumManagementStatusCodes.HandedOver
+                return this.currentStatusId == (int) MediaManagementStatus.HandedOver
                     && (this.currentStatusId != this.originalStatusId || this.currentPersonId != this.originalPersonId);
             }
         }
@@ -355,7 +355,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// </summary>
         private void InitElecomDeniedOnList()
         {
-            if (this.OriginalMediumManagementStatusIdId == (int)DefaultRecords.MediumManagementStatusCodes.Lost)
+            if (this.OriginalMediumManagementStatusIdId == (int)MediaManagementStatus.Lost)
             {
                 var elecomList = this.MediaManager.GetBlackListElectronicComponentsForMedium(this.Id);
                 this.ElecomsDeniedOnList.Clear();
@@ -366,8 +366,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                             elecomEntryPointPair.Item1,
                             this.componentsManager,
                             elecomEntryPointPair.Item2,
-                            isIdentifyElementAvailable: false,
-                            isDenyElementAvailable: false);
+                            isFromComponent: false,
+                            isFromMedium: false);
                     this.ElecomsDeniedOnList.Add(elecomViewModel);
                 }
             }
@@ -409,17 +409,17 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             switch (this.currentStatusId)
             {
-                case (int)DefaultRecords.MediumManagementStatusCodes.HandedOver:
+                case (int)MediaManagementStatus.HandedOver:
                     return this.MediaOnStatusHandedOverBehavior();
-                case (int)DefaultRecords.MediumManagementStatusCodes.Depot:
+                case (int)MediaManagementStatus.Depot:
                     return this.MediaOnStatusDepotBehavior();
-                case (int)DefaultRecords.MediumManagementStatusCodes.Defect:
+                case (int)MediaManagementStatus.Defect:
                     return this.MediaOnStatusDefectBehavior();
-                case (int)DefaultRecords.MediumManagementStatusCodes.Lost:
+                case (int)MediaManagementStatus.Lost:
                     return this.MediaOnStatusLostBehavior();
-                case (int)DefaultRecords.MediumManagementStatusCodes.Destroyed:
+                case (int)MediaManagementStatus.Destroyed:
                     return this.MediaOnStatusDestroyedBehavior();
-                case (int)DefaultRecords.MediumManagementStatusCodes.Delivered:
+                case (int)MediaManagementStatus.Delivered:
                     return this.MediaOnStatusDeliveredBehavior();
                 default:
                     return false;
@@ -433,13 +433,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             IEnumerable<MediaManagementStatus> mediumStatusList =
                 this.MediaManager.GetAllMediaManagementStatuses(false);
             // A medium loaded as Lost or Destroyed may only keep its status or move to Delivered.
-            if (this.OriginalMediumManagementStatusIdId == (int) DefaultRecords.MediumManagementStatusCodes.Lost
-                || this.OriginalMediumManagementStatusIdId == (int) DefaultRecords.MediumManagementStatusCodes.Destroyed)
+            if (this.OriginalMediumManagementStatusIdId == (int) MediaManagementStatus.Lost
+                || this.OriginalMediumManagementStatusIdId == (int) MediaManagementStatus.Destroyed)
             {
                 mediumStatusList = mediumStatusList.Where(
                     s =>
                         s.Id == this.OriginalMediumManagementStatusIdId
-                        || s.Id == (int) DefaultRecords.MediumManagementStatusCodes.Delivered);
+                        || s.Id == (int) MediaManagementStatus.Delivered);
             }
 
             foreach (var mediumStatus in mediumStatusList)
@@ -653,12 +653,12 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             // When there is no current depot, the old depot is suggested, except for the Depot and
             // Defect statuses, where the field is left empty. The place on the next line follows
             // the same rule.
-            var suggestedDepotId = this.originalDepotId ?? ((this.currentStatusId == (int)DefaultRecords.MediumManagementStatusCodes.Depot || this.currentStatusId == (int)DefaultRecords.MediumManagementStatusCodes.Defect) ? null : this.Entity.OldDepotId);
-            var suggestedDepotPlace = this.originalDepotPlace ?? ((this.currentStatusId == (int)DefaultRecords.MediumManagementStatusCodes.Depot || this.currentStatusId == (int)DefaultRecords.MediumManagementStatusCodes.Defect) ? null : this.Entity.OldDepotPlace);
+            var suggestedDepotId = this.originalDepotId ?? ((this.currentStatusId == (int)MediaManagementStatus.Depot || this.currentStatusId == (int)MediaManagementStatus.Defect) ? null : this.Entity.OldDepotId);
+            var suggestedDepotPlace = this.originalDepotPlace ?? ((this.currentStatusId == (int)MediaManagementStatus.Depot || this.currentStatusId == (int)MediaManagementStatus.Defect) ? null : this.Entity.OldDepotPlace);
 
             // A handed-over medium with no holder gets no suggestion, so the old holder is not
             // silently reassigned.
-            this.currentPersonId = this.currentStatusId == (int)DefaultRecords.MediumManagementStatusCodes.HandedOver && this.Entity.PersonId == null ? null : suggestedPersonId;
+            this.currentPersonId = this.currentStatusId == (int)MediaManagementStatus.HandedOver && this.Entity.PersonId == null ? null : suggestedPersonId;
             this.currentDepotId = suggestedDepotId;
             // The backing fields are written directly, so loading does not set IsThereAnyChange.
             this.depotPlace = suggestedDepotPlace;

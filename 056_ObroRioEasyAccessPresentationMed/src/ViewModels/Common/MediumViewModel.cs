@@ -219,8 +219,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             get
             {
                 // True only for the Lost and Destroyed management statuses.
-                return this.ManagementStatusId == (int)MediaManagementStatusEnum.Lost ||
-                        this.ManagementStatusId == (int)MediaManagementStatusEnum.Destroyed;
+                return this.ManagementStatusId == Data.Model.Media.MediaManagementStatus.Lost ||
+                        this.ManagementStatusId == Data.Model.Media.MediaManagementStatus.Destroyed;
             }
         }
 
@@ -814,7 +814,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                 var serviceFunction = (this.Entity as IElectronicMediumBase)?.Article?.ServiceFunction;
                 // Null means the medium has no electronic article or service function. False means
                 // it has one of another kind.
-                return serviceFunction == null ? (bool?)null : serviceFunction.Id == (int)ServiceFunctionEnum.BatteryCharger;
+                return serviceFunction == null ? (bool?)null : serviceFunction.Id == Data.Model.Media.ServiceFunction.BatteryChange;
             }
         }
 
@@ -826,7 +826,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             get
             {
                 var serviceFunction = (this.Entity as IElectronicMediumBase)?.Article?.ServiceFunction;
-                return serviceFunction == null ? (bool?)null : serviceFunction.Id == (int)ServiceFunctionEnum.FreePassOff;
+                return serviceFunction == null ? (bool?)null : serviceFunction.Id == Data.Model.Media.ServiceFunction.FreePassOff;
             }
         }
 
@@ -838,7 +838,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             get
             {
                 var serviceFunction = (this.Entity as IElectronicMediumBase)?.Article?.ServiceFunction;
-                return serviceFunction == null ? (bool?)null : serviceFunction.Id == (int)ServiceFunctionEnum.Deletion;
+                return serviceFunction == null ? (bool?)null : serviceFunction.Id == Data.Model.Media.ServiceFunction.Removal;
             }
         }
 
@@ -1343,7 +1343,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             get
             {
                 // Always asks for the electronic image type, whatever the medium's actual kind.
-                return ArticleHelper.GetImage(this.Entity.ArticleNumber, MediaTypeEnum.Electronic);
+                return ArticleHelper.GetImage(this.Entity.ArticleNumber);
             }
         }
 

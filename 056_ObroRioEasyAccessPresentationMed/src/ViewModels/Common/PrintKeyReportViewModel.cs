@@ -70,17 +70,17 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             var firstReport= reports[0];
             keyReports = reports;
 
-            // A KeyReceipt template yields the return texts and every other template the receipt
+            // A key receipt template yields the receipt texts and every other template the return
             // texts.
-            if (firstReport.ReportTemplateNameId == (int)Data.Model.Templates.ReportTemplateName.KeyReceipt)
-            {
-                DialogTitle = EasyAccess.Common.Localization.Presentation.Common.CommonStrings.ReturnKeyReportHeader;
-                Message = EasyAccess.Common.Localization.Presentation.Common.CommonStrings.ReturnKeyReportMessage;
-            }
-            else
+            if (firstReport.ReportTemplateNameId == (int)Data.Model.Reports.ReportTemplateName.SchlusselQuitung)
             {
                 DialogTitle = EasyAccess.Common.Localization.Presentation.Common.CommonStrings.KeyReceiptReportHeader;
                 Message = EasyAccess.Common.Localization.Presentation.Common.CommonStrings.KeyReceiptReportMessage;
+            }
+            else
+            {
+                DialogTitle = EasyAccess.Common.Localization.Presentation.Common.CommonStrings.ReturnKeyReportHeader;
+                Message = EasyAccess.Common.Localization.Presentation.Common.CommonStrings.ReturnKeyReportMessage;
             }
 
             SelectedLanguageId = firstReport.Language;

@@ -4,7 +4,6 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Licensing;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
-using ObroRio.EasyAccess.Common.Services.Licensing;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
 using ObroRio.EasyAccess.Common.Services.SeaNet;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -26,7 +25,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
     /// Grid of keys for the CLIQ philosophy, extending the shared grid with a VNT check and a
     /// refresh once the lost key wizard closes.
     /// </summary>
-    [PhilosophySpecific(Philosophy.CLIQ)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class MediaGridViewModel : StandardAndFocus.MediaGridViewModel
     {
         private readonly IVntManager vntManager;
@@ -69,7 +68,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
             if (message != null)
             {
                 // Reloads the rows affected by the medium that the wizard marked to deny.
-                await this.RefreshViewModels(message.Parameters.MediumIdToDeny);
+                await this.RefreshViewModels(new[] { message.Parameters.MediumIdToDeny });
             }
         }
 

@@ -2,6 +2,7 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
+using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Common.Services.SeaNet;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;

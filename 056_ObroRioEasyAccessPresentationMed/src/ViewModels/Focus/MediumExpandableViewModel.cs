@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
+using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
@@ -188,8 +189,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
                     .Select(
                         tuple =>
                             new ElectronicComponentItem(tuple.Item1, ComponentsManager, tuple.Item2,
-                                (tuple.Item3 & PermissionSource.Job) == PermissionSource.Job,
-                                (tuple.Item3 & PermissionSource.Authorisation) == PermissionSource.Authorisation)).ToList();
+                                (tuple.Item3 & PermissionSource.Component) == PermissionSource.Component,
+                                (tuple.Item3 & PermissionSource.Medium) == PermissionSource.Medium)).ToList();
         }
 
         private void ClearDetails()

@@ -10,7 +10,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
     /// CLIQ variant of the status assignment that also empties the Focus access profile when
     /// profiles are removed.
     /// </summary>
-    [PhilosophySpecific(Philosophy.CLIQ)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class MediumManagementStatusAssignmentViewModel : StandardAndFocus.MediumManagementStatusAssignmentViewModel
     {
         public MediumManagementStatusAssignmentViewModel(

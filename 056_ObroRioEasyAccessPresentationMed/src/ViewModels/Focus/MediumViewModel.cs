@@ -21,7 +21,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
     /// CLIQ medium details; details load through LoadDetailsAsync with a callback, and
     /// ReloadDetails is blocked.
     /// </summary>
-    [PhilosophySpecific(Philosophy.CLIQ)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class MediumViewModel : StandardAndFocus.MediumViewModel
     {
         private readonly IVntManager vntManager;

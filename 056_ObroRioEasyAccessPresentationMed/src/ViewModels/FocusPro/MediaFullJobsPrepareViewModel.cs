@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.FocusPro
     /// CLIQ Connect variant that fills the full job list with the FocusPlus media of the current
     /// locking plan.
     /// </summary>
-    [PhilosophySpecific(Philosophy.CLIQConnect)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediaFullJobsPrepareViewModel : ViewModels.Common.MediaFullJobsPrepareViewModel
     {
         private readonly IMediaFullJobsPrepareQuery electronicMediaQuery;

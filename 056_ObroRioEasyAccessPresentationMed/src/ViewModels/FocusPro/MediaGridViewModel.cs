@@ -22,7 +22,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.FocusPro
     /// <summary>
     /// CLIQ Connect key grid that also owns the print lock plan matrix command.
     /// </summary>
-    [PhilosophySpecific(Philosophy.CLIQConnect)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class MediaGridViewModel : Common.MediaGridViewModelBase<MediumExpandableViewModel>
     {
         public MediaGridViewModel(
@@ -84,7 +84,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.FocusPro
         {
             if (message != null)
             {
-                await this.RefreshViewModels(message.Parameters.MediumIdToDeny);
+                await this.RefreshViewModels(new[] { message.Parameters.MediumIdToDeny });
             }
         }
 

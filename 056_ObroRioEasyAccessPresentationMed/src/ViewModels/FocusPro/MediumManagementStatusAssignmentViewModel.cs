@@ -50,7 +50,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.FocusPro
 
             // Only a key moving from Destroyed back to Delivered leaves the deny lists. Other
             // deliveries keep their entries.
-            if (OriginalMediumManagementStatusIdId == (int)MediumManagementStatusIdEnum.Destroyed)
+            if (OriginalMediumManagementStatusIdId == MediaManagementStatus.Destroyed)
             {
                 RemoveFromDeniedLists();
             }

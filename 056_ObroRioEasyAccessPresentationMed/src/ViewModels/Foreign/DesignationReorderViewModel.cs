@@ -18,7 +18,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
     /// Dialog view model that lists the locking plan's foreign media by order number and lets the
     /// user swap neighbours before saving the new order.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Historic)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class DesignationReorderViewModel : ViewModelBase, IRefreshableGrid
     {
         private readonly IForeignMediaManager foreignMediaManager;

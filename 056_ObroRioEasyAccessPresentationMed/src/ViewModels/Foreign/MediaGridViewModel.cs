@@ -17,6 +17,7 @@ using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.WriteStore;
@@ -25,7 +26,6 @@ using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.Views;
 using ObroRio.EasyAccess.Presentation.Media.ViewModels.Common;
 using ObroRio.EasyAccess.Reporting.Services;
 using Utility.Logging;
@@ -36,7 +36,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
     /// Grid of foreign media for the current locking plan, with ribbon commands for add, delete,
     /// import, export and designation reordering.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Historic)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class MediaGridViewModel : MediaGridViewModelBase<MediumExpandableViewModel>
     {
         private readonly SafeRelayCommand addMediaCommand;
@@ -98,7 +98,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
                     MessengerInstance.Send(
                         new OpenModalDialogMessage<DesignationReorderViewModel>(
                             "DesignationReorder", CreateEmptyDesignationReorderViewModel())),
-                                    () => CanExecute() && this.currentUserManager.CanExecute(PredefinedRight.ForeignMediaReorder));
+                                    () => CanExecute() && this.currentUserManager.CanExecute(MediaActions.DesignationReorder));
             ShellCommands.DesignationReorderCommand.RegisterCommand(designationReorderCommand);
 
 
@@ -115,12 +115,12 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
 
             importFromCsvCommand = new SafeRelayCommand(
                 ImportFromCsv,
-                () => CanExecute() && this.currentUserManager.CanExecute(PredefinedRight.ForeignMediaImport));
+                () => CanExecute() && this.currentUserManager.CanExecute(MediaActions.ImportFromCsv));
             ShellCommands.ImportFromCsvCommand.RegisterCommand(importFromCsvCommand);
 
             exportGridToXlsCsvCommand = new SafeRelayCommand(
                 () => MessengerInstance.Send(new ExportGridToXlsMessage()),
-                () => CanExecute() && this.currentUserManager.CanExecute(PredefinedRight.ForeignMediaGridExportToXls));
+                () => CanExecute() && this.currentUserManager.CanExecute(MediaActions.ExportGridToXlsCsv));
             ShellCommands.ExportGridToXlsCommand.RegisterCommand(exportGridToXlsCsvCommand);
             // The export ribbon caption is switched to the XLS/CSV text while this grid is active
             // and reset in Cleanup.
@@ -265,21 +265,21 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
         }
 
         /// <summary>
-        /// Deletion and adding are also limited to locking plans whose philosophy is Historic.
+        /// Deletion and adding are also limited to locking plans whose philosophy is Foreign.
         /// </summary>
         bool CanDeleteMedia()
         {
-            return CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(PredefinedRight.ForeignMediaDelete) &&
-                   currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Historic;
+            return CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(MediaActions.ForeignMediaManagementDelete) &&
+                   currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         /// <summary>
-        /// Adding requires the ForeignMediaAdd right and a Historic locking plan.
+        /// Adding requires the foreign media create right and a Foreign locking plan.
         /// </summary>
         bool CanAddMedium()
         {
-            return CanExecute() && currentUserManager.CanExecute(PredefinedRight.ForeignMediaAdd) &&
-                   currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Historic;
+            return CanExecute() && currentUserManager.CanExecute(MediaActions.ForeignMediaManagementCreate) &&
+                   currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         public override void Cleanup()

@@ -7,36 +7,22 @@ using ObroRio.EasyAccess.Common.Core.Exceptions;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Services.Criteria;
-using ObroRio.EasyAccess.Common.Services.ReportUI;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Data.Model.ProgrammingDevice;
-using ObroRio.EasyAccess.Data.Model.ProgrammingDevice.Actions;
 using ObroRio.EasyAccess.Data.Model.Components;
 
 
 
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Validation.ViewModelsMigration;
 using ObroRio.EasyAccess.Presentation.Media.ViewModels.Common;
-using ObroRio.EasyAccess.Common.Services.PresentationModel.MediumHistoryQuery;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
-using ObroRio.EasyAccess.Presentation.Common.Licensing;
-using ObroRio.EasyAccess.Presentation.Common.Printing;
 using ObroRio.EasyAccess.Communication.Job;
 using ObroRio.EasyAccess.Presentation.Common.Helpers;
-using ObroRio.EasyAccess.Presentation.Media.MediaSelection;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Data.Model.ComparableChange;
 
 using Utility.Logging;
-using ObroRio.EasyAccess.ImportExport.Services.Job;
-using ObroRio.EasyAccess.Reporting.Services.Medium;
-using ObroRio.EasyAccess.Bindings;
-using ObroRio.EasyAccess.Common.Core.Services.DateAndTime;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
 {

@@ -1,7 +1,6 @@
 using System;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
-using ObroRio.EasyAccess.Bindings;
 using ObroRio.EasyAccess.Common.Core.Exceptions;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
@@ -10,22 +9,13 @@ using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.Formatters;
 using ObroRio.EasyAccess.Data.Model;
-using ObroRio.EasyAccess.Data.Model.ErrorChecks;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Image;
-using ObroRio.EasyAccess.Presentation.Common.Licensing.Constants;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Common.Core.Helpers;
-using ObroRio.EasyAccess.Common.Core.Services.DateAndTime;
-using ObroRio.EasyAccess.Common.Services.Changes.VersionMigration;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
-using ObroRio.EasyAccess.Data.Model.Media.Common;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Validation.Base;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Validation.ViewModelsMigration;
 using ObroRio.EasyAccess.Presentation.Media.ViewModels.Common;
-using ObroRio.EasyAccess.Presentation.Media.Helpers;
-using ObroRio.EasyAccess.Presentation.Media.MediaSelection;
+using Utility.Logging;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
 {

@@ -1,15 +1,11 @@
 using ObroRio.EasyAccess.Common.Core.Exceptions;
-using ObroRio.EasyAccess.Common.Core.Interfaces.Services;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.Model.Media;
-using ObroRio.EasyAccess.Image;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Validation.ViewModelsMigration;
 using ObroRio.EasyAccess.Presentation.Media.ViewModels.Common;
 using Utility.Logging;
-using ObroRio.EasyAccess.Presentation.Media.Converters;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 
 

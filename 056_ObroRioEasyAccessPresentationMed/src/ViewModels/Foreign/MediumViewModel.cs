@@ -303,12 +303,12 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
         /// </summary>
         private void ProcessPersonOnEndEdit()
         {
-            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == (int)Management.InStock)
+            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == Data.Model.Media.MediaManagementStatus.Depot)
             {
                 Entity.PersonId = null;
             }
 
-            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == (int)Management.WithPerson)
+            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == Data.Model.Media.MediaManagementStatus.HandedOver)
             {
                 Entity.DepotId = null;
                 Entity.DepotPlace = string.Empty;

@@ -7,7 +7,7 @@ using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Services.GarbeRia;
+using ObroRio.EasyAccess.Common.Services.SeaNet;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;

@@ -14,7 +14,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
     /// Standard-site variant of the shared detail view model; only the two collect-flag edit states
     /// differ from the base.
     /// </summary>
-    [PhilosophySpecific(Philosophy.StandardPhilosophy)]
+    [PhilosophySpecific(Philosophy.Standard)]
     public class MediumDetailViewModel :
         ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus.MediumDetailViewModel
     {

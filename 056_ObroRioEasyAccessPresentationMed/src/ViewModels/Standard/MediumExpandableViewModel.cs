@@ -24,7 +24,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
     /// Standard-site expandable row; details are cleared rather than loaded, so the mechanical list
     /// is filled lazily on first read.
     /// </summary>
-    [PhilosophySpecific(Philosophy.StandardPhilosophy)]
+    [PhilosophySpecific(Philosophy.Standard)]
     public class MediumExpandableViewModel :
         ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus.MediumExpandableViewModel
     {

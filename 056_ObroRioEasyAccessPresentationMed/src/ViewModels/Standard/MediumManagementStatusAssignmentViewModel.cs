@@ -6,7 +6,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
     using ObroRio.EasyAccess.Data.Model.Media;
     using System.Linq;
 
-    [PhilosophySpecific(Philosophy.StandardPhilosophy)]
+    [PhilosophySpecific(Philosophy.Standard)]
     public class MediumManagementStatusAssignmentViewModel :
         ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus.MediumManagementStatusAssignmentViewModel
     {

@@ -25,7 +25,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
     /// Standard-site medium editor: authorization is expressed by membership in each electronic
     /// component's owner-type-2 access profile.
     /// </summary>
-    [PhilosophySpecific(Philosophy.StandardPhilosophy)]
+    [PhilosophySpecific(Philosophy.Standard)]
     public class MediumViewModel :
         ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus.MediumViewModel
     {

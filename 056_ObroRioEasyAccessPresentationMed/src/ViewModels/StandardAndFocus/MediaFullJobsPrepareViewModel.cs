@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
     /// Used for the Standard and Focus philosophies only; the base class supplies the
     /// job-preparation behaviour.
     /// </summary>
-    [PhilosophySpecific(Philosophy.STANDARD, Philosophy.FOCUS)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class MediaFullJobsPrepareViewModel : Common.MediaFullJobsPrepareViewModel
     {
         private readonly IMediaFullJobsPrepareQuery electronicMediaQuery;

@@ -3,6 +3,7 @@ using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
@@ -45,7 +46,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
         {
             // Printing needs all three: the base CanExecute, a mechanic licence, and the user's
             // PrintLockingplanMatrix right.
-            return CanExecute() && IsLicensedForMechanic && CurrentUserManager.CanExecute((int)Functions.PrintLockingplanMatrix);
+            return CanExecute() && IsLicensedForMechanic && CurrentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
 {
-    [PhilosophySpecific(Philosophy.FOCUS, Philosophy.STANDARD)]
+    [PhilosophySpecific(Philosophy.Focus, Philosophy.Standard)]
     public class MediaLiveJobsTransferViewModel : Common.MediaLiveJobsTransferViewModel
     {
         private readonly IPelriRel pelriRel;
@@ -32,26 +32,26 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
         }
 
         /// <summary>
-        /// Any failed transfer reports an internal illegal error unless the device's search
+        /// Any failed transfer reports an execution failure unless the device's search
         /// response shows a different medium.
         /// </summary>
         protected override void FailedTransfer(JobResult jobResult)
         {
             // Only the first SearchMediumResponse is used; later ones are ignored.
             var cr = jobResult.CommandResults.FirstOrDefault(result => result is SearchMediumResponse) as SearchMediumResponse;
-            JobExecutionResult = JobExecutionResult.InternalIllegalError;
+            JobExecutionResult = JobExecutionResult.ExecutionFailure;
 
-            // With no search response, the result stays InternalIllegalError and nothing is
+            // With no search response, the result stays ExecutionFailure and nothing is
             // flagged.
             if (cr != null)
             {
                 SearchResult = cr;
 
-                // A found medium that does not match the expected one is reported as a different
-                // transponder and marked corrupt by its medium and company codes.
+                // A found medium that does not match the expected one is reported as an incorrect
+                // medium and marked corrupt by its medium and company codes.
                 if (!CompareMedium(cr))
                 {
-                    JobExecutionResult = JobExecutionResult.DifferentMediumTransponder;
+                    JobExecutionResult = JobExecutionResult.IncorrectMedium;
                     SaveCorruptFlag(cr.MediumCode, cr.CompanyCode);
                 }
             }

@@ -23,46 +23,46 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
 
         /// <summary>
         /// Each capability below requires an electronic medium that is neither Destroyed nor
-        /// Reworked, plus the matching Standard/Focus business rule.
+        /// Lost, plus the matching Standard/Focus business rule.
         /// </summary>
         public override bool IsCommunicationSupported
         {
             // Unlike the other properties, this one casts the rules to IMediumBusinessRules before
             // reading IsCommunicationSupported.
-            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Reworked && ((IMediumBusinessRules)MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase)).IsCommunicationSupported; }
+            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost && ((IMediumBusinessRules)MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase)).IsCommunicationSupported; }
         }
 
         public override bool IsValiditySupported
         {
             // Validity, validation and events all share the same IsNetFunctionSupported rule.
-            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Reworked && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsNetFunctionSupported; }
+            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsNetFunctionSupported; }
         }
 
         public override bool IsValidationSupported
         {
-            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Reworked && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsNetFunctionSupported; }
+            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsNetFunctionSupported; }
         }
 
         public override bool AreEventsSupported
         {
-            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Reworked && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsNetFunctionSupported; }
+            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsNetFunctionSupported; }
         }
 
         public bool IsMediumTimeProfileEditEnabled
         {
             // Editing time profiles also needs general edit mode, not just the medium's
             // permission.
-            get { return IsEditEnabled && EntityViewModel.IsMediumTimeProfileAllowed; }
+            get { return IsEditEnabled && ((MediumViewModel)EntityViewModel).IsMediumTimeProfileAllowed; }
         }
 
         public bool IsStartEndDateEnabled
         {
-            get { return IsEditEnabled && EntityViewModel.IsStartEndDateAllowed; }
+            get { return IsEditEnabled && ((MediumViewModel)EntityViewModel).IsStartEndDateAllowed; }
         }
 
         public bool IsScListeSupported
         {
-            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != (int) ManagementStatus.Reworked && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsScListeSupported; }
+            get { return EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost && MediaBusinessLogic.StandardAndFocusRules(EntityViewModel.Entity as ElectronicMediumBase).IsScListeSupported; }
         }
 
         /// <summary>

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using GalaSoft.MvvmLight;
-using DevExpress.Xpf.Data;
 using DevExpress.Xpf.Grid;
-using DevExpress.Mvvm;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Services;
@@ -21,7 +19,7 @@ using ObroRio.EasyAccess.Presentation.Media.ViewModels.Common;
 
 namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
 {
-    [PhilosophySpecific(Philosophy.StandardAndFocus)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public abstract class MediumExpandableViewModel : Common.MediumExpandableViewModel
     {
         #region Properties
@@ -47,15 +45,15 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
 
         public virtual bool HasVnt { get { return Entity.Lockingplan.Vinet; } protected set { } }
         /// <summary>
-        /// All five flags need an electronic medium that is not discarded and whose rules support
+        /// All five flags need an electronic medium that is not destroyed and whose rules support
         /// the feature. Battery status and event collection also need Vinet on the locking plan,
         /// even when the rules allow them.
         /// </summary>
-        public bool IsCollectBatteryStatusGridEnabled { get { return IsElectronicMedium && ManagementStatusId != (int)MediumManagementStatus.Discarded && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.CollectBatteryStatus) && Entity.Lockingplan.Vinet; } }
-        public bool IsCollectEventsGridEnabled { get { return IsElectronicMedium && ManagementStatusId != (int)MediumManagementStatus.Discarded && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.CollectEvents) && Entity.Lockingplan.Vinet; } }
-        public bool IsCommunicationSupported { get { return IsElectronicMedium && ManagementStatusId != (int)MediumManagementStatus.Discarded && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsCommunicationSupported; } }
-        public bool IsMediumTimeProfileAllowed { get { return IsElectronicMedium && ManagementStatusId != (int)MediumManagementStatus.Discarded && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsTimeProfileSupported; } }
-        public bool IsStartEndDateAllowed { get { return IsElectronicMedium && ManagementStatusId != (int)MediumManagementStatus.Discarded && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsStartEndDateSupported; } }
+        public bool IsCollectBatteryStatusGridEnabled { get { return IsElectronicMedium && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.BatteryWarning) && Entity.Lockingplan.Vinet; } }
+        public bool IsCollectEventsGridEnabled { get { return IsElectronicMedium && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Transaction) && Entity.Lockingplan.Vinet; } }
+        public bool IsCommunicationSupported { get { return IsElectronicMedium && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsCommunicationSupported; } }
+        public bool IsMediumTimeProfileAllowed { get { return IsElectronicMedium && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsTimeProfileSupported; } }
+        public bool IsStartEndDateAllowed { get { return IsElectronicMedium && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Destroyed && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsStartEndDateSupported; } }
 
         #endregion
 

@@ -8,7 +8,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
     /// <summary>
     /// Standard and Focus variant; it adds nothing to the common base.
     /// </summary>
-    [PhilosophySpecific(Philosophy.STANDARD, Philosophy.FOCUS)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public class MediumManagementStatusAssignmentDetailViewModel : Common.MediumManagementStatusAssignmentDetailViewModel
     {
         public MediumManagementStatusAssignmentDetailViewModel(ILogger logger, IInfoBarService infobarService, IUiServicesFacade uiServices)

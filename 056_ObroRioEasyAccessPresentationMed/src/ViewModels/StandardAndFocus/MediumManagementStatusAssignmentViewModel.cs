@@ -43,7 +43,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
         protected virtual void MediaOnUnlockingProcess()
         {
             RemoveAccessProfiles();
-            JobTriggeringHandler.JobModifications.Add(new FullRewriteModification(ModifiedEntityType.Electronic, this.Id));
+            JobTriggeringHandler.JobModifications.Add(new FullRewriteModification(ModifiedEntityType.ElectronicMedium, this.Id));
         }
 
         protected override bool MediaOnStatusDestroyedBehavior()

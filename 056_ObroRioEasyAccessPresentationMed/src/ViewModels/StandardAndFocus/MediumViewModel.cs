@@ -12,16 +12,12 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.MediaBusinessLogic;
-using ObroRio.EasyAccess.Common.Services.Messages;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Services.Triggers.JobTriggers;
-using ObroRio.EasyAccess.Common.ViewModels.Triggers.JobTriggers;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
-using ObroRio.EasyAccess.Presentation.Common.Commands.Status;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using Utility.Logging;
@@ -68,11 +64,11 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
         {
             get
             {
-                // Needs all four conditions: an electronic medium that is not Absent, rules that
+                // Needs all four conditions: an electronic medium that is not Lost, rules that
                 // support battery readout, and Vinet enabled on the locking plan.
                 return IsElectronicMedium
-                    && ManagementStatusId != (int)ManagementStatus.Absent
-                    && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.BatteryStatusReadout)
+                    && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost
+                    && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.BatteryWarning)
                     && Entity.Lockingplan.Vinet;
             }
         }
@@ -93,8 +89,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
             get
             {
                 return IsElectronicMedium
-                    && ManagementStatusId != (int)ManagementStatus.Absent
-                    && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Events)
+                    && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost
+                    && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Transaction)
                     && Entity.Lockingplan.Vinet;
             }
         }
@@ -107,7 +103,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
             get
             {
                 return IsElectronicMedium
-                    && ManagementStatusId != (int)ManagementStatus.Absent
+                    && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost
                     && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsCommunicationSupported;
             }
         }
@@ -121,7 +117,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
             get
             {
                 return IsElectronicMedium
-                    && ManagementStatusId != (int)ManagementStatus.Absent
+                    && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost
                     && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsTimeProfileSupported;
             }
         }
@@ -131,7 +127,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
             get
             {
                 return IsElectronicMedium
-                    && ManagementStatusId != (int)ManagementStatus.Absent
+                    && ManagementStatusId != Data.Model.Media.MediaManagementStatus.Lost
                     && MediaBusinessLogic.StandardAndFocusRules(Entity as ElectronicMediumBase).IsStartEndDateSupported;
             }
         }

@@ -3,11 +3,11 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 
 namespace ObroRio.EasyAccess.Presentation.Media.Views.Foreign
 {
-    [PhilosophySpecific(Philosophy.ForeignLogistics)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public partial class MediumDetailView : UserControl
     {
         /// <summary>
-        /// Used only in the foreign-logistics mode, per the PhilosophySpecific attribute.
+        /// Used only for Foreign plans, per the PhilosophySpecific attribute.
         /// </summary>
         public MediumDetailView()
         {

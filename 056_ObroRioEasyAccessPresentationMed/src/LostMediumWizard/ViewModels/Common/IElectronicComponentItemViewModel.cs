@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using ObroRio.EasyAccess.Data.WriteStore.Modifications;
-using ObroRio.EasyAccess.Data.WriteStore.Modifications.Common;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 
 namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Common

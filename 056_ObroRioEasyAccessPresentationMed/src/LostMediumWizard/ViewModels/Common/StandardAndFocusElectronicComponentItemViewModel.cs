@@ -41,14 +41,14 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Comm
 
         private void SetAllowedMediaModifications()
         {
-            this.Modifications.RemoveAll(m => m.ModificationType == ElectronicComponentModificationType.AssignAllowedMediumToElectronicComponent);
+            this.Modifications.RemoveAll(m => m.ModificationType == ElectronicComponentModificationType.RemoveAllowedMedia);
 
             // Only media that are now allowed can be taken off. For example, {5} against allowed
             // {3,5} gives {5}, but against {3} it gives nothing and no modification is made.
             var mediaToAllow = removeFromAllowedMedia.Intersect(this.AllowedMedia).ToArray();
             if (mediaToAllow.Length > 0)
             {
-                SetManyToManyModification(mediaToAllow, ElectronicComponentModificationType.AssignAllowedMediumToElectronicComponent);
+                SetManyToManyModification(mediaToAllow, ElectronicComponentModificationType.RemoveAllowedMedia);
             }
         }
     }

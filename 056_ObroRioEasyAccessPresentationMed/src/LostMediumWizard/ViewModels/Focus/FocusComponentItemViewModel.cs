@@ -60,7 +60,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Focu
         {
             // Existing denied-medium modifications are removed first so repeated calls replace
             // rather than accumulate them.
-            this.Modifications.RemoveAll(m => m.ModificationType == ElectronicComponentModificationType.DeniedMedium);
+            this.Modifications.RemoveAll(m => m.ModificationType == ElectronicComponentModificationType.AddDeniedMedia);
 
             // Only IDs the component does not already deny become modifications, so re-denying an
             // already denied medium adds nothing; duplicates in the input are dropped by Except.
@@ -70,7 +70,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Focu
             {
                 this.SetManyToManyModification(
                     newDeniedMedia,
-                    ElectronicComponentModificationType.DeniedMedium);
+                    ElectronicComponentModificationType.AddDeniedMedia);
             }
         }
     }

@@ -55,14 +55,14 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Focu
         {
             // The old deny modification is removed first. An empty result then leaves no
             // modification at all, and IsModified turns false.
-            this.Modifications.RemoveAll(m => m.ModificationType == ElectronicComponentModificationType.AssignDenyMediumToElectronicComponent);
+            this.Modifications.RemoveAll(m => m.ModificationType == ElectronicComponentModificationType.AddDeniedMedia);
 
             // Media already on the component's deny list are left out. For example, adding {5,7}
             // when {7} is already denied records only {5}.
             var mediaToDeny = addedDeniedMedia.Except(DeniedMedia).ToArray();
             if (mediaToDeny.Length > 0)
             {
-                SetManyToManyModification(mediaToDeny, ElectronicComponentModificationType.AssignDenyMediumToElectronicComponent);
+                SetManyToManyModification(mediaToDeny, ElectronicComponentModificationType.AddDeniedMedia);
             }
         }
     }

@@ -3,16 +3,12 @@ using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Presentation.Common.Commands.EventParameter.Abstract;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.EventParameter.Abstract;
 using ObroRio.EasyAccess.Presentation.Media.ViewModels.Common;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Media.Messages;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using ObroRio.EasyAccess.Presentation.Media.Commands.EventParameter;
-using ObroRio.EasyAccess.Presentation.Media.ViewModels.EventParameter;
 using System;
 using System.Collections.ObjectModel;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
@@ -76,7 +72,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 		{
 			get
 			{
-				return GetMassEditValue(m => ((IMediumItemViewModel)m).StartDate);
+				return (DateTime?)GetMassEditValue(m => ((IMediumItemViewModel)m).StartDate);
 			}
 			set
 			{
@@ -88,7 +84,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 		{
 			get
 			{
-				return GetMassEditValue(m => ((IMediumItemViewModel)m).StartDateActive);
+				return (bool?)GetMassEditValue(m => ((IMediumItemViewModel)m).StartDateActive);
 			}
 			set
 			{
@@ -132,7 +128,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 		{
 			get
 			{
-				return GetMassEditValue(m => ((IMediumItemViewModel)m).EndDate);
+				return (DateTime?)GetMassEditValue(m => ((IMediumItemViewModel)m).EndDate);
 			}
 			set
 			{
@@ -144,7 +140,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 		{
 			get
 			{
-				return GetMassEditValue(m => ((IMediumItemViewModel)m).EndDateActive);
+				return (bool?)GetMassEditValue(m => ((IMediumItemViewModel)m).EndDateActive);
 			}
 			set
 			{
@@ -192,7 +188,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 		{
 			get
 			{
-				return GetMassEditValue(m => ((IMediumItemViewModel)m).DoesCollectEvents);
+				return (bool?)GetMassEditValue(m => ((IMediumItemViewModel)m).DoesCollectEvents);
 			}
 			set
 			{
@@ -218,7 +214,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 			{
 				// The box reads as checked only when every edited medium resolves to management
 				// status 2, the value the setter writes for depot assignment.
-				if (GetMassEditValue(m => ((IMediumItemViewModel)m).ManagementStatusId) == 2)
+				if ((int?)GetMassEditValue(m => ((IMediumItemViewModel)m).ManagementStatusId) == 2)
 					return true;
 
 				return false;
@@ -282,7 +278,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 		{
 			get
 			{
-				return GetMassEditValue(m => ((IMediumItemViewModel)m).DepotId);
+				return (int?)GetMassEditValue(m => ((IMediumItemViewModel)m).DepotId);
 			}
 			set
 			{
@@ -294,7 +290,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 		{
 			get
 			{
-				return GetMassEditValue(m => ((IMediumItemViewModel)m).DepotPlace);
+				return (string)GetMassEditValue(m => ((IMediumItemViewModel)m).DepotPlace);
 			}
 			set
 			{

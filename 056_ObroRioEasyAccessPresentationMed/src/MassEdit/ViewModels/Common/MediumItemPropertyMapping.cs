@@ -31,23 +31,23 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             // whole class unusable.
             PropertyMapping = new Dictionary<string, MediumModificationType>
             {
-                { PropertyHelper.GetPropertyName<IMediumItemViewModel, bool>(c => c.CommunicationFunctionEnabled), MediumModificationType.CommunicationFunctionEnabled },
+                { PropertyHelper.GetPropertyName<IMediumItemViewModel, bool>(c => c.CommunicationFunctionEnabled), MediumModificationType.CommunicationFunction },
                 { PropertyHelper.GetPropertyName<IMediumItemViewModel, DateTime?>(c => c.StartDate), MediumModificationType.StartDate },
                 { PropertyHelper.GetPropertyName<IMediumItemViewModel, bool?>(c => c.StartDateActive), MediumModificationType.StartDateActive },
                 { PropertyHelper.GetPropertyName<IMediumItemViewModel, DateTime?>(c => c.EndDate), MediumModificationType.EndDate },
                 { PropertyHelper.GetPropertyName<IMediumItemViewModel, bool?>(c => c.EndDateActive), MediumModificationType.EndDateActive },
-                { PropertyHelper.GetPropertyName<IMediumItemViewModel, bool>(c => c.DoesCollectEvents), MediumModificationType.DoesCollectEvents },
-                { PropertyHelper.GetPropertyName<ICollectBatteryStatusItemViewModel, bool>(c => c.DoesCollectBatteryStatus), MediumModificationType.DoesCollectBatteryStatus },
-                { PropertyHelper.GetPropertyName<ITimeProfileItemViewModel, int?>(c => c.TimeProfileId), MediumModificationType.TimeProfile },
-                { PropertyHelper.GetPropertyName<IAutoUpdateEndDateActiveItemViewModel, bool>(c => c.AutoUpdateEndDateActive), MediumModificationType.AutomaticUpdate },
-                { PropertyHelper.GetPropertyName<FocusProMediumItemViewModel, int?>(c => c.AutoUpdateDistance), MediumModificationType.AutomaticUpdateDistance },
-                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.DepotId), MediumModificationType.DepotId },
-                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.OldDepotId), MediumModificationType.OldDepotId },
+                { PropertyHelper.GetPropertyName<IMediumItemViewModel, bool>(c => c.DoesCollectEvents), MediumModificationType.CollectEvents },
+                { PropertyHelper.GetPropertyName<ICollectBatteryStatusItemViewModel, bool>(c => c.DoesCollectBatteryStatus), MediumModificationType.CollectBatteryStatus },
+                { PropertyHelper.GetPropertyName<ITimeProfileItemViewModel, int?>(c => c.TimeProfileId), MediumModificationType.MediumTimeProfile },
+                { PropertyHelper.GetPropertyName<IAutoUpdateEndDateActiveItemViewModel, bool>(c => c.AutoUpdateEndDateActive), MediumModificationType.AutoUpdateDateActive },
+                { PropertyHelper.GetPropertyName<FocusProMediumItemViewModel, int?>(c => c.AutoUpdateDistance), MediumModificationType.AutoUpdateDistance },
+                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.DepotId), MediumModificationType.CurrentDepot },
+                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.OldDepotId), MediumModificationType.OldDepot },
                 { PropertyHelper.GetPropertyName<IMediumItemViewModel, string>(c => c.DepotPlace), MediumModificationType.DepotPlace },
                 { PropertyHelper.GetPropertyName<IMediumItemViewModel, string>(c => c.OldDepotPlace), MediumModificationType.OldDepotPlace },
-                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.PersonId), MediumModificationType.PersonId },
-                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.OldPersonId), MediumModificationType.OldPersonId },
-                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int>(c => c.ManagementStatusId), MediumModificationType.ManagementStatusId }
+                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.PersonId), MediumModificationType.CurrentPerson },
+                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int?>(c => c.OldPersonId), MediumModificationType.OldPerson },
+                { PropertyHelper.GetPropertyName<IMediumItemViewModel, int>(c => c.ManagementStatusId), MediumModificationType.ManagementStatus }
             };
         }
 

@@ -60,14 +60,14 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             {
                 // If the business rules do not support generic events, the value is silently
                 // ignored and nothing is recorded.
-                if (!SupportsEvent(EventsSupport.Generic))
+                if (!SupportsEvent(EventsSupport.Transaction))
                 {
                     return;
                 }
 
                 // SetPropertyModification already writes the entity, so the assignment that
                 // follows only repeats the same value.
-                SetPropertyModification(MediumModificationType.DoesCollectEvents, value);
+                SetPropertyModification(MediumModificationType.CollectEvents, value);
 
                 Entity.DoesCollectEvents = value;
             }
@@ -109,7 +109,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             get { return Entity.CommunicationFunctionEnabled; }
             set
             {
-                SetPropertyModification(MediumModificationType.CommunicationFunctionEnabled, value);
+                SetPropertyModification(MediumModificationType.CommunicationFunction, value);
 
                 Entity.CommunicationFunctionEnabled = value;
             }
@@ -164,7 +164,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             get { return Entity.DepotId; }
             set
             {
-                SetPropertyModification(MediumModificationType.DepotId, value);
+                SetPropertyModification(MediumModificationType.CurrentDepot, value);
 
                 // Storing the loaded depot as the old one is itself tracked, so reverting DepotId
                 // alone leaves the OldDepotId modification in place.
@@ -179,7 +179,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             get { return Entity.OldDepotId; }
             set
             {
-                SetPropertyModification(MediumModificationType.OldDepotId, value);
+                SetPropertyModification(MediumModificationType.OldDepot, value);
 
                 Entity.OldDepotId = value;
             }
@@ -214,7 +214,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             get { return Entity.PersonId; }
             set
             {
-                SetPropertyModification(MediumModificationType.PersonId, value);
+                SetPropertyModification(MediumModificationType.CurrentPerson, value);
 
                 OldPersonId = oldPersonId;
 
@@ -227,7 +227,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             get { return Entity.OldPersonId; }
             set
             {
-                SetPropertyModification(MediumModificationType.OldPersonId, value);
+                SetPropertyModification(MediumModificationType.OldPerson, value);
 
                 Entity.OldPersonId = value;
             }
@@ -238,7 +238,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             get { return Entity.ManagementStatusId; }
             set
             {
-                SetPropertyModification(MediumModificationType.ManagementStatusId, value);
+                SetPropertyModification(MediumModificationType.ManagementStatus, value);
 
                 // Clearing PersonId goes through its setter, so it is recorded, and it also sets
                 // OldPersonId.
@@ -348,20 +348,20 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
         /// </summary>
         protected void DoCreateDeniedComponentModifications(int[] componentIds, int[] templateComponentIds)
         {
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AddedDeniedComponent);
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.RemovedDeniedComponent);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AddDeniedComponents);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.RemoveDeniedComponents);
 
             var addedComponents = templateComponentIds.Except(componentIds).ToArray();
             var removedComponents = componentIds.Except(templateComponentIds).ToArray();
 
             if (addedComponents.Length > 0)
             {
-                Modifications.Add(new MediumModification(addedComponents, null, MediumModificationType.AddedDeniedComponent));
+                Modifications.Add(new MediumModification(addedComponents, null, MediumModificationType.AddDeniedComponents));
             }
 
             if (removedComponents.Length > 0)
             {
-                Modifications.Add(new MediumModification(removedComponents, null, MediumModificationType.RemovedDeniedComponent));
+                Modifications.Add(new MediumModification(removedComponents, null, MediumModificationType.RemoveDeniedComponents));
             }
         }
 

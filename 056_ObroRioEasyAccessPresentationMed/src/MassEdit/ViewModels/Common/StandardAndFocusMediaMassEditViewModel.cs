@@ -24,7 +24,7 @@ public abstract class StandardAndFocusMediaMassEditViewModel<TMediumViewModel> :
 	where TMediumViewModel : IMediumItemViewModel, IAllowedComponentsItemViewModel, ITimeProfileItemViewModel
 {
     protected readonly ILogger Logger;
-    protected bool IsGarbeRiaLockingPlan { get; private set; }
+    protected bool IsSeaNetLockingPlan { get; private set; }
     protected ElectronicComponentItemViewModel[] AllComponents { get; set; }
 
     public ObservableCollection<MediumTimeProfileItem> MediumTimeProfiles { get; protected set; }
@@ -155,7 +155,7 @@ public abstract class StandardAndFocusMediaMassEditViewModel<TMediumViewModel> :
 
         // Read once here; a change of the current locking plan afterwards is not seen by this
         // instance.
-        this.IsGarbeRiaLockingPlan = currentUserManager.IsCurrentLockingPlanGarbeRia();
+        this.IsSeaNetLockingPlan = currentUserManager.IsCurrentLockingPlanSeaNet();
     }
 
     /// <summary>

@@ -59,8 +59,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             addToAllowedComponents = new int[0];
             removeFromAllowedComponents = new int[0];
 
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AllowedComponentsAdd);
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AllowedComponentsRemove);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AddAllowedComponents);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.RemoveAllowedComponents);
         }
 
         public int? TimeProfileId
@@ -70,7 +70,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             {
                 // The modification is recorded before the entity is updated, so the modification
                 // always describes the value being set.
-                SetPropertyModification(MediumModificationType.TimeProfileId, value);
+                SetPropertyModification(MediumModificationType.MediumTimeProfile, value);
                 ((ITimeProfileMedium)Entity).TimeProfileId = value; 
             }
         }
@@ -89,8 +89,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
         /// </summary>
         private void SetAllowedComponentsModifications()
         {
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AllowedComponentsAdd);
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AllowedComponentsRemove);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AddAllowedComponents);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.RemoveAllowedComponents);
 
             // Grants drop doors that are already allowed. A door that is also pending removal is
             // dropped as well, so removal wins. Example: add {3,4}, allowed {4}, remove {3} gives
@@ -105,12 +105,12 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
             // Modifications unchanged.
             if (allowedComponentsToAdd.Length > 0)
             {
-                Modifications.Add(new MediumModification(allowedComponentsToAdd, null, MediumModificationType.AllowedComponentsAdd));
+                Modifications.Add(new MediumModification(allowedComponentsToAdd, null, MediumModificationType.AddAllowedComponents));
             }
 
             if (allowedComponentsToDelete.Length > 0)
             {
-                Modifications.Add(new MediumModification(allowedComponentsToDelete, null, MediumModificationType.AllowedComponentsRemove));
+                Modifications.Add(new MediumModification(allowedComponentsToDelete, null, MediumModificationType.RemoveAllowedComponents));
             }
         }
 

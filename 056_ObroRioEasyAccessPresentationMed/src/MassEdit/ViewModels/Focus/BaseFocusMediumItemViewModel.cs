@@ -24,7 +24,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Focus
       {
         // The modification is recorded before the entity changes, even when the value is
         // unchanged, so each assignment from a mass edit is recorded.
-        this.SetPropertyModification(MediumModificationType.DoesCollectBatteryStatus, value);
+        this.SetPropertyModification(MediumModificationType.CollectBatteryStatus, value);
         Entity.DoesCollectBatteryStatus = value;
       }
     }
@@ -37,7 +37,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Focus
       }
       set
       {
-        this.SetPropertyModification(MediumModificationType.AutoUpdateEndDateActive, value);
+        this.SetPropertyModification(MediumModificationType.AutoUpdateDateActive, value);
         Entity.AutoUpdateEndDateActive = value;
       }
     }

@@ -19,7 +19,7 @@ using ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common;
 
 namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Focus
 {
-  [PhilosophySpecific(Philosophy.MstarTwh10)]
+  [PhilosophySpecific(Philosophy.Focus)]
   public class DuplicateMediaDetailViewModel
     : StandardAndFocusDuplicateMediaDetailViewModel<FocusMediumItemDuplicationViewModel, FocusMedium>
   {

@@ -80,7 +80,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Focus
 
         public bool? CollectBatteryStatus
         {
-            get { return GetMassEditValue<bool>(m => m.DoesCollectBatteryStatus); }
+            get { return (bool?)GetMassEditValue<bool>(m => m.DoesCollectBatteryStatus); }
             set
             {
                 // A null value means the selected keys disagree; it is ignored so the mixed state
@@ -116,7 +116,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Focus
 
         public bool? AutoUpdateEndDateActive
         {
-            get { return GetMassEditValue<bool>(m => m.AutoUpdateEndDateActive); }
+            get { return (bool?)GetMassEditValue<bool>(m => m.AutoUpdateEndDateActive); }
             // Unlike CollectBatteryStatus, null is passed through unchanged to SetMassEditValue.
             set { SetMassEditValue<bool>(m => m.AutoUpdateEndDateActive, value); }
         }
@@ -150,7 +150,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Focus
             // disallow list.
             AllComponents = massEditQuery
                 .GetAllComponents(LockingPlanId)
-                .Where(c => c.SwConfigId != SwConfigId.Dongle && c.SwConfigId != SwConfigId.DongleEc)
+                .Where(c => c.SwConfigId != Data.Model.Components.SoftwareConfiguration.Online && c.SwConfigId != Data.Model.Components.SoftwareConfiguration.Remote)
                 .Select(c => new ElectronicComponentItemViewModel(c))
                 .ToArray();
             SetProgress(80);

@@ -28,10 +28,10 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
             {
                 // Keys whose type does not support battery events ignore the value entirely: no
                 // modification is recorded and the entity keeps its old state.
-                if (!SupportsEvent(EventsSupport.Battery))
+                if (!SupportsEvent(EventsSupport.BatteryWarning))
                     return;
 
-                SetPropertyModification(MediumModificationType.CollectBattery, value);
+                SetPropertyModification(MediumModificationType.CollectBatteryStatus, value);
                 Entity.DoesCollectBatteryStatus = value;            }
         }
 
@@ -45,7 +45,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
             {
                 // No support check here, so every key receives the end-date extension value it is
                 // given.
-                SetPropertyModification(MediumModificationType.AutoUpdateEndDateActive, value);
+                SetPropertyModification(MediumModificationType.AutoUpdateDateActive, value);
                 Entity.AutoUpdateEndDateActive = value;
             }
         }

@@ -19,7 +19,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
     /// Only registered for the lock-systems philosophy; other philosophies never resolve this view
     /// model.
     /// </summary>
-    [PhilosophySpecific(Philosophy.LockSystems)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class FocusProMediaMassEditViewModel : ElectronicMediumMassEditViewModel<FocusProMediumItemViewModel>
     {
         private readonly IFocusProMediaMassEditQuery massEditQuery;
@@ -61,7 +61,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
         /// </summary>
         public bool? CollectBatteryStatus
         {
-            get { return GetMassEditValue(m => m.DoesCollectBatteryStatus); }
+            get { return (bool?)GetMassEditValue(m => m.DoesCollectBatteryStatus); }
             set
             {
                 if (!value.HasValue)
@@ -95,7 +95,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
 
         public bool? AutoUpdateEndDateActive
         {
-            get { return GetMassEditValue(m => m.AutoUpdateEndDateActive); }
+            get { return (bool?)GetMassEditValue(m => m.AutoUpdateEndDateActive); }
             set
             {
                 if (!value.HasValue)
@@ -130,7 +130,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
         /// </summary>
         public int? AutoUpdateDistance
         {
-            get { return GetMassEditValue(m => m.AutoUpdateDistance); }
+            get { return (int?)GetMassEditValue(m => m.AutoUpdateDistance); }
             set { SetMassEditValue(m => m.AutoUpdateDistance, value); }
         }
 

@@ -23,8 +23,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
         {
             // Earlier access-profile modifications are removed first, so calling this again
             // replaces them instead of adding duplicates.
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.RemoveMediumFromAccessProfile);
-            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AddMediumToAccessProfile);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.RemoveAccessProfiles);
+            Modifications.RemoveAll(m => m.ModificationType == MediumModificationType.AddAccessProfiles);
 
             int[] addedIds = templateAccessProfileIds.Except(accessProfileIds).ToArray();
             int[] removedIds = accessProfileIds.Except(templateAccessProfileIds).ToArray();
@@ -32,9 +32,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
             // Empty differences add no modification, so a key that already matches sends no
             // profile changes.
             if (addedIds.Length > 0)
-                Modifications.Add(new MediumModification(addedIds, null, MediumModificationType.AddMediumToAccessProfile));
+                Modifications.Add(new MediumModification(addedIds, null, MediumModificationType.AddAccessProfiles));
             if (removedIds.Length > 0)
-                Modifications.Add(new MediumModification(removedIds, null, MediumModificationType.RemoveMediumFromAccessProfile));
+                Modifications.Add(new MediumModification(removedIds, null, MediumModificationType.RemoveAccessProfiles));
         }
 
         public void CreateDeniedComponentModifications(int[] componentIds, int[] templateComponentIds)

@@ -18,7 +18,7 @@ using ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common;
 
 namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Standard
 {
-  [PhilosophySpecific(Philosophy.IcFwTwh13)]
+  [PhilosophySpecific(Philosophy.Standard)]
   public class StandardMediaMassEditViewModel
     : StandardAndFocusMediaMassEditViewModel<StandardMediumItemViewModel>
   {
