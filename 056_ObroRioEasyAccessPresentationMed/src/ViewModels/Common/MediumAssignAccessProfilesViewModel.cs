@@ -249,6 +249,17 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             }
         }
 
+        /// <summary>
+        /// Hands the job changes of the assigned and removed access profiles to the job manager
+        /// before the medium is saved.
+        /// </summary>
+        protected override void OnEndEdit()
+        {
+            base.OnEndEdit();
+            this.jobManager.GenerateChanges(this.JobModifications);
+            this.jobTriggeringHandler.Clear();
+        }
+
         protected override void OnCancelEdit()
         {
             base.OnCancelEdit();

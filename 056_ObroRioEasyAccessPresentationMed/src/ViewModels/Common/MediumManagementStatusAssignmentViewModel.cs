@@ -426,6 +426,21 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             }
         }
 
+        /// <summary>
+        /// Applies the chosen status with its side effects to the medium before it is saved, and
+        /// hands the job changes those side effects gathered to the job manager.
+        /// </summary>
+        protected override void OnEndEdit()
+        {
+            if (this.PreSaveBasedOnStatus())
+            {
+                this.Entity.MediumManagementStatusId = this.currentStatusId;
+            }
+
+            this.JobManager.GenerateChanges(this.JobModifications);
+            this.ClearJobModifications();
+        }
+
         protected virtual void InitStatusList()
         {
             this.StatusList.Clear();
