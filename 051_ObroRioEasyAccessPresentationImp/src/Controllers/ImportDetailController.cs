@@ -1,7 +1,6 @@
 using ObroRio.EasyAccess.Common.Core.LifeTimeScope;
 using ObroRio.EasyAccess.Common.Core.Notifications;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
-using ObroRio.EasyAccess.Common.Localization.Presentation.Common.Notifications;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Import;
 using ObroRio.EasyAccess.Common.Localization.Presentation.MainWindow.Backstage;
 using ObroRio.EasyAccess.ImportExport.Common;

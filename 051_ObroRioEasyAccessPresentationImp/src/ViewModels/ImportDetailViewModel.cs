@@ -12,6 +12,7 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Import;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Jobs;
 using ObroRio.EasyAccess.Common.Localization.Presentation.MainWindow.Backstage;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.ImportExport.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Helpers;
@@ -121,8 +122,8 @@ namespace ObroRio.EasyAccess.Presentation.Import.ViewModels
         {
             var license = userManager.CurrentLicense;
             var isDemo = license is null || license.IsDemo;
-            return !importing && (userManager.CanExecute(AuthorizationFunction.AuthImportSeadata) ||
-                   userManager.CanExecute(AuthorizationFunction.AuthImportLockerData)) && !isDemo;
+            return !importing && (userManager.CanExecute(ImportActions.ImportCsv) ||
+                   userManager.CanExecute(ImportActions.ImportAccessFile)) && !isDemo;
         }
 
         /// <summary>
@@ -176,12 +177,12 @@ namespace ObroRio.EasyAccess.Presentation.Import.ViewModels
         {
             var filter = string.Empty;
 
-            var importAuthorized = userManager.CanExecute(AuthorizationFunction.AuthImportSeadata);
+            var importAuthorized = userManager.CanExecute(ImportActions.ImportCsv);
 
             // The locking plan filters need both the company profile export right and the locker
             // data import right.
-            if (userManager.CanExecute(AuthorizationFunction.ExportCompanyProfile) &&
-                userManager.CanExecute(AuthorizationFunction.AuthImportLockerData))
+            if (userManager.CanExecute(ExportAction.ExportAccessFile) &&
+                userManager.CanExecute(ImportActions.ImportAccessFile))
             {
                 // The combined filter entry is offered only when people import is also allowed,
                 // because it covers both file types.
@@ -239,6 +240,48 @@ namespace ObroRio.EasyAccess.Presentation.Import.ViewModels
                         MessageBoxButton.OK);
                     break;
             }
+        }
+
+        /// <summary>
+        /// After the user confirms, the people in the CSV file are imported off the UI thread in a
+        /// scope of their own, which is released when the import ends.
+        /// </summary>
+        private void PersonImport(string fileNamePath)
+        {
+            if (uiServices.MessageBoxService.ShowMessage(ImportStrings.BeginPersonImportConfirmation,
+                    ImportStrings.BeginPersonImportConfirmationCaption, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                return;
+
+            var state = new PersonImportState { scope = scopeFactory.Create(), fileNamePath = fileNamePath, viewModel = this };
+            StartImport();
+            uiServices.DispatcherService.RunAsyncAndContinue(state.Import, OnPersonImportCompleted,
+                OnPersonImportFailed, state.scope.Dispose);
+        }
+
+        /// <summary>
+        /// After the user confirms, the locking plan file is imported off the UI thread in a scope
+        /// of its own, which is released when the import ends.
+        /// </summary>
+        private void LockingPlanImport(string fileNamePath)
+        {
+            if (uiServices.MessageBoxService.ShowMessage(ImportStrings.BeginLockingPlanImportConfirmation,
+                    ImportStrings.BeginLockingPlanImportConfirmationCaption, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                return;
+
+            var state = new LockingPlanImportState { scope = scopeFactory.Create(), fileNamePath = fileNamePath, viewModel = this };
+            StartImport();
+            uiServices.DispatcherService.RunAsyncAndContinue(state.Import, state.OnImportCompleted,
+                OnLockingPlanImportFailed, state.scope.Dispose);
+        }
+
+        private void StartImport()
+        {
+            MessengerInstance.Send(new ClearImportExportResult());
+            ImportResultInfo = string.Empty;
+            BusyService.ProgressHeaderFormatString = ImportStrings.ImportData;
+            BusyService.SetProgressPercent(0);
+            BusyService.IsBusyOn();
+            BusyService.ShowCustomContent = true;
         }
 
         /// <summary>
@@ -333,13 +376,13 @@ namespace ObroRio.EasyAccess.Presentation.Import.ViewModels
 
                 switch (importService.LockingPlanImportStatus)
                 {
-                    case ImportStatus.AlreadyExists:
+                    case ImportStatus.LockingPlanExist:
                         viewModel.InfoBar.SetWarning(LockingplanImportString.LockingPlanExistWarning);
                         break;
-                    case ImportStatus.Failed:
+                    case ImportStatus.ImportFailed:
                         viewModel.InfoBar.SetError(ImportStrings.ImportFailed);
                         break;
-                    case ImportStatus.Disabled:
+                    case ImportStatus.LockingPlanDisabled:
                         viewModel.InfoBar.SetWarning(LockingplanImportString.LockingPlanDisabled);
                         break;
                     default:
