@@ -81,7 +81,7 @@ namespace ObroRio.EasyAccess.Presentation.Export.ViewModels
             this.executeCommand = new SafeRelayCommand(() => this.CloseWindow(DialogResult.OK), this.logger);
             this.cancelCommand = new SafeRelayCommand(() => this.CloseWindow(DialogResult.Cancel), this.logger);
             this.exportOperation = ExportOperation.ExportPersonalDataOption;
-            this.lockingPlanExportOperationSelectedOption = LockingPlanExportOperation.ExportBothLockingPlanAndPersonalData;
+            this.lockingPlanExportOperationSelectedOption = LockingPlanExportOperation.IncludingPersonalData;
 
             var lockingplanDetails = this.lockingplanManager.GetCurrentLockingplanDetails();
             this.lockingplanNumber = lockingplanDetails.LockingplanNumber;
