@@ -13,13 +13,13 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
         /// The wrapped change is only read through the properties below. A null change fails on
         /// first property access, not in the constructor.
         /// </summary>
-        private readonly Change change;
+        private readonly EntityChange change;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ChangeItemViewModel"/> class.
         /// </summary>
         /// <param name="change">The change.</param>
-        public ChangeItemViewModel(Change change)
+        public ChangeItemViewModel(EntityChange change)
         {
             this.change = change;
         }

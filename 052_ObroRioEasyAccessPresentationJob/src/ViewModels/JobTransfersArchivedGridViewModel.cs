@@ -2,6 +2,7 @@ using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using Utility.Logging;
@@ -24,7 +25,7 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
             {
                 return new[]
                 {
-                    (int)JobTransferStatus.Done,
+                    (int)JobTransferStatus.Finished,
                     (int)JobTransferStatus.Cancelled
                 };
             }

@@ -7,6 +7,7 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -70,8 +71,8 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
 
             changeTranslationManager = new ChangeTranslationManager(changeHandlerManager);
             SafeRelayCommand RevertJobCommand = new SafeRelayCommand(ExecuteRevertJobAction, CanExecuteRevertJobAction);
-            SafeRelayCommand ExportGridToXlsCommand = new SafeRelayCommand(() => MessengerInstance.Send(new ExportGridToXlsMessage()), () => CanExecute() && this.userManager.CanExecute((int)UserRights.ExportJobs));
-            SafeRelayCommand GridPrintPreviewCommand = new SafeRelayCommand(() => MessengerInstance.Send(new GridPrintPreviewMessage()), () => CanExecute() && this.currentUserManager.CanExecute((int)UserRights.GridPrintPreview));
+            SafeRelayCommand ExportGridToXlsCommand = new SafeRelayCommand(() => MessengerInstance.Send(new ExportGridToXlsMessage()), () => CanExecute() && this.userManager.CanExecute(JobsActions.ExportGridToXls));
+            SafeRelayCommand GridPrintPreviewCommand = new SafeRelayCommand(() => MessengerInstance.Send(new GridPrintPreviewMessage()), () => CanExecute() && this.currentUserManager.CanExecute(JobsActions.GridPrintPreview));
             // Each shell command holds the handler registered here until Cleanup unregisters it,
             // so this view's command stays live until then.
             this.shellCommands.RevertJobCommand.RegisterCommand(RevertJobCommand);
@@ -100,8 +101,8 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
                 jobTransferViewModel.SetEntity(jobTransfer);
                 // The job number is shown for every row when the locking plan has no philosophy;
                 // otherwise it is shown only for rows of the Transfer job type.
-                bool showJobNumber = userManager.GetCurrentLockingPlanPhilosophy() == ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.None
-                    || jobTransfer.JobTypeId == (int)ObroRio.EasyAccess.Common.Core.Model.Jobs.JobType.Transfer;
+                bool showJobNumber = userManager.GetCurrentLockingPlanPhilosophy() == ObroRio.EasyAccess.Common.Core.Philosophy.Philosophy.FocusPro
+                    || jobTransfer.JobTypeId == ObroRio.EasyAccess.Data.Model.Jobs.JobType.Transfer;
                 jobTransferViewModel.SetJobNumberVisibility(showJobNumber);
                 jobTransferList.Add(jobTransferViewModel);
             }
@@ -192,7 +193,7 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
 
         private bool CanExecuteRevertJobAction()
         {
-            return CanExecuteForSingleSelectedItem() && userManager.CanExecute((int)UserRights.RevertJob);
+            return CanExecuteForSingleSelectedItem() && userManager.CanExecute(JobsActions.CancelJobs);
         }
 
         private void ExecuteRevertJobAction()

@@ -334,7 +334,7 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
             {
                 using (var transaction = new TransactionScope())
                 {
-                    using (var temporaryScope = this.scope.BeginLifetime(TransactionScopeKind.PerRevert))
+                    using (var temporaryScope = this.scope.BeginLifetime(TransactionScopeKind.RevertOperation))
                     {
                         // The revert list is reloaded with detectActive so the revert works on
                         // current state from the scope's own manager, not on the preview data.
