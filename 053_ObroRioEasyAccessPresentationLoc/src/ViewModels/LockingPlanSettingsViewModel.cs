@@ -116,7 +116,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
             }
             // All four conditions must hold: the stored flag, the user's right to the
             // NewLockingplan menu action, a non-demo licence and a mechanics licence.
-            return this.isNewForeignLockingPlanEnabled && this.currentUserManager.CanExecute(MenuItemActionId.NewLockingplan)
+            return this.isNewForeignLockingPlanEnabled && this.currentUserManager.CanExecute(GlobalActions.CreateNewForeignLockingPlan)
                && !this.CheckIsCurrentlyUsingDemoPlan() && isMechanics;
          }
          set
@@ -238,7 +238,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
          // marshalled to the dispatcher so bindings update safely.
          this.uiServices.DispatcherService.BeginInvoke(() =>
          {
-            this.isDeviceSynchronizing = msg.SyncingState == DeviceSyncingState.Started;
+            this.isDeviceSynchronizing = msg.SyncingState == DeviceSyncingState.StartedSep;
             this.RaisePropertyChanged(() => this.IsLockingPlanChangeEnabled);
          });
       }
@@ -379,7 +379,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
          // SecondaryLoginRequested shows the extra login, and LockingPlanDisabled shows an error.
          LoginResult loginResult = this.currentUserManager.SwitchLockingplan(this.selectedLockingPlanId, true, isNewLockingplan);
          switch (loginResult) {
-            case LoginResult.LoggedIn:
+            case LoginResult.Success:
                this.PrepareViewForNewlyOpenedLockingplan();
 
                this.MessengerInstance.Send(new LockingplanChangedMessage());
@@ -387,11 +387,11 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
                this.MessengerInstance.Send(new WizardAvailabilityChangedMessage());
                break;
 
-            case LoginResult.SecondaryLoginRequested:
+            case LoginResult.SecondaryLoginRequired:
                this.InduceSecondaryLogin();
                break;
 
-            case LoginResult.LockingPlanDisabled:
+            case LoginResult.FailureLockingPlanIsDisabled:
                this.InfoBar.SetError(LoginStrings.LoginFailedLockingPlanDisabled);
                break;
 
@@ -422,7 +422,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
          if (this.lockingPlans != null && this.lockingPlans.Any()) {
             // Sets the field directly, so no change notification is raised before the switch.
             this.selectedLockingPlanId = this.lockingPlans.First().Id;
-            if (this.currentUserManager.SwitchLockingplan(this.lockingPlans.First().Id, true, false) == LoginResult.LoggedIn) {
+            if (this.currentUserManager.SwitchLockingplan(this.lockingPlans.First().Id, true, false) == LoginResult.Success) {
                this.PrepareViewForNewlyOpenedLockingplan();
             }
          }

@@ -325,7 +325,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
 							}
 
 							var t = startTime ? adjustment.DaylightTransitionStart : adjustment.DaylightTransitionEnd;
-							Calendar calendar = CultureInfo.CurrentCulture.Calendar;
+							System.Globalization.Calendar calendar = CultureInfo.CurrentCulture.Calendar;
 							// DaylightTransitionStart/End is a floating rule: Week 1-4 means the
 							// nth occurrence of DayOfWeek in Month, and Week 5 means the last one.
 							// week is the first day of that nth seven-day block, for example Week

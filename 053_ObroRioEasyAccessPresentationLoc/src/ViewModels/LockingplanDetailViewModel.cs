@@ -39,8 +39,8 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
 
         public bool IsMultipleDaysEnabledAndEditMode
         {
-            // Multiple-day fields show when the current plan uses the multiple-days philosophy, or
-            // at any time while editing.
+            // Multiple-day fields show when the current plan is a FocusPro plan (the one with several
+            // holiday types), or at any time while editing.
             get { return (EntityViewModel != null) ? isMultipleDaysCaptionEnabled || EntityViewModel.IsInEditMode : isMultipleDaysCaptionEnabled; }
         }
 
@@ -267,8 +267,8 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
             if (isNewLockingPlan)
             {
                 editingViewModel.CreateEntity();
-                // A new external plan always starts with the multiple-vehicles philosophy.
-                editingViewModel.Entity.PhilosophyId = (int)Philosophy.MultipleVehicles;
+                // A new external plan always starts with the foreign philosophy id (7).
+                editingViewModel.Entity.PhilosophyId = 7;
                 editingViewModel.IsNewLockingplan = true;
             }
             else
@@ -294,7 +294,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
         private void CallCheckIsMultipleDays()
         {
             // Read from the user manager's current plan, not from the entity being edited.
-            IsMultipleDaysCaptionEnabled = (currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.MultipleDays);
+            IsMultipleDaysCaptionEnabled = (currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro);
         }
 
         private void CheckIsMultipleDays(CheckSpecialDaysMessage message)
