@@ -26,7 +26,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
         /// </summary>
         /// <param name="facilityCode">Facility code.</param>
         /// <param name="systemCode">System code.</param>
-        Task<StatusResponse> SendStatusCommandAsync(int facilityCode, int systemCode = 0);
+        Task<StatusResponse> SendStatusCommandAsync(int facilityCode = 0, int systemCode = 0);
 
         /// <summary>
         /// Send announce message.

@@ -29,8 +29,8 @@ namespace ObroRio.EasyAccess.Presentation.Devices.Controllers
             // null reference here.
             var castedViewModel = viewModel as ElmDetailViewModel;
             castedViewModel.DialogTitle = (viewModel as ElmDetailViewModel).IsAdding
-                ? Common.Localization.Presentation.Devices.DevicesStrings.ElmAddFormHeader
-                : Common.Localization.Presentation.Devices.DevicesStrings.ElmEditFormHeader;
+                ? global::ObroRio.EasyAccess.Common.Localization.Presentation.Devices.DevicesStrings.ElmAddFormHeader
+                : global::ObroRio.EasyAccess.Common.Localization.Presentation.Devices.DevicesStrings.ElmEditFormHeader;
 
             // Not awaited, so the dialog opens before the refresh finishes.
             castedViewModel.RefreshAsync();

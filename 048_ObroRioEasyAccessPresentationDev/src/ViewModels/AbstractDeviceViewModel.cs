@@ -176,7 +176,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             abstractEntity = new SepDeviceItem(seaDevice, userManager);
         }
 
-        public void RefreshDevice(Action doneCallback)
+        public void RefreshDevice(Action doneCallback = null)
         {
             LoadDetailsAsync(doneCallback);
         }
@@ -311,7 +311,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                 // ToList makes the query run now, on the background thread, and not later while
                 // the UI reads Jobs.
                 return jobs.Select(t => new TransferViewModelItem(t, jobManager, translationManager,
-                        logger, isChildTransfer: false))
+                        logger, hideJobNumber: false))
                     .ToList();
             }
 

@@ -226,7 +226,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             var deviceVm = Data?.FirstOrDefault(d => d.DeviceEntity != null && d.DeviceEntity.Id == msg.Device.Id);
             if (deviceVm == null) return;
 
-            if (msg.SyncingState == DeviceSyncingState.Synced)
+            if (msg.SyncingState == DeviceSyncingState.FinishedSep)
             {
                 // On Synced the details are reloaded before the dispatcher call so the row shows
                 // the jobs written during sync.
@@ -239,10 +239,10 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                 // Sets the row flag and the grid-wide flag together; the grid flag follows the
                 // last message received, not every row, so a later message from any device can
                 // clear it.
-                isSyncing = deviceVm.IsSyncing = msg.SyncingState == DeviceSyncingState.Syncing;
+                isSyncing = deviceVm.IsSyncing = msg.SyncingState == DeviceSyncingState.StartedSep;
                 deviceVm.IsConnected = msg.IsConnected;
                    
-                if (msg.SyncingState == DeviceSyncingState.Synced)
+                if (msg.SyncingState == DeviceSyncingState.FinishedSep)
                 {
                     // The transferred job count is recalculated only after a completed sync;
                     // Syncing and other states leave the old count.

@@ -168,7 +168,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
         /// The localized status text is used as a format string, with the last status response
         /// filling its placeholder.
         /// </summary>
-        public string Status => string.Format(elmManager.GetElmStatusLocalization(ElmStatusId, ElmStatus.EnumNames.ResourceManager), Entity.LastStatusResponse);
+        public string Status => string.Format(elmManager.GetElmStatusLocalization(ElmStatusId, global::ObroRio.EasyAccess.Common.Localization.Model.ElmDevice.ElmStatus.EnumNames.ResourceManager), Entity.LastStatusResponse);
 
         public ElmStatusType StatusType
         {

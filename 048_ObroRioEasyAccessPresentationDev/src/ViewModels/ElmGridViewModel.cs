@@ -8,16 +8,14 @@ using GalleTec.Protocols.Seams.Core.Data;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.LifeTimeScope;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Localization.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Devices;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm.DataRecords;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
-using ObroRio.EasyAccess.Data.DataLayer.ViewModels;
 using ObroRio.EasyAccess.Data.Model.Devices;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -99,7 +97,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 
 			var exportToXlsCommand = new SimpleCommand(
 				() => this.MessengerInstance.Send(new ExportGridToXlsMessage()),
-				() => CanExecute() && userManager.CanExecute((int)Permission.ExportGridToXls));
+				() => CanExecute() && userManager.CanExecute(JobsActions.ExportGridToXls));
 
 			// Register commands on shell
 			shellCommands.AddElmCommand.RegisterCommand(addElmCommand);
@@ -204,7 +202,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 		/// </returns>
 		private bool CanCreateElm()
 		{
-			return CanExecute() && currentUserManager.CanExecute((int)Permission.CreateNewEntity);
+			return CanExecute() && currentUserManager.CanExecute(DevicesActions.ElmEdit);
 		}
 
 		
@@ -247,7 +245,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 		private bool CanDeleteElms()
 		{
 			// Delete uses the CreateNewEntity permission, as creating and the kill media list do.
-			return CanExecuteForAllSelectedItems() && currentUserManager.CanExecute((int)Permission.CreateNewEntity);
+			return CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(DevicesActions.ElmEdit);
 		}
 
 		/// <summary>
@@ -284,7 +282,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 				{
 					Logger.Debug("Setting ELM {0} to Deleting", elm.SerialNumber);
 					originalElmStatuses[elm.Id] = elm.ElmStatusId;
-					elm.ElmStatusId = (int)ElmStatusId.Deleting;
+					elm.ElmStatusId = ElmStatus.Deleting;
 				}
 
 				// Deleting is saved before any network call, so the status is already persisted
@@ -401,7 +399,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 		/// </returns>
 		private bool CanEditKillMediaList()
 		{
-			return CanExecute() && currentUserManager.CanExecute((int)Permission.CreateNewEntity);
+			return CanExecute() && currentUserManager.CanExecute(DevicesActions.ElmEdit);
 		}
 
 		/// <summary>
@@ -420,7 +418,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 		/// </returns>
 		private bool CanPrintElmGrid()
 		{
-			return CanExecute() && currentUserManager.CanExecute((int)Permission.PrintGrid);
+			return CanExecute() && currentUserManager.CanExecute(DevicesActions.GridPrintPreview);
 		}
 
 		private async Task NeutralizeElmAsync(ElmDeviceViewModel elm)
@@ -435,13 +433,13 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 					var unitOfWork = scopeProvider.Resolve<IUnitOfWork>();
 					// Reload the entity to get the correct status:
 					var currentElm = scopeProvider.Resolve<IElmManager>().GetElmsForCurrentLockingPlan().Single(e => e.Id == elm.Entity.Id);
-					if (currentElm.ElmStatusId == (int)ElmStatusId.Deleting)
+					if (currentElm.ElmStatusId == ElmStatus.Deleting)
 					{
 						break;
 					}
 
 					Logger.Warn("ELM {0} is no longer in Deleting state, setting it again", elm.Entity.Id);
-					currentElm.ElmStatusId = (int)ElmStatusId.Deleting;
+					currentElm.ElmStatusId = ElmStatus.Deleting;
 					unitOfWork.SaveChanges(currentUserManager.GetCurrentLockingplanId());
 
 					await Task.Delay(TimeSpan.FromSeconds(10));
@@ -502,6 +500,17 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 				}
 			});
 			return validationResult;
+		}
+
+		/// <summary>
+		/// Reloads only the rows of the given ELMs, each by its own entity id.
+		/// </summary>
+		private void RefreshViewModels(List<int> elmIds)
+		{
+			foreach (int elmId in elmIds)
+			{
+				this.RefreshRowByEntityId(elmId);
+			}
 		}
 
 		private void RefreshGrid(RefreshViewMessage msg)

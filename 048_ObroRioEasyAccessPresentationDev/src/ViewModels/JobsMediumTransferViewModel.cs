@@ -1,5 +1,4 @@
 using Autofac;
-using DevExpress.Mvvm.Native;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Devices;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Jobs;
@@ -321,7 +320,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 
 			// Status updates and StoredCommands written during preparation share this one scope.
 			// Both the success path and the failure path save before leaving.
-			using (IJobTransactionScope transactionScope = this.scope.BeginLifetime(TransactionScopeKind.Required)) {
+			using (IJobTransactionScope transactionScope = this.scope.BeginLifetime(TransactionScopeKind.Components)) {
 
 				DoMediumJob doMediumJob = this.PrepareMutationMediumMessage(ongoingTransfers, transactionScope);
 
@@ -377,7 +376,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 				// concurrent transfer is skipped through continue without completing, so its scope
 				// rolls back, while the others still commit.
 				using (TransactionScope transactionScope = new TransactionScope()) {
-					using (IJobTransactionScope jobScope = this.scope.BeginLifetime(TransactionScopeKind.Required)) {
+					using (IJobTransactionScope jobScope = this.scope.BeginLifetime(TransactionScopeKind.Components)) {
 						List<JobTransfer> ongoingTransfers =
 							jobScope.JobManager.GetJobTransfersForComponent(
 								new[] { 3, 2, 1 },
@@ -471,6 +470,37 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 			message.AddSepCommand(new SearchMedium(false, true));
 			message.AddMediumCommands(this.formattersManager.GetFormatter().GenerateComponentCommandsForMutationMedium(componentCommands));
 			return message;
+		}
+
+		/// <summary>
+		/// Looks for a mutation medium of the current plan on the device: the one chosen before,
+		/// or, while none is chosen, any of the plan's mutation media. The medium found becomes the
+		/// one the jobs are written to; its chip memory less the 112 bytes the medium keeps for
+		/// itself is the space the jobs may take.
+		/// </summary>
+		private bool SearchForMedium() {
+			int companyCode = this.userManager.GetCurrentLockingPlanCompanyCode();
+			DoMediumJob message = new DoMediumJob(companyCode, this.mediumEntity?.MediumCode ?? 0);
+			message.AddSepCommand(new SearchMedium(false, true));
+
+			DoMediumJobResponse response = this.pelriRel.SendToDeviceAsync(this.Device, message).Result as DoMediumJobResponse;
+			SearchMediumResponse searchResult = response?.JobResult?.CommandResults
+				.FirstOrDefault(cr => cr is SearchMediumResponse) as SearchMediumResponse;
+			if (searchResult == null) {
+				return false;
+			}
+
+			searchResult.Parse();
+			MutationMedium found = searchResult.CompanyCode == companyCode
+				? this.mutationMediumEntities.FirstOrDefault(m => m.MediumCode == searchResult.MediumCode)
+				: null;
+			if (found == null || (this.mediumEntity != null && found.Id != this.mediumEntity.Id)) {
+				return false;
+			}
+
+			this.mediumEntity = found;
+			this.AvailableSpace = found.Article == null ? 0 : found.Article.ChipMemorySize - 112;
+			return true;
 		}
 
 		private bool ForceMediumPresence() {

@@ -30,7 +30,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 {
-    [PhilosophySpecific(Philosophy.SEP)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class JobsSepTransferViewModel : JobListTransferViewModelBase
     {
         private readonly IJobManager jobManager;
@@ -217,7 +217,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             // Runs before any new transfer is registered: every transfer still InProgress on this
             // device in the current locking plan is set to Aborted, so an earlier run that never
             // finished cannot stay open beside the new one.
-            using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.CurrentJobTransaction))
+            using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.Components))
             {
                 IEnumerable<JobTransfer> inProgressTransfers = Enumerable.Empty<JobTransfer>();
                 // Medium and component transfers are queried only when an assigned job of that
@@ -245,7 +245,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             mediumPendingTransfers = RegisterMediumJobTransfers();
             if (mediumPendingTransfers.Count > 0)
             {
-                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.NewJobTransaction))
+                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.Media))
                 {
                     AllowBlockUntilResponse();
                     var mediaMessage = this.PrepareMediaMessage(mediumPendingTransfers, localScope);
@@ -283,7 +283,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             componentPendingTransfers = RegisterComponentJobTransfers();
             if (componentPendingTransfers.Count > 0)
             {
-                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.CurrentJobTransaction))
+                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.Components))
                 {
                     AllowBlockUntilResponse();
                     var componentsMessage = this.PrepareComponentMessage(componentPendingTransfers, localScope);
@@ -341,7 +341,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             {
                 // Each job gets its own transaction, so a job skipped as concurrent does not roll
                 // back jobs already registered.
-                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.NewJobTransaction))
+                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.Media))
                 using (var ts = new TransactionScope())
                 {
                     var ongoingTransfers = localScope.JobManager
@@ -384,7 +384,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             var componentPendingTransfers = new Dictionary<JobTransfer, List<JobTransfer>>();
             foreach (var job in this.AssignedJobs.Where(j => j.JobTransfer.ElectronicComponent != null))
             {
-                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.CurrentJobTransaction))
+                using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.Components))
                 using (var ts = new TransactionScope())
                 {
                     // Only InProgress, Pending and Confirmed transfers of the component are

@@ -1,6 +1,5 @@
 using System;
 
-using ObroRio.EasyAccess.Common.Localization.Data.Entities;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Devices;
 using ObroRio.EasyAccess.Data.Model.Devices;
 using ObroRio.EasyAccess.Data.Model.Media;

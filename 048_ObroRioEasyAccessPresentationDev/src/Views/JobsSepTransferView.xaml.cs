@@ -6,7 +6,7 @@ using ObroRio.EasyAccess.Presentation.CustomControls;
 
 namespace ObroRio.EasyAccess.Presentation.Devices.Views
 {
-    [PhilosophySpecific(Philosophy.Cospas, Philosophy.Sarsat, Philosophy.Sgb)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Standard, Philosophy.Focus)]
     public sealed partial class JobsSepTransferView : UserControl, IBusyIndicatorCustomTemplate, ICanSaveMyLayout
     {
 

@@ -24,8 +24,8 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels.StandardAndFocus
 {
-    [PhilosophySpecific(Philosophy.SafeAccess, Philosophy.Standard)]
-    public sealed class JobsSepTransferViewModel : Desktop.EasyAccess.Presentation.Devices.ViewModels.JobsSepTransferViewModel
+    [PhilosophySpecific(Philosophy.Focus, Philosophy.Standard)]
+    public sealed class JobsSepTransferViewModel : Devices.ViewModels.JobsSepTransferViewModel
     {
         #region Private fields
 
@@ -83,9 +83,9 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels.StandardAndFocus
             var philosophy = userManager.GetCurrentLockingPlanPhilosophy();
 
             // Medium jobs are listed only when the plan has no VNT devices in use: Standard checks
-            // for active ones, SafeAccess for any at all. Otherwise only component jobs are shown.
+            // for active ones, Focus for any at all. Otherwise only component jobs are shown.
             if ((philosophy == Philosophy.Standard && !vntManager.HasActiveVntDevices()) ||
-                (philosophy == Philosophy.SafeAccess && !vntManager.ExistsAnyVntDevice()))
+                (philosophy == Philosophy.Focus && !vntManager.ExistsAnyVntDevice()))
             {
                 // we have to take one med job transfer for each medium because otherwise medium could be updated on device multiple times 
                 foreach (var mediumJtSet in ongoingJobTransfersWithEntrypoint.GroupBy(j => j.Key.MediumId))
@@ -161,7 +161,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels.StandardAndFocus
             {
                 // Each component gets its own lifetime and transaction, so a skip or error on one
                 // leaves those already saved committed.
-                using (var childContext = scope.BeginLifetime(TransactionScopeKind.JobAndTransfer))
+                using (var childContext = scope.BeginLifetime(TransactionScopeKind.Components))
                 using (var ts = new TransactionScope())
                 {
                     // Statuses 3, 2 and 1 are fetched, newest first, so the new transfer below is
