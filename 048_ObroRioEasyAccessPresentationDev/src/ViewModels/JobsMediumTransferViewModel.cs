@@ -336,7 +336,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 				if (success) {
 					ongoingTransfers.ForEach(jt =>
 						transactionScope.JobManager.UpdateJobTransferStatusByRef(
-							jt.Key, JobTransferStatus.Ok));
+							jt.Key, JobTransferStatus.Transferred));
 					transactionScope.UnitOfWork.SaveChanges();
 
 					// The medium id is recorded as modified only when the transfer succeeded.
@@ -347,7 +347,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 
 					ongoingTransfers.ForEach(jt =>
 						transactionScope.JobManager.UpdateJobTransferStatusByRef(
-							jt.Key, JobTransferStatus.Fail));
+							jt.Key, JobTransferStatus.StoredInJob));
 					transactionScope.UnitOfWork.SaveChanges();
 
 					// The Fail statuses are saved before the throw, so the failure stays recorded

@@ -138,9 +138,9 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                             // is shown instead of the newest overall. Example: InProgress job
                             // numbers 5, 6 and 7 give three groups, so an InProgress item is used;
                             // 5 and 6 give two groups, so the newest transfer of any status stays.
-                            if (mediaJobs.Where(jt => jt.JobTransferStatusId == JobTransferStatus.InProgress).GroupBy(j => j.JobNumber).Count() > 2)
+                            if (mediaJobs.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred).GroupBy(j => j.JobNumber).Count() > 2)
                             {
-                                first = mediaJobs.First(j => j.JobTransferStatusId == JobTransferStatus.InProgress);
+                                first = mediaJobs.First(j => j.JobTransferStatusId == JobTransferStatus.Transferred);
                             }
 
                             unassignedJobs.Add(new JobTransferViewModelItem(first, false));
@@ -156,13 +156,13 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                     var componentJobs = groupedForComponents.Select(g => g.Key).ToList();
                     if (!RestrictJobTransfer(componentJobs, deviceEntity, false))
                     {
-                        var cnt = componentJobs.Where(jt => jt.JobTransferStatusId == JobTransferStatus.InProgress)
+                        var cnt = componentJobs.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred)
                             .GroupBy(j => j.JobNumber).Count();
 
                         var job = componentJobs.First();
                         if (cnt > 2)
                         {
-                            job = componentJobs.First(j => j.JobTransferStatusId == JobTransferStatus.InProgress);
+                            job = componentJobs.First(j => j.JobTransferStatusId == JobTransferStatus.Transferred);
                         }
 
                         // UseStoredJob follows the same more-than-two rule that selects the
@@ -214,8 +214,8 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             Dictionary<JobTransfer, List<JobTransfer>> mediumPendingTransfers;
             Dictionary<JobTransfer, List<JobTransfer>> componentPendingTransfers;
 
-            // Runs before any new transfer is registered: every transfer still InProgress on this
-            // device in the current locking plan is set to Aborted, so an earlier run that never
+            // Runs before any new transfer is registered: every transfer still Transferred to this
+            // device in the current locking plan is cancelled, so an earlier run that never
             // finished cannot stay open beside the new one.
             using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.Components))
             {
@@ -232,9 +232,9 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                     inProgressTransfers = inProgressTransfers.Concat(localScope.JobManager.GetActiveComponentJobTransfersInCurrentLockingPlan());
                 }
 
-                foreach (var job in inProgressTransfers.Where(job => job.DeviceId == deviceEntity.Id && job.JobTransferStatusId == JobTransferStatus.InProgress))
+                foreach (var job in inProgressTransfers.Where(job => job.DeviceId == deviceEntity.Id && job.JobTransferStatusId == JobTransferStatus.Transferred))
                 {
-                    localScope.JobManager.UpdateJobTransferStatus(job, JobTransferStatus.Aborted);
+                    localScope.JobManager.UpdateJobTransferStatus(job, JobTransferStatus.Cancelled);
                 }
 
                 localScope.UnitOfWork.SaveChanges();
@@ -273,7 +273,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                     foreach (var transfer in mediumPendingTransfers)
                     {
                         localScope.JobManager.UpdateJobTransferStatusByRef(transfer.Key, mediaCommunicationOk ?
-                            JobTransferStatus.InProgress : JobTransferStatus.TransmissionFailed);
+                            JobTransferStatus.Transferred : JobTransferStatus.StoredInJob);
                     }
 
                     localScope.UnitOfWork.SaveChanges();
@@ -308,7 +308,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                     foreach (var transfer in componentPendingTransfers)
                     {
                         localScope.JobManager.UpdateJobTransferStatusByRef(transfer.Key, componentCommunicationOk ?
-                            JobTransferStatus.InProgress : JobTransferStatus.TransmissionFailed);
+                            JobTransferStatus.Transferred : JobTransferStatus.StoredInJob);
                     }
 
                     localScope.UnitOfWork.SaveChanges();
@@ -357,7 +357,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                         continue;
                     }
 
-                    var inProgressTransfers = ongoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.InProgress).ToList();
+                    var inProgressTransfers = ongoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred).ToList();
                     // Same choice as in DoLoadData: more than two InProgress job numbers bases the
                     // new transfer on the newest InProgress one, else on the newest transfer.
                     JobTransfer mediaJob = inProgressTransfers.GroupBy(jt => jt.JobNumber).Count() > 2 ?
@@ -387,11 +387,11 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                 using (var localScope = this.scope.BeginLifetime(TransactionScopeKind.Components))
                 using (var ts = new TransactionScope())
                 {
-                    // Only InProgress, Pending and Confirmed transfers of the component are
+                    // Only Transferred, Pending and Edited transfers of the component are
                     // loaded, so older statuses add nothing to the changes merged later.
                     var ongoingTransfers = localScope.JobManager.GetJobTransfersForComponent(
                         new[] {
-                            JobTransferStatus.InProgress, JobTransferStatus.Pending, JobTransferStatus.Confirmed
+                            JobTransferStatus.Transferred, JobTransferStatus.Pending, JobTransferStatus.Edited
                         },
                         job.JobTransfer.ElectronicComponent.Id).OrderByDescending(jt => jt.Id).ToList();
 
@@ -402,7 +402,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                         continue;
                     }
 
-                    var inProgressTransfers = ongoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.InProgress).ToList();
+                    var inProgressTransfers = ongoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred).ToList();
                     var componentTransfer = inProgressTransfers.GroupBy(jt => jt.JobNumber).Count() > 2 ?
                                                 inProgressTransfers.First() : ongoingTransfers.First();
 
@@ -445,7 +445,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                 // In the update case the commands stored on the transfer are resent unchanged;
                 // otherwise new commands are generated and stored on the transfer for a later
                 // resend.
-                if (mediumOnGoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.InProgress)
+                if (mediumOnGoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred)
                     .GroupBy(j => j.JobNumber).Count() > 2)
                 {
                     packet.AddMediumJob(mediumTransfer.Id, mediumTransfer.JobNumber,
@@ -482,7 +482,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                 var componentOnGoingTransfers = kvp.Value;
 
                 bool isComponentTransferUpdate =
-                    componentOnGoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.InProgress)
+                    componentOnGoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred)
                         .GroupBy(j => j.JobNumber).Count() > 2;
 
                 // A component without an entry point sends empty door number and room name.
