@@ -41,6 +41,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // life of the container.
             builder.RegisterType<CurrentUserManager>().As<ICurrentUserManager>().SingleInstance();
             builder.RegisterType<Common.Core.WindowsRegistry.LastUsedLockingPlanSettings>().As<Common.Core.WindowsRegistry.ILastUsedLockingPlanSettings>().SingleInstance();
+            builder.RegisterType<Common.Core.WindowsRegistry.UserRegistrySettings>().As<Common.Core.WindowsRegistry.IUserRegistrySettings>().SingleInstance();
             // Most managers are per lifetime scope. Services resolved in one scope, such as one
             // unit of work, share the same manager and repository instances.
             builder.RegisterType<TransactionCleanUpManager>().As<ITransactionCleanUpManager>().InstancePerLifetimeScope();

@@ -26,6 +26,10 @@ namespace ObroRio.EasyAccess.Presentation.Common
                   .As<IEditingScopeProvider>()
                   .InstancePerDependency();
 
+            builder.RegisterType<SeaScopeFactory>()
+                  .As<ISeaScopeFactory>()
+                  .InstancePerDependency();
+
             builder.RegisterType<ComponentResolver>()
                    .As<IComponentResolver>()
                    .SingleInstance();
