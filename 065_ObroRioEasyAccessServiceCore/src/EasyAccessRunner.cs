@@ -24,7 +24,7 @@ namespace ObroRio.EasyAccess.Service.Core
     {
         #region Fields
 
-        private IContainer appContainer;
+        private Autofac.IContainer appContainer;
 
         private IDeviceSynchronizationManager deviceSync;
 

@@ -8,6 +8,8 @@ namespace ObroRio.EasyAccess.Service.Core
     using ObroRio.EasyAccess.Common.Services.Security;
     using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
 
+    using Utility.Logging;
+
     /// <summary>
     /// The service module.
     /// </summary>
@@ -25,6 +27,9 @@ namespace ObroRio.EasyAccess.Service.Core
             // EasyAccessRunner; which registration wins depends on registration order.
             builder.Register(c => Messenger.Default).As<IMessenger>().SingleInstance();
             builder.RegisterType<SyncDispatcherService>().As<IDispatcherService>().SingleInstance();
+            // Stop waits on this service until no job blocks the exit.
+            builder.RegisterType<PreventExitService>().As<IPreventExitService>().SingleInstance();
+            builder.RegisterType<NLogLoggerFactory>().As<ILoggerFactory>().SingleInstance();
             // Single instance so the locking plan and licence are checked and cached once per
             // container.
             builder.RegisterType<ServiceUserManager>().As<ICurrentUserManager>().SingleInstance();

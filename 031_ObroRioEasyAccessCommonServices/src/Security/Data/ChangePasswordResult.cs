@@ -23,6 +23,11 @@ namespace ObroRio.EasyAccess.Common.Services.Security.Data
         /// <summary>
         /// The old and the new password are the same.
         /// </summary>
-        FailureTheSameOldAndNewPassword
+        FailureTheSameOldAndNewPassword,
+
+        /// <summary>
+        /// The user manager cannot change passwords.
+        /// </summary>
+        NotSupported
     }
 }
