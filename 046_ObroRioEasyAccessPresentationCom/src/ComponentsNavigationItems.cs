@@ -67,20 +67,20 @@ namespace ObroRio.EasyAccess.Presentation.Components
             // and entry point children pass none.
             componentItems.Children.Add(new NavigationItemViewModel(
                 "ElectronicComponentsGrid", electronicCompAction, 
-                RibbonPageKey.ComponentsPage, 
-                Philosophy.Talvador));
+                RibbonPageKey.ComponentsRibbonPage, 
+                Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro));
 
             componentItems.Children.Add(new NavigationItemViewModel(
                 "MechanicalComponentsGrid", mechanicaCompAction,
-                RibbonPageKey.ComponentsPage));
+                RibbonPageKey.ComponentsRibbonPage));
 
             componentItems.Children.Add(new NavigationItemViewModel(
                 "EntryPointsGrid", entryPointAction,
-                RibbonPageKey.ComponentsPage));
+                RibbonPageKey.ComponentsRibbonPage));
 
             componentItems.Children.Add(new NavigationItemViewModel(
                 "DoorGroupsGrid", doorGroupsAction, 
-                RibbonPageKey.ComponentsPage, Philosophy.Talvador, Philosophy.ObviZa));
+                RibbonPageKey.ComponentsRibbonPage, Philosophy.FocusPro));
 
 		    // This runs after every child is added, so the binding covers all four children.
 		    NavigationGroupViewUpdater.BindNavigationGroupCommandVisibility(componentItems);
@@ -90,7 +90,7 @@ namespace ObroRio.EasyAccess.Presentation.Components
         public override IEnumerable<RibbonPageViewModel> CreateRibbonPages()
 		{
             // These four keys must match the child keys above character for character.
-            var page = new RibbonPageViewModel(RibbonStrings.ComponentsTab, RibbonPageKey.ComponentsPage, 
+            var page = new RibbonPageViewModel(RibbonStrings.ComponentsTab, RibbonPageKey.ComponentsRibbonPage, 
                 "ElectronicComponentsGrid", "MechanicalComponentsGrid", "EntryPointsGrid", "DoorGroupsGrid");
 
             // This group lists both the electronic and mechanical keys, unlike the groups below,
@@ -141,9 +141,9 @@ namespace ObroRio.EasyAccess.Presentation.Components
             page.Groups.Add(doorGroupsGroup);
             page.Groups.Add(entryPointsGroup);
 
-            // Common groups go after the page's own groups. Presets and reports are included and
-            // messages are left out.
-            AddCommonGroups(page.Groups, includePresets: true, includeMessages: false, includeReports: true);
+            // Common groups go after the page's own groups. Import and the matrix print are included
+            // and the report is left out.
+            AddCommonGroups(page.Groups, showImport: true, showReport: false, showMatrix: true);
 
             // Because this is an iterator, nothing above runs until the result is enumerated, and
             // each enumeration builds a new page.

@@ -28,7 +28,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Controllers
         {
             // The refresh is started and not awaited, so the view can open before the grid has
             // loaded; the view model must implement IRefreshableGrid or this throws.
-            Task reload = (viewModel as IRefreshableGrid).RefreshAsync(null);
+            (viewModel as IRefreshableGrid).RefreshAsync(null);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Controllers
     using System.ComponentModel;
     using ObroRio.EasyAccess.Common.Core.Exceptions;
     using ObroRio.EasyAccess.Common.Core.Philosophy;
-    using ObroRio.EasyAccess.Common.Localization.Presentation.Components.CylinderCodeNotation;
     using ObroRio.EasyAccess.Communication.ProgrammingDevice.ViewModels;
     using ObroRio.EasyAccess.Presentation.Common.Controllers;
     using ObroRio.EasyAccess.Presentation.Common.Messages;

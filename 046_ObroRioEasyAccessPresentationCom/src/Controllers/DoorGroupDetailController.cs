@@ -7,7 +7,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Controllers
     using ObroRio.EasyAccess.Data.Model.Components;
     using ObroRio.EasyAccess.Presentation.Common.Capabilities;
     using ObroRio.EasyAccess.Presentation.Common.Controllers;
-    using ObroRio.EasyAccess.Presentation.Common.Extensions;
     using ObroRio.EasyAccess.Presentation.Common.Modularity;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;
     using ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro;

@@ -3,7 +3,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Controllers
     using System.ComponentModel;
     using ObroRio.EasyAccess.Common.Core.Philosophy;
     using ObroRio.EasyAccess.Presentation.Common.Controllers;
-    using ObroRio.EasyAccess.Presentation.Common.Extensions;
     using ObroRio.EasyAccess.Presentation.Common.Messages;
     using ObroRio.EasyAccess.Presentation.Common.Modularity;
     using ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common;

@@ -3,12 +3,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.Controllers
     using System.ComponentModel;
     using ObroRio.EasyAccess.Common.Core.Exceptions;
     using ObroRio.EasyAccess.Common.Core.Philosophy;
-    using ObroRio.EasyAccess.Common.Core.Security;
     using ObroRio.EasyAccess.Data.Model.Components;
     using ObroRio.EasyAccess.Presentation.Common.Capabilities;
     using ObroRio.EasyAccess.Presentation.Common.Controllers;
     using ObroRio.EasyAccess.Presentation.Common.Modularity;
-    using ObroRio.EasyAccess.Presentation.Common.Security.Philosophy;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;
     using ObroRio.EasyAccess.Presentation.Components.Validators;
     using ObroRio.EasyAccess.Presentation.Components.ViewModels;

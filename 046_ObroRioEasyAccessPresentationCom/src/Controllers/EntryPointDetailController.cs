@@ -3,7 +3,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Controllers
     using System.ComponentModel;
     using ObroRio.EasyAccess.Common.Core.Philosophy;
     using ObroRio.EasyAccess.Common.Localization.Presentation.Components.EntryPoint;
-    using ObroRio.EasyAccess.Common.Utility.Core.Helpers;
     using ObroRio.EasyAccess.Data.Model.Components;
     using ObroRio.EasyAccess.Presentation.Common.Capabilities;
     using ObroRio.EasyAccess.Presentation.Common.Controllers;

@@ -4,7 +4,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Helpers
     using ObroRio.EasyAccess.Common.Core.Philosophy;
     using ObroRio.EasyAccess.Data.Model.Components;
     using ObroRio.EasyAccess.Data.Model.TimeProfiles;
-    using ObroRio.EasyAccess.Presentation.Common.Calendars.Services;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;
     using ObroRio.EasyAccess.Presentation.Components.ViewModels;
 

@@ -5,7 +5,6 @@ using ObroRio.EasyAccess.Common.Core.Firmware;
 using ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Utils;
-using ObroRio.EasyAccess.Data.DataLayer.Constants;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Presentation.Components.ViewModels;
 
@@ -102,7 +101,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Helpers
                                    select new FreepassModeItem()
                                    {
                                        Id = freePassMode.Key,
-                                       Name = freePassMode.Value.LocalizeKeyCode(FreepassMode.EnumNames.ResourceManager)
+                                       Name = global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.FreepassMode.EnumNames.ResourceManager.LocalizeKeyCode(freePassMode.Value)
                                    };
 
             electronicComponent.FreepassModes = new ObservableCollection<FreepassModeItem>(allFreepassModes);
@@ -143,7 +142,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Helpers
                                         select new FreepassModeItem()
                                         {
                                             Id = freepassMode.Key,
-                                            Name = freepassMode.Value.LocalizeKeyCode(FreepassMode.EnumNames.ResourceManager)
+                                            Name = global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.FreepassMode.EnumNames.ResourceManager.LocalizeKeyCode(freepassMode.Value)
                                         };
 
             electronicComponentData.FreepassModes = new ObservableCollection<FreepassModeItem>(filteredFreepassModes);
@@ -165,7 +164,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Helpers
                                         select new BatteryOffStatusItem()
                                         {
                                             Id = batteryOffStatus.Key,
-                                            Name = batteryOffStatus.Value.LocalizeKeyCode(BatteryOffStatus.EnumNames.ResourceManager)
+                                            Name = global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.BatteryOffStatus.EnumNames.ResourceManager.LocalizeKeyCode(batteryOffStatus.Value)
                                         };
 
             electronicComponent.BatteryOffStatuses = new ObservableCollection<BatteryOffStatusItem>(allBatteryOffStatuses);
@@ -191,7 +190,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Helpers
                                         select new BatteryOffStatusItem()
                                         {
                                             Id = batteryOffMode.Key,
-                                            Name = batteryOffMode.Value.LocalizeKeyCode(BatteryOffStatus.EnumNames.ResourceManager)
+                                            Name = global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.BatteryOffStatus.EnumNames.ResourceManager.LocalizeKeyCode(batteryOffMode.Value)
                                         };
 
             electronicComponentData.BatteryOffStatuses = new ObservableCollection<BatteryOffStatusItem>(filteredbatteryOffModes);

@@ -3,8 +3,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators
     using System;
     using System.Linq;
 
-    using Common.Core.Firmware;
-    using Common.Core.Helpers;
+    using global::ObroRio.EasyAccess.Common.Core.Firmware;
+    using global::ObroRio.EasyAccess.Common.Core.Helpers;
 
     using Data.DataLayer;
     using Data.DataLayer.Repositories.Validation;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
-using ObroRio.EasyAccess.Presentation.Common.Extensions;
 using DevExpress.Xpf.Grid;
 using GalaSoft.MvvmLight;
 using ObroRio.EasyAccess.Data.Model;
@@ -13,7 +12,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
   /// <summary>
   /// Grid row that loads its detail data on demand when the user expands it.
   /// </summary>
-  public abstract class ComponentGridRowViewModelBase : ViewModelBase, IViewModelWithDetails, IEntityViewModel
+  public abstract class ComponentGridRowViewModelBase : ObroRio.EasyAccess.Presentation.Common.ViewModels.ViewModelBase, IViewModelWithDetails, IEntityViewModel
   {
     public int Id { get; set; }
 

@@ -15,7 +15,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// Wraps a component and its optional entry point so the reorder dialog can edit its order
         /// number.
         /// </summary>
-        private readonly Component component;
+        private readonly MechanicalComponent component;
         private readonly EntryPoint entrypoint;
         private int orderNumber;
 
@@ -23,7 +23,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// Only component is required; entrypoint may be null, and then the room and door texts are
         /// empty.
         /// </summary>
-        public ComponentItemForReorder(Component component, EntryPoint entrypoint)
+        public ComponentItemForReorder(MechanicalComponent component, EntryPoint entrypoint)
         {
             if (component == null)
             {

@@ -9,6 +9,7 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Components;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Communication.Job.JobErrors;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
@@ -94,7 +95,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             // The reset option is offered only for FocusPro plans. Whether it can be switched on
             // depends on the user's right to write mutations to the device.
             MutationNumbersResetAvailable = philosophy == Philosophy.FocusPro;
-            MutationNumbersResetEnabled = this.userManager.CanExecute(SecuredOperation.MutationWriteToDevice);
+            MutationNumbersResetEnabled = this.userManager.CanExecute(JobsActions.JobNumberReset);
         }
 
         /// <summary>
@@ -361,6 +362,12 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         public ICommand PrepareCommand
         {
             get { return prepareCommand; }
+        }
+
+        public void InitializeData()
+        {
+            IsBusy = true;
+            uiServicesFacade.DispatcherService.RunAsyncAndContinue(DoLoadData, OnDataLoaded, OnDataLoadFailed, null);
         }
 
         /// <summary>

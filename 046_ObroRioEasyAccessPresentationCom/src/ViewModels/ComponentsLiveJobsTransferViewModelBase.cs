@@ -21,10 +21,10 @@ using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Devices;
 using ObroRio.EasyAccess.Data.Model.Jobs;
-using ObroRio.EasyAccess.Data.Model.SepCommands;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Presentation.Components.Messages;
 using Utility.Logging;
+using ErrorCodes = ObroRio.EasyAccess.Communication.Job.CommandResponses.ErrorCodes;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
@@ -43,7 +43,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         protected abstract bool HideJobNumber { get; }
 
-        private ErrorCodes errorCode = ErrorCodes.NoError;
+        private ErrorCodes errorCode = ErrorCodes.ScmdNoError;
 
         protected ComponentsLiveJobsTransferViewModelBase(IDeviceManager deviceManager, ILogger logger, IJobManager jobManager,
             IPelriRel pelriRel, IComponentsManager componentsManager,
@@ -79,9 +79,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             // Sorted newest first, so First() below is the most recent transfer.
             List<JobTransfer> transfers = jobManager.GetJobTransfersForComponent(new[]
                 {
-                    (int) JobTransferStatuses.Ongoing,
-                    (int) JobTransferStatuses.Finished,
-                    (int) JobTransferStatuses.Pending
+                    JobTransferStatus.Edited,
+                    JobTransferStatus.Transferred,
+                    JobTransferStatus.Pending
                 }, EntityId)
                 .OrderByDescending(j => j.Id).ToList();
 
@@ -106,10 +106,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             if (!SearchForComponent())
             {
                 JobErrorReport.AddErrorString(string.Format(ComponentsStrings.ComponentMutationLogIncorrectComponentFound, CurrentItemInfo));
-                return DeviceResult.ErrorFound;
+                return DeviceResult.NotFound;
             }
 
-            using (var transaction = scope.BeginLifetime(TransactionScopeKind.User))
+            using (var transaction = scope.BeginLifetime(TransactionScopeKind.Components))
             {
                 var unitOfWork = transaction.UnitOfWork;
                 var manager = transaction.JobManager;
@@ -125,9 +125,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 {
                     transfers = manager.GetJobTransfersForComponent(new[]
                     {
-                        (int) JobTransferStatuses.Finished,
-                        (int) JobTransferStatuses.Ongoing,
-                        (int) JobTransferStatuses.Pending
+                        JobTransferStatus.Transferred,
+                        JobTransferStatus.Edited,
+                        JobTransferStatus.Pending
                     }, EntityId)
                     .OrderByDescending(jt => jt.Id)
                     .ToList();
@@ -160,7 +160,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
                 // The status is written in both cases. The SaveChanges after the if block persists
                 // Failed as well as Transferred.
-                manager.UpdateJobTransferStatus(jobTransfer, responseOk ? (int)JobTransferStatuses.Transferred : (int)JobTransferStatuses.Failed);
+                manager.UpdateJobTransferStatus(jobTransfer, responseOk ? JobTransferStatus.Finished : JobTransferStatus.StoredInJob);
                 if (responseOk)
                 {
                     DateTime finishedTime = DateTime.Now;
@@ -170,16 +170,16 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
                     // The packet carries the changes of every queried transfer. So the earlier
                     // Finished ones were delivered too and are closed with the same timestamp.
-                    foreach (JobTransfer t in transfers.Where(jt => jt.JobTransferStatusId == (int)JobTransferStatuses.Finished))
+                    foreach (JobTransfer t in transfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred))
                     {
-                        manager.UpdateJobTransferStatus(t, (int)JobTransferStatuses.Transferred);
+                        manager.UpdateJobTransferStatus(t, JobTransferStatus.Finished);
                         t.FinishedTime = finishedTime;
                     }
 
                     // A successful live programming returns a removed component to active.
-                    if (jobTransfer.ElectronicComponent.FunctionalStatusId == (int)FunctionalStatuses.Removed)
+                    if (jobTransfer.ElectronicComponent.FunctionalStatusId == ComponentFunctionalStatus.InConstruction)
                     {
-                        jobTransfer.ElectronicComponent.FunctionalStatusId = (int)FunctionalStatuses.Active;
+                        jobTransfer.ElectronicComponent.FunctionalStatusId = ComponentFunctionalStatus.Programmed;
                     }
 
                     var riResponse = response.JobResult.CommandResults.OfType<ReadIdentificationResponse>().FirstOrDefault();
@@ -193,7 +193,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 unitOfWork.SaveChanges();
                 if (responseOk)
                 {
-                    return DeviceResult.Finished;
+                    return DeviceResult.Ok;
                 }
 
                 JobErrorReport.AddErrorString(string.Format(ComponentsStrings.ComponentMutationLogError, CurrentItemInfo, Component.EntryPointRoomName, Component.EntryPointDoorNumber));
@@ -207,7 +207,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             // Resets the result state so a previous search cannot leak into this one.
             TargetFound = false;
-            errorCode = ErrorCodes.NoError;
+            errorCode = ErrorCodes.ScmdNoError;
             TargetCode = component.CylinderCode;
 
             var doJobPacket = new DoComponentJob(userManager.GetCurrentLockingPlanCompanyCode(), component.CylinderCode);
@@ -230,7 +230,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                     {
                         TargetFound = true;
                     }
-                    errorCode = ErrorCodes.NoError;
+                    errorCode = ErrorCodes.ScmdNoError;
                 }
                 else if (errorResponse != null)
                 {
@@ -250,7 +250,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
             switch (deviceResult)
             {
-                case DeviceResult.Finished:
+                case DeviceResult.Ok:
                     resultString = string.Format(ComponentsStrings.ComponentMutationLogFinished, targetInfo, roomName, doorNumber);
                     break;
                 case DeviceResult.Error:
@@ -259,22 +259,21 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                     resultString += JobErrorReport.GetLogMessage();
                     InfoBar.SetError(resultString);
                     break;
-                case DeviceResult.ErrorFound:
+                case DeviceResult.NotFound:
                     // Only ErrorFound maps the device error code to a specific message. Codes not
                     // listed, including NoError, fall back to the generic wrong-component text.
                     switch (errorCode)
                     {
-                        case ErrorCodes.SearchSepCmdLengthNok:
-                        case ErrorCodes.IncorrectLength:
+                        case ErrorCodes.CmdLengthNok:
                             resultString = ErrorCodesSpecial.ComponentCmdLengthNok;
                             break;
-                        case ErrorCodes.MultipleComp:
+                        case ErrorCodes.MultipleComponentsError:
                             resultString = ErrorCodesSpecial.ComponentMultipleComponents;
                             break;
-                        case ErrorCodes.ComponentNotFound:
+                        case ErrorCodes.NoComponentError:
                             resultString = ErrorCodesSpecial.ComponentNoComponent;
                             break;
-                        case ErrorCodes.IncorrectCompanyCode:
+                        case ErrorCodes.DifferentFacilityCodeError:
                             resultString = ErrorCodesSpecial.ComponentIncorrectCompanyCode;
                             break;
                         default:

@@ -154,7 +154,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             {
                 var errors = new[]
                 {
-                    EntityViewModel.Error
+                    ((System.ComponentModel.IDataErrorInfo)EntityViewModel).Error
                 };
 
                 // Blank error text is dropped so the warning holds no empty lines.

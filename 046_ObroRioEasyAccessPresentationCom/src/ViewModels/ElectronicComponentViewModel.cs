@@ -9,6 +9,7 @@ using ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.Model.Calendars;
 using ObroRio.EasyAccess.Data.Model.Components;
@@ -34,7 +35,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// matches what the user edited. The job modifications are sent as one assignment request when
     /// editing ends.
     /// </summary>
-    public abstract class ElectronicComponentViewModel : EditableEntityViewModel<ElectronicComponent>, IElectronicComponentViewModel
+    public abstract class ElectronicComponentViewModel : EditableEntityViewModel<ElectronicComponent>, IElectronicComponentViewModel, IDatesValidatingViewModel
     {
         #region Fields
 
@@ -116,7 +117,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             this.currentUserManager = currentUserManager;
             // The permission is read once here. A rights change during the session does not affect
             // this screen's commands.
-            hasEditPermission = this.currentUserManager.CanExecute(AuthorizedFunction.ComponentsGrid_UseOrignalLocalHmc);
+            hasEditPermission = this.currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsManagementUpdate);
 
             this.datesValidator = datesValidator;
             this.logger = logger;
@@ -140,11 +141,11 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         public string RoomDescription => EntryPoint?.RoomName;
 
-        public string PropertyDescription => HierarchyHelper.GetHierarchyNameAtLevel(EntryPoint, (int)HierarchyLevel.Property);
+        public string PropertyDescription => HierarchyHelper.GetHierarchyNameAtLevel(EntryPoint, HierarchyDepthIndex.PropertyName);
 
-        public string Building => HierarchyHelper.GetHierarchyNameAtLevel(EntryPoint, (int)HierarchyLevel.Building);
+        public string Building => HierarchyHelper.GetHierarchyNameAtLevel(EntryPoint, HierarchyDepthIndex.BuildingName);
 
-        public string Floor => HierarchyHelper.GetHierarchyNameAtLevel(EntryPoint, (int)HierarchyLevel.Floor);
+        public string Floor => HierarchyHelper.GetHierarchyNameAtLevel(EntryPoint, HierarchyDepthIndex.FloorName);
 
         #endregion
 
@@ -184,7 +185,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         public string Description2 => Entity.Description2;
 
         public string FunctionalStatus => componentsManager.GetComponentFunctionalStatusLocalization(
-            Entity.FunctionalStatusId, ComponentFunctionalStatus.EnumNames.ResourceManager);
+            Entity.FunctionalStatusId, global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ComponentFunctionalStatus.EnumNames.ResourceManager);
 
         public string Status
         {
@@ -282,7 +283,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             get
             {
                 return componentsManager.GetSoftwareConfigurationLocalization(
-                    Entity.SwConfigId, SoftwareConfiguration.EnumNames.ResourceManager);
+                    Entity.SwConfigId, global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.SoftwareConfiguration.EnumNames.ResourceManager);
             }
             set
             {
@@ -431,7 +432,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         public string FreePassMode =>
             componentsManager.GetFreepassModeLocalization(Entity.FreepassModeId,
-                                                          FreepassMode.EnumNames.ResourceManager);
+                                                          global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.FreepassMode.EnumNames.ResourceManager);
 
         public int BatteryOffStatusId
         {
@@ -952,12 +953,12 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             resetComponentBatteryStatusCommand ?? (resetComponentBatteryStatusCommand = new SafeRelayCommand(
                 ResetBatteryStatus,
                 () => (Entity.BatteryStatusId == 1 || Entity.BatteryStatusId == 2) &&
-                      currentUserManager.CanExecute(AuthorizedFunction.ComponentsGrid_ResetBatteryStatus)));
+                      currentUserManager.CanExecute(ComponentsActions.BatteryStatusReset)));
 
         internal void ResetBatteryStatus()
         {
             if ((Entity.BatteryStatusId == 1 || Entity.BatteryStatusId == 2) &&
-                currentUserManager.CanExecute(AuthorizedFunction.ComponentsGrid_ResetBatteryStatus))
+                currentUserManager.CanExecute(ComponentsActions.BatteryStatusReset))
             {
                 // Sets status id 4 through the property setters rather than on the entity, so
                 // validation and change notification run. The date is taken from local time, not

@@ -9,6 +9,7 @@ using ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.Calendars;
@@ -130,7 +131,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         public string Description2 => this.Entity.Description2;
 
-        public string FunctionalStatus => this.componentsManager.GetComponentFunctionalStatusLocalization(this.Entity.FunctionalStatusId, ComponentFunctionalStatus.EnumNames.ResourceManager);
+        public string FunctionalStatus => this.componentsManager.GetComponentFunctionalStatusLocalization(this.Entity.FunctionalStatusId, global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ComponentFunctionalStatus.EnumNames.ResourceManager);
 
         public string Status
         {
@@ -227,7 +228,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         public string SwConfig
         {
-            get { return this.componentsManager.GetSoftwareConfigurationLocalization(this.Entity.SwConfigId, SoftwareConfiguration.EnumNames.ResourceManager); }
+            get { return this.componentsManager.GetSoftwareConfigurationLocalization(this.Entity.SwConfigId, global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.SoftwareConfiguration.EnumNames.ResourceManager); }
             set
             {
                 var swConfigId = this.componentsManager.GetSoftwareConfigurationsIdsAndNames()
@@ -844,7 +845,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             this.commandBus = commandBus;
             // Permission is read once at construction; a change of rights while the screen is open
             // is not picked up.
-            this.hasEditPermission = this.currentUserManager.CanExecute(EasyAccessFeature.EditComponents);
+            this.hasEditPermission = this.currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsManagementUpdate);
 
             this.InitializePropertyMapperForValidation();
         }
@@ -896,7 +897,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             // with the value captured in OnSetEntity) and the new status has the ExtSystem import
             // key. Re-saving with an unchanged status keeps the queued jobs.
             if (this.componentStatusOnLoad != this.Entity.StatusId
-                && this.ComponentsManager.ComponentStatusGetAll().Any(s => s.Id == this.Entity.StatusId && s.ImportKey == (int)StatusImportKey.ExtSystem))
+                && this.ComponentsManager.ComponentStatusGetAll().Any(s => s.Id == this.Entity.StatusId && s.ImportKey == ComponentStatus.DestroyedImportKey))
             {
                 this.jobManager.DeleteAllExistingJobsOfComponent(this.Entity.Id);
             }
@@ -991,7 +992,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                     () => { this.ResetBatteryStatus(); },
                     () => (this.Entity.BatteryStatusId == (int)BatteryStatusValue.Low
                         || this.Entity.BatteryStatusId == (int)BatteryStatusValue.Fail)
-                        && this.currentUserManager.CanExecute(EasyAccessFeature.CanSetComponentBatteryStatusOk)));
+                        && this.currentUserManager.CanExecute(ComponentsActions.BatteryStatusReset)));
             }
         }
 
@@ -1004,7 +1005,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             if ((this.Entity.BatteryStatusId == (int)BatteryStatusValue.Low
                         || this.Entity.BatteryStatusId == (int)BatteryStatusValue.Fail)
-                        && this.currentUserManager.CanExecute(EasyAccessFeature.CanSetComponentBatteryStatusOk))
+                        && this.currentUserManager.CanExecute(ComponentsActions.BatteryStatusReset))
             {
                 this.BatteryStatusId = (int)BatteryStatusValue.DetailsCouldNotBeRead;
                 this.BatteryStatusDate = DateTime.Now;

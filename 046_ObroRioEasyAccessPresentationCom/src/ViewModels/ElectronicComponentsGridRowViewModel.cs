@@ -11,7 +11,6 @@ using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Data.WriteStore.Jobs.Commands;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -25,7 +24,6 @@ using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Data.ReadStore.Components;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core;
-using ObroRio.EasyAccess.Data.WriteStore.ElectronicComponents.Commands;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {

@@ -11,6 +11,7 @@ using ObroRio.EasyAccess.Common.Localization.Presentation.Components;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Devices;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.ViewModels;
@@ -132,7 +133,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                                             "ComponentStatusList",
                                             CreateEmptyComponentStatusViewModel()));
                 },
-                () => CanExecute() && this.currentUserManager.CanExecute(CompanyRole.BrowseStatusList));
+                () => CanExecute() && this.currentUserManager.CanExecute(ComponentsActions.ComponentStatusEdit));
 
             var modifyElectronicComponentCommand = new SafeRelayCommand(() =>
                 {
@@ -166,14 +167,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 {
                     MessengerInstance.Send(new ExportGridToXlsMessage());
                 },
-                () => CanExecute() && this.currentUserManager.CanExecute(CompanyRole.ExportToXlsFromComponentsGrid));
+                () => CanExecute() && this.currentUserManager.CanExecute(ComponentsActions.ExportGridToXls));
 
             var gridPrintPreviewCommand = new SafeRelayCommand(() =>
                 {
                     MessengerInstance.Send(
                         new GridPrintPreviewMessage());
                 },
-                () => CanExecute() && this.currentUserManager.CanExecute(CompanyRole.PrintFromComponentsGrid));
+                () => CanExecute() && this.currentUserManager.CanExecute(ComponentsActions.GridPrintPreview));
 
             // Executing this reads the first connected device with First() and needs exactly one
             // selected row; the can-execute below only allows that when a SEP device is connected
@@ -200,12 +201,12 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                         return false;
                     }
 
-                    IAlsarenDevice activeDevice = this.pelriRel.ConnectedDevices.FirstOrDefault();
+                    ISeaDevice activeDevice = this.pelriRel.ConnectedDevices.FirstOrDefault();
                     // A pattern test with "is" is false for null, so with no connected device the
                     // command stays disabled. A device that is still syncing also disables it.
                     bool hasActiveSepDevice = activeDevice is SepDevice 
                                               && !this.pelriRel.IsSyncingDevice(activeDevice.Device) 
-                                              && this.currentUserManager.CanExecute(CompanyRole.JobDataToSepDevice);
+                                              && this.currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsLiveMutation);
 
                     return hasActiveSepDevice;
                 });
@@ -220,7 +221,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                                                                     .ToArray()));
             },
             () => {
-                    return this.currentUserManager.CanExecute(CompanyRole.JobDataToSepDeviceWithoutLastTransferDate);
+                    return this.currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsFullMutation);
                 });
 
             var printLockingplanMatrixCommand = new SafeRelayCommand(() =>  
@@ -303,22 +304,22 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             // Both the role and the flag set by DisableVisualizationHierarchyMessage must allow
             // hierarchy editing.
-            return this.currentUserManager.CanExecute(CompanyRole.ModifyHierarchyVisualization) && CanEditHierarchy;
+            return this.currentUserManager.CanExecute(ComponentsActions.HierarchyEdit) && CanEditHierarchy;
         }
         private bool CanExecuteMassModifyElectronicComponent()
         {
-            // Mass edit is blocked when the current locking plan philosophy is System.
+            // Mass edit is blocked when the current locking plan philosophy is Foreign.
             Philosophy philosophyType = this.currentUserManager.GetCurrentLockingPlanPhilosophy();
-            return CanExecute() && this.currentUserManager.CanExecute(CompanyRole.MassModifyElectronicComponents)
-                                             && philosophyType != Philosophy.System;
+            return CanExecute() && this.currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsManagementUpdate)
+                                             && philosophyType != Philosophy.Foreign;
         }
 
         private bool CanExecuteDuplicateElectronicComponent()
         {
             Philosophy philosophy = this.currentUserManager.GetCurrentLockingPlanPhilosophy();
-            // Duplication needs exactly one selected row and a philosophy other than None.
-            return CanExecuteForSingleSelectedItem() && philosophy != Philosophy.None
-                                                     && this.currentUserManager.CanExecute(CompanyRole.DuplicateElectronicComponent);
+            // Duplication needs exactly one selected row and a philosophy other than FocusPro.
+            return CanExecuteForSingleSelectedItem() && philosophy != Philosophy.FocusPro
+                                                     && this.currentUserManager.CanExecute(ComponentsActions.ElectronicComponentsDuplication);
         }
 
         /// <summary>
@@ -363,17 +364,16 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         private bool CanPrintLockingPlanMatrix()
         {
             // The matrix print needs a mechanics license, the print role and a philosophy other
-            // than System.
+            // than Foreign.
             return CanExecute() && this.IsLicensedForMechanic
-                   && this.currentUserManager.CanExecute(CompanyRole.PrintLockingplanMatrix)
-                   && this.currentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.System;
+                   && this.currentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix)
+                   && this.currentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Foreign;
         }
 
         private void DisableHierarchyNavigation(DisableVisualizationHierarchyMessage msg)
         {
-            // Hierarchy editing stays enabled only while the message mode is anything other than
-            // None.
-            CanEditHierarchy = msg.Mode != DisableVisualizationHierarchyMessage.DisabledMode.None;
+            // Hierarchy editing stays enabled only while the visualization is not being edited.
+            CanEditHierarchy = msg.Mode != Presentation.Common.Visualization.VisualizationMode.EditMode;
         }
 
         private async void RefreshGrid(RefreshViewMessage msg)
@@ -588,7 +588,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 currentUserManager: this.currentUserManager,
                 uiServices: this.uiServices,
                 unitOfWork: this.unitOfWork,
-                rollbackService: null,
+                entryPointPositionManager: null,
                 datesValidator: this.datesValidator,
                 logger: Logger,
                 dataQuery: dataQuery,

@@ -18,7 +18,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
     using Utility.Logging;
 
-    using DeviceResources = ObroRio.EasyAccess.Common.Localization.Presentation.Components.DeviceResources;
     using EntryPointsStrings = ObroRio.EasyAccess.Common.Localization.Presentation.Components.EntryPoint.EntryPointsStrings;
 
     /// <summary>

@@ -18,11 +18,9 @@ using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Data.Model.Media;
 using Utility.Logging;
-using ModelPropertyNames = ObroRio.EasyAccess.Common.Core.ModelPropertyNames;
 using ObroRio.EasyAccess.Data.WriteStore;
 using System.Diagnostics.CodeAnalysis;
 using GalleTec.Utility.Core.Collections;
-using ObroRio.EasyAccess.Presentation.Common.Extensions;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {

@@ -15,7 +15,6 @@ using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using Utility.Logging;
 using GetEntryPointsFunc = System.Func<System.Collections.Generic.IEnumerable<ObroRio.EasyAccess.Data.Model.Components.EntryPoint>>;
-using ObroRio.EasyAccess.Presentation.Common.Extensions;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {

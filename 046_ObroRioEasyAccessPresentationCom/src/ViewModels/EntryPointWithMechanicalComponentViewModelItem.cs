@@ -18,10 +18,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// The hierarchy names are null-safe on EntryPoint, but Id, DoorNumber, RoomName and the
         /// mechanical-component properties dereference it directly and throw when it is null.
         /// </summary>
-        public string PropertyName => EntryPoint?.GetHierarchyNameAtLevel((int)HierarchyLevelOption.Property);
-        public string BuildingName => EntryPoint?.GetHierarchyNameAtLevel((int)HierarchyLevelOption.Building);
-        public string FloorName => EntryPoint?.GetHierarchyNameAtLevel((int)HierarchyLevelOption.Floor);
-        public string TenantCompany => EntryPoint?.GetHierarchyNameAtLevel((int)HierarchyLevelOption.TenantCompany);
+        public string PropertyName => EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.PropertyName);
+        public string BuildingName => EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.BuildingName);
+        public string FloorName => EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.FloorName);
+        public string TenantCompany => EntryPoint?.GetHierarchyNameAtLevel(HierarchyDepthIndex.TenantCompany);
 		public string DoorNumber => EntryPoint.DoorNumber;
 		public string RoomName => EntryPoint.RoomName;
         public int? PositionId => EntryPoint.MechanicalComponent?.ConceptPositionId;

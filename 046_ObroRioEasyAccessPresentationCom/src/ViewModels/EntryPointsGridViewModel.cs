@@ -6,17 +6,16 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using GalaSoft.MvvmLight.Messaging;
-using ObroRio.EasyAccess.Common.Core.Dependency;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Core.LifeTimeScope;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Core.Utils;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Components.EntryPoint;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.ReadStore.EntryPoints;
 using ObroRio.EasyAccess.Data.WriteStore;
@@ -183,8 +182,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
             // The in-grid editor is shown only to users who may both add and edit entry points;
             // the value is fixed for the life of this view model.
-            this.isGridEditVisible = CurrentUserManager.CanExecute(UserRight.EntryPointAdd) &&
-                                     CurrentUserManager.CanExecute(UserRight.EntryPointEdit);
+            this.isGridEditVisible = CurrentUserManager.CanExecute(ComponentsActions.EntryPointsManagementCreate) &&
+                                     CurrentUserManager.CanExecute(ComponentsActions.EntryPointsManagementUpdate);
 
             var deleteEntryPointCommand =
                 new SafeRelayCommand(DeleteEntryPoint, CanDeleteEntryPoint);
@@ -257,13 +256,13 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         private bool CanExecuteEditHierarchy()
         {
-            return CurrentUserManager.CanExecute(UserRight.HierarchyView) && this.CanEditHierarchy;
+            return CurrentUserManager.CanExecute(ComponentsActions.HierarchyEdit) && this.CanEditHierarchy;
         }
 
         private void DisableHierarchyNavigation(DisableVisualizationHierarchyMessage msg)
         {
-            // Any mode other than Disable turns hierarchy editing back on.
-            this.CanEditHierarchy = msg.Mode != DisableVisualizationHierarchyMessage.DisableMode.Disable;
+            // Any mode other than editing turns hierarchy editing back on.
+            this.CanEditHierarchy = msg.Mode != Presentation.Common.Visualization.VisualizationMode.EditMode;
         }
 
         private MechanicalComponentsViewModelForDetailBase GetMechanicalComponentEntryPointComponentsViewModel(EntryPointEntryPointComponentsViewModel viewModel)
@@ -516,7 +515,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// </summary>
         private bool CanDeleteEntryPoint()
         {
-            return this.CanExecuteForAllSelectedItems() && CurrentUserManager.CanExecute(UserRight.EntryPointDelete) && !IsGridInEditMode();
+            return this.CanExecuteForAllSelectedItems() && CurrentUserManager.CanExecute(ComponentsActions.EntryPointsManagementDelete) && !IsGridInEditMode();
         }
 
         private bool CanModifyMechanicalComponent()
@@ -543,28 +542,28 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         private bool CanAddEntryPoint()
         {
-            return CanExecute() && this.CurrentUserManager.CanExecute(UserRight.EntryPointAdd) && !IsGridInEditMode();
+            return CanExecute() && this.CurrentUserManager.CanExecute(ComponentsActions.EntryPointsManagementCreate) && !IsGridInEditMode();
         }
 
         private bool CanModifyEntryPoint()
         {
             return this.CanExecuteForSingleSelectedItem()
-                && CurrentUserManager.CanExecute((UserRight.EntryPointEdit)) && !IsGridInEditMode();
+                && CurrentUserManager.CanExecute((ComponentsActions.EntryPointsManagementUpdate)) && !IsGridInEditMode();
         }
 
         private bool CanEntryPointReorder()
         {
-            return CanExecute() && this.CurrentUserManager.CanExecute(UserRight.EntryPointsReorder) && !IsGridInEditMode();
+            return CanExecute() && this.CurrentUserManager.CanExecute(ComponentsActions.EntryPointsReorder) && !IsGridInEditMode();
         }
 
         private bool CanExportGridToXls()
         {
-            return CanExecute() && this.CurrentUserManager.CanExecute(UserRight.ExportGridToXls) && !IsGridInEditMode();
+            return CanExecute() && this.CurrentUserManager.CanExecute(ComponentsActions.ExportGridToXls) && !IsGridInEditMode();
         }
 
         private bool CanGridPrintPreview()
         {
-            return CanExecute() && this.CurrentUserManager.CanExecute(UserRight.PreviewPrint) && !IsGridInEditMode();
+            return CanExecute() && this.CurrentUserManager.CanExecute(ComponentsActions.GridPrintPreview) && !IsGridInEditMode();
         }
 
         /// <summary>
@@ -573,12 +572,12 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// </summary>
         private bool CanImportFromCsv()
         {
-            return CanExecute() && this.CurrentUserManager.CanExecute(UserRight.ImportFromCsv) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standalone;
+            return CanExecute() && this.CurrentUserManager.CanExecute(ComponentsActions.EntryPointsImportFromCsv) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standalone;
         }
 
         private bool CanPrintLockingPlanMatrix()
         {
-            return CanExecute() && this.IsLicensedForMechanic && this.CurrentUserManager.CanExecute(UserRight.PrintMechanicalMatrix) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Standalone;
+            return CanExecute() && this.IsLicensedForMechanic && this.CurrentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Standalone;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Commands;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {

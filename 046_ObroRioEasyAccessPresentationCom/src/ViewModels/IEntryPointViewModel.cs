@@ -1,14 +1,12 @@
-using ObroRio.EasyAccess.Common.Services.Hierarchies;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Commands;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
     /// <summary>
     /// View model contract for the door itself. Hierarchy editing comes from the base interface.
     /// </summary>
-    public interface IEntryPointViewModel : IEntityViewModel<EntryPoint>, IEditableEntityWithHierarchyViewModel
+    public interface IEntryPointViewModel : IEntityViewModel<EntryPoint>, IEditableEntityWithHierarchyViewModel, IValidatingViewModel
     {
         /// <summary>
         /// Raw image bytes. The array may be empty until LoadPhoto runs.

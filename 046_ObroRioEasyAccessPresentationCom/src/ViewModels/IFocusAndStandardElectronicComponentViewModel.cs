@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Commands;
-using ObroRio.EasyAccess.Presentation.Common.XtraGridFilterBuilder;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {

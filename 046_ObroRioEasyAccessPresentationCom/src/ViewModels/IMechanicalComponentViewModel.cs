@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Commands;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {

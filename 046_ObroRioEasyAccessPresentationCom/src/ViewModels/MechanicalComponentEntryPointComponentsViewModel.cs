@@ -19,7 +19,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     using ObroRio.EasyAccess.Presentation.Common.Helpers;
     using ObroRio.EasyAccess.Presentation.Common.Messages;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-    using ObroRio.EasyAccess.Presentation.CustomControls.Grid;
 
     using Utility.Logging;
 

@@ -14,7 +14,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
     using Utility.Logging;
 
-    using MechanicalComponentsStrings = ObroRio.EasyAccess.Common.Localization.Presentation.Components.MechanicalComponentsStrings;
 
     /// <summary>
     /// Detail editor for a mechanical component; edit rights are checked once at construction.
@@ -95,7 +94,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 var warning =
                     string.Join(Environment.NewLine,
                     new[] {
-                        this.EntityViewModel.Error,
+                        ((System.ComponentModel.IDataErrorInfo)this.EntityViewModel).Error,
                     }.Where(s => !string.IsNullOrWhiteSpace(s)));
 
                 this.SetWarning(warning);

@@ -280,7 +280,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             // Only Edit mode blocks hierarchy editing; any other mode turns it back on, so the
             // flag always follows the latest message.
-            if (msg.Mode == VisualizationMode.Edit)
+            if (msg.Mode == VisualizationMode.EditMode)
             {
                 CanEditHierarchy = false;
                 return;
@@ -358,10 +358,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             return new MechanicalComponentsGridRowViewModel(
                 EntryPointsManager, ComponentsManager, JobsManager, MediaManager, CurrentUserManager,
-                _uiServices, UnitOfWork, _hierarchyLogic, _entryPointPositionManager, DatesValidator, Logger, _dataQuery, _commandBus, new ViewModelParameters()
+                _uiServices, UnitOfWork, _hierarchyLogic, _entryPointPositionManager, DatesValidator, Logger, _dataQuery, _commandBus, new ViewModelParameters())
                 {
                   ShouldShowMechanicalKeys = IsLicensedForMechanic
-                });
+                };
         }
 
         public override void Cleanup()

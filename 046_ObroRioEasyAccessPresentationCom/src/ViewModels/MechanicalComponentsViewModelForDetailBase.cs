@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.CommandWpf;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Core.Software;
 using ObroRio.EasyAccess.Common.Localization;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -16,7 +15,6 @@ using System.Collections.ObjectModel;
 using Utility.Logging;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Core.Entities.Extensions;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
@@ -352,7 +350,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             // The unknown status is requested so the list also holds a name for components whose
             // status is not set. Only the names are kept, in the dictionary's order.
-            var statusTypesAndNames = componentsManager.GetComponentStatusIdsAndNames(returnUnknown: true);
+            var statusTypesAndNames = componentsManager.GetComponentStatusIdsAndNames(true);
             statuses = new ObservableCollection<string>(statusTypesAndNames.Values);
         }
         #endregion

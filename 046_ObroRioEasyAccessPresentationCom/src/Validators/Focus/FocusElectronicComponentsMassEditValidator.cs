@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ObroRio.EasyAccess.Common.Core.Firmware;
 using ObroRio.EasyAccess.Common.Core.Helpers;
+using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Validation;
@@ -140,7 +141,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators.Focus
             {
                 // Exactly one profile owned by the electronics type is required; zero or
                 // duplicates produce an entity-level error, not a property error.
-                if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == (int)AccessProfileOwnerTypes.Electronics) != 1)
+                if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component) != 1)
                 {
                     validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentAccessProfileError);
                     // The return is required because Single below would throw unless exactly one
@@ -150,7 +151,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators.Focus
 
                 // That single electronics-owned profile must be bound to exactly one component,
                 // which keeps it private to this unit.
-                if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == (int)AccessProfileOwnerTypes.Electronics).AllowedComponents.Count != 1)
+                if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component).AllowedComponents.Count != 1)
                 {
                     validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentsAccessProfileContainsMoreComponents);
                 }

@@ -30,7 +30,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators.FocusPro
         {
             // A null mode and Online are always accepted; any other mode fails when the type does
             // not support validation modes.
-            if (!Firmware.SupportsValidationMode(entity.TypeId) && entity.ValidationModeId != (int)ValidationModes.Online && entity.ValidationModeId != null)
+            if (!Firmware.SupportsValidationMode(entity.TypeId) && entity.ValidationModeId != ValidationMode.Regular && entity.ValidationModeId != null)
             {
                 validationResult.PropertyValidationErrors.Add(
                         new PropertyValidationError(this.validationModeIdPropertyName, ErrorMessages.OfflineValidationNotAllowed));
@@ -58,7 +58,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators.FocusPro
         private void ValidateBatteryOffStatus(ElectronicComponent entity, ValidationResult validationResult)
         {
             // Without the battery-off function, VALID is the only accepted status.
-            if (!Firmware.HasBatteryOffStatusFunction(entity.TypeId, entity.SwVersion) && entity.BatteryOffStatusId != (int)BatteryOffStatuses.VALID)
+            if (!Firmware.HasBatteryOffStatusFunction(entity.TypeId, entity.SwVersion) && entity.BatteryOffStatusId != BatteryOffStatus.Unknown)
             {
                 validationResult.PropertyValidationErrors.Add(
                     new PropertyValidationError(this.batteryOffStatusIdPropertyName, ErrorMessages.BatterStatusValueNotAllowed));

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Core.Validation.Components;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Components;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -8,7 +7,6 @@ using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
-using ObroRio.EasyAccess.Presentation.Common.Validation;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using Utility.Logging;
 

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight.Messaging;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Core.Validation.Components;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Components;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
@@ -11,7 +10,6 @@ using ObroRio.EasyAccess.Data.ReadStore.Components.Focus;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
-using ObroRio.EasyAccess.Presentation.Common.Validation;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using Utility.Logging;
 

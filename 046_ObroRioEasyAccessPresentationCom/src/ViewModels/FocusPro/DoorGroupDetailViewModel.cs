@@ -1,6 +1,7 @@
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Components.DoorGroup;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -22,7 +23,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
             this.currentUserManager = currentUserManager;
             // Read once at construction, so a permission change during the dialog's lifetime is
             // not picked up until it is reopened.
-            isEditEnabled = this.currentUserManager.CanExecute(SecurityItem.DoorGroupCreate);
+            isEditEnabled = this.currentUserManager.CanExecute(ComponentsActions.DoorGroupsManagementCreate);
         }
 
         

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Components.DoorGroup;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -82,14 +83,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
 
             //Register shell commands
             this.shellCommands.NewDoorGroupCommand.RegisterCommand(new SafeRelayCommand(() => MessengerInstance.Send(new OpenModalDialogMessage<DoorGroupViewModel>("DoorGroupDetail", CreateEmptyViewModel())),
-                                                        () => CanExecute() && this.currentUserManager.CanExecute(SecurityItem.DoorGroupCreate)));
+                                                        () => CanExecute() && this.currentUserManager.CanExecute(ComponentsActions.DoorGroupsManagementCreate)));
 
-            var deleteDoorGroupCommand = new SafeRelayCommand(DeleteDoorGroup, () => CanExecuteForAllSelectedItems() && this.currentUserManager.CanExecute(SecurityItem.DoorGroupDelete));
+            var deleteDoorGroupCommand = new SafeRelayCommand(DeleteDoorGroup, () => CanExecuteForAllSelectedItems() && this.currentUserManager.CanExecute(ComponentsActions.DoorGroupsManagementDelete));
             this.shellCommands.DeleteDoorGroupCommand.RegisterCommand(deleteDoorGroupCommand);
 
             var gridPrintPreview =
                 new SafeRelayCommand(() => MessengerInstance.Send(new GridPrintPreviewMessage()), () => CanExecute() && 
-                                                                this.currentUserManager.CanExecute(SecurityItem.GridPrintPreview));
+                                                                this.currentUserManager.CanExecute(ComponentsActions.GridPrintPreview));
             this.shellCommands.GridPrintPreviewCommand.RegisterCommand(gridPrintPreview);
 
             // Single() throws unless exactly one item is selected, so this relies on
@@ -105,14 +106,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
 
         private bool CanExportGridToXls()
         {
-            return CanExecute() && currentUserManager.CanExecute(SecurityItem.GridExport);
+            return CanExecute() && currentUserManager.CanExecute(ComponentsActions.ExportGridToXls);
         }
 
         private bool CanPrintLockingPlanMatrix()
         {
             // Needs a mechanic licence and is never available when the current locking plan
             // philosophy is Online; a null licence counts as unlicensed.
-            return CanExecute() && IsLicensedForMechanic && this.currentUserManager.CanExecute(SecurityItem.PrintLockingPlanMatrix) && currentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Online;
+            return CanExecute() && IsLicensedForMechanic && this.currentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) && currentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Online;
         }
 
         /// <summary>

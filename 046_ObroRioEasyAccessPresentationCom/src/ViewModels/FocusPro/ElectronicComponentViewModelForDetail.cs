@@ -14,7 +14,6 @@ using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.TimeProfiles;
 using ObroRio.EasyAccess.Data.WriteStore;
-using ObroRio.EasyAccess.Desktop.ObroRio.EasyAccess.Presentation.Components.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
@@ -69,7 +68,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
             {
                 // The job change is recorded before the entity value is overwritten, so the change
                 // can still see the old value to compare with.
-                Entity.SetJobValueModification(ec => ec.ValidationModeId, value);
+                JobTriggeringHandler.SetJobValueModification(Entity, ec => ec.ValidationModeId, value);
                 Entity.ValidationModeId = value;
                 RaisePropertyChanged(() => ValidationModeId);
             }
@@ -190,7 +189,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
                 // Ids are recorded as one batch after the loop, so the pending job gets a single
                 // reference change per command, not one per medium.
                 var mediaIdsToAdd = bindingItems.Select(m => m.Id).ToList();
-                Entity.AddJobReferenceModifications(ec => ec.DeniedMedia, mediaIdsToAdd);
+                JobTriggeringHandler.AddJobReferenceModifications(Entity, ec => ec.DeniedMedia, mediaIdsToAdd);
             }
             // The selection is cleared outside the postponer block, after the grid has seen the
             // moved items. A row handle of -1 means no row is focused, so no stale row stays
@@ -214,7 +213,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
                 // Removals are recorded as one batch, mirroring the assign command, so the job
                 // sees the same grouping both ways.
                 var mediaIdsToRemove = bindingItems.Select(m => m.Id).ToList();
-                Entity.RemoveJobReferenceModifications(ec => ec.DeniedMedia, mediaIdsToRemove);
+                JobTriggeringHandler.RemoveJobReferenceModifications(Entity, ec => ec.DeniedMedia, mediaIdsToRemove);
             }
             SelectedDeniedMedia.Clear();
             SelectedDeniedMediaFocusedRowHandle = -1;
@@ -231,7 +230,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
                     // Door groups are recorded one by one, unlike media, so each group gets its
                     // own reference change in the job.
                     Entity.DoorGroups.Add(item.DoorGroup);
-                    Entity.AddJobReferenceModification(ec => ec.DoorGroups, item.Id);
+                    JobTriggeringHandler.AddJobReferenceModification(Entity, ec => ec.DoorGroups, item.Id);
                     AvailableDoorGroups.Remove(item);
                     AssignedDoorGroups.Add(item);
                 }
@@ -249,7 +248,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
                 foreach (var item in bindingItems)
                 {
                     Entity.DoorGroups.Remove(item.DoorGroup);
-                    Entity.RemoveJobReferenceModification(ec => ec.DoorGroups, item.Id);
+                    JobTriggeringHandler.RemoveJobReferenceModification(Entity, ec => ec.DoorGroups, item.Id);
                     AssignedDoorGroups.Remove(item);
                     AvailableDoorGroups.Add(item);
                 }

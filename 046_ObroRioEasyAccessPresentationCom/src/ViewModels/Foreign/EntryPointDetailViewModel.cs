@@ -2,7 +2,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 {
     using System.Linq;
 
-    using ObroRio.EasyAccess.Common.Core.Managers.Security;
     using ObroRio.EasyAccess.Common.Core.Philosophy;
     using ObroRio.EasyAccess.Common.Core.Services;
     using ObroRio.EasyAccess.Common.Services;

@@ -11,6 +11,7 @@ using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.ImportExport.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common.Ribbon;
@@ -130,7 +131,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
             // Add, import, export and reorder require both the capability and an AU locking plan,
             // since this grid is registered only for that plan type.
             return CanExecute()
-                   && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentAdd) 
+                   && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementCreate) 
                    && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
         }
 
@@ -140,35 +141,35 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
             // modify capability.
             return
                 CanExecuteForSingleSelectedItem()
-                && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentModify);
+                && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementUpdate);
         }
 
         private bool CanDeleteMechanicalComponent()
         {
             // Delete needs every selected item to allow the action, not just the focused one.
             return CanExecuteForAllSelectedItems()
-                   && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentDelete)
+                   && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementDelete)
                    && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
         }
 
         private bool CanImportFromCsv()
         {
             return CanExecute()
-                  && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentImportFromCsv)
+                  && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsImportFromCsv)
                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
         }
 
         private bool CanExportToCsv()
         {
             return CanExecute()
-                && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentExportToCsv)
+                && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentExportToXlsCsv)
                 && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
         }
 
         private bool CanReorder()
         {
             return CanExecute()
-                    && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentReorder)
+                    && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentReorder)
                     && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
         }
         private void ExportData(string path)

@@ -10,6 +10,7 @@ using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Components;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.ReadStore.Components;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
@@ -92,7 +93,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
             this.dataQuery = dataQuery;
             CommandBus = commandBus;
             // Starts true and is only switched off by a DisableVisualizationHierarchyMessage for
-            // the map screen.
+            // the map editing mode.
             CanEditHierarchy = true;
             this.entryPointPositionManager = entryPointPositionManager;
 
@@ -101,7 +102,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
                 // The dialog gets a fresh ComponentStatusViewModel on every open, so no edits
                 // carry over from an earlier session.
                 MessengerInstance.Send(new OpenModalDialogMessage<ComponentStatusViewModel>("ComponentStatusList", CreateEmptyComponentStatusViewModel()));
-            }, () => CanExecute() && CurrentUserManager.CanExecute(AccessRight.ComponentsStatusList));
+            }, () => CanExecute() && CurrentUserManager.CanExecute(ComponentsActions.ComponentStatusEdit));
             var modifyMechanicalComponentCommand = new SafeRelayCommand(() =>
             {
                 // Single() throws unless exactly one row is selected; CanModifyMechanicalComponent
@@ -111,11 +112,11 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
             var exportToXlsCommand = new SafeRelayCommand(() =>
             {
                 MessengerInstance.Send(new ExportGridToXlsMessage());
-            }, () => CanExecute() && CurrentUserManager.CanExecute(AccessRight.ExportComponents));
+            }, () => CanExecute() && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentExportToXlsCsv));
             var gridPrintPreviewCommand = new SafeRelayCommand(() =>
             {
                 MessengerInstance.Send(new GridPrintPreviewMessage());
-            }, () => CanExecute() && CurrentUserManager.CanExecute(AccessRight.PrintComponents));
+            }, () => CanExecute() && CurrentUserManager.CanExecute(ComponentsActions.GridPrintPreview));
             var printLockingPlanMatrix = new SafeRelayCommand(() =>
             {
                 MessengerInstance.Send(new PrintLockingplanMatrixMessage());
@@ -147,19 +148,19 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
         /// </summary>
         private bool CanExecuteEditHierarchy()
         {
-            return CurrentUserManager.CanExecute(AccessRight.HierarchyEdit) && CanEditHierarchy;
+            return CurrentUserManager.CanExecute(ComponentsActions.HierarchyEdit) && CanEditHierarchy;
         }
 
         private bool CanModifyMechanicalComponent()
         {
-            return CanExecuteForSingleSelectedItem() && CurrentUserManager.CanExecute(AccessRight.ComponentsMechanicalModify);
+            return CanExecuteForSingleSelectedItem() && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementUpdate);
         }
 
         private bool CanImportFromCsv()
         {
             // Import is only offered under the PhiC philosophy.
             return CanExecute()
-                   && CurrentUserManager.CanExecute(AccessRight.ImportComponents)
+                   && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsImportFromCsv)
                    && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.PhiC;
         }
 
@@ -167,7 +168,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
         {
             // Printing the matrix needs the mechanic licence and is offered under every philosophy
             // except PhiC, the reverse of the import rule.
-            return CanExecute() && IsLicensedForMechanic && CurrentUserManager.CanExecute(AccessRight.PrintReports) &&
+            return CanExecute() && IsLicensedForMechanic && CurrentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) &&
                    CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.PhiC;
         }
 
@@ -177,9 +178,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 
         private void DisableHierarchyNavigation(DisableVisualizationHierarchyMessage msg)
         {
-            // Hierarchy editing is off only while the map screen is shown; any other visualization
+            // Hierarchy editing is off only while the map is being edited; any other visualization
             // mode turns it back on.
-            if (msg.Mode == Presentation.Common.Visualization.VisualizationMode.Mapscreen)
+            if (msg.Mode == Presentation.Common.Visualization.VisualizationMode.EditMode)
                 CanEditHierarchy = false;
             else
                 CanEditHierarchy = true;

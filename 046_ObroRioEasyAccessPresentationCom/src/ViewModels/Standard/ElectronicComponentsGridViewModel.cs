@@ -12,8 +12,6 @@ using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.ReadStore.Components.Standard;
 using ObroRio.EasyAccess.Data.WriteStore;
-using ObroRio.EasyAccess.Data.WriteStore.Commands.AccessProfiles;
-using ObroRio.EasyAccess.Data.WriteStore.Commands.Components;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.Utils;

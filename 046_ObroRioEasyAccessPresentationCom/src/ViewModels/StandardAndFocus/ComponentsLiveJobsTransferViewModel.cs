@@ -8,7 +8,6 @@ using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Helpers;
 using ObroRio.EasyAccess.Data.Formatters;
 using ObroRio.EasyAccess.Data.Model.Components;
-using ObroRio.EasyAccess.Presentation.Common.FlashMessages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using Utility.Logging;
 

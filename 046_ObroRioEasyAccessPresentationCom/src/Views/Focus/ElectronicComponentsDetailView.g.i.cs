@@ -88,14 +88,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Focus {
         
         #line 312 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch StartDateSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch StartDateSwitch;
         
         #line default
         #line hidden
         
         #line 318 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch EndDateSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch EndDateSwitch;
         
         #line default
         #line hidden
@@ -109,42 +109,42 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Focus {
         
         #line 333 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch OperationModeLedSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch OperationModeLedSwitch;
         
         #line default
         #line hidden
         
         #line 339 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch CylinderCodeListOnMediumSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch CylinderCodeListOnMediumSwitch;
         
         #line default
         #line hidden
         
         #line 345 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch WriteTransactionOnMediumSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch WriteTransactionOnMediumSwitch;
         
         #line default
         #line hidden
         
         #line 351 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch CollectBatteryStatusSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch CollectBatteryStatusSwitch;
         
         #line default
         #line hidden
         
         #line 357 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch CollectTransactionsSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch CollectTransactionsSwitch;
         
         #line default
         #line hidden
         
         #line 363 "..\..\..\..\Views\Focus\ElectronicComponentsDetailView.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch AllowAccessOnErrorSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch AllowAccessOnErrorSwitch;
         
         #line default
         #line hidden
@@ -225,31 +225,31 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Focus {
             this.ComponentTimeProfileComboBox = ((DevExpress.Xpf.Editors.ComboBoxEdit)(target));
             return;
             case 9:
-            this.StartDateSwitch = ((Switch)(target));
+            this.StartDateSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 10:
-            this.EndDateSwitch = ((Switch)(target));
+            this.EndDateSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 11:
             this.CalendarComboBox = ((DevExpress.Xpf.Editors.ComboBoxEdit)(target));
             return;
             case 12:
-            this.OperationModeLedSwitch = ((Switch)(target));
+            this.OperationModeLedSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 13:
-            this.CylinderCodeListOnMediumSwitch = ((Switch)(target));
+            this.CylinderCodeListOnMediumSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 14:
-            this.WriteTransactionOnMediumSwitch = ((Switch)(target));
+            this.WriteTransactionOnMediumSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 15:
-            this.CollectBatteryStatusSwitch = ((Switch)(target));
+            this.CollectBatteryStatusSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 16:
-            this.CollectTransactionsSwitch = ((Switch)(target));
+            this.CollectTransactionsSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 17:
-            this.AllowAccessOnErrorSwitch = ((Switch)(target));
+            this.AllowAccessOnErrorSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             }
             this._contentLoaded = true;

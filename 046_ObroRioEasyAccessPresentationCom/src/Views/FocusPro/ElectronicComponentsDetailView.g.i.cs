@@ -102,14 +102,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.FocusPro {
         
         #line 255 "..\..\..\..\views\focuspro\electroniccomponentsdetailview.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch StartDateSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch StartDateSwitch;
         
         #line default
         #line hidden
         
         #line 261 "..\..\..\..\views\focuspro\electroniccomponentsdetailview.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch EndDateSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch EndDateSwitch;
         
         #line default
         #line hidden
@@ -123,14 +123,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.FocusPro {
         
         #line 278 "..\..\..\..\views\focuspro\electroniccomponentsdetailview.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch VisualSignalingSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch VisualSignalingSwitch;
         
         #line default
         #line hidden
         
         #line 284 "..\..\..\..\views\focuspro\electroniccomponentsdetailview.xaml"
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Switch SoundSignalingSwitch;
+        internal ObroRio.EasyAccess.Presentation.CustomControls.Switch SoundSignalingSwitch;
         
         #line default
         #line hidden
@@ -220,19 +220,19 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.FocusPro {
             this.ComponentTimeProfileComboBox = ((DevExpress.Xpf.Editors.ComboBoxEdit)(target));
             return;
             case 11:
-            this.StartDateSwitch = ((Switch)(target));
+            this.StartDateSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 12:
-            this.EndDateSwitch = ((Switch)(target));
+            this.EndDateSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 13:
             this.CalendarComboBox = ((DevExpress.Xpf.Editors.ComboBoxEdit)(target));
             return;
             case 14:
-            this.VisualSignalingSwitch = ((Switch)(target));
+            this.VisualSignalingSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             case 15:
-            this.SoundSignalingSwitch = ((Switch)(target));
+            this.SoundSignalingSwitch = ((ObroRio.EasyAccess.Presentation.CustomControls.Switch)(target));
             return;
             }
             this._contentLoaded = true;

@@ -30,8 +30,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, DateTime?>(c => c.EndDate), ElectronicComponentModificationType.EndDate);
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, bool?>(c => c.EndDateActive), ElectronicComponentModificationType.EndDateActive);
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, int?>(c => c.CalendarId), ElectronicComponentModificationType.Calendar);
-            PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, int>(c => c.FreePassModeId), ElectronicComponentModificationType.FreePassMode);
-            PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, int?>(c => c.ComponentTimeProfileId), ElectronicComponentModificationType.ComponentTimeProfile);
+            PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, int>(c => c.FreePassModeId), ElectronicComponentModificationType.FreepassMode);
+            PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, int?>(c => c.ComponentTimeProfileId), ElectronicComponentModificationType.TimeProfile);
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IElectronicComponentItemViewModel, int?>(c => c.BatteryStatusId), ElectronicComponentModificationType.BatteryStatus);
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IStandardAndFocusComponentItemViewModel, bool>(c => c.OperationModeLed), ElectronicComponentModificationType.OperationModeLed);
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IStandardAndFocusComponentItemViewModel, bool>(c => c.LogBatteryStatus), ElectronicComponentModificationType.LogBatteryStatus);
@@ -43,7 +43,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IFocusProComponentItemViewModel, bool>(c => c.SoundSignaling), ElectronicComponentModificationType.SoundSignaling);
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IFocusProComponentItemViewModel, bool>(c => c.VisualSignaling), ElectronicComponentModificationType.VisualSignaling);
             PropertyMapping.Add(PropertyHelper.GetPropertyName<IFocusProComponentItemViewModel, int>(c => c.ValidationModeId), ElectronicComponentModificationType.ValidationMode);
-            PropertyMapping.Add(PropertyHelper.GetPropertyName<IFocusProComponentItemViewModel, int>(c => c.BatteryOffStatusId), ElectronicComponentModificationType.BatteryOffStatusId);
+            PropertyMapping.Add(PropertyHelper.GetPropertyName<IFocusProComponentItemViewModel, int>(c => c.BatteryOffStatusId), ElectronicComponentModificationType.BatteryOffStatus);
         }
 
         /// <summary>

@@ -43,43 +43,43 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
         public DateTime? StartDate
         {
             get => Entity.StartDate.Date;
-            set => SetPropertyModification(ElectronicComponentModificationType.SetStartDate, value);
+            set => SetPropertyModification(ElectronicComponentModificationType.StartDate, value);
         }
 
         public bool? StartDateActive
         {
             get => Entity.StartDate.IsActive;
-            set => SetPropertyModification(ElectronicComponentModificationType.SetStartDateActive, value);
+            set => SetPropertyModification(ElectronicComponentModificationType.StartDateActive, value);
         }
 
         public DateTime? EndDate
         {
             get => Entity.EndDate.Date;
-            set => SetPropertyModification(ElectronicComponentModificationType.SetEndDate, value);
+            set => SetPropertyModification(ElectronicComponentModificationType.EndDate, value);
         }
 
         public bool? EndDateActive
         {
             get => Entity.EndDate.IsActive;
-            set => SetPropertyModification(ElectronicComponentModificationType.SetEndDateActive, value);
+            set => SetPropertyModification(ElectronicComponentModificationType.EndDateActive, value);
         }
 
         public int FreePassModeId
         {
             get => Entity.FreepassModeId;
-            set => SetPropertyModification(ElectronicComponentModificationType.SetFreepassMode, value);
+            set => SetPropertyModification(ElectronicComponentModificationType.FreepassMode, value);
         }
 
         public int? ComponentTimeProfileId
         {
             get => Entity.ComponentTimeProfileId;
-            set => SetPropertyModification(ElectronicComponentModificationType.SetComponentTimeProfile, value);
+            set => SetPropertyModification(ElectronicComponentModificationType.TimeProfile, value);
         }
 
         public int? CalendarId
         {
             get => Entity.CalendarId;
-            set => SetPropertyModification(ElectronicComponentModificationType.SetCalendar, value);
+            set => SetPropertyModification(ElectronicComponentModificationType.Calendar, value);
         }
 
         public int? BatteryStatusId
@@ -92,8 +92,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
                 // records a change timestamp in local time, with its own original value.
                 if (Entity.BatteryStatusId == 1 || Entity.BatteryStatusId == 2)
                 {
-                    SetPropertyModification(ElectronicComponentModificationType.SetBatteryStatus, value);
-                    SetPropertyModification(ElectronicComponentModificationType.SetBatteryStatusChangeDateUtc, DateTime.Now);
+                    SetPropertyModification(ElectronicComponentModificationType.BatteryStatus, value);
+                    SetPropertyModification(ElectronicComponentModificationType.BatteryStatusDate, DateTime.Now);
                 }
             }
         }
@@ -122,12 +122,12 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
             ReflectionHelper.SetPropertyPathValue(Entity, propertyPathForModification, modification.OriginalValue);
             modifications.Remove(modification);
 
-            if (modificationType == ElectronicComponentModificationType.SetBatteryStatus)
+            if (modificationType == ElectronicComponentModificationType.BatteryStatus)
             {
                 // A battery status modification is always added together with a change-date
                 // modification, so Single expects exactly one; reverting the status therefore also
                 // restores the change date.
-                modification = modifications.Single(m => m.ModificationType == ElectronicComponentModificationType.SetBatteryStatusChangeDateUtc);
+                modification = modifications.Single(m => m.ModificationType == ElectronicComponentModificationType.BatteryStatusDate);
                 propertyPathForModification = ComponentEntityPropertyMapper.GetModificationPropertyPath(modification.ModificationType);
                 ReflectionHelper.SetPropertyPathValue(Entity, propertyPathForModification, modification.OriginalValue);
                 modifications.Remove(modification);

@@ -10,6 +10,7 @@ using ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.FreepassM
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.Calendars;
@@ -127,7 +128,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 		{
 			get
 			{
-			    return this.GetMassEditValue(m => m.StartDate);
+			    return (DateTime?)this.GetMassEditValue(m => m.StartDate);
 			}
 			set
 			{
@@ -142,7 +143,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 		{
 			get
 			{
-			    return this.GetMassEditValue(m => m.StartDateActive);
+			    return (bool?)this.GetMassEditValue(m => m.StartDateActive);
 			}
 			set
 			{
@@ -186,7 +187,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 		{
 			get
 			{
-			    return this.GetMassEditValue(m => m.EndDate);
+			    return (DateTime?)this.GetMassEditValue(m => m.EndDate);
 			}
 			set
 			{
@@ -201,7 +202,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 		{
 			get
 			{
-			    return this.GetMassEditValue(m => m.EndDateActive);
+			    return (bool?)this.GetMassEditValue(m => m.EndDateActive);
 			}
 			set
 			{
@@ -240,7 +241,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 		{
 			get
 			{
-			    return this.GetMassEditValue(m => m.FreePassModeId);
+			    return (int?)this.GetMassEditValue(m => m.FreePassModeId);
 			}
 			set
 			{
@@ -280,7 +281,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 		{
 			get
 			{
-			    return this.GetMassEditValue(m => m.ComponentTimeProfileId);
+			    return (int?)this.GetMassEditValue(m => m.ComponentTimeProfileId);
 			}
 			set
 			{
@@ -321,7 +322,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 		{
 			get
 			{
-			    return this.GetMassEditValue(m => m.CalendarId);
+			    return (int?)this.GetMassEditValue(m => m.CalendarId);
 			}
 			set
 			{
@@ -347,7 +348,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 				// notified of this flag.
 				if (this.resetBatteryStatus)
 				{
-				    this.SetMassEditValue(m => m.BatteryStatusId, (int)EnumNames.BatteryState.NotEmpty);
+				    this.SetMassEditValue(m => m.BatteryStatusId, BatteryStatus.Reset);
 				}
 				else
 				{
@@ -365,7 +366,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 			{
 				// Evaluated on every read against the current user's role; no change notification
 				// is raised for it.
-				return this.UserManager.CanExecute(Roles.SetBatteryStatus);
+				return this.UserManager.CanExecute(ComponentsActions.BatteryStatusReset);
 			}
 		}
 

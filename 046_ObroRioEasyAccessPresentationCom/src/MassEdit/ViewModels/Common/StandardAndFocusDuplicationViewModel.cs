@@ -7,8 +7,6 @@ using ObroRio.EasyAccess.Common.Services.Resources;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.ReadStore.Components.Models.MassEdit;
 using ObroRio.EasyAccess.Data.WriteStore;
-using ObroRio.EasyAccess.Presentation.Components.Commands;
-using ObroRio.EasyAccess.Presentation.Components.ViewModel.Support.General;
 using Utility.Logging;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;

@@ -23,7 +23,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
         private int[] removeFromAllowedMedia = new int[0];
         private int[] allowedMedia = new int[0];
 
-        protected StandardAndFocusElectronicComponentItemViewModel(IElectronicComponentsMassEditValidator viewModelValidator, DataLayer.Facades.IEntityValidator<Data.Model.Components.ElectronicComponent, int> validator)
+        protected StandardAndFocusElectronicComponentItemViewModel(IElectronicComponentsMassEditValidator viewModelValidator, Data.DataLayer.Facades.IEntityValidator<Data.Model.Components.ElectronicComponent, int> validator)
             : base(viewModelValidator, validator)
         {}
 
@@ -126,7 +126,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
                 .Except(AllowedMedia)
                 .ToArray();
 
-            SetManyToManyModification(oldValue, ElectronicComponentModificationType.AllowedMedia);
+            SetManyToManyModification(oldValue, ElectronicComponentModificationType.AddAllowedMedia);
 
             // Disallowing a medium the device does not currently allow would change nothing, so it
             // is filtered out.
@@ -134,7 +134,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
                 .Intersect(AllowedMedia)
                 .ToArray();
 
-            SetManyToManyModification(newValue, ElectronicComponentModificationType.DisallowedMedia);
+            SetManyToManyModification(newValue, ElectronicComponentModificationType.RemoveAllowedMedia);
         }
     }
 }

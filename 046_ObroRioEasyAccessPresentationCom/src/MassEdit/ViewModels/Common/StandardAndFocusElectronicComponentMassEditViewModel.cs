@@ -11,16 +11,10 @@ using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.ReadStore;
-using ObroRio.EasyAccess.Data.ReadStore.Access.Media.BulkMedia;
 using ObroRio.EasyAccess.Data.ReadStore.Components.Common;
-using ObroRio.EasyAccess.Data.ReadStore.Components.Workstations;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Common;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Components.Dtos;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Emks;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Workstations;
 using Utility.Logging;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 
@@ -74,7 +68,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
          /// </summary>
          public bool? OperationModeLed
          {
-             get { return GetMassEditValue<bool>(m => m.OperationModeLed); }
+             get { return (bool?)GetMassEditValue<bool>(m => m.OperationModeLed); }
              set { SetMassEditValue<bool>(m => m.OperationModeLed, value); }
          }
          private bool operationModeLedMassEdit;
@@ -95,7 +89,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
         /// </summary>
         public bool? WriteTransactionsOnMedium
         {
-            get => GetMassEditValue<bool>(m => m.WriteTransactionOnMedium);
+            get => (bool?)GetMassEditValue<bool>(m => m.WriteTransactionOnMedium);
             set => SetMassEditValue(m => m.WriteTransactionOnMedium, value);
         }
         private bool writeTransactionsOnMediumMassEdit;
@@ -113,7 +107,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 
         public bool? LogBatteryStatus
          {
-             get { return GetMassEditValue<bool>(m => m.LogBatteryStatus); }
+             get { return (bool?)GetMassEditValue<bool>(m => m.LogBatteryStatus); }
              set { SetMassEditValue<bool>(m => m.LogBatteryStatus, value); }
          }
          private bool logBatteryStatusMassEdit;
@@ -132,7 +126,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 
          public int? LogBatteryStatusCount
          {
-             get { return GetMassEditValue<int>(m => m.LogBatteryStatusCount); }
+             get { return (int?)GetMassEditValue<int>(m => m.LogBatteryStatusCount); }
              set { SetMassEditValue<int>(m => m.LogBatteryStatusCount, value); }
          }
          private bool numberOfBatteryStatusMassEdit;
@@ -150,7 +144,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 
          public bool? LogTransactions
          {
-             get { return GetMassEditValue<bool>(m => m.LogTransactions); }
+             get { return (bool?)GetMassEditValue<bool>(m => m.LogTransactions); }
              set { SetMassEditValue<bool>(m => m.LogTransactions, value); }
          }
          private bool logTransactionsMassEdit;
@@ -169,7 +163,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 
          public int? LogTransactionsCount
          {
-             get { return GetMassEditValue<int>(m => m.LogTransactionsCount); }
+             get { return (int?)GetMassEditValue<int>(m => m.LogTransactionsCount); }
              set { SetMassEditValue<int>(m => m.LogTransactionsCount, value); }
          }
          private bool logTransactionsCountMassEdit;
@@ -187,7 +181,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 
          public bool? AllowAccessOnError
          {
-             get { return GetMassEditValue<bool>(m => m.AllowAccessOnError); }
+             get { return (bool?)GetMassEditValue<bool>(m => m.AllowAccessOnError); }
              set { SetMassEditValue<bool>(m => m.AllowAccessOnError, value); }
          }
          private bool allowAccessOnErrorMassEdit;

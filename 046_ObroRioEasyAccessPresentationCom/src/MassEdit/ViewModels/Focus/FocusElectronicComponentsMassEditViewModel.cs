@@ -5,7 +5,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Focus
     using ObroRio.EasyAccess.Common.Services;
     using ObroRio.EasyAccess.Common.Services.Security;
     using Data.ReadStore.Components.Focus;
-    using Data.ReadStore.Components.Models.MassEdit.Static;
     using Data.WriteStore;
     using Data.WriteStore.Components;
     using Data.WriteStore.Components.Focus;

@@ -37,7 +37,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
             get => this.Entity.BatteryOffStatusId; 
             set
             {
-                this.SetPropertyModification(ElectronicComponentModificationType.BatteryOffStatusId, value);
+                this.SetPropertyModification(ElectronicComponentModificationType.BatteryOffStatus, value);
             }
         }
 
@@ -152,10 +152,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
             // Same rule as for denied media: ids already present or also marked for removal are
             // dropped from the add set.
             int[] idsToAdd = this.addedDoorGroups.Except(this.DoorGroups).Except(this.removedDoorGroups).ToArray();
-            SetManyToManyModification(idsToAdd, ElectronicComponentModificationType.AddDoorGroups);
+            SetManyToManyModification(idsToAdd, ElectronicComponentModificationType.AddDoorGroup);
 
             int[] idsToRemove = this.removedDoorGroups.Intersect(this.DoorGroups).ToArray();
-            SetManyToManyModification(idsToRemove, ElectronicComponentModificationType.RemoveDoorGroups);
+            SetManyToManyModification(idsToRemove, ElectronicComponentModificationType.RemoveDoorGroup);
         }
     }
 }

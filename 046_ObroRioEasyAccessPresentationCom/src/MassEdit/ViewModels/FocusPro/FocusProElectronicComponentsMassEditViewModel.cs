@@ -12,7 +12,6 @@ using ObroRio.EasyAccess.Data.ReadStore.Components.Models.MassEdit.FocusPro;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Data.WriteStore.Components;
 using ObroRio.EasyAccess.Data.WriteStore.Components.FocusPro;
-using ObroRio.EasyAccess.Data.WriteStore.Locking;
 using ObroRio.EasyAccess.Data.WriteStore.Modifications;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
@@ -116,7 +115,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
 			get
 			{
 				// The value is null when no mass-edit value is stored for this field.
-				return GetMassEditValue<int>(m => m.ValidationModeId);
+				return (int?)GetMassEditValue<int>(m => m.ValidationModeId);
 			}
 
 			set
@@ -129,7 +128,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
 		{
 			get
 			{
-				return GetMassEditValue<bool>(m => m.VisualSignaling);
+				return (bool?)GetMassEditValue<bool>(m => m.VisualSignaling);
 			}
 
 			set
@@ -170,7 +169,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
 		{
 			get
 			{
-				return GetMassEditValue<bool>(m => m.SoundSignaling);
+				return (bool?)GetMassEditValue<bool>(m => m.SoundSignaling);
 			}
 
 			set
@@ -210,7 +209,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
 		{
 			get
 			{
-				return GetMassEditValue<int>(m => m.BatteryOffStatusId);
+				return (int?)GetMassEditValue<int>(m => m.BatteryOffStatusId);
 			}
 
 			set
@@ -904,7 +903,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
 							 select new BatteryOffStatusItem
 							 {
 							      	Id = batteryOffStatus.Key, 
-									Name = BatteryOffStatus.EnumNames.ResourceManager.LocalizeKeyCode(batteryOffStatus.Value)
+									Name = global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.BatteryOffStatus.EnumNames.ResourceManager.LocalizeKeyCode(batteryOffStatus.Value)
 							 });
 
             batteryOffStatuses = new ObservableCollection<BatteryOffStatusItem>(batteryOffStatusesItems);
@@ -918,7 +917,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
 						       select new ValidationModeItem
 						       {
 								Id = validationMode.Key,
-								Name = ValidationMode.EnumNames.ResourceManager.LocalizeKeyCode(validationMode.Value)
+								Name = global::ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.ValidationMode.EnumNames.ResourceManager.LocalizeKeyCode(validationMode.Value)
 						       };
 
 		    valdationModes = new ObservableCollection<ValidationModeItem>(validationModes);

@@ -41,7 +41,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Standar
         /// <summary>
         /// Gets the mass edit value of the cylinder code list on medium setting.
         /// </summary>
-        public bool? CylinderCodeListOnMedium { get { return this.GetMassEditValue<bool>(m => m.CylinderCodeListOnMedium); } }
+        public bool? CylinderCodeListOnMedium { get { return (bool?)this.GetMassEditValue<bool>(m => m.CylinderCodeListOnMedium); } }
 
         #region C'tor
 
