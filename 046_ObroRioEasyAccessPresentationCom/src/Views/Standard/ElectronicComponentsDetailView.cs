@@ -20,25 +20,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Standard
         /// </summary>
         private readonly IGridLayoutPersister layoutPersister;
 
-        /// <summary>
-        /// These fields are assigned by InitializeComponent from the XAML names, which is why they
-        /// are marked as used.
-        /// </summary>
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal GroupBox EntryPoint;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Core.DXTabControl TabControl;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Core.DXTabItem BlockedMedia;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl GrdAllowedMedia;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl GrdAllAvailableMedia;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Editors.ComboBoxEdit ComponentTimeProfileComboBox;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch StartDateSwitch;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch EndDateSwitch;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Editors.ComboBoxEdit CalendarComboBox;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch OperationModeLedSwitch;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch CylinderCodeListOnMediumSwitch;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch WriteTransactionOnMediumSwitch;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch CollectBatteryStatusSwitch;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch CollectTransactionsSwitch;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.Switch AllowAccessOnErrorSwitch;
         
         /// <summary>
         /// InitializeComponent must run before LoadLayout, otherwise the grid fields are still null

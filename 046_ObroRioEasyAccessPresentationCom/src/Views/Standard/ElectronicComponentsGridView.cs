@@ -24,11 +24,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Standard
         private readonly IGridPrintPreview gridPrintPreview;
         private readonly IPrintLockingplanMatrix printLockingplanMatrix;
 
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl ElectronicComponentsGrid;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.DataControlDetailDescriptor AllowedMedia;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl GrdWhiteListedMedia;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl GrdTransfers;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl ChangesGrid;
         
         /// <summary>
         /// The lock plan printer is not null-checked, unlike the other three services, so a null

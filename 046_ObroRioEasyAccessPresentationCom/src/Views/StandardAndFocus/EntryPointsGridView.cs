@@ -23,12 +23,6 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.StandardAndFocus
         private readonly IGridPrintPreview gridPrintPreview;
         private readonly IPrintLockingplanMatrix printLockingplanMatrix;
 
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl EntryPointsGrid;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridColumn FloorName;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridColumn OrderColumn;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal CustomControls.EditableTableView EditView;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl GrdMedia;
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")] internal DevExpress.Xpf.Grid.GridControl GrdMediaAllowedKey;
         
         public EntryPointsGridView(
             IGridLayoutPersister layoutPersister, 
