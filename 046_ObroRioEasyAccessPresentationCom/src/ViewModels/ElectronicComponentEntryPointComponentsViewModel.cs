@@ -25,7 +25,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
-    [PhilosophySpecific(Philosophy.Misc, Philosophy.OmniKey, Philosophy.CLIQ)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class ElectronicComponentEntryPointComponentsViewModel : EntryPointComponentsViewModel<ElectronicComponent>, ObroRio.EasyAccess.Presentation.Common.ViewModels.IResetEntity
     {
         private readonly IComponentsManager componentsManager;
@@ -342,9 +342,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             var philosophy = this.currentUserManager.GetCurrentLockingPlanPhilosophy();
             var translationManager = new ChangeTranslationManager(changeHandlerManager);
 
-            // The last argument is false only for the CLIQ philosophy. The query is deferred and
+            // The last argument is false only for the FocusPro philosophy. The query is deferred and
             // evaluated once by ToList below.
-            var jobs = jobsData.Select(jd => new TransferViewModelItem(jd, this.jobsManager, translationManager, Logger, philosophy != Philosophy.CLIQ));
+            var jobs = jobsData.Select(jd => new TransferViewModelItem(jd, this.jobsManager, translationManager, Logger, philosophy != Philosophy.FocusPro));
 
             // The collections are only set when the view model is the concrete
             // ElectronicComponentViewModel type. With any other type, the lists stay unset.

@@ -27,7 +27,7 @@ using ObroRio.EasyAccess.Common.Core;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
-    [PhilosophySpecific(Philosophy.CFC8, Philosophy.CFC9, Philosophy.SCA_II_Milo)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class ElectronicComponentsGridRowViewModel : ComponentGridRowViewModelBase
     {
         #region Fields
@@ -304,7 +304,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
                 var translationManager = new ChangeTranslationManager(changeHandlerManager);
                 IEnumerable<TransferRowItemViewModel> transferRowItemViewModels =
-                    jobTransfers.Select(jd => new TransferRowItemViewModel(jd, this.jobsManager, translationManager, this.logger, philosophy != Philosophy.CEM));
+                    jobTransfers.Select(jd => new TransferRowItemViewModel(jd, this.jobsManager, translationManager, this.logger, philosophy != Philosophy.FocusPro));
                 this.Transfers = new BindingList<TransferRowItemViewModel>(transferRowItemViewModels.ToList());
                 // Transfers is assigned before the counts. If the count query fails, nothing here
                 // is updated, because the exception is thrown before these assignments.

@@ -24,7 +24,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// Detail editor for assigning one mechanical and one electronic component to an entry point;
     /// available under all three philosophies.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Central, Philosophy.SemiCentral, Philosophy.Decentral)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class EntryPointDetailViewModel : DetailViewModel<EntryPointEntryPointComponentsViewModel, EntryPoint>, IRefreshableGrid
     {
         private readonly IEntryPointsManager manager;

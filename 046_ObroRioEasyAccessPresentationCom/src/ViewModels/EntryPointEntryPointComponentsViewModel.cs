@@ -24,7 +24,7 @@ using GalleTec.Utility.Core.Collections;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
-    [PhilosophySpecific(Philosophy.TheSirona, Philosophy.TheSeaSiren, Philosophy.TheLorelei, Philosophy.AnySiren)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
     public class EntryPointEntryPointComponentsViewModel :
         EntryPointComponentsViewModel<EntryPoint>,
         ICreateEntityViewModel<EntryPoint>, IResetEntity

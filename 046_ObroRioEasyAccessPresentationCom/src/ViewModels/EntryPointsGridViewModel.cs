@@ -29,7 +29,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
-    [PhilosophySpecific(Philosophy.Lockingplan, Philosophy.KeyCrossRef, Philosophy.MasterKeying)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class EntryPointsGridViewModel : GridViewModelBase<EntryPointRowViewModel, EntryPoint>, IEditableGrid
     {
         private readonly IHierarchyLogic hierarchyLogic;
@@ -567,17 +567,17 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         }
 
         /// <summary>
-        /// CSV import is offered only for Standalone locking plans, while the matrix print below is
+        /// CSV import is offered only for Foreign locking plans, while the matrix print below is
         /// offered only for other plans and only with a mechanics license.
         /// </summary>
         private bool CanImportFromCsv()
         {
-            return CanExecute() && this.CurrentUserManager.CanExecute(ComponentsActions.EntryPointsImportFromCsv) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Standalone;
+            return CanExecute() && this.CurrentUserManager.CanExecute(ComponentsActions.EntryPointsImportFromCsv) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanPrintLockingPlanMatrix()
         {
-            return CanExecute() && this.IsLicensedForMechanic && this.CurrentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Standalone;
+            return CanExecute() && this.IsLicensedForMechanic && this.CurrentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Foreign;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// <summary>
     /// Represents an implementation of <see cref="EntryPointComponentsViewModel{TComponent}"/> where TComponent is <see cref="MechanicalComponent"/>.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Easy, Philosophy.PsType, Philosophy.UK)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class MechanicalComponentEntryPointComponentsViewModel : EntryPointComponentsViewModel<MechanicalComponent>, IResetEntity
     {
         #region Private Fields

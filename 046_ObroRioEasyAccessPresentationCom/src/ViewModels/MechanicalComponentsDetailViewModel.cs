@@ -14,7 +14,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// <summary>
     /// Represents the detail for the <see cref="MechanicalComponent"/> entity.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Easy, Philosophy.PsType, Philosophy.UK, Philosophy.FrenchAmericanPsTypeSWALOCK)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
     public class MechanicalComponentsDetailViewModel : MechanicalComponentsDetailViewModelBase
     {
         #region Private Fields

@@ -27,7 +27,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// and electronic component, so one row can show a door, its mechanical lock part and its
     /// electronic lock together.
     /// </summary>
-    [PhilosophySpecific(Philosophy.CLIQ, Philosophy.Let_x, Philosophy.None)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class MechanicalComponentsGridRowViewModel : ComponentGridRowViewModelBase
     {
         private readonly IComponentsManager componentsManager;

@@ -18,7 +18,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// <summary>
     /// Represents the grid for the mechanical components.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Easy, Philosophy.PsType, Philosophy.UK)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class MechanicalComponentsGridViewModel : MechanicalComponentsGridViewModelBase
     {
         #region Constructor

@@ -24,7 +24,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// <summary>
     /// Basic-class for all mechanical-components related grid-view-model implementations
     /// </summary>
-    [PhilosophySpecific(Philosophy.Centre, Philosophy.Logix, Philosophy.Mechanical)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class MechanicalComponentsGridViewModelBase : ComponentGridViewModelBase<MechanicalComponentsGridRowViewModel>
     {
         private readonly IHierarchyLogic _hierarchyLogic;
@@ -255,21 +255,21 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
         private bool CanImportFromCsv()
         {
-            // CSV import is offered only for locking plans whose philosophy is Mechanical,
+            // CSV import is offered only for locking plans whose philosophy is Foreign,
             // together with right 5022.
             return this.CanExecute() && CurrentUserManager.CanExecute(5022) &&
-                   CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Mechanical;
+                   CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanPrintLockingPlanMatrix()
         {
             // Printing the locking-plan matrix needs a mechanics licence and right 15004, and is
-            // offered only when the current locking plan's philosophy is not Mechanical, the
+            // offered only when the current locking plan's philosophy is not Foreign, the
             // opposite of the CSV import condition.
             return this.CanExecute() &&
                     this.IsLicensedForMechanic &&
                     CurrentUserManager.CanExecute(15004) &&
-                    CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Mechanical;
+                    CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Foreign;
         }
 
         private void ImportFromCsv()

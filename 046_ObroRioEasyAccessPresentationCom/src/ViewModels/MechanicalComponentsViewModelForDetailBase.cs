@@ -21,7 +21,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     /// <summary>
     /// Used only under the listed philosophies.
     /// </summary>
-    [PhilosophySpecific(Philosophy.EasyAccess, Philosophy.EasyProgramming2, Philosophy.PmCentral, Philosophy.Centri)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro, Philosophy.Foreign)]
     public class MechanicalComponentsViewModelForDetailBase : EditableEntityViewModel<MechanicalComponent>, ICreateEntityViewModel<MechanicalComponent>, IResetEntity
     {
         #region private_fields

@@ -719,7 +719,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                         mediaManager,
                         currentUserManager, unitOfWork, uiServicesFacade, datesValidator, logger, commandBus, null);
                     break;
-                case Philosophy.ProControl:
+                case Philosophy.FocusPro:
                     internalViewModel = new FocusPro.ElectronicComponentViewModel(componentsManager, jobsManager,
                         mediaManager,
                         currentUserManager, unitOfWork, uiServicesFacade, datesValidator, logger, commandBus, null);

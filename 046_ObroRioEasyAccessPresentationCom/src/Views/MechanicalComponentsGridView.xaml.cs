@@ -8,7 +8,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views
     /// <summary>
     /// Interaction logic.
     /// </summary>
-    [PhilosophySpecific(Philosophy.MalmoIndustrirobotar, Philosophy.MalmoMekaniskIndustriell)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus)]
     public sealed partial class MechanicalComponentsGridView : ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid, ICanPrintLockinplanMatrix
     {
         /// <summary>

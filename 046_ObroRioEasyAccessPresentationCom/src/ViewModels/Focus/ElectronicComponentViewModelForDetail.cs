@@ -22,7 +22,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
 
     using Utility.Logging;
 
-    [PhilosophySpecific(Philosophy.Dormacomax)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class ElectronicComponentViewModelForDetail : ElectronicComponentViewModelForDetailBase
     {
         #region Fields

@@ -13,7 +13,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
     /// Detail view model used only under the PhiF philosophy; all behaviour comes from the base
     /// class.
     /// </summary>
-    [PhilosophySpecific(Philosophy.PhiF)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class ElectronicComponentsDetailViewModel : ElectronicComponentDetailViewModelBase
     {
         public ElectronicComponentsDetailViewModel(ILogger logger, IEntryPointsManager entrypointManager, ICurrentUserManager currentUserManager,

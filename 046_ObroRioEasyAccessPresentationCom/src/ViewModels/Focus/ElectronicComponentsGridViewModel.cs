@@ -19,7 +19,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
     /// Grid of electronic components for the PhiF philosophy. It adds nothing of its own and passes
     /// every dependency to the base class, which gets the PhiF-specific grid query as dataQuery.
     /// </summary>
-    [PhilosophySpecific(Philosophy.PhiF)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class ElectronicComponentsGridViewModel : ElectronicComponentsGridViewModelBase
     {
         public ElectronicComponentsGridViewModel(IEntryPointsManager entryPointsManager, IComponentsManager componentsManager,

@@ -29,7 +29,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
 {
-    [PhilosophySpecific(Philosophy.FocusPRO)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class DoorGroupViewModel : CreateEntityViewModel<DoorGroup>, IEntityViewModelWithDetails<DoorGroup>, IJobTriggeringViewModel, IResetEntity
     {
         private readonly IComponentsManager componentsManager;

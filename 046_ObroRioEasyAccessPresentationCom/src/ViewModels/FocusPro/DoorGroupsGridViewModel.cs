@@ -112,8 +112,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
         private bool CanPrintLockingPlanMatrix()
         {
             // Needs a mechanic licence and is never available when the current locking plan
-            // philosophy is Online; a null licence counts as unlicensed.
-            return CanExecute() && IsLicensedForMechanic && this.currentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) && currentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Online;
+            // philosophy is Foreign; a null licence counts as unlicensed.
+            return CanExecute() && IsLicensedForMechanic && this.currentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) && currentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Foreign;
         }
 
         /// <summary>

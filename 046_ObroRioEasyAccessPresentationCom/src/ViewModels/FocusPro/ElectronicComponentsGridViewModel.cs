@@ -17,7 +17,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
     /// Tagged with both FocusPro and Electronic, so it applies only where both philosophies hold;
     /// dropping either tag changes when this grid is chosen.
     /// </summary>
-    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Electronic)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public sealed class ElectronicComponentsGridViewModel : ElectronicComponentsGridViewModelBase
     {
         #region Constructor

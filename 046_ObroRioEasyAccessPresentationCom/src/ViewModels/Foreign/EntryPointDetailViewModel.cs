@@ -14,10 +14,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
     using NullMechanicalComponentViewModel = ObroRio.EasyAccess.Presentation.Components.ViewModels.NullMechanicalComponentViewModel;
 
     /// <summary>
-    /// Bellatec-specific detail screen that copies the selected mechanical and electronic components
+    /// Foreign detail screen that copies the selected mechanical and electronic components
     /// onto the entry point before the base validation runs.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Bellatec)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class EntryPointDetailViewModel : ViewModels.EntryPointDetailViewModel
         {
         public EntryPointDetailViewModel(

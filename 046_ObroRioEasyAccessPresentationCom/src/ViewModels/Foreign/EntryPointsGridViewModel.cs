@@ -27,10 +27,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
     using DialogResult = System.Windows.Forms.DialogResult;
 
     /// <summary>
-    /// Bellatec grid that adds CSV import and export to the shared ribbon commands while this view
+    /// Foreign grid that adds CSV import and export to the shared ribbon commands while this view
     /// model is alive.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Bellatec)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class EntryPointsGridViewModel : ViewModels.EntryPointsGridViewModel
     {
         private readonly SafeRelayCommand<string> exportDataCommand;
@@ -178,23 +178,23 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 
         /// <summary>
         /// Import needs general execute rights, permission 5024 and a locking plan whose philosophy
-        /// is Bellatec.
+        /// is Foreign.
         /// </summary>
         private bool CanImportFromCsv()
         {
             return this.CanExecute()
                    && this.CurrentUserManager.CanExecute(5024)
-                   && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Bellatec;
+                   && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         /// <summary>
-        /// Export needs general execute rights, permission 5023 and a Bellatec locking plan.
+        /// Export needs general execute rights, permission 5023 and a Foreign locking plan.
         /// </summary>
         private bool CanExportToCsv()
         {
             return this.CanExecute()
                    && this.CurrentUserManager.CanExecute(5023)
-                   && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Bellatec;
+                   && this.CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private void ExportData(string path)

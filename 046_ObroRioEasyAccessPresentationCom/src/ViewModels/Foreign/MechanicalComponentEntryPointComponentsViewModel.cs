@@ -20,10 +20,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
     using CommonStrings = ObroRio.EasyAccess.Common.Localization.Presentation.Common.CommonStrings;
 
     /// <summary>
-    /// Bellatec view of a mechanical component that shows zero values as empty and edits status by
+    /// Foreign view of a mechanical component that shows zero values as empty and edits status by
     /// its localized name.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Bellatec)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class MechanicalComponentEntryPointComponentsViewModel : ViewModels.MechanicalComponentEntryPointComponentsViewModel,
                                                          ICreateEntityViewModel<MechanicalComponent>,
                                                          IEditableEntityViewModel<MechanicalComponent>,

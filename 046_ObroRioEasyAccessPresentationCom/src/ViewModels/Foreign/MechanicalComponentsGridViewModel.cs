@@ -30,7 +30,7 @@ using ObroRio.EasyAccess.Presentation.Components.ViewModels;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 {
-    [PhilosophySpecific(Philosophy.AU)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class MechanicalComponentsGridViewModel : MechanicalComponentsGridViewModelForeign
     {
         private readonly IComponentsManager componentsManager;
@@ -128,11 +128,11 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 
         private bool CanAddMechanicalComponent()
         {
-            // Add, import, export and reorder require both the capability and an AU locking plan,
+            // Add, import, export and reorder require both the capability and a Foreign locking plan,
             // since this grid is registered only for that plan type.
             return CanExecute()
                    && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementCreate) 
-                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanModifyMechanicalComponent()
@@ -149,28 +149,28 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
             // Delete needs every selected item to allow the action, not just the focused one.
             return CanExecuteForAllSelectedItems()
                    && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementDelete)
-                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanImportFromCsv()
         {
             return CanExecute()
                   && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsImportFromCsv)
-                  && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                  && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanExportToCsv()
         {
             return CanExecute()
                 && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentExportToXlsCsv)
-                && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanReorder()
         {
             return CanExecute()
                     && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentReorder)
-                    && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                    && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
         private void ExportData(string path)
         {

@@ -158,18 +158,18 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 
         private bool CanImportFromCsv()
         {
-            // Import is only offered under the PhiC philosophy.
+            // Import is only offered under the Foreign philosophy.
             return CanExecute()
                    && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsImportFromCsv)
-                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.PhiC;
+                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanPrintLockingPlanMatrix()
         {
             // Printing the matrix needs the mechanic licence and is offered under every philosophy
-            // except PhiC, the reverse of the import rule.
+            // except Foreign, the reverse of the import rule.
             return CanExecute() && IsLicensedForMechanic && CurrentUserManager.CanExecute(LockingPlanActions.PrintLockingPlanMatrix) &&
-                   CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.PhiC;
+                   CurrentUserManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Foreign;
         }
 
         private void ImportFromCsv()

@@ -17,7 +17,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.StandardAndFocus
     /// Live job transfer shared by the FocusOnSafety and Standard philosophies; it only hides job
     /// numbers and adjusts the info bar before mutating.
     /// </summary>
-    [PhilosophySpecific(Philosophy.FocusOnSafety, Philosophy.Standard)]
+    [PhilosophySpecific(Philosophy.Focus, Philosophy.Standard)]
     public class ComponentsLiveJobsTransferViewModel : ComponentsLiveJobsTransferViewModelBase
     {
         /// <summary>

@@ -17,7 +17,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Focus {
 
 
     [ObroRio.EasyAccess.Common.Core.Philosophy.PhilosophySpecificAttribute(new Philosophy[] {
-        Philosophy.LCSystem200})]
+        Philosophy.Focus})]
     public sealed partial class ElectronicComponentsDetailView : System.Windows.Controls.UserControl, ICanSaveMyLayout, System.Windows.Markup.IComponentConnector {
         
         private const string GrdAllowedMediaLeft = "Components.ElectronicComponentsDetail.GrdAllowedMedia";

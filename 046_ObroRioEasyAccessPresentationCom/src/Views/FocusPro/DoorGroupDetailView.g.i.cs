@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.FocusPro {
 
 
     [ObroRio.EasyAccess.Common.Core.Philosophy.PhilosophySpecificAttribute(new Philosophy[] {
-        Philosophy.Axessor500})]
+        Philosophy.FocusPro})]
     public sealed partial class DoorGroupDetailView : System.Windows.Controls.UserControl, ICanSaveMyLayout, System.Windows.Markup.IComponentConnector {
         
         private const string GrdAssignedElectronicComponentLeft = "Components.DoorGroupDetail.GrdAssignedElectronicComponent";

@@ -17,7 +17,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.FocusPro {
 
 
     [ObroRio.EasyAccess.Common.Core.Philosophy.PhilosophySpecificAttribute(new Philosophy[] {
-        Philosophy.Axessor500})]
+        Philosophy.FocusPro})]
     public sealed partial class ElectronicComponentsDetailView : System.Windows.Controls.UserControl, ICanSaveMyLayout, System.Windows.Markup.IComponentConnector {
         
         private const string GridNameAssignDoorGroupsLeft = "Components.ElectronicComponentsDetail.GrdAuthorizedComponents";

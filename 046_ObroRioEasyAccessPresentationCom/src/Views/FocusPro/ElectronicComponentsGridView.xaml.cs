@@ -11,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.FocusPro
     ///   Electronic Components Grid View.
     ///  </summary>
     ///--------------------------------------------------------------------------
-    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Locking)]
+    [PhilosophySpecific(Philosophy.FocusPro, Philosophy.Foreign)]
     public sealed partial class ElectronicComponentsGridView : UserControl, ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid, ISynchronizationAware, ICanPrintLockinplanMatrix
     {
         /// <summary>

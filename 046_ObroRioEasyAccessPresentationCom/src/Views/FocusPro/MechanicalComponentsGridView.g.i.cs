@@ -16,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.FocusPro {
 
 
     [ObroRio.EasyAccess.Common.Core.Philosophy.PhilosophySpecificAttribute(new Philosophy[] {
-        Philosophy.Axessor500})]
+        Philosophy.FocusPro})]
     public sealed partial class MechanicalComponentsGridView : System.Windows.Controls.UserControl, ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid, ICanPrintLockinplanMatrix, System.Windows.Markup.IComponentConnector {
         
         private const string ViewName = "Components.MechanicalComponentGrid";

@@ -20,7 +20,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Foreign
     /// <summary>
     /// Interaction logic for EntryPointsGridView.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Remote | Philosophy.Foreign)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public sealed partial class EntryPointsGridView : ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid
     {
         /// <summary>

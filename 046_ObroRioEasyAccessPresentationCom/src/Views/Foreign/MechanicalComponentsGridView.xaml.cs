@@ -18,7 +18,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Views.Foreign
     /// <summary>
     /// Interaction logic for MechanicalComponentsGridView.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Remote | Philosophy.Foreign)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public sealed partial class MechanicalComponentsGridView : ICanSaveMyLayout, ICanExportGrid, ICanPrintPreviewGrid
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.Views.Focus
     /// <summary>
     /// Interaction logic for DuplicateComponentsDetailView.xaml
     /// </summary>
-    [PhilosophySpecific(Philosophy.Advanced)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public sealed partial class DuplicateComponentsDetailView : ICanSaveMyLayout
     {
         #region layout keys
