@@ -8,7 +8,6 @@ using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Helpers;
 using ObroRio.EasyAccess.Data.Formatters;
 using ObroRio.EasyAccess.Data.Model.Components;
-using ObroRio.EasyAccess.Presentation.Common.FlashMessages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using Utility.Logging;
 
@@ -18,7 +17,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.StandardAndFocus
     /// Live job transfer shared by the FocusOnSafety and Standard philosophies; it only hides job
     /// numbers and adjusts the info bar before mutating.
     /// </summary>
-    [PhilosophySpecific(Philosophy.FocusOnSafety, Philosophy.Standard)]
+    [PhilosophySpecific(Philosophy.Focus, Philosophy.Standard)]
     public class ComponentsLiveJobsTransferViewModel : ComponentsLiveJobsTransferViewModelBase
     {
         /// <summary>
