@@ -1,6 +1,5 @@
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Core.Validation.Components;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.Model.Components;
@@ -14,7 +13,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
     /// Detail view model used only under the PhiF philosophy; all behaviour comes from the base
     /// class.
     /// </summary>
-    [PhilosophySpecific(Philosophy.PhiF)]
+    [PhilosophySpecific(Philosophy.Focus)]
     public class ElectronicComponentsDetailViewModel : ElectronicComponentDetailViewModelBase
     {
         public ElectronicComponentsDetailViewModel(ILogger logger, IEntryPointsManager entrypointManager, ICurrentUserManager currentUserManager,
