@@ -1,5 +1,6 @@
 using System.Reflection;
 using Autofac;
+using FluentValidation;
 using ObroRio.Common.Persistence;
 using ObroRio.Common.Persistence.Storage;
 using ObroRio.Common.UpdateDownload;
@@ -12,6 +13,10 @@ using ObroRio.OssAccess.ImportExport.HostSystem;
 using ObroRio.OssAccess.Infrastructure;
 using ObroRio.OssAccess.Infrastructure.LiteDb;
 using ObroRio.OssAccess.Presentation.Dashboard;
+using ObroRio.OssAccess.Presentation.GlobalSearch;
+using ObroRio.OssAccess.Presentation.Projects;
+using ObroRio.OssAccess.Presentation.Settings;
+using ObroRio.OssAccess.Presentation.StatusBar;
 using ObroRio.OssAccess.UI.Duotones;
 using Prism.Events;
 
@@ -26,7 +31,13 @@ public static class OssAccessStartup
     /// <summary>
     /// The assemblies whose pages the router serves, besides the host's own.
     /// </summary>
-    public static Assembly[] RoutableAssemblies { get; } = [typeof(DashboardModule).Assembly];
+    public static Assembly[] RoutableAssemblies { get; } =
+    [
+        typeof(DashboardModule).Assembly,
+        typeof(GlobalSearchModule).Assembly,
+        typeof(ProjectsModule).Assembly,
+        typeof(SettingsModule).Assembly
+    ];
 
     public static IModuleCatalog ConfigureContainer(ContainerBuilder builder, string dataDirectory)
     {
@@ -42,13 +53,18 @@ public static class OssAccessStartup
         builder.AddModule<ImportExportHostSystemModule>(catalog);
         // PeripheralModule (075) follows here.
         builder.AddModule<DashboardModule>(catalog);
-        // GlobalSearchModule (078), the projects module (079), SettingsModule (080) and
-        // StatusBarModule (081) follow here.
+        builder.AddModule<GlobalSearchModule>(catalog);
+        builder.AddModule<ProjectsModule>(catalog);
+        builder.AddModule<SettingsModule>(catalog);
+        builder.AddModule<StatusBarModule>(catalog);
         builder.RegisterModule(new PlatformAdaptersModule(dataDirectory, Path.Combine(dataDirectory, "files")));
 
         builder.RegisterType<RegionManager>().As<IRegionManager>().SingleInstance();
         builder.RegisterType<CultureManager>().As<ICultureManager>().SingleInstance();
         builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance();
+        // The forms' validators take the localizer: the form validator takes them from here.
+        builder.RegisterAssemblyTypes(typeof(ProjectsModule).Assembly, typeof(SettingsModule).Assembly)
+            .AsClosedTypesOf(typeof(IValidator<>));
 
         // The update download writes what the updaters read: both keep to the same folder.
         var updateDirectory = Path.Combine(dataDirectory, "updates");

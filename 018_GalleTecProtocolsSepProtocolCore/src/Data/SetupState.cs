@@ -11,6 +11,12 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
         Closed,
         Undefined,
         Restart,
-        OpenProcess
+        OpenProcess,
+        // The states the component synchronisation (079) looks for: a neutral component is the
+        // one that is not initialised.
+        Ignored,
+        Unknown,
+        Offline,
+        Uninitialized = Neutral
     };
 }

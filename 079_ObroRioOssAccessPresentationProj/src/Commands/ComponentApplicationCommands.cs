@@ -39,3 +39,17 @@ public interface IComponentApplicationCommands
 {
     public CompositeCommand ShowFilterView { get; }
 }
+
+/// <summary>
+/// The edit commands of the component detail and synchronisation forms.
+/// </summary>
+public interface IComponentEditFormApplicationCommands : IEditFormApplicationCommands
+{
+}
+
+/// <summary>
+/// The edit commands of the component description form.
+/// </summary>
+public interface IComponentDescriptionEditFormApplicationCommands : IEditFormApplicationCommands
+{
+}

@@ -1,4 +1,3 @@
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Presentation.Projects.ViewModels;

@@ -12,6 +12,24 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels;
 public record CardProjectModel : CardModel
 {
     /// <summary>
+    /// Erstellt die Projektkarte; die Argumente folgen der Reihenfolge von Deconstruct
+    /// </summary>
+    public CardProjectModel(bool available, string? actionText, Image? image, string title, string? badgeText,
+        string? status, bool disabled, IEnumerable<string>? statusDescription,
+        IEnumerable<IImageHeaderInfoItem>? imageHeaderInfoItems, IEnumerable<DescriptionListItem>? descriptionListItems,
+        ICommand cardAction, int? projectId, bool? currentMode)
+        : base("project", actionText, true, image, title, badgeText, cardAction, projectId)
+    {
+        HasStamp = available;
+        StatusBadgeIcon = status;
+        StatusBadgeDisabled = disabled;
+        StatusBadgeToolTipContent = statusDescription;
+        ImageHeaderInfo = imageHeaderInfoItems;
+        DescriptionList = descriptionListItems;
+        Disabled = currentMode;
+    }
+
+    /// <summary>
     /// Ruft einen Wert ab oder legt diesen fest, der gibt an, ob die Karte ein Stempel hat
     /// </summary>
     public bool HasStamp { get; init; }

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
 using ObroRio.OssAccess.Core.Extensions;
 using ObroRio.OssAccess.Core.Mvvm;

@@ -8,14 +8,12 @@ using ImpromptuInterface;
 using Microsoft.AspNetCore.Components;
 using Prism.Commands;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Core;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
-using ObroRio.OssAccess.Domain.Devices.Extensions;
 using ObroRio.OssAccess.Domain.Devices.Models;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using ObroRio.OssAccess.Presentation.Projects.Commands;
@@ -27,7 +25,6 @@ using Microsoft.Extensions.Logging;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses;
 using ObroRio.OssAccess.Core.Extensions;
-using ObroRio.OssAccess.Domain.Communication.Extensions;
 using ObroRio.OssAccess.Domain.Devices;
 using ObroRio.OssAccess.Infrastructure.Adapters;
 using ObroRio.OssAccess.Infrastructure.Navigation;
@@ -374,8 +371,8 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
         // The active tab is taken from substrings of the new URL. A URL containing none of them
         // leaves all tabs inactive.
         syncTabActive = e.Location.Contains("component-sync");
-        eventsTabActive = e.Location.Contains("component-events");
-        blacklistTabActive = e.Location.Contains("component-blacklist");
+        eventsTabActive = e.Location.Contains("/events/");
+        blacklistTabActive = e.Location.Contains("/black-list/");
         TabBarItems = BuildTabBarItemList();
     }
 
@@ -459,21 +456,21 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
 
         yield return new
         {
-            Id = localizer["Components"],
+            Title = localizer["Components"],
             Active = syncTabActive,
             OnClick = EventCallback.Factory.Create(this, NavigateToSync)
         }.ActLike<ITabBarItem>();
 
         yield return new
         {
-            Id = localizer["Events"],
+            Title = localizer["Events"],
             Active = eventsTabActive,
             OnClick = EventCallback.Factory.Create(this, NavigateToEvents)
         }.ActLike<ITabBarItem>();
 
         yield return new
         {
-            Id = localizer["Blacklist"],
+            Title = localizer["Blacklist"],
             Active = blacklistTabActive,
             OnClick = EventCallback.Factory.Create(this, NavigateToBlackList)
         }.ActLike<ITabBarItem>();
@@ -513,8 +510,7 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
         catch (Exception ex)
         {
             logger.LogError(ex, localizer["NeutralizeComponentException"]);
-            await notificationMessageService.ErrorAsync(localizer[ex.Message],
-                dismissAfterPageChange: false);
+            await notificationMessageService.ErrorAsync(localizer[ex.Message]);
         }
     }
 

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.Core.Extensions;
 using ObroRio.OssAccess.Core.Mvvm;
 using ObroRio.OssAccess.Domain.Communication;
@@ -90,7 +89,7 @@ public class ComponentEventsViewModel : ViewModel, IViewDispose
             {
                 // Failures while reading or building the data are logged and swallowed, so the
                 // page still finishes initializing with whatever properties were already set.
-                var component = await remoteComponentService.GetComponent(readComponentState: false, readTransactions: true, readStandardEvents: true, readReaderVersion: true);
+                var component = await remoteComponentService.GetComponent(false, loadCounters: true, loadEvents: true);
                 if (component is not null)
                 {
                     if (component.Transactions is not null)

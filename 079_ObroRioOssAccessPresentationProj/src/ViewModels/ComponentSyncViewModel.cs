@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 using Prism.Commands;
 using Prism.Events;
 using ImpromptuInterface;
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Extensions;
@@ -36,7 +35,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Threading.Tasks;
-using RemoteDeviceContext = GalleTec.Peripheries.Connector.Abstractions.IPeripheralController;
+using RemoteDeviceContext = ObroRio.OssAccess.Domain.Communication.IPeripheralController;
 
 namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
 {
@@ -457,7 +456,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                 // stops silently.
                 if (component.LastInit is null && project.Mode == MediumTechnology.LegicPrime)
                 {
-                    var stamps = await remoteComponentService.GetComponentLaunchStamps(takeProject: true);
+                    var stamps = await remoteComponentService.GetComponentLaunchStamps();
 
                     if (stamps is not null)
                     {
@@ -514,8 +513,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                     DateTime.Now,
                     GetSyncValueOrDefault(() => Device.DoorGroups)?.Select(a => a.Id).ToArray(),
                     Device.DoorGroups.Value.Select(a => a.Id).ToArray(),
-                    setupState,
-                    ignoresOnFieldEncryption: true);
+                    setupState);
 
                 if (result.HasValue)
                 {
@@ -932,7 +930,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
             // IsInitialized or SetComponent.
             setupState = null;
 
-            remoteComponent = await remoteComponentService.GetComponent(false, hasSiteId: true, hasGroups: false, hasTime: false);
+            remoteComponent = await remoteComponentService.GetComponent(false);
 
             if (remoteComponent is not null && remoteComponent.SetupState != SetupState.Uninitialized)
             {
@@ -1055,7 +1053,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                 return;
             }
 
-            var componentState = await remoteComponentService.GetComponent(true, hasSiteId: true, hasGroups: false, hasTime: false);
+            var componentState = await remoteComponentService.GetComponent(true);
 
             // Events from a different door are dropped unless that device is in the Ignored state.
             if (componentState != null

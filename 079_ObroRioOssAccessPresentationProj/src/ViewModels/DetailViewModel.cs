@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Core.Extensions;
 using ObroRio.OssAccess.Core.Mvvm;
 using ObroRio.OssAccess.Domain.Core;

@@ -1,14 +1,13 @@
 using Blazored.Modal;
 using Blazored.Modal.Services;
 using ImpromptuInterface;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Prism.Commands;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Core.Common;
-using ObroRio.OssAccess.Core.Converters;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Core;
@@ -19,10 +18,10 @@ using ObroRio.OssAccess.Infrastructure.Navigation;
 using ObroRio.OssAccess.Infrastructure.Services;
 using ObroRio.OssAccess.Localization.Strings;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
-using ObroRio.OssAccess.Presentation.Projects.Controls;
 using ObroRio.OssAccess.Presentation.Projects.Extensions;
 using ObroRio.OssAccess.UI.Duotones;
 using ObroRio.OssAccess.UI.Duotones.Atoms.ImageHeaderInfos;
+using ObroRio.OssAccess.UI.Duotones.Molecules.KebabMenu;
 using Adapters = ObroRio.OssAccess.Infrastructure.Adapters;
 
 namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
@@ -191,12 +190,12 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                     logger.LogError(ex, localizer["DeleteProjectException"]);
                     // The text of a ServiceException is shown to the user as it is. For any other
                     // exception the generic localized message is shown.
-                    await notificationMessageService.ErrorAsync(ex.Message, sticky: false);
+                    await notificationMessageService.ErrorAsync(ex.Message, autoclose: true);
                 }
                 catch (Exception ex)
                 {
                     logger.LogError(ex, localizer["DeleteProjectException"]);
-                    await notificationMessageService.ErrorAsync(localizer["DeleteProjectException"], sticky: false);
+                    await notificationMessageService.ErrorAsync(localizer["DeleteProjectException"], autoclose: true);
                 }
             }
         }
@@ -306,6 +305,24 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
         }
 
         /// <summary>
+        /// Edit, delete, the host-system import and exports and the project export; all inactive
+        /// while the edit or site-add form is open, the result export also without an imported
+        /// host-system file.
+        /// </summary>
+        private IKebabMenu BuildKebabMenu()
+        {
+            return new KebabMenuModel(MenuItems: new IKebabMenu[]
+            {
+                new KebabMenuModel(localizer["EditProject"], !EditActive, EventCallback.Factory.Create(this, () => EditEventHandler(this, EventArgs.Empty))),
+                new KebabMenuModel(localizer["ProjectDeleteTitle"], !EditActive, EventCallback.Factory.Create(this, () => DeleteEventHandler(this, EventArgs.Empty))),
+                new KebabMenuModel(localizer["ImportHostSystemFile"], !EditActive, EventCallback.Factory.Create(this, ImportHostSystemFile)),
+                new KebabMenuModel(localizer["ExportHostSystemFileResult"], !EditActive && CanExportResult, EventCallback.Factory.Create(this, ExportHostSystemFileResult)),
+                new KebabMenuModel(localizer["ExportHostSystemFileFull"], !EditActive, EventCallback.Factory.Create(this, ExportHostSystemFileFullConfig)),
+                new KebabMenuModel(localizer["ExportProject"], !EditActive, EventCallback.Factory.Create(this, ExportProject))
+            });
+        }
+
+        /// <summary>
         /// The second item is written as "initialized/total", for example 3 of 10 components gives
         /// "3/10".
         /// </summary>
@@ -335,7 +352,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
             catch (Exception ex)
             {
                 logger.LogError(ex, localizer["ActivateProjectException"]);
-                await notificationMessageService.ErrorAsync(localizer["ActivateProjectException"], sticky: false);
+                await notificationMessageService.ErrorAsync(localizer["ActivateProjectException"], autoclose: true);
             }
         }
 
@@ -377,7 +394,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                 catch (Exception ex)
                 {
                     logger.LogError(ex, localizer["ImportHostSystemFileException"]);
-                    await notificationMessageService.ErrorAsync(localizer["ImportHostSystemFileException"], sticky: false);
+                    await notificationMessageService.ErrorAsync(localizer["ImportHostSystemFileException"], autoclose: true);
                 }
             }
         }
@@ -443,7 +460,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
             catch (Exception ex)
             {
                 logger.LogError(ex, localizer["ExportHostSystemFileException", versionName]);
-                await notificationMessageService.ErrorAsync(localizer["ExportHostSystemFileException", versionName], sticky: false);
+                await notificationMessageService.ErrorAsync(localizer["ExportHostSystemFileException", versionName], autoclose: true);
             }
             
         }
@@ -463,7 +480,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
             }
             catch (Exception)
             {
-                await notificationMessageService.ErrorAsync(localizer["ExportError"], sticky: false);
+                await notificationMessageService.ErrorAsync(localizer["ExportError"], autoclose: true);
             }
         }
         

@@ -4,7 +4,6 @@ using ObroRio.OssAccess.Localization.Strings;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using ObroRio.OssAccess.Presentation.Projects.Extensions;
 using ObroRio.OssAccess.Domain.Communication;
-using GalleTec.Peripheries.Connector.Abstractions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
@@ -28,7 +27,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels;
 public class RecentProjectsViewModel : ViewModel, IViewDispose
 {
     private readonly IProjectService projectService;
-    private readonly GalleTec.Peripheries.Connector.Abstractions.IPeripheralController peripheralController;
+    private readonly IPeripheralController peripheralController;
     private readonly IPeripheralService peripheralService;
     private readonly IStringLocalizer<CommonStrings> localizer;
     private readonly IEventAggregator eventAggregator;
@@ -42,7 +41,7 @@ public class RecentProjectsViewModel : ViewModel, IViewDispose
 
     public RecentProjectsViewModel(
         IProjectService projectService,
-        GalleTec.Peripheries.Connector.Abstractions.IPeripheralController peripheralController,
+        IPeripheralController peripheralController,
         IPeripheralService peripheralService,
         IStringLocalizer<CommonStrings> localizer,
         IEventAggregator eventAggregator,

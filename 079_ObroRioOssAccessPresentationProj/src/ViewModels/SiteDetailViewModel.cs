@@ -9,7 +9,7 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Prism.Commands;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Core;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
@@ -19,12 +19,11 @@ using ObroRio.OssAccess.Infrastructure.Adapters;
 using ObroRio.OssAccess.Infrastructure.Navigation;
 using ObroRio.OssAccess.Infrastructure.Services;
 using ObroRio.OssAccess.Localization.Strings;
-using ObroRio.OssAccess.Presentation.Common.Presenters.Ui;
 using ObroRio.OssAccess.Presentation.Projects.Commands;
 using ObroRio.OssAccess.UI.Duotones;
 using ObroRio.OssAccess.UI.Duotones.Atoms.Breadcrumbs;
 using ObroRio.OssAccess.UI.Duotones.Atoms.ImageHeaderInfos;
-using ObroRio.OssAccess.UI.Duotones.Core.Common.ViewModels.EventArguments;
+using ObroRio.OssAccess.UI.Duotones.Molecules.KebabMenu;
 using ObroRio.OssAccess.UI.Duotones.Molecules.QuantityList;
 using ObroRio.OssAccess.UI.Duotones.Molecules.TabBar;
 using ObroRio.OssAccess.Core.Events;
@@ -199,7 +198,7 @@ public class SiteDetailViewModel : DetailViewModel<Site>
         // Tab and edit state are derived from substrings of the new location, so each route name
         // has to stay distinct from the others.
         componentTabActive = e.Location.Contains("component-grid");
-        doorGroupTabActive = e.Location.Contains("door-groups");
+        doorGroupTabActive = e.Location.Contains("site-doorgroup");
 
         EditActive = e.Location.Contains("site-edit");
         // The tabs and the kebab menu are rebuilt because their state is captured when they are
@@ -279,6 +278,18 @@ public class SiteDetailViewModel : DetailViewModel<Site>
     private IEnumerable<DescriptionListItem> BuildDescriptionList(Site site)
     {
         yield break;
+    }
+
+    /// <summary>
+    /// Edit and delete, inactive while the edit form is open.
+    /// </summary>
+    private IKebabMenu BuildKebabMenu()
+    {
+        return new KebabMenuModel(MenuItems: new IKebabMenu[]
+        {
+            new KebabMenuModel(localizer["EditSite"], !EditActive, EventCallback.Factory.Create(this, () => EditEventHandler(this, EventArgs.Empty))),
+            new KebabMenuModel(localizer["SiteDeleteTitle"], !EditActive, EventCallback.Factory.Create(this, () => DeleteEventHandler(this, EventArgs.Empty)))
+        });
     }
 
     private IEnumerable<IImageHeaderInfoItem> BuildImageHeaderInfoList(Site site)

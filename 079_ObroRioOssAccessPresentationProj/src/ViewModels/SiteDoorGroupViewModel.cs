@@ -280,7 +280,7 @@ public class SiteDoorGroupViewModel : ViewModel
             description = $"{localizer["DoorGroupDescriptionSynchronized"]}. {localizer["DoorGroupDescription"]}";
         }
 
-        DeleteResult? deleteResult = await modalService.ShowDoorGroupDelete(doorGroupId.ToString(), description);
+        ModalResult? deleteResult = await modalService.ShowDoorGroupDelete(doorGroupId.ToString(), description);
 
         // Only an explicit confirmation deletes; a null result or a cancel does nothing.
         if (deleteResult?.Cancelled == false)
@@ -299,12 +299,12 @@ public class SiteDoorGroupViewModel : ViewModel
             catch (ServiceException exception)
             {
                 logger.LogError(exception, localizer["StoreSiteException"]);
-                await notificationMessageService.ErrorAsync(exception.Message, printException: false);
+                await notificationMessageService.ErrorAsync(exception.Message);
             }
             catch (Exception exception)
             {
                 logger.LogError(exception, localizer["StoreSiteException"]);
-                await notificationMessageService.ErrorAsync(localizer["StoreSiteException"], printException: false);
+                await notificationMessageService.ErrorAsync(localizer["StoreSiteException"]);
             }
         }
     }
@@ -386,12 +386,12 @@ public class SiteDoorGroupViewModel : ViewModel
         catch (ServiceException exception)
         {
             logger.LogError(exception, localizer["StoreSiteException"]);
-            await notificationMessageService.ErrorAsync(exception.Message, printException: false);
+            await notificationMessageService.ErrorAsync(exception.Message);
         }
         catch (Exception exception)
         {
             logger.LogError(exception, localizer["StoreSiteException"]);
-            await notificationMessageService.ErrorAsync(localizer["StoreSiteException"], printException: false);
+            await notificationMessageService.ErrorAsync(localizer["StoreSiteException"]);
         }
     }
 

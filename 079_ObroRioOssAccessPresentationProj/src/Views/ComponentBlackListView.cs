@@ -30,7 +30,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.Views
                 header.OpenComponent<ElementsOverviewHeader>(2);
                 // Bind ties the count to the view model, so the header refreshes when it changes.
                 header.AddComponentParameter(3, "Count", Bind(vm => vm.NumberOfBlackListItems));
-                header.AddComponentParameter(4, "CountName", localizer["BlackList"].Value);
+                header.AddComponentParameter(4, "CountName", localizer["Blacklist"].Value);
                 header.CloseComponent();
             }));
 

@@ -164,7 +164,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.Views
                             value.AddComponentParameter(50, "OnClick", EventCallback.Factory.Create(this, BindingContext.UpdateAction));
                             value.AddAttribute(51, "MiniStatus", (RenderFragment)(status =>
                             {
-                                status.OpenComponent<MiniStatus>(52);
+                                status.OpenComponent<UI.Duotones.Atoms.MiniStatus>(52);
                                 status.AddComponentParameter(53, "Icon", Icons.MiniInfo);
                                 status.AddComponentParameter(54, "Type", "info");
                                 status.CloseComponent();

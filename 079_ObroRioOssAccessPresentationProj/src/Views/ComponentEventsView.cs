@@ -5,7 +5,6 @@ using Microsoft.Extensions.Localization;
 using ObroRio.OssAccess.Localization.Strings;
 using ObroRio.OssAccess.Presentation.Projects.ViewModels;
 using ObroRio.OssAccess.Core.Mvvm;
-using ObroRio.OssAccess.Presentation.Common.Mvvm;
 using ObroRio.OssAccess.UI.Duotones.Molecules;
 using ObroRio.OssAccess.UI.Duotones.Molecules.Table;
 using ObroRio.OssAccess.UI.Duotones.Organism;

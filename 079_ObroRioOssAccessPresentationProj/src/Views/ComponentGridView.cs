@@ -11,7 +11,6 @@ using ObroRio.OssAccess.UI.Duotones.Molecules.Card;
 using ObroRio.OssAccess.UI.Duotones.Organism;
 using ObroRio.OssAccess.UI.Duotones.Atoms.DescriptionLists;
 using ObroRio.OssAccess.UI.Duotones.Atoms;
-using ObroRio.OssAccess.Presentation.Common.Mvvm;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using ObroRio.OssAccess.Domain.Core.ValueObjects;
 
@@ -137,7 +136,7 @@ public class ComponentGridView : MvvmViewBase<ComponentGridViewModel>
             builder.AddComponentParameter(48, "Classes", "right sticky");
             builder.AddAttribute(49, "ChildContent", (RenderFragment)(sideBar =>
             {
-                sideBar.OpenComponent<ComponentFilter>(50);
+                sideBar.OpenComponent<UI.Duotones.Organism.ComponentFilter>(50);
                 sideBar.AddComponentParameter(51, "CloseFilter", EventCallback.Factory.Create(this, BindingContext.CloseFilterView));
                 sideBar.AddComponentParameter(52, "ResetFilter", EventCallback.Factory.Create(this, BindingContext.ResetFilter));
                 sideBar.AddComponentParameter(53, "ApplyFilter", EventCallback.Factory.Create(this, BindingContext.ApplyFilter));

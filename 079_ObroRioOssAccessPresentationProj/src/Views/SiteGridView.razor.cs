@@ -9,7 +9,6 @@ using ObroRio.OssAccess.Presentation.Projects.ViewModels;
 using ObroRio.OssAccess.UI.Components;
 using ObroRio.OssAccess.UI.Duotones;
 using ObroRio.OssAccess.UI.Duotones.Atoms.DescriptionLists;
-using ObroRio.OssAccess.UI.Duotones.Templates;
 using ObroRio.OssAccess.UI.Duotones.Atoms;
 using ObroRio.OssAccess.UI.Duotones.Atoms.ImageHeaderInfos;
 using ObroRio.OssAccess.UI.Duotones.Molecules;

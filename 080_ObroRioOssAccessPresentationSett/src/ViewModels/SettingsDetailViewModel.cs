@@ -69,21 +69,21 @@ namespace ObroRio.OssAccess.Presentation.Settings.ViewModels
             // ActLike presents the anonymous object as ITabBarItem without a concrete class.
             yield return Impromptu.ActLike<ITabBarItem>(new
             {
-                Text = localizer["Settings"],
+                Title = localizer["Settings"],
                 Active = settingsTabActive,
                 OnClick = EventCallback.Factory.Create(this, NavigateToSettings)
             });
 
             yield return Impromptu.ActLike<ITabBarItem>(new
             {
-                Text = localizer["Updates"],
+                Title = localizer["Updates"],
                 Active = updatesTabActive,
                 OnClick = EventCallback.Factory.Create(this, NavigateToUpdates)
             });
 
             yield return Impromptu.ActLike<ITabBarItem>(new
             {
-                Text = localizer["About"],
+                Title = localizer["About"],
                 Active = aboutTabActive,
                 OnClick = EventCallback.Factory.Create(this, NavigateToAbout)
             });
