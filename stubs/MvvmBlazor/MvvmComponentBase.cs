@@ -87,6 +87,16 @@ namespace MvvmBlazor.Components
 
         protected TValue Bind<TValue>(Expression<Func<TViewModel, TValue>> property) => Bind(BindingContext, property);
 
+        /// <summary>
+        /// The view model exists once the services are injected, before the view's own
+        /// OnInitialized: a view may hand it something there (e.g. publish an event it listens to).
+        /// </summary>
+        public override Task SetParametersAsync(ParameterView parameters)
+        {
+            BindingContext ??= ServiceProvider.GetRequiredService<TViewModel>();
+            return base.SetParametersAsync(parameters);
+        }
+
         protected override void OnInitialized()
         {
             BindingContext ??= ServiceProvider.GetRequiredService<TViewModel>();

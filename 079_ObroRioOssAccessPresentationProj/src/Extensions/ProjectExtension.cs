@@ -18,7 +18,7 @@ internal static class ProjectExtension
                 return null;
         }
 
-        if (project.Mode == Domain.Core.Entities.Settings.MediumTechnology.None)
+        if (project.Mode == Domain.Core.Entities.Settings.MediumTechnology.Legic)
         {
             // In stamp mode: no reader or no stamp shows Check, a stamp without a matching medium
             // shows Stamp, and a matching medium shows JarvisActive.
@@ -58,7 +58,7 @@ internal static class ProjectExtension
         {
             description.Add("JarvisConnected");
 
-            if (project.Mode == Domain.Core.Entities.Settings.MediumTechnology.None)
+            if (project.Mode == Domain.Core.Entities.Settings.MediumTechnology.Legic)
             {
                 if (peripheralService.HasStamp(project.Stamp))
                     description.Add("ProjectStampAvailable");

@@ -18,7 +18,7 @@ public class ProjectValidator : AbstractValidator<ProjectFormProperties>
     {
         // The mode is read once, when the validator is built. Changing it later does not swap
         // these rules, so a new instance is needed.
-        if (settingService.Get().ApplicationMode == MediumTechnology.None)
+        if (settingService.Get().ApplicationMode == MediumTechnology.Legic)
         {
             RuleFor(p => p.Stamp)
                 .NotEmpty()

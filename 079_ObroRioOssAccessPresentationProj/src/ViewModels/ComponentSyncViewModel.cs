@@ -454,7 +454,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                 // Only a component never initialised in a Legic Prime project must first prove it
                 // was launched with this project's stamp. If no stamps could be read, the sync
                 // stops silently.
-                if (component.LastInit is null && project.Mode == MediumTechnology.LegicPrime)
+                if (component.LastInit is null && project.Mode == MediumTechnology.Legic)
                 {
                     var stamps = await remoteComponentService.GetComponentLaunchStamps();
 

@@ -108,7 +108,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
 
             // The settings application mode chooses the factory: HID mode builds the project from
             // stamp values, any other mode from the AID and DESFire key.
-            var project = settingService.Get().ApplicationMode == MediumTechnology.Hid
+            var project = settingService.Get().ApplicationMode == MediumTechnology.Legic
                 ? Project.Create(Data.Title, Data.Stamp!, Data.StampLength!, Data.MinStampLength!, Data.Location, Data.Remark, importFilePath)
                 : Project.Create(Data.Title, Data.Aid!, Data.DesFireKey!, Data.Location, Data.Remark, importFilePath);
             try

@@ -7,8 +7,5 @@ namespace ObroRio.OssAccess.Domain.Core.Entities.Settings;
 public enum MediumTechnology
 {
     Legic,
-    Desfire,
-    Hid,
-    LegicPrime,
-    None
+    Desfire
 }

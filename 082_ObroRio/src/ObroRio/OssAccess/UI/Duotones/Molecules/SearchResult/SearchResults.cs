@@ -91,7 +91,8 @@ public abstract class SearchResultModelTemplate<T> : ComponentBase
 }
 
 /// <summary>
-/// The card of a site in the results.
+/// The card of a site in the results: the site model is cascaded as "Item", where the card's
+/// templates (CardTemplatesT) take it from.
 /// </summary>
 public class SearchResultSiteStackTemplateT<T> : SearchResultModelTemplate<T>
 {
@@ -99,6 +100,15 @@ public class SearchResultSiteStackTemplateT<T> : SearchResultModelTemplate<T>
     public T? SiteModel { get; set; }
 
     protected override T? Model => SiteModel;
+
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    {
+        builder.OpenComponent<CascadingValue<T>>(0);
+        builder.AddAttribute(1, "Name", "Item");
+        builder.AddAttribute(2, "Value", SiteModel);
+        builder.AddAttribute(3, "ChildContent", (RenderFragment)base.BuildRenderTree);
+        builder.CloseComponent();
+    }
 }
 
 /// <summary>
