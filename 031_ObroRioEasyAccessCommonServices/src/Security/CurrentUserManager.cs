@@ -633,7 +633,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
 
                 var logEntry = logRepository.CreateNew();
                 logEntry.Username = userName;
-                logEntry.LogTypeId = (int)LogType.System;
+                logEntry.LogTypeId = LogType.SystemLog;
                 logEntry.TimeStamp = DateTime.Now;
                 logEntry.EventId = eventId;
                 logEntry.Content = content;

@@ -19,7 +19,6 @@ namespace ObroRio.EasyAccess.Data.Model.Logging
         /// Management log.
         /// </summary>
         public const int ManagementLog = 2;
-        public const int System = 3;
 
         #endregion
     }

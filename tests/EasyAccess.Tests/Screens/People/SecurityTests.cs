@@ -36,6 +36,7 @@ namespace EasyAccess.Tests.Screens.People
         private readonly Lockingplan plan = new Lockingplan { Id = ServicesContainer.LockingPlanId, PhilosophyId = 1, LockingplanNumber = "80000" };
         private readonly Lockingplan fourEyesPlan = new Lockingplan { Id = FourEyesPlanId, PhilosophyId = 1, LockingplanNumber = "80001", FourEyesRuleEnabled = true };
         private readonly Mock<IUserRepository> savedUsers = new Mock<IUserRepository>();
+        private readonly List<LogEntry> logged = new List<LogEntry>();
 
         private static User NewUser(int id, string login, int roleId, params Lockingplan[] plans)
         {
@@ -56,6 +57,7 @@ namespace EasyAccess.Tests.Screens.People
 
             var logs = new Mock<ILogEntryRepository>();
             logs.Setup(l => l.CreateNew()).Returns(() => new LogEntry());
+            logs.Setup(l => l.InsertOrUpdate(It.IsAny<LogEntry>())).Callback<LogEntry>(this.logged.Add);
             var scope = new Mock<IEditingScopeProvider>();
             scope.Setup(s => s.BeginWorkingScope()).Returns(new Mock<IDisposable>().Object);
             scope.Setup(s => s.Resolve<ILogEntryRepository>()).Returns(logs.Object);
@@ -90,6 +92,8 @@ namespace EasyAccess.Tests.Screens.People
 
                 Assert.Equal(LoginResult.Success, users.Login("anna", "anna-pw", ServicesContainer.LockingPlanId));
                 Assert.Equal(1, users.GetCurrentUserId());
+                // the attempts and the login are written to the system log, which its grid lists
+                Assert.Equal(3, this.logged.Count(e => e.LogTypeId == LogType.SystemLog));
                 Assert.True(users.CanExecute(PeopleActions.PersonManagementCreate));
                 Assert.False(users.CanExecute(SecurityActions.OpenSecurityGroup));
             }
