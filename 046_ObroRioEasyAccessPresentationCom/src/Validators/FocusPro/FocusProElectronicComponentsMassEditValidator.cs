@@ -57,8 +57,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators.FocusPro
 
         private void ValidateBatteryOffStatus(ElectronicComponent entity, ValidationResult validationResult)
         {
-            // Without the battery-off function, VALID is the only accepted status.
-            if (!Firmware.HasBatteryOffStatusFunction(entity.TypeId, entity.SwVersion) && entity.BatteryOffStatusId != BatteryOffStatus.Unknown)
+            // Without the battery-off function, Disabled (the firmware's only value then) is the only accepted status.
+            if (!Firmware.HasBatteryOffStatusFunction(entity.TypeId, entity.SwVersion) && entity.BatteryOffStatusId != BatteryOffStatus.Disabled)
             {
                 validationResult.PropertyValidationErrors.Add(
                     new PropertyValidationError(this.batteryOffStatusIdPropertyName, ErrorMessages.BatterStatusValueNotAllowed));
