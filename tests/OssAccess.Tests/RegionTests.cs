@@ -32,8 +32,12 @@ public class RegionTests
         public void OnInitialized(IServiceProvider serviceProvider)
         {
             var regionManager = serviceProvider.GetRequiredService<IRegionManager>();
-            regionManager.RegisterViewWithRegion(Regions.LogoBar, () => new NavigationItem("Component", "/component"));
-            regionManager.RegisterViewWithRegion<Counter>(Regions.LogoBar, new() { ["Title"] = "Jarvis", ["Count"] = 3 });
+            // The program's own logo bar view stands in that region too; "counters" holds the counter alone.
+            foreach (var region in new[] { Regions.LogoBar, "counters" })
+            {
+                regionManager.RegisterViewWithRegion(region, () => new NavigationItem("Component", "/component-list"));
+                regionManager.RegisterViewWithRegion<Counter>(region, new() { ["Title"] = "Jarvis", ["Count"] = 3 });
+            }
         }
     }
 
@@ -45,8 +49,9 @@ public class RegionTests
             (await renderer.RenderComponentAsync<TComponent>(ParameterView.FromDictionary(parameters))).ToHtmlString());
     }
 
+    // The program's header views take the page address and the browser's scripts from the circuit.
     private static IServiceProvider Start() =>
-        TestHost.Start(Directory.CreateTempSubdirectory().FullName, (builder, catalog) => builder.AddModule<LogoBarModule>(catalog));
+        Screens.ScreenHost.Start(addModules: (builder, catalog) => builder.AddModule<LogoBarModule>(catalog));
 
     [Fact]
     public async Task TheLayoutShowsWhatTheModulesRegisteredInItsRegions()
@@ -58,8 +63,8 @@ public class RegionTests
             [nameof(DuotonesLayout.Body)] = (RenderFragment)(body => body.AddContent(0, "the page"))
         });
 
-        Assert.Matches(new Regex("<header class=\"header\"><div class=\"counter\">.*Jarvis.*3.*</header>\\s*the page", RegexOptions.Singleline), html);
-        Assert.DoesNotContain("/component", html);
+        Assert.Matches(new Regex("<header class=\"header\">.*<div class=\"counter\">.*Jarvis.*3.*</header>\\s*the page", RegexOptions.Singleline), html);
+        Assert.DoesNotContain("/component-list", html);
     }
 
     [Fact]
@@ -69,13 +74,13 @@ public class RegionTests
 
         var html = await RenderAsync<RegionComponent>(services, new()
         {
-            [nameof(RegionComponent.Region)] = Regions.LogoBar,
+            [nameof(RegionComponent.Region)] = "counters",
             [nameof(RegionComponent.Parameters)] = new Dictionary<string, object> { ["Title"] = "Peripheral" }
         });
 
         Assert.Contains("Peripheral", html);
         Assert.DoesNotContain("Jarvis", html);
         Assert.Contains(">3<", html);
-        Assert.Empty(await RenderAsync<RegionComponent>(services, new() { [nameof(RegionComponent.Region)] = Regions.StatusBar }));
+        Assert.Empty(await RenderAsync<RegionComponent>(services, new() { [nameof(RegionComponent.Region)] = "empty" }));
     }
 }

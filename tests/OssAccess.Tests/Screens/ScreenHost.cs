@@ -4,9 +4,12 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.JSInterop;
+using ObroRio.OssAccess.Core.Modularity;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
+using ObroRio.OssAccess.Domain.Models;
+using Xunit;
 
 namespace OssAccess.Tests.Screens;
 
@@ -43,12 +46,17 @@ public static class ScreenHost
         }
     }
 
-    public static IServiceProvider Start(string uri = "/", Browser browser = null) =>
-        TestHost.Start(Directory.CreateTempSubdirectory().FullName, (builder, _) =>
+    public static IServiceProvider Start(string uri = "/", Browser browser = null, Action<ContainerBuilder, IModuleCatalog> addModules = null)
+    {
+        // A program that starts has no form with pending edits (the flag is static).
+        ApplicationInformation.FormHasPendingEdits = false;
+        return TestHost.Start(Directory.CreateTempSubdirectory().FullName, (builder, catalog) =>
         {
             builder.RegisterInstance(new Location(uri)).As<NavigationManager>();
             builder.RegisterInstance(browser ?? new Browser()).As<IJSRuntime>();
+            addModules?.Invoke(builder, catalog);
         });
+    }
 
     public static async Task<string> RenderAsync<TComponent>(IServiceProvider services, Dictionary<string, object> parameters)
         where TComponent : IComponent
@@ -56,6 +64,14 @@ public static class ScreenHost
         await using var renderer = new HtmlRenderer(services, NullLoggerFactory.Instance);
         return await renderer.Dispatcher.InvokeAsync(async () =>
             (await renderer.RenderComponentAsync<TComponent>(ParameterView.FromDictionary(parameters))).ToHtmlString());
+    }
+
+    /// <summary>Waits for what a handler the program does not await (async void) brings about.</summary>
+    public static async Task WaitFor(Func<bool> condition)
+    {
+        for (var i = 0; i < 100 && !condition(); i++)
+            await Task.Delay(50);
+        Assert.True(condition());
     }
 
     public static Project AddProject(IServiceProvider services, string name)
