@@ -12,7 +12,7 @@ namespace OssAccess.Tests.Screens;
 
 /// <summary>
 /// The rules of the project, site, component, door group and settings forms (079, 080), with the
-/// validators the forms take from the container.
+/// validators the forms take from the container, and the settings reset.
 /// </summary>
 [Collection(nameof(TestHost))]
 public class FormRuleTests
@@ -87,5 +87,23 @@ public class FormRuleTests
         Assert.Equal("The path has an invalid format.", Refusal("data"));
         Assert.Equal("The path does not exist.", Refusal(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())));
         Assert.Empty(Refusal(Path.GetTempPath()));
+    }
+
+    [Fact]
+    public void ResetSettingsAreTheDefaultsInTheSameRow()
+    {
+        var services = Start();
+        var settings = services.GetRequiredService<ISettingsService>();
+        var changed = settings.Get();
+        changed.Update("fr", mediumIdFormat: MediumIdFormats.Hexadecimal, applicationMode: MediumTechnology.Desfire);
+        settings.Save(changed);
+
+        // What the settings page's reset does once it is confirmed.
+        var reset = settings.Get();
+        reset.Update(GeneralSettings.Create());
+        settings.Save(reset);
+
+        var now = settings.Get();
+        Assert.Equal(("de", MediumIdFormats.Decimal, MediumTechnology.Legic, changed.Id), (now.CultureName, now.MediumIdFormat, now.ApplicationMode, now.Id));
     }
 }

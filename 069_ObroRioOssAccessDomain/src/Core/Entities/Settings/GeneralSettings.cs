@@ -28,11 +28,12 @@ namespace ObroRio.OssAccess.Domain.Core.Entities.Settings
         }
 
         /// <summary>
-        /// Copies every field including Id and nulls, unlike the other overload.
+        /// Copies every field but the Id, nulls included, unlike the other overload: the stored
+        /// settings stay the one row they are (a reset to GeneralSettings.Create() would otherwise
+        /// give them the new row's id 0, and the save would add a second row beside the first).
         /// </summary>
         public void Update(GeneralSettings settings)
         {
-            Id = settings.Id;
             CultureName = settings.CultureName;
             DatabaseLocation = settings.DatabaseLocation;
             MediumIdFormat = settings.MediumIdFormat;
