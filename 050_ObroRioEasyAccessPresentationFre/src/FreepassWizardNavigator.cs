@@ -8,7 +8,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard
 	/// <summary>
 	/// Navigator for the Freepass wizard.
 	/// </summary>
-	[PhilosophySpecific(Philosophy.Toolkit)]
+	[PhilosophySpecific(Philosophy.FocusPro)]
 	public class FreepassWizardNavigator : WizardNavigatorBase
 	{
 		public FreepassWizardNavigator(ILifetimeScope container) : base(container)
@@ -32,33 +32,33 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard
 
 			// Previous and Close map to null because this is the first step and there is nothing
 			// before it.
-			selectComponentTimeProfileStep.AddStepCommand(WizardCommandNames.Next, assignCalendarStep);
-			selectComponentTimeProfileStep.AddStepCommand(WizardCommandNames.Previous, null);
-			selectComponentTimeProfileStep.AddStepCommand(WizardCommandNames.Create, createComponentTimeProfileStep);
-			selectComponentTimeProfileStep.AddStepCommand(WizardCommandNames.Close, null);
+			selectComponentTimeProfileStep.AddStepCommand(WizardNavigationNames.Next, assignCalendarStep);
+			selectComponentTimeProfileStep.AddStepCommand(WizardNavigationNames.Previous, null);
+			selectComponentTimeProfileStep.AddStepCommand(WizardNavigationNames.Create, createComponentTimeProfileStep);
+			selectComponentTimeProfileStep.AddStepCommand(WizardNavigationNames.Close, null);
 			// An error in any step except the create steps goes to the assign-component step,
 			// including an error in that step itself.
-			selectComponentTimeProfileStep.AddStepCommand(WizardCommandNames.Error, assignComponentStep);
+			selectComponentTimeProfileStep.AddStepCommand(WizardNavigationNames.Error, assignComponentStep);
 			// A create step maps Previous and Save to null and has no Next, so it never moves
 			// forward in the wizard.
-			createComponentTimeProfileStep.AddStepCommand(WizardCommandNames.Previous, null);
-			createComponentTimeProfileStep.AddStepCommand(WizardCommandNames.Save, null);
+			createComponentTimeProfileStep.AddStepCommand(WizardNavigationNames.Previous, null);
+			createComponentTimeProfileStep.AddStepCommand(WizardNavigationNames.Save, null);
 
-			assignCalendarStep.AddStepCommand(WizardCommandNames.Next, selectFreepassModeStep);
-			assignCalendarStep.AddStepCommand(WizardCommandNames.Previous, selectComponentTimeProfileStep);
-			assignCalendarStep.AddStepCommand(WizardCommandNames.Error, assignComponentStep);
-			assignCalendarStep.AddStepCommand(WizardCommandNames.Create, createCalendarStep);
-			createCalendarStep.AddStepCommand(WizardCommandNames.Previous, null);
-			createCalendarStep.AddStepCommand(WizardCommandNames.Save, null);
+			assignCalendarStep.AddStepCommand(WizardNavigationNames.Next, selectFreepassModeStep);
+			assignCalendarStep.AddStepCommand(WizardNavigationNames.Previous, selectComponentTimeProfileStep);
+			assignCalendarStep.AddStepCommand(WizardNavigationNames.Error, assignComponentStep);
+			assignCalendarStep.AddStepCommand(WizardNavigationNames.Create, createCalendarStep);
+			createCalendarStep.AddStepCommand(WizardNavigationNames.Previous, null);
+			createCalendarStep.AddStepCommand(WizardNavigationNames.Save, null);
 
-			selectFreepassModeStep.AddStepCommand(WizardCommandNames.Next, assignComponentStep);
-			selectFreepassModeStep.AddStepCommand(WizardCommandNames.Previous, assignCalendarStep);
-			selectFreepassModeStep.AddStepCommand(WizardCommandNames.Error, assignComponentStep);
+			selectFreepassModeStep.AddStepCommand(WizardNavigationNames.Next, assignComponentStep);
+			selectFreepassModeStep.AddStepCommand(WizardNavigationNames.Previous, assignCalendarStep);
+			selectFreepassModeStep.AddStepCommand(WizardNavigationNames.Error, assignComponentStep);
 
 			// Save maps to null because this is the last step.
-			assignComponentStep.AddStepCommand(WizardCommandNames.Save, null);
-			assignComponentStep.AddStepCommand(WizardCommandNames.Previous, selectFreepassModeStep);
-			assignComponentStep.AddStepCommand(WizardCommandNames.Error, assignComponentStep);
+			assignComponentStep.AddStepCommand(WizardNavigationNames.Save, null);
+			assignComponentStep.AddStepCommand(WizardNavigationNames.Previous, selectFreepassModeStep);
+			assignComponentStep.AddStepCommand(WizardNavigationNames.Error, assignComponentStep);
 
 			// The list keeps each create step right after the step that opens it. The flow itself
 			// comes from the commands above, not from this order.

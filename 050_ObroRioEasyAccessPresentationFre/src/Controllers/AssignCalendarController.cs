@@ -10,7 +10,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.Controllers
     /// Wizard step for assigning calendars; it needs change tracking so that assignments made here
     /// can be saved.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Generic)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AssignCalendarController : WizardControllerBase
     {
         public override IEnumerable<string> ViewServiceNames

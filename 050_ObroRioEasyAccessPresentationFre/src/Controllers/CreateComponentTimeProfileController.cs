@@ -13,7 +13,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.Controllers
     /// Wizard step that opens a new component time profile for editing; the step's view model
     /// receives the entity view model built here.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Generic)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class CreateComponentTimeProfileController : WizardControllerBase
     {
         public override IEnumerable<string> ViewServiceNames

@@ -10,7 +10,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.Controllers
     /// <summary>
     /// Hosts the free-access wizard and hands its view model the navigator that drives the steps.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Generic)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class FreepassWizardController : ControllerBase
     {
         public FreepassWizardController(Presentation.Common.Modularity.IChildScopeManager scopeManager)

@@ -10,7 +10,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.Controllers
     /// Wizard step for picking an existing component time profile; it runs with change tracking
     /// switched on.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Generic)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class SelectComponentTimeProfileController : WizardControllerBase
     {
         public override IEnumerable<string> ViewServiceNames

@@ -9,7 +9,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.Controllers
     /// <summary>
     /// First wizard step, choosing the free-access mode; it runs with change tracking switched on.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Generic)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class SelectFreepassModeController : WizardControllerBase
     {
         public override IEnumerable<string> ViewServiceNames

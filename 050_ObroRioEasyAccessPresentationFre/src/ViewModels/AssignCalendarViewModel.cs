@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Autofac;
 using DevExpress.Xpf.Grid;
 using GalaSoft.MvvmLight.Command;
-using ObroRio.EasyAccess.Common.Core.Enumerations;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
@@ -27,7 +26,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
     /// Wizard page where the user picks an existing calendar for free access or jumps to the create
     /// page; the chosen calendar id is handed to later steps through the wizard context store.
     /// </summary>
-    [PhilosophySpecific(philosophy: Philosophy.ServiceLine)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AssignCalendarViewModel : CalendarDetailViewModel, INavigationPage
     {
         #region private fields
@@ -197,7 +196,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
             }
 
             // Clears the busy indicator that the create page turned on when it saved.
-            this.MessengerInstance.Send(new UpdateBusyIndicatorState(busy: false));
+            this.MessengerInstance.Send(new UpdateBusyIndicatorState(state: false));
         }
         #endregion
 
@@ -208,7 +207,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
             var availableCalendars = this.calendarManager.GetAllCalendarWithDetailsForCurrentLockingPlan();
             var availableCalendarsVms = new List<CalendarViewModel>();
 
-            foreach (Calendar calendar in availableCalendars)
+            foreach (Data.Model.Calendars.Calendar calendar in availableCalendars)
             {
                 var calendarVm = this.CreateEmptyViewModel();
                 calendarVm.SetEntity(calendar);
@@ -262,7 +261,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
 
                 // Reads SelectedCalendar.Id, so a selected calendar is expected whenever a
                 // conflict is raised.
-                var errorInfoBarViewModel = new RetryRefreshViewModel(action: null, recordId: this.SelectedCalendar.Id, logger: this.Logger)
+                var errorInfoBarViewModel = new RetryRefreshViewModel(viewName: null, idToRefresh: this.SelectedCalendar.Id, logger: this.Logger)
                 {
                     Caption = CommonStrings.ErrorConcurencySaveEntityCaption,
                     Message = CommonStrings.ErrorConcurencySaveEntity,
@@ -272,7 +271,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
                 this.MessengerInstance.Send(
                     OpenInfoBarMessage.CreateError(
                         "InfoBarMessageWithButton",
-                        viewModelParameters: errorInfoBarViewModel));
+                        viewModel: errorInfoBarViewModel));
             }
         }
         #endregion

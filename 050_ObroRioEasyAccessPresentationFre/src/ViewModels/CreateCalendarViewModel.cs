@@ -1,10 +1,9 @@
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Autofac;
-using ObroRio.EasyAccess.Common.Core.Enumerations;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Localization.Presentation.Calendar;
+using ObroRio.EasyAccess.Common.Localization.Presentation.Time.Calendar;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using Utility.Logging;
@@ -19,7 +18,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
     /// Wizard page that creates a new calendar. On Save it stores the new id under
     /// "CreatedCalendarId" for the assign page to select.
     /// </summary>
-    [PhilosophySpecific(philosophy: Philosophy.ServiceLine)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class CreateCalendarViewModel : CalendarDetailViewModel, INavigationPage
     {
         private IWizardHost wizardHost;
@@ -60,7 +59,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
             if (string.Equals(context.ExecutingCommand, "Save"))
             {
                 // Set busy indicator only on save button click event, particularly on last Create step.
-                this.MessengerInstance.Send(new UpdateBusyIndicatorState(busy: true));
+                this.MessengerInstance.Send(new UpdateBusyIndicatorState(state: true));
 
                 if (this.Validate())
                 {
@@ -72,10 +71,10 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
                 }
                 else
                 {
-                    this.SetError(errorInfoMessage: this.EntityViewModel.ErrorInfo.Error);
+                    this.SetError(message: this.EntityViewModel.ErrorInfo.Error);
                 }
 
-                this.MessengerInstance.Send(new UpdateBusyIndicatorState(busy: false));
+                this.MessengerInstance.Send(new UpdateBusyIndicatorState(state: false));
 
                 // Returning false keeps the wizard on this page.
                 return this.EntityViewModel.IsValid;
@@ -99,7 +98,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
             // Initialization runs off the UI thread. The continuation clears the busy indicator
             // even if InitializeViewModel throws, because it runs whatever the task's outcome.
             Task.Run(() => { this.InitializeViewModel(); })
-                .ContinueWith(task => this.MessengerInstance.Send(new UpdateBusyIndicatorState(busy: false)));
+                .ContinueWith(task => this.MessengerInstance.Send(new UpdateBusyIndicatorState(state: false)));
         }
 
         public override bool Validate()

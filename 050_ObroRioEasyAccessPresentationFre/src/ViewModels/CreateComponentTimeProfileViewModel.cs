@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Autofac;
-using ObroRio.EasyAccess.Common.Core.Enumerations;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services;
@@ -17,7 +16,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
     /// Wizard page that creates a component time profile. On Save it stores the new id under
     /// "CreatedComponentTimeProfileId".
     /// </summary>
-    [PhilosophySpecific(philosophy: Philosophy.ServiceLine)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class CreateComponentTimeProfileViewModel : ComponentTimeProfileDetailViewModel, INavigationPage
     {
         #region private fields
@@ -78,7 +77,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
             if (string.Equals(context.ExecutingCommand, "Save"))
             {
                 // Set busy indicator only on save button click event.
-                this.MessengerInstance.Send(new UpdateBusyIndicatorState(busy: true));
+                this.MessengerInstance.Send(new UpdateBusyIndicatorState(state: true));
 
                 if (this.Validate())
                 {
@@ -87,7 +86,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
                     context.Store["CreatedComponentTimeProfileId"] = this.EntityViewModel.Entity.Id;
                 }
 
-                this.MessengerInstance.Send(new UpdateBusyIndicatorState(busy: false));
+                this.MessengerInstance.Send(new UpdateBusyIndicatorState(state: false));
 
                 return this.EntityViewModel.IsValid;
             }
@@ -109,7 +108,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
             // The busy indicator is cleared in the continuation whether initialization succeeds or
             // fails.
             Task.Run(() => { this.InitializeViewModel(); })
-                .ContinueWith(task => this.MessengerInstance.Send(new UpdateBusyIndicatorState(busy: false)));
+                .ContinueWith(task => this.MessengerInstance.Send(new UpdateBusyIndicatorState(state: false)));
         }
         #endregion
 

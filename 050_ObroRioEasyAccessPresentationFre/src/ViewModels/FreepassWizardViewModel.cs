@@ -1,5 +1,4 @@
 using Autofac;
-using ObroRio.EasyAccess.Common.Core.Enumerations;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Wizard.FreepassSteps;
 using Utility.Logging;
@@ -8,7 +7,7 @@ using ObroRio.EasyAccess.Presentation.Common.Wizard;
 
 namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
 {
-    [PhilosophySpecific(philosophy: Philosophy.ServiceLine)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class FreepassWizardViewModel : WizardViewModelBase
     {
         /// <summary>

@@ -24,7 +24,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
 {
-    [PhilosophySpecific(Philosophy.EasyAccess)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class SelectComponentTimeProfileViewModel : ComponentTimeProfileDetailViewModel, INavigationPage
     {
         private readonly IComponentsManager componentsManager;

@@ -6,7 +6,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.Views
     /// <summary>
     /// Interaction logic for AssignCalendarView.xaml. 
     /// </summary>
-    [PhilosophySpecific(Philosophy.Toolkit)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public sealed partial class AssignCalendarView : ICanSaveMyLayout
     {
         /// <summary>
