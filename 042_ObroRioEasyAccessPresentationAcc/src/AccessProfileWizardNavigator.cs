@@ -5,7 +5,7 @@ using ObroRio.EasyAccess.Presentation.Common.Wizard;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard
 {
-    [PhilosophySpecific(Philosophy.System3)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AccessProfileWizardNavigator : WizardNavigatorBase
     {
         /// <summary>

@@ -1,9 +1,6 @@
 using GalaSoft.MvvmLight.CommandWpf;
 
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Core.Wizard;
-using ObroRio.EasyAccess.Common.Localization.Domain;
-using ObroRio.EasyAccess.Common.Localization.Presentation.AccessProfiles;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Wizard.AccessProfileSteps;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -13,7 +10,7 @@ using Utility.Logging;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.ViewModels
 {
-    [PhilosophySpecific(Philosophy.NYCE)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class AccessProfileWizardViewModel : WizardViewModelBase
     {
         /// <summary>

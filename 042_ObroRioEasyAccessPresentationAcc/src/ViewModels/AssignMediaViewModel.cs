@@ -17,13 +17,13 @@ using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.WriteStore;
+using ObroRio.EasyAccess.Data.WriteStore.AccessProfiles;
 using ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Helpers;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Common.ViewModels.Validation;
 using ObroRio.EasyAccess.Presentation.Common.Wizard;
 using Utility.Logging;
 
@@ -32,7 +32,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.ViewModels
 	/// <summary>
 	/// Used to choose which media are assigned to the access profile
 	/// </summary>
-	[PhilosophySpecific(Philosophy.Desktop)]
+	[PhilosophySpecific(Philosophy.FocusPro)]
     public class AssignMediaViewModel : EditableEntityViewModel<AccessProfile>, INavigationPage
 	{
 		private readonly IAccessProfileManager accessProfileManager;
@@ -329,6 +329,20 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.ViewModels
 				{
 					UnassignedMedia.Add(new AccessProfileElectronicMediumItem(m));
 				}
+			}
+		}
+
+		/// <summary>
+		/// Hands the media assignment jobs recorded on assign and unassign to the command bus before
+		/// the unit of work is saved; a failure response fails the save.
+		/// </summary>
+		protected override void OnEndEdit()
+		{
+			var response = commandBus.Send(new AccessProfileAssignMediaRequest(Entity.Id, currentUserManager.GetCurrentLockingplanId(),
+				currentUserManager.GetCurrentUserLogin(), UnitOfWork.UnitOfWork, jobTriggeringHandler.JobModifications)).Result;
+			if (response is CommandFailResponse commandFail)
+			{
+				throw new Exception(commandFail.Exception.Message);
 			}
 		}
 

@@ -18,7 +18,7 @@ using ObroRio.EasyAccess.Common.Core.Helpers;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.ViewModels
 {
-    [PhilosophySpecific(Philosophy.Desktop)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public class ChooseAccessProfileViewModel
         : AccessProfilesGridViewModelBase, INavigationPage
     {

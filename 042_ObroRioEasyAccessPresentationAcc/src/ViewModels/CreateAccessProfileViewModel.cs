@@ -8,7 +8,6 @@ using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Data.WriteStore;
 using ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
-using ObroRio.EasyAccess.Presentation.Common.Logging;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Presentation.Common.Wizard;

@@ -9,7 +9,7 @@ using ObroRio.EasyAccess.Presentation.AccessProfileWizard.Views;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.Views
 {
-    [PhilosophySpecific(Philosophy.System3)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public sealed partial class AssignDoorGroupView : ICanSaveMyLayout
     {
         /// <summary>

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
 
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Resources;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 
 namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.Views
@@ -12,7 +11,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.Views
     /// <summary>
     /// Interaction logic for EditSinglePermissionsView.xaml
     /// </summary>
-    [PhilosophySpecific(Philosophy.NYCE)]
+    [PhilosophySpecific(Philosophy.FocusPro)]
     public sealed partial class EditSinglePermissionsView : UserControl, ICanSaveMyLayout
     {
         /// <summary>
