@@ -109,8 +109,8 @@ namespace ObroRio.EasyAccess.Common.Services
             }
 
             // First delete or update job transfers:
-            // * Delete acknowledged, cancelled and confirmed job transfers of the device being deleted
-            // * Set the device ID of open, opened and printed job transfers of the device being deleted to null
+            // * Delete stored, finished and cancelled job transfers of the device being deleted
+            // * Set the device ID of edited, transferred and waiting-for-release job transfers of the device being deleted to null
             List<JobTransfer> jobTransfersToDelete = this.jobManager
                 .GetJobTransfers(new[] { JobTransferStatus.StoredInJob, JobTransferStatus.Finished, JobTransferStatus.Cancelled }, null)
                 .Where(jt => jt.DeviceId == deviceId)
@@ -120,7 +120,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // Transfers still in progress keep their job history and only lose the device
             // reference, so deleting the device does not discard pending work.
             this.jobManager.BulkUpdateJobTransfersDeviceIdNull(
-                new[] { JobTransferStatus.Edited, JobTransferStatus.Transferred, JobTransferStatus.InProgress },
+                new[] { JobTransferStatus.Edited, JobTransferStatus.Transferred, JobTransferStatus.WaitForRelease },
                 deviceId);
 
             // Now delete device details

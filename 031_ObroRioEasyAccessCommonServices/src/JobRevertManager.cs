@@ -63,11 +63,11 @@ namespace ObroRio.EasyAccess.Common.Services {
             if (change == null) {
                 throw new ArgumentNullException("change");
             }
-            // With detectProgress, back-transferring changes are loaded too, so TransferInProgress
-            // can become true. Without it, that flag always stays false.
+            // With detectProgress, changes whose transfer is under way (Edited) are loaded too, so
+            // TransferInProgress can become true. Without it, that flag always stays false.
             var entityChangeStates = detectProgress 
-                ? new[] { (int)JobTransferStatus.Finished, (int)JobTransferStatus.Reverted, (int)JobTransferStatus.BackTransferring, } 
-                : new[] { (int)JobTransferStatus.Finished, (int)JobTransferStatus.Reverted, };
+                ? new[] { (int)JobTransferStatus.Finished, (int)JobTransferStatus.Cancelled, (int)JobTransferStatus.Edited, } 
+                : new[] { (int)JobTransferStatus.Finished, (int)JobTransferStatus.Cancelled, };
             entityChange = change;
             allChangesList = jobManager.GetEntityChanges(entityChangeStates, userManager.GetCurrentLockingplanId()).CastToList();
             mediaToChangesMap = new Dictionary<int, List<EntityChange>>();
@@ -122,11 +122,11 @@ namespace ObroRio.EasyAccess.Common.Services {
             // undone in that order.
             changesToRevertPreview = filteredByHashChanges.OrderByDescending(x => x.Id).ToList();
             HasBlockingOperation = changesToRevert.Any(ch => ch.ChangeTypeId == (int)ChangeType.SwitchEvents || ch.ChangeTypeId == (int)ChangeType.RemoveProfiles || ch.ChangeTypeId == (int)ChangeType.ComponentUpgrade || ch.ChangeTypeId == (int)ChangeType.AlternativeComponentUpgrade);
-            TransferInProgress = changesToRevert.Any(ch => ch.JobTransferStatusId == (int) JobTransferStatus.BackTransferring);
+            TransferInProgress = changesToRevert.Any(ch => ch.JobTransferStatusId == (int) JobTransferStatus.Edited);
             HasRevertedChanges = changesToRevert.Any(ch => ch.IsRevert);
             // For media, the ignore flag alone blocks. For components, the flag blocks only when
             // the change is already reverted.
-            HasJobNumberResetJobs = changesToRevert.Any(ch => ch.Medium != null ? ch.Medium.IgnoreMutationNumber : (ch.ElectronicComponent != null && ch.ElectronicComponent.IgnoreMutationNumber && ch.JobTransferStatusId == (int) JobTransferStatus.Reverted));
+            HasJobNumberResetJobs = changesToRevert.Any(ch => ch.Medium != null ? ch.Medium.IgnoreMutationNumber : (ch.ElectronicComponent != null && ch.ElectronicComponent.IgnoreMutationNumber && ch.JobTransferStatusId == (int) JobTransferStatus.Cancelled));
         }
 
         

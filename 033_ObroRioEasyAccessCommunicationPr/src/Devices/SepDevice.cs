@@ -315,7 +315,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Devices
 
                         foreach (var job in jm.GetActiveComponentJobTransfersInCurrentLockingPlan().Where(job => job.MutationMediumId == medium.Id && job.JobTransferStatusId == JobTransferStatus.Transferred))
                         {
-                            jm.UpdateJobTransferStatus(job, JobTransferStatus.Cancelled);
+                            jm.UpdateJobTransferStatus(job, JobTransferStatus.WaitForRelease);
                         }
 
                         try

@@ -429,7 +429,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
 
                 // This is some kind of a "catch up" run. It's used when a connection to a device is available at startup and a failure occurred during the last usage.
                 // We wanted to avoid some special code to handle the start-up case.
-                foreach (var jobsByElm in jobManager.GetJobTransfers(new [] { JobStatus.Overwritten }, currentUserManager.GetCurrentLockingplanId()).Where(t => t.ElmDevice != null && t.ElmDevice.ElmStatusId == ElmStatus.Connected && !t.RemovedFromElm).GroupBy(t => t.ElmDevice.Id))
+                foreach (var jobsByElm in jobManager.GetJobTransfers(new [] { JobTransferStatus.Finished }, currentUserManager.GetCurrentLockingplanId()).Where(t => t.ElmDevice != null && t.ElmDevice.ElmStatusId == ElmStatus.Connected && !t.RemovedFromElm).GroupBy(t => t.ElmDevice.Id))
                 {
                     if (devices.TryGetValue(jobsByElm.Key, out ElmDevice elm))
                     {

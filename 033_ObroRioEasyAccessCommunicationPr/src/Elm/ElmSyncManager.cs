@@ -168,11 +168,11 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                 // device.
                 var elmDevice = elms.FirstOrDefault(e => e.Ip == ipAddress) ?? elms.FirstOrDefault(e => e.ElmSyncId == command.ElmSyncId);
 
-                // Older jobs for the same medium are overwritten by the completed one and get its
-                // timestamp as their finish time.
+                // The completed job and the older jobs for the same medium it overwrites are
+                // finished and get its timestamp as their finish time.
                 foreach (var olderJob in jobs.GetOlderJobs(job))
                 {
-                    scope.JobManager.UpdateJobTransferStatus(olderJob, JobStatus.Overwritten);
+                    scope.JobManager.UpdateJobTransferStatus(olderJob, JobTransferStatus.Finished);
 
                     if (elmDevice != null && olderJob.ElmDeviceId == elmDevice.Id)
                     {
@@ -633,7 +633,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                         transfer = scope.JobManager.CreateNewJobTransfer(jobs.First(), elm);
                         scope.UnitOfWork.SaveChanges();
                     }
-                    else if (!force && transfer.JobTransferStatusId == JobStatus.Completed)
+                    else if (!force && transfer.JobTransferStatusId == JobTransferStatus.Transferred)
                     {
                         return;
                     }
@@ -660,9 +660,9 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                         $"Got wrong job identifier: expected {command.JobIdentifier} but got {response.JobIdentifier}");
                 }
 
-                // With force on an already completed transfer, the job is sent but its status is
-                // left as it is.
-                if (transfer.JobTransferStatusId == JobStatus.Completed)
+                // With force on a transfer already on the device, the job is sent but its status
+                // is left as it is.
+                if (transfer.JobTransferStatusId == JobTransferStatus.Transferred)
                 {
                     return;
                 }
@@ -676,7 +676,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                     {
                         using (var scope = this.owner.jobTransactionScope.BeginLifetime(TransactionScopeKind.Media))
                         {
-                            scope.JobManager.UpdateJobTransferStatusByRef(transfer, JobStatus.Completed);
+                            scope.JobManager.UpdateJobTransferStatusByRef(transfer, JobTransferStatus.Transferred);
                             scope.UnitOfWork.SaveChanges();
                         }
 
@@ -804,7 +804,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
 
                 using (var scope = this.owner.jobTransactionScope.BeginLifetime(TransactionScopeKind.Media))
                 {
-                    var transfers = scope.JobManager.GetJobTransfers(new[] { (int)JobStatus.Overwritten }, elm.LockingplanId);
+                    var transfers = scope.JobManager.GetJobTransfers(new[] { JobTransferStatus.Finished }, elm.LockingplanId);
                     // Overwritten jobs that were still on this device are gone after the reset.
                     // Their identifiers go into ignoreDelete so that queued deletes for them
                     // become no-ops.

@@ -449,7 +449,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                         userManager.GetCurrentLockingplanId(), 
                         userManager.GetCurrentUserLogin(),
                         jobTransesToDelete,
-                        JobTransferStatus.Completed,
+                        JobTransferStatus.Finished,
                         jobModifications.JobModifications);
                     Task<IResponse> task = commandBus.Send(cmd);
                     // Blocks until the command bus has handled the status update, so the re-queue

@@ -185,7 +185,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.ViewModels
         {
             // Looks through the status-change history, not only the current status.
             return transfers.Any(transfer =>
-                transfer.Changes.Any(ch => ch.JobTransferStatusId == (int)JobTransferStatus.Transferring));
+                transfer.Changes.Any(ch => ch.JobTransferStatusId == (int)JobTransferStatus.Edited));
         }
 
         protected virtual void OnDataLoadSucceeded()

@@ -62,7 +62,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories
             //1.Jobtransfers is empty
             //2.All transfers are done
             //3.Transferring now or not sent
-            return Context.EntityChanges.Where(c => c.JobTransfers.Count == 0 || c.JobTransfers.All(t => t.JobTransferStatusId == JobTransferStatus.Finished) || c.JobTransfers.Any(t => t.JobTransferStatusId == JobTransferStatus.Transferred || t.JobTransferStatusId == JobTransferStatus.Available || t.JobTransferStatusId == JobTransferStatus.Available));
+            return Context.EntityChanges.Where(c => c.JobTransfers.Count == 0 || c.JobTransfers.All(t => t.JobTransferStatusId == JobTransferStatus.Finished) || c.JobTransfers.Any(t => t.JobTransferStatusId == JobTransferStatus.Transferred || t.JobTransferStatusId == JobTransferStatus.Edited || t.JobTransferStatusId == JobTransferStatus.Edited));
         }
         #endregion
     }

@@ -1,11 +1,10 @@
 namespace ObroRio.EasyAccess.Data.Model.Jobs
 {
     /// <summary>
-    /// Outcome of a job on an ELM device (table Jobs.JobStatusCodeList).
+    /// Code table Jobs.JobStatusCodeList, which the context maps. The state of a job transfer,
+    /// also on an ELM device, is a <see cref="JobTransferStatus"/>.
     /// </summary>
     public class JobStatus : LocalizationKeyCodeTable
     {
-        public const int Completed = 1;
-        public const int Overwritten = 2;
     }
 }

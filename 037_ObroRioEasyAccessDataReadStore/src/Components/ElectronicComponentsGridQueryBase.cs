@@ -26,7 +26,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
 
         /// <summary>
         /// Item1 is 1 when the component has any pending change and 0 otherwise, never the change
-        /// count. Item2 counts distinct job numbers among its in-progress or failed transfers, not
+        /// count. Item2 counts distinct job numbers among its edited or transferred transfers, not
         /// the transfers themselves.
         /// </summary>
         public Tuple<int, int> GetUnfinishedJobsCount(int componentId)
@@ -39,7 +39,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                                          select ec).IsPendingChange().Count();
                 var jobTransferGroups = (from jt in df.Context.JobTransfers
                                          where jt.ElectronicComponentId== componentId &&
-                                                 (jt.JobTransferStatusId == (int)JobTransferStatus.InProgress || jt.JobTransferStatusId == (int)JobTransferStatus.Fail)
+                                                 (jt.JobTransferStatusId == (int)JobTransferStatus.Edited || jt.JobTransferStatusId == (int)JobTransferStatus.Transferred)
                                          group jt by jt.JobNumber into jtGroup
                                          select jtGroup).Count();
 
@@ -51,7 +51,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
         /// Keyed by component id, covering only components with pending changes or open transfers;
         /// components with neither are absent. Item1 is 0 or 1 as in the single-component query,
         /// Item2 counts distinct job numbers. Example: a component with pending changes and two
-        /// failed transfers sharing one job number yields (1, 1).
+        /// transferred transfers sharing one job number yields (1, 1).
         /// </summary>
         public IDictionary<int?, Tuple<int,int>> GetAllUnfinishedJobsCount(int lockinplanId)
         {
@@ -68,7 +68,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
 
                 var jobTransferGroups = from jt in df.Context.JobTransfers
                     where jt.ElectronicComponent != null && jt.LockingplanId == lockinplanId &&
-                          (jt.JobTransferStatusId == (int)JobTransferStatus.InProgress || jt.JobTransferStatusId == (int)JobTransferStatus.Fail)
+                          (jt.JobTransferStatusId == (int)JobTransferStatus.Edited || jt.JobTransferStatusId == (int)JobTransferStatus.Transferred)
                     group jt by new { jt.ElectronicComponentId, jt.JobNumber }
                     into jtGroup
                     select new { Id = jtGroup.Key.ElectronicComponentId, jtGroup.Key.JobNumber, Count = jtGroup.Count() };
@@ -213,12 +213,12 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
         {
             using (var df = UowFactory.Create())
             {
-                // Only Pending and Failed transfers are taken here, unlike the counting queries,
-                // which use InProgress and Failed.
+                // Only Edited and Transferred transfers are taken here, as in the counting
+                // queries.
                 var jobTransfers = from jt in df.Context.JobTransfers
                     where jt.JobTypeId == JobType.ElectronicComponent && jt.ElectronicComponentId == electronicComponentId &&
-                          (jt.JobTransferStatusId == (int)JobTransferStatus.Pending ||
-                           jt.JobTransferStatusId == (int)JobTransferStatus.Fail)
+                          (jt.JobTransferStatusId == (int)JobTransferStatus.Edited ||
+                           jt.JobTransferStatusId == (int)JobTransferStatus.Transferred)
                     select new {Transfer = jt, jt.Changes}; // select changes explicitly which can be loaded from cache, safes one subquery for entity framework
 
                 var changes = from ec in df.Context.EntityChanges

@@ -37,12 +37,12 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                                              .IsPendingChange()
                                              .Count();
 
-                // Several transfers sharing one job number count once; only AdaptionPending and
-                // WriteableUnknown statuses are treated as unfinished.
+                // Several transfers sharing one job number count once; only Edited and
+                // Transferred statuses are treated as unfinished.
                 int jobComponentCount = uow.Context.JobTransfers
                                            .Where(jt => jt.ElectronicComponentId == componentId &&
-                                                        (jt.JobTransferStatusId == JobTransferStatus.AdaptionPending ||
-                                                         jt.JobTransferStatusId == JobTransferStatus.WriteableUnknown))
+                                                        (jt.JobTransferStatusId == JobTransferStatus.Edited ||
+                                                         jt.JobTransferStatusId == JobTransferStatus.Transferred))
                                            .GroupBy(jt => jt.JobNumber)
                                            .Select(jtGroup => jtGroup).Count();
                 // Pending changes are reduced to a 0/1 flag, so 5 pending changes and 1 pending

@@ -6,15 +6,16 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
     public static class Filters
     {
         /// <summary>
-        /// A change counts as pending when every one of its transfers has status Gescheitert or
-        /// KeinBedarf. All is true on an empty set, so a change with no transfers is pending too.
+        /// A change counts as pending when every one of its transfers failed (StoredInJob) or was
+        /// dropped by its device (WaitForRelease). All is true on an empty set, so a change with no
+        /// transfers is pending too.
         /// </summary>
         public static IQueryable<EntityChange> IsPendingChange(this IQueryable<EntityChange> query)
         {
             return query.Where(
                 e => e.JobTransfers.All(
-                    jt => jt.JobTransferStatusId == (int)JobTransferStatus.Gescheitert
-                    || jt.JobTransferStatusId == (int)JobTransferStatus.KeinBedarf));
+                    jt => jt.JobTransferStatusId == (int)JobTransferStatus.StoredInJob
+                    || jt.JobTransferStatusId == (int)JobTransferStatus.WaitForRelease));
         }
     }
 }

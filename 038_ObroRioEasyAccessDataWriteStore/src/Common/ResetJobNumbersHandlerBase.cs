@@ -31,9 +31,9 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Common
                 {
                     uow.Context.Configuration.AutoDetectChangesEnabled = false;
 
-                    // Only pending, in-progress or failed jobs qualify; any other status is
+                    // Only edited, transferred or failed (stored) jobs qualify; any other status is
                     // never deleted here.
-                    var jobTransfers = uow.Context.JobTransfers.Where(job => job.LockingplanId == command.LockingplanId && (job.JobTransferStatusId == JobTransferStatus.Pending || job.JobTransferStatusId == JobTransferStatus.InProgress || job.JobTransferStatusId == JobTransferStatus.Error));
+                    var jobTransfers = uow.Context.JobTransfers.Where(job => job.LockingplanId == command.LockingplanId && (job.JobTransferStatusId == JobTransferStatus.Edited || job.JobTransferStatusId == JobTransferStatus.Transferred || job.JobTransferStatusId == JobTransferStatus.StoredInJob));
 
                     // The query runs once via ToList, so removing entries does not change the set
                     // being iterated.

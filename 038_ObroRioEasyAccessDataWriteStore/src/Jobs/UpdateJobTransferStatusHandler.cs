@@ -36,13 +36,13 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
                 using (var unitOfWork = unitOfWorkFactory.CreateJobsUnitOfWork())
                 {
                     // Transitions:
-                    // * Pending -> InProgress (optional*)
-                    // * Pending -> Completed
-                    // * Pending -> Aborted
-                    // * Pending -> Cancelled
-                    // * InProgress -> Completed
-                    // * InProgress -> Aborted
-                    // * InProgress -> Cancelled
+                    // * Edited -> Transferred (optional*)
+                    // * Edited -> Finished
+                    // * Edited -> StoredInJob
+                    // * Edited -> Cancelled
+                    // * Transferred -> Finished
+                    // * Transferred -> StoredInJob
+                    // * Transferred -> Cancelled
 
                     ApplyStatusUpdate(updateRequest.AffectedTransfers, updateRequest.NewTransferStatus);
 
@@ -95,12 +95,12 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
         {
             foreach (var jobTransfer in jobTransfers)
             {
-                // Transitions are only valid when the jobTransfer is waiting, running or waiting for release
-                if (jobTransfer.JobTransferStatusId != JobTransferStatus.Pending &&
-                    jobTransfer.JobTransferStatusId != JobTransferStatus.InProgress &&
+                // Transitions are only valid when the jobTransfer is edited, transferred or waiting for release
+                if (jobTransfer.JobTransferStatusId != JobTransferStatus.Edited &&
+                    jobTransfer.JobTransferStatusId != JobTransferStatus.Transferred &&
                     jobTransfer.JobTransferStatusId != JobTransferStatus.WaitForRelease)
                 {
-                    // Any current state other than Pending, InProgress or WaitForRelease stops the
+                    // Any current state other than Edited, Transferred or WaitForRelease stops the
                     // whole batch, not just this transfer.
                     throw new InvalidOperationException(string.Format("Job transfer {0} has an unsupported transfer state",
                         jobTransfer.Id));
@@ -108,17 +108,17 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Jobs
 
                 switch (newState)
                 {
-                    case JobTransferStatus.Completed:
-                    case JobTransferStatus.Aborted:
+                    case JobTransferStatus.Finished:
+                    case JobTransferStatus.StoredInJob:
                     case JobTransferStatus.Cancelled:
                     case JobTransferStatus.WaitForRelease:
                         // All terminal targets, and WaitForRelease, stamp local time, not UTC.
                         jobTransfer.FinishedTime = DateTime.Now;
                         break;
-                    case JobTransferStatus.InProgress:
-                        // InProgress may only be entered from Pending; InProgress to InProgress and
-                        // WaitForRelease to InProgress are rejected.
-                        if (jobTransfer.JobTransferStatusId != JobTransferStatus.Pending)
+                    case JobTransferStatus.Transferred:
+                        // Transferred may only be entered from Edited; Transferred to Transferred and
+                        // WaitForRelease to Transferred are rejected.
+                        if (jobTransfer.JobTransferStatusId != JobTransferStatus.Edited)
                         {
                             throw new InvalidOperationException(string.Format(
                                 "Unsupported job state change from {0} to {1}.",

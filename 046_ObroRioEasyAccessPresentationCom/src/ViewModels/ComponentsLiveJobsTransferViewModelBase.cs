@@ -159,7 +159,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 var responseOk = response != null && response.JobResult.Result;
 
                 // The status is written in both cases. The SaveChanges after the if block persists
-                // Failed as well as Transferred.
+                // StoredInJob as well as Finished.
                 manager.UpdateJobTransferStatus(jobTransfer, responseOk ? JobTransferStatus.Finished : JobTransferStatus.StoredInJob);
                 if (responseOk)
                 {
@@ -169,7 +169,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                     jobTransfer.ElectronicComponent.IgnoreMutationNumber = false;
 
                     // The packet carries the changes of every queried transfer. So the earlier
-                    // Finished ones were delivered too and are closed with the same timestamp.
+                    // Transferred ones were delivered too and are closed with the same timestamp.
                     foreach (JobTransfer t in transfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred))
                     {
                         manager.UpdateJobTransferStatus(t, JobTransferStatus.Finished);
@@ -197,7 +197,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 }
 
                 JobErrorReport.AddErrorString(string.Format(ComponentsStrings.ComponentMutationLogError, CurrentItemInfo, Component.EntryPointRoomName, Component.EntryPointDoorNumber));
-                // Thrown only after the Failed status is saved, so the record survives the
+                // Thrown only after the StoredInJob status is saved, so the record survives the
                 // exception.
                 throw new Exception("Transfer failed.");
             }

@@ -350,7 +350,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 							jt.Key, JobTransferStatus.StoredInJob));
 					transactionScope.UnitOfWork.SaveChanges();
 
-					// The Fail statuses are saved before the throw, so the failure stays recorded
+					// The StoredInJob statuses are saved before the throw, so the failure stays recorded
 					// even though the dialog takes the exception path.
 					throw new Exception("SEP communication error.");
 				}

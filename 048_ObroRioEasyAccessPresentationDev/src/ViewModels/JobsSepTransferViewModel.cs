@@ -133,10 +133,10 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                         // any ELM exists.
                         if (!(first.Medium.IgnoreMutationNumber && existsAnyELM))
                         {
-                            // More than two distinct job numbers among InProgress transfers of one
-                            // medium means an update is pending, so the newest InProgress transfer
-                            // is shown instead of the newest overall. Example: InProgress job
-                            // numbers 5, 6 and 7 give three groups, so an InProgress item is used;
+                            // More than two distinct job numbers among Transferred transfers of one
+                            // medium means an update is pending, so the newest Transferred transfer
+                            // is shown instead of the newest overall. Example: Transferred job
+                            // numbers 5, 6 and 7 give three groups, so a Transferred item is used;
                             // 5 and 6 give two groups, so the newest transfer of any status stays.
                             if (mediaJobs.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred).GroupBy(j => j.JobNumber).Count() > 2)
                             {
@@ -166,7 +166,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                         }
 
                         // UseStoredJob follows the same more-than-two rule that selects the
-                        // InProgress transfer, so the item and the packet agree on whether stored
+                        // Transferred transfer, so the item and the packet agree on whether stored
                         // commands are resent.
                         unassignedJobs.Add(new JobTransferViewModelItem(job, false)
                         {
@@ -268,8 +268,8 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                         transmissionFailed = true;
                     }
 
-                    // Each new transfer becomes InProgress after a successful send or
-                    // TransmissionFailed otherwise; a failed send does not throw.
+                    // Each new transfer becomes Transferred after a successful send or
+                    // StoredInJob otherwise; a failed send does not throw.
                     foreach (var transfer in mediumPendingTransfers)
                     {
                         localScope.JobManager.UpdateJobTransferStatusByRef(transfer.Key, mediaCommunicationOk ?
@@ -358,8 +358,8 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                     }
 
                     var inProgressTransfers = ongoingTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred).ToList();
-                    // Same choice as in DoLoadData: more than two InProgress job numbers bases the
-                    // new transfer on the newest InProgress one, else on the newest transfer.
+                    // Same choice as in DoLoadData: more than two Transferred job numbers bases the
+                    // new transfer on the newest Transferred one, else on the newest transfer.
                     JobTransfer mediaJob = inProgressTransfers.GroupBy(jt => jt.JobNumber).Count() > 2 ?
                                                inProgressTransfers.First() : ongoingTransfers.First();
 

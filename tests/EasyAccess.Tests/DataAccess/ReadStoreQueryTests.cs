@@ -44,13 +44,13 @@ namespace EasyAccess.Tests.DataAccess
         }
 
         [Fact]
-        public void IsPendingChange_KeepsChangesWhoseTransfersAllFailedOrWereNotNeeded()
+        public void IsPendingChange_KeepsChangesWhoseTransfersAllFailedOrWereDroppedByTheirDevice()
         {
             var changes = new List<EntityChange>
             {
                 Change(1),
-                Change(2, JobTransferStatus.Gescheitert, JobTransferStatus.KeinBedarf),
-                Change(3, JobTransferStatus.Gescheitert, JobTransferStatus.Erledigt)
+                Change(2, JobTransferStatus.StoredInJob, JobTransferStatus.WaitForRelease),
+                Change(3, JobTransferStatus.StoredInJob, JobTransferStatus.Edited)
             };
 
             var pending = changes.AsQueryable().IsPendingChange().Select(c => c.ElectronicComponentId).ToArray();
@@ -74,13 +74,13 @@ namespace EasyAccess.Tests.DataAccess
             JobTransfer Transfer(ElectronicComponent c, int job, int state) =>
                 new JobTransfer { ElectronicComponent = c, ElectronicComponentId = c.Id, LockingplanId = 1, JobNumber = job, JobTransferStatusId = state };
             var context = Context();
-            context.EntityChanges = new InMemoryDbSet<EntityChange>(Change(7), Change(7, JobTransferStatus.Erledigt), Change(8, JobTransferStatus.Erledigt));
+            context.EntityChanges = new InMemoryDbSet<EntityChange>(Change(7), Change(7, JobTransferStatus.Edited), Change(8, JobTransferStatus.Edited));
             context.JobTransfers = new InMemoryDbSet<JobTransfer>(
-                Transfer(component7, 4, JobTransferStatus.Fail),
-                Transfer(component7, 4, JobTransferStatus.InProgress),
-                Transfer(component8, 5, JobTransferStatus.InProgress),
-                Transfer(component8, 6, JobTransferStatus.Fail),
-                Transfer(component8, 9, JobTransferStatus.Pending));
+                Transfer(component7, 4, JobTransferStatus.Edited),
+                Transfer(component7, 4, JobTransferStatus.Transferred),
+                Transfer(component8, 5, JobTransferStatus.Transferred),
+                Transfer(component8, 6, JobTransferStatus.Edited),
+                Transfer(component8, 9, JobTransferStatus.StoredInJob));
 
             var counts = new StandardGridQuery(Factory(context)).GetAllUnfinishedJobsCount(1);
 

@@ -25,6 +25,7 @@ using ObroRio.EasyAccess.Data.Model.Devices;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Licensing;
 using ObroRio.EasyAccess.Data.Model.Media;
+using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using Utility.Logging;
 using Xunit;
@@ -160,7 +161,7 @@ namespace EasyAccess.Tests.ProgrammingDevice
                 Assert.False(finished.FailedExecution);
                 // The failed job is flagged and, as every job of this device that no result finished, taken off it.
                 Assert.True(failed.FailedExecution);
-                Assert.Equal(JobTransferStatus.InProgress, failed.JobTransferStatusId);
+                Assert.Equal(JobTransferStatus.WaitForRelease, failed.JobTransferStatusId);
                 jobsLog.Verify(l => l.Error(It.Is<string>(s => s.Contains("0x90")), It.IsAny<object[]>()), Times.Once());
             }
         }
@@ -217,7 +218,7 @@ namespace EasyAccess.Tests.ProgrammingDevice
         /// A FocusPro mutation medium on the device: it answers the medium search, the segment
         /// connection, the segment info (results at 100..109) and block reads from its memory.
         /// </summary>
-        private static XElement MediumJob(XElement request, int mediumCode, byte[] memory)
+        private static XElement MediumJob(XElement request, int mediumCode, byte[] memory, int resultEnd = 109)
         {
             var reply = Reply("DoMediumJobResponse", new XAttribute("Result", true));
             foreach (var command in request.Elements("MediumCommand"))
@@ -238,7 +239,7 @@ namespace EasyAccess.Tests.ProgrammingDevice
                 {
                     answer.Write(100, 16);
                     answer.Write(100, 16);
-                    answer.Write(109, 16);
+                    answer.Write(resultEnd, 16);
                 }
                 else if (data[0] == 0x01)
                 {
@@ -249,6 +250,28 @@ namespace EasyAccess.Tests.ProgrammingDevice
             }
 
             return reply;
+        }
+
+        [Fact]
+        public void MutationMedium_WithoutJobResults_HandsItsJobsBackToBeSentAgain()
+        {
+            var medium = new MutationMedium { Id = 9, MediumCode = 3001 };
+            var job = ComponentJob(3, 4711, medium.Id);
+            var change = new EntityChange { Id = 1, LockingplanId = ServicesContainer.LockingPlanId, JobTransfers = new List<JobTransfer> { job } };
+            var context = ServicesContainer.Context();
+            context.JobTransfers = new InMemoryDbSet<JobTransfer>(job);
+
+            // The medium's result segment is empty (100..100): it took none of its jobs to a lock.
+            var sep = new ScriptedSep(request => request.Name == "GetDeviceInfo" ? DeviceInfo() : MediumJob(request, medium.MediumCode, new byte[128], 100));
+            using (var container = Build(context))
+            using (var scope = container.BeginLifetimeScope())
+            {
+                Assert.True(Connect(scope, sep).SynchronizeMutationMediumAsync(medium).Result);
+
+                Assert.Equal(JobTransferStatus.WaitForRelease, job.JobTransferStatusId);
+                Assert.NotNull(job.FinishedTime);
+                Assert.Single(new[] { change }.AsQueryable().IsPendingChange());
+            }
         }
 
         [Fact]

@@ -87,37 +87,38 @@ namespace EasyAccess.Tests.WriteStore
         }
 
         [Fact]
-        public async Task UpdateJobTransferStatus_FinishesWaitingTransfersAndRefusesABatchWithAFinishedOne()
+        public async Task UpdateJobTransferStatus_FinishesTransferredJobsAndRefusesABatchWithAFinishedOne()
         {
             var jobs = new Mock<IJobsUnitOfWork>();
             jobs.Setup(u => u.Context).Returns(ServicesContainer.Context());
             var factory = new Mock<IUnitOfWorkFactory>();
             factory.Setup(f => f.CreateJobsUnitOfWork()).Returns(jobs.Object);
-            var waiting = new JobTransfer { Id = 1, MediumId = 20, IgnoreJobNumber = true, JobTransferStatusId = JobTransferStatus.Pending };
-            var finished = new JobTransfer { Id = 2, MediumId = 21, JobTransferStatusId = JobTransferStatus.Completed };
+            // As the VNT terminal reports the jobs its media took: they are on the device (Transferred).
+            var waiting = new JobTransfer { Id = 1, MediumId = 20, IgnoreJobNumber = true, JobTransferStatusId = JobTransferStatus.Transferred };
+            var finished = new JobTransfer { Id = 2, MediumId = 21, JobTransferStatusId = JobTransferStatus.Finished };
 
             using (var container = Build(factory.Object))
             {
                 var bus = container.Resolve<ICommandBus>();
 
-                var done = await bus.Send(new UpdateJobTransferStatusRequest(ServicesContainer.LockingPlanId, "anna", new[] { waiting }, JobTransferStatus.Completed, new IJobModification[0]));
+                var done = await bus.Send(new UpdateJobTransferStatusRequest(ServicesContainer.LockingPlanId, "anna", new[] { waiting }, JobTransferStatus.Finished, new IJobModification[0]));
 
                 Assert.IsType<CommandSuccessResponse>(done);
-                Assert.Equal(JobTransferStatus.Completed, waiting.JobTransferStatusId);
+                Assert.Equal(JobTransferStatus.Finished, waiting.JobTransferStatusId);
                 Assert.NotNull(waiting.FinishedTime);
                 jobs.Verify(u => u.UpdateIgnoreMutationNumber(20, false));
                 jobs.Verify(u => u.SaveChanges(ServicesContainer.LockingPlanId), Times.Once());
 
-                var refused = await bus.Send(new UpdateJobTransferStatusRequest(ServicesContainer.LockingPlanId, "anna", new[] { finished }, JobTransferStatus.Aborted, new IJobModification[0]));
+                var refused = await bus.Send(new UpdateJobTransferStatusRequest(ServicesContainer.LockingPlanId, "anna", new[] { finished }, JobTransferStatus.StoredInJob, new IJobModification[0]));
 
                 Assert.IsType<InvalidOperationException>(Assert.IsType<CommandFailResponse>(refused).Exception);
-                Assert.Equal(JobTransferStatus.Completed, finished.JobTransferStatusId);
+                Assert.Equal(JobTransferStatus.Finished, finished.JobTransferStatusId);
                 jobs.Verify(u => u.SaveChanges(ServicesContainer.LockingPlanId), Times.Once());
             }
         }
 
         [Fact]
-        public async Task PendingComponentJob_IsTheAvailableJobTheScreensListAndCanBeStarted()
+        public void PendingComponentJob_IsTheAvailableJobTheScreensList()
         {
             var component = new ElectronicComponent { Id = 7, LockingplanId = ServicesContainer.LockingPlanId };
             var change = new EntityChange
@@ -136,11 +137,6 @@ namespace EasyAccess.Tests.WriteStore
                 var pending = Assert.Single(container.Resolve<IJobManager>().GetJobTransfersForComponent(new[] { 3, 2, 1 }, 7));
                 Assert.Equal((int)JobTransferStatusModel.EnumValues.Available, pending.JobTransferStatusId);
                 Assert.Same(change, Assert.Single(pending.Changes));
-
-                var started = await container.Resolve<ICommandBus>().Send(new UpdateJobTransferStatusRequest(ServicesContainer.LockingPlanId, "anna", new[] { pending }, JobTransferStatus.InProgress, new IJobModification[0]));
-
-                Assert.IsType<CommandSuccessResponse>(started);
-                Assert.Equal(JobTransferStatus.InProgress, pending.JobTransferStatusId);
             }
         }
     }

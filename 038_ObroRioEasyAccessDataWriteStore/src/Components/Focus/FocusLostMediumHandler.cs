@@ -284,8 +284,8 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 				foreach (var jobeTransfer in
 					uow.Context.JobTransfers
 					.Where(jt => jt.MediumId == lostMedium.Id
-					&& (jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Pending
-					|| jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Aborted))
+					&& (jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Transferred
+					|| jt.JobTransferStatusId == Model.Jobs.JobTransferStatus.Edited))
 					.ToList())
 				{
 					uow.Context.Entry(jobeTransfer).State = System.Data.Entity.EntityState.Deleted;

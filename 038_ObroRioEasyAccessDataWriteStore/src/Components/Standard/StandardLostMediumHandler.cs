@@ -190,15 +190,16 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 
 		internal static void DeleteJobs(StandardUseElectronicMedium lostMedium, IUnitOfWork uow)
 		{
-			// Deletes only jobs waiting for release or still pending, then changes for
-			// this medium that belong to no job transfer. Other jobs are kept.
+			// Deletes only jobs still to be sent or on a device, as the job manager does for a
+			// lost medium, then changes for this medium that belong to no job transfer. Other
+			// jobs are kept.
 			if (lostMedium.MediumManagementStatusId != (int)MediaManagementStatus.Lost)
 			{
 				var filteredJobTransfers = uow.Context.JobTransfers
 					.Where(jt =>
 						jt.MediumId == lostMedium.Id &&
-						(jt.JobTransferStatusId == JobTransferStatus.WaitForRelease ||
-						 jt.JobTransferStatusId == JobTransferStatus.Pending))
+						(jt.JobTransferStatusId == JobTransferStatus.Edited ||
+						 jt.JobTransferStatusId == JobTransferStatus.Transferred))
 					.ToList();
 
 				foreach (var jobTransfer in filteredJobTransfers)

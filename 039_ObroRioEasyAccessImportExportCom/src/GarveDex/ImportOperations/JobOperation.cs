@@ -497,8 +497,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                     // Only completed or failed jobs with a finish time can be skipped. Other
                     // statuses are always imported.
                     if (
-                        (jobTransfer.JobTransferStatusId == (int)JobTransferStatus.Completed
-                         || jobTransfer.JobTransferStatusId == (int)JobTransferStatus.Error)
+                        (jobTransfer.JobTransferStatusId == (int)JobTransferStatus.Finished
+                         || jobTransfer.JobTransferStatusId == (int)JobTransferStatus.StoredInJob)
                         && jobTransfer.FinishedTime.HasValue
                         && jobTransfer.FinishedTime < timestamp)
                     {

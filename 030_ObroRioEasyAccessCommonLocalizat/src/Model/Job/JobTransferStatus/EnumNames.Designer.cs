@@ -48,38 +48,11 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Aborted.
-        /// </summary>
-        public static string Aborted {
-            get {
-                return ResourceManager.GetString("Aborted", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Adaption pending.
-        /// </summary>
-        public static string AdaptionPending {
-            get {
-                return ResourceManager.GetString("AdaptionPending", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Available.
         /// </summary>
         public static string Available {
             get {
                 return ResourceManager.GetString("Available", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Back transferring.
-        /// </summary>
-        public static string BackTransferring {
-            get {
-                return ResourceManager.GetString("BackTransferring", resourceCulture);
             }
         }
         
@@ -93,33 +66,6 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Completed.
-        /// </summary>
-        public static string Completed {
-            get {
-                return ResourceManager.GetString("Completed", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Confirmed.
-        /// </summary>
-        public static string Confirmed {
-            get {
-                return ResourceManager.GetString("Confirmed", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Done.
-        /// </summary>
-        public static string Done {
-            get {
-                return ResourceManager.GetString("Done", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Edited.
         /// </summary>
         public static string Edited {
@@ -129,92 +75,11 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Erledigt.
-        /// </summary>
-        public static string Erledigt {
-            get {
-                return ResourceManager.GetString("Erledigt", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Error.
-        /// </summary>
-        public static string Error {
-            get {
-                return ResourceManager.GetString("Error", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Fail.
-        /// </summary>
-        public static string Fail {
-            get {
-                return ResourceManager.GetString("Fail", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Finished.
         /// </summary>
         public static string Finished {
             get {
                 return ResourceManager.GetString("Finished", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Gescheitert.
-        /// </summary>
-        public static string Gescheitert {
-            get {
-                return ResourceManager.GetString("Gescheitert", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to In progress.
-        /// </summary>
-        public static string InProgress {
-            get {
-                return ResourceManager.GetString("InProgress", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Kein bedarf.
-        /// </summary>
-        public static string KeinBedarf {
-            get {
-                return ResourceManager.GetString("KeinBedarf", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Ok.
-        /// </summary>
-        public static string Ok {
-            get {
-                return ResourceManager.GetString("Ok", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Pending.
-        /// </summary>
-        public static string Pending {
-            get {
-                return ResourceManager.GetString("Pending", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Reverted.
-        /// </summary>
-        public static string Reverted {
-            get {
-                return ResourceManager.GetString("Reverted", resourceCulture);
             }
         }
         
@@ -237,47 +102,11 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Job.JobTransferStatus {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Transferring.
-        /// </summary>
-        public static string Transferring {
-            get {
-                return ResourceManager.GetString("Transferring", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Transmission failed.
-        /// </summary>
-        public static string TransmissionFailed {
-            get {
-                return ResourceManager.GetString("TransmissionFailed", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Uebertragung.
-        /// </summary>
-        public static string Uebertragung {
-            get {
-                return ResourceManager.GetString("Uebertragung", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Wait for release.
         /// </summary>
         public static string WaitForRelease {
             get {
                 return ResourceManager.GetString("WaitForRelease", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Writeable unknown.
-        /// </summary>
-        public static string WriteableUnknown {
-            get {
-                return ResourceManager.GetString("WriteableUnknown", resourceCulture);
             }
         }
     }
