@@ -219,8 +219,8 @@ namespace EasyAccess.Tests.Screens.Components
             var kept = Lock(8, ComponentType.CylinderStandard, "DK 100");
             kept.MutationNumber = 3;
             var building = new Hierarchy { Id = 2, Name = "House A", Parent = new Hierarchy { Id = 1, Name = "Campus" } };
-            var waiting = new JobTransfer { Id = 1, LockingplanId = Plan, ElectronicComponentId = 7, JobTransferStatusId = JobTransferStatus.Pending };
-            var waitingElsewhere = new JobTransfer { Id = 2, LockingplanId = Plan, ElectronicComponentId = 8, JobTransferStatusId = JobTransferStatus.Pending };
+            var waiting = new JobTransfer { Id = 1, LockingplanId = Plan, ElectronicComponentId = 7, JobTransferStatusId = JobTransferStatus.Edited };
+            var waitingElsewhere = new JobTransfer { Id = 2, LockingplanId = Plan, ElectronicComponentId = 8, JobTransferStatusId = JobTransferStatus.Edited };
             var context = ServicesContainer.Context();
             context.ElectronicComponents = new InMemoryDbSet<ElectronicComponent>(chosen, kept);
             context.EntryPoints = new InMemoryDbSet<EntryPoint>(new EntryPoint { Id = 9, LockingplanId = Plan, ElectronicComponentId = 7, DoorNumber = "A-1", Hierarchy = building, HierarchyId = 2 });
