@@ -15,10 +15,10 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia
 	        base.Load(builder);
 
             // Register SeaNetMessenger as a singleton, a shared instance between all the components
-            builder.RegisterType<SeaNetMessenger>().As<ISeaNetMessenger>().SingleInstance();
+            builder.RegisterType<GarbeRiaMessenger>().As<ISeaNetMessenger>().SingleInstance();
 
             // Register navigation items
-            builder.RegisterSeaNavigation<SeaNetNavigationItems>(Common.Navigation.NavigationGroups.SeaNet);
+            builder.RegisterSeaNavigation<SeaNetNavigationItems>(Common.Navigation.NavigationGroups.SeaNetGroup);
 
             // Register the View models that are referenced from the service repository
             builder.RegisterEntityViewModelForService<VntDeviceViewModel>("VntDetail");

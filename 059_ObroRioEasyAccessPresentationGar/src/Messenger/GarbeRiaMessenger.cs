@@ -1,16 +1,16 @@
 namespace ObroRio.EasyAccess.Presentation.GarbeRia.Messenger
 {
     using GalaSoft.MvvmLight;
-    using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Messaging;
+    using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
     using System;
 
     /// <summary>
     /// Wraps the MVVM Light messenger inherited from ViewModelBase, so communication code can send
     /// and receive messages without depending on MVVM Light.
     /// </summary>
-    public class GarbeRiaMessenger : ViewModelBase, IGarbeRiaMessenger
+    public class GarbeRiaMessenger : ViewModelBase, ISeaNetMessenger
     {
-        #region [ IGarbeRiaMessenger Members ]
+        #region [ ISeaNetMessenger Members ]
 
         public void Send<T>(T message)
         {

@@ -6,15 +6,13 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using DevExpress.Xpf.Grid;
 using GalaSoft.MvvmLight.Messaging;
-using GalleTec.Utility.Core.Extensions;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Messaging;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Pooling;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Pooling;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Localization.Model.IpAddress;
 using ObroRio.EasyAccess.Common.Localization.Presentation.GarbeRia;
 using ObroRio.EasyAccess.Common.Services;
-using ObroRio.EasyAccess.Common.Services.GarbeRia;
+using ObroRio.EasyAccess.Common.Services.SeaNet;
 using ObroRio.EasyAccess.Common.Services.Utils;
 using ObroRio.EasyAccess.Data.DataLayer.Facades;
 using ObroRio.EasyAccess.Data.Model.Common;
@@ -34,10 +32,10 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 		private readonly JobTriggeringHandler jobTriggeringHandler = new JobTriggeringHandler();
 		private readonly IDictionary<string, string> viewModelToModelPropertyNamesMap = new Dictionary<string, string>();
 
-		private readonly IGarbeRiaManager garbeRiaManager;
+		private readonly ISeaNetManager garbeRiaManager;
 		private readonly IJobManager jobManager;
-		private readonly IGarbeRiaMessenger garbeRiaMessenger;
-		private readonly IGarbeRiaDeviceManagerPool garbeRiaDeviceManagerPool;
+		private readonly ISeaNetMessenger garbeRiaMessenger;
+		private readonly ISeaNetDeviceManagerPool garbeRiaDeviceManagerPool;
 
 		private bool isAvailable;
 		private bool isOnline;
@@ -60,7 +58,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 		internal abstract Task CheckConnection();
 
 
-		protected IGarbeRiaDeviceManagerPool GarbeRiaDeviceManagerPool => garbeRiaDeviceManagerPool;
+		protected ISeaNetDeviceManagerPool GarbeRiaDeviceManagerPool => garbeRiaDeviceManagerPool;
 
 		protected IJobManager JobManager => jobManager;
 
@@ -91,7 +89,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 			}
 		}
 
-		public string ConnectionType => garbeRiaManager.GetIpAddressConnectionTypesIdsAndNames().GetLocalization((int)Entity.IpAddress.PcInterface, PcInterface.EnumValues.ResourceManager);
+		public string ConnectionType => garbeRiaManager.GetIpAddressConnectionTypesIdsAndNames().GetLocalization((int)Entity.IpAddress.PcInterface, ObroRio.EasyAccess.Common.Localization.Model.IpAddress.PcInterface.EnumValues.ResourceManager, string.Empty);
 
 		public string Ip
 		{
@@ -230,13 +228,13 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 		{
 			// Any status other than Passive counts as active, so an unknown status id shows as
 			// active.
-			get => FunctionalStatusId != GlobalConstGarbeRia.FunctionalState.Passive;
+			get => FunctionalStatusId != SeaNetFunctionalStatus.Recorded;
 
 			set
 			{
 				// Setting through FunctionalStatusId also raises FunctionalStatus, so the caption
 				// column updates too.
-				FunctionalStatusId = value ? GlobalConstGarbeRia.FunctionalState.Active : GlobalConstGarbeRia.FunctionalState.Passive;
+				FunctionalStatusId = value ? SeaNetFunctionalStatus.Programmed : SeaNetFunctionalStatus.Recorded;
 				RaisePropertyChanged(() => IsActive);
 			}
 		}
@@ -244,7 +242,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 		/// <summary>
 		/// Reads Entity directly, but keeps the same "not Passive" rule as IsActive.
 		/// </summary>
-		public string FunctionalStatus => Entity.FunctionalStatusId != GlobalConstGarbeRia.FunctionalState.Passive ? GarbeRiaDeviceStrings.ActiveCaption : GarbeRiaDeviceStrings.InactiveCaption;
+		public string FunctionalStatus => Entity.FunctionalStatusId != SeaNetFunctionalStatus.Recorded ? GarbeRiaDeviceStrings.ActiveCaption : GarbeRiaDeviceStrings.InactiveCaption;
 
 		public DateTime? LastSynchronization
 		{
@@ -319,9 +317,9 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 
 
 		protected GarbeRiaDeviceViewModel(IEntityManipulator<TDevice, int> manipulator,
-			IGarbeRiaMessenger garbeRiaMessenger,
-			IGarbeRiaDeviceManagerPool garbeRiaDeviceManagerPool,
-			IGarbeRiaManager garbeRiaManager,
+			ISeaNetMessenger garbeRiaMessenger,
+			ISeaNetDeviceManagerPool garbeRiaDeviceManagerPool,
+			ISeaNetManager garbeRiaManager,
 			IJobManager jobManager,
 			IUnitOfWorkService unitOfWork,
 			IUiServicesFacade uiServicesFacade,
@@ -338,11 +336,11 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 			InitializePropertyMapperForValidation();
 
 			// register for specific GarbeRiaMessages of this device instance 
-			this.garbeRiaMessenger.RegisterMessageType<GarbeRiaDeviceOnlineMessage<TDevice>>(this, OnlineMessageReceived);
+			this.garbeRiaMessenger.RegisterMessageType<SeaNetDeviceOnlineMessage<TDevice>>(this, OnlineMessageReceived);
 			// Every instance receives messages for all devices of TDevice; each handler drops
 			// messages whose Id is not this one.
-			this.garbeRiaMessenger.RegisterMessageType<GarbeRiaDeviceSynchronizingMessage<TDevice>>(this, SynchronizingMessageReceived);
-			this.garbeRiaMessenger.RegisterMessageType<GarbeRiaDeviceSynchronizationTimeMessage<TDevice>>(this, LastSynchronizationTimeMessageReceived);
+			this.garbeRiaMessenger.RegisterMessageType<SeaNetDeviceSynchronizingMessage<TDevice>>(this, SynchronizingMessageReceived);
+			this.garbeRiaMessenger.RegisterMessageType<SeaNetDeviceSynchronizationTimeMessage<TDevice>>(this, LastSynchronizationTimeMessageReceived);
 		}
 
 		protected override void OnSetEntity(TDevice newEntity)
@@ -356,7 +354,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 			originalFuncionalStatus = newEntity.FunctionalStatusId;
 			
 			// we are not setting this in other properties since this will be called just when the new value is assigned in the grid
-			if (FunctionalStatusId != GlobalConstGarbeRia.FunctionalState.Active)
+			if (FunctionalStatusId != SeaNetFunctionalStatus.Programmed)
 			{
 				return;
 			}
@@ -425,7 +423,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 		}
 
 
-		private void OnlineMessageReceived(GarbeRiaDeviceOnlineMessage<TDevice> message)
+		private void OnlineMessageReceived(SeaNetDeviceOnlineMessage<TDevice> message)
 		{
 			if (message.Id != Id)
 			{
@@ -441,7 +439,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 			}
 		}
 
-		private void SynchronizingMessageReceived(GarbeRiaDeviceSynchronizingMessage<TDevice> message)
+		private void SynchronizingMessageReceived(SeaNetDeviceSynchronizingMessage<TDevice> message)
 		{
 			if (message.Id != Id)
 			{
@@ -451,7 +449,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 			IsSynchronizing = message.IsSynchronizing;
 		}
 
-		private void LastSynchronizationTimeMessageReceived(GarbeRiaDeviceSynchronizationTimeMessage<TDevice> message)
+		private void LastSynchronizationTimeMessageReceived(SeaNetDeviceSynchronizationTimeMessage<TDevice> message)
 		{
 			if (message.Id != Id)
 			{

@@ -1,5 +1,6 @@
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -54,7 +55,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 		{
 			// Print preview also needs the GridPrintPreview privilege of the current user, while
 			// export only needs the general CanExecute check.
-			return CanExecute() && currentUserManager.CanExecute(SystemPrivilege.GridPrintPreview);
+			return CanExecute() && currentUserManager.CanExecute(SeaNetActions.GridPrintPreview);
 		}
 
 

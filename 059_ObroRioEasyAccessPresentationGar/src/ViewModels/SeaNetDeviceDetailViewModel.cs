@@ -14,8 +14,8 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
     /// both are enabled only while CanEditDevice is true.
     /// </summary>
     public class SeaNetDeviceDetailViewModel<TSeaNetDeviceViewModel, TDevice> : DetailViewModel<TSeaNetDeviceViewModel, TDevice>
-        where TSeaNetDeviceViewModel : SeaNetDeviceViewModel<TDevice>
-        where TDevice : SeaNetDevice
+        where TSeaNetDeviceViewModel : GarbeRiaDeviceViewModel<TDevice>
+        where TDevice : GarbeRiaDevice
     {
         #region Private fields
         

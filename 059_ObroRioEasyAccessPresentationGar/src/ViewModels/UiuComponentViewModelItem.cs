@@ -91,8 +91,8 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
          // report null (unknown) until SetUiuComponentStatus supplies a queried status.
          this.interfaceStatus = new Communication.Job.CommandResponses.Uiu.InterfaceStatus(
             uiuComponent.InterfaceNumber,
-            (int)Communication.Job.CommandResponses.Uiu.InterfaceStatusCode.InvalidStatus,
-            (int)Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.NoError);
+            (int)Communication.Job.CommandResponses.Uiu.InterfaceStatusCode.NoComponent,
+            (int)Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.Ok);
          this.jobTriggeringHandler = jobTriggeringHandler;
 
          // Runs last because it reads property names through this instance; a duplicate key here
@@ -270,9 +270,9 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
          {
             switch (this.interfaceStatus.Status)
             {
-               case Communication.Job.CommandResponses.Uiu.InterfaceStatusCode.Started:
+               case Communication.Job.CommandResponses.Uiu.InterfaceStatusCode.CommunicationOk:
                   return true;
-               case Communication.Job.CommandResponses.Uiu.InterfaceStatusCode.Stopped:
+               case Communication.Job.CommandResponses.Uiu.InterfaceStatusCode.CommunicationNotOk:
                   return false;
                // Every code other than Started or Stopped, InvalidStatus included, is shown as
                // unknown.
@@ -299,12 +299,12 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 
             switch (this.interfaceStatus.Error)
             {
-               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.NoError:
+               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.Ok:
                   return true;
-               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.NotInitialized:
-               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.Blocked:
-               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.MechanicalFault:
-               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.ElectricalFault:
+               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.ConnectionError:
+               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.FcSystemCodeError:
+               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.CylinderCodeError:
+               case Communication.Job.CommandResponses.Uiu.InterfaceStatusErrorCode.ReadDataError:
                   return false;
                // Unlisted error codes are treated as unknown instead of as a fault.
                default:

@@ -14,6 +14,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
   using ObroRio.EasyAccess.Common.Services;
   using ObroRio.EasyAccess.Common.Services.Changes;
   using ObroRio.EasyAccess.Common.Services.Security;
+  using ObroRio.EasyAccess.Common.Services.Security.Data;
   using ObroRio.EasyAccess.Common.Services.SeaNet;
   using ObroRio.EasyAccess.Communication.Job.CommandResponses.Uiu;
   using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet;
@@ -31,7 +32,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
   /// View model for one unit with up to six interfaces. It handles interface assignment, the unit's
   /// and its components' transfers, and reading live interface data from the device.
   /// </summary>
-  public class UiuDeviceViewModel : SeaNetDeviceViewModel<UiuDevice>, IClickableId
+  public class UiuDeviceViewModel : GarbeRiaDeviceViewModel<UiuDevice>, IClickableId
   {
     private readonly string uiu1PropertyName;
 
@@ -121,7 +122,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 
       // The permission is checked once, when the view model is built. A later change to the user's
       // rights does not update ReadOnlyView.
-      this.ReadOnlyView = !this.currentUserManager.CanExecute((int)OperatingPermission.UiuEdit);
+      this.ReadOnlyView = !this.currentUserManager.CanExecute(SeaNetActions.UiuEdit);
     }
 
     public bool ReadOnlyView { get; private set; }
@@ -565,7 +566,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
       this.SynchronizationSummary = string.Empty;
       this.ClearInterfaceStatuses();
 
-      var device = this.SeaNetDeviceManagerPool.GetDeviceManager(this.Id) as IUiuDeviceManager;
+      var device = this.GarbeRiaDeviceManagerPool.GetDeviceManager(this.Id) as IUiuDeviceManager;
 
       if (device == null)
       {
@@ -574,7 +575,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
       }
 
       // A device that is not online is skipped without a message, and the summary stays empty.
-      if (device.FunctionalStatusId != (int)FunctionalStatus.Online)
+      if (device.FunctionalStatusId != SeaNetFunctionalStatus.Programmed)
       {
         return;
       }

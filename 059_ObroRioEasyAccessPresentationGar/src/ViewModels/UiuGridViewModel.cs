@@ -12,11 +12,10 @@ using ObroRio.EasyAccess.Common.Localization.Model.GarbeRia;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Services.GarbeRia;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Messaging;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.Pooling;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Pooling;
+using ObroRio.EasyAccess.Common.Services.SeaNet;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Pooling;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;
 using ObroRio.EasyAccess.Data.ReadStore;
 using ObroRio.EasyAccess.Common.Localization.Presentation.GarbeRia;
@@ -35,7 +34,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
     public class UiuGridViewModel : GarbeRiaDevicesGridViewModel<UiuDeviceViewModel, UiuDevice>
     {
         private readonly IUiuManager uiuManager;
-        private readonly IGarbeRiaMessenger garbeRiaMessenger;
+        private readonly ISeaNetMessenger garbeRiaMessenger;
         private readonly IUiuDeviceManagerPool garbeRiaDeviceManagerPool;
         private readonly IComponentsManager componentsManager;
         private readonly IChangeHandlerManager changeHandlerManager;
@@ -60,7 +59,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
         /// Only jobManager, unitOfWork, garbeRiaMessenger and shellCommands are null-checked here;
         /// the other services are stored as given and passed on to each row view model.
         /// </summary>
-        public UiuGridViewModel(IJobManager jobManager, IUiuManager uiuManager, IGarbeRiaMessenger garbeRiaMessenger,
+        public UiuGridViewModel(IJobManager jobManager, IUiuManager uiuManager, ISeaNetMessenger garbeRiaMessenger,
             IUiuDeviceManagerPool garbeRiaDeviceManagerPool, IComponentsManager componentsManager,
             IChangeHandlerManager changeHandlerManager, ICurrentUserManager currentUserManager,
             IMediaManager mediaManager, IPreventExitService preventExitService, IUnitOfWorkService unitOfWork,
@@ -169,7 +168,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
                 // Reload runs off the UI thread; the status must be refreshed before the check
                 // below because the grid row's status may be stale.
                 await Task.Run(() => device.Reload());
-                if (device.FunctionalStatusId != (int)FunctionalStatus.DeviceAvailable)
+                if (device.FunctionalStatusId != SeaNetFunctionalStatus.Programmed)
                 {
                     this.UiServices.MessageBoxService.ShowMessage(GarbeRiaDeviceStrings.DeviceNotAvailable);
                     return;
@@ -208,7 +207,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
                 return false;
             }
             UiuDeviceViewModel device = this.SelectedItems[0];
-            return device.FunctionalStatusId == (int) FunctionalStatus.DeviceAvailable && !device.IsSynchronizing &&
+            return device.FunctionalStatusId == SeaNetFunctionalStatus.Programmed && !device.IsSynchronizing &&
                    CurrentUserManager.CanExecute(13002);
         }
     }

@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using System.Resources;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization;
-using ObroRio.EasyAccess.Common.Localization.Model.GarbeRia;
-using ObroRio.EasyAccess.Common.Localization.Model.VntFsEvents;
+using VntLanguage = ObroRio.EasyAccess.Common.Localization.Model.GarbeRia.VntLanguage;
 using ObroRio.EasyAccess.Common.Localization.Presentation.GarbeRia;
 using ObroRio.EasyAccess.Common.Localization.Presentation.GarbeRia.Vnt;
-using ObroRio.EasyAccess.Common.Services.GarbeRia;
+using ObroRio.EasyAccess.Common.Services.SeaNet;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.ReadStore;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
@@ -18,7 +17,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
     /// Detail dialog view model for a validation terminal; supplies the language choices and
     /// whether the user may edit.
     /// </summary>
-    public class VntDetailViewModel : GarbeRiaDeviceDetailViewModel<VntDeviceViewModel, Data.Model.GarbeRia.VntDevice>
+    public class VntDetailViewModel : SeaNetDeviceDetailViewModel<VntDeviceViewModel, Data.Model.GarbeRia.VntDevice>
     {
         private readonly Dictionary<int, string> languages;
 
@@ -29,11 +28,11 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
             // id outside these five keys has no entry here.
             this.languages = new Dictionary<int, string>
             {
-                {(int)VntLanguage.Language.German, VntLanguage.EnumNames.German},
-                {(int)VntLanguage.Language.French, VntLanguage.EnumNames.French},
-                {(int)VntLanguage.Language.English, VntLanguage.EnumNames.English},
-                {(int)VntLanguage.Language.Dutch, VntLanguage.EnumNames.Dutch},
-                {(int)VntLanguage.Language.Italian,VntLanguage.EnumNames.Italian},
+                {Data.Model.GarbeRia.VntLanguage.German, VntLanguage.EnumNames.German},
+                {Data.Model.GarbeRia.VntLanguage.French, VntLanguage.EnumNames.French},
+                {Data.Model.GarbeRia.VntLanguage.English, VntLanguage.EnumNames.English},
+                {Data.Model.GarbeRia.VntLanguage.Dutch, VntLanguage.EnumNames.Dutch},
+                {Data.Model.GarbeRia.VntLanguage.Italian,VntLanguage.EnumNames.Italian},
             };
             // Editing is decided once at construction from right 13004; a change of rights while
             // the dialog is open is not picked up.

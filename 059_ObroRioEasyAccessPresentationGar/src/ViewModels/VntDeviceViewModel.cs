@@ -6,15 +6,14 @@ using GalaSoft.MvvmLight;
 using GalleTec.Utility.Core.Collections;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Common.Localization.Model.GarbeRia;
+using ObroRio.EasyAccess.Common.Localization.Presentation.GarbeRia;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
-using ObroRio.EasyAccess.Common.Services.GarbeRia;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Messaging;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.Pooling;
-using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Pooling;
+using ObroRio.EasyAccess.Common.Services.SeaNet;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
+using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Pooling;
 using ObroRio.EasyAccess.Data.Model.GarbeRia;
 using ObroRio.EasyAccess.Data.ReadStore;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
@@ -45,7 +44,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
         /// Falls back to "N/A" when the terminal's LanguageId has no localized name.
         /// </summary>
         public string Language =>
-            this.vntManager.GeLanguageIdsAndNames(true).GetLocalization(Entity.LanguageId, VntLanguage.EnumNames.ResourceManager, "N/A");
+            this.vntManager.GeLanguageIdsAndNames(true).GetLocalization(Entity.LanguageId, ObroRio.EasyAccess.Common.Localization.Model.GarbeRia.VntLanguage.EnumNames.ResourceManager, "N/A");
 
         public bool ValidationActive
         {
@@ -143,7 +142,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 
         public int TimeoutMutationMediumFailed => Entity.TimeoutMutationMediumFailed;
 
-        public VntDeviceViewModel(IJobManager jobManager, IVntManager vntManager, IGarbeRiaMessenger garbeRiaMessenger,
+        public VntDeviceViewModel(IJobManager jobManager, IVntManager vntManager, ISeaNetMessenger garbeRiaMessenger,
             IVntDeviceManagerPool garbeRiaDeviceManagerPool, IComponentsManager componentsManager, IChangeHandlerManager changeHandlerManager,
             ICurrentUserManager currentUserManager, IMediaManager mediaManager, IUnitOfWorkService unitOfWork,
             IUiServicesFacade uiServicesFacade, ILogger logger, ViewModelParameters viewModelParameters = null)
@@ -241,10 +240,10 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
                 this.SynchronizationSummary = GarbeRiaDeviceStrings.DeviceNotAvailable;
                 return;
             }
-            IGarbeRiaDeviceManager deviceManager = GarbeRiaDeviceManagerPool.GetDeviceManager(Id);
+            ISeaNetDeviceManager deviceManager = GarbeRiaDeviceManagerPool.GetDeviceManager(Id);
             // A device that is reachable but not in DeviceAvailable status returns quietly, with
             // no summary message.
-            if (deviceManager.FunctionalStatusId != (int)Data.Model.GarbeRia.FunctionalStatus.DeviceAvailable)
+            if (deviceManager.FunctionalStatusId != SeaNetFunctionalStatus.Programmed)
             {
                 return;
             }

@@ -1,13 +1,13 @@
 namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 {
-    using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Crons;
-    using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Messaging;
-    using ObroRio.EasyAccess.Communication.ProgrammingDevice.GarbeRia.Pooling;
+    using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Crons;
+    using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Messaging;
+    using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Pooling;
     using ObroRio.EasyAccess.Common.Core.Services;
     using ObroRio.EasyAccess.Common.Services;
     using ObroRio.EasyAccess.Common.Services.Changes;
     using ObroRio.EasyAccess.Common.Services.Security;
-    using ObroRio.EasyAccess.Common.Services.GarbeRia;
+    using ObroRio.EasyAccess.Common.Services.SeaNet;
     using ObroRio.EasyAccess.Data.Model.GarbeRia;
     using ObroRio.EasyAccess.Presentation.Common.Commands;
     using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -25,7 +25,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
         : GarbeRiaDevicesGridViewModel<VntDeviceViewModel, VntDevice>
     {
         private readonly IVntManager vntManager;
-        private readonly IGarbeRiaMessenger garbeRiaMessenger;
+        private readonly ISeaNetMessenger garbeRiaMessenger;
         private readonly IVntDeviceManagerPool garbeRiaDeviceManagerPool;
         private readonly IVntSynchronizationCron synchronizationCron;
         private readonly IComponentsManager componentsManager;
@@ -50,7 +50,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
         public VntGridViewModel(
             IJobManager jobManager,
             IVntManager vntManager,
-            IGarbeRiaMessenger garbeRiaMessenger,
+            ISeaNetMessenger garbeRiaMessenger,
             IVntDeviceManagerPool garbeRiaDeviceManagerPool,
             IVntSynchronizationCron synchronizationCron,
             IComponentsManager componentsManager,

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ObroRio.EasyAccess.Presentation.GarbeRia.Views
+{
+    public partial class VntDetailView : UserControl
+    {
+        public VntDetailView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
