@@ -57,7 +57,7 @@ namespace ObroRio.EasyAccess.Presentation.Visualization
 
             // Adds the ribbon page from VisualizationNavigationItems to the visualization menu
             // group.
-            builder.RegisterSeaNavigation<VisualizationNavigationItems>(Common.Navigation.NavigationGroups.VisualizationMenu);
+            builder.RegisterSeaNavigation<VisualizationNavigationItems>(Common.Navigation.NavigationGroups.VisualizationGroup);
 
             builder.RegisterType<EntryPointListViewModel>()
                 .AsSelf()

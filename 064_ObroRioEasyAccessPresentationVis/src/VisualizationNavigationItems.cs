@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using GalaSoft.MvvmLight.Messaging;
 
 using ObroRio.EasyAccess.Common.Core.Philosophy;
-using ObroRio.EasyAccess.Common.Core.Philosophy.Extensions;
-using ObroRio.EasyAccess.Common.Core.Session;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common.Ribbon;
 using ObroRio.EasyAccess.Common.Licensing;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
@@ -37,9 +35,9 @@ namespace ObroRio.EasyAccess.Presentation.Visualization
         {
             // The page is shown only when the license includes visualization and the session runs
             // one of the listed philosophies.
-            var page = new RibbonPageViewModel(RibbonStrings.VisualizationGroup, RibbonPageKey.Page,new INavigationFilter[] {
+            var page = new RibbonPageViewModel(RibbonStrings.VisualizationGroup, RibbonPageKey.VisualizationRibbonPage,new INavigationFilter[] {
                     new LicenseNavigationFilter(l=>l.IsVisualization),
-                    new PhilosophyNavigationFilter(Philosophy.Visualization, Philosophy.Design, Philosophy.IRL)
+                    new PhilosophyNavigationFilter(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)
             });
             var vizGroup = new RibbonPageGroupViewModel(RibbonStrings.VisualizationGroup);
             vizGroup.Commands.Add(ShellCommands.ShowVisualizationCommand);

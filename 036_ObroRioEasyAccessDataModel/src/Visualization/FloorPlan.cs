@@ -8,10 +8,8 @@ namespace ObroRio.EasyAccess.Data.Model.Visualization
     /// The floor plan picture of one hierarchy node (table Visualization.FloorPlan). The full
     /// picture is kept apart in <see cref="FloorPlanImage"/>, which shares its Id.
     /// </summary>
-    public class FloorPlan : IFloorPlan
+    public class FloorPlan : EntityBase, IFloorPlan
     {
-        public int Id { get; set; }
-
         [ForeignKey("LockingplanId")]
         public Lockingplan Lockingplan { get; set; }
 

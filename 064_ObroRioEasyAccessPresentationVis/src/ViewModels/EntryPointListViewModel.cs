@@ -1,7 +1,6 @@
 #region using
 
 using ObroRio.EasyAccess.Common.Core.Attributes;
-using ObroRio.EasyAccess.Common.Core.Constants;
 using ObroRio.EasyAccess.Common.Core.LifeTimeScope;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation;
@@ -20,7 +19,6 @@ using System.Data.Entity;
 using System.Linq;
 using Utility.Logging;
 using ObroRio.EasyAccess.Data.Model.Visualization;
-using ObroRio.EasyAccess.Presentation.Common.ModelServices;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Data.Model.Visualization;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
-using ObroRio.EasyAccess.Presentation.Common.Constants;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Presentation.Components.ViewModels;
@@ -171,8 +170,8 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
         {
             // Reads Entity directly, so unlike EntryPointId this throws when no entity is set.
             return this.Entity.EntryPointId != 0 &&
-                this.currentPhilosophy != Philosophy.NetworkClosed &&
-                this.currentPhilosophy != Philosophy.Offline;
+                this.currentPhilosophy != Philosophy.Standard &&
+                this.currentPhilosophy != Philosophy.Focus;
         }
 
         private bool CanExecuteBlockUnblockMedia()
@@ -183,8 +182,8 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
         private bool CanExecuteAssignDoorGroup()
         {
             return this.ElectronicComponentId != 0 &&
-                this.currentPhilosophy != Philosophy.NetworkClosed &&
-                this.currentPhilosophy != Philosophy.Offline;
+                this.currentPhilosophy != Philosophy.Standard &&
+                this.currentPhilosophy != Philosophy.Focus;
         }
 
         #endregion

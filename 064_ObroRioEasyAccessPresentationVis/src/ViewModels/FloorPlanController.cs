@@ -68,7 +68,7 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
             // loaded in edit mode records the changes that SaveChanges writes.
             scopeManager.WorkingScope.Resolve<ObroRio.EasyAccess.Data.DataLayer.Repositories.UnitOfWorkTracking>().NoTracking = !editMode;
 
-            var resolver = scopeManager.WorkingScope.Resolve<Common.Controllers.IComponentResolver>();
+            var resolver = scopeManager.WorkingScope.Resolve<Presentation.Common.Controllers.IComponentResolver>();
             floorplanViewModel = resolver.ResolveNamed<FloorPlanViewModel>(scopeManager.WorkingScope, "FloorPlan");
         }
 
@@ -174,7 +174,7 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
             // show up.
             this.floorplanViewModel.Load(this.oldFloorPlanViewModel.Entity.HierarchyId);
 
-            this.messenger.Send(new DisableVisualizationHierarchyMessage(Common.Visualization.VisualizationMode.Maintenance));
+            this.messenger.Send(new DisableVisualizationHierarchyMessage(Presentation.Common.Visualization.VisualizationMode.ReadMode));
             if (hierarchySelected)
             {
                 this.messenger.Send(new VisualizationHierarchySelectedMessage(this.FloorplanViewModel.Entity.HierarchyId));

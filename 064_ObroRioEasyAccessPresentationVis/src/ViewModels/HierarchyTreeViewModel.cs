@@ -153,7 +153,7 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
 
         private void DisableHierarchyNavigation(DisableVisualizationHierarchyMessage msg)
         {
-            this.IsHierarchyEnabled = msg.Mode != EnableParameter.Disable;
+            this.IsHierarchyEnabled = msg.Mode != Presentation.Common.Visualization.VisualizationMode.EditMode;
         }
 
         private void DoorGroupVisualizationItemSelectionChanged(DoorGroupVisualizationItemSelectionChangedMessage message)

@@ -293,7 +293,7 @@ public class MainViewModel : ViewModelBase, IMouseCoordinatesObserver, IViewerSi
             // otherwise nothing changes.
             if (this.floorPlanController.EditModeOn())
             {
-                MessengerInstance.Send<DisableVisualizationHierarchyMessage>(new DisableVisualizationHierarchyMessage(VisualizationMode.CalculateSelectedHierarchy));
+                MessengerInstance.Send<DisableVisualizationHierarchyMessage>(new DisableVisualizationHierarchyMessage(VisualizationMode.EditMode));
                 this.IsInEditMode = true;
         
                 this.RaisePropertyChanged(() => this.FloorPlanViewModel);
