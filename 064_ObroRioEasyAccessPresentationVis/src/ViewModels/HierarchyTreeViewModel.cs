@@ -449,8 +449,9 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
             var level = 1;
             // Levels are counted from the store, starting at 1 for the parent itself. Example: a
             // parent two steps below a top-level node gives level 3, so a child is allowed; a
-            // parent at level 4 is refused and the message reports 5.
-            while (parentHierarchy.ParentId != null)
+            // parent at level 4 is refused and the message reports 5. The plan's root (tree id 0)
+            // is not stored, so a new top-level node counts from level 1 too.
+            while (parentHierarchy?.ParentId != null)
             {
                 parentHierarchy = this.hierarchyManager.GetHierarchy((int)parentHierarchy.ParentId);
                 level++;
@@ -506,7 +507,8 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
 
                     newHierarchy.LockingplanId = this.currentUserManager.GetCurrentLockingplanId();
                     newHierarchy.Name = VisualizationStrings.NewNodeDefaultName;
-                    newHierarchy.ParentId = parentTreeId;
+                    // The plan's root (tree id 0) is no stored node: a top-level node has no parent.
+                    newHierarchy.ParentId = parentTreeId == 0 ? (int?)null : parentTreeId;
 
                     var result = currentHierarchyManager.Validate(newHierarchy);
                     if (result.IsValid)
