@@ -32,8 +32,8 @@ using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Data.DataLayer;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.Model.Security;
 using ObroRio.EasyAccess.Data.Model.UserPreferences;
-using ObroRio.EasyAccess.Data.Model.Views;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 using ObroRio.EasyAccess.Presentation.Common.Controllers;
 using ObroRio.EasyAccess.Presentation.Common.Helpers;
@@ -71,6 +71,8 @@ namespace ObroRio.EasyAccess.Presentation.Main
 
             // Registrations not listed below are read from the "seamodules" configuration section.
             builder.RegisterModule(new ConfigurationSettingsReader("seamodules"));
+            // The program's loggers: "sea" here, the import/export and device modules name their own.
+            builder.RegisterType<NLogLoggerFactory>().As<ILoggerFactory>().SingleInstance();
             builder.Register(c => c.Resolve<ILoggerFactory>().GetLogger("sea")).As<ILogger>().SingleInstance();
             builder.RegisterInstance(Messenger.Default).AsImplementedInterfaces().SingleInstance();
             // One handler per scope. Callers begin their own scope to get a handler and dispose it
@@ -292,16 +294,16 @@ namespace ObroRio.EasyAccess.Presentation.Main
                     // ResetMainView.
                     Login();
                     return true;
-                case LoginResult.NoEligiblePerson:
+                case LoginResult.SecondaryLoginRequired:
                     errorMsg = LoginStrings.LockingplanNeedsEligiblePersonMessage;
                     break;
-                case LoginResult.FailedIncorrectLogin:
+                case LoginResult.FailureWrongLogin:
                     errorMsg = LoginStrings.LoginFailedIncorrectLoginMessage;
                     break;
-                case LoginResult.FailedMissingPermisisons:
+                case LoginResult.FailureNoPermissions:
                     errorMsg = LoginStrings.LoginFailedNoPermissionsMessage;
                     break;
-                case LoginResult.LockingplanDisabled:
+                case LoginResult.FailureLockingPlanIsDisabled:
                     errorMsg = LoginStrings.LoginFailedLockingPlanDisabled;
                     break;
                 default:

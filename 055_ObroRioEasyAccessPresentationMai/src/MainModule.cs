@@ -6,6 +6,7 @@ using Autofac;
 
 using ObroRio.EasyAccess.Presentation.Common;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
+using ObroRio.EasyAccess.Presentation.Common.Controllers;
 using ObroRio.EasyAccess.Presentation.Common.Modularity;
 using ObroRio.EasyAccess.Presentation.Common.Navigation;
 using ObroRio.EasyAccess.Presentation.Common.Utils;
@@ -75,11 +76,11 @@ namespace ObroRio.EasyAccess.Presentation.Main
             builder.RegisterSeaComponent("BackupDetail", typeof(MainModule), false);
             builder.RegisterSeaComponent("RestoreDetail", typeof(MainModule), false);
 
-            builder.RegisterSeaNavigation<TimeNavigationItemsFactory>(NavigationGroups.Time);
-            builder.RegisterSeaNavigation<JobsNavigationItemsFactory>(NavigationGroups.Jobs);
-            builder.RegisterSeaNavigation<LoggingNavigationItemsFactory>(NavigationGroups.Logging);
-            builder.RegisterSeaNavigation<SecurityNavigationItemsFactory>(NavigationGroups.Security);
-            builder.RegisterSeaNavigation<FeedbackNavigationItemsFactory>(NavigationGroups.Feedback);
+            builder.RegisterSeaNavigation<TimeNavigationItemsFactory>(NavigationGroups.TimeGroup);
+            builder.RegisterSeaNavigation<JobsNavigationItemsFactory>(NavigationGroups.JobsGroup);
+            builder.RegisterSeaNavigation<LoggingNavigationItemsFactory>(NavigationGroups.LoggingGroup);
+            builder.RegisterSeaNavigation<SecurityNavigationItemsFactory>(NavigationGroups.SecurityGroup);
+            builder.RegisterSeaNavigation<FeedbackNavigationItemsFactory>(NavigationGroups.FeedbackGroup);
 
             // Each lifetime scope that resolves INavigator gets its own Navigator.
             builder.RegisterType<Navigator>().As<INavigator>().InstancePerLifetimeScope();

@@ -26,9 +26,22 @@ namespace ObroRio.EasyAccess.Common.Core.WindowsRegistry
             this.registrySettings.SetRegistryValue(LanguageValueName, cultureId.ToString(CultureInfo.InvariantCulture));
         }
 
+        /// <summary>
+        /// The ids are the language option keys the settings store: 2 German, 3 French, 4 English.
+        /// </summary>
         public CultureInfo GetCultureInfoFromId(int cultureId)
         {
-            return new CultureInfo(cultureId);
+            switch (cultureId)
+            {
+                case 2:
+                    return new CultureInfo("de");
+                case 3:
+                    return new CultureInfo("fr");
+                case 4:
+                    return new CultureInfo("en");
+                default:
+                    return new CultureInfo(cultureId);
+            }
         }
     }
 }

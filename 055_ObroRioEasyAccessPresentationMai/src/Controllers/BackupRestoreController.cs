@@ -1,6 +1,3 @@
-using ObroRio.EasyAccess.Common.Localization.Presentation.BackupRestore.Commands;
-using ObroRio.EasyAccess.Common.Localization.Presentation.BackupRestore.DataTransfer;
-using ObroRio.EasyAccess.Common.Localization.Presentation.BackupRestore.Notifications;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model;
@@ -8,9 +5,6 @@ using ObroRio.EasyAccess.Presentation.Common;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Controllers;
-using ObroRio.EasyAccess.Presentation.Common.Dialogs;
-using ObroRio.EasyAccess.Presentation.Common.Exceptions;
-using ObroRio.EasyAccess.Presentation.Common.FileSystem;
 using ObroRio.EasyAccess.Presentation.Common.Modularity;
 using ObroRio.EasyAccess.Presentation.Common.Navigation;
 using ObroRio.EasyAccess.Presentation.Common.Ribbon;

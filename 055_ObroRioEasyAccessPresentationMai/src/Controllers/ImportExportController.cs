@@ -1,15 +1,10 @@
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
-using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Commands;
-using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Events;
-using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Interaction;
-using ObroRio.EasyAccess.Common.Localization.Presentation.ImportExport.Notifications;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Presentation.Common;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Controllers;
-using ObroRio.EasyAccess.Presentation.Common.Exceptions;
 using ObroRio.EasyAccess.Presentation.Common.Modularity;
 using ObroRio.EasyAccess.Presentation.Common.Navigation;
 using ObroRio.EasyAccess.Presentation.Common.Services;

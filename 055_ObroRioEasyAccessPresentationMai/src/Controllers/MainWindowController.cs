@@ -9,14 +9,12 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Ribbon;
 using GalaSoft.MvvmLight.Command;
 using ObroRio.EasyAccess.Common.Localization.Presentation.MainWindow.Backstage;
-using ObroRio.EasyAccess.Common.Localization.Presentation.RibbonKeyTips;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Presentation.Common;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 using ObroRio.EasyAccess.Presentation.Common.Controllers;
-using ObroRio.EasyAccess.Presentation.Common.Exceptions;
-using ObroRio.EasyAccess.Presentation.Common.FileSystem;
 using ObroRio.EasyAccess.Presentation.Common.Modularity;
 using ObroRio.EasyAccess.Presentation.Common.Navigation;
 using ObroRio.EasyAccess.Presentation.Common.Ribbon;
@@ -101,7 +99,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.Controllers
       // plan, Remote help, User role, Templates, Info. Locking plan, Remote help, User role and
       // Info have no permission check.
       vm.BackstageItems = new System.Collections.ObjectModel.ObservableCollection<object>();
-      if (currentUserManager.CanExecute(Permission.NavigateToSettings))
+      if (currentUserManager.CanExecute(GlobalActions.OpenSettingsTab))
       {
         vm.BackstageItems.Add(new BackstageTabItem
         {
@@ -110,7 +108,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.Controllers
         });
       }
 
-      if (currentUserManager.CanExecute(Permission.NavigateToImportExport))
+      if (currentUserManager.CanExecute(GlobalActions.OpenImportExportTab))
       {
         var backstageTabItem = new BackstageTabItem { Content = BackstageStrings.ImportExportTab, ControlPane = importExportController.View };
         // The AutomationId gives UI automation a fixed handle that does not change with the
@@ -119,7 +117,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.Controllers
         vm.BackstageItems.Add(backstageTabItem);
       }
 
-      if (currentUserManager.CanExecute(Permission.NavigateToBackupRestore))
+      if (currentUserManager.CanExecute(GlobalActions.OpenBackupRestoreTab))
       {
         var backstageTabItem = new BackstageTabItem { Content = BackstageStrings.BackupRestoreTab, ControlPane = backupRestoreController.View };
         AutomationProperties.SetAutomationId(backstageTabItem, "BackupRestoreTab");
@@ -137,7 +135,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.Controllers
 
       vm.BackstageItems.Add(new BackstageTabItem { Content = BackstageStrings.UserRoleTab, ControlPane = loginController.View });
 
-      if (currentUserManager.CanExecute(Permission.NavigateToTemplates))
+      if (currentUserManager.CanExecute(GlobalActions.OpenTemplatesTab))
       {
         vm.BackstageItems.Add(new BackstageTabItem { Content = BackstageStrings.TemplatesTab, ControlPane = templateController.View });
       }

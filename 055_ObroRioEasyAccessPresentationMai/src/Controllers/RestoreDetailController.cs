@@ -1,11 +1,9 @@
-using ObroRio.EasyAccess.Common.Localization.Presentation.BackupRestore.DataTransfer;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model;
 using ObroRio.EasyAccess.Presentation.Common;
 using ObroRio.EasyAccess.Presentation.Common.Capabilities;
 using ObroRio.EasyAccess.Presentation.Common.Controllers;
-using ObroRio.EasyAccess.Presentation.Common.Exceptions;
 using ObroRio.EasyAccess.Presentation.Common.Modularity;
 using ObroRio.EasyAccess.Presentation.Common.Services;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;

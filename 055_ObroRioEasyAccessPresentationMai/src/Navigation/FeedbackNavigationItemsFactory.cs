@@ -60,7 +60,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
         {
             // This is an iterator, so nothing here runs until the result is enumerated. Each
             // enumeration builds a new page and registers the command handlers again.
-            var feedbackPage = new RibbonPageViewModel(RibbonStrings.FeedbackGroup, RibbonPageKey.Feedback);
+            var feedbackPage = new RibbonPageViewModel(RibbonStrings.FeedbackGroup, RibbonPageKey.None);
             var feedbackGroup = new RibbonPageGroupViewModel(RibbonStrings.FeedbackGroup);
 
             feedbackGroup.Commands.Add(ShellCommands.FeedbackEmailCommand);

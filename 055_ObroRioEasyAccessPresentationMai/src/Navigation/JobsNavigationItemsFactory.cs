@@ -73,9 +73,9 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
             //NavigationGroup
             var navigationItemViewModel = new NavigationItemViewModel("DevicesGrid", new Philosophy[]
             {
-                Philosophy.EasyAccess, 
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard, 
+                Philosophy.Focus,
+                Philosophy.FocusPro
             })
             {
                 // The group reuses deviceListCommand and the "DevicesGrid" key, so activating the
@@ -87,49 +87,49 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
             };
 
             //----> NavigationItem for DevicesGrid
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("DevicesGrid", deviceListCommand, RibbonPageKey.Transfer, new Philosophy[]
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("DevicesGrid", deviceListCommand, RibbonPageKey.JobsRibbonPage, new Philosophy[]
             {
-                Philosophy.EasyAccess,
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard,
+                Philosophy.Focus,
+                Philosophy.FocusPro
             }));
             //<---- Commands for DevicesGrid NavigationItem
 
             //----> NavigationItem for ElmGrid
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("ElmGrid", elmCommand, RibbonPageKey.Transfer, 
-                new PhilosophyNavigationFilter(Philosophy.EasyAccess), 
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("ElmGrid", elmCommand, RibbonPageKey.JobsRibbonPage, 
+                new PhilosophyNavigationFilter(Philosophy.FocusPro), 
                 new LicenseNavigationFilter(l => l.IsPro)));
             //<---- Commands for ElmGrid NavigationItem
 
             //----> NavigationItem for JobTransfers View
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("JobTransfersGrid", transferListCommand, RibbonPageKey.Transfer, new Philosophy[]
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("JobTransfersGrid", transferListCommand, RibbonPageKey.JobsRibbonPage, new Philosophy[]
             {
-                Philosophy.EasyAccess,
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard,
+                Philosophy.Focus,
+                Philosophy.FocusPro
             }));
 
             // This archive view gets its own key and command even though it sits beside the live
             // job list. It needs its own entry in the ribbon page's key list below.
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("JobTransfersArchivedGrid", archivedTransferListCommand, RibbonPageKey.Transfer, new Philosophy[]
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("JobTransfersArchivedGrid", archivedTransferListCommand, RibbonPageKey.JobsRibbonPage, new Philosophy[]
             {
-                Philosophy.EasyAccess,
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard,
+                Philosophy.Focus,
+                Philosophy.FocusPro
             }));
             //<---- Commands for Transfers NavigationItems
 
             //----> NavigationItem for TransactionsView
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("TransactionGrid", transactionListCommand, RibbonPageKey.Transfer, new Philosophy[]
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("TransactionGrid", transactionListCommand, RibbonPageKey.JobsRibbonPage, new Philosophy[]
             {
-                Philosophy.EasyAccess,
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard,
+                Philosophy.Focus,
+                Philosophy.FocusPro
             }));
 
             // Unlike its siblings, this item is built with no philosophy list and no navigation
             // filter. It is still placed on the Transfer ribbon page.
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("AccessRightsGrid", rightsListCommand, RibbonPageKey.Transfer));
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("AccessRightsGrid", rightsListCommand, RibbonPageKey.JobsRibbonPage));
             //<---- Commands for TransactionsView NavigationItem
 
             return navigationItemViewModel;
@@ -141,11 +141,11 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
         /// </summary>
         public override IEnumerable<RibbonPageViewModel> CreateRibbonPages()
         {
-            // This list holds the view keys registered under RibbonPageKey.Transfer above. A key
+            // This list holds the view keys registered under RibbonPageKey.JobsRibbonPage above. A key
             // renamed or added in CreateNavigationGroup has to change here too.
             var jobsPage = new RibbonPageViewModel(
                 JobsRibbonStrings.JobsTab,
-                RibbonPageKey.Transfer,
+                RibbonPageKey.JobsRibbonPage,
                 "DevicesGrid",
                 "ElmGrid",
                 "JobTransfersGrid",

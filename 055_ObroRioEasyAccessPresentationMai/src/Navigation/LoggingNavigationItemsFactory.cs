@@ -76,15 +76,15 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
                                 new NavigationItemViewModel(
                                     "SystemLogGrid",
                                     logsCommand,
-                                    RibbonPageKey.Logs),
+                                    RibbonPageKey.LoggingRibbonPage),
                                 new NavigationItemViewModel(
                                     "ManagementLogGrid",
                                     managementLogCommand,
-                                    RibbonPageKey.Logs),
+                                    RibbonPageKey.LoggingRibbonPage),
                                 new NavigationItemViewModel(
                                     "ErrorLogGrid",
                                     errorLogCommand,
-                                    RibbonPageKey.Logs)
+                                    RibbonPageKey.LoggingRibbonPage)
                             }
                     };
 
@@ -94,10 +94,10 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
         public override System.Collections.Generic.IEnumerable<RibbonPageViewModel> CreateRibbonPages()
         {
             // These view keys must match the child keys in CreateNavigationGroup. Children tagged
-            // with RibbonPageKey.Logs rely on this page listing their views.
+            // with RibbonPageKey.LoggingRibbonPage rely on this page listing their views.
             RibbonPageViewModel logsPage = new RibbonPageViewModel(
                 RibbonStrings.LogsTab,
-                RibbonPageKey.Logs,
+                RibbonPageKey.LoggingRibbonPage,
                 "SystemLogGrid",
                 "ManagementLogGrid",
                 "ErrorLogGrid");

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Users.Navigation;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Users.Ribbon;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Helpers;
 using ObroRio.EasyAccess.Presentation.Common.Navigation;
@@ -24,12 +25,12 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
     }
 
     /// <summary>
-    /// Returns null when the user lacks NavigateToUsers. PrepareNavigation skips null groups, so
+    /// Returns null when the user lacks OpenSecurityGroup. PrepareNavigation skips null groups, so
     /// the Security entry then does not appear at all.
     /// </summary>
     public override NavigationItemViewModel CreateNavigationGroup()
     {
-      if (!currentUserManager.CanExecute(Permission.NavigateToUsers))
+      if (!currentUserManager.CanExecute(SecurityActions.OpenSecurityGroup))
       {
         return null;
       }
@@ -50,15 +51,15 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
         MenuGlyph = GlyphHelper.GetGlyph("/Images/security-16.png"),
         Children =
           {
-            new NavigationItemViewModel("UsersGrid", command, RibbonPageKey.Users)
+            new NavigationItemViewModel("UsersGrid", command, RibbonPageKey.SecurityRibbonPage)
           }
       };
     }
 
     public override IEnumerable<RibbonPageViewModel> CreateRibbonPages()
     {
-      // RibbonPageKey.Users links this page to the navigation child created with the same key.
-      var users = new RibbonPageViewModel(RibbonStrings.SecurityTab, RibbonPageKey.Users, "UsersGrid");
+      // RibbonPageKey.SecurityRibbonPage links this page to the navigation child created with the same key.
+      var users = new RibbonPageViewModel(RibbonStrings.SecurityTab, RibbonPageKey.SecurityRibbonPage, "UsersGrid");
       var usersGroup = new RibbonPageGroupViewModel(RibbonStrings.UsersGroup);
       usersGroup.Commands.Add(ShellCommands.NewUserCommand);
       usersGroup.Commands.Add(ShellCommands.ModifyUserCommand);

@@ -51,9 +51,9 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
             //NavigationGroup
             var navigationItemViewModel = new NavigationItemViewModel("MediumTimeProfilesGrid", new Philosophy[]
             {
-                Philosophy.EasyAccess, 
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard, 
+                Philosophy.Focus,
+                Philosophy.FocusPro
             })
             {
                 Caption = TimeNavigationStrings.TimeGroup,
@@ -63,29 +63,29 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
             };
 
             //----> NavigationItem for MediumTimeProfilesGrid
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("MediumTimeProfilesGrid", mediumTimeProfileListCommand, RibbonPageKey.Time, new Philosophy[]
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("MediumTimeProfilesGrid", mediumTimeProfileListCommand, RibbonPageKey.TimeRibbonPage, new Philosophy[]
             {
-                Philosophy.EasyAccess,
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard,
+                Philosophy.Focus,
+                Philosophy.FocusPro
             }));
             //<---- Commands for MediumTimeProfilesGrid NavigationItem
 
             //----> NavigationItem for ComponentTimeProfilesGrid
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("ComponentTimeProfilesGrid", componentTimeProfileListCommand, RibbonPageKey.Time, new Philosophy[]
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("ComponentTimeProfilesGrid", componentTimeProfileListCommand, RibbonPageKey.TimeRibbonPage, new Philosophy[]
             {
-                Philosophy.EasyAccess,
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard,
+                Philosophy.Focus,
+                Philosophy.FocusPro
             }));
             //<---- Commands for ComponentTimeProfilesGrid NavigationItem
 
             //----> NavigationItem for CalendarGrid
-            navigationItemViewModel.Children.Add(new NavigationItemViewModel("CalendarGrid", calendarListCommand, RibbonPageKey.Time, new Philosophy[]
+            navigationItemViewModel.Children.Add(new NavigationItemViewModel("CalendarGrid", calendarListCommand, RibbonPageKey.TimeRibbonPage, new Philosophy[]
             {
-                Philosophy.EasyAccess,
-                Philosophy.BulkPrintingBasicAccess,
-                Philosophy.BulkPrintingEasyAccess
+                Philosophy.Standard,
+                Philosophy.Focus,
+                Philosophy.FocusPro
             }));
             //<---- Commands for CalendarGrid NavigationItem
 
@@ -98,8 +98,8 @@ namespace ObroRio.EasyAccess.Presentation.Main.Navigation
         public override IEnumerable<RibbonPageViewModel> CreateRibbonPages()
         {
             // These keys must match the three navigation item keys registered with
-            // RibbonPageKey.Time above.
-            var jobsPage = new RibbonPageViewModel(TimeRibbonStrings.TimeTab, RibbonPageKey.Time,
+            // RibbonPageKey.TimeRibbonPage above.
+            var jobsPage = new RibbonPageViewModel(TimeRibbonStrings.TimeTab, RibbonPageKey.TimeRibbonPage,
                 "MediumTimeProfilesGrid",
                 "ComponentTimeProfilesGrid",
                 "CalendarGrid");

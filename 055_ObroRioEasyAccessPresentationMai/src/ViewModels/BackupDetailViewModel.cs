@@ -11,6 +11,7 @@ using ObroRio.EasyAccess.Common.Licensing;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Backup;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Common.Services.Settings;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.ImportExport.Services;
@@ -142,7 +143,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             // All four conditions must hold: the Backup claim, a real licence, no pending restore
             // restart, and a local SQL Server.
             return
-                userManager.CanExecute(ClaimId.Backup)
+                userManager.CanExecute(BackupRestoreActions.BackupData)
                 && !hasNoLicense
                 && !userManager.IsRestoreRestart
                 && isSqlServerLocal;
@@ -186,9 +187,9 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
             // Synchronization is paused before the backup starts and resumed once DoBackup
             // returns.
-            MessengerInstance.Send(new GarbeRiaStopSynchronizationMessage());
+            MessengerInstance.Send(new SeaNetStopSynchronizationMessage());
             DoBackup(uiServices.FileService.FileName);
-            MessengerInstance.Send(new GarbeRiaResumeSynchronizationMessage());
+            MessengerInstance.Send(new SeaNetResumeSynchronizationMessage());
         }
 
         private void DoBackup(string fullSqlBackupFilePath)

@@ -194,22 +194,22 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
             switch (result)
             {
-                case LoginResult.Ok:
+                case LoginResult.Success:
                     this.ErrorMessage = string.Empty;
                     base.MessengerInstance.Send(new LoginMessage());
                     break;
                 // A master user login sends a secondary login message instead of finishing the
                 // login, and leaves ErrorMessage unchanged.
-                case LoginResult.MasterUserLogin:
+                case LoginResult.SecondaryLoginRequired:
                     base.MessengerInstance.Send(new SecondaryLoginMessage(false, false));
                     break;
-                case LoginResult.LoginNameNotFound:
+                case LoginResult.FailureWrongLogin:
                     this.ErrorMessage = LoginStrings.LoginFailedIncorrectLoginMessage;
                     break;
-                case LoginResult.UserNotActive:
+                case LoginResult.FailureNoPermissions:
                     this.ErrorMessage = LoginStrings.LoginFailedNoPermissionsMessage;
                     break;
-                case LoginResult.LockingPlanDisabled:
+                case LoginResult.FailureLockingPlanIsDisabled:
                     this.ErrorMessage = LoginStrings.LoginFailedLockingPlanDisabled;
                     break;
                 default:

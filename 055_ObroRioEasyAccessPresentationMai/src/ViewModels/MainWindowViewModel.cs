@@ -50,7 +50,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
     using Utility.Logging;
 
-    public sealed class MainWindowViewModel : ViewModelBase, IShellScreen
+    public sealed class MainWindowViewModel : Common.ViewModels.ViewModelBase, IShellScreen
     {
         private const string Title = "GarveDex Access";
 
@@ -752,7 +752,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
         private void UpdateWizardAvailability(WizardAvailabilityChangedMessage message = null)
         {
-            this.IsWizardsButtonVisible = this.currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.SEA;
+            this.IsWizardsButtonVisible = this.currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro;
         }
 
         /// <summary>
@@ -929,19 +929,19 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
             switch (msg.SyncingState)
             {
-                case DeviceSyncingState.Start:
+                case DeviceSyncingState.StartedSep:
                     {
                         state = DevicesStrings.DeviceSyncingStart;
                         break;
                     }
 
-                case DeviceSyncingState.Finish:
+                case DeviceSyncingState.FinishedSep:
                     {
                         state = DevicesStrings.DeviceSyncingFinish;
                         break;
                     }
 
-                case DeviceSyncingState.Threw:
+                case DeviceSyncingState.FailedSep:
                     {
                         state = string.Format(DevicesStrings.DeviceSyncingError, msg.Device.DeviceName);
                         break;
@@ -964,12 +964,12 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
                     switch (msg.SyncingState)
                     {
-                        case DeviceSyncingState.Start:
+                        case DeviceSyncingState.StartedSep:
                             this.StartSepSynchronization();
                             viewmodel.BusyService.SetCustomHeader(DevicesStrings.DeviceSynchronization);
                             viewmodel.BusyService.IsBusyOn();
                             break;
-                        case DeviceSyncingState.Threw:
+                        case DeviceSyncingState.FailedSep:
                             if (this.CurrentMainView is ISynchronizationAware)
                             {
                                 this.RefreshCurrentMainView();
@@ -979,7 +979,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                                 string.Format(DevicesStrings.DeviceSyncingError, msg.Device.DeviceName)));
                             this.FinishSepSynchronization();
                             break;
-                        case DeviceSyncingState.Finish:
+                        case DeviceSyncingState.FinishedSep:
                             // ISSUE #171 - Take backward compatibility as warning
                             if ((this.repairErrors.Count == 0) && (msg.Device != null)
                                                                && Version.TryParse(msg.Device.FirmwareVersion, out var firmwareVersion)
@@ -1181,7 +1181,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
         private void RefreshCurrentMainView()
         {
-            this.MessengerInstance.Send(new OpenViewWithFocusMessage(this.currentMainViewName));
+            this.MessengerInstance.Send(new OpenViewWithFocusMessage(this.currentMainViewName, null));
         }
 
         private void ExportGridToXls(ExportGridToXlsMessage message)

@@ -160,7 +160,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             this.BusyService.ProgressHeaderFormatString = RestoreStrings.RestoreEnities;
             this.BusyService.SetCustomHeader(string.Empty);
             this.BusyService.IsBusyOn();
-            this.MessengerInstance.Send(new GarbeRiaStopSynchronizationMessage());
+            this.MessengerInstance.Send(new SeaNetStopSynchronizationMessage());
 
             this.uiServices.DispatcherService.RunAsyncAndContinue(
                 this.Restore,
@@ -257,33 +257,33 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
                 {
                     // Each integrity kind runs in a fresh scope and is saved on its own, in the
-                    // order Default, AccessProfile, Areas, Time. A later kind sees the earlier
+                    // order JobNumbers, Components, Media, GarbeRia. A later kind sees the earlier
                     // kinds' saved changes. If one kind fails, the kinds before it stay saved.
-                    using (var transactionScope = factory.BeginLifetime(TransactionScopeKind.EntireCompany))
+                    using (var transactionScope = factory.BeginLifetime(TransactionScopeKind.Components))
                     {
-                        transactionScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.Default);
+                        transactionScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.JobNumbers);
                         transactionScope.UnitOfWork.SaveChanges();
                     }
                 }
 
                 {
-                    using (var deviceIntegrityScope = factory.BeginLifetime(TransactionScopeKind.EntireCompany))
+                    using (var deviceIntegrityScope = factory.BeginLifetime(TransactionScopeKind.Components))
                     {
-                        deviceIntegrityScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.AccessProfile);
+                        deviceIntegrityScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.Components);
                         deviceIntegrityScope.UnitOfWork.SaveChanges();
                     }
                 }
                 {
-                    using (var deviceIntegrityScope = factory.BeginLifetime(TransactionScopeKind.EntireCompany))
+                    using (var deviceIntegrityScope = factory.BeginLifetime(TransactionScopeKind.Components))
                     {
-                        deviceIntegrityScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.Areas);
+                        deviceIntegrityScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.Media);
                         deviceIntegrityScope.UnitOfWork.SaveChanges();
                     }
                 }               
                 {
-                    using (var deviceIntegrityScope = factory.BeginLifetime(TransactionScopeKind.EntireCompany))
+                    using (var deviceIntegrityScope = factory.BeginLifetime(TransactionScopeKind.Components))
                     {
-                        deviceIntegrityScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.Time);
+                        deviceIntegrityScope.JobManager.RestoreConfigurationIntegrityOfLockingplan(ConfigurationIntegrityKind.GarbeRia);
                         deviceIntegrityScope.UnitOfWork.SaveChanges();
                     }
                 }

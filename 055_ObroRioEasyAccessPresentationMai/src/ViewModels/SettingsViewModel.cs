@@ -6,12 +6,9 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.Windows;
 using System.Windows.Input;
-using DevExpress.Xpf.RichEdit;
 using Microsoft.Win32;
-using ObroRio.EasyAccess.Common.Core.Licensing;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Core.WindowsRegistry;
-using ObroRio.EasyAccess.Common.Localization.Model.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Localization.Presentation.MainWindow.Backstage;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -51,9 +48,9 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
         /// </summary>
         private readonly Dictionary<int, string> languages = new Dictionary<int, string>
                                                              {
-                                                                 { 1, LanguageOption.EnumNames.LanguageDeterminedByOsKey },
-                                                                 { 2, LanguageOption.EnumNames.German },
-                                                                 { 3, LanguageOption.EnumNames.French }
+                                                                 { 1, ObroRio.EasyAccess.Common.Localization.Model.Common.LanguageOption.EnumNames.LanguageDeterminedByOsKey },
+                                                                 { 2, ObroRio.EasyAccess.Common.Localization.Model.Common.LanguageOption.EnumNames.German },
+                                                                 { 3, ObroRio.EasyAccess.Common.Localization.Model.Common.LanguageOption.EnumNames.French }
                                                              };
 
         private readonly BackupNotification backupNotification;
@@ -209,7 +206,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 if (preventExitService.CanExit
                     && blockSettings?.IsBlock != true)
                 {
-                    return deviceSyncing?.SyncingState != DeviceSyncingState.Active;
+                    return deviceSyncing?.SyncingState != DeviceSyncingState.StartedSep;
                 }
 
                 return false;

@@ -3,7 +3,6 @@ using System.Linq;
 using ObroRio.EasyAccess.Common.Localization.Presentation.MainWindow.Backstage;
 using ObroRio.EasyAccess.Data.Model.Reports;
 using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-using ObroRio.EasyAccess.Presentation.Main.Model.Enumerations;
 
 namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 {
@@ -54,7 +53,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 return ReportTemplateText.FirstOrDefault(x => x.TextVersionId == SelectedTextVersionId
                                                               && x.LanguageOptionId == languageId
                                                               && x.TemplateId == TemplateId
-                                                              && x.TextType == (int)ReportTextType.SignatureText);
+                                                              && x.TextType == (int)ReportTemplateTextType.Signature);
             }
         }
 
@@ -65,7 +64,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 return ReportTemplateText.FirstOrDefault(x => x.TextVersionId == SelectedTextVersionId
                                                               && x.LanguageOptionId == languageId
                                                               && x.TemplateId == TemplateId
-                                                              && x.TextType == (int)ReportTextType.ContentText);
+                                                              && x.TextType == (int)ReportTemplateTextType.Content);
             }
         }
 
@@ -77,7 +76,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 return ReportTemplateText.FirstOrDefault(x => x.TextVersionId == this.selectedTextVersionId
                                                               && x.LanguageOptionId == languageId
                                                               && x.TemplateId == TemplateId
-                                                              && x.TextType == (int)ReportTextType.TitleText);
+                                                              && x.TextType == (int)ReportTemplateTextType.Title);
             }
         }
 

@@ -2,11 +2,11 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 {
     using Common;
     using Common.Commands;
-    using Common.Globalization.Helpers;
     using Common.Messages;
     using Common.ViewModels;
     using CustomControls;
     using Data.DataLayer.Repositories;
+    using Data.Model.Common;
     using Data.Model.Helpers;
     using Data.Model.Reports;
     using Data.Model.UserPreferences;
@@ -177,7 +177,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             // Set default language
             if (userSettings.DefaultTemplateLanguageOptionId == 0)
             {
-                userSettings.DefaultTemplateLanguageOptionId = (int)LanguageOption.Deutsch;
+                userSettings.DefaultTemplateLanguageOptionId = (int)LanguageOption.German;
             }
 
             // Clears any message left on the infobar before this view model existed.
@@ -433,7 +433,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 if (userSettings == null)
                 {
                     // With no settings object, German is reported as the selected language.
-                    return (int)LanguageOption.Deutsch;
+                    return (int)LanguageOption.German;
                 }
 
                 return userSettings.DefaultTemplateLanguageOptionId;
@@ -597,7 +597,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             {
                 // Values are localized through the template name resources, while keys stay the
                 // manager's name ids.
-                dictionary[entry.Key] = LocalizeKeyCode(entry.Value, ReportTemplateName.EnumNames.ResourceManager);
+                dictionary[entry.Key] = LocalizeKeyCode(entry.Value, ObroRio.EasyAccess.Common.Localization.Model.Report.ReportTemplateName.EnumNames.ResourceManager);
             }
 
             reportTemplateIdsAndNames = dictionary;

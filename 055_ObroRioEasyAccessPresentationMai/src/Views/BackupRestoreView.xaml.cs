@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ObroRio.EasyAccess.Presentation.Main.Views
+{
+    public partial class BackupRestoreView : UserControl
+    {
+        public BackupRestoreView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

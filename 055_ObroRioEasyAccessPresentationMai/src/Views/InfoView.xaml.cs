@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ObroRio.EasyAccess.Presentation.Main.Views
+{
+    public partial class InfoView : UserControl
+    {
+        public InfoView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

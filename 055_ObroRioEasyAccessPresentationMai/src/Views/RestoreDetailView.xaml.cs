@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ObroRio.EasyAccess.Presentation.Main.Views
+{
+    public partial class RestoreDetailView : UserControl
+    {
+        public RestoreDetailView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
