@@ -57,6 +57,8 @@ namespace ObroRio.EasyAccess.Presentation.Main
             builder.RegisterType<ShellFileOpen>().As<IShellFileOpen>().SingleInstance();
             builder.RegisterType<FileService>().As<IFileService>().SingleInstance();
             builder.RegisterType<UiServicesFacade>().As<IUiServicesFacade>().SingleInstance();
+            // One for the program: jobs block the exit, the main window waits for them.
+            builder.RegisterType<PreventExitService>().As<IPreventExitService>().SingleInstance();
 
             // A new worker is created on every resolve; instances are never shared.
             builder.RegisterType<BackgroundWorkerProxy>().As<IBackgroundWorker>().InstancePerDependency();
