@@ -4,12 +4,16 @@ using ObroRio.Common.Persistence;
 using ObroRio.Common.Persistence.Storage;
 using ObroRio.Common.UpdateDownload;
 using ObroRio.OssAccess.ApplicationUpdate;
+using ObroRio.OssAccess.Components;
 using ObroRio.OssAccess.Core.Culture;
 using ObroRio.OssAccess.Core.Modularity;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
 using ObroRio.OssAccess.Host.Adapters;
 using ObroRio.OssAccess.Infrastructure;
 using ObroRio.OssAccess.Infrastructure.LiteDb;
+using ObroRio.OssAccess.InterCom;
+using ObroRio.OssAccess.InterCom.Serial;
+using ObroRio.OssAccess.Peripherals;
 using ObroRio.OssAccess.Presentation.Dashboard;
 using ObroRio.OssAccess.UI.Duotones;
 using Prism.Events;
@@ -35,10 +39,12 @@ public static class OssAccessStartup
         builder.AddModule<UpdateDownloadModule>(catalog);
         builder.AddModule<InfrastructureModule>(catalog);
         builder.AddModule<LiteDbModule>(catalog);
-        // CommunicationModule (073) and InterComSerialModule (074) follow here.
+        builder.AddModule<CommunicationModule>(catalog);
+        builder.AddModule<InterComSerialModule>(catalog);
         builder.AddModule<ApplicationUpdateModule>(catalog);
-        // ComponentModule (067), ImportExportHostSystemModule (070) and PeripheralModule (075)
-        // follow here.
+        builder.AddModule<ComponentModule>(catalog);
+        // ImportExportHostSystemModule (070) follows here.
+        builder.AddModule<PeripheralModule>(catalog);
         builder.AddModule<DashboardModule>(catalog);
         // GlobalSearchModule (078), the projects module (079), SettingsModule (080) and
         // StatusBarModule (081) follow here.

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Autofac;
+using Autofac.Features.AttributeFilters;
 using Microsoft.Extensions.DependencyInjection;
 using GalleTec.Utility.IoC.Abstractions;
 using ObroRio.OssAccess.Core.Extensions;
@@ -19,7 +20,7 @@ namespace ObroRio.OssAccess.Peripherals;
 /// - Creation of the peripheral status view.
 /// - Creation of the medium search view.
 /// </summary>
-public class PeripheralModule : Module, IModule
+public class PeripheralModule : Autofac.Module, IModule
 {
     /// <inheritdoc />
     public void OnInitialized(IServiceProvider serviceProvider)

@@ -6,5 +6,3 @@ global using System.Threading.Tasks;
 // Microsoft
 global using Microsoft.AspNetCore.Components;
 global using Microsoft.Extensions.DependencyInjection;
-
-global using CurrentPasswordLevel = ObroRio.OssAccess.Peripherals.Domain.Devices.Models.PasswordLevel;

@@ -3,7 +3,7 @@ using Autofac;
 namespace ObroRio.OssAccess.Host.Adapters;
 
 /// <summary>
-/// Registers the platform adapters the infrastructure part asks for.
+/// Registers the platform adapters the infrastructure part asks for, and the serial device watch.
 /// </summary>
 public class PlatformAdaptersModule(string dataDirectory, string fileDirectory) : Module
 {
@@ -15,5 +15,6 @@ public class PlatformAdaptersModule(string dataDirectory, string fileDirectory) 
         builder.RegisterInstance(new FileFolderAdapter(fileDirectory)).AsImplementedInterfaces();
         builder.RegisterType<MicrosoftStoreAdapter>().AsImplementedInterfaces().SingleInstance();
         builder.RegisterType<WingetAdapter>().AsImplementedInterfaces().SingleInstance();
+        builder.RegisterType<SerialDeviceWatcher>().As<IHostedService>().SingleInstance();
     }
 }

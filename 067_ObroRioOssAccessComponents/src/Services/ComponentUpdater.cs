@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.Common.Persistence.Storage;
 using ObroRio.OssAccess.Components.Domain.Devices.Models;
 using ObroRio.OssAccess.Core.Events;
@@ -45,6 +44,11 @@ namespace ObroRio.OssAccess.Components.Services
         private RestartableModalAction? modalAction;
 
         private bool disconnectExpected;
+
+        /// <summary>
+        /// Milliseconds a whole update run may take.
+        /// </summary>
+        private const int UpdateTimeout = 15 * 60 * 1000;
 
         public ComponentUpdater(
             IPeripheralController peripheralController,
@@ -159,7 +163,7 @@ namespace ObroRio.OssAccess.Components.Services
                     {
                         break;
                     }
-                    else if (updateResult.DialogResult == RestartableModalAction.DialogResult.Continue)
+                    else if (updateResult.DialogResult == RestartableModalAction.DialogResult.Canceled)
                     {
                         return false; // Update failed or was cancelled so return false.
                     }
@@ -179,6 +183,15 @@ namespace ObroRio.OssAccess.Components.Services
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// One update run, with the progress dialog once it outlasts the delay; null when the run
+        /// was cancelled or timed out.
+        /// </summary>
+        private Task<RestartableModalAction.Result<bool>?> StartComponentUpdateAsync(int modalDelay, IRestartableModalActionContext modalActionContext)
+        {
+            return modalActionContext.ExecuteAsync(this.UpdateAsync, UpdateTimeout, () => this.modalService.ShowUpdateProgress(), modalDelay);
         }
 
         private async Task<ModalResult> AskConfirmation(string componentType)

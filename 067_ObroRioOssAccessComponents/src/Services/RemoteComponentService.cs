@@ -1,6 +1,6 @@
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.Components.Domain.Devices.Models;
+using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Utility.Async;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Devices;
@@ -61,8 +61,12 @@ namespace ObroRio.OssAccess.Components.Services
     /// Returns null on failure, so callers must check; with cached set, a stored component is
     /// returned without contacting the hardware and loadCounters and loadEvents are ignored.
     /// </summary>
-    public async Task<RemoteComponent> GetComponent(bool cached = true, bool notifyError = true, bool loadCounters = false, bool loadEvents = false)
+    public async Task<RemoteComponent> GetComponent(bool cached = true, bool notifyError = true, bool loadCounters = false, bool loadEvents = false,
+      bool withData = true, bool hasSiteId = true, bool hasGroups = true, bool hasTime = true,
+      bool readComponentState = true, bool readTransactions = false, bool readStandardEvents = false, bool readReaderVersion = true)
     {
+      loadCounters |= readStandardEvents;
+      loadEvents |= readTransactions;
       using (await this.dataLock.LockAsync())
       {
         if (cached && this.component != null)
@@ -89,7 +93,7 @@ namespace ObroRio.OssAccess.Components.Services
       }
     }
 
-    public async Task<IEnumerable<LegicLaunchData>> GetComponentLaunchStamps(bool cached, bool notifyErrors)
+    public async Task<IEnumerable<LegicLaunchData>> GetComponentLaunchStamps(bool cached = true, bool notifyErrors = true, bool takeProject = false)
     {
       using (await this.dataLock.LockAsync())
       {
@@ -169,7 +173,7 @@ namespace ObroRio.OssAccess.Components.Services
       int doorId, int siteId, string doorName,
       int? unlockTime, int? extendedTime,
       DateTime? dateTime, int[] doorGroups, int[] currentDoorGroups, SetupState? setupState,
-      bool notifyError)
+      bool notifyError = true, bool ignoresOnFieldEncryption = false)
     {
       var result = await communicationWork
         .StartAsync<GenericResponse<SetupState>>(new SetComponent(identifier, stampLength, doorId, siteId,
@@ -208,6 +212,11 @@ namespace ObroRio.OssAccess.Components.Services
       // True when either list has an entry, so one pending OS or firmware file is enough.
       return firmwareFile != null || osFile != null;
     }
+
+    /// <summary>
+    /// The OSS protocol of this program has no telegram for an update mode.
+    /// </summary>
+    public Task StartUpdateMode(ulong uid) => throw new NotSupportedException("The OSS protocol has no update mode command");
 
     public async Task ClearCache()
     {

@@ -23,4 +23,15 @@ public interface IPeripheralController : IDeviceCommunicationHandler
     void RegisterMedium(StartupMedium medium);
     void UnregisterMedium();
     bool MediumHasStamp(string stamp);
+    /// <summary>
+    /// Asks the peripheral for the component that takes the startup medium's stamp and UID; a
+    /// found component comes with the settings that connect to it.
+    /// </summary>
+    Task<OssComponentSearchResult> SearchOssComponentAsync();
+    /// <summary>
+    /// The bus commands of the component updater's two-hop MK2 step: give the connected component
+    /// another UID, and find the devices on the bus again.
+    /// </summary>
+    Task<bool> ChangeUidAsync(ulong uid);
+    Task LoadDevicesAsync();
 }

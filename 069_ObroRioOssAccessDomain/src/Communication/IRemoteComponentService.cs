@@ -5,9 +5,20 @@ using ObroRio.OssAccess.Domain.Devices.Models;
 
 public interface IRemoteComponentService
 {
-    Task<RemoteComponent> GetComponent(bool cached = true, bool notifyError = true, bool loadCounters = false, bool loadEvents = false);
+    /// <summary>
+    /// loadCounters and loadEvents add the event counters and the events, which the callers also
+    /// name readStandardEvents and readTransactions. The identification, site id, door groups,
+    /// time, setup state and reader versions are read every time, so withData, hasSiteId,
+    /// hasGroups, hasTime, readComponentState and readReaderVersion leave the read as it is.
+    /// </summary>
+    Task<RemoteComponent> GetComponent(bool cached = true, bool notifyError = true, bool loadCounters = false, bool loadEvents = false,
+        bool withData = true, bool hasSiteId = true, bool hasGroups = true, bool hasTime = true,
+        bool readComponentState = true, bool readTransactions = false, bool readStandardEvents = false, bool readReaderVersion = true);
 
-    Task<IEnumerable<LegicLaunchData>> GetComponentLaunchStamps(bool cached = true, bool notifyError = true);
+    /// <summary>
+    /// The stamps launched on the component; takeProject leaves the read as it is.
+    /// </summary>
+    Task<IEnumerable<LegicLaunchData>> GetComponentLaunchStamps(bool cached = true, bool notifyError = true, bool takeProject = false);
 
     Task<LegicLaunchData> GetLegicLaunchDataOfStamp(string stamp);
 
@@ -29,7 +40,14 @@ public interface IRemoteComponentService
         int[] doorGroups,
         int[] currentDoorGroups,
         SetupState? setupState,
-        bool notifyError = true);
+        bool notifyError = true,
+        bool ignoresOnFieldEncryption = false);
+
+    /// <summary>
+    /// Puts the component of the given bus UID into its update mode (the component updater's
+    /// two-hop MK2 step).
+    /// </summary>
+    Task StartUpdateMode(ulong uid);
 
     Task<bool> CheckForUpdate();
 }

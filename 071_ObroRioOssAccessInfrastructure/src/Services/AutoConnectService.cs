@@ -39,7 +39,7 @@ public sealed class AutoConnectService
 
 			try
 			{
-				await peripheralController.ConnectAsync(ConnectionTypes.SerialPort, JsonSerializer.Serialize(new { TcpConnection = false, connectionString = device.Port }));
+				await peripheralController.ConnectAsync(ConnectionTypes.SerialPort, JsonSerializer.Serialize(new { Port = device.Port }));
 				// Set only after ConnectAsync succeeds; a failed attempt leaves it null, so no
 				// removal triggers a disconnect.
 				connectedDevice = device.Id;

@@ -1,5 +1,6 @@
 using Autofac;
 using Microsoft.Extensions.Logging;
+using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses;
 using GalleTec.Protocols.SepProtocol.Peripheral.Master;
@@ -13,6 +14,8 @@ using ObroRio.OssAccess.Domain.Devices;
 using ObroRio.OssAccess.Domain.Devices.Models;
 using System;
 using System.Threading.Tasks;
+using ReadSerialNumberCommand = GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands.ReadSerialNumberCommand;
+using ReadSerialNumberResponse = GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses.ReadSerialNumberResponse;
 
 namespace ObroRio.OssAccess.InterCom.InterCom
 {
@@ -233,6 +236,42 @@ namespace ObroRio.OssAccess.InterCom.InterCom
             }
             return false;
         }
+
+        public async Task<OssComponentSearchResult> SearchOssComponentAsync()
+        {
+            // The component found opens its OSS port keyed by the stamp and UID searched with and
+            // its own device key, which the answer carries.
+            var command = new SearchOssComponentCommand
+            {
+                SearchSerialInterface = true,
+                SearchRadioInterface = true,
+                Identifier = StartupMedium.Stamp,
+                CredentialUid = StartupMedium.Uid
+            };
+            try
+            {
+                var response = await SendReceiveAsync<SearchOssComponentResponse>(command);
+                return new OssComponentSearchResult(true, response.InterComAddress.Value, new ComponentConnectionSettingsOss
+                {
+                    address = response.InterComAddress,
+                    stamp = command.GetIdentifier(),
+                    uid = command.GetCredentialUid(),
+                    deviceKey = response.GetDeviceKey()
+                });
+            }
+            catch (ErrorMessageException ex) when (ex.Error == CommandError.ObjectNotFound)
+            {
+                return new OssComponentSearchResult(false, 0, null);
+            }
+        }
+
+        /// <summary>
+        /// The peripheral protocol of this program has no telegram that changes a component's UID
+        /// or lists the devices on the bus: an update step that needs them fails.
+        /// </summary>
+        public Task<bool> ChangeUidAsync(ulong uid) => throw new NotSupportedException("The peripheral protocol has no UID change");
+
+        public Task LoadDevicesAsync() => throw new NotSupportedException("The peripheral protocol has no device list");
 
         private void PeripheralConnectionHandlerDisconnected(object sender, EventArgs e)
         {

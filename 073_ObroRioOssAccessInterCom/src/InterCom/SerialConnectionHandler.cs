@@ -16,6 +16,7 @@ using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;
 using GalleTec.Utility.Core;
 using ObroRio.OssAccess.Core.Utility.Async;
 using ObroRio.OssAccess.Domain.Communication;
+using Network = GalleTec.Protocols.InterCom.Net.Network;
 
 namespace ObroRio.OssAccess.InterCom.InterCom;
 

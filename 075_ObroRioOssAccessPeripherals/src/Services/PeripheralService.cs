@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Utility.Async;
 using ObroRio.OssAccess.Domain.Communication;

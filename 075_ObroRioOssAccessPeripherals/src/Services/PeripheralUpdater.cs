@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Extensions;
 using ObroRio.OssAccess.Domain.Communication;
@@ -21,7 +20,6 @@ using ObroRio.OssAccess.Infrastructure.Services;
 using ObroRio.OssAccess.Infrastructure.Update;
 using ObroRio.OssAccess.Localization.Strings;
 using ObroRio.OssAccess.Peripherals.Services;
-using ObroRio.OssAccess.Presentation.Common.Services;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using ObroRio.OssAccess.UI.Duotones;
 using ObroRio.Common.Persistence.Storage;
@@ -33,6 +31,11 @@ namespace ObroRio.OssAccess.Peripherals.Services;
 /// </summary>
 public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 {
+	/// <summary>
+	/// Milliseconds a whole update run may take: firmware and LEGIC OS files.
+	/// </summary>
+	private const int UpdateTimeout = 15 * 60 * 1000;
+
 	private readonly IPeripheralController peripheralController;
 
 	private readonly IPeripheralService peripheralService;
@@ -242,7 +245,7 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 					return true;
 				}
 
-				if (t.DialogResult == RestartableModalAction.DialogResult.Closed)
+				if (t.DialogResult == RestartableModalAction.DialogResult.Canceled)
 				{
 					break;
 				}
@@ -306,6 +309,15 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 			localizer["UpdateComponentInstallDescription"],
 			$"{localizer["Version"]} {latestNote?.Version}",
 			releaseNotes);
+	}
+
+	/// <summary>
+	/// One update run, with the progress dialog once it outlasts the delay; null when the run was
+	/// cancelled or timed out.
+	/// </summary>
+	private Task<RestartableModalAction.Result<bool>?> TryUpdate(int modalDelay, IRestartableModalActionContext modalActionContext)
+	{
+		return modalActionContext.ExecuteAsync(UpdateAsync, UpdateTimeout, () => modalService.ShowUpdateProgress(), modalDelay);
 	}
 
 	private void UpdateProgress(object? sender, double progress)

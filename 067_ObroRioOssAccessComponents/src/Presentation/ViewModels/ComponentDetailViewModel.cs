@@ -9,7 +9,7 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Prism.Commands;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Extensions;
 using ObroRio.OssAccess.Core.Mvvm;
 using ObroRio.OssAccess.Domain.Communication;
@@ -223,7 +223,7 @@ public class ComponentDetailViewModel : ViewModel, IViewDispose
         var componentStampData = await remoteComponentService.GetLegicLaunchDataOfStamp(peripheralController.StartupMedium.GetIdentifier()!.Identity!);
         // A stamp with no launch data is looked up with a stamp length of 0; only the first
         // matching project is used.
-        var project = projectService.Find(new ProjectActiveSpec(peripheralController.StartupMedium.GetIdentifier()!, componentStampData?.StampLength ?? 0), withData: true).FirstOrDefault();
+        var project = projectService.Find(new ProjectActiveSpec(peripheralController.StartupMedium.GetIdentifier()!, componentStampData?.StampLength ?? 0), eagerLoading: true).FirstOrDefault();
         if (project != null)
         {
 

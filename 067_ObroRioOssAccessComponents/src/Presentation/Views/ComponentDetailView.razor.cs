@@ -9,6 +9,7 @@ using ObroRio.OssAccess.UI.Duotones.Atoms;
 using ObroRio.OssAccess.UI.Duotones.Atoms.DescriptionLists;
 using ObroRio.OssAccess.UI.Duotones.Molecules;
 using ObroRio.OssAccess.UI.Duotones.Organism;
+using MiniStatus = ObroRio.OssAccess.UI.Duotones.Atoms.MiniStatus;
 
 namespace ObroRio.OssAccess.Components.Presentation.Views
 {

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 
 using Prism.Events;
 
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;
 using ObroRio.OssAccess.Core.Events;
@@ -243,7 +242,7 @@ public class PeripheralDetailViewModel : ViewModel, IViewDispose
         }
     }
 
-    private IEnumerable<DescriptionListStampItem> BuildDescriptionList(Domain.Devices.Models.Peripheral peripheral)
+    private IEnumerable<DescriptionListStampItem> BuildDescriptionList(Peripheral peripheral)
     {
         // Each stamp string is hex text, so StampLength bytes are taken as StampLength * 2
         // characters. When no service stamp is found, the stamp is padded with zeros up to

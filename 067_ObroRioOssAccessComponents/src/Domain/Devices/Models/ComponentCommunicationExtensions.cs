@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Domain.Devices;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses;
@@ -29,7 +29,7 @@ public static class ComponentCommunicationExtensions
                 // The block number is a byte, so after block 255 it wraps to 0 and the same blocks
                 // are requested again.
                 byte[] f = new[] { block++ };
-                DeviceCommand w = new(GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.Oss_ReadDoorGroupIdList, f);
+                DeviceCommand w = new(GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadDoorGroupIdList, f);
                 var ids = await deviceCommunication.SendReceiveAsync<ReadDoorGroupIdListResponse>(w);
 
                 // In ids are 0 padding elements so are we converting two bytes to an ushort and
@@ -76,7 +76,7 @@ public static class ComponentCommunicationExtensions
             {
                 var f = new[] { block++ };
                 DeviceCommand w = new DeviceCommand(
-                    GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.Oss_ReadTransactionList,
+                    GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadTransactionEntryList,
                     f);
                 var trans = await deviceCommunication.SendReceiveAsync<ReadTransactionEntryListResponse>(w);
                 // A response with no list ends the read the same way an empty entry does.
@@ -118,7 +118,7 @@ public static class ComponentCommunicationExtensions
             {
                 var f = new[] { block++ };
                 var w = new DeviceCommand(
-                    GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.Oss_ReadBlacklistList, f);
+                    GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadBlacklistEntryList, f);
                 var trans = await deviceCommunication.SendReceiveAsync<ReadBlacklistEntryListResponse>(w);
                 if (!trans.BlackList.HasValue)
                     break;

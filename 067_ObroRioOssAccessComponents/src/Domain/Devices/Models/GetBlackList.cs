@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Domain.Devices;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
 using ObroRio.OssAccess.Domain.Devices.Models;
 using GalleTec.Utility.Logging;

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
@@ -49,10 +48,10 @@ public class GetComponent : CommunicationGenerateDeviceCommands<RemoteComponent>
     {
         // The identification is dereferenced without null checks below, so it uses the read that
         // does not ignore errors.
-        var identification = await deviceCommunication.SendReceiveAsync(new ReadIdentificationCommand()).ConfigureAwait(false);
+        var identification = await deviceCommunication.SendReceiveAsync<ReadIdentificationResponse>(new ReadIdentificationCommand()).ConfigureAwait(false);
         // Reads that ignore errors may yield null, and every use of their results is
         // null-conditional so a missing value becomes null in the snapshot.
-        var serialNumber = await deviceCommunication.SendReceiveAndIgnoreErrorAsync(new ReadSerialNumberCommand()).ConfigureAwait(false);
+        var serialNumber = await deviceCommunication.SendReceiveAndIgnoreErrorAsync<ReadSerialNumberResponse>(new ReadSerialNumberCommand()).ConfigureAwait(false);
 
         // boot loader version not for ktm supported
         ReadBootloaderInfoResponse booterLoaderInfo = null;
@@ -60,21 +59,21 @@ public class GetComponent : CommunicationGenerateDeviceCommands<RemoteComponent>
         // snapshot shows no bootloader version.
         if (identification.SetupState is not SetupState.RepairSwup and not SetupState.RepairFirmwareUpdate)
         {
-            booterLoaderInfo = await deviceCommunication.SendReceiveAndIgnoreErrorAsync(new ReadBootloaderInfoCommand()).ConfigureAwait(false);
+            booterLoaderInfo = await deviceCommunication.SendReceiveAndIgnoreErrorAsync<ReadBootloaderInfoResponse>(new ReadBootloaderInfoCommand()).ConfigureAwait(false);
         }
 
-        ReadLegicOsVersionResponse legicOsInfoResponse = await deviceCommunication.SendReceiveAndIgnoreErrorAsync(new ReadLegicOsVersionCommand()).ConfigureAwait(false);
+        ReadLegicOsVersionResponse legicOsInfoResponse = await deviceCommunication.SendReceiveAndIgnoreErrorAsync<ReadLegicOsVersionResponse>(new ReadLegicOsVersionCommand()).ConfigureAwait(false);
         // This is evaluated before the snapshot is built because both LEGIC OS arguments depend on
         // it. If the response is null and not defective, both arguments become null through the
         // null-conditional.
         bool isLegicOsDefect = IsLegicOsDefect(legicOsInfoResponse);
 
-        var batteryStatus = await deviceCommunication.SendReceiveAndIgnoreErrorAsync(new ReadBatteryStateCommand()).ConfigureAwait(false);
+        var batteryStatus = await deviceCommunication.SendReceiveAndIgnoreErrorAsync<ReadBatteryStateResponse>(new ReadBatteryStateCommand()).ConfigureAwait(false);
 
-        var unlockTime = await deviceCommunication.SendReceiveAsync(new ReadUnlockTimeCommand()).ConfigureAwait(false);
+        var unlockTime = await deviceCommunication.SendReceiveAsync<ReadUnlockTimeResponse>(new ReadUnlockTimeCommand()).ConfigureAwait(false);
 
-        var time = await deviceCommunication.SendReceiveAsync(new ReadTimeDateCommand()).ConfigureAwait(false);
-        var dst = await deviceCommunication.SendReceiveAsync(new ReadDaylightSavingStatusCommand()).ConfigureAwait(false);
+        var time = await deviceCommunication.SendReceiveAsync<ReadTimeDateResponse>(new ReadTimeDateCommand()).ConfigureAwait(false);
+        var dst = await deviceCommunication.SendReceiveAsync<ReadDaylightSavingStatusResponse>(new ReadDaylightSavingStatusCommand()).ConfigureAwait(false);
 
         var doorIdList = await deviceCommunication.DoorGroupIdListCommand(logger).ConfigureAwait(false);
 
@@ -85,7 +84,7 @@ public class GetComponent : CommunicationGenerateDeviceCommands<RemoteComponent>
         DateTime? lastManualReset = null;
         if (loadCounters)
         {
-            var countersResponse = await deviceCommunication.SendReceiveAndIgnoreErrorAsync(new ReadCountersCommand()).ConfigureAwait(false);
+            var countersResponse = await deviceCommunication.SendReceiveAndIgnoreErrorAsync<ReadCountersResponse>(new ReadCountersCommand()).ConfigureAwait(false);
             if (countersResponse is not null)
             {
                 // Order is fixed: consumers read counters by position, nine entries from the
@@ -157,6 +156,7 @@ public class GetComponent : CommunicationGenerateDeviceCommands<RemoteComponent>
     }
 
     /// <summary>
+    /// Every product id of this protocol names a LEGIC reader chip.
     /// A LEGIC product whose application type is not a defined LegicOSType value counts as
     /// defective. Its firmware text is then dropped and its type is reported as Unknown. A null
     /// response or a non-LEGIC product is never defective.
@@ -164,7 +164,7 @@ public class GetComponent : CommunicationGenerateDeviceCommands<RemoteComponent>
     private bool IsLegicOsDefect(ReadLegicOsVersionResponse response)
     {
         if (response is not null
-            && response.ProductType == ProductType.LEGIC
+            && Enum.IsDefined(response.ProductType)
             && !Enum.IsDefined(typeof(LegicOSType), response.LegicOsInfo.ApplicationType)
         )
         {

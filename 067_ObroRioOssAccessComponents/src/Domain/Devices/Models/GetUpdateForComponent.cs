@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;

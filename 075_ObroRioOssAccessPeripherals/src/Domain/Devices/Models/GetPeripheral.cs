@@ -4,7 +4,7 @@ using ObroRio.OssAccess.Domain.Devices.Models;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Domain.Devices;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses;
 

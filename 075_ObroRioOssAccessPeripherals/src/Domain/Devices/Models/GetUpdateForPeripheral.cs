@@ -1,7 +1,6 @@
 using ObroRio.OssAccess.Domain.Devices.Entities.Job;
 using ObroRio.OssAccess.Domain.Devices.Models;
 using System.Linq;
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Commands;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams;
 using ObroRio.OssAccess.Domain.Devices;

@@ -7,9 +7,8 @@ using ObroRio.OssAccess.Domain.Devices.Models;
 using ObroRio.OssAccess.Localization.Strings;
 using System;
 using System.Threading.Tasks;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Domain.Devices;
 using Stateless;
-using ObroRio.OssAccess.Domain.Devices.Entities.Medium;
 
 namespace ObroRio.OssAccess.Peripherals.Domain.Devices.Models
 {

@@ -7,8 +7,7 @@ using ObroRio.OssAccess.Domain.Devices.Models;
 using ObroRio.OssAccess.Localization.Strings;
 using System;
 using System.Threading.Tasks;
-using GalleTec.Peripheries.Connector.Abstractions;
-using ObroRio.OssAccess.Domain.Devices.Entities.Medium;
+using ObroRio.OssAccess.Domain.Devices;
 using Stateless;
 
 namespace ObroRio.OssAccess.Peripherals.Domain.Devices.Models

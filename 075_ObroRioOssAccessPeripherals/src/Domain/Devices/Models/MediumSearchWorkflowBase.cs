@@ -2,7 +2,6 @@ using Microsoft.Extensions.Localization;
 
 using NLog;
 
-using GalleTec.Peripheries.Connector.Abstractions;
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams;
 using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Commands;
@@ -212,7 +211,7 @@ internal abstract class MediumSearchWorkflowBase
             var projects = projectService.GetAll(false);
 
             var ids = projects
-                .Where(a => a.Mode == MediumTechnology.DesFire)
+                .Where(a => a.Mode == MediumTechnology.Desfire)
                 .Select(x => x.GetIdentifier())
                 .Distinct()
                 .ToList();
@@ -332,13 +331,13 @@ internal abstract class MediumSearchWorkflowBase
 
     private void IndicationReceived(object? sender, DataEventArgs<PeripheralIndicationBase> e)
     {
-        if (e.Data.CommandCode == CommandCode.LegicLaunchStarted)
+        if (e.Data.CommandCode == CommandCode.IndicateLegicLaunchStart)
         {
             FireTransition(Trigger.LegicLaunchStarted);
             return;
         }
 
-        if (e.Data.CommandCode == CommandCode.LegicLaunchDone)
+        if (e.Data.CommandCode == CommandCode.IndicateLegicLaunchDone)
         {
             var telegram = e.Data as LegicLaunchDoneIndication;
             // A missing or wrongly typed telegram counts as an unsuccessful launch.

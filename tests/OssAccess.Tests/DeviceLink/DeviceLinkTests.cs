@@ -1,0 +1,166 @@
+using System.Diagnostics;
+using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using ObroRio.OssAccess.Components.Presentation.ViewModels;
+using ObroRio.OssAccess.Domain.Communication;
+using ObroRio.OssAccess.Domain.Devices.Models;
+using ObroRio.OssAccess.Host.Adapters;
+using ObroRio.OssAccess.Peripherals.Presentation.ViewModels;
+using Xunit;
+using Device = OssPeripheral.Peripheral;
+
+namespace OssAccess.Tests.DeviceLink;
+
+/// <summary>A socat pseudo-terminal pair whose ends are links in a folder: the peripheral's and the program's.</summary>
+internal sealed class PtyPair : IDisposable
+{
+    private readonly Process socat;
+
+    public PtyPair(string folder)
+    {
+        Peripheral = Path.Combine(folder, "peripheral");
+        App = Path.Combine(folder, "app");
+        socat = Process.Start("socat", $"pty,rawer,link={Peripheral} pty,rawer,link={App}");
+        for (var i = 0; i < 100 && !(File.Exists(Peripheral) && File.Exists(App)); i++)
+            Thread.Sleep(20);
+    }
+
+    public string Peripheral { get; }
+
+    public string App { get; }
+
+    /// <summary>The pair goes, and its links with it, as an unplugged device's port does.</summary>
+    public void Dispose()
+    {
+        socat.Kill();
+        socat.WaitForExit();
+        File.Delete(Peripheral);
+        File.Delete(App);
+    }
+}
+
+/// <summary>
+/// The program, as the host joins it, on the program's end of a pty pair whose other end the
+/// peripheral stand-in holds: the port setting's watch announces the port, the program connects,
+/// and the medium search and the component search run through their view models. Run on their
+/// own: the stacks log through NLog's global configuration.
+/// </summary>
+[CollectionDefinition(nameof(DeviceLinkTests), DisableParallelization = true)]
+[Collection(nameof(DeviceLinkTests))]
+public sealed class DeviceLinkTests : IDisposable
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+    private readonly DirectoryInfo folder = Directory.CreateTempSubdirectory("oss-link");
+    private readonly IServiceProvider program;
+    private readonly IPeripheralController controller;
+    private readonly IHostedService watcher;
+    private PtyPair pty;
+    private Device device;
+
+    public DeviceLinkTests()
+    {
+        Plug();
+        program = TestHost.Start();
+        controller = program.GetRequiredService<IPeripheralController>();
+        program.GetRequiredService<IConfiguration>()["Peripheral:Port"] = pty.App;
+        watcher = program.GetServices<IHostedService>().OfType<SerialDeviceWatcher>().Single();
+        watcher.StartAsync(default);
+    }
+
+    public void Dispose()
+    {
+        watcher.StopAsync(default).Wait();
+        controller.Disconnect();
+        Unplug();
+        folder.Delete(true);
+    }
+
+    private void Plug()
+    {
+        pty = new PtyPair(folder.FullName);
+        device = new Device(pty.Peripheral);
+        device.Start();
+    }
+
+    private void Unplug()
+    {
+        device.Dispose();
+        pty.Dispose();
+    }
+
+    private static async Task Until(Func<bool> condition)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(watch.Elapsed < Wait, "timed out");
+            await Task.Delay(100);
+        }
+    }
+
+    /// <summary>Connected, the medium on the reader is searched and becomes the startup medium.</summary>
+    private async Task RegisterMediumAsync()
+    {
+        await Until(() => controller.IsInState(PeripheralState.NoMedium));
+        program.GetRequiredService<MediumSearchViewModel>().MediumSearchCommand.Execute();
+        await Until(() => controller.IsInState(PeripheralState.Ready));
+    }
+
+    private async Task<IRemoteComponentService> ConnectComponentAsync()
+    {
+        await RegisterMediumAsync();
+        program.GetRequiredService<ComponentSearchViewModel>().ComponentSearchCommand.Execute();
+        await Until(() => controller.IsInState(PeripheralState.WithComponent));
+        return program.GetRequiredService<IRemoteComponentService>();
+    }
+
+    [Fact]
+    public async Task ThePeripheralConnects_KeepsTheMediumWhileItsPortIsGone_AndComesBackReady()
+    {
+        await RegisterMediumAsync();
+        Assert.Equal(device.Medium.Stamps[0], controller.StartupMedium.Stamp);
+        Assert.Equal(device.Medium.Uid, controller.StartupMedium.Uid);
+
+        Unplug();
+        await Until(() => controller.IsInState(PeripheralState.WaitForDisconnect));
+        Assert.NotNull(controller.StartupMedium);
+
+        // The same peripheral is back within the wait: the medium still counts, no new search.
+        Plug();
+        await Until(() => controller.IsInState(PeripheralState.Ready));
+        Assert.True(controller.IsInState(PeripheralState.WithoutComponent));
+    }
+
+    [Fact]
+    public async Task AComponentSynchronised_EnablesTheNewDoorGroups_DisablesTheOldOnes_AndReadsBackWhatWasWritten()
+    {
+        var service = await ConnectComponentAsync();
+        var before = await service.GetComponent(false);
+        Assert.Equal((101, "Main entrance", new[] { 1, 2 }), (before.DoorId, before.DoorName, before.DoorGroups.ToArray()));
+
+        var state = await service.SetComponent(new Identifier(before.OssStamp), before.StampLength, before.DoorId, before.SiteId,
+            "Store room", 7, 20, null, [2, 3], [.. before.DoorGroups], before.SetupState);
+        var after = await service.GetComponent(false);
+
+        Assert.Equal(SetupState.Initialized, state);
+        Assert.Equal(("Store room", 7, 20, new[] { 2, 3 }), (after.DoorName, after.UnlockTime, after.ExtendedTime, after.DoorGroups.ToArray()));
+    }
+
+    [Fact]
+    public async Task TheEventsCountersAndBlacklistOfAComponent_AreReadToTheirEnd()
+    {
+        var service = await ConnectComponentAsync();
+
+        var component = await service.GetComponent(false, readTransactions: true, readStandardEvents: true);
+        var blacklist = await service.GetBlackList(false, true);
+
+        Assert.Equal(device.Component.Events.Select(e => (e.Time, e.CredentialId)),
+            component.Transactions.Select(t => (t.FormatedDateTime, t.FormatedCredentialId)));
+        Assert.Equal(device.Component.Counters, component.Counters);
+        var entry = Assert.Single(blacklist);
+        Assert.Equal((device.Component.Blacklist[0].CredentialId, device.Component.Blacklist[0].Time), (entry.FormatedCredentialId, entry.FormatedDateTime));
+    }
+}
