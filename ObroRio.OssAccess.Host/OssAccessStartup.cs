@@ -9,6 +9,7 @@ using ObroRio.OssAccess.Core.Culture;
 using ObroRio.OssAccess.Core.Modularity;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
 using ObroRio.OssAccess.Host.Adapters;
+using ObroRio.OssAccess.ImportExport.HostSystem;
 using ObroRio.OssAccess.Infrastructure;
 using ObroRio.OssAccess.Infrastructure.LiteDb;
 using ObroRio.OssAccess.InterCom;
@@ -43,7 +44,7 @@ public static class OssAccessStartup
         builder.AddModule<InterComSerialModule>(catalog);
         builder.AddModule<ApplicationUpdateModule>(catalog);
         builder.AddModule<ComponentModule>(catalog);
-        // ImportExportHostSystemModule (070) follows here.
+        builder.AddModule<ImportExportHostSystemModule>(catalog);
         builder.AddModule<PeripheralModule>(catalog);
         builder.AddModule<DashboardModule>(catalog);
         // GlobalSearchModule (078), the projects module (079), SettingsModule (080) and

@@ -11,7 +11,6 @@ using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Common.Core.Services;
-using ObroRio.EasyAccess.Data.WriteStore.Jobs.Commands;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -25,11 +24,10 @@ using ObroRio.EasyAccess.Presentation.Common.ViewModels;
 using ObroRio.EasyAccess.Data.ReadStore.Components;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Core;
-using ObroRio.EasyAccess.Data.WriteStore.ElectronicComponents.Commands;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 {
-    [PhilosophySpecific(Philosophy.CFC8, Philosophy.CFC9, Philosophy.SCA_II_Milo)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class ElectronicComponentsGridRowViewModel : ComponentGridRowViewModelBase
     {
         #region Fields
@@ -306,7 +304,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
                 var translationManager = new ChangeTranslationManager(changeHandlerManager);
                 IEnumerable<TransferRowItemViewModel> transferRowItemViewModels =
-                    jobTransfers.Select(jd => new TransferRowItemViewModel(jd, this.jobsManager, translationManager, this.logger, philosophy != Philosophy.CEM));
+                    jobTransfers.Select(jd => new TransferRowItemViewModel(jd, this.jobsManager, translationManager, this.logger, philosophy != Philosophy.FocusPro));
                 this.Transfers = new BindingList<TransferRowItemViewModel>(transferRowItemViewModels.ToList());
                 // Transfers is assigned before the counts. If the count query fails, nothing here
                 // is updated, because the exception is thrown before these assignments.

@@ -18,14 +18,13 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
 
     using Utility.Logging;
 
-    using DeviceResources = ObroRio.EasyAccess.Common.Localization.Presentation.Components.DeviceResources;
     using EntryPointsStrings = ObroRio.EasyAccess.Common.Localization.Presentation.Components.EntryPoint.EntryPointsStrings;
 
     /// <summary>
     /// Detail editor for assigning one mechanical and one electronic component to an entry point;
     /// available under all three philosophies.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Central, Philosophy.SemiCentral, Philosophy.Decentral)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class EntryPointDetailViewModel : DetailViewModel<EntryPointEntryPointComponentsViewModel, EntryPoint>, IRefreshableGrid
     {
         private readonly IEntryPointsManager manager;

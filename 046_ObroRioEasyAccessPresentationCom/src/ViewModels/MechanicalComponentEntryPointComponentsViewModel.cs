@@ -19,14 +19,13 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     using ObroRio.EasyAccess.Presentation.Common.Helpers;
     using ObroRio.EasyAccess.Presentation.Common.Messages;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-    using ObroRio.EasyAccess.Presentation.CustomControls.Grid;
 
     using Utility.Logging;
 
     /// <summary>
     /// Represents an implementation of <see cref="EntryPointComponentsViewModel{TComponent}"/> where TComponent is <see cref="MechanicalComponent"/>.
     /// </summary>
-    [PhilosophySpecific(Philosophy.Easy, Philosophy.PsType, Philosophy.UK)]
+    [PhilosophySpecific(Philosophy.Standard, Philosophy.Focus, Philosophy.FocusPro)]
     public class MechanicalComponentEntryPointComponentsViewModel : EntryPointComponentsViewModel<MechanicalComponent>, IResetEntity
     {
         #region Private Fields

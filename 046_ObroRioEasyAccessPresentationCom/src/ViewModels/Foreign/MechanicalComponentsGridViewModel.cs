@@ -11,6 +11,7 @@ using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Core.Helpers;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.ImportExport.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.Common.Ribbon;
@@ -29,7 +30,7 @@ using ObroRio.EasyAccess.Presentation.Components.ViewModels;
 
 namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 {
-    [PhilosophySpecific(Philosophy.AU)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class MechanicalComponentsGridViewModel : MechanicalComponentsGridViewModelForeign
     {
         private readonly IComponentsManager componentsManager;
@@ -127,11 +128,11 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 
         private bool CanAddMechanicalComponent()
         {
-            // Add, import, export and reorder require both the capability and an AU locking plan,
+            // Add, import, export and reorder require both the capability and a Foreign locking plan,
             // since this grid is registered only for that plan type.
             return CanExecute()
-                   && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentAdd) 
-                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                   && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementCreate) 
+                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanModifyMechanicalComponent()
@@ -140,36 +141,36 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
             // modify capability.
             return
                 CanExecuteForSingleSelectedItem()
-                && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentModify);
+                && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementUpdate);
         }
 
         private bool CanDeleteMechanicalComponent()
         {
             // Delete needs every selected item to allow the action, not just the focused one.
             return CanExecuteForAllSelectedItems()
-                   && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentDelete)
-                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                   && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsManagementDelete)
+                   && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanImportFromCsv()
         {
             return CanExecute()
-                  && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentImportFromCsv)
-                  && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                  && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentsImportFromCsv)
+                  && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanExportToCsv()
         {
             return CanExecute()
-                && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentExportToCsv)
-                && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentExportToXlsCsv)
+                && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
 
         private bool CanReorder()
         {
             return CanExecute()
-                    && CurrentUserManager.CanExecute(UserRoleCapability.MechanicalComponentReorder)
-                    && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.AU;
+                    && CurrentUserManager.CanExecute(ComponentsActions.MechanicalComponentReorder)
+                    && CurrentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Foreign;
         }
         private void ExportData(string path)
         {
