@@ -1,8 +1,10 @@
 using System.Diagnostics;
+using Autofac;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Microsoft.JSInterop;
 using ObroRio.OssAccess.Components.Presentation.ViewModels;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Devices.Models;
@@ -17,6 +19,7 @@ namespace OssAccess.Tests.DeviceLink;
 internal sealed class PtyPair : IDisposable
 {
     private readonly Process socat;
+    private string appEnd;
 
     public PtyPair(string folder)
     {
@@ -31,14 +34,32 @@ internal sealed class PtyPair : IDisposable
 
     public string App { get; }
 
-    /// <summary>The pair goes, and its links with it, as an unplugged device's port does.</summary>
+    /// <summary>
+    /// The program's port goes, as an unplugged device's does; the line stays, since a serial port
+    /// whose line has gone can't be closed here.
+    /// </summary>
+    public void Unplug()
+    {
+        appEnd = File.ResolveLinkTarget(App, false)!.FullName;
+        File.Delete(App);
+    }
+
+    public void Replug() => File.CreateSymbolicLink(App, appEnd);
+
     public void Dispose()
     {
         socat.Kill();
         socat.WaitForExit();
-        File.Delete(Peripheral);
-        File.Delete(App);
     }
+}
+
+/// <summary>The browser side of the notifications: takes the script calls.</summary>
+internal sealed class Browser : IJSRuntime
+{
+    public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object[] args) => ValueTask.FromResult(default(TValue));
+
+    public ValueTask<TValue> InvokeAsync<TValue>(string identifier, CancellationToken cancellationToken, object[] args) =>
+        InvokeAsync<TValue>(identifier, args);
 }
 
 /// <summary>
@@ -57,13 +78,14 @@ public sealed class DeviceLinkTests : IDisposable
     private readonly IServiceProvider program;
     private readonly IPeripheralController controller;
     private readonly IHostedService watcher;
-    private PtyPair pty;
+    private readonly PtyPair pty;
     private Device device;
 
     public DeviceLinkTests()
     {
+        pty = new PtyPair(folder.FullName);
         Plug();
-        program = TestHost.Start();
+        program = TestHost.Start(Directory.CreateTempSubdirectory().FullName, (builder, _) => builder.RegisterType<Browser>().As<IJSRuntime>());
         controller = program.GetRequiredService<IPeripheralController>();
         program.GetRequiredService<IConfiguration>()["Peripheral:Port"] = pty.App;
         watcher = program.GetServices<IHostedService>().OfType<SerialDeviceWatcher>().Single();
@@ -74,21 +96,23 @@ public sealed class DeviceLinkTests : IDisposable
     {
         watcher.StopAsync(default).Wait();
         controller.Disconnect();
-        Unplug();
+        device.Dispose();
+        pty.Dispose();
         folder.Delete(true);
     }
 
+    /// <summary>A peripheral, started afresh, on the line.</summary>
     private void Plug()
     {
-        pty = new PtyPair(folder.FullName);
         device = new Device(pty.Peripheral);
         device.Start();
     }
 
+    /// <summary>The peripheral is unplugged: its port goes and it loses power.</summary>
     private void Unplug()
     {
+        pty.Unplug();
         device.Dispose();
-        pty.Dispose();
     }
 
     private static async Task Until(Func<bool> condition)
@@ -130,6 +154,7 @@ public sealed class DeviceLinkTests : IDisposable
 
         // The same peripheral is back within the wait: the medium still counts, no new search.
         Plug();
+        pty.Replug();
         await Until(() => controller.IsInState(PeripheralState.Ready));
         Assert.True(controller.IsInState(PeripheralState.WithoutComponent));
     }
@@ -139,14 +164,16 @@ public sealed class DeviceLinkTests : IDisposable
     {
         var service = await ConnectComponentAsync();
         var before = await service.GetComponent(false);
-        Assert.Equal((101, "Main entrance", new[] { 1, 2 }), (before.DoorId, before.DoorName, before.DoorGroups.ToArray()));
+        Assert.Equal((101, "Main entrance"), (before.DoorId, before.DoorName));
+        Assert.Equal([1, 2], before.DoorGroups);
 
         var state = await service.SetComponent(new Identifier(before.OssStamp), before.StampLength, before.DoorId, before.SiteId,
             "Store room", 7, 20, null, [2, 3], [.. before.DoorGroups], before.SetupState);
         var after = await service.GetComponent(false);
 
         Assert.Equal(SetupState.Initialized, state);
-        Assert.Equal(("Store room", 7, 20, new[] { 2, 3 }), (after.DoorName, after.UnlockTime, after.ExtendedTime, after.DoorGroups.ToArray()));
+        Assert.Equal(("Store room", 7, 20), (after.DoorName, after.UnlockTime, after.ExtendedTime));
+        Assert.Equal([2, 3], after.DoorGroups);
     }
 
     [Fact]
