@@ -46,7 +46,8 @@ public sealed class Peripheral : IDisposable
 
     public NetworkAddress Address => NetworkAddress.FromSerialNumber(SerialNumber);
 
-    public string FirmwareVersion => "JRV01.07";
+    /// <summary>A type of three characters and a whole version number, as the program reads firmware names.</summary>
+    public string FirmwareVersion => "JRV107";
 
     public LegicOSInfo LegicOs { get; } = new()
     {

@@ -14,11 +14,11 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
         OpenProcess,
         // The states the component views and workflows (OssAccess 067) look for: a neutral
         // component is the one that is not initialised.
-        Uninitialized = Neutral,
         Normal,
         Decommissioned,
         SwitchOff,
         RepairSwup,
-        RepairFirmwareUpdate
+        RepairFirmwareUpdate,
+        Uninitialized = Neutral
     };
 }

@@ -6,13 +6,4 @@ namespace ObroRio.OssAccess.Presentation.Common.ViewModels;
 public record DescriptionListItem(
   string? Title,
   IEnumerable<IDescriptionListItemValue>? Value)
-  : IDescriptionListItem<IDescriptionListItemValue>
-{
-  /// <summary>
-  /// A title with one plain value, the form the detail views write.
-  /// </summary>
-  public DescriptionListItem(string? title, string? value)
-    : this(title, [new DescriptionListItemValue(value)])
-  {
-  }
-}
+  : IDescriptionListItem<IDescriptionListItemValue>;

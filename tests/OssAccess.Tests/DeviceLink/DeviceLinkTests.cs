@@ -1,6 +1,10 @@
 using System.Diagnostics;
 using Autofac;
+using Blazored.Modal;
+using Blazored.Modal.Services;
+using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -62,6 +66,42 @@ internal sealed class Browser : IJSRuntime
         InvokeAsync<TValue>(identifier, args);
 }
 
+/// <summary>The user's side of the dialogs: keeps each one open until the test answers it.</summary>
+internal sealed class Dialogs : IModalService
+{
+    private readonly List<Dialog> shown = [];
+
+    public int Count
+    {
+        get { lock (shown) return shown.Count; }
+    }
+
+    public Dialog this[int index]
+    {
+        get { lock (shown) return shown[index]; }
+    }
+
+    public IModalReference Show<TComponent>(string title, ModalParameters parameters, ModalOptions options) where TComponent : IComponent
+    {
+        var dialog = new Dialog();
+        lock (shown) shown.Add(dialog);
+        return dialog;
+    }
+
+    internal sealed class Dialog : IModalReference
+    {
+        private readonly TaskCompletionSource<ModalResult> result = new(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        public Task<ModalResult> Result => result.Task;
+
+        public bool IsOpen => !result.Task.IsCompleted;
+
+        public void Close() => result.TrySetResult(ModalResult.Ok());
+
+        public void Cancel() => result.TrySetResult(ModalResult.Cancel());
+    }
+}
+
 /// <summary>
 /// The program, as the host joins it, on the program's end of a pty pair whose other end the
 /// peripheral stand-in holds: the port setting's watch announces the port, the program connects,
@@ -79,13 +119,18 @@ public sealed class DeviceLinkTests : IDisposable
     private readonly IPeripheralController controller;
     private readonly IHostedService watcher;
     private readonly PtyPair pty;
+    private readonly Dialogs dialogs = new();
     private Device device;
 
     public DeviceLinkTests()
     {
         pty = new PtyPair(folder.FullName);
         Plug();
-        program = TestHost.Start(Directory.CreateTempSubdirectory().FullName, (builder, _) => builder.RegisterType<Browser>().As<IJSRuntime>());
+        program = TestHost.Start(Directory.CreateTempSubdirectory().FullName, (builder, _) =>
+        {
+            builder.RegisterType<Browser>().As<IJSRuntime>();
+            builder.RegisterInstance(dialogs).As<IModalService>();
+        });
         controller = program.GetRequiredService<IPeripheralController>();
         program.GetRequiredService<IConfiguration>()["Peripheral:Port"] = pty.App;
         watcher = program.GetServices<IHostedService>().OfType<SerialDeviceWatcher>().Single();
@@ -133,10 +178,14 @@ public sealed class DeviceLinkTests : IDisposable
         await Until(() => controller.IsInState(PeripheralState.Ready));
     }
 
+    /// <summary>The registered medium enables the component search, which connects the component that takes it.</summary>
     private async Task<IRemoteComponentService> ConnectComponentAsync()
     {
+        var search = program.GetRequiredService<ComponentSearchViewModel>();
+        Assert.False(search.IsEnabled);
         await RegisterMediumAsync();
-        program.GetRequiredService<ComponentSearchViewModel>().ComponentSearchCommand.Execute();
+        Assert.True(search.IsEnabled);
+        search.ComponentSearchCommand.Execute();
         await Until(() => controller.IsInState(PeripheralState.WithComponent));
         return program.GetRequiredService<IRemoteComponentService>();
     }
@@ -189,5 +238,56 @@ public sealed class DeviceLinkTests : IDisposable
         Assert.Equal(device.Component.Counters, component.Counters);
         var entry = Assert.Single(blacklist);
         Assert.Equal((device.Component.Blacklist[0].CredentialId, device.Component.Blacklist[0].Time), (entry.FormatedCredentialId, entry.FormatedDateTime));
+    }
+
+    [Fact]
+    public async Task NoMediumOnTheReader_RegistersNothing_AndTheRetryFindsTheMediumPutBack()
+    {
+        var medium = device.Medium;
+        device.Medium = null;
+        await Until(() => controller.IsInState(PeripheralState.NoMedium));
+
+        program.GetRequiredService<MediumSearchViewModel>().MediumSearchCommand.Execute();
+        // The search dialog closes and the wrong-medium dialog asks for a retry.
+        await Until(() => dialogs.Count == 2);
+        Assert.False(dialogs[0].IsOpen);
+        Assert.Null(controller.StartupMedium);
+        Assert.False(controller.IsInState(PeripheralState.Ready));
+
+        device.Medium = medium;
+        dialogs[1].Close();
+        await Until(() => controller.IsInState(PeripheralState.Ready));
+        Assert.Equal(medium.Stamps[0], controller.StartupMedium.Stamp);
+    }
+
+    [Fact]
+    public async Task AComponentOfAnotherStamp_IsNotFound_AndTheRetryConnectsItOnceItTakesTheMedium()
+    {
+        var stamp = device.Component.Stamp;
+        device.Component.Stamp = "D32551FFFFFF000000000000";
+        await RegisterMediumAsync();
+        var search = program.GetRequiredService<ComponentSearchViewModel>();
+
+        search.ComponentSearchCommand.Execute();
+        await Until(() => dialogs.Count == 3);
+        Assert.False(dialogs[1].IsOpen);
+        Assert.True(controller.IsInState(PeripheralState.WithoutComponent));
+
+        device.Component.Stamp = stamp;
+        dialogs[2].Close();
+        await Until(() => controller.IsInState(PeripheralState.WithComponent));
+    }
+
+    [Fact]
+    public async Task AComponentsLegicOs_OfATypeNoReaderHas_IsShownUnknown_WithoutItsVersion()
+    {
+        var service = await ConnectComponentAsync();
+        var read = await service.GetComponent(false);
+        Assert.Equal((LegicOSType.LegicOS4000ForSM4500, "4.2.0.9"), (read.LegicOsProductId, read.LegicVersion));
+
+        device.Component.LegicOs.ApplicationType = (LegicOSType)0x03;
+        var defective = await service.GetComponent(false);
+
+        Assert.Equal((LegicOSType.Unknown, null), (defective.LegicOsProductId, defective.LegicVersion));
     }
 }

@@ -277,14 +277,14 @@ public class ComponentDetailViewModel : ViewModel, IViewDispose
     {
         if (currentRemoteComponent != null)
         {
-            yield return new("VIN", currentRemoteComponent.Vin);
-            yield return new("NTLWshunt", currentRemoteComponent.IsNtlSetupShunt.ToMayBeString());
-            yield return new("OpenCircuitValue", $"{currentRemoteComponent.OpenCurrent}");
-            yield return new("ShortCircuitValue", $"{currentRemoteComponent.ShortCurrent}");
-            yield return new("IALAW", currentRemoteComponent.IsIalawPossible.ToMayBeString());
-            yield return new("DALC", currentRemoteComponent.IsDalcPossible.ToMayBeString());
-            yield return new("PyroTest", currentRemoteComponent.IsPyroMismatch.ToMayBeString());
-            yield return new("ConnectorShunt", currentRemoteComponent.IsConnectingShuntInserted.ToMayBeString());
+            yield return new("VIN", [new DescriptionListItemValue(currentRemoteComponent.Vin)]);
+            yield return new("NTLWshunt", [new DescriptionListItemValue(currentRemoteComponent.IsNtlSetupShunt.ToMayBeString())]);
+            yield return new("OpenCircuitValue", [new DescriptionListItemValue($"{currentRemoteComponent.OpenCurrent}")]);
+            yield return new("ShortCircuitValue", [new DescriptionListItemValue($"{currentRemoteComponent.ShortCurrent}")]);
+            yield return new("IALAW", [new DescriptionListItemValue(currentRemoteComponent.IsIalawPossible.ToMayBeString())]);
+            yield return new("DALC", [new DescriptionListItemValue(currentRemoteComponent.IsDalcPossible.ToMayBeString())]);
+            yield return new("PyroTest", [new DescriptionListItemValue(currentRemoteComponent.IsPyroMismatch.ToMayBeString())]);
+            yield return new("ConnectorShunt", [new DescriptionListItemValue(currentRemoteComponent.IsConnectingShuntInserted.ToMayBeString())]);
         }
     }
 

@@ -35,7 +35,7 @@ public class ComponentSearchViewModel : ViewModel, IViewDispose
         this.logger = logger;
 
         // A component connects once a medium is registered and while none is connected.
-        IsEnabled = peripheralController.IsInState(PeripheralState.WithoutComponent);
+        IsEnabled = CanSearch(peripheralController.IsInState);
         ComponentSearchCommand = new DelegateCommand(async () => await SearchComponentAsync(), () => IsEnabled).ObservesProperty(() => IsEnabled);
         eventAggregator.GetEvent<PeripheralStateEvent>().Subscribe(PeripheralStateChanged, ThreadOption.UIThread);
     }
@@ -84,9 +84,16 @@ public class ComponentSearchViewModel : ViewModel, IViewDispose
         }
     }
 
+    /// <summary>
+    /// Ready and no component: Ready is announced as it is entered, before it moves on to its
+    /// WithoutComponent state, which announces nothing then.
+    /// </summary>
+    private static bool CanSearch(Func<PeripheralState, bool> isInState) =>
+        isInState(PeripheralState.Ready) && !isInState(PeripheralState.WithComponent);
+
     private void PeripheralStateChanged(PeripheralStateEventArgs args)
     {
-        IsEnabled = args.IsInState(PeripheralState.WithoutComponent);
+        IsEnabled = CanSearch(args.IsInState);
         StateHasChanged();
     }
 }

@@ -284,7 +284,7 @@ public class PeripheralDetailViewModel : ViewModel, IViewDispose
             yield break;
         }
 
-        var title = new DescriptionListItem($"{this.localizer["SerialNumber"]}", this.serialNumber);
+        var title = new DescriptionListItem($"{this.localizer["SerialNumber"]}", [new DescriptionListItemValue(this.serialNumber)]);
         yield return title;
     }
 
@@ -295,7 +295,7 @@ public class PeripheralDetailViewModel : ViewModel, IViewDispose
             yield break;
         }
 
-        var title = new DescriptionListItem($"{this.localizer["BleMac"]}", this.bleMacAddress);
+        var title = new DescriptionListItem($"{this.localizer["BleMac"]}", [new DescriptionListItemValue(this.bleMacAddress)]);
         yield return title;
     }
 
