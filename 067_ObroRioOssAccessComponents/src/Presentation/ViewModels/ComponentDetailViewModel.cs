@@ -9,7 +9,7 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Prism.Commands;
 using Prism.Events;
-using GalleTec.Peripheries.Connector.Abstractions;
+using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Core.Extensions;
 using ObroRio.OssAccess.Core.Mvvm;
 using ObroRio.OssAccess.Domain.Communication;
@@ -223,7 +223,7 @@ public class ComponentDetailViewModel : ViewModel, IViewDispose
         var componentStampData = await remoteComponentService.GetLegicLaunchDataOfStamp(peripheralController.StartupMedium.GetIdentifier()!.Identity!);
         // A stamp with no launch data is looked up with a stamp length of 0; only the first
         // matching project is used.
-        var project = projectService.Find(new ProjectActiveSpec(peripheralController.StartupMedium.GetIdentifier()!, componentStampData?.StampLength ?? 0), withData: true).FirstOrDefault();
+        var project = projectService.Find(new ProjectActiveSpec(peripheralController.StartupMedium.GetIdentifier()!, componentStampData?.StampLength ?? 0), eagerLoading: true).FirstOrDefault();
         if (project != null)
         {
 
@@ -277,14 +277,14 @@ public class ComponentDetailViewModel : ViewModel, IViewDispose
     {
         if (currentRemoteComponent != null)
         {
-            yield return new("VIN", currentRemoteComponent.Vin);
-            yield return new("NTLWshunt", currentRemoteComponent.IsNtlSetupShunt.ToMayBeString());
-            yield return new("OpenCircuitValue", $"{currentRemoteComponent.OpenCurrent}");
-            yield return new("ShortCircuitValue", $"{currentRemoteComponent.ShortCurrent}");
-            yield return new("IALAW", currentRemoteComponent.IsIalawPossible.ToMayBeString());
-            yield return new("DALC", currentRemoteComponent.IsDalcPossible.ToMayBeString());
-            yield return new("PyroTest", currentRemoteComponent.IsPyroMismatch.ToMayBeString());
-            yield return new("ConnectorShunt", currentRemoteComponent.IsConnectingShuntInserted.ToMayBeString());
+            yield return new("VIN", [new DescriptionListItemValue(currentRemoteComponent.Vin)]);
+            yield return new("NTLWshunt", [new DescriptionListItemValue(currentRemoteComponent.IsNtlSetupShunt.ToMayBeString())]);
+            yield return new("OpenCircuitValue", [new DescriptionListItemValue($"{currentRemoteComponent.OpenCurrent}")]);
+            yield return new("ShortCircuitValue", [new DescriptionListItemValue($"{currentRemoteComponent.ShortCurrent}")]);
+            yield return new("IALAW", [new DescriptionListItemValue(currentRemoteComponent.IsIalawPossible.ToMayBeString())]);
+            yield return new("DALC", [new DescriptionListItemValue(currentRemoteComponent.IsDalcPossible.ToMayBeString())]);
+            yield return new("PyroTest", [new DescriptionListItemValue(currentRemoteComponent.IsPyroMismatch.ToMayBeString())]);
+            yield return new("ConnectorShunt", [new DescriptionListItemValue(currentRemoteComponent.IsConnectingShuntInserted.ToMayBeString())]);
         }
     }
 
