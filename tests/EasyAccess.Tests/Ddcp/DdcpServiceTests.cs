@@ -42,6 +42,16 @@ namespace EasyAccess.Tests.Ddcp
         }
     }
 
+    /// <summary>
+    /// Runs after the parallel tests: the client's first call compiles Mono's WCF stack and must answer
+    /// within the client's 3 s timeout, which a machine busy with the other tests can miss.
+    /// </summary>
+    [CollectionDefinition(nameof(DdcpServiceTests), DisableParallelization = true)]
+    public class DdcpServiceCollection
+    {
+    }
+
+    [Collection(nameof(DdcpServiceTests))]
     public class DdcpServiceTests : IClassFixture<DdcpServiceFixture>
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(5);
