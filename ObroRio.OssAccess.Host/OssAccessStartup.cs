@@ -5,6 +5,7 @@ using ObroRio.Common.Persistence;
 using ObroRio.Common.Persistence.Storage;
 using ObroRio.Common.UpdateDownload;
 using ObroRio.OssAccess.ApplicationUpdate;
+using ObroRio.OssAccess.Components;
 using ObroRio.OssAccess.Core.Culture;
 using ObroRio.OssAccess.Core.Modularity;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
@@ -12,6 +13,9 @@ using ObroRio.OssAccess.Host.Adapters;
 using ObroRio.OssAccess.ImportExport.HostSystem;
 using ObroRio.OssAccess.Infrastructure;
 using ObroRio.OssAccess.Infrastructure.LiteDb;
+using ObroRio.OssAccess.InterCom;
+using ObroRio.OssAccess.InterCom.Serial;
+using ObroRio.OssAccess.Peripherals;
 using ObroRio.OssAccess.Presentation.Dashboard;
 using ObroRio.OssAccess.Presentation.GlobalSearch;
 using ObroRio.OssAccess.Presentation.Projects;
@@ -47,11 +51,12 @@ public static class OssAccessStartup
         builder.AddModule<UpdateDownloadModule>(catalog);
         builder.AddModule<InfrastructureModule>(catalog);
         builder.AddModule<LiteDbModule>(catalog);
-        // CommunicationModule (073) and InterComSerialModule (074) follow here.
+        builder.AddModule<CommunicationModule>(catalog);
+        builder.AddModule<InterComSerialModule>(catalog);
         builder.AddModule<ApplicationUpdateModule>(catalog);
-        // ComponentModule (067) follows here.
+        builder.AddModule<ComponentModule>(catalog);
         builder.AddModule<ImportExportHostSystemModule>(catalog);
-        // PeripheralModule (075) follows here.
+        builder.AddModule<PeripheralModule>(catalog);
         builder.AddModule<DashboardModule>(catalog);
         builder.AddModule<GlobalSearchModule>(catalog);
         builder.AddModule<ProjectsModule>(catalog);

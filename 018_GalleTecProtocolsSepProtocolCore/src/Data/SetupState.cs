@@ -12,8 +12,13 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data
         Undefined,
         Restart,
         OpenProcess,
-        // The states the component synchronisation (079) looks for: a neutral component is the
-        // one that is not initialised.
+        // The states the component views and workflows (OssAccess 067) and the component
+        // synchronisation (079) look for: a neutral component is the one that is not initialised.
+        Normal,
+        Decommissioned,
+        SwitchOff,
+        RepairSwup,
+        RepairFirmwareUpdate,
         Ignored,
         Unknown,
         Offline,
