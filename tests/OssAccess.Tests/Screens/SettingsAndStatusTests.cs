@@ -1,0 +1,83 @@
+using System.Globalization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using ObroRio.OssAccess.Core.Events;
+using ObroRio.OssAccess.Domain.Communication;
+using ObroRio.OssAccess.Domain.Core.Entities.Projects;
+using ObroRio.OssAccess.Domain.Core.Entities.Settings;
+using ObroRio.OssAccess.Presentation.Settings.ViewModels;
+using ObroRio.OssAccess.Presentation.StatusBar.ViewModels;
+using Prism.Events;
+using Xunit;
+using static OssAccess.Tests.Screens.ScreenHost;
+
+namespace OssAccess.Tests.Screens;
+
+/// <summary>
+/// The general settings (080) and the status bar (081).
+/// </summary>
+[Collection(nameof(TestHost))]
+public class SettingsAndStatusTests
+{
+    private static async Task<SettingsGeneralViewModel> OpenSettings(IServiceProvider services)
+    {
+        var form = services.GetRequiredService<SettingsGeneralViewModel>();
+        await form.OnParametersSetAsync();
+        return form;
+    }
+
+    private static async Task Save(IServiceProvider services, SettingsGeneralViewModel form)
+    {
+        form.OnValidSubmit();
+        await WaitFor(() => services.GetRequiredService<NavigationManager>().Uri == "http://127.0.0.1/");
+    }
+
+    [Fact]
+    public async Task SavedSettingsAreTheOnesTheFormShowsNextTime()
+    {
+        var services = Start("/settings/general");
+        var form = await OpenSettings(services);
+        form.Data.MediumIdFormat = MediumIdFormats.Hexadecimal;
+        form.Data.CultureName = new CultureInfo("en");
+
+        await Save(services, form);
+
+        var again = await OpenSettings(services);
+        Assert.Equal((MediumIdFormats.Hexadecimal, "en"), (again.Data.MediumIdFormat, again.Data.CultureName.Name));
+        Assert.Equal("en", CultureInfo.DefaultThreadCurrentUICulture.Name);
+    }
+
+    [Fact]
+    public async Task AnotherDatabaseFolderOpensTheDatabaseThatLiesThere()
+    {
+        var services = Start("/settings/general");
+        var form = await OpenSettings(services);
+        var first = form.Data.DatabaseFolder;
+        AddProject(services, "Office");
+        form.Data.DatabaseFolder = Directory.CreateTempSubdirectory().FullName;
+
+        await Save(services, form);
+        Assert.Empty(services.GetRequiredService<IProjectService>().GetAll());
+
+        form = await OpenSettings(services);
+        form.Data.DatabaseFolder = first;
+        await Save(services, form);
+        Assert.Equal(["Office"], services.GetRequiredService<IProjectService>().GetAll().Select(p => p.Name));
+    }
+
+    [Fact]
+    public void TheStatusBarGreysEverythingOutOfflineAndShowsTheComponentOnlyOnceUnlocked()
+    {
+        var services = Start();
+        var bar = services.GetRequiredService<StatusBarViewModel>();
+        var states = services.GetRequiredService<IEventAggregator>().GetEvent<PeripheralStateEvent>();
+        var component = bar.IconList[4];
+
+        states.Publish(new PeripheralStateEventArgs(PeripheralState.Unlocked, _ => true));
+        Assert.False(component.Disabled);
+        Assert.True(bar.IconList[1].Disabled);
+
+        states.Publish(new PeripheralStateEventArgs(PeripheralState.Offline, _ => false));
+        Assert.All(bar.IconList, icon => Assert.True(icon.Disabled));
+    }
+}
