@@ -66,18 +66,23 @@ public class SettingsAndStatusTests
     }
 
     [Fact]
-    public void TheStatusBarGreysEverythingOutOfflineAndShowsTheComponentOnlyOnceUnlocked()
+    public async Task TheStatusBarFollowsTheStatesOfThePeripheral()
     {
         var services = Start();
         var bar = services.GetRequiredService<StatusBarViewModel>();
         var states = services.GetRequiredService<IEventAggregator>().GetEvent<PeripheralStateEvent>();
-        var component = bar.IconList[4];
+        var (connection, card, component) = (bar.IconList[1], bar.IconList[3], bar.IconList[4]);
+        void Publish(PeripheralState state) => states.Publish(new PeripheralStateEventArgs(state, _ => false));
 
-        states.Publish(new PeripheralStateEventArgs(PeripheralState.Unlocked, _ => true));
+        Publish(PeripheralState.NoMedium);
+        await WaitFor(() => !connection.Disabled);
+        Assert.True(card.Disabled);
+        Publish(PeripheralState.Ready);
+        await WaitFor(() => !card.Disabled);
+        Publish(PeripheralState.WithComponent);
         Assert.False(component.Disabled);
-        Assert.True(bar.IconList[1].Disabled);
 
-        states.Publish(new PeripheralStateEventArgs(PeripheralState.Offline, _ => false));
-        Assert.All(bar.IconList, icon => Assert.True(icon.Disabled));
+        Publish(PeripheralState.WaitForDisconnect);
+        await WaitFor(() => bar.IconList.All(icon => icon.Disabled));
     }
 }

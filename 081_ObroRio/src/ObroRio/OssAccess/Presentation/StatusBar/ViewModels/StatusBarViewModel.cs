@@ -144,7 +144,8 @@ public class StatusBarViewModel : ViewModel, IViewDispose
     public override async Task OnInitializedAsync()
     {
         // Initialize the button state based on events
-        await SetConnectedState(peripheralController.IsInState(PeripheralState.Connected));
+        // The peripheral is connected in NoMedium and in each of its substates (Ready among them).
+        await SetConnectedState(peripheralController.IsInState(PeripheralState.NoMedium));
         SetComponentState(peripheralController.IsInState(PeripheralState.Unlocked));
         // The card icon is enabled when the controller reports a startup medium.
         SetMediumState(peripheralController.StartupMedium != null);
@@ -199,9 +200,12 @@ public class StatusBarViewModel : ViewModel, IViewDispose
         // Handle new peripheral state
         switch (state)
         {
-            // Offline, Error and Ready mark the reader as disconnected. Connected, Prepared and
-            // Outdated mark it as connected. Only Ready and Outdated enable the card icon.
+            // Offline (no connection, with its substates) and Error mark the reader as
+            // disconnected. Connected, the states without a medium and Prepared mark it as
+            // connected. Ready (a medium is registered) and Outdated also enable the card icon.
             case PeripheralState.Offline:
+            case PeripheralState.NoPeripheral:
+            case PeripheralState.WaitForDisconnect:
                 await SetConnectedState(false);
                 SetMediumState(false);
                 break;
@@ -209,11 +213,9 @@ public class StatusBarViewModel : ViewModel, IViewDispose
                 await SetConnectedState(false);
                 SetMediumState(false);
                 break;
-            case PeripheralState.Ready:
-                await SetConnectedState(false);
-                SetMediumState(true);
-                break;
             case PeripheralState.Connected:
+            case PeripheralState.NoMedium:
+            case PeripheralState.MediumRegistered:
                 await SetConnectedState(true);
                 SetMediumState(false);
                 break;
@@ -221,6 +223,7 @@ public class StatusBarViewModel : ViewModel, IViewDispose
                 await SetConnectedState(true);
                 SetMediumState(false);
                 break;
+            case PeripheralState.Ready:
             case PeripheralState.Outdated:
                 await SetConnectedState(true);
                 SetMediumState(true);
