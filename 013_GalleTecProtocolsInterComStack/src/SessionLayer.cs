@@ -18,8 +18,9 @@ namespace GalleTec.Protocols.InterCom.Stack
     /// and it is connected once the transport layer has the Connect acknowledged. The PDUs of all
     /// sessions wait in one send queue, because the transport layer sends one PDU at a time. Each
     /// session numbers its PDUs in the frame counter, so a PDU that was sent again is dropped.
-    /// The master sends a keep-alive when the session was idle for its keep-alive timeout; a PDU
-    /// that no retry gets through ends the session.
+    /// The master sends a keep-alive when the session was idle for half its keep-alive timeout, so
+    /// the line is never quiet for the whole timeout; a PDU that no retry gets through ends the
+    /// session.
     /// </summary>
     public class SessionLayer : ISessionLayer, ISessionLayerStatistics
     {
@@ -195,8 +196,7 @@ namespace GalleTec.Protocols.InterCom.Stack
             buffer.Port = session.Port;
             buffer.FrameCounter = session.NextFrameCounter();
             buffer.SessionDataType = (int)type;
-            if (type != SessionPduType.KeepAlive)
-                session.SentSinceKeepAlive = true;
+            session.RestartKeepAlive();
 
             sendQueue.Enqueue(new Outgoing(session, buffer, type));
         }
@@ -400,7 +400,6 @@ namespace GalleTec.Protocols.InterCom.Stack
 
             public bool IsOpen { get; set; }
             public int LastReceivedFrame { get; set; }
-            public bool SentSinceKeepAlive { get; set; }
 
             public void Connect(PacketBuffer buffer)
             {
@@ -427,7 +426,15 @@ namespace GalleTec.Protocols.InterCom.Stack
             public void StartKeepAlive()
             {
                 if (keepAliveTimeout > TimeSpan.Zero && keepAliveTimeout != Timeout.InfiniteTimeSpan)
-                    keepAliveTimer = new Timer(OnKeepAliveTimer, null, keepAliveTimeout, keepAliveTimeout);
+                    keepAliveTimer = new Timer(OnKeepAliveTimer);
+                RestartKeepAlive();
+            }
+
+            // Each PDU the session sends starts the idle time again.
+            public void RestartKeepAlive()
+            {
+                var half = TimeSpan.FromTicks(keepAliveTimeout.Ticks / 2);
+                keepAliveTimer?.Change(half, half);
             }
 
             public void StopKeepAlive()
@@ -461,12 +468,6 @@ namespace GalleTec.Protocols.InterCom.Stack
 
             private void OnKeepAliveTimer(object state)
             {
-                if (SentSinceKeepAlive)
-                {
-                    SentSinceKeepAlive = false;
-                    return;
-                }
-
                 try
                 {
                     layer.Write(this, new PacketBuffer { SesDataLength = PacketBuffer.SesHeaderLength }, SessionPduType.KeepAlive);

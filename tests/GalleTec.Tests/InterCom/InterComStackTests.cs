@@ -120,7 +120,17 @@ public class InterComStackTests
         master.Start();
         try
         {
-            var session = master.CreateSession(new NetworkAddress(0x2000A), 1, TimeSpan.FromMilliseconds(100));
+            var session = master.CreateSession(new NetworkAddress(0x2000A), 1, TimeSpan.FromMilliseconds(200));
+            // The line is never quiet for the whole keep-alive timeout (a serial reader pauses then).
+            var last = DateTime.UtcNow;
+            var longest = TimeSpan.Zero;
+            lineB.Wire = f =>
+            {
+                var now = DateTime.UtcNow;
+                longest = now - last > longest ? now - last : longest;
+                last = now;
+                return f;
+            };
             var connected = Signal<bool>();
             var disconnected = Signal<bool>();
             session.Connected += (_, _) => connected.TrySetResult(true);
@@ -128,8 +138,9 @@ public class InterComStackTests
             session.Connect(new PacketBuffer { PrsDataLength = 1 });
             await connected.Task.WaitAsync(Wait);
 
-            await Task.Delay(500);
+            await Task.Delay(600);
             Assert.False(disconnected.Task.IsCompleted);
+            Assert.True(longest < TimeSpan.FromMilliseconds(200), $"line quiet for {longest}");
             Assert.True(master.KeepAlivesSent >= 2);
             Assert.Equal(1, slave.SessionCount);
 
