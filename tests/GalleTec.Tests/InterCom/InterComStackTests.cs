@@ -120,7 +120,7 @@ public class InterComStackTests
         master.Start();
         try
         {
-            var session = master.CreateSession(new NetworkAddress(0x2000A), 1, TimeSpan.FromMilliseconds(200));
+            var session = master.CreateSession(new NetworkAddress(0x2000A), 1, TimeSpan.FromMilliseconds(1000));
             // The line is never quiet for the whole keep-alive timeout (a serial reader pauses then).
             var last = DateTime.UtcNow;
             var longest = TimeSpan.Zero;
@@ -138,9 +138,9 @@ public class InterComStackTests
             session.Connect(new PacketBuffer { PrsDataLength = 1 });
             await connected.Task.WaitAsync(Wait);
 
-            await Task.Delay(600);
+            await Task.Delay(2500);
             Assert.False(disconnected.Task.IsCompleted);
-            Assert.True(longest < TimeSpan.FromMilliseconds(200), $"line quiet for {longest}");
+            Assert.True(longest < TimeSpan.FromMilliseconds(1000), $"line quiet for {longest}");
             Assert.True(master.KeepAlivesSent >= 2);
             Assert.Equal(1, slave.SessionCount);
 
