@@ -1,7 +1,8 @@
 // Stand-in for the VPE Professional report engine (IDEALSoftware.VpeProfessional), which no registry here
 // serves. It is no renderer, only the members ox.SpeedyMatrix.Print calls: each page keeps a list of what was
 // drawn on it, and WriteDoc writes the pages as PDF through PDFsharp. Preview and PrintDoc have no window and
-// no printer here. Coordinates are in cm as in VPE; a negative x2 or y2 is a width or height.
+// no printer here. Coordinates are in cm as in VPE; a negative x2 or y2 is a width or height, and an x2 or y2
+// that lies before x or y counts as VFREE.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -199,12 +200,14 @@ namespace IDEALSoftware.VpeProfessional
                 x = lastRight;
             }
 
-            double width = x2 == VFREE ? measure.MeasureString(text, font).Width / Pt : x2 < 0 ? -x2 : x2 - x;
-            double height = y2 == VFREE ? font.GetHeight() * text.Split('\n').Length / Pt : y2 < 0 ? -y2 : y2 - y;
+            // Rotated text runs along the height.
+            bool rotated = Rotation == 2700;
+            double along = measure.MeasureString(text, font).Width / Pt, across = font.GetHeight() * text.Split('\n').Length / Pt;
+            double width = x2 == VFREE || x2 >= 0 && x2 < x ? (rotated ? across : along) : x2 < 0 ? -x2 : x2 - x;
+            double height = y2 == VFREE || y2 >= 0 && y2 < y ? (rotated ? along : across) : y2 < 0 ? -y2 : y2 - y;
             var rect = Box(x, y, width, height);
             var fill = BkgMode == BkgMode.Solid ? new XSolidBrush(XColor.FromArgb(BkgColor.ToArgb())) : null;
             var pen = frame && PenSize > 0 ? new XPen(XColors.Black, PenSize * Pt) : null;
-            bool rotated = Rotation == 2700;
             pages[CurrentPage - 1].Items.Add(g =>
             {
                 if (fill != null || pen != null)

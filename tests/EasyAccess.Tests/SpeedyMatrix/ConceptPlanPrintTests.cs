@@ -82,6 +82,35 @@ namespace EasyAccess.Tests.SpeedyMatrix
             }
         }
 
+        [Fact]
+        public void PrintPages_WritesARoomPlansBuildingAndFloorColumnsAndTheCustomerToThePdf()
+        {
+            // As ZALVIMEXData hands on a room plan: a building and a floor column without an ID before the doors.
+            var print = Plan(ZALVIMEXSettings.eFormat.A4, 3, 4, true, "1|3");
+            Set(print, "paColIDData", new[] { "", "", "3", "4" });
+            Set(print, "paColData", new[] { "|CHANGEBUILDING|Haus A", "|CHANGEFLOOR|1. OG", "3|3|Pos 3", "4|4|Pos 4" });
+            Set(print, "psDebitor", "Kunde GmbH|Seestrasse 5");
+            Field<ZALVIMEXSettings>(print, "poSettings").PrintDebitorInformation = true;
+            Invoke(print, "PrintPages");
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+            try
+            {
+                Assert.True(Field<VpeControl>(print, "poVPE").WriteDoc(file));
+                using (var pdf = PdfReader.Open(file, PdfDocumentOpenMode.Import))
+                {
+                    string texts = string.Join(" ", Texts(pdf.Pages[0]));
+                    Assert.Contains("Haus A", texts);
+                    Assert.Contains("1. OG", texts);
+                    Assert.Contains("Kunde GmbH", texts);
+                    Assert.Contains("Pos 3", texts);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         private static ZALVIMEXMatrixPrintConcept Plan(ZALVIMEXSettings.eFormat format, int rows, int cols, bool deleteEmptyPages, params string[] matrix)
         {
             var settings = new ZALVIMEXSettings
