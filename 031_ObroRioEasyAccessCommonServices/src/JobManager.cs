@@ -306,19 +306,12 @@ namespace ObroRio.EasyAccess.Common.Services
 
 		/// <summary>
 		/// Builds and stores a change that swaps the original and new values of the template.
-		/// Remove changes of media and electronic components are rejected, because they cannot be
-		/// undone this way.
 		/// </summary>
 		private EntityChange GenerateAntiChange(
 			EntityChange changeTemplate,
 			EntityChange revertedChange,
 			Guid groupId)
 		{
-			if (changeTemplate.ChangeTypeId == (int)ChangeType.Medium_Remove ||
-				changeTemplate.ChangeTypeId == (int)ChangeType.ElectronicComponent_Remove
-				)
-				throw new InvalidOperationException("unsupported change type");
-
 			var timeStamp = DateTime.Now;
 			var loginName = userManager.GetCurrentUserLogin();
 
@@ -366,8 +359,8 @@ namespace ObroRio.EasyAccess.Common.Services
 
 		/// <summary>
 		/// Affected entities are worked out once per modification entity and change family, then
-		/// reused within a single GenerateChanges call. Every AccessProfile_* handler shares the
-		/// AccessProfile_AddGroup cache bucket.
+		/// reused within a single GenerateChanges call. Every AccessProfile_* handler shares one
+		/// cache bucket, kept under AccessProfile_MediumTimeProfile.
 		/// </summary>
 		AffectedEntities GetAffectedEntities(LazyCache<ChangeType, Dictionary<int, AffectedEntities>> cache,
 						 IJobModification modification, IChangeHandler handler)
@@ -375,28 +368,12 @@ namespace ObroRio.EasyAccess.Common.Services
 			AffectedEntities retValue = null;
 			if (handler.ChangeType.ToString().StartsWith("AccessProfile_", StringComparison.Ordinal))
 			{
-				var changeCache = cache[ChangeType.AccessProfile_AddGroup];
+				var changeCache = cache[ChangeType.AccessProfile_MediumTimeProfile];
 				if(!changeCache.TryGetValue(modification.ModificationEntityId, out retValue))
 				{
 					retValue = handler.GetAffectedEntities(modification);
 					changeCache[modification.ModificationEntityId] = retValue;
 				}
-			}
-
-			switch (handler.ChangeType)
-			{
-				case ChangeType.Range_AddGroup_Security:
-				case ChangeType.Range_AddGroup:
-				case ChangeType.Range_AddPerson:
-					{
-						var changeCache = cache[handler.ChangeType];
-						if (!changeCache.TryGetValue(modification.ModificationEntityId, out retValue))
-						{
-							retValue = handler.GetAffectedEntities(modification);
-							changeCache[modification.ModificationEntityId] = retValue;
-						}
-						break;
-					}
 			}
 
 			// Change types that are not cached fall through to a fresh, uncached lookup here.
@@ -533,8 +510,8 @@ namespace ObroRio.EasyAccess.Common.Services
 
 		/// <summary>
 		/// Marks each medium and component to ignore its mutation number, with the counter set to
-		/// 0. It then drops open job transfers and, in SeaNet, open medium mutation changes for
-		/// them. Returns how many entities were reset.
+		/// 0. It then drops open job transfers and, in SeaNet, the open changes that would disable
+		/// the job number reset of those media. Returns how many entities were reset.
 		/// </summary>
 		int ResetJobNumbers(int lockingPlanId, IEnumerable<StandardUseElectronicMedium> media, IEnumerable<ElectronicComponent> components)
 		{
@@ -592,7 +569,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				int[] mediaIds = media.Select(m => m.Id).ToArray();
 				var changeIds = entityChangeRepository
 					.GetAllForMediumJobTransfer()
-					.Where(ch => ch.ChangeTypeId == (int)ChangeType.Medium_Mutation)
+					.Where(ch => ch.ChangeTypeId == (int)ChangeType.Medium_DisableJobNumberReset)
 					.Where(ch => mediaIds.Any(mId => mId == ch.MediumId))
 					.AsEnumerable()
 					.Where(ch => ch.JobTransferStatusId == JobTransferStatus.Pending

@@ -121,7 +121,7 @@ namespace ObroRio.EasyAccess.Common.Services {
             // Descending Id undoes the newest change first. For example, changes 12, 9 and 5 are
             // undone in that order.
             changesToRevertPreview = filteredByHashChanges.OrderByDescending(x => x.Id).ToList();
-            HasBlockingOperation = changesToRevert.Any(ch => ch.ChangeTypeId == (int)ChangeType.SwitchEvents || ch.ChangeTypeId == (int)ChangeType.RemoveProfiles || ch.ChangeTypeId == (int)ChangeType.ComponentUpgrade || ch.ChangeTypeId == (int)ChangeType.AlternativeComponentUpgrade);
+            HasBlockingOperation = changesToRevert.Any(ch => ch.ChangeTypeId == (int)ChangeType.Medium_FullRewriteBlocking || ch.ChangeTypeId == (int)ChangeType.Component_FullRewriteBlocking || ch.ChangeTypeId == (int)ChangeType.UiuDevice_FullRewriteBlocking || ch.ChangeTypeId == (int)ChangeType.VntDevice_FullRewriteBlocking);
             TransferInProgress = changesToRevert.Any(ch => ch.JobTransferStatusId == (int) JobTransferStatus.Edited);
             HasRevertedChanges = changesToRevert.Any(ch => ch.IsRevert);
             // For media, the ignore flag alone blocks. For components, the flag blocks only when
@@ -182,8 +182,9 @@ namespace ObroRio.EasyAccess.Common.Services {
         
         /// <summary>
         /// Decides whether a related change still matters to the revert. Device changes always
-        /// count. Assignment changes on media and components count only when the assigned item is
-        /// still assigned now, or was unassigned at or after the chosen change.
+        /// count. A change of an access profile, time profile or calendar, recorded on a medium or
+        /// component that uses it, counts only when the item is still assigned now, or was
+        /// unassigned at or after the chosen change.
         /// </summary>
         protected virtual bool EvaluateChangeWeight(EntityChange evalChange) {
             if (evalChange.UiuDeviceId.HasValue || evalChange.VntDeviceId.HasValue) {
@@ -194,14 +195,14 @@ namespace ObroRio.EasyAccess.Common.Services {
                 var mediumId = evalChange.MediumId.Value;
                 unfinishedChanges = mediaToChangesMap.GetValueOrDefault(mediumId);
                 switch ((ChangeType)evalChange.ChangeTypeId) {
-                    case ChangeType.AccessProfileCreated:
-                    case ChangeType.AccessProfileSubscribed:
-                    case ChangeType.AccessProfileAssigned:
-                    case ChangeType.AccessProfileSubscribedAssigned:
-                    case ChangeType.AccessProfileChanged:
-                    case ChangeType.AccessProfileModified:
-                    case ChangeType.AccessProfileSubscribedChanged:
-                    case ChangeType.AccessProfileSubscribedModified: {
+                    case ChangeType.AccessProfile_MediumTimeProfile:
+                    case ChangeType.AccessProfile_StartDate:
+                    case ChangeType.AccessProfile_StartDateActive:
+                    case ChangeType.AccessProfile_EndDate:
+                    case ChangeType.AccessProfile_EndDateActive:
+                    case ChangeType.AccessProfile_AllowedDoorGroups:
+                    case ChangeType.AccessProfile_AllowedComponents:
+                    case ChangeType.AccessProfile_DeniedComponents: {
                         // Both checks run in full, not short-circuited, so the medium's data is
                         // always loaded here.
                         var hash1 = FindRecentlyUnassignedAccessProfile(unfinishedChanges, evalChange.EntityId);
@@ -209,7 +210,7 @@ namespace ObroRio.EasyAccess.Common.Services {
                         var eval = hash1 || hash2;
                         return eval;
                     }
-                    case ChangeType.MediumTimeProfileAssigned: {
+                    case ChangeType.MediumTimeProfile_TimeZones: {
                         var hash1 = FindRecentlyUnassignedMediumTimeProfile(unfinishedChanges, evalChange.EntityId, mediumId);
                         var hash2 = CheckMediumTimeProfileAssignment(mediumId, evalChange.EntityId);
                         var eval = hash1 || hash2;
@@ -224,23 +225,18 @@ namespace ObroRio.EasyAccess.Common.Services {
             var componentId = evalChange.ElectronicComponentId.Value;
             unfinishedChanges = componentsToChangesMap.GetValueOrDefault(componentId);
             switch ((ChangeType)evalChange.ChangeTypeId) {
-                case ChangeType.CalendarAssigned: {
+                case ChangeType.Calendar_Details: {
                     var hash1 = FindRecentlyUnassignedCalendar(unfinishedChanges, evalChange.EntityId);
                     var hash2 = CheckCalendarAssignment(componentId, evalChange.EntityId);
                     var eval = hash1 || hash2;
                     return eval;
                 }
-                case ChangeType.ComponentTimeProfileAssigned: {
+                case ChangeType.ComponentTimeProfile_TimeZones: {
                     var hash1 = FindRecentlyUnassignedComponentTimeProfile(unfinishedChanges, evalChange.EntityId);
                     var hash2 = CheckComponentTimeProfileAssignment(componentId, evalChange.EntityId);
                     var eval = hash1 || hash2;
                     return eval;
                 }
-                // These change types are never counted as related.
-                case ChangeType.VdeSignatureAdded: // Is not created yet.
-                case ChangeType.InitialisationPasswordAdded: // Is not created yet.
-                case ChangeType.PhysicalMediumCreated: // Is not created yet.
-                    return false;
                 default:
                     return true;
             }
@@ -257,7 +253,7 @@ namespace ObroRio.EasyAccess.Common.Services {
         private IList<int> FindRecentlyUnassignedAccessProfiles(IEnumerable<EntityChange> unfinishedChanges) {
             // Only unassignments at or after the chosen change count, and OriginalValue must hold
             // an integer profile id. A non-numeric value throws FormatException.
-            return unfinishedChanges.Where(ch => ch.ChangeTypeId == (int) ChangeType.AccessProfileUnassigned && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue)).Select(ch => int.Parse(ch.OriginalValue)).ToList();
+            return unfinishedChanges.Where(ch => ch.ChangeTypeId == (int) ChangeType.Medium_AccessProfiles && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue)).Select(ch => int.Parse(ch.OriginalValue)).ToList();
         }
 
         private bool CheckMediumTimeProfileAssignment(int mediumId, int profileId) {
@@ -279,7 +275,7 @@ namespace ObroRio.EasyAccess.Common.Services {
             var relevantAccessProfiles = apChangesIds.Union(medium.AccessProfiles.Select(ap => ap.Id)).ToList();
             // If GetAccessProfile returns null for an id, dereferencing MediumTimeProfileId
             // throws.
-            return unfinishedChanges.Where(ch => ch.ChangeTypeId == (int)ChangeType.AccessProfileCreated && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue) && relevantAccessProfiles.Contains(ch.EntityId)).Select(ch => ch.OriginalValue).Any(mtpId => mtpId == profileIdString) || relevantAccessProfiles.Any(apId => GetAccessProfile(apId).MediumTimeProfileId == profileId);
+            return unfinishedChanges.Where(ch => ch.ChangeTypeId == (int)ChangeType.AccessProfile_MediumTimeProfile && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue) && relevantAccessProfiles.Contains(ch.EntityId)).Select(ch => ch.OriginalValue).Any(mtpId => mtpId == profileIdString) || relevantAccessProfiles.Any(apId => GetAccessProfile(apId).MediumTimeProfileId == profileId);
         }
 
         private bool CheckCalendarAssignment(int componentId, int calendarId) {
@@ -293,11 +289,11 @@ namespace ObroRio.EasyAccess.Common.Services {
         private bool FindRecentlyUnassignedCalendar(IEnumerable<EntityChange> unfinishedChanges, int calendarId) {
             // OriginalValue is parsed as an integer only after the blank check. A non-numeric
             // value throws.
-            return unfinishedChanges.Any(ch => ch.ChangeTypeId == (int) ChangeType.CalendarUnassigned && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue) && (int.Parse(ch.OriginalValue) == calendarId));
+            return unfinishedChanges.Any(ch => ch.ChangeTypeId == (int) ChangeType.Component_Calendar && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue) && (int.Parse(ch.OriginalValue) == calendarId));
         }
 
         private bool FindRecentlyUnassignedComponentTimeProfile(IEnumerable<EntityChange> unfinishedChanges, int profileId) {
-            return unfinishedChanges.Any(ch => ch.ChangeTypeId == (int) ChangeType.ComponentTimeProfileUnassigned && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue) && (int.Parse(ch.OriginalValue) == profileId));
+            return unfinishedChanges.Any(ch => ch.ChangeTypeId == (int) ChangeType.Component_TimeProfile && ch.Id >= entityChange.Id && !string.IsNullOrWhiteSpace(ch.OriginalValue) && (int.Parse(ch.OriginalValue) == profileId));
         }
 
         /// <summary>

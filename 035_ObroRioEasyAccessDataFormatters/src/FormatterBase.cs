@@ -36,13 +36,9 @@ namespace ObroRio.EasyAccess.Data.Formatters
                     var changeType = (ChangeType)change.ChangeTypeId;
                     switch (changeType)
                     {
-                        // Create and delete records for requirements and sequences, and test case
-                        // copies, are all kept, even repeats.
-                        case ChangeType.RequirementCreate:
-                        case ChangeType.RequirementDelete:
-                        case ChangeType.SequenceCreate:
-                        case ChangeType.SequenceDelete:
-                        case ChangeType.TestCaseCopy:
+                        // Job deletions on a network terminal each name their own medium and job
+                        // ("MC12|JN3"), so all are kept, even repeats.
+                        case ChangeType.VntDevice_DeleteJob:
                             returnList.Add(change);
                             continue;
                     }
@@ -74,20 +70,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
         {
             switch ((ChangeType)change.ChangeTypeId)
             {
-                case ChangeType.RequirementCreate:
-                case ChangeType.RequirementDelete:
-                case ChangeType.SequenceCreate:
-                case ChangeType.SequenceDelete:
-                case ChangeType.TestCaseCopy:
-                case ChangeType.TestCaseCreate:
-                case ChangeType.TestCaseDelete:
-                case ChangeType.CreateStep:
-                case ChangeType.DeleteStep:
-                case ChangeType.DeleteStepWithDependents:
-                case ChangeType.Workflow_AddStep:
-                case ChangeType.Workflow_RemoveStep:
-                case ChangeType.Workflow_AddStepWithDependent:
-                case ChangeType.Workflow_RemoveStepWithDependent:
+                case ChangeType.VntDevice_DeleteJob:
                     return false;
                 default:
                     return true;

@@ -515,7 +515,6 @@ namespace ObroRio.EasyAccess.Data.Formatters
                         hasCommunicationChange = Boolean.Parse(change.NewValue);
                         break;
                     case ChangeType.Medium_AutoUpdateDateActive:
-                    case ChangeType.AccessDeletion:
                         hasMatchcodeChanges = true;
                         break;
                     case ChangeType.AccessProfile_MediumTimeProfile:
@@ -545,8 +544,7 @@ namespace ObroRio.EasyAccess.Data.Formatters
             if (hasMatchcodeChanges)
             {
                 commands.Add(new SetMediumParameters(medium, vntAddress));
-                // Validation and access deletion changes resend the medium parameters and the end
-                // date.
+                // Validation changes resend the medium parameters and the end date.
                 commands.Add(new WriteMediumEndDate(medium.MediumCode, mediumJobTransfer.JobNumber, medium.EndDate));
             }
 

@@ -602,9 +602,10 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                     jobTransfers.Add(ignoringNewJob);
                 }
 
-                // EfSave changes are sent in batches of at most 32. For example, 70 changes give
-                // three jobs of 32, 32 and 6.
-                foreach (IList<EntityChange> batch in referenceTransfer.Changes.Where(x => x.ChangeTypeId == (int)ChangeType.EfSave).GenerateBatches(32))
+                // Time zone changes of the medium's time profile, which the formatter answers by
+                // rewriting the whole profile, are sent in batches of at most 32. For example, 70
+                // changes give three jobs of 32, 32 and 6.
+                foreach (IList<EntityChange> batch in referenceTransfer.Changes.Where(x => x.ChangeTypeId == (int)ChangeType.MediumTimeProfile_TimeZones).GenerateBatches(32))
                 {
                     var newJob = scope.JobManager.CreateNewJobTransfer(referenceTransfer, Device, true);
 
@@ -621,7 +622,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                 }
 
                 // Every other change type is sent as a job holding that single change.
-                foreach (var change in referenceTransfer.Changes.Where(x => x.ChangeTypeId != (int)ChangeType.EfSave))
+                foreach (var change in referenceTransfer.Changes.Where(x => x.ChangeTypeId != (int)ChangeType.MediumTimeProfile_TimeZones))
                 {
                     var newJob = scope.JobManager.CreateNewJobTransfer(referenceTransfer, Device, true);
                     newJob.Changes.Clear();

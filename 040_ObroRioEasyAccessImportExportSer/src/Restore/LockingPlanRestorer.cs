@@ -1803,7 +1803,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 		}
 
 		/// <summary>
-		/// EntityId is remapped to the new key of the table implied by the change type. Change
+		/// EntityId is remapped to the new key of the table implied by the change type's block; a
+		/// component's allowed media are recorded on the component's own access profile. Change
 		/// types not listed keep their exported EntityId. The second switch also remaps ids stored
 		/// in the old and new values.
 		/// </summary>
@@ -1817,74 +1818,81 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 			ReadChangeReference(change, out originalValue, out newValue);
 			switch (ch)
 			{
-				case ChangeType.DeleteMedium:
-				case ChangeType.DepotChanged:
-				case ChangeType.ToggleDepotSettings:
-				case ChangeType.ToggleIdentification:
-				case ChangeType.ToggleSectorSecurity:
-				case ChangeType.FinalLockingFunction:
-				case ChangeType.FinalLockchipFunction:
-				case ChangeType.RemoteOpeningEnabled:
-				case ChangeType.RemoteOpeningDisabled:
-				case ChangeType.AccessProfileChanged:
-				case ChangeType.AdditionalAccessProfileChanged:
-				case ChangeType.AccessProfileStatusChanged:
+				case ChangeType.Medium_AutoUpdateDateActive:
+				case ChangeType.Medium_CollectBatteryStatus:
+				case ChangeType.Medium_CollectEvents:
+				case ChangeType.Medium_CommunicationFunction:
+				case ChangeType.Medium_StartDate:
+				case ChangeType.Medium_StartDateActive:
+				case ChangeType.Medium_EndDate:
+				case ChangeType.Medium_EndDateActive:
+				case ChangeType.Medium_AutoUpdateDistance:
+				case ChangeType.Medium_AccessProfiles:
+				case ChangeType.Medium_FullRewrite:
+				case ChangeType.Medium_MediumTimeProfile:
+				case ChangeType.Medium_AllowedComponents:
+				case ChangeType.Medium_FullRewriteBlocking:
+				case ChangeType.Medium_DisableJobNumberReset:
 					// GetRecord throws for an id that is not in the cache. The change then fails
 					// as a whole and is excluded from the batch.
 					change.EntityId = importCache.GetRecord<Medium>(change.EntityId).Id;
 					break;
-				case ChangeType.MediumTimeProfileChanged:
-				case ChangeType.AccessProfileComponentsChanged:
-				case ChangeType.AccessProfileTimeProfileChanged:
-				case ChangeType.DeleteAccessProfile:
-				case ChangeType.AccessProfileNameChanged:
-				case ChangeType.AccessProfileValidityChanged:
-				case ChangeType.AddAccessProfile:
-				case ChangeType.DoorGroupChanged:
-				case ChangeType.AllowedComponentsChanged:
-				case ChangeType.DeniedComponentsChanged:
-				case ChangeType.AssignedMediaChanged:
+				case ChangeType.AccessProfile_MediumTimeProfile:
+				case ChangeType.AccessProfile_StartDate:
+				case ChangeType.AccessProfile_StartDateActive:
+				case ChangeType.AccessProfile_EndDate:
+				case ChangeType.AccessProfile_EndDateActive:
+				case ChangeType.AccessProfile_AllowedDoorGroups:
+				case ChangeType.AccessProfile_AllowedComponents:
+				case ChangeType.AccessProfile_DeniedComponents:
+				case ChangeType.Component_AllowedMedia:
 					change.EntityId = importCache.GetRecord<AccessProfile>(change.EntityId).Id;
 					break;
-				case ChangeType.FreepassEnabled:
-				case ChangeType.FreepassDisabled:
-				case ChangeType.FreepassTimeFrameChanged:
-				case ChangeType.ChangeComponentLimit:
-				case ChangeType.ComponentActivityPeriodChanged:
-				case ChangeType.UserTimeFrameChanged:
-				case ChangeType.AddComponentCalendar:
-				case ChangeType.DeleteComponentCalendar:
-				case ChangeType.ComponentTimeProfileChanged:
-				case ChangeType.DeniedMediaChanged:
-				case ChangeType.AdditionalDoorGroupChanged:
-				case ChangeType.DeleteElectronicComponent:
-				case ChangeType.CylinderJobScheduled:
-				case ChangeType.CalendarChanged:
-				case ChangeType.FirstReaderLogChanged:
-				case ChangeType.OpeningDurationChanged:
-				case ChangeType.PulsesDurationChanged:
-				case ChangeType.ProtectionTimeChanged:
-				case ChangeType.RwTimeChanged:
-				case ChangeType.LanguageChanged:
+				case ChangeType.Component_TransactionLimit:
+				case ChangeType.Component_FunctionalStatus:
+				case ChangeType.Component_StartDate:
+				case ChangeType.Component_StartDateActive:
+				case ChangeType.Component_EndDate:
+				case ChangeType.Component_EndDateActive:
+				case ChangeType.Component_FreepassMode:
+				case ChangeType.Component_VisualSignaling:
+				case ChangeType.Component_TimeProfile:
+				case ChangeType.Component_DeniedMedia:
+				case ChangeType.Component_DoorGroups:
+				case ChangeType.Component_SummerTime:
+				case ChangeType.Component_SoundSignaling:
+				case ChangeType.Component_Calendar:
+				case ChangeType.Component_FullRewrite:
+				case ChangeType.Component_WriteTransactionsToMedia:
+				case ChangeType.Component_WriteEnabledScToMedia:
+				case ChangeType.Component_OperationModeLed:
+				case ChangeType.Component_FullRewriteBlocking:
+				case ChangeType.Component_BatteryOffStatus:
+				case ChangeType.Component_ValidationMode:
+				case ChangeType.Component_SeaNet_RecordBatteryWarnings:
+				case ChangeType.Component_SeaNet_TransmitWarningsCount:
+				case ChangeType.Component_SeaNet_RecordTransactions:
+				case ChangeType.Component_SeaNet_TransmitTransactionsCount:
+				case ChangeType.Component_SeaNet_AllowAccessOnError:
 				    change.EntityId = importCache.GetRecord<ElectronicComponent>(change.EntityId).Id;
 					break;
-				case ChangeType.DeleteDoorGroup:
+				case ChangeType.DoorGroup_DoorGroupCode:
 					change.EntityId = importCache.GetRecord<DoorGroup>(change.EntityId).Id;
 					break;
-				case ChangeType.CalendarDeleted:
+				case ChangeType.Calendar_Details:
 					change.EntityId = importCache.GetRecord<Calendar>(change.EntityId).Id;
 					break;
-				case ChangeType.MediumTimeProfileDeleted:
+				case ChangeType.MediumTimeProfile_TimeZones:
 					change.EntityId = importCache.GetRecord<MediumTimeProfile>(change.EntityId).Id;
 					break;
-				case ChangeType.ComponentTimeProfileDeleted:
+				case ChangeType.ComponentTimeProfile_TimeZones:
 					change.EntityId = importCache.GetRecord<ComponentTimeProfile>(change.EntityId).Id;
 					break;
 			}
 
 			switch (ch)
 			{
-				case ChangeType.AccessProfileChanged:
+				case ChangeType.Medium_AccessProfiles:
 					{
 						int? originalVal = originalValue == null ? (int?)null : importCache.GetRecord<AccessProfile>(originalValue.Value).Id;
 						int? newVal = newValue == null ? (int?)null : importCache.GetRecord<AccessProfile>(newValue.Value).Id;
@@ -1892,8 +1900,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 						SetChangeReference(change, originalVal, newVal);
 					}
 					break;
-				case ChangeType.MediumTimeProfileChanged:
-				case ChangeType.AccessProfileTimeProfileChanged:
+				case ChangeType.AccessProfile_MediumTimeProfile:
 					{
 						int? originalVal = originalValue == null ? (int?)null : importCache.GetRecord<MediumTimeProfile>(originalValue.Value).Id;
 						int? newVal = newValue == null ? (int?)null : importCache.GetRecord<MediumTimeProfile>(newValue.Value).Id;
@@ -1901,17 +1908,16 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 						SetChangeReference(change, originalVal, newVal);
 					}
 					break;
-				case ChangeType.AccessProfileComponentsChanged:
-				case ChangeType.AllowedComponentsChanged:
-				case ChangeType.DeniedComponentsChanged: {
+				case ChangeType.AccessProfile_AllowedComponents:
+				case ChangeType.AccessProfile_DeniedComponents: {
 					int? originalVal = originalValue == null ? (int?)null : importCache.GetRecord<ElectronicComponent>(originalValue.Value).Id;
 					int? newVal = newValue == null ? (int?)null : importCache.GetRecord<ElectronicComponent>(newValue.Value).Id;
 
 					SetChangeReference(change, originalVal, newVal);
 					}
 					break;
-				case ChangeType.DoorGroupChanged:
-				case ChangeType.AdditionalDoorGroupChanged:
+				case ChangeType.AccessProfile_AllowedDoorGroups:
+				case ChangeType.Component_DoorGroups:
 					{
 						int? originalVal = originalValue == null ? (int?)null : importCache.GetRecord<DoorGroup>(originalValue.Value).Id;
 						int? newVal = newValue == null ? (int?)null : importCache.GetRecord<DoorGroup>(newValue.Value).Id;
@@ -1919,8 +1925,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 						SetChangeReference(change, originalVal, newVal);
 					}
 					break;
-				case ChangeType.DeniedMediaChanged:
-				case ChangeType.AssignedMediaChanged:
+				case ChangeType.Component_DeniedMedia:
+				case ChangeType.Component_AllowedMedia:
 					{
 						int? originalVal = originalValue == null ? (int?)null : importCache.GetRecord<Medium>(originalValue.Value).Id;
 						int? newVal = newValue == null ? (int?)null : importCache.GetRecord<Medium>(newValue.Value).Id;
@@ -1928,7 +1934,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 						SetChangeReference(change, originalVal, newVal);
 					}
 					break;
-				case ChangeType.CalendarChanged:
+				case ChangeType.Component_Calendar:
 					{
 						int? originalVal = originalValue == null ? (int?)null : importCache.GetRecord<Calendar>(originalValue.Value).Id;
 						int? newVal = newValue == null ? (int?)null : importCache.GetRecord<Calendar>(newValue.Value).Id;
@@ -1936,7 +1942,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 						SetChangeReference(change, originalVal, newVal);
 					}
 					break;
-				case ChangeType.ComponentTimeProfileChanged:
+				case ChangeType.Component_TimeProfile:
 					{
 						int? originalVal = originalValue == null ? (int?)null : importCache.GetRecord<ComponentTimeProfile>(originalValue.Value).Id;
 						int? newVal = newValue == null ? (int?)null : importCache.GetRecord<ComponentTimeProfile>(newValue.Value).Id;
@@ -1945,12 +1951,12 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 					}
 					break;
 
-				case ChangeType.ChangeComponentIdentification:
-				case ChangeType.AddComponentIdentification:
-				case ChangeType.DeleteComponentIdentification:
-				case ChangeType.ChangeComponentDoorIdentification:
-				case ChangeType.ChangeComponentRoomIdentification:
-				case ChangeType.ChangeComponentBuildingIdentification:
+				case ChangeType.UiuDevice_Component1_CylinderCode:
+				case ChangeType.UiuDevice_Component2_CylinderCode:
+				case ChangeType.UiuDevice_Component3_CylinderCode:
+				case ChangeType.UiuDevice_Component4_CylinderCode:
+				case ChangeType.UiuDevice_Component5_CylinderCode:
+				case ChangeType.UiuDevice_Component6_CylinderCode:
 					{
 						// Values look like pipe-separated text whose third field is an electronic
 						// component id. The first "|id" occurrence is replaced with the new key;

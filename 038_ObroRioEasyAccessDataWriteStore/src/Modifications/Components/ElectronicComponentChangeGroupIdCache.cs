@@ -3,25 +3,11 @@ using System.Collections.Generic;
 namespace ObroRio.EasyAccess.Data.WriteStore.Modifications.Components
 {
     /// <summary>
-    /// Cylinder edits and updates share one group id, and reader edits and updates another; the two
-    /// groups never share one.
+    /// No two component change types share a group id, so each call gives a new one.
     /// </summary>
     class ElectronicComponentChangeGroupIdCache : ChangeGroupIdCache
     {
-        static readonly List<ChangeType[]> ElectronicComponentGroups = new List<ChangeType[]>
-                {
-                    new []
-                    {
-                        ChangeType.EditCylinder,
-                        ChangeType.UpdateCylinder
-                    },
-                    new []
-                    {
-                        ChangeType.EditReader,
-                        ChangeType.UpdateReader
-                    },
-               
-                };
+        static readonly List<ChangeType[]> ElectronicComponentGroups = new List<ChangeType[]>();
 
         public ElectronicComponentChangeGroupIdCache()
             : base( ElectronicComponentGroups )

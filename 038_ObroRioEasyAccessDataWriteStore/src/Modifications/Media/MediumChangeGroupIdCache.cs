@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ObroRio.EasyAccess.Data.WriteStore.Modifications.Media
 {
     /// <summary>
-    /// Medium updates and lost media share one group id per cache instance.
+    /// No two medium change types share a group id, so each call gives a new one.
     /// </summary>
     public class MediumChangeGroupIdCache : ChangeGroupIdCache
     {
@@ -13,15 +13,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Modifications.Media
 
         static MediumChangeGroupIdCache()
         {
-            MediumGroups = new List<ChangeType[]>
-            {
-                new []
-                {
-                    ChangeType.UpdateMedium,
-                    ChangeType.LostMedium
-                }
-                
-            };
+            MediumGroups = new List<ChangeType[]>();
         }
 
         public MediumChangeGroupIdCache() : base( MediumGroups )

@@ -99,119 +99,124 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
 
             switch (type)
             {
-                case ChangeType.ModifiedIndetifier:
-                case ChangeType.ModifiedActive:
-                case ChangeType.ModifiedDescription:
-                case ChangeType.ModifiedType:
-                case ChangeType.ModifiedDefaultCustomizedMedium:
-                case ChangeType.ModifiedExpirationDate:
-                case ChangeType.ModifiedExtraInformation:
-                case ChangeType.ModifiedInvalidatedMedium:
-                case ChangeType.PersonalDataTransferred:
-                case ChangeType.ModifiedAccessProfile:
-                case ChangeType.CancelledPersonalDataTransfer:
-                case ChangeType.FailedPersonalDataTransfer:
+                case ChangeType.Medium_AutoUpdateDateActive:
+                case ChangeType.Medium_CollectBatteryStatus:
+                case ChangeType.Medium_CollectEvents:
+                case ChangeType.Medium_CommunicationFunction:
+                case ChangeType.Medium_StartDate:
+                case ChangeType.Medium_StartDateActive:
+                case ChangeType.Medium_EndDate:
+                case ChangeType.Medium_EndDateActive:
+                case ChangeType.Medium_AutoUpdateDistance:
+                case ChangeType.Medium_AccessProfiles:
+                case ChangeType.Medium_FullRewrite:
+                case ChangeType.Medium_MediumTimeProfile:
+                case ChangeType.Medium_AllowedComponents:
+                case ChangeType.Medium_FullRewriteBlocking:
+                case ChangeType.Medium_DisableJobNumberReset:
                     change.EntityId = EntityCache.GetRecord<Medium>(change.EntityId).Id;
                     break;
-                case ChangeType.ModifiedMediumTimeProfile:
-                case ChangeType.ModifiedMediumOpening:
-                case ChangeType.AccessProfileMediumTimeProfileModified:
-                case ChangeType.PersonalDataTransferredAccessProfile:
-                case ChangeType.CancelledPersonalDataTransferAccessProfile:
-                case ChangeType.FailedPersonalDataTransferAccessProfile:
-                case ChangeType.ModifiedAccessProfileDescription:
-                case ChangeType.ModifiedOpeningDoorGroup:
-                case ChangeType.OpeningAssigned:
-                case ChangeType.OpeningUnassigned:
-                case ChangeType.SetCustomizedMediumWithMediumGroup:
+                case ChangeType.AccessProfile_MediumTimeProfile:
+                case ChangeType.AccessProfile_StartDate:
+                case ChangeType.AccessProfile_StartDateActive:
+                case ChangeType.AccessProfile_EndDate:
+                case ChangeType.AccessProfile_EndDateActive:
+                case ChangeType.AccessProfile_AllowedDoorGroups:
+                case ChangeType.AccessProfile_AllowedComponents:
+                case ChangeType.AccessProfile_DeniedComponents:
+                case ChangeType.Component_AllowedMedia:
                     change.EntityId = EntityCache.GetRecord<AccessProfile>(change.EntityId).Id;
                     break;
-                case ChangeType.ModifiedOpeningInformation:
-                case ChangeType.ModifiedIfInformation:
-                case ChangeType.DefaultOpeningTimeProfileModified:
-                case ChangeType.StandardOpeningTimeProfileModified:
-                case ChangeType.ComponentParametersTransferred:
-                case ChangeType.CancelledComponentParametersTransfer:
-                case ChangeType.FailedComponentParametersTransfer:
-                case ChangeType.ComponentParametersTransferredForced:
-                case ChangeType.ModifiedStandardTimeProfile:
-                case ChangeType.SetCustomizedMediumWithMedium:
-                case ChangeType.EntityAssignedToDoorGroup:
-                case ChangeType.DefaultComponentParametersSet:
-                case ChangeType.DefaultComponentParametersModified:
-                case ChangeType.ModifiedOpeningIntervalMedium:
-                case ChangeType.DenyOnlyEntryModified:
-                case ChangeType.DenyOnlyEntryAssigned:
-                case ChangeType.DenyOnlyEntryUnassigned:
-                case ChangeType.ModifiedOpeningTimeProfile:
-                case ChangeType.ModifiedIfResource:
-                case ChangeType.ModifiedIfEvent:
+                case ChangeType.Component_TransactionLimit:
+                case ChangeType.Component_FunctionalStatus:
+                case ChangeType.Component_StartDate:
+                case ChangeType.Component_StartDateActive:
+                case ChangeType.Component_EndDate:
+                case ChangeType.Component_EndDateActive:
+                case ChangeType.Component_FreepassMode:
+                case ChangeType.Component_VisualSignaling:
+                case ChangeType.Component_TimeProfile:
+                case ChangeType.Component_DeniedMedia:
+                case ChangeType.Component_DoorGroups:
+                case ChangeType.Component_SummerTime:
+                case ChangeType.Component_SoundSignaling:
+                case ChangeType.Component_Calendar:
+                case ChangeType.Component_FullRewrite:
+                case ChangeType.Component_WriteTransactionsToMedia:
+                case ChangeType.Component_WriteEnabledScToMedia:
+                case ChangeType.Component_OperationModeLed:
+                case ChangeType.Component_FullRewriteBlocking:
+                case ChangeType.Component_BatteryOffStatus:
+                case ChangeType.Component_ValidationMode:
+                case ChangeType.Component_SeaNet_RecordBatteryWarnings:
+                case ChangeType.Component_SeaNet_TransmitWarningsCount:
+                case ChangeType.Component_SeaNet_RecordTransactions:
+                case ChangeType.Component_SeaNet_TransmitTransactionsCount:
+                case ChangeType.Component_SeaNet_AllowAccessOnError:
                     change.EntityId = EntityCache.GetRecord<ElectronicComponent>(change.EntityId).Id;
                     break;
-                case ChangeType.DoorGroupModified:
+                case ChangeType.DoorGroup_DoorGroupCode:
                     change.EntityId = EntityCache.GetRecord<DoorGroup>(change.EntityId).Id;
                     break;
-                case ChangeType.CalendarModified:
+                case ChangeType.Calendar_Details:
                     change.EntityId = EntityCache.GetRecord<Calendar>(change.EntityId).Id;
                     break;
-                case ChangeType.MediumTimeProfileModified:
+                case ChangeType.MediumTimeProfile_TimeZones:
                     change.EntityId = EntityCache.GetRecord<MediumTimeProfile>(change.EntityId).Id;
                     break;
-                case ChangeType.TimeProfileModified:
+                case ChangeType.ComponentTimeProfile_TimeZones:
                     change.EntityId = EntityCache.GetRecord<TimeProfile>(change.EntityId).Id;
                     break;
                 
             }
             switch (type)
             {
-                case ChangeType.ModifiedAccessProfile:
+                case ChangeType.Medium_AccessProfiles:
                     int? op = !originalReference.HasValue ? default(int?) : EntityCache.GetRecord<AccessProfile>(originalReference.Value).Id;
                     int? np = !newReference.HasValue ? default(int?) : EntityCache.GetRecord<AccessProfile>(newReference.Value).Id;
                     SetChangeReference(change, op, np);
                     break;
-                case ChangeType.ModifiedMediumTimeProfile:
-                case ChangeType.AccessProfileMediumTimeProfileModified:
+                case ChangeType.AccessProfile_MediumTimeProfile:
                     int? op2 = !originalReference.HasValue ? default(int?) : EntityCache.GetRecord<MediumTimeProfile>(originalReference.Value).Id;
                     int? np2 = !newReference.HasValue ? default(int?) : EntityCache.GetRecord<MediumTimeProfile>(newReference.Value).Id;
                     SetChangeReference(change, op2, np2);
                     break;
-                case ChangeType.ModifiedMediumOpening:
-                case ChangeType.OpeningAssigned:
-                case ChangeType.OpeningUnassigned:
+                case ChangeType.AccessProfile_AllowedComponents:
+                case ChangeType.AccessProfile_DeniedComponents:
                     int? op3 = !originalReference.HasValue ? default(int?) : EntityCache.GetRecord<ElectronicComponent>(originalReference.Value).Id;
                     int? np3 = !newReference.HasValue ? default(int?) : EntityCache.GetRecord<ElectronicComponent>(newReference.Value).Id;
                     SetChangeReference(change, op3, np3);
                     break;
-                case ChangeType.SetCustomizedMediumWithMedium:
-                case ChangeType.SetCustomizedMediumWithMediumGroup:
+                case ChangeType.Component_DeniedMedia:
+                case ChangeType.Component_AllowedMedia:
                     int? op4 = !originalReference.HasValue ? default(int?) : EntityCache.GetRecord<Medium>(originalReference.Value).Id;
                     int? np4 = !newReference.HasValue ? default(int?) : EntityCache.GetRecord<Medium>(newReference.Value).Id;
                     SetChangeReference(change, op4, np4);
                     break;
-                case ChangeType.ModifiedOpeningIntervalMedium:
+                case ChangeType.Component_Calendar:
                     int? op5 = !originalReference.HasValue ? default(int?) : EntityCache.GetRecord<Calendar>(originalReference.Value).Id;
                     int? np5 = !newReference.HasValue ? default(int?) : EntityCache.GetRecord<Calendar>(newReference.Value).Id;
                     SetChangeReference(change, op5, np5);
                     break;
-                case ChangeType.ModifiedStandardTimeProfile:
+                case ChangeType.Component_TimeProfile:
                     int? op6 = !originalReference.HasValue ? default(int?) : EntityCache.GetRecord<TimeProfile>(originalReference.Value).Id;
                     int? np6 = !newReference.HasValue ? default(int?) : EntityCache.GetRecord<TimeProfile>(newReference.Value).Id;
                     SetChangeReference(change, op6, np6);
                     break;
-                case ChangeType.ModifiedOpeningDoorGroup:
-                case ChangeType.EntityAssignedToDoorGroup:
+                case ChangeType.AccessProfile_AllowedDoorGroups:
+                case ChangeType.Component_DoorGroups:
                     int? op7 = !originalReference.HasValue ? default(int?) : EntityCache.GetRecord<DoorGroup>(originalReference.Value).Id;
                     int? np7 = !newReference.HasValue ? default(int?) : EntityCache.GetRecord<DoorGroup>(newReference.Value).Id;
                     SetChangeReference(change, op7, np7);
                     break;
-                case ChangeType.AutoUpdateActivated:
-                case ChangeType.AutoUpdateDeactivated:
-                case ChangeType.AutoUpdateModified:
-                case ChangeType.AutoUpdateTransferred:
-                case ChangeType.CancelledAutoUpdateTransfer:
-                case ChangeType.FailedAutoUpdateTransfer:
-                    // Auto update values are '|'-separated, and the third field is a component
-                    // import id. For example, "a|b|17" with 17 saved as 42 becomes "a|b|42". An
+                case ChangeType.UiuDevice_Component1_CylinderCode:
+                case ChangeType.UiuDevice_Component2_CylinderCode:
+                case ChangeType.UiuDevice_Component3_CylinderCode:
+                case ChangeType.UiuDevice_Component4_CylinderCode:
+                case ChangeType.UiuDevice_Component5_CylinderCode:
+                case ChangeType.UiuDevice_Component6_CylinderCode:
+                    // UIU cylinder code values are '|'-separated, and the third field is a
+                    // component import id. For example, "a|b|17" with 17 saved as 42 becomes "a|b|42". An
                     // empty value becomes null. A value with fewer than three fields throws, and
                     // the change is reported as failed.
                     Func<string,string> replaceUiuId = value =>

@@ -177,7 +177,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
             // The element order here is the order the exchange document is written in; the reader
             // looks elements up by name, so order only matters to consumers of the exported file.
             XElement element = new XElement(ElementName);
-            element.SetAttributeValue(XId, entity.Id);
+            element.SetAttributeValue(XIdx, entity.Id);
             element.Add(new XElement(XCode, entity.CylinderCode));
             element.Add(new XElement(XType, ConvertTypeIdToXML(entity.TypeId)));
             // A null transaction limit is written as 0, so on re-import it comes back as whatever
