@@ -116,20 +116,27 @@
         }
     };
 
-    // Calls back the component when the event happens outside its element.
+    // Calls back the component when the event happens outside its element. Once the element has
+    // left the page (its component is gone), the listener removes itself.
     window.AddEventListener = function (eventName, element, dotNetRef) {
-        document.addEventListener(eventName, function (e) {
-            if (element && !element.contains(e.target)) {
+        document.addEventListener(eventName, function listener(e) {
+            if (!element || !element.isConnected) {
+                document.removeEventListener(eventName, listener);
+            } else if (!element.contains(e.target)) {
                 dotNetRef.invokeMethodAsync('Callback');
             }
         });
     };
 
+    // Whether the focus is inside the element; false for an element that is gone.
     window.HasActiveElement = function (element) {
         return !!element && element.contains(document.activeElement);
     };
 
+    // Takes the focus from the element and from what holds it beside the element (a typeahead's
+    // option list takes it when an option is clicked); focus elsewhere stays.
     window.Blur = function (element) {
-        if (element) element.blur();
+        var active = document.activeElement;
+        if (element && element.parentElement && element.parentElement.contains(active)) active.blur();
     };
 })();

@@ -87,16 +87,9 @@ namespace MvvmBlazor.Components
 
         protected TValue Bind<TValue>(Expression<Func<TViewModel, TValue>> property) => Bind(BindingContext, property);
 
-        /// <summary>
-        /// The view model exists once the services are injected, before the view's own
-        /// OnInitialized: a view may hand it something there (e.g. publish an event it listens to).
-        /// </summary>
-        public override Task SetParametersAsync(ParameterView parameters)
-        {
-            BindingContext ??= ServiceProvider.GetRequiredService<TViewModel>();
-            return base.SetParametersAsync(parameters);
-        }
-
+        // Taken from the services no earlier than this: the program's views inject their view
+        // model and hand it over here, and one taken before would be a second instance, without
+        // the page's parameters and still subscribed to the events.
         protected override void OnInitialized()
         {
             BindingContext ??= ServiceProvider.GetRequiredService<TViewModel>();

@@ -33,7 +33,7 @@ public class GlobalSearchTests
     }
 
     [Fact]
-    public void OnlyWhatMatchesCountsNotTheParentsItBringsAlong()
+    public async Task OnlyWhatMatchesCountsNotTheParentsItBringsAlong()
     {
         var services = Start();
         var office = AddProject(services, "Office");
@@ -43,11 +43,14 @@ public class GlobalSearchTests
         var searches = services.GetRequiredService<IEventAggregator>().GetEvent<GlobalSearchEvent>();
 
         searches.Publish("office");
+        await WaitFor(() => search.SearchResults != null);
         var project = Assert.Single(search.SearchResults.SearchResultProjects);
         Assert.Equal((1, 1, 0), (search.SearchResults.TotalCount, project.Count, project.Sites.Count));
 
         // Site 1 by its id, both its doors (101, 102) by theirs; the project is only their parent.
+        var first = search.SearchResults;
         searches.Publish("1");
+        await WaitFor(() => search.SearchResults != first);
         project = Assert.Single(search.SearchResults.SearchResultProjects);
         var hall = Assert.Single(project.Sites);
         Assert.Equal((3, 3, 2), (search.SearchResults.TotalCount, project.Count, hall.ComponentCards.Count));

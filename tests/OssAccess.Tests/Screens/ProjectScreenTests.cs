@@ -1,8 +1,12 @@
+using Autofac;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
 using ObroRio.OssAccess.Presentation.Projects.ViewModels;
+using ObroRio.OssAccess.Presentation.Projects.Views;
 using ObroRio.OssAccess.UI.Duotones;
 using Xunit;
 using static OssAccess.Tests.Screens.ScreenHost;
@@ -114,9 +118,40 @@ public class ProjectScreenTests
 
         form.Data.Title = "Head office";
         form.OnValidSubmit();
-        await WaitFor(() => browser.Calls.Contains("history.back"));
+        await WaitFor(() => detail.Title == "Head office");
 
-        Assert.Equal("Head office", detail.Title);
         Assert.Equal("Head office", services.GetRequiredService<IProjectService>().Get(office.Id).Name);
+    }
+
+    [Fact]
+    public async Task AProjectEditAndASiteAddReportSuccessAloneWhileTheProjectDetailIsOpen()
+    {
+        var browser = new Browser();
+        var details = new List<ProjectDetailViewModel>();
+        var services = Start(browser: browser, addModules: (builder, _) =>
+            builder.RegisterType<ProjectDetailViewModel>().OnActivated(e => details.Add(e.Instance)));
+        var office = AddProject(services, "Office");
+        // The detail page as the router opens it: the view takes its view model.
+        await using var renderer = new HtmlRenderer(services, NullLoggerFactory.Instance);
+        await renderer.Dispatcher.InvokeAsync(() => renderer.RenderComponentAsync<ProjectDetailView>(
+            ParameterView.FromDictionary(new Dictionary<string, object> { [nameof(ProjectDetailView.Id)] = (int?)office.Id })));
+        var edit = services.GetRequiredService<ProjectEditViewModel>();
+        edit.ProjectId = office.Id;
+        await edit.OnInitializedAsync();
+        await edit.OnParametersSetAsync();
+        edit.Data.Title = "Head office";
+        var site = services.GetRequiredService<SiteAddViewModel>();
+        site.ProjectId = office.Id;
+        await site.OnParametersSetAsync();
+        (site.Data.SiteId, site.Data.Title) = (2, "Annex");
+
+        edit.OnValidSubmit();
+        await WaitFor(() => browser.Calls.Contains("history.back"));
+        site.OnValidSubmit();
+        await WaitFor(() => browser.Calls.Count(c => c == "history.back") == 2);
+
+        Assert.Equal(["success: The project Head office has been saved.", "success: The site 2 has been created."], browser.Notifications);
+        // Each detail that hears of the change is the open page's, with its project.
+        Assert.Equal([office.Id], details.Select(d => d.Id));
     }
 }

@@ -9,6 +9,8 @@ using ObroRio.OssAccess.Domain.Core.Entities.Components;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
 using ObroRio.OssAccess.Domain.Models;
+using ObroRio.OssAccess.UI.Duotones;
+using System.Text.Json;
 using Xunit;
 
 namespace OssAccess.Tests.Screens;
@@ -24,9 +26,14 @@ public static class ScreenHost
     {
         public List<string> Calls { get; } = [];
 
+        /// <summary>The notifications shown: "type: message".</summary>
+        public List<string> Notifications { get; } = [];
+
         public ValueTask<TValue> InvokeAsync<TValue>(string identifier, object[] args)
         {
             Calls.Add(identifier);
+            if (identifier == InteropFunctions.TriggerNotification && JsonSerializer.SerializeToNode(args[0]) is { } options)
+                Notifications.Add($"{options["notificationType"]}: {options["message"]}");
             return ValueTask.FromResult(default(TValue));
         }
 
@@ -63,7 +70,13 @@ public static class ScreenHost
     {
         await using var renderer = new HtmlRenderer(services, NullLoggerFactory.Instance);
         return await renderer.Dispatcher.InvokeAsync(async () =>
-            (await renderer.RenderComponentAsync<TComponent>(ParameterView.FromDictionary(parameters))).ToHtmlString());
+        {
+            var page = await renderer.RenderComponentAsync<TComponent>(ParameterView.FromDictionary(parameters));
+            // What the page's events posted to its view models (UIThread handlers) runs first.
+            await Task.Yield();
+            await page.QuiescenceTask;
+            return page.ToHtmlString();
+        });
     }
 
     /// <summary>Waits for what a handler the program does not await (async void) brings about.</summary>

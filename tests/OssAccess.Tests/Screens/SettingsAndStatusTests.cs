@@ -80,7 +80,7 @@ public class SettingsAndStatusTests
         Publish(PeripheralState.Ready);
         await WaitFor(() => !card.Disabled);
         Publish(PeripheralState.WithComponent);
-        Assert.False(component.Disabled);
+        await WaitFor(() => !component.Disabled);
 
         Publish(PeripheralState.WaitForDisconnect);
         await WaitFor(() => bar.IconList.All(icon => icon.Disabled));

@@ -347,28 +347,21 @@ namespace ObroRio.OssAccess.UI.Duotones.Molecules.InputTypeahead
                         }
 
                         // The re-render is marshalled onto the renderer's dispatcher, because this
-                        // runs after the delay and a JS call.
+                        // runs after the delay and a JS call. Focus stays where the user put it.
                         await InvokeAsync(StateHasChanged);
-
-
-                        // focus on the input and set focus to none
-                        if (inputTextElement is not null && inputTextElement.Element is not null)
-                        {
-                            await inputTextElement.Element.Value.FocusAsync();
-                        }
-
                         return;
                     }
-                }
-                catch (Microsoft.JSInterop.JSException) { }
 
-
-                // Reached when focus is still inside the root or the JS call failed. A JSException
-                // is swallowed and focus returns to the input.
-                if (inputTextElement is not null && inputTextElement.Element is not null)
-                {
-                    await inputTextElement.Element.Value.FocusAsync();
+                    // Focus is still inside the root (the toggle button or the option list): it
+                    // returns to the input.
+                    if (inputTextElement is not null && inputTextElement.Element is not null)
+                    {
+                        await inputTextElement.Element.Value.FocusAsync();
+                    }
                 }
+                // By now the page may be gone (a save that navigates, a reload that ends the
+                // circuit): there is nothing left to focus.
+                catch (Exception e) when (e is JSException or JSDisconnectedException or TaskCanceledException) { }
             }
         }
 
