@@ -435,9 +435,9 @@ namespace ObroRio.EasyAccess.Common.Services
 						.AllForLockingplanIncluding(lockingPlanId, a => a.Article)
 						.OfType<StandardUseElectronicMedium>();
 
-					if (lpPhilosophy == Philosophy.Default)
+					if (lpPhilosophy == Philosophy.FocusPro)
 					{
-						// Under the Default philosophy only media whose article has
+						// Under the FocusPro philosophy only media whose article has
 						// ServiceFunctionId 1 are rewritten.
 						mediumQuery = mediumQuery.Where(em => em.Article.ServiceFunctionId == 1);
 					}
@@ -452,8 +452,8 @@ namespace ObroRio.EasyAccess.Common.Services
 				case ConfigurationIntegrityKind.GarbeRia:
 					// For other philosophies SeaNet integrity does nothing, and modifications
 					// stays null.
-					if (lpPhilosophy == Philosophy.SeaJyEasyScan ||
-						lpPhilosophy == Philosophy.SeaNet)
+					if (lpPhilosophy == Philosophy.Standard ||
+						lpPhilosophy == Philosophy.Focus)
 					{
 						modifications = uiuDeviceRepository.AllForLockingplan(lockingPlanId)
 							.Select(d => d.Id)
@@ -513,7 +513,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
 			var media = mediaRepository.GetAllElectronicForLockingPlan(lockingPlanId);
 			IEnumerable<ElectronicComponent> components;
-			if (userManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Default)
+			if (userManager.GetCurrentLockingPlanPhilosophy() != Philosophy.FocusPro)
 			{
 				components = Enumerable.Empty<ElectronicComponent>();
 			}
@@ -540,9 +540,9 @@ namespace ObroRio.EasyAccess.Common.Services
 		{
 			int affectedEntries = 0;
 	
-			// Components take part only under the Default philosophy, whatever the caller passed
+			// Components take part only under the FocusPro philosophy, whatever the caller passed
 			// in.
-			if (userManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Default)
+			if (userManager.GetCurrentLockingPlanPhilosophy() != Philosophy.FocusPro)
 			{
 				components = Enumerable.Empty<ElectronicComponent>();
 			}

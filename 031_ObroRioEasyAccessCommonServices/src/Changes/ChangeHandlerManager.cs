@@ -915,8 +915,8 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                 handlerCache.Add(propertyName, handler);
             }
 
-            // Denied media are tracked for every philosophy except obteLin.
-            if (userManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Philosophy_obteLin)
+            // Denied media are tracked for every philosophy except Standard.
+            if (userManager.GetCurrentLockingPlanPhilosophy() != Philosophy.Standard)
             {
                 handler = CreateChangeHandler<ElectronicComponent, ICollection<ElectronicMediumBase>>(c => c.DeniedMedia, ChangeType.Component_DeniedMedia, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName, CreateCollectionRevertChange<ElectronicComponent, ElectronicMediumBase>(ec => ec.DeniedMedia, mediaManager.GetElectronicMediumBase));
                 handlerCache.Add(propertyName, handler);
@@ -1040,7 +1040,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
         /// <summary>
         /// Handlers for access profile changes. FocusPro has a full set scoped to its media, while
-        /// Standard and obteLin have a smaller set. Where both branches register the same path,
+        /// Standard and Focus have a smaller set. Where both branches register the same path,
         /// MediumTimeProfileId, it is tied to the same ChangeType, the one the data layer reads.
         /// </summary>
         private Dictionary<string, IChangeHandler> InitAccessProfileChangeHandler()
@@ -1085,7 +1085,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
 
                 handler = CreateChangeHandler<AccessProfile, int?>(ap => ap.MediumTimeProfileId, ChangeType.AccessProfile_MediumTimeProfile, defaultAffectedEntities, defaultRevertAffectedEntities, defaultGetEntity, out propertyName);
                 handlerCache.Add(propertyName, handler);
-            } // Standard or obteLin
+            } // Standard or Focus
             else
             {
                 Func<IJobModification, AffectedEntities> defaultAffectedEntities = (mod) =>

@@ -10,7 +10,7 @@ namespace ObroRio.EasyAccess.Common.Services.Manipulators
     /// <summary>
     /// Represents foreign media manipulator.
     /// </summary>
-    [PhilosophySpecific(Philosophy.EasyProtocol)]
+    [PhilosophySpecific(Philosophy.Foreign)]
     public class ForeignMediaManipulator : MediaManipulator
     {
         /// <summary>

@@ -133,7 +133,7 @@ namespace ObroRio.EasyAccess.Common.Services.Transactions
 				throw new ArgumentNullException("data");
 			}
 
-			if (UserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.SimonsVoss)
+			if (UserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
 			{
 				ImportTransactionsOrEvents(data, item =>
 				{
@@ -534,7 +534,7 @@ namespace ObroRio.EasyAccess.Common.Services.Transactions
 				throw new ArgumentNullException("data");
 			}
 
-			if (UserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.SimonsVoss)
+			if (UserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
 			{
 				// Events carry no separate cylinder code from the tuple, unlike transactions, so
 				// the parsed block alone is used.

@@ -104,7 +104,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
 
         /// <summary>
         /// Cancels the running loop and closes all connections before starting again. The loop only
-        /// runs for Lsm locking plans, so other plans leave polling stopped.
+        /// runs for FocusPro locking plans, so other plans leave polling stopped.
         /// </summary>
         private async void Restart()
         {
@@ -114,7 +114,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
             }
             DisposeConnections();
 
-            if (currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.Lsm)
+            if (currentUserManager.GetCurrentLockingPlanPhilosophy() == Philosophy.FocusPro)
             {
                 cancelStatusUpdate = new CancellationTokenSource();
                 await RunStatusUpdatesAsync(cancelStatusUpdate.Token);

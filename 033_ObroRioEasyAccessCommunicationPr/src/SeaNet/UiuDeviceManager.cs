@@ -456,7 +456,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                         JobTransfer jobComponentTransfer = electronicComponentIdToJobTransfers.Value.First();
                         ICollection<EntityChange> jobChanges = jobComponentTransfer.Changes;
                         ElectronicComponent component = scope.ComponentsManager.GetElectronicComponentForMutation(jobComponentTransfer.ElectronicComponentId.Value,
-                                                                                                                   Philosophy.PlugAndGo);
+                                                                                                                   Philosophy.Standard);
 
                         bool processed = true;
                         List<UiuCommand> uiuCommands = formatter.GenerateSeaNetComponentCommands(component, jobChanges)

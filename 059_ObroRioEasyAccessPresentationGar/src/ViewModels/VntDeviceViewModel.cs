@@ -201,8 +201,8 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
             foreach (var transfer in data.Item2)
             {
                 // The last argument is true for regular transfers unless the locking plan
-                // philosophy is FullTransparency; medium transfers always pass false.
-                this.Transfers.Add(new TransferViewModelItem(transfer, this.JobManager, translationManager, this.logger, philosophy != Philosophy.FullTransparency));
+                // philosophy is FocusPro; medium transfers always pass false.
+                this.Transfers.Add(new TransferViewModelItem(transfer, this.JobManager, translationManager, this.logger, philosophy != Philosophy.FocusPro));
             }
             this.MediaTransfers.Clear();
             foreach (var transfer in data.Item3)

@@ -92,11 +92,13 @@ namespace EasyAccess.Tests.JobStates
                 b.RegisterInstance(Mock.Of<IFormattersManager>(m => m.GetFormatter() == formatter.Object)).As<IFormattersManager>();
                 b.RegisterInstance(loggers.Object).As<ILoggerFactory>();
                 b.RegisterInstance(new Messenger()).As<IMessenger>();
-                b.RegisterInstance(new Mock<IPreventExitService>().Object).As<IPreventExitService>();
+                // The manager starts the ELM status polling of a FocusPro plan; as if the program were exiting, it polls no device.
+                b.RegisterInstance(Mock.Of<IPreventExitService>(p => p.IsExiting && p.StartBlocking() == Mock.Of<IDisposable>())).As<IPreventExitService>();
                 b.RegisterInstance(new Mock<IDispatcherService>().Object).As<IDispatcherService>();
             }))
             {
-                var elms = container.Resolve<IElmDeviceManager>();
+                // Made off the test's synchronization context, which would wait for the endless polling loop.
+                var elms = Task.Run(() => container.Resolve<IElmDeviceManager>()).Result;
                 var syncManager = elms.GetType().GetField("syncManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(elms);
                 var handlerType = syncManager.GetType().GetNestedType("SyncHandler", BindingFlags.NonPublic);
                 var handlerA = (IDisposable)Activator.CreateInstance(handlerType, elmA, 0, syncManager);
