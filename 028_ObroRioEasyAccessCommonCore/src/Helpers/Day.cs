@@ -16,8 +16,6 @@ namespace ObroRio.EasyAccess.Common.Core.Helpers
         Free1 = 8,
         Free2 = 9,
         Free3 = 10,
-        Free4 = 11,
-        Free = 12,
-        Freeday = 13
+        Free4 = 11
     }
 }

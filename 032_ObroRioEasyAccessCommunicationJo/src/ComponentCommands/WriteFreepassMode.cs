@@ -25,7 +25,6 @@ namespace ObroRio.EasyAccess.Communication.Job.ComponentCommands
             switch (freepassModeId)
             {
                 case FreepassMode.None:
-                case FreepassMode.Permanent:
                     return FreepassModeEnum.Normal;
                 case FreepassMode.Medium:
                     return FreepassModeEnum.Medium;

@@ -17,6 +17,10 @@ namespace ObroRio.EasyAccess.Data.Model.AccessProfiles
         /// Component acess profile id.
         /// </summary>
         public const int Component = 2;
-        public const int ElectronicMedium = 3;
+        /// <summary>
+        /// Another name for <see cref="Medium"/>; not a constant, so the code table keeps one row and
+        /// one name for id 1.
+        /// </summary>
+        public static readonly int ElectronicMedium = Medium;
     }
 }

@@ -14,6 +14,11 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public const int Open = 1;
         public const int Closed = 2;
         public const int Unknown = 3;
-        public const int Disabled = 4;
+
+        /// <summary>
+        /// The name the firmware rules give the status a component without the battery off switch
+        /// keeps; not a constant, so the code table keeps one row and one name for id 3.
+        /// </summary>
+        public static readonly int Disabled = Unknown;
     }
 }

@@ -9,6 +9,11 @@ namespace ObroRio.EasyAccess.Data.Model.Components
         public const int Medium = 2;
         public const int Time = 3;
         public const int MediumTime = 4;
-        public const int Permanent = 5;
+
+        /// <summary>
+        /// The name the firmware rules give the mode without free pass; not a constant, so the code
+        /// table keeps one row and one name for id 1.
+        /// </summary>
+        public static readonly int Permanent = None;
     }
 }

@@ -24,9 +24,12 @@ namespace ObroRio.EasyAccess.Data.Model.Extensions
         /// above it only modify that.
         /// </summary>
         SerializerTypeFlag = 0xFF,
-        Default = 0x1000,
-        Complex = 0x2000,
-        Localized = 0x4000,
+
+        // The names the medium serializer's rules give three of the options above: an optional
+        // element, a rule that reads and writes the whole element, one element per language.
+        Default = SkipIfEmpty,
+        Complex = ContainsElement,
+        Localized = MultipleOccurences,
         SerializeFromEntity = 0x8000,
         Serializer = 0x10000,
         Xml = 0x20000

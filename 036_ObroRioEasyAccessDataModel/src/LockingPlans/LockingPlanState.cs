@@ -58,9 +58,12 @@ namespace ObroRio.EasyAccess.Data.Model.LockingPlans
         /// Indicates that a <see cref="Lockingplan"/> is being backupped.
         /// </summary>
         public const int Backup = 5;
-        public const int Active = 6;
-        public const int ConfigImportRequired = 7;
-        public const int InEdition = 8;
-        public const int SuspendedForImport = 9;
+
+        // The names other parts give these statuses: a plan open for editing, and one suspended
+        // while an import runs.
+        public const int Active = Edit;
+        public const int ConfigImportRequired = Edit;
+        public const int InEdition = Edit;
+        public const int SuspendedForImport = Import;
     }
 }

@@ -36,8 +36,6 @@ namespace ObroRio.EasyAccess.Data.Model.Media
         /// Removes the access rights of a medium for a certain time.
         /// </summary>
         public const int FreePassOff = 6;
-        public const int Maintenance = 7;
-        public const int Service = 8;
 
         #endregion
     }

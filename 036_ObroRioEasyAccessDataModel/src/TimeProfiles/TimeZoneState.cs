@@ -14,10 +14,12 @@ namespace ObroRio.EasyAccess.Data.Model.TimeProfiles
 		public const int Limited = 4;
 
 		public const int Unlimited = 5;
-		public const int Enabled = 6;
-		public const int HolidayEnabled = 7;
-		public const int HolidayOnly = 8;
-		public const int Undefined = 9;
+
+		/// <summary>
+		/// The name the time profile editor gives a free slot, which is stored as Inactive; not a
+		/// constant, so the code table keeps one row and one name for id 1.
+		/// </summary>
+		public static readonly int Undefined = Inactive;
 
 		/// <summary>
 		/// Lower values sort first; Inactive and unknown ids fall to 70, between Limited and

@@ -84,15 +84,6 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.ElectronicComponent.Freep
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Permanent.
-        /// </summary>
-        public static string Permanent {
-            get {
-                return ResourceManager.GetString("Permanent", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Time.
         /// </summary>
         public static string Time {

@@ -75,15 +75,6 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Medium.ServiceFunction {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maintenance.
-        /// </summary>
-        public static string Maintenance {
-            get {
-                return ResourceManager.GetString("Maintenance", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Mutation.
         /// </summary>
         public static string Mutation {
@@ -110,13 +101,5 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.Medium.ServiceFunction {
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Service.
-        /// </summary>
-        public static string Service {
-            get {
-                return ResourceManager.GetString("Service", resourceCulture);
-            }
-        }
     }
 }

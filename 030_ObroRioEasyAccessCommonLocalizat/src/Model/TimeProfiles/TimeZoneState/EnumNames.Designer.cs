@@ -48,38 +48,11 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.TimeProfiles.TimeZoneStat
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enabled.
-        /// </summary>
-        public static string Enabled {
-            get {
-                return ResourceManager.GetString("Enabled", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Forbidden.
         /// </summary>
         public static string Forbidden {
             get {
                 return ResourceManager.GetString("Forbidden", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Holiday enabled.
-        /// </summary>
-        public static string HolidayEnabled {
-            get {
-                return ResourceManager.GetString("HolidayEnabled", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Holiday only.
-        /// </summary>
-        public static string HolidayOnly {
-            get {
-                return ResourceManager.GetString("HolidayOnly", resourceCulture);
             }
         }
         
@@ -107,15 +80,6 @@ namespace ObroRio.EasyAccess.Common.Localization.Model.TimeProfiles.TimeZoneStat
         public static string ToBeDefined {
             get {
                 return ResourceManager.GetString("ToBeDefined", resourceCulture);
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Undefined.
-        /// </summary>
-        public static string Undefined {
-            get {
-                return ResourceManager.GetString("Undefined", resourceCulture);
             }
         }
         

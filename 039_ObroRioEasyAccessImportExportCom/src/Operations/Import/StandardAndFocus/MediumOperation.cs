@@ -116,7 +116,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                             // Mechanical media are counted as added but get no access profile.
                             if (medium is MechanicalMedium)
                             {
-                                uow.SetEntityState(medium, System.Data.Entity.EntityState.Detached);
+                                uow.SetEntityState(medium, System.Data.Entity.EntityState.Added);
                                 addedNo++;
                                 continue;
                             }
@@ -151,8 +151,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                                 elctrMedium.DoesCollectBatteryStatus = false;
                             }
 
-                            uow.SetEntityState(elctrMedium, System.Data.Entity.EntityState.Detached);
-                            uow.SetEntityState(electronicMediumAP, System.Data.Entity.EntityState.Detached);
+                            uow.SetEntityState(elctrMedium, System.Data.Entity.EntityState.Added);
+                            uow.SetEntityState(electronicMediumAP, System.Data.Entity.EntityState.Added);
                             addedNo++;
                         }
                         catch (Exception ex)
@@ -190,7 +190,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
 
             var electronicMediumAP = CreateAccessProfile(elctrMedium);
 
-            uow.SetEntityState(electronicMediumAP, System.Data.Entity.EntityState.Detached);
+            uow.SetEntityState(electronicMediumAP, System.Data.Entity.EntityState.Added);
             newAddedMedia.Add(Tuple.Create(elctrMedium.MediumCode, electronicMediumAP));
 
             if (!string.IsNullOrWhiteSpace(timeProfileName) && IsMediumTimeProfileAllowed(elctrMedium))

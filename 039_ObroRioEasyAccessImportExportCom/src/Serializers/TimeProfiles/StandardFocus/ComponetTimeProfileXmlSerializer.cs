@@ -171,9 +171,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles.Standa
             {
                 var range1 = ReadTimeRange(element, XFreeStartDate1, XFreeStopDate1);
                 var range2 = (GetChildElementValue(element, XFreeIsActive2, -1) == "1") ? ReadTimeRange(element, XFreeStartDate2, XFreeStopDate2) : new TimeRange();
-                // The Fe elements map to Day.Freeday and are merged like any weekday, so a free
+                // The Fe elements map to Day.Free1 and are merged like any weekday, so a free
                 // day whose ranges match a weekday shares that weekday's zone.
-                AddTimeZone(Day.Freeday, range1, range2, timeZones);
+                AddTimeZone(Day.Free1, range1, range2, timeZones);
             }
 
             // Zones go into the profile in the order they were first created, which follows the

@@ -223,7 +223,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.TimeProfiles.Standa
                 var timeRange1 = ReadTimeRange(element, XFreeStartDate1, XFreeStopDate1);
                 var timeRange2 = GetChildElementValue(element, XFreeIsActive2) == "1"   ? ReadTimeRange(element, XFreeStartDate2, XFreeStopDate2) : new TimeRange();
 
-                AddTimeZone(Day.Free, timeRange1, timeRange2, tzs);
+                AddTimeZone(Day.Free1, timeRange1, timeRange2, tzs);
             }
 
             // Active zones are added first, then the forbidden zone, then the inactive zones.
