@@ -74,7 +74,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer
 
             // One unit of work per lifetime scope, so every consumer in a scope shares its pending
             // changes.
-            builder.Register(cr => new Repositories.UnitOfWork("IxdaNix"))
+            builder.Register(cr => new Repositories.UnitOfWork("GarveDexAccess"))
                 .As<Repositories.IUnitOfWork>()
                 .AsSelf()
                  .InstancePerLifetimeScope()
@@ -86,7 +86,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer
                     });
 
             // The import unit of work gets no tracking, unlike the general one.
-            builder.Register(cr => new UnitOfWorks.Imports.ImportUnitOfWork("IxdaNix"))
+            builder.Register(cr => new UnitOfWorks.Imports.ImportUnitOfWork("GarveDexAccess"))
                 .As<UnitOfWorks.Imports.IImportUnitOfWork>()
                 .AsSelf()
                  .InstancePerLifetimeScope();

@@ -15,7 +15,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer
         /// <summary>
         /// Shared connection name passed to the context.
         /// </summary>
-        public const string SharedConnectionStringName = "IxdaNix";
+        public const string SharedConnectionStringName = "GarveDexAccess";
 
         
         public static void Initialize(ILogger logger)

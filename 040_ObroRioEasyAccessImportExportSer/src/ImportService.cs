@@ -162,7 +162,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
             // UI thread.
             Thread.CurrentThread.CurrentUICulture = cultureInfo;
 
-            using (var unitOfWork = new UnitOfWork("IxdaNix"))
+            using (var unitOfWork = new UnitOfWork("GarveDexAccess"))
             {
                 string systemImportResultLog;
 
@@ -426,7 +426,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
             // not apply the culture captured in the constructor.
             Thread.CurrentThread.CurrentUICulture = CultureInfo.CurrentUICulture;
 
-            using (var unitOfWork = new UnitOfWork("IxdaNix"))
+            using (var unitOfWork = new UnitOfWork("GarveDexAccess"))
             {
                 var mechanicalComponentRepository = new ForeignMechanicalComponentRepository(unitOfWork, logger);
                 var csvImporter = new MechanicalComponentCsvDataImporter(fileName, lockingPlanId);
@@ -518,7 +518,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 
             Thread.CurrentThread.CurrentUICulture = CultureInfo.CurrentUICulture;
 
-            using (var unitOfWork = new UnitOfWork("IxdaNix"))
+            using (var unitOfWork = new UnitOfWork("GarveDexAccess"))
             {
                 var entryPointRepository = new EntryPointRepository(unitOfWork, logger);
 
@@ -649,7 +649,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 
             Thread.CurrentThread.CurrentUICulture = CultureInfo.CurrentUICulture;
 
-            using (var unitOfWork = new UnitOfWork("IxdaNix"))
+            using (var unitOfWork = new UnitOfWork("GarveDexAccess"))
             {
                 var foreignMediumRepository = new ForeignMediumRepository(unitOfWork, logger);
                 var csvImporter = new MediaCsvDataImporter(fileName, foreignMediaManager);

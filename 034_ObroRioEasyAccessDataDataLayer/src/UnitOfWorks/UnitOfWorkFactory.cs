@@ -13,7 +13,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks
         /// The parameterless constructor uses the same connection string name as the container
         /// registrations.
         /// </summary>
-        public UnitOfWorkFactory() : this("IxdaNix")
+        public UnitOfWorkFactory() : this("GarveDexAccess")
         {            
         }
 

@@ -27,9 +27,9 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
 
         private static string GetSqlServerInstance()
         {
-            // Requires a "IxdaNix" connection string. If the entry is missing, the indexer returns
+            // Requires a "GarveDexAccess" connection string. If the entry is missing, the indexer returns
             // null and ToString throws.
-            var csBuilder = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["IxdaNix"].ToString());
+            var csBuilder = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings["GarveDexAccess"].ToString());
             return csBuilder.DataSource;
         }
 

@@ -89,7 +89,7 @@ namespace EasyAccess.Tests.Main
             string databaseError = null;
             try
             {
-                new SoltaTra("IxdaNix").Database.Initialize(false);
+                new SoltaTra("GarveDexAccess").Database.Initialize(false);
             }
             catch (Exception e)
             {

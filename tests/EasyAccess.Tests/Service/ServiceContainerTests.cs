@@ -54,7 +54,7 @@ namespace EasyAccess.Tests.Service
             string databaseError = null;
             try
             {
-                new SoltaTra("IxdaNix").Database.Initialize(false);
+                new SoltaTra("GarveDexAccess").Database.Initialize(false);
             }
             catch (Exception e)
             {
