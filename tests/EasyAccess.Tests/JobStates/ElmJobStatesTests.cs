@@ -62,7 +62,7 @@ namespace EasyAccess.Tests.JobStates
         }
 
         [Fact]
-        public void ElmJob_IsTransferredWhenTheElmTakesItAndFinishedWithTheJobsItOverwritesWhenTheMediumTakesIt()
+        public async Task ElmJob_IsTransferredWhenTheElmTakesItAndFinishedWithTheJobsItOverwritesWhenTheMediumTakesIt()
         {
             var medium = new FocusPlusElectronicMedium { Id = 9, MediumCode = 4711, LockingplanId = ServicesContainer.LockingPlanId };
             var elmA = new ElmDevice { Id = 1, Ip = IPAddress.Loopback.ToString(), LockingplanId = ServicesContainer.LockingPlanId };
@@ -98,7 +98,7 @@ namespace EasyAccess.Tests.JobStates
             }))
             {
                 // Made off the test's synchronization context, which would wait for the endless polling loop.
-                var elms = Task.Run(() => container.Resolve<IElmDeviceManager>()).Result;
+                var elms = await Task.Run(() => container.Resolve<IElmDeviceManager>());
                 var syncManager = elms.GetType().GetField("syncManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(elms);
                 var handlerType = syncManager.GetType().GetNestedType("SyncHandler", BindingFlags.NonPublic);
                 var handlerA = (IDisposable)Activator.CreateInstance(handlerType, elmA, 0, syncManager);
@@ -106,7 +106,7 @@ namespace EasyAccess.Tests.JobStates
                 try
                 {
                     // The ELM takes the current job: a transfer of its own, on the device.
-                    ((Task)Call(handlerA, "TransferAndUpdateJobAsync", medium.Id, false, elmA, Connection().Object)).Wait();
+                    await (Task)Call(handlerA, "TransferAndUpdateJobAsync", medium.Id, false, elmA, Connection().Object);
                     var onElmA = context.JobTransfers.Single(t => t.ElmDeviceId == elmA.Id);
                     Assert.Equal((6, JobTransferStatus.Transferred), (onElmA.JobNumber, onElmA.JobTransferStatusId));
 
@@ -120,7 +120,7 @@ namespace EasyAccess.Tests.JobStates
                     Assert.Equal(new[] { false, false, true }, new[] { onElmB, current, onElmA }.Select(t => t.RemovedFromElm));
 
                     // A reset of ELM B finds the overwritten job it held and marks it gone.
-                    ((Task)Call(handlerB, "ResetElmAsync", elmB, Connection().Object)).Wait();
+                    await (Task)Call(handlerB, "ResetElmAsync", elmB, Connection().Object);
 
                     Assert.True(onElmB.RemovedFromElm);
                     var ignored = (HashSet<JobIdentifier>)handlerType.GetField("ignoreDelete", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(handlerB);
