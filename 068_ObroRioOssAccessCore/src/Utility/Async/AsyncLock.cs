@@ -7,17 +7,7 @@ namespace ObroRio.OssAccess.Core.Utility.Async;
 /// </summary>
 public sealed class AsyncLock : IDisposable
 {
-    /// <summary>
-    /// Built once in the constructor, and every LockAsync and TryLockAsync call hands back this
-    /// same releaser object.
-    /// </summary>
-    private readonly Task<IAsyncLockResult> releaser;
     private readonly SemaphoreSlim          semaphore = new(1, 1);
-
-    public AsyncLock()
-    {
-        releaser = Task.FromResult((IAsyncLockResult) new BooleanReleaser(this));
-    }
 
     public void Dispose()
     {
@@ -38,7 +28,7 @@ public sealed class AsyncLock : IDisposable
                                               returnObject.HasLock = true;
                                               return (IAsyncLockResult) returnObject;
                                           },
-                                          releaser.Result,
+                                          new BooleanReleaser(this),
                                           CancellationToken.None,
                                           TaskContinuationOptions.ExecuteSynchronously,
                                           TaskScheduler.Default);
@@ -63,7 +53,7 @@ public sealed class AsyncLock : IDisposable
                                               returnObject.HasLock = task.Result;
                                               return (IAsyncLockResult) returnObject;
                                           },
-                                          releaser.Result,
+                                          new BooleanReleaser(this),
                                           CancellationToken.None,
                                           TaskContinuationOptions.ExecuteSynchronously,
                                           TaskScheduler.Default);
