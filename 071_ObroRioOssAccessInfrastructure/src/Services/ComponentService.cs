@@ -33,6 +33,13 @@ public class ComponentService : IComponentService
 	/// <inheritdoc />
 	public void Add(int? siteId, Component component, string mimeType, byte[] imageData)
 	{
+		// A component that is already stored (the synchronisation stores it this way) is updated.
+		if (component.Id > 0)
+		{
+			this.Update(component, mimeType, imageData);
+			return;
+		}
+
 		this.ValidateId(siteId);
 		Site? site = siteRepository.Find(siteId!.Value);
 		if (site is null)
