@@ -81,9 +81,9 @@ public class ComponentEventsViewModel : ViewModel, IViewDispose
     {
         settings = settingsService.Get();
 
-        // Nothing is read unless a device is connected; in that case the table and counters stay
-        // null and the view has to handle empty data.
-        if (peripheralController.IsInState(PeripheralState.Connected))
+        // Nothing is read unless a component is connected (WithComponent); otherwise the table and
+        // counters stay null and the view has to handle empty data.
+        if (peripheralController.IsInState(PeripheralState.Component))
         {
             try
             {
