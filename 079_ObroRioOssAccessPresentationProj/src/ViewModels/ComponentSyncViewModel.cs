@@ -1047,6 +1047,10 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
 
         private async void PeripheralStateChanged(PeripheralStateEventArgs args)
         {
+            // CanSynchronize follows the peripheral state: an unplugged peripheral disables the
+            // command.
+            SynchronizeCommand.RaiseCanExecuteChanged();
+
             // A neutral startup medium ignores all state changes, matching CanSynchronize.
             if (peripheralController.StartupMedium?.IsNeutral() == true)
             {

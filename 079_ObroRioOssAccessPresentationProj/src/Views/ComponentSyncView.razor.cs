@@ -27,6 +27,7 @@ public partial class ComponentSyncView : MvvmViewBase<ObroRio.OssAccess.Presenta
     private DiffTableData? timerDbDiffTableData;
     private DiffTableData? timerDeviceDiffTableData;
     private string? componentTypePlaceholder;
+    private EditContext? editContext;
     /// <summary>
     /// Both clocks start with the current local time so the first render shows a value before the
     /// first tick.
@@ -54,6 +55,18 @@ public partial class ComponentSyncView : MvvmViewBase<ObroRio.OssAccess.Presenta
     [Microsoft.AspNetCore.Components.Inject]
     private ObroRio.OssAccess.Presentation.Projects.Commands.IComponentEditFormApplicationCommands editFormApplicationCommands { get; set; }
     
+    /// <summary>
+    /// The form's edit context is built on the view model's, again each time the view model
+    /// changes it, and tells the view model of every field change (its pending edits).
+    /// </summary>
+    protected override void OnInitialized()
+    {
+        base.OnInitialized();
+
+        this.BindingContext.OnEditContextChangedEvent += this.CreateEditContext;
+        this.CreateEditContext();
+    }
+
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
         // This runs after every render, not only the first, so tooltips on newly rendered rows and
@@ -69,12 +82,22 @@ public partial class ComponentSyncView : MvvmViewBase<ObroRio.OssAccess.Presenta
         if (disposing)
         {
             this.dateTimeTimer.Dispose();
+            this.BindingContext.OnEditContextChangedEvent -= this.CreateEditContext;
         }
 
         base.Dispose(disposing);
     }   
     
-    private bool SyncDisabled => !this.BindingContext.CanSynchronize;
+    /// <summary>
+    /// Bound to Syncing, so the view renders again when a synchronisation ends.
+    /// </summary>
+    private bool SyncDisabled => this.Bind(a => a.Syncing) || !this.BindingContext.CanSynchronize;
+
+    private void CreateEditContext()
+    {
+        this.editContext = new EditContext(this.BindingContext.EditContext);
+        this.editContext.OnFieldChanged += (_, _) => this.BindingContext.OnEditContextFieldChanged();
+    }
     
     /// <summary>
     /// Runs on a thread-pool thread once per second. The new strings are pushed into the two
