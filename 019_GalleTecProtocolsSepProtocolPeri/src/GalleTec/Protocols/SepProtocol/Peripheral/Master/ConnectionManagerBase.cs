@@ -147,16 +147,17 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Master
 
         protected void Connect(NetworkAddress address, InterComPort port, EncryptionSettings encryptionSettings)
         {
-            connection = InterCom.CreateConnection(address, port, encryptionSettings);
+            // Kept in a local: a disconnect on another thread may clear the field while Connect runs.
+            var networkConnection = connection = InterCom.CreateConnection(address, port, encryptionSettings);
 
-            connection.Connected += ConnectionOnConnected;
-            connection.PacketReceived += ConnectionOnPacketReceived;
-            connection.Disconnected += ConnectionOnDisconnected;
+            networkConnection.Connected += ConnectionOnConnected;
+            networkConnection.PacketReceived += ConnectionOnPacketReceived;
+            networkConnection.Disconnected += ConnectionOnDisconnected;
 
-            connection.Connect();
+            networkConnection.Connect();
 
             // Read after Connect so the address reflects the opened connection.
-            RemoteAddress = connection.RemoteAddress;
+            RemoteAddress = networkConnection.RemoteAddress;
         }
 
         protected void Disconnect()
