@@ -1959,18 +1959,19 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 				case ChangeType.UiuDevice_Component6_CylinderCode:
 					{
 						// Values look like pipe-separated text whose third field is an electronic
-						// component id. The first "|id" occurrence is replaced with the new key;
-						// for example, with id 12 mapped to 87, "a|b|12" becomes "a|b|87". A value
-						// with fewer than three fields throws IndexOutOfRangeException.
+						// component id. Only that field is replaced with the new key; for example,
+						// with id 12 mapped to 87, "3|1212|12" becomes "3|1212|87". A value with
+						// fewer than three fields throws IndexOutOfRangeException.
 						Func<string, string> findAndReplace = value =>
 						{
 							if (!string.IsNullOrEmpty(value))
 							{
 								int id;
-								if (int.TryParse(value.Split('|')[2], out id))
+								string[] fields = value.Split('|');
+								if (int.TryParse(fields[2], out id))
 								{
-									int importedId = importCache.GetRecord<ElectronicComponent>(id).Id;
-									return value.Replace("|" + id, "|" + importedId);
+									fields[2] = importCache.GetRecord<ElectronicComponent>(id).Id.ToString(CultureInfo.InvariantCulture);
+									return string.Join("|", fields);
 								}
 								return value;
 							}

@@ -216,18 +216,19 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                 case ChangeType.UiuDevice_Component5_CylinderCode:
                 case ChangeType.UiuDevice_Component6_CylinderCode:
                     // UIU cylinder code values are '|'-separated, and the third field is a
-                    // component import id. For example, "a|b|17" with 17 saved as 42 becomes "a|b|42". An
-                    // empty value becomes null. A value with fewer than three fields throws, and
-                    // the change is reported as failed.
+                    // component import id; only that field is replaced. For example, "3|1717|17"
+                    // with 17 saved as 42 becomes "3|1717|42". An empty value becomes null. A value
+                    // with fewer than three fields throws, and the change is reported as failed.
                     Func<string,string> replaceUiuId = value =>
                     {
                         if(!string.IsNullOrEmpty(value))
                         {
                             int uiuId;
-                            if(int.TryParse(value.Split('|')[2], out uiuId))
+                            var fields = value.Split('|');
+                            if(int.TryParse(fields[2], out uiuId))
                             {
-                                var importId = EntityCache.GetRecord<ElectronicComponent>(uiuId).Id;
-                                return value.Replace("|"+uiuId, "|"+importId);
+                                fields[2] = EntityCache.GetRecord<ElectronicComponent>(uiuId).Id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                                return string.Join("|", fields);
                             }
                             return value;
                         }

@@ -10,20 +10,21 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Jobs
 {
     /// <summary>
     /// Serializes a job transfer, writing its linked change entries as a nested list of change ids
-    /// and reading device and medium references back as nullable ids.
+    /// and reading device and medium references back as nullable ids, from the elements the
+    /// transfer's Serializer attributes write (in their namespace, as for entity changes).
     /// </summary>
     public class JobTransferXmlSerializer : EntityXmlSerializer, IJobTransferXmlSerializer
     {
         private readonly SerializerRules rules = new SerializerRules();
         private readonly XName xElementName = XName.Get("JobTransfer", Namespace);
         private readonly XName xCollectionElementName = XName.Get("JobTransfers", Namespace);
-        private readonly XName xComponentId = XName.Get("ComponentId", Namespace);
-        private readonly XName xMediumId = XName.Get("MediumId", Namespace);
-        private readonly XName xDeviceId = XName.Get("DeviceId", Namespace);
-        private readonly XName xElmDeviceId = XName.Get("ElmDeviceId", Namespace);
-        private readonly XName xMutationMediumId = XName.Get("MutationMediumId", Namespace);
-        private readonly XName xUiuDeviceId = XName.Get("UiuDeviceId", Namespace);
-        private readonly XName xVntDeviceId = XName.Get("VntDeviceId", Namespace);
+        private readonly XName xComponentId = XName.Get("ComponentId", "http://www.sea.ch/EasyAccess");
+        private readonly XName xMediumId = XName.Get("MediumId", "http://www.sea.ch/EasyAccess");
+        private readonly XName xDeviceId = XName.Get("DeviceId", "http://www.sea.ch/EasyAccess");
+        private readonly XName xElmDeviceId = XName.Get("ElmDeviceId", "http://www.sea.ch/EasyAccess");
+        private readonly XName xMutationMediumId = XName.Get("MutationMediumId", "http://www.sea.ch/EasyAccess");
+        private readonly XName xUiuDeviceId = XName.Get("UiuDeviceId", "http://www.sea.ch/EasyAccess");
+        private readonly XName xVntDeviceId = XName.Get("VntDeviceId", "http://www.sea.ch/EasyAccess");
         private readonly XName xEntityChangesCollectionName = XName.Get("EntityChanges", Namespace);
         private readonly XName xEntityChangeId = XName.Get("ChangeId", Namespace);
 
