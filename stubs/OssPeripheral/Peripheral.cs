@@ -2,6 +2,11 @@
 // the serial port to the program and a line to the lock component behind it; it serves the peripheral
 // port (AES/Grain-128, as PeripheralConnectionManager connects) and answers the 019 telegrams from what
 // it holds: serial number, firmware, LEGIC OS, BLE MAC, its launch stamps and the medium on its reader.
+// It takes a firmware or LEGIC OS update (UpdateSoftware Start, UpdateFlashErase, UpdateFrame..., UpdateSoftware
+// End) into its update area: the frames in the order received, each its 3-byte address and data as the job gave
+// them (a frame the program split arrives as two). Erase empties the area; a frame, erase or end with no update
+// under way is an error. It flashes nothing: its firmware and LEGIC OS identity stay as they are; each update
+// that ended is kept in Updates (target and frames) and logged with its frame and byte count.
 using GalleTec.Protocols.InterCom.Net;
 using GalleTec.Protocols.InterCom.Net.Network;
 using GalleTec.Protocols.InterCom.Net.Presentation;
@@ -21,6 +26,7 @@ public sealed class Peripheral : IDisposable
 
     private readonly PresentationLayer presentation;
     private readonly object sync = new();
+    private SoftwareUpdate update;
 
     /// <summary>Opens nothing yet: Start opens the serial port.</summary>
     public Peripheral(string port)
@@ -71,6 +77,9 @@ public sealed class Peripheral : IDisposable
     public Medium Medium { get; set; } = new(["D32551A1B2C3000000000000"], "04A1B2C3D4E5F6000000", []);
 
     public LockComponent Component { get; }
+
+    /// <summary>The updates the reader took, in the order they ended.</summary>
+    public List<SoftwareUpdate> Updates { get; } = new();
 
     public TextWriter Log { get; set; } = TextWriter.Null;
 
@@ -139,8 +148,46 @@ public sealed class Peripheral : IDisposable
         SearchDesStartupMediumCommand c => SearchDesStartupMedium(c),
         SearchOssComponentCommand c => SearchOssComponent(c),
         DisconnectComponentCommand => new DisconnectComponentResponse().Save().GetBinaryData(),
+        UpdateSoftwareCommand c => UpdateSoftware(c),
+        UpdateFlashEraseCommand when update != null => Erase(),
+        UpdateFrameCommand c when update != null && c.Data.Length > 3 => Frame(c),
+        UpdateFlashEraseCommand or UpdateFrameCommand => Telegram.Error((byte)command.CommandCode, CommandError.CmdExecFailed, CommandErrorSubCode.GeneralError),
         _ => null,
     };
+
+    /// <summary>Start begins an update of a known target (again, should one be under way); End ends the one under way.</summary>
+    private byte[] UpdateSoftware(UpdateSoftwareCommand command)
+    {
+        if (command.Status == UpdateStatus.Start && Enum.IsDefined(command.UpdateTarget))
+        {
+            update = new SoftwareUpdate(command.UpdateTarget, new List<byte[]>());
+            Log.WriteLine($"peripheral update of {update.Target} started");
+        }
+        else if (command.Status == UpdateStatus.End && update?.Target == command.UpdateTarget)
+        {
+            Updates.Add(update);
+            Log.WriteLine($"peripheral update of {update.Target} ended: {update.Frames.Count} frames, {update.Frames.Sum(f => f.Length - 3)} bytes");
+            update = null;
+        }
+        else
+        {
+            return Telegram.Error((byte)CommandCode.UpdateSoftware, CommandError.ParameterNotValid, CommandErrorSubCode.GeneralError);
+        }
+
+        return new UpdateSoftwareResponse().Save().GetBinaryData();
+    }
+
+    private byte[] Erase()
+    {
+        update.Frames.Clear();
+        return new UpdateFlashEraseResponse().Save().GetBinaryData();
+    }
+
+    private byte[] Frame(UpdateFrameCommand command)
+    {
+        update.Frames.Add(command.Data);
+        return new UpdateFrameResponse().Save().GetBinaryData();
+    }
 
     /// <summary>
     /// The stamps of the medium that the reader has launch data for, and the medium's UID. A medium

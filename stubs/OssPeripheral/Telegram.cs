@@ -16,6 +16,9 @@ public record LaunchStamp(LegicLaunchZone Zone, LegicLaunchRecordType RecordType
 /// </summary>
 public record Medium(List<string> Stamps, string Uid, List<string> Applications);
 
+/// <summary>An update the reader took: its target and its frames, each a 3-byte address and the data.</summary>
+public record SoftwareUpdate(UpdateTarget Target, List<byte[]> Frames);
+
 internal static class Telegram
 {
     public const byte ErrorMessage = 0xFF;

@@ -4,9 +4,12 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Options;
 using Microsoft.JSInterop;
 using ObroRio.OssAccess.ApplicationUpdate;
+using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
+using ObroRio.OssAccess.Domain.Devices.Models;
 using ObroRio.OssAccess.Domain.Models;
 using ObroRio.OssAccess.Infrastructure.Navigation;
 using ObroRio.OssAccess.Infrastructure.Services;
+using ObroRio.OssAccess.InterCom.InterCom;
 using ObroRio.OssAccess.Presentation.Common.ViewModels;
 using ObroRio.OssAccess.Presentation.Dashboard.ViewModels;
 using ObroRio.OssAccess.UI.Duotones;
@@ -127,5 +130,22 @@ public class PresentationTests
         Assert.True(ApplicationVersion.Parse("1.2.3.4+5f2a") < ApplicationVersion.Parse("1.2.10.0"));
         Assert.Equal("1.2.0.4", ApplicationVersion.Parse("1.2.x.4").ToString());
         Assert.Throws<ArgumentException>(() => ApplicationVersion.Parse("1.2.3"));
+    }
+
+    [Fact]
+    public void TheServiceActionsStayWhileTheComponentIsConnectedAndGoWithIt()
+    {
+        var aggregator = new EventAggregator();
+        using var peripheral = new PeripheralStateMachine(aggregator);
+        var actions = new ServiceFunctionViewModel(null, null, null, aggregator);
+        peripheral.PeripheralConnectionChanged(true, "0000000000424242");
+        peripheral.MediumRegistered();
+        actions.SetComponent(new RemoteComponent(null, null, null, null, null, null, 0, 101, 1, null, SetupState.Closed, null, 0, null, null, null, null, null, null));
+
+        peripheral.ComponentConnectionChanged(true);
+        Assert.True(actions.ShowEmergencyOpenAction);
+
+        peripheral.ComponentConnectionChanged(false);
+        Assert.False(actions.ShowEmergencyOpenAction);
     }
 }

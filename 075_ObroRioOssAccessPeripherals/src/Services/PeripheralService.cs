@@ -46,7 +46,7 @@ public sealed class PeripheralService : IPeripheralService, IDisposable
         this.peripheralStateEventToken =
             eventAggregator.GetEvent<PeripheralStateEvent>().Subscribe(async a =>
             {
-                if (a.CurrentState == PeripheralState.Connected)
+                if (a.CurrentState == PeripheralState.NoMedium)
                 {
                     // Each new connection forces a fresh read, so the cache never holds details
                     // from an earlier peripheral.

@@ -159,7 +159,7 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 			try
 			{
 				var peripheral = await peripheralService.GetPeripheral(true);
-				if (!peripheralController.IsInState(PeripheralState.Connected) || peripheral == null)
+				if (!peripheralController.IsInState(PeripheralState.NoMedium) || peripheral == null)
 				{
 					return false;
 				}
@@ -252,7 +252,7 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 				// Short pause before showing the error, so the connection state it shows has time
 				// to settle.
 				await Task.Delay(1000);
-				t = await modalAction.CancelOrRestart(() => modalService.ShowUpdateError(peripheralController.IsInState(PeripheralState.Connected)), TryUpdate);
+				t = await modalAction.CancelOrRestart(() => modalService.ShowUpdateError(peripheralController.IsInState(PeripheralState.NoMedium)), TryUpdate);
 			}
 		}
 		finally
@@ -291,7 +291,7 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 			}
 		}
 
-		if (args.CurrentState == PeripheralState.Connected)
+		if (args.CurrentState == PeripheralState.NoMedium)
 		{
 			reconnectTcs?.TrySetResult();
 		}

@@ -117,7 +117,7 @@ public class ServiceFunctionViewModel : ViewModel, IViewDispose, IServiceFunctio
     /// </summary>
     private void PeripheralStateChanged(PeripheralStateEventArgs args)
     {
-        if (args.CurrentState != PeripheralState.Connected)
+        if (!args.IsInState(PeripheralState.WithComponent))
         {
             ShowEmergencyOpenAction = false;
             ShowEmergencyCloseAction = false;

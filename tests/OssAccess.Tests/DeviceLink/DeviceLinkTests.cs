@@ -1,19 +1,31 @@
 using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Xml.Serialization;
 using Autofac;
 using Blazored.Modal;
 using Blazored.Modal.Services;
 using GalleTec.Protocols.SepProtocol.Core.Common.Telegrams.Data;
 using GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Data;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.FileProviders;
+using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.Hosting;
 using Microsoft.JSInterop;
 using ObroRio.OssAccess.Components.Presentation.ViewModels;
 using ObroRio.OssAccess.Domain.Communication;
+using ObroRio.Common.UpdateDownload.Download;
+using ObroRio.OssAccess.Domain.Devices.Entities.Job;
 using ObroRio.OssAccess.Domain.Devices.Models;
+using ObroRio.OssAccess.Domain.Models;
+using ObroRio.OssAccess.Infrastructure.Services;
 using ObroRio.OssAccess.Host.Adapters;
 using ObroRio.OssAccess.Peripherals.Presentation.ViewModels;
+using GalleTec.Protocols.SepProtocol.Peripheral.Telegrams;
 using Xunit;
 using Device = OssPeripheral.Peripheral;
 
@@ -130,6 +142,7 @@ public sealed class DeviceLinkTests : IDisposable
         {
             builder.RegisterType<Browser>().As<IJSRuntime>();
             builder.RegisterInstance(dialogs).As<IModalService>();
+            builder.RegisterInstance(new Screens.ScreenHost.Location("/")).As<NavigationManager>();
         });
         controller = program.GetRequiredService<IPeripheralController>();
         program.GetRequiredService<IConfiguration>()["Peripheral:Port"] = pty.App;
@@ -289,5 +302,72 @@ public sealed class DeviceLinkTests : IDisposable
         var defective = await service.GetComponent(false);
 
         Assert.Equal((LegicOSType.Unknown, null), (defective.LegicOsProductId, defective.LegicVersion));
+    }
+
+    [Fact]
+    public async Task AReaderUpdate_DownloadedAndDecrypted_SendsItsFramesToTheReader_AndEndsWhenTheReaderIsBack()
+    {
+        // The job file is encrypted, as FileCryptoBase reads it, for a certificate in the user's store.
+        var name = "ObroRio OssAccess Test " + Guid.NewGuid().ToString("N");
+        using var rsa = RSA.Create(2048);
+        using var certificate = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        using var stored = X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null, X509KeyStorageFlags.PersistKeySet);
+        using var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+        store.Open(OpenFlags.ReadWrite);
+        store.Add(stored);
+        var certificateName = ApplicationInformation.CertificateName;
+        ApplicationInformation.CertificateName = name;
+        try
+        {
+            byte[][] frames = [[0, 0, 0, 1, 2, 3], [3, 0, 0, 4, 5, 6]];
+            var job = new DoComponentJob();
+            job.ComponentCommands.Add(new ComponentCommand { Command = (byte)CommandCode.UpdateSoftware, Data = [(byte)UpdateTarget.Firmware, (byte)UpdateStatus.Start] });
+            job.ComponentCommands.Add(new ComponentCommand { Command = (byte)CommandCode.UpdateFlashErase });
+            job.ComponentCommands.AddRange(frames.Select(f => new ComponentCommand { Command = (byte)CommandCode.UpdateFrame, Data = f }));
+            job.ComponentCommands.Add(new ComponentCommand { Command = (byte)CommandCode.UpdateSoftware, Data = [(byte)UpdateTarget.Firmware, (byte)UpdateStatus.End] });
+            using var xml = new MemoryStream();
+            new XmlSerializer(typeof(DoComponentJob)).Serialize(xml, job);
+            using var aes = Aes.Create();
+            var key = new RSAPKCS1KeyExchangeFormatter(certificate.GetRSAPublicKey()!).CreateKeyExchange(aes.Key);
+            byte[] file = [.. BitConverter.GetBytes(key.Length), .. BitConverter.GetBytes(aes.IV.Length), .. key, .. aes.IV, .. aes.EncryptCbc(xml.ToArray(), aes.IV)];
+
+            // An update server offers it for the reader's firmware JRV107.
+            var served = folder.CreateSubdirectory("server").FullName;
+            File.WriteAllBytes(Path.Combine(served, "jrv108.job"), file);
+            File.WriteAllText(Path.Combine(served, "list.xml"), "<OnlineUpdateList Version=\"1\"><Component Type=\"JRV\"><Software Name=\"JRV108\" Version=\"108\">" +
+                $"<File Uri=\"jrv108.job\" Filename=\"jrv108.job\" MD5=\"{Convert.ToHexString(MD5.HashData(file)).ToLowerInvariant()}\" />" +
+                "<SupportedVersions Minimum=\"100\" Maximum=\"107\" /></Software></Component></OnlineUpdateList>");
+            await using var server = WebApplication.Create();
+            server.Urls.Add("http://127.0.0.1:0");
+            server.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(served), ServeUnknownFileTypes = true });
+            await server.StartAsync();
+            await program.GetRequiredService<IUpdateDownloadManager>().DownloadUpdatesAsync(new Uri(server.Urls.Single() + "/list.xml"));
+
+            await Until(() => controller.IsInState(PeripheralState.NoMedium));
+            // Started from the page, on the circuit's dispatcher.
+            var updater = program.GetRequiredService<ILifetimeScope>().ResolveNamed<IUpdater>("peripheral");
+            await using var circuit = new HtmlRenderer(program, NullLoggerFactory.Instance);
+            var update = circuit.Dispatcher.InvokeAsync(updater.RunUpdateCommandAsync);
+            await Until(() => dialogs.Count == 1);
+            dialogs[0].Close();
+            await Until(() => device.Updates.Count == 1);
+            Assert.Equal(UpdateTarget.Firmware, device.Updates[0].Target);
+            Assert.Equal(frames, device.Updates[0].Frames);
+
+            // The reader restarts in its new firmware: the update ends once it is connected again,
+            // not when the program's 20 s wait for it runs out.
+            Unplug();
+            await Until(() => controller.IsInState(PeripheralState.NoConnection));
+            Plug();
+            pty.Replug();
+            await Until(() => controller.IsInState(PeripheralState.NoMedium));
+            Assert.True(await update.WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+        finally
+        {
+            ApplicationInformation.CertificateName = certificateName;
+            store.Remove(stored);
+        }
     }
 }

@@ -51,6 +51,11 @@ public static class ScreenHost
             Uri = ToAbsoluteUri(uri).ToString();
             NotifyLocationChanged(false);
         }
+
+        /// <summary>The browser holds a navigation while a page's changing handler runs.</summary>
+        protected override void SetNavigationLockState(bool value)
+        {
+        }
     }
 
     public static IServiceProvider Start(string uri = "/", Browser browser = null, Action<ContainerBuilder, IModuleCatalog> addModules = null)

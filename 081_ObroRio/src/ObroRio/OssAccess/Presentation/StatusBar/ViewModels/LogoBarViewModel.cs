@@ -41,9 +41,9 @@ namespace ObroRio.OssAccess.Presentation.StatusBar.ViewModels
 
         private void HandlePeripheralState(PeripheralStateEventArgs args)
         {
-            // Any state other than Connected resets the flag, so a disconnect always turns the
-            // logo back to normal.
-            if (args.CurrentState == PeripheralState.Connected && this.peripheralController.MediumHasIdentety(new Identifier(ApplicationInformation.SeaOssAccessStamp)))
+            // Any state without a registered medium resets the flag, so a disconnect always turns
+            // the logo back to normal.
+            if (args.IsInState(PeripheralState.Ready) && this.peripheralController.MediumHasIdentety(new Identifier(ApplicationInformation.SeaOssAccessStamp)))
             {
                 this.HasSeaSegment = true;
             }
