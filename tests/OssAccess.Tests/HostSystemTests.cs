@@ -7,6 +7,7 @@ using System.Xml.Schema;
 using Microsoft.Extensions.DependencyInjection;
 using ObroRio.Common.Cryptography;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
+using ObroRio.OssAccess.Domain.Core.Entities.Sites;
 using ObroRio.OssAccess.ImportExport.HostSystem.Extensions;
 using ObroRio.OssAccess.Infrastructure.Services;
 using Xunit;
@@ -124,10 +125,13 @@ public sealed class HostSystemTests : IDisposable
         var next = Load("oss-so-2-0.xml");
         next.Descendants(Oss + "Name").First().Value = "Front door";
         next.Descendants(Oss + "DoorAdd").Last().Name = Oss + "DoorRemove";
+        services.GetRequiredService<ISiteService>().Add(project.Id, Site.Create(9, "Store"), null, null);
 
         await Import(next.SignDocument());
 
         Assert.Equal(["1/101 Front door [1,2]"], Doors());
+        // A site that held none of the removed doors stays, though it has no components.
+        Assert.Equal([1, 9], services.GetRequiredService<IProjectService>().Get(project.Id).Sites.Select(s => s.OssSiteId));
     }
 
     [Fact]

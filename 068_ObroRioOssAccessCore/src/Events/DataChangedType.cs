@@ -25,16 +25,5 @@ namespace ObroRio.OssAccess.Core.Events
         /// Site management changed.
         /// </summary>
         SiteChanged,
-
-        /// <summary>
-        /// The changes the views publish and listen for.
-        /// </summary>
-        AddOrUpdate,
-        Initialized,
-        Modify,
-        ProjectDetailContentChanged,
-        ProjectModified,
-        Synced,
-        Update,
     }
 }

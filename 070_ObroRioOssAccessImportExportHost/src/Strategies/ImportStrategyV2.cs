@@ -73,7 +73,7 @@ internal class ImportStrategyV2 : ImportStrategyBase, IImportStrategy
 
         var sitesToRemove = project
             .Sites.Where(site =>
-                project.Sites.Select(doorSite => doorSite.OssSiteId).Distinct().Any(ossSiteId => site.OssSiteId == ossSiteId)
+                doors.Select(doorSite => doorSite.OssSiteId).Distinct().Any(ossSiteId => site.OssSiteId == ossSiteId)
                 && !site.Components.Any()
             )
             .ToList();

@@ -504,7 +504,7 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
                 // This viewmodel also subscribes to DataChangedEvent, so publishing here reloads
                 // its own data.
                 eventAggregator.GetEvent<DataChangedEvent>().Publish(
-                    new DataChangedEventArgs(DataChangedType.Update, currentComponent.Id));
+                    new DataChangedEventArgs(DataChangedType.ComponentNeutralized, currentComponent.Id));
             }
         }
         catch (Exception ex)
@@ -620,8 +620,13 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
     /// <param name="type">A <see cref="DataChangedEventArgs"/> with required information.</param>
     private async void ComponentStateChangedAsync(DataChangedEventArgs type)
     {
-        // The shown component switches to whatever id the event carries, even if the event
-        // concerns another component.
+        // The shown component switches to whatever component id the event carries, even if the
+        // event concerns another component. Project and site changes carry no component id.
+        if (type.ChangedType is DataChangedType.ProjectChanged or DataChangedType.SiteChanged)
+        {
+            return;
+        }
+
         Id = type.Id;
         await LoadDeviceDataAsync();
         LoadComponentData();

@@ -306,7 +306,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                         ComponentId = component.Id;
                         await notificationMessageService.SuccessAsync(localizer["ComponentAddSuccess", newComponent.DoorId]);
                         SetFormHasPendingEdits(false);
-                        eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.AddOrUpdate, component.Id));
+                        eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.ComponentChanged, component.Id));
                         await InitializeDeviceDataAsync();
                         UpdateSyncViewState();
                     }
@@ -326,7 +326,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
 
                         SetFormHasPendingEdits(false);
                         UpdateSyncViewState();
-                        eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.AddOrUpdate, component.Id));
+                        eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.ComponentChanged, component.Id));
                     }
 
                     editFormApplicationCommands.EditCommand.Execute(false);
@@ -525,7 +525,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                         component.SetInitialized(true);
 
                         componentService.Update(component);
-                        eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.Synced, component.Id));
+                        eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.ComponentInitialized, component.Id));
                     }
 
                     await notificationMessageService.SuccessAsync(localizer["SyncSuccess"]);
@@ -1037,8 +1037,14 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
 
         private async void ComponentInitializedStateChangedAsync(DataChangedEventArgs type)
         {
-            if (type.ChangedType == DataChangedType.Initialized)
+            if (type.ChangedType is DataChangedType.ComponentInitialized or DataChangedType.ComponentNeutralized)
             {
+                // A neutral lock gives no data to read, so its side is shown empty, as on a new view.
+                if (type.ChangedType == DataChangedType.ComponentNeutralized)
+                {
+                    Device = new ComponentProperties();
+                }
+
                 await InitializeEditFormAsync();
                 await InitializeDeviceDataAsync();
                 UpdateSyncViewState();

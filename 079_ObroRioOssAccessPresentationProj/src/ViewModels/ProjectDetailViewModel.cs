@@ -486,8 +486,8 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
         
         private void DataChanged(DataChangedEventArgs args)
         {
-            // Only Update events reload the data. Other change types leave the screen as it is.
-            if (args.ChangedType == DataChangedType.Update)
+            // Only project and site changes reload the data. Component changes leave the screen as it is.
+            if (args.ChangedType is DataChangedType.ProjectChanged or DataChangedType.SiteChanged)
             {
                 // This read is repeated by LoadData, which replaces currentProject itself.
                 currentProject = projectService.Get(Id, false, -1);

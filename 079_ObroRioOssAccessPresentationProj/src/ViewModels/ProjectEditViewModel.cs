@@ -138,7 +138,7 @@ public class ProjectEditViewModel(IPeripheralService peripheralService, IProject
             await notificationMessageService.SuccessAsync(localizer["ProjectEditSuccess", project.Name]);
             /* DataChanged-Event initiieren */
             eventAggregator.GetEvent<DataChangedEvent>()
-                .Publish(new DataChangedEventArgs(DataChangedType.Update,
+                .Publish(new DataChangedEventArgs(DataChangedType.ProjectChanged,
                     ProjectId.GetValueOrDefault()));
             base.OnValidSubmit();
         }

@@ -69,7 +69,7 @@ public class SiteAddViewModel(
             // Lets the project detail screen reload its content. ProjectId is assumed set here; a
             // null value throws and is reported through the generic error branch after the site
             // was already added.
-            eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.Update, ProjectId!.Value));
+            eventAggregator.GetEvent<DataChangedEvent>().Publish(new(DataChangedType.ProjectChanged, ProjectId!.Value));
 
             // Base submit handling runs only after a successful add.
             base.OnValidSubmit();

@@ -313,7 +313,8 @@ public class SiteDetailViewModel : DetailViewModel<Site>
 
     private void DataChanged(DataChangedEventArgs args)
     {
-        if (args.ChangedType == DataChangedType.Modify)
+        if (args.ChangedType is DataChangedType.SiteChanged or DataChangedType.ComponentChanged
+            or DataChangedType.ComponentInitialized or DataChangedType.ComponentNeutralized)
         {
             // LoadData fetches the site again right after this with components included, which
             // replaces this value.

@@ -96,7 +96,7 @@ public class SiteEditViewModel : FormViewModel<SiteFormProperties>, IViewDispose
             // Other views listen for this event to refresh; it is raised only after the save and
             // success message.
             eventAggregator.GetEvent<DataChangedEvent>()
-                .Publish(new DataChangedEventArgs(DataChangedType.Update, SiteId.GetValueOrDefault()));
+                .Publish(new DataChangedEventArgs(DataChangedType.SiteChanged, SiteId.GetValueOrDefault()));
             base.OnValidSubmit();
         }
         catch (ServiceException e)

@@ -19,6 +19,7 @@ using ObroRio.OssAccess.Presentation.Projects.ViewModels;
 using ObroRio.OssAccess.Presentation.Projects.Views;
 using OssAccess.Tests.Screens;
 using Xunit;
+using ComponentDetailViewModel = ObroRio.OssAccess.Presentation.Projects.ViewModels.ComponentDetailViewModel;
 using Device = OssPeripheral.Peripheral;
 
 namespace OssAccess.Tests.DeviceLink;
@@ -154,6 +155,33 @@ public sealed class ComponentSyncTests : IDisposable
         await Until(() => StoredComponents.Single().LastInit != null);
 
         Assert.Equal("Store room", (await service.GetComponent(false)).DoorName);
+    }
+
+    [Fact]
+    public async Task ASynchronisedComponentNeutralizedInItsDetail_DisablesTheOpenSyncScreen()
+    {
+        var component = Component.Create(101, [], "Main entrance", null, 5, 15, ComponentType.OLK);
+        program.GetRequiredService<IComponentService>().Add(site.Id, component);
+        await ConnectComponentAsync();
+        var view = Open(component.Id);
+        view.WaitForAssertion(() => Assert.Contains(device.Component.SerialNumber, view.Markup), TimeSpan.FromSeconds(20));
+        Button(view, "Synchronize").Click();
+        await Until(() => StoredComponents.Single().LastInit != null);
+        Assert.False(view.Find("fieldset").HasAttribute("disabled"));
+
+        // The detail around the screen: its kebab menu's Neutralize, confirmed.
+        var detail = program.GetRequiredService<ComponentDetailViewModel>();
+        (detail.ProjectId, detail.SiteId, detail.Id) = (project.Id, site.Id, component.Id);
+        await detail.OnParametersSetAsync();
+        var dialogs = (Dialogs)program.GetRequiredService<IModalService>();
+        var shown = dialogs.Count;
+        var neutralize = detail.KebabMenu.MenuItems!.ElementAt(1).OnClick!.Value.InvokeAsync();
+        await Until(() => dialogs.Count > shown);
+        dialogs[shown].Close();
+        await neutralize;
+
+        await Until(() => view.Find("fieldset").HasAttribute("disabled"));
+        Assert.Null(StoredComponents.Single().LastInit);
     }
 
     [Fact]

@@ -17,8 +17,9 @@ public interface IDescriptionListItem<out TValue> where TValue : IDescriptionLis
 }
 
 /// <summary>
-/// A list of titles with their values (dt/dd). Inverted shows the value above the title; the
-/// templates replace the plain title and value text; Accordion lets each entry fold.
+/// A list of titles with their values (dt/dd), in the order of the data source. Inverted marks
+/// the list with the "inverted" class; the templates replace the plain title and value text;
+/// Accordion lets each entry fold.
 /// </summary>
 public class DescriptionListT<TData, TValue> : ComponentBase
     where TData : IDescriptionListItem<TValue>
