@@ -3,7 +3,12 @@ using Microsoft.Extensions.DependencyInjection;
 using ObroRio.OssAccess.Domain.Core.Entities.Components;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Domain.Core.Entities.Sites;
+using ObroRio.Common.Persistence.Storage;
+using ObroRio.OssAccess.Domain.Devices.Entities.Update;
 using ObroRio.OssAccess.Infrastructure;
+using ObroRio.OssAccess.Infrastructure.DataAccess.Base;
+using ObroRio.OssAccess.Infrastructure.Update;
+using ObroRio.OssAccess.Peripherals.Domain.Devices.Models;
 using Xunit;
 
 namespace OssAccess.Tests;
@@ -106,5 +111,17 @@ public class InfrastructureTests
         Assert.Equal(["Site 4"], imported.Sites.Select(s => s.Name));
         Assert.Equal(["Door 1", "Door 2"], imported.Sites.Single().Components.Select(c => c.Name));
         Assert.Equal(2, services.GetRequiredService<IProjectService>().GetAll().Count());
+    }
+
+    [Fact]
+    public async Task AnUpdateWhoseJobFileIsNotEncryptedForTheProgramsCertificateFails()
+    {
+        var services = TestHost.Start(dataDirectory);
+        // The downloaded job file's key is not one the certificate's private key unwraps.
+        Directory.CreateDirectory(Path.Combine(dataDirectory, "updates"));
+        File.WriteAllBytes(Path.Combine(dataDirectory, "updates", "jrv108.job"), [.. BitConverter.GetBytes(256), .. BitConverter.GetBytes(16), .. new byte[304]]);
+        var manager = new UpdateManager<GetUpdateForPeripheral>(null, services.GetRequiredService<IFileTransformation>(), services.GetRequiredService<IStorageAdapter>());
+
+        Assert.False(await manager.UpdateDeviceAsync([new UpdateItem(new SoftwareFile { Filename = "jrv108.job" })]));
     }
 }

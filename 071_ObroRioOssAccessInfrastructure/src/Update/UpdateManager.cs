@@ -81,8 +81,8 @@ public class UpdateManager<TGenerateCommands>
 		{
 			UpdateItem update = remainingUpdates.Dequeue();
 			DoComponentJob? firstJob = await PrepareUpdate(update.File.Filename);
-			// An item with no file name or no parsed job is skipped without failing the run, and
-			// its ContinueWith is not called.
+			// An item with no file name or a job file that can't be decrypted and read fails the
+			// run like a failed job: nothing of it went to the device.
 			if (firstJob != null)
 			{
 				WorkflowResponse<DoComponentJobResponse> reply = await this.ExecuteWorkflow(firstJob, workflow);
@@ -98,6 +98,10 @@ public class UpdateManager<TGenerateCommands>
 						return false;
 					}
 				}
+			}
+			else
+			{
+				return false;
 			}
 		}
 		
