@@ -501,6 +501,9 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
                 await peripheralController.SendReceiveAsync<DeviceResponse>(new EraseInitPatternCommand());
                 currentComponent.SetInitialized(false);
                 componentService.Update(currentComponent);
+                // The erase went past the remote component service, whose cached component is
+                // read anew for the reload below.
+                await remoteComponentService.GetComponent(false);
                 // This viewmodel also subscribes to DataChangedEvent, so publishing here reloads
                 // its own data.
                 eventAggregator.GetEvent<DataChangedEvent>().Publish(
