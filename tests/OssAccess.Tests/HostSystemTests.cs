@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using System.Xml.Linq;
@@ -25,25 +24,14 @@ public sealed class HostSystemTests : IDisposable
     private static readonly XNamespace Oss = "http://oss-so.com";
 
     private readonly string previousCertificateName = Signing.CertificateName;
-    private readonly X509Certificate2 certificate;
+    private readonly StoredCertificate certificate = new();
     private readonly IServiceProvider services = TestHost.Start();
     private readonly IHostSystemManager manager;
     private readonly Project project;
 
     public HostSystemTests()
     {
-        var name = "OssAccess Tests " + Guid.NewGuid().ToString("N");
-        using var rsa = RSA.Create(2048);
-        using var created = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
-        certificate = X509CertificateLoader.LoadPkcs12(created.Export(X509ContentType.Pfx), null, X509KeyStorageFlags.Exportable);
-        using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-        {
-            store.Open(OpenFlags.ReadWrite);
-            store.Add(certificate);
-        }
-
-        Signing.CertificateName = name;
+        Signing.CertificateName = certificate.Name;
 
         manager = services.GetRequiredService<IHostSystemManager>();
         project = Project.Create("Office", "D325", 2, 1, "Bern", null, null);
@@ -53,9 +41,7 @@ public sealed class HostSystemTests : IDisposable
     public void Dispose()
     {
         Signing.CertificateName = previousCertificateName;
-        using var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-        store.Open(OpenFlags.ReadWrite);
-        store.Remove(certificate);
+        certificate.Dispose();
     }
 
     private static XDocument Load(string name) =>
@@ -150,6 +136,6 @@ public sealed class HostSystemTests : IDisposable
         Assert.Equal(["101", "201"], document.GetElementsByTagName("DoorId").Cast<XmlNode>().Select(n => n.InnerText));
         var signature = new SignedXml(document);
         signature.LoadXml((XmlElement)document.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0]!);
-        Assert.True(signature.CheckSignature(certificate, true));
+        Assert.True(signature.CheckSignature(certificate.Certificate, true));
     }
 }

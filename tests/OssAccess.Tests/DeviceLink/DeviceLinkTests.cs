@@ -308,16 +308,9 @@ public sealed class DeviceLinkTests : IDisposable
     public async Task AReaderUpdate_DownloadedAndDecrypted_SendsItsFramesToTheReader_AndEndsWhenTheReaderIsBack()
     {
         // The job file is encrypted, as FileCryptoBase reads it, for a certificate in the user's store.
-        var name = "ObroRio OssAccess Test " + Guid.NewGuid().ToString("N");
-        using var rsa = RSA.Create(2048);
-        using var certificate = new CertificateRequest("CN=" + name, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
-        using var stored = X509CertificateLoader.LoadPkcs12(certificate.Export(X509ContentType.Pfx), null, X509KeyStorageFlags.PersistKeySet);
-        using var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-        store.Open(OpenFlags.ReadWrite);
-        store.Add(stored);
+        using var certificate = new StoredCertificate();
         var certificateName = ApplicationInformation.CertificateName;
-        ApplicationInformation.CertificateName = name;
+        ApplicationInformation.CertificateName = certificate.Name;
         try
         {
             byte[][] frames = [[0, 0, 0, 1, 2, 3], [3, 0, 0, 4, 5, 6]];
@@ -329,7 +322,7 @@ public sealed class DeviceLinkTests : IDisposable
             using var xml = new MemoryStream();
             new XmlSerializer(typeof(DoComponentJob)).Serialize(xml, job);
             using var aes = Aes.Create();
-            var key = new RSAPKCS1KeyExchangeFormatter(certificate.GetRSAPublicKey()!).CreateKeyExchange(aes.Key);
+            var key = new RSAPKCS1KeyExchangeFormatter(certificate.Certificate.GetRSAPublicKey()!).CreateKeyExchange(aes.Key);
             byte[] file = [.. BitConverter.GetBytes(key.Length), .. BitConverter.GetBytes(aes.IV.Length), .. key, .. aes.IV, .. aes.EncryptCbc(xml.ToArray(), aes.IV)];
 
             // An update server offers it for the reader's firmware JRV107.
@@ -367,7 +360,6 @@ public sealed class DeviceLinkTests : IDisposable
         finally
         {
             ApplicationInformation.CertificateName = certificateName;
-            store.Remove(stored);
         }
     }
 }
