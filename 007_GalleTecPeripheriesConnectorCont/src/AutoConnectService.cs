@@ -71,7 +71,14 @@ public sealed class AutoConnectService : IAutoConnectService
 
 		if (connectedDeviceInfo != null)
 		{
-			await Connect(connectedDeviceInfo);
+			try
+			{
+				await Connect(connectedDeviceInfo);
+			}
+			catch (Exception e)
+			{
+				logger.LogError(e, "Jarvis reconnect failed");
+			}
 		}
 
 		// Cleared only after the reconnect attempt, so devices added meanwhile are still ignored.
@@ -82,7 +89,14 @@ public sealed class AutoConnectService : IAutoConnectService
 	{
 		if (!isSuspended)
 		{
-			await Connect(device);
+			try
+			{
+				await Connect(device);
+			}
+			catch (Exception e)
+			{
+				logger.LogError(e, "Jarvis auto connect failed");
+			}
 		}
 	}
 
