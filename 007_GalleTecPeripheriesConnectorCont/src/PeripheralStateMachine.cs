@@ -60,8 +60,8 @@ public sealed class PeripheralStateMachine :
         unregisterMediumTimer.Elapsed += OnUnregisterMediumTimedEvent;
 
         stateMachine = new StateMachine<PeripheralState, Trigger>(PeripheralState.ConnectingOff);
-        // Recorded after each transition so the next published state carries where it came from.
-        stateMachine.OnTransitionCompleted(a => previousState = a.Source);
+        // Recorded before entry actions run so each published state carries where it came from.
+        stateMachine.OnTransitioned(a => previousState = a.Source);
 
         registerMediumTrigger = new StateMachine<PeripheralState, Trigger>.TriggerWithParameters<bool>(Trigger.RegisterMedium);
         sendReceiveCommandTrigger = new StateMachine<PeripheralState, Trigger>.TriggerWithParameters<bool>(Trigger.SendReceiveCommand);
