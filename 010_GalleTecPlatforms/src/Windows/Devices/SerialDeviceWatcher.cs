@@ -54,6 +54,13 @@ internal class SerialDeviceWatcher : IDeviceWatcher
                 try
                 {
                     device = await SerialDevice.FromIdAsync(deviceInfo?.Id);
+                    if (device == null)
+                    {
+                        // Cleared so a later Added for the device can retry.
+                        deviceAdded = false;
+                        logger.LogError("Could not get serial port: " + deviceInfo?.Id);
+                        eventAggregator.GetEvent<SerialDeviceConnectionFailedEvent>().Publish();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -62,8 +69,8 @@ internal class SerialDeviceWatcher : IDeviceWatcher
                     logger.LogError(ex, "Could not get serial port: " + deviceInfo?.Id);
                     eventAggregator.GetEvent<SerialDeviceConnectionFailedEvent>().Publish();
                 }
-                // Device is null after an exception or when FromIdAsync returns null; the second
-                // case publishes neither added nor failed and leaves deviceAdded set.
+                // Device is null after an exception or when FromIdAsync returns null; both cases
+                // publish the failed event and clear deviceAdded.
                 if (device != null)
                 {
                     var portName = device.PortName;
