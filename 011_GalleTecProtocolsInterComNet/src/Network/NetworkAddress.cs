@@ -51,7 +51,7 @@ namespace GalleTec.Protocols.InterCom.Net.Network
         public static NetworkAddress Parse(string value)
         {
             value = NonHexDigits.Replace(value, string.Empty);
-            return new NetworkAddress(uint.Parse(value, NumberStyles.HexNumber));
+            return new NetworkAddress(ulong.Parse(value, NumberStyles.HexNumber));
         }
 
         public static NetworkAddress FromSerialNumber(string serialNumber)
