@@ -51,7 +51,16 @@ namespace GalleTec.Protocols.InterCom.Service
             serialPort.WriteTimeout = (int) TimeSpan.FromSeconds(1).TotalMilliseconds;
             serialPort.ReadTimeout = (int) TimeSpan.FromSeconds(10).TotalMilliseconds;
 
-            serialPort.Open();
+            try
+            {
+                serialPort.Open();
+            }
+            catch
+            {
+                serialPort.Dispose();
+                serialPort = null;
+                throw;
+            }
 
             new Thread(Run) { Priority = ThreadPriority.Highest, IsBackground = true, Name = "InterComPHY" }.Start();
         }
@@ -121,8 +130,14 @@ namespace GalleTec.Protocols.InterCom.Service
                 }
                 catch (InvalidOperationException ex) when (serialPort != null)
                 {
+                    var port = serialPort;
+                    if (port == null || !port.IsOpen)
+                    {
+                        Logger.Info(ex, "SerialPort was closed normally, exiting RX thread.");
+                        break;
+                    }
                     Logger.Error(ex, "InterCom data handling queue full, discarding buffer");
-                    serialPort.DiscardInBuffer();
+                    port.DiscardInBuffer();
                     Thread.Sleep(100);
                 }
                 catch (TimeoutException ex)
