@@ -21,6 +21,7 @@ namespace GalleTec.Protocols.InterCom.Stack
 		private readonly RoutingTable routingTable = new RoutingTable();
 		private readonly IDictionary<NetworkAddress, Action<IRoutingTable>> routingTableResponseHandlers = new Dictionary<NetworkAddress, Action<IRoutingTable>>();
 		private Timer lastTimer;
+		private readonly HashSet<Timer> pendingTimers = new HashSet<Timer>();
 
 		public event EventHandler<DataEventArgs<PacketBuffer>> PduReceived;
 		public event EventHandler<DataEventArgs<DiscoveryResponse[]>> DiscoveryCompleted;
@@ -235,17 +236,29 @@ namespace GalleTec.Protocols.InterCom.Stack
 				return;
 			}
 
-			lastTimer = new Timer(s =>
+			Timer timer = null;
+			timer = new Timer(s =>
 				{
 					try
 					{
 						action();
 					}
-					catch (NotSupportedException ex)
+					catch (Exception ex)
 					{
 						Logger.Error(ex, "Error on DoDelayed");
 					}
-				}, null, (int)timeout.TotalMilliseconds, -1);
+					finally
+					{
+						lock (pendingTimers)
+							pendingTimers.Remove(timer);
+					}
+				}, null, Timeout.Infinite, -1);
+
+			lock (pendingTimers)
+				pendingTimers.Add(timer);
+
+			lastTimer = timer;
+			timer.Change((int)timeout.TotalMilliseconds, -1);
 		}
 
 		private void SendToDataLinkLayer(PacketBuffer buffer, IDataLinkLayer dataLinkLayer)
