@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using GalleTec.Protocols.Seams.Core;
@@ -17,6 +18,7 @@ namespace GalleTec.Protocols.Seams.Client
         protected readonly ILogger Logger;
         private readonly ConcurrentDictionary<CommandCode, ITelegramHandler> telegramHandlers = new ConcurrentDictionary<CommandCode, ITelegramHandler>();
         private readonly AsyncLock sendLock = new AsyncLock();
+        private readonly ConcurrentDictionary<CommandCode, Action<Exception>> pendingResponses = new ConcurrentDictionary<CommandCode, Action<Exception>>();
         
         private bool isReady;
         private Stream stream;
@@ -56,10 +58,18 @@ namespace GalleTec.Protocols.Seams.Client
         protected async Task RunAsync()
         {
             var serializer = new TelegramSerializer();
-            while (IsConnected)
+            try
             {
-                var telegram = await Task.Run(() => serializer.Deserialize(stream));
-                HandleTelegram(telegram);
+                while (IsConnected)
+                {
+                    var telegram = await Task.Run(() => serializer.Deserialize(stream));
+                    HandleTelegram(telegram);
+                }
+            }
+            finally
+            {
+                foreach (var pending in pendingResponses.Values)
+                    pending(new IOException("Connection closed before a response was received"));
             }
         }
 
@@ -99,6 +109,12 @@ namespace GalleTec.Protocols.Seams.Client
         {
             var tcs = new TaskCompletionSource<T>();
             var responseTelegram = new T();
+            Action<Exception> fail = ex => tcs.TrySetException(ex);
+            pendingResponses.AddOrUpdate(responseTelegram.CommandCode, fail, (key, previous) =>
+            {
+                previous(new IOException("Another request is awaiting the same response"));
+                return fail;
+            });
             telegramHandlers[responseTelegram.CommandCode] = new TelegramHandler(response =>
             {
                 try
@@ -111,9 +127,17 @@ namespace GalleTec.Protocols.Seams.Client
                 }
             });
 
-            await SendTelegramAsync(command);
+            try
+            {
+                await SendTelegramAsync(command);
 
-            return await tcs.Task;
+                return await tcs.Task;
+            }
+            finally
+            {
+                ((ICollection<KeyValuePair<CommandCode, Action<Exception>>>) pendingResponses).Remove(
+                    new KeyValuePair<CommandCode, Action<Exception>>(responseTelegram.CommandCode, fail));
+            }
         }
 
         private void HandleTelegram(TelegramBase telegram)
