@@ -129,7 +129,7 @@ namespace GalleTec.Protocols.Seams.Core.Command
             if ((code & RangeFlag) != 0)
             {
                // range
-               MediumCodes.Add(new MediumCodeRange(code & 0x1FFFF, reader.ReadUInt24()));
+               MediumCodes.Add(new MediumCodeRange(code & 0x7FFFFF, reader.ReadUInt24()));
             }
             else
             {
