@@ -182,6 +182,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
                 {
                     this.date = new DateTime(int.Parse(year), month, day);
                 }
+
+                reader.Skip();
             }
         }
 
