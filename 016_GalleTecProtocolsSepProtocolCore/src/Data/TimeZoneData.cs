@@ -365,7 +365,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 
 		/// <summary>
 		/// Equality ignores the times of a disabled interval, so two zones that differ only there
-		/// compare equal. GetHashCode still uses the reference.
+		/// compare equal. GetHashCode also ignores the times of a disabled interval.
 		/// </summary>
 		private static bool Compare(TimeZoneData source, TimeZoneData dest)
 		{
@@ -423,7 +423,24 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			unchecked
+			{
+				var hash = DayOfWeek.GetHashCode();
+				hash = hash*31 + TypeOfHolidays.GetHashCode();
+				hash = hash*31 + IsEnabled.GetHashCode();
+				hash = hash*31 + IsEnabled2.GetHashCode();
+				if (IsEnabled)
+				{
+					hash = hash*31 + Open1.GetHashCode();
+					hash = hash*31 + Close1.GetHashCode();
+				}
+				if (IsEnabled2)
+				{
+					hash = hash*31 + Open2.GetHashCode();
+					hash = hash*31 + Close2.GetHashCode();
+				}
+				return hash;
+			}
 		}
 	}
 }
