@@ -167,9 +167,16 @@ namespace GalleTec.Protocols.SepProtocol.Core.Framing
 				byte b = 0;
 				try
 				{
-					// A ReadByte result of -1 at end of stream is cast to 0xFF and fed to the
-					// receiver like data.
-					b = (byte)_stream.ReadByte();
+					// A ReadByte result of -1 at end of stream ends the wait like a timeout.
+					int value = _stream.ReadByte();
+					if (value < 0)
+					{
+						num = true;
+					}
+					else
+					{
+						b = (byte)value;
+					}
 				}
 				catch (TimeoutException exception)
 				{
