@@ -94,6 +94,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         {
             if (deviceResponse.ResponseCode != DeviceCommandResponseCode.ErrorMessage)
                 throw new ArgumentException("Can't cast deviceResponse to ErrorMessageResponse");
+            this.Response = deviceResponse.Response;
             this.Data = deviceResponse.Data;
         }
 
