@@ -100,11 +100,14 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams
         public ErrorMessageResponse Response { get; private set; }
 
         /// <summary>
-        /// Relies on the error reply constructor having run, because the message-only constructor
-        /// leaves the error field null.
+        /// Falls back to the base description when the message-only constructor left the error
+        /// field null.
         /// </summary>
         public override string ToString ()
         {
+            if (error == null) {
+                return base.ToString ();
+            }
             return string.Format ("{0} returned {1} at line {2}:{3} \n{4}\n{5}",
                 error.FailedCommand, error.Error, error.LineNumber, error.FileHash, BitConverter.ToString(error.ErrorData), this.StackTrace);
         }
