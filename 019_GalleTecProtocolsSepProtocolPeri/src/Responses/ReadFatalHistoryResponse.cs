@@ -3,11 +3,11 @@ using GalleTec.Protocols.Utility;
 namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
 {
     /// <summary>
-    /// Five fixed 7-byte records, read in order. Together with the code byte that makes 35 bytes.
+    /// Five fixed 7-byte records, read in order. Together with the code byte that makes 36 bytes.
     /// </summary>
     public class ReadFatalHistoryResponse : PeripheralResponseBase
     {
-        public ReadFatalHistoryResponse() : base(CommandCode.ReadFatalHistory, 35)
+        public ReadFatalHistoryResponse() : base(CommandCode.ReadFatalHistory, 36)
         {
         }
 
