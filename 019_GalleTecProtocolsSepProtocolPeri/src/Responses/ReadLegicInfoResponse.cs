@@ -13,7 +13,7 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
         private const int LegicInfoLength = 16;
 
         public ReadLegicInfoResponse() :
-            base(CommandCode.ReadLegicInfo, LegicInfoLength)
+            base(CommandCode.ReadLegicInfo, LegicInfoLength + 1)
         {
         }
 
