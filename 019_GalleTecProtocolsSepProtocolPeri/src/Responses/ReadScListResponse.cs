@@ -49,9 +49,9 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.Responses
             writer.Write((int)Select, 8);
 
             var lockCodeOffset = GetScOffset();
-            // ToDictionary throws on duplicate codes, and a code below the part offset gives a
-            // negative key that is never reached, so the loop would not end.
-            var lockCodes = LockCodes.ToDictionary(sc => sc - lockCodeOffset);
+            // ToDictionary throws on duplicate codes; codes below the part offset have no bit in
+            // this bitmap and are skipped.
+            var lockCodes = LockCodes.Where(sc => sc >= lockCodeOffset).ToDictionary(sc => sc - lockCodeOffset);
 
             var offsetRightAmount = 0;
             var scBit = 0;
