@@ -100,31 +100,36 @@ namespace ObroRio.Common.UpdateDownload.Download
             }
 
             //release notes
-            using (var httpClient = new HttpClient())
+            try
             {
-                var releaseNotesUri = new Uri(uri, new Uri(ReleaseNotesPersistence.FileName, UriKind.RelativeOrAbsolute));
-                var releas = await httpClient.GetAsync(releaseNotesUri);
-
-                if (releas.StatusCode == System.Net.HttpStatusCode.OK)
+                using (var httpClient = new HttpClient())
                 {
-                    var stream = await releas.Content.ReadAsStreamAsync();
+                    var releaseNotesUri = new Uri(uri, new Uri(ReleaseNotesPersistence.FileName, UriKind.RelativeOrAbsolute));
+                    var releas = await httpClient.GetAsync(releaseNotesUri);
 
-                    var xmlDoc = XDocument.Load(stream);
-                    xmlDoc.Validate(_schemas, (s, e) => throw e.Exception);
-
-
-                    var persistence = await _persistenceService.GetPersistenceAsync<ReleaseNotesPersistence>(ReleaseNotesPersistence.FileName);
-                    using (var output = persistence.OpenAttachment(ReleaseNotesPersistence.FileName, FileMode.Create, FileAccess.Write))
+                    if (releas.StatusCode == System.Net.HttpStatusCode.OK)
                     {
-                        stream.Position = 0;
-                        await stream.CopyToAsync(output);
+                        var stream = await releas.Content.ReadAsStreamAsync();
+
+                        var xmlDoc = XDocument.Load(stream);
+                        xmlDoc.Validate(_schemas, (s, e) => throw e.Exception);
+
+
+                        var persistence = await _persistenceService.GetPersistenceAsync<ReleaseNotesPersistence>(ReleaseNotesPersistence.FileName);
+                        using (var output = persistence.OpenAttachment(ReleaseNotesPersistence.FileName, FileMode.Create, FileAccess.Write))
+                        {
+                            stream.Position = 0;
+                            await stream.CopyToAsync(output);
+                        }
                     }
                 }
             }
-
-            if (newUpdates)
+            finally
             {
-                RaiseNewUpdatesDownloaded();
+                if (newUpdates)
+                {
+                    RaiseNewUpdatesDownloaded();
+                }
             }
         }
 
