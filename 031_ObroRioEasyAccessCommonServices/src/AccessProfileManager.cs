@@ -360,7 +360,7 @@ namespace ObroRio.EasyAccess.Common.Services
         public IEnumerable<ElectronicComponent> GetElectronicComponentsWithoutDoorGroups(int[] doorGroups)
         {
             return this.electronicComponentRepository.AllForLockingplan(this.userManager.GetCurrentLockingplanId())
-                    .Where(ec => ec.DoorGroups.Any(dg => !doorGroups.Contains(dg.Id)))
+                    .Where(ec => !ec.DoorGroups.Any(dg => doorGroups.Contains(dg.Id)))
                     .ToList();
         }
 
