@@ -151,9 +151,10 @@ namespace ObroRio.EasyAccess.Common.Services.AccessRights
 
 	    private AccessInfo CheckAccessProfile(AccessProfile accessProfile, ElectronicComponent component, List<AccessTimeRestriction> restrictions)
 	    {
-		    // Within one profile, a denied component blocks that profile even when the same
-		    // component is also in its allowed list or door groups.
-		    if (accessProfile.DeniedComponents.Any(c => c.Id == component.Id))
+		    // Within one profile, a denied component blocks that profile's door groups, but an
+		    // explicit entry in its allowed list still grants access.
+		    if (accessProfile.DeniedComponents.Any(c => c.Id == component.Id)
+				&& accessProfile.AllowedComponents.All(c => c.Id != component.Id))
 			    return null;
 		    if (accessProfile.AllowedComponents.Any(c => c.Id == component.Id) 
 				|| accessProfile.AllowedDoorGroups.Any(dg => component.DoorGroups.Any(g => g.Id == dg.Id)))
