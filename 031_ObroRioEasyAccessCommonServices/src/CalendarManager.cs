@@ -69,9 +69,9 @@ namespace ObroRio.EasyAccess.Common.Services
             this.entityChanges = entityChanges;
             this.calendarHolidayTypeRepository = calendarHolidayTypeRepository;
             // The manipulators receive this instance, so they are created only after every
-            // repository field has been set; CalendarDetailManipulator is not assigned in this
-            // constructor.
+            // repository field has been set.
             CalendarManipulator = new CalendarManipulator(this);
+            CalendarDetailManipulator = new CalendarDetailManipulator(this);
             CalendarHolidayTypeManipulator = new CalendarHolidayTypeManipulator(this);
         }
 
