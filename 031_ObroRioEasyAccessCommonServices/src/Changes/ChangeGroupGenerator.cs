@@ -193,7 +193,7 @@ namespace ObroRio.EasyAccess.Common.Services.Changes
                                     })
                                 let isOk = candidate.definition.DefinitionRule == ChangeGroupingRule.AllPropertyNames
                                                // All property names for given entity type need to be fulfilled.
-                                               ? candidate.data.Count() >= candidate.definition.PropertyNames.Count()
+                                               ? candidate.data.Select(m => m.Path).Distinct(StringComparer.Ordinal).Count() >= candidate.definition.PropertyNames.Count()
                                                // At least one PN has to be fulfilled.
                                                : candidate.data.Any()
                                 select new Tuple<bool, Guid, IJobModification[]>(
