@@ -145,9 +145,9 @@ namespace ObroRio.EasyAccess.Common.Services
 
         private int GenerateOrderNumber(int lockingplanId)
         {
-            // Returns the value the repository reports as the maximum order number in the given
-            // locking plan.
-            return ComponentsRepository.GetMaximumOrderNumberForLockingplan(lockingplanId);
+            // Returns one order step above the value the repository reports as the maximum order
+            // number in the given locking plan.
+            return ComponentsRepository.GetMaximumOrderNumberForLockingplan(lockingplanId) + OrderStepDelimiter;
         }
 
         public MechanicalComponent CreateNewMechanicalComponent()

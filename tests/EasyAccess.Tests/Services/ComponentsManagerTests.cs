@@ -24,7 +24,7 @@ namespace EasyAccess.Tests.Services
         }
 
         [Fact]
-        public void NewComponent_TakesTheCurrentPlanAndItsHighestOrderNumber()
+        public void NewComponent_TakesTheCurrentPlanAndTheNextOrderNumber()
         {
             using (var container = Build(
                 new ElectronicComponent { Id = 1, LockingplanId = ServicesContainer.LockingPlanId, OrderNumber = 300 },
@@ -34,16 +34,16 @@ namespace EasyAccess.Tests.Services
 
                 var added = manager.CreateNewMechanicalComponent();
                 Assert.Equal(ServicesContainer.LockingPlanId, added.LockingplanId);
-                Assert.Equal(300, added.OrderNumber);
+                Assert.Equal(400, added.OrderNumber);
             }
         }
 
         [Fact]
-        public void FirstComponentOfAPlan_StartsTheOrderNumbersAtZero()
+        public void FirstComponentOfAPlan_StartsTheOrderNumbersAtOneStep()
         {
             using (var container = Build())
             {
-                Assert.Equal(0, container.Resolve<IComponentsManager>().CreateNewMechanicalComponent().OrderNumber);
+                Assert.Equal(100, container.Resolve<IComponentsManager>().CreateNewMechanicalComponent().OrderNumber);
             }
         }
 
