@@ -466,13 +466,17 @@ namespace ObroRio.EasyAccess.Common.Services
         public void EndEdit(Person entity)
         {
             // Writes a management log entry when a person is new (there is no original values
-            // entity) or its status changed. The status names come from the cached dictionary. A
-            // status created after the cache was filled throws KeyNotFoundException unless the
-            // cache is refreshed first.
+            // entity) or its status changed. The status names come from the cached dictionary. The
+            // cache is reloaded once when a status id is missing from it.
             Person original = personRepository.GetOriginalEntity(entity);
             if (original == null || entity.StatusId != original.StatusId)
             {
                 var statusNames = GetStatusIdsAndNames();
+                if ((entity.StatusId != null && !statusNames.ContainsKey((int)entity.StatusId))
+                    || (original != null && original.StatusId != null && !statusNames.ContainsKey((int)original.StatusId)))
+                {
+                    statusNames = GetStatusIdsAndNames(true);
+                }
 
                 // A missing original or an unset status is logged as null, so the message shows an
                 // empty old or new status.
