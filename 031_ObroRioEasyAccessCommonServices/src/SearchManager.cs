@@ -357,9 +357,13 @@ namespace ObroRio.EasyAccess.Common.Services
 			// UNION ALL must return the same five columns in the same order: Id, TableName,
 			// ColumnName, Value, Length. TOP 50 with ORDER BY Length puts the shortest matching
 			// values first.
+			if (queryBuilder.Length == 0)
+			{
+				queryBuilder.Append(" SELECT NULL AS Id, NULL AS TableName, NULL AS ColumnName, NULL AS Value, NULL AS Length WHERE 1 = 0 ");
+			}
 			queryBuilder.Insert(0, "SELECT TOP 50 TMain.* FROM ( ");
-			// If the user may read none of the sections, queryBuilder is still empty here. The
-			// result is "SELECT TOP 50 TMain.* FROM (  ) AS TMain", which SQL Server rejects.
+			// If the user may read none of the sections, queryBuilder holds only a branch that
+			// returns no rows, so the query stays valid and yields an empty result.
 			queryBuilder.Append(" ) AS TMain ORDER BY Length");
 			return queryBuilder.ToString();
 		}
