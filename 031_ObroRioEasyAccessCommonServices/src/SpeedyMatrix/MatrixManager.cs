@@ -197,7 +197,9 @@ namespace ObroRio.EasyAccess.Common.Services.SpeedyMatrix
         private string GetMatrixOptionsArguments(SpeedyMatrixOptions options)
         {
             var sb = new StringBuilder();
-            sb.AppendFormat("/out={0} ", GetMatrixOutputPath());
+            // A trailing backslash is doubled so that it does not escape the closing quote.
+            string outputPath = GetMatrixOutputPath();
+            sb.AppendFormat("/out=\"{0}{1}\" ", outputPath, outputPath.EndsWith("\\") ? "\\" : string.Empty);
             sb.AppendFormat("/lp={0} ", options.LockingPlanNumber);
             sb.AppendFormat("/prv={0} ", options.ShouldShowPreview ? '1' : '0');
             sb.AppendFormat("/delep={0} ", options.ShouldRemoveEmptyPages ? '1' : '0');
