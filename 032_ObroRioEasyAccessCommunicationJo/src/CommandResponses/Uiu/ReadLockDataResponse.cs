@@ -72,7 +72,7 @@ namespace ObroRio.EasyAccess.Communication.Job.CommandResponses.Uiu
 
             tempBytes = Data.ReadBytes(7);
             // The 7 bytes are hour, minute, second, day, month, year since 2000, and weekday.
-            this.DateTime = DateTimeFactory.Create(2000 + tempBytes[3], tempBytes[4], tempBytes[5], 
+            this.DateTime = DateTimeFactory.Create(2000 + tempBytes[5], tempBytes[4], tempBytes[3], 
                                 tempBytes[0], tempBytes[1], tempBytes[2]);
             // Taking the value modulo 7 maps a weekday of 7 to Sunday.
             this.Day = (DayOfWeek)(tempBytes[6] % 7);
