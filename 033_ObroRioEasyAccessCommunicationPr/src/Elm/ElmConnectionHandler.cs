@@ -60,6 +60,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
 
             var connect = false;
             SeamsClient currentClient = null;
+            SeamsClient countedClient;
 
             lock (this)
             {
@@ -91,6 +92,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                 // Counts every connection handed out, including those waiting on a connect still
                 // in progress.
                 this.connectionCount++;
+                countedClient = this.client;
             }
 
             // The broken client is disposed outside the lock so its teardown does not hold up
@@ -131,7 +133,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                 await this.connectionAwaiter.Task;
             }
 
-            return new Connection(this);
+            return new Connection(this) { CountedClient = countedClient };
         }
 
         public void Dispose()
@@ -149,12 +151,18 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
         /// Each Connection calls this once. At zero the shared client is taken out under the lock
         /// and torn down outside it.
         /// </summary>
-        private void OnConnectionDisposed()
+        private void OnConnectionDisposed(SeamsClient connectionClient)
         {
             SeamsClient clientToBeDisposed;
 
             lock (this)
             {
+                // A connection counted for an earlier client does not touch the current count.
+                if (connectionClient != this.client)
+                {
+                    return;
+                }
+
                 this.connectionCount--;
 
                 if (this.connectionCount > 0)
@@ -333,6 +341,8 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                 this.owner = owner;
             }
 
+            public SeamsClient CountedClient { get; set; }
+
             ~Connection()
             {
                 this.Dispose(false);
@@ -497,7 +507,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                     this.isDisposed = true;
                 }
 
-                this.owner.OnConnectionDisposed();
+                this.owner.OnConnectionDisposed(this.CountedClient);
             }
         }
     }
