@@ -91,6 +91,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
         public void Dispose()
         {
             messenger.Unregister<LockingplanChangedMessage>(this);
+            cancelStatusUpdate?.Cancel();
 
             DisposeConnections();
         }
@@ -162,7 +163,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
                     await UpdateStatusOnceAsync(token).ConfigureAwait(false);
                 }
             }
-            catch (TaskCanceledException ex)
+            catch (OperationCanceledException ex)
             {
                 logger.Warn(ex, "We might get this on Dispose()", Array.Empty<object>());
             }
