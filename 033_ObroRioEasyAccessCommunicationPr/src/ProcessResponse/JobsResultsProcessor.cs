@@ -233,14 +233,14 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.ProcessResponse
 			}
 			// A component in functional status 3 is moved to 2 once any job other than type 1
 			// completes on it.
-			if (firstJobTransfer.JobTypeId != 1 && component.FunctionalStatusId == 3)
+			if (firstJobTransfer.JobTypeId != 1 && component != null && component.FunctionalStatusId == 3)
 			{
 				component.FunctionalStatusId = 2;
 			}
 			// CommandResults may be null for remote results, hence the null-conditional access.
 			// Firmware is updated only when a read-identification response reports one.
 			ReadIdentificationResponse readIdronicCmdResponse = jobResult.CommandResults?.OfType<ReadIdentificationResponse>().FirstOrDefault();
-			if (readIdronicCmdResponse?.Firmware != null)
+			if (component != null && readIdronicCmdResponse?.Firmware != null)
 			{
 				component.SwVersion = readIdronicCmdResponse.Firmware;
 			}
