@@ -345,10 +345,16 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Crons
                 throw new NotSupportedException("Can't synchronize with disconnected device");
             }
 
-            var affectedObjects = await deviceManager.Synchronize(this.cancellationToken.Token);
-
-            // Disconnect happens only on success. If Synchronize throws, this call is skipped.
-            await deviceManager.TryDisconnect();
+            IEnumerable<int> affectedObjects;
+            try
+            {
+                affectedObjects = await deviceManager.Synchronize(this.cancellationToken.Token);
+            }
+            finally
+            {
+                // Disconnect happens whether Synchronize succeeds or throws.
+                await deviceManager.TryDisconnect();
+            }
 
             this.logger.Info("Synchronization finished: Device: {0}", deviceManager.Name);
             return affectedObjects;
