@@ -507,6 +507,11 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                 using (IJobTransactionScope scope = ScopeResolver.BeginLifetime(TransactionScopeKind.Vnt))
                 {
                     var formatter = scope.FormattersManager.GetFormatter() as ISeaNetFormatter;
+                    if (formatter == null)
+                    {
+                        return mediaWithTransfers;
+                    }
+
                     var transfers = scope.JobManager.GetUnfinishedMediumJobTransfersInCurrentLockingPlan(mediumId)
                         .Where(jt => !transferredToThisTerminalDevice.Any(alreadyTransferred => alreadyTransferred.MediumId == jt.MediumId && alreadyTransferred.JobNumber == jt.JobNumber)).DistinctByContent().ToList();
                     // A full mutation replaces incremental sending when the medium's transfers
@@ -589,13 +594,9 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                 List<JobTransfer> jobTransfers = new List<JobTransfer>();
                 // An ignore-job-number transfer first gets an empty job of its own. That job is
                 // skipped when one is already transferred to this terminal for the medium.
-                if (referenceTransfer.IgnoreJobNumber)
+                if (referenceTransfer.IgnoreJobNumber
+                    && !transferredToThisTerminalDevice.Any(jt => jt.MediumId == referenceTransfer.MediumId && jt.IgnoreJobNumber))
                 {
-                    if (transferredToThisTerminalDevice.Any(jt => jt.MediumId == referenceTransfer.MediumId && jt.IgnoreJobNumber))
-                    {
-                        continue;
-                    }
-
                     JobTransfer ignoringNewJob = scope.JobManager.CreateNewJobTransfer(referenceTransfer, Device);
                     ignoringNewJob.Changes.Clear();
 
