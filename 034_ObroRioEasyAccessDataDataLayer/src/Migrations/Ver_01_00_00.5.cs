@@ -241,8 +241,8 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
                         InputParameter = c.String(maxLength: 128),
                         OutPutLength = c.Int(nullable: false),
                         OutPut = c.Binary(nullable: false, fixedLength: true, timestamp: true, storeType: "rowversion"),
-                        ExceptionMessage = c.String(storeType: "image"),
-                        StackTrace = c.String(storeType: "image"),
+                        ExceptionMessage = c.String(),
+                        StackTrace = c.String(),
                     })
                 .PrimaryKey(t => t.BankLogISN);
             
