@@ -160,8 +160,8 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
             CreateIndex("dbo.CheckIn", "DestinationLocationId");
             CreateIndex("dbo.CheckIn", "CheckInTypeId");
             AddForeignKey("dbo.CheckIn", "CheckInTypeId", "dbo.CheckInType", "CheckInTypeId", cascadeDelete: true);
-            AddForeignKey("dbo.CheckIn", "DestinationLocationId", "dbo.AuthLocation", "AuthLocationId", cascadeDelete: true);
-            AddForeignKey("dbo.CheckIn", "OriginLocationId", "dbo.AuthLocation", "AuthLocationId", cascadeDelete: true);
+            AddForeignKey("dbo.CheckIn", "DestinationLocationId", "dbo.AuthLocation", "AuthLocationId", cascadeDelete: false);
+            AddForeignKey("dbo.CheckIn", "OriginLocationId", "dbo.AuthLocation", "AuthLocationId", cascadeDelete: false);
             AddForeignKey("dbo.FileMetaData", "CheckInId", "dbo.CheckIn", "CheckInId");
         }
         
