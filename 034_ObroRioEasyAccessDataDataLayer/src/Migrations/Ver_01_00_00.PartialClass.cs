@@ -123,12 +123,12 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
         private void ManualDown()
         {
             // Constraints
-            this.DropIndex("Security.SeaUser", "Login");
+            this.DropIndex("Security.SeaUser", new string[] { "Login" });
 
-            this.DropIndex("People.PeopleGroup", "Name");
-            this.DropIndex("People.Status", "Name");
-            this.DropIndex("Components.Status", "Name");
-            this.DropIndex("Media.Depot", "Name");
+            this.DropIndex("People.PeopleGroup", new string[] { "Name" });
+            this.DropIndex("People.Status", new string[] { "Name" });
+            this.DropIndex("Components.Status", new string[] { "Name" });
+            this.DropIndex("Media.Depot", new string[] { "Name" });
 
             this.DropIndex("AccessProfiles.ComponentTimeProfile", new string[] { "LockingplanId", "Name" });
             this.DropIndex("AccessProfiles.MediumTimeProfile", new string[] { "LockingplanId", "Name" });
