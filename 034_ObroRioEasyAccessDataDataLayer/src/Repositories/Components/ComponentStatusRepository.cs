@@ -123,7 +123,8 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
             {
                 // Compares by id, so two unsaved statuses, both with id zero, never count as
                 // duplicates of each other here.
-                return GetDataSet().Any(p => p.Id != entity.Id && p.Name.ToLower() == entity.Name.ToLower());
+                var loweredName = entity.Name == null ? null : entity.Name.ToLower();
+                return GetDataSet().Any(p => p.Id != entity.Id && p.Name.ToLower() == loweredName);
             }
             else
             {
