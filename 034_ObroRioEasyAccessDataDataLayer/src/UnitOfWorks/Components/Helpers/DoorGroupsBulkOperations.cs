@@ -33,18 +33,21 @@ VALUES {0};
 
         public static SqlCommand[] DoorGroupsBulkInsert(int electronicComponentId, int[] doorGroupIds)
         {
-            var values = doorGroupIds.Select(d => $"(@componentId, {d})").ToArray();
-            var joinedValues = string.Join(",", values);
+            return doorGroupIds.Split(1000).Select(ch =>
+            {
+                var values = ch.Select(d => $"(@componentId, {d})").ToArray();
+                var joinedValues = string.Join(",", values);
 
-            string query =
-                $"INSERT INTO [{ComponentCommon.Schema}].[{DoorGroupDbMapping.ElectronicComponentsTable}] " +
-                $"([{DoorGroupDbMapping.ElectronicComponentsComponentId}], [{DoorGroupDbMapping.ElectronicComponentsDoorGroupId}]) " +
-                $"VALUES {joinedValues}";
+                string query =
+                    $"INSERT INTO [{ComponentCommon.Schema}].[{DoorGroupDbMapping.ElectronicComponentsTable}] " +
+                    $"([{DoorGroupDbMapping.ElectronicComponentsComponentId}], [{DoorGroupDbMapping.ElectronicComponentsDoorGroupId}]) " +
+                    $"VALUES {joinedValues}";
 
-            var command = new SqlCommand(query);
-            command.Parameters.Add(ParameterHelper.CreateSqlParameter("@componentId", electronicComponentId, DbType.Int32));
+                var command = new SqlCommand(query);
+                command.Parameters.Add(ParameterHelper.CreateSqlParameter("@componentId", electronicComponentId, DbType.Int32));
 
-            return new[] { command };
+                return command;
+            }).ToArray();
         }
 
         public static SqlCommand[] DoorGroupsBulkDelete(int electronicComponentId, int[] doorGroupIds)
