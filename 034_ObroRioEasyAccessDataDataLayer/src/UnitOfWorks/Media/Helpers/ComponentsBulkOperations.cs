@@ -141,15 +141,17 @@ JOIN @componentIds M ON MA.[{AccessProfileMapping.AllowedComponentsAccessProfile
 
 		/// <summary>
 		/// A profile that allows several of the chunk's components joins once per component. This
-		/// means the same (profile, medium) row can be selected more than once.
+		/// means the same (profile, medium) row can be joined more than once, so rows are made
+		/// distinct and existing assignments are skipped.
 		/// </summary>
 		private static SqlCommand CreateStandardPhilosophyAllowedComponentsInsertCommand(int standardMediumId, int[] componentIdsChunk)
 		{
 			var query = ComponentIdsTableVariable(componentIdsChunk) + $@"INSERT INTO [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AssignedMediaTable}] ({AccessProfileMapping.AssignedMediaAccessProfileId}, {AccessProfileMapping.AssignedMediaMediumId})
-Select A.[{AccessProfileMapping.Id}], @mediumId
+Select DISTINCT A.[{AccessProfileMapping.Id}], @mediumId
 FROM [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AccessProfileTable}] A
 JOIN [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AllowedComponentsTable}] AC on A.[{AccessProfileMapping.Id}] = AC.[{AccessProfileMapping.AllowedComponentsAccessProfileId}] and A.[{AccessProfileMapping.OwnerTypeId}] = @ownerTypeId
-JOIN @componentIds C on AC.[{AccessProfileMapping.AllowedComponentsComponentId}] = C.ComponentId";
+JOIN @componentIds C on AC.[{AccessProfileMapping.AllowedComponentsComponentId}] = C.ComponentId
+WHERE NOT EXISTS (SELECT 1 FROM [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AssignedMediaTable}] X WHERE X.[{AccessProfileMapping.AssignedMediaAccessProfileId}] = A.[{AccessProfileMapping.Id}] AND X.[{AccessProfileMapping.AssignedMediaMediumId}] = @mediumId)";
 			var sqlCommand = new SqlCommand(query)
 			{
 				Parameters =
