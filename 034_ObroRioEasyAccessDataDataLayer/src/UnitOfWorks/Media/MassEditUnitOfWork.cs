@@ -63,8 +63,9 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Media
             var result = base.SaveChangesAfterContext();
 
             // The bulk insert runs after the base save and does not affect the returned count; the
-            // list is not cleared, so a further save inserts the same entities again.
+            // list is cleared afterwards, so a further save does not insert the same entities again.
             this.SoltaTra.BulkInsert(this.bulkInsertEntityChanges);           
+            this.bulkInsertEntityChanges.Clear();
 
             return result;
         }
