@@ -34,7 +34,7 @@ namespace ObroRio.EasyAccess.Data.Model.Calendars
         public override string ToString()
         {
             string repeatYearly = this.RepeatYearly ? "1" : "0";
-            return string.Format("{0}{3}{1}{3}{2}", this.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.ShortDatePattern), repeatYearly, this.HolidayTypeId, Splitter);
+            return string.Format("{0}{3}{1}{3}{2}", this.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.ShortDatePattern, CultureInfo.InvariantCulture), repeatYearly, this.HolidayTypeId, Splitter);
         }
 
         public static CalendarDetail Parse(string s)
