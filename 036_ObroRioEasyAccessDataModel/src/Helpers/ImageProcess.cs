@@ -19,10 +19,9 @@ namespace ObroRio.EasyAccess.Data.Model.Helpers
                 return null;
             }
 
-            using (var stream = new MemoryStream(imageBytes))
-            {
-                return GetImageFromStream(stream, suppressException);
-            }
+            // The image reads from the stream for its whole lifetime, so the stream stays open.
+            var stream = new MemoryStream(imageBytes);
+            return GetImageFromStream(stream, suppressException);
         }
 
         /// <summary>
