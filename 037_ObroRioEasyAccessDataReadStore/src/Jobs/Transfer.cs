@@ -112,11 +112,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
 
             changes.Add(pendingChange);
 
-            // The first change leaves medium, component and devices unset; only the second and
-            // later changes copy their references, each overwriting the previous one.
-            if (changes.Count == 1)
-                return;
-
+            // Every change copies its references, each overwriting the previous one.
             SetPropertiesFromEntityChange(pendingChange);
         }
 
@@ -260,15 +256,11 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
                     if (jobTransfer.MediumId is null)
                         throw new ArgumentNullException();
 
-                    // The medium case looks up by medium and locking plan, not by Id, so it takes
-                    // the first matching transfer of that medium, which may differ from the one
-                    // passed in.
+                    // The medium case looks up the transfer passed in by its Id.
                     job = uow.Context.JobTransfers.AsNoTracking().Include(jt => jt.Medium)
                              .Include(jt => jt.Medium.Person)
                              .Include(jt => jt.Medium.Article).Include(jt => jt.VntDevice)
-                             .First(j => j.LockingplanId == lockingPlanId
-                                         && j.MediumId != null
-                                         && j.MediumId == jobTransfer.MediumId);
+                             .First(j => j.Id == jobTransfer.Id);
 
                     medium = job.Medium;
 
