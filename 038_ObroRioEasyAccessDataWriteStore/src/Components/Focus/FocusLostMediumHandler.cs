@@ -76,20 +76,21 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 					// One timestamp is shared by all changes generated in this request.
 					DateTime executionTime = DateTime.Now;
 					// Finds components allowed through the owner-type-2 access profiles that
-					// contain the lost medium; the left joins can yield rows with a null component
-					// when a profile has no components.
+					// contain the lost medium; profiles without components are skipped and each
+					// component is returned once.
 					var accessProfiles = uow
 						.Context
 						.Database
 						.SqlQuery<ComponentAccessProfile>(
-						@" SELECT acap.ComponentId as ComponentId, c.[Timestamp]
+						@" SELECT DISTINCT acap.ComponentId as ComponentId, c.[Timestamp]
                         FROM [AccessProfiles].[AccessProfile] ap
                           left outer join [AccessProfiles].[Media_AccessProfiles] map on ap.Id = map.AccesProfileId
                           left outer join AccessProfiles.AllowedComponents_AccessProfiles acap on acap.AccessProfileId = ap.Id
                           left outer join [Components].[Component] c on c.Id = acap.[ComponentId]  
                           where ap.LockingplanId = @p0
                           and OwnerTypeId = 2
-                          and map.MediumId = @p1",
+                          and map.MediumId = @p1
+                          and acap.ComponentId is not null",
 						massEditRequest.LockingplanId,
 						massEditRequest.LostMediumId)
 
@@ -150,7 +151,10 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 						// produce changes below.
 						if (addChange != null)
 						{
-							var component = new ElectronicComponent { Id = modifiedEntity.EntityId, Timestamp = modifiedEntity.Timestamp.ToByteArray() };
+							// A component the profiles above already attached is taken from the context, as a
+							// second stub with its key would conflict.
+							var component = uow.Context.ElectronicComponents.Local.FirstOrDefault(c => c.Id == modifiedEntity.EntityId)
+								?? new ElectronicComponent { Id = modifiedEntity.EntityId, Timestamp = modifiedEntity.Timestamp.ToByteArray() };
 							var dbEntity = uow.Context.Entry(component);
 
 							// A component already attached as Added in this context must keep that
