@@ -69,7 +69,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 
 					// Finds the components reachable through access profiles of this locking plan
 					// that hold the lost medium. A component can appear once per matching profile,
-					// so the same component may be handled more than once.
+					// so repeated components are skipped below.
 					var componentAccessProfiles = uow.Context.Database.SqlQuery<ComponentAccessProfile>(" SELECT acap.ComponentId as ComponentId, c.[Timestamp]\r\n                        " +
 						"FROM [AccessProfiles].[AccessProfile] ap\r\n                          " +
 						"left outer join [AccessProfiles].[Media_AccessProfiles] map on ap.Id = map.AccesProfileId\r\n                          " +
@@ -81,12 +81,14 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 						.ToList();
 
 					var modifiedEntities = new List<EntityModificationsPackage>();
+					var handledComponentIds = new HashSet<int>();
 
 					foreach (var componentAccessProfile in componentAccessProfiles)
 					{
 						// Only components that the caller also listed in ModifiedEntities are
 						// changed. Others holding the medium stay untouched.
-						if (massEditRequest.ModifiedEntities.Any(x => x.EntityId == componentAccessProfile.ComponentId))
+						if (massEditRequest.ModifiedEntities.Any(x => x.EntityId == componentAccessProfile.ComponentId) &&
+							handledComponentIds.Add(componentAccessProfile.ComponentId))
 						{
 							// A stub carrying only Id and Timestamp is attached as Unchanged, so
 							// the applier can modify it without loading the whole row. The
