@@ -22,7 +22,11 @@ namespace ObroRio.EasyAccess.Data.WriteStore
             lock( lockObj )
             {
                 // Assume that if an index doesn't exist, it is because this event hasn't occured yet.
-                Action<IEvent> syncAction = subscriptions[ eventObj.EventId ];
+                Action<IEvent> syncAction;
+                if( !subscriptions.TryGetValue( eventObj.EventId, out syncAction ) )
+                {
+                    return;
+                }
 
                 // The action runs on the thread pool after the lock is released, so subscribers
                 // can run concurrently and in any order; their exceptions never reach the
