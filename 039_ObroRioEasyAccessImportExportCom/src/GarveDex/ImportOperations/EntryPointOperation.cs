@@ -51,7 +51,8 @@ internal class EntryPointOperation : BaseOperation {
                 try {
                     // A missing or unreadable photo is ignored and the entry point is imported
                     // without it.
-                    if (pictureElement != null && attachments.TryGetValue(pictureElement.Value, out currentStream)) {
+                    if (pictureElement != null && attachments.TryGetValue(pictureElement.Value, out MemoryStream? sharedStream)) {
+                        currentStream = new MemoryStream(sharedStream.ToArray());
                         entryPoint.Photo = new EntryPointPhoto();
                         ImageHelper.SetFullImage(currentStream, entryPoint.Photo);
                     }
@@ -59,8 +60,8 @@ internal class EntryPointOperation : BaseOperation {
                 catch {
                 }
                 finally {
-                    // The attachment stream is disposed even though it stays in the shared
-                    // dictionary, so it can be read only once.
+                    // Only the private copy is disposed; the attachment stream stays in the shared
+                    // dictionary and can be read again.
                     if (currentStream != null) {
                         currentStream.Dispose();
                         currentStream = null;
