@@ -54,7 +54,15 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                         // eintragen
                         unitOfWork.SetEntityState(iObj, System.Data.Entity.EntityState.Added);
                         // One save per position, so a bad record does not stop the ones after it.
-                        unitOfWork.SaveChanges();
+                        try
+                        {
+                            unitOfWork.SaveChanges();
+                        }
+                        catch
+                        {
+                            unitOfWork.SetEntityState(iObj, System.Data.Entity.EntityState.Detached);
+                            throw;
+                        }
 
                         // Positions are counted but not added to EntityCache.
                         Counter++;
