@@ -56,6 +56,12 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                     {
                         Register.OnFailure(ex);
                         FailedCounter++;
+
+                        // Keep the failed medium from being saved again with later elements.
+                        if (iMedium != null)
+                        {
+                            unitOfWork.SetEntityState(iMedium, System.Data.Entity.EntityState.Unchanged);
+                        }
                     }
                 }
             }
