@@ -35,19 +35,18 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                     UiuDevice uiuDevice = serializer.ReadEntity(ue);
                     uiuDevice.LockingplanId = LockingPlanId;
 
-                    // The device is saved before its components are linked, so its row exists when
-                    // electronic components point at it. The second save stores those links.
+                    // The device and its component links are stored by one save, so a failure while
+                    // linking leaves no device row behind.
                     using (IImportUnitOfWork uow = ServiceProvider.UnitOfWorkFactory.CreateImportUnitOfWork())
                     {
                         uow.SetEntityState(uiuDevice, EntityState.Added);
-                        uow.SaveChanges();
 
                         ImportDeviceComponets(serializer, element, uiuDevice, uow);
                         uow.SaveChanges();
                         Counter++;
                     }
 
-                    // Only devices whose saves both succeeded reach the cache.
+                    // Only devices whose save succeeded reach the cache.
                     int importId = serializer.GetImportId(ue);
                     ServiceProvider.SharedData.EntityCache.AddRecord<UiuDevice>(importId, uiuDevice);
                 }
@@ -119,7 +118,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                 {
                     comp.ElectronicComponentId = electroComp.Id;
                     // The electronic component is tracked by this unit of work, so the caller's
-                    // second SaveChanges stores the link.
+                    // SaveChanges stores the link.
                     electroComp.UiuDevice = uiuDevice;
                 }
                 else
