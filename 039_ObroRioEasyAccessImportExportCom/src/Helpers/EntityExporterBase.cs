@@ -118,9 +118,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
                 logger.Error(ex, "Error during export to CSV");
                 isSuccess = false;
                 resultMsg = ex.Message;
-                // Writes straight to report without AppendMessage, so a null reportMessage throws
-                // here, outside the try.
-                report.AppendLine("Error during export to CSV");
+                // Writes through AppendMessage, which skips a null report.
+                this.AppendMessage("Error during export to CSV");
             }
 
             // Writes to the system log on both success and failure. On failure it includes the
