@@ -23,10 +23,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Helpers
                 return null;
             }
 
-            using (var ms = new MemoryStream(imageBytes))
-            {
-                return GetImageFromStream(ms, suppressException);
-            }
+            // The stream must stay open for the lifetime of the image, so it is not disposed here.
+            var ms = new MemoryStream(imageBytes);
+            return GetImageFromStream(ms, suppressException);
         }
 
         /// <summary>
