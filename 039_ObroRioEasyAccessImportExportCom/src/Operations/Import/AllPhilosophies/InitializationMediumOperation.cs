@@ -42,6 +42,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
 					}
 					catch ( Exception ex1 )
 					{
+						if ( medium != null )
+						{
+							unitOfWork.SetEntityState( medium, System.Data.Entity.EntityState.Unchanged );
+						}
 						this.Register.OnFailure( ex1 );
 						FailedCounter++;
 					}
