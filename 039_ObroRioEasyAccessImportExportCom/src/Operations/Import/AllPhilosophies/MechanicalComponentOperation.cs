@@ -51,8 +51,11 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
                     var component = serializer.ReadEntity(mechCompXml);
                     component.LockingplanId = this.LockingPlanId;
                     var positionString = serializer.GetPosition(mechCompXml);
-                    // A position that is not in the plan yields the int default, 0.
-                    component.ConceptPositionId = positionConceptPositionIdDictionary.GetValueOrDefault(positionString);
+                    // A position that is not in the plan yields null.
+                    int positionId;
+                    component.ConceptPositionId = positionConceptPositionIdDictionary.TryGetValue(positionString, out positionId)
+                        ? positionId
+                        : (int?)null;
 
                     mechanicalComponentsToImport.Add(component);
                 }
