@@ -89,6 +89,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
                 {
                     Register.OnFailure(ex);
                     FailedCounter += newPersons.Count;
+                    foreach (var t in assignedMedia.Where(t => newPersons.Contains(t.Item1)).ToList())
+                        assignedMedia.Remove(t);
 
                 };
             }
