@@ -60,11 +60,12 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
 
                 foreach (var componentTimeprofileElement in componentTimeProfileElements)
                 {
+                    ComponentTimeProfile timeProfile = null;
                     try
                     {
                         // Reading runs inside the try, so a malformed element counts as one
                         // failure instead of ending the import.
-                        var timeProfile = serializer.ReadEntity(componentTimeprofileElement);
+                        timeProfile = serializer.ReadEntity(componentTimeprofileElement);
                         timeProfile.LockingplanId = lockingPlanInfo.Id;
 
                         // A profile the filter rejects is neither saved nor counted.
@@ -74,13 +75,21 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                         }
 
                         unitOfWork.SetEntityState(timeProfile, EntityState.Added);
-                        // Saves after each profile; a profile whose save fails may stay tracked in
-                        // the shared context and come up again in later saves.
+                        // Saves after each profile; a profile whose save fails is detached from
+                        // the shared context so later saves do not include it.
                         unitOfWork.SaveChanges();
                         this.Counter++;
                     }
                     catch (Exception ex)
                     {
+                        // The time zones added along with the failed profile are detached too; a zone
+                        // left tracked would be saved later without its profile.
+                        if (timeProfile != null)
+                        {
+                            timeProfile.TimeZones.ToList().ForEach(tz => unitOfWork.SetEntityState(tz, EntityState.Detached));
+                            unitOfWork.SetEntityState(timeProfile, EntityState.Detached);
+                        }
+
                         this.FailedCounter++;
                         this.Register.OnFailure(ex);
                     }
