@@ -36,9 +36,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
 
                 foreach (var mediumTimeProfileXElement in mediumTimeProfileElements)
                 {
+                    MediumTimeProfile mediumTimeProfile = null;
                     try
                     {
-                        MediumTimeProfile mediumTimeProfile = mediumTimeProfileXmlSerializer.ReadEntity(mediumTimeProfileXElement);
+                        mediumTimeProfile = mediumTimeProfileXmlSerializer.ReadEntity(mediumTimeProfileXElement);
                         mediumTimeProfile.LockingplanId = lockingPlanInfo.Id;
 
                         // In the follow-up import the callback decides whether to save; returning
@@ -55,6 +56,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                     {
                         // A failing element is counted and reported, and the loop carries on with
                         // the next element.
+                        // The time zones added along with the failed profile are detached too; a zone
+                        // left tracked would be saved later without its profile.
+                        if (mediumTimeProfile != null)
+                        {
+                            mediumTimeProfile.TimeZones.ToList().ForEach(tz => unitOfWork.SetEntityState(tz, System.Data.Entity.EntityState.Detached));
+                            unitOfWork.SetEntityState(mediumTimeProfile, System.Data.Entity.EntityState.Detached);
+                        }
                         FailedCounter++;
                         Register.OnFailure(ex);
                     }
