@@ -142,7 +142,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                         continue;
                     }
 
-                    media.ForEach(accessProfile.AssignedMedia.Add);
+                    var added = media.Where(m => !accessProfile.AssignedMedia.Contains(m)).ToList();
+                    added.ForEach(accessProfile.AssignedMedia.Add);
                     try
                     {
                         u.SaveChanges();
@@ -153,6 +154,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                     {
                         this.Register.OnFailure(exc);
                         failedCounter += mediaCodesBatch.Count;
+                        added.ForEach(m => accessProfile.AssignedMedia.Remove(m));
                     }
                 }
             }
