@@ -246,18 +246,18 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.AccessProfiles
             if (startDateElement != null)
             {
                 entity.StartDate = entity.StartDate ?? new ActivableDate();
-                // The int and bool casts on an element throw when the element is missing, so a
-                // start date without IsActive fails. A missing Date gives null.
-                entity.StartDate.IsActive = (bool)startDateElement.Element(this.xIsActive);
-                entity.StartDate.Date = (DateTime?)startDateElement.Element(this.xDate);
+                // The nullable casts give null when the element is missing, so a start date
+                // without IsActive reads as null. A missing or empty Date gives null.
+                entity.StartDate.IsActive = (bool?)startDateElement.Element(this.xIsActive);
+                entity.StartDate.Date = string.IsNullOrEmpty((string)startDateElement.Element(this.xDate)) ? null : (DateTime?)startDateElement.Element(this.xDate);
             }
 
             var endDateElement = element.Element(this.xEndDate);
             if (endDateElement != null)
             {
                 entity.EndDate = entity.EndDate ?? new ActivableDate();
-                entity.EndDate.IsActive = (bool)endDateElement.Element(this.xIsActive);
-                entity.EndDate.Date = (DateTime?)endDateElement.Element(this.xDate);
+                entity.EndDate.IsActive = (bool?)endDateElement.Element(this.xIsActive);
+                entity.EndDate.Date = string.IsNullOrEmpty((string)endDateElement.Element(this.xDate)) ? null : (DateTime?)endDateElement.Element(this.xDate);
             }
 
             // The four size elements are required; the cast throws when one is absent.
