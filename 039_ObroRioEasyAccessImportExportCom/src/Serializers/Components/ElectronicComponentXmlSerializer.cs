@@ -101,6 +101,12 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
             component.LogBatteryStatusCount = (int)element.Element(XLogBatteryStatusCount);
             component.LogTransactions = (bool)element.Element(XLogTransactions);
             component.LogTransactionsCount = (int)element.Element(XLogTransactionsCount);
+            var allowAccessOnErrorElement = element.Element(XAllowAccessOnError);
+            if (allowAccessOnErrorElement != null)
+            {
+                component.AllowAccessOnError = (bool)allowAccessOnErrorElement;
+            }
+
             component.OfflineManaged = (bool)element.Element(XOfflineManaged);
             component.FreepassModeId = GetFreepassModeIdFromXmlValue(GetChildElementValue(element, XFreepassMode));
             // 2010-01-01 is the placeholder that WriteEntity writes when no start date is set, so
@@ -219,7 +225,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
             element.Add(new XElement(XLogBatteryStatusCount, entity.LogBatteryStatusCount));
             element.Add(new XElement(XLogTransactions, entity.LogTransactions ? 1 : 0));
             element.Add(new XElement(XLogTransactionsCount, entity.LogTransactionsCount));
-            // AllowAccessOnError is exported but ReadEntity never reads it back.
+            // AllowAccessOnError is exported and read back by ReadEntity when present.
             element.Add(new XElement(XAllowAccessOnError, entity.AllowAccessOnError ? 1 : 0));
             element.Add(new XElement(XOfflineManaged, entity.OfflineManaged ? 1 : 0));
             // These list flags are always written as false; ReadEntity does not read them.
