@@ -43,7 +43,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Users
 		{
 			// Boolean and Id casts throw if their element is missing or malformed. Text fields are
 			// cut to their storage lengths, e.g. a 300-character description keeps 256. A missing
-			// Phone element makes ReadPhoneInfoFromXml throw on null.
+			// Phone element gives an empty PhoneInfo.
 			var user = new User
 			{
 				CanSeeLogs = (bool)element.Element(xCanSeeLogs),
@@ -58,7 +58,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Users
 				LastName = GetChildElementValue(element, xLastName, 64),
 				Login = GetChildElementValue(element, xLogin, 64),
 				Password = GetChildElementValue(element, xPassword, 64),
-				Phone = ReadPhoneInfoFromXml(element.Element(xPhone)),
+				Phone = element.Element(xPhone) == null ? new PhoneInfo() : ReadPhoneInfoFromXml(element.Element(xPhone)),
 				RoleId = GetRoleIdFromXmlValue(GetChildElementValue(element, xRoleId)),
 				Salt = GetChildElementValue(element, xSalt, 64),
 			};
@@ -80,7 +80,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Users
 			result.Add(new XElement(xLastName, entity.LastName));
 			result.Add(new XElement(xLogin, entity.Login));
 			result.Add(new XElement(xPassword, entity.Password));
-			// Phone is left out when null, so a file written this way fails ReadEntity.
+			// Phone is left out when null, and ReadEntity reads it back as an empty PhoneInfo.
 			if (entity.Phone != null)
 				result.Add(WritePhoneInfoToXml(entity.Phone));
 			result.Add(new XElement(xRoleId, SetRoleIdToXmlValue(entity.RoleId)));
