@@ -465,9 +465,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Export
 
         /// <summary>
         /// Serialises the locking plan itself into the root element. The current user is set on the
-        /// serializer first, so it is available when the entity is written. Unlike the other steps,
-        /// a failure here is reported and logged, and the method returns null instead of
-        /// rethrowing.
+        /// serializer first, so it is available when the entity is written. Like the other steps,
+        /// a failure here is reported, logged and rethrown.
         /// </summary>
         private XElement ProcessLockingPlan(Lockingplan lockingplan, string currentUserLogin)
         {
@@ -487,7 +486,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Export
             {
                 this.AppendMessage(string.Format(ExportStrings.ExportUnexpectedError, TableNames.Lockingplan));
                 this.exportLoggerService.Error(string.Format(ExportStrings.ExportUnexpectedErrorLog, "Lockingplan", exception));
-                return null;
+                throw;
             }
         }
 
