@@ -165,6 +165,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
             using (var unitOfWork = new UnitOfWork("GarveDexAccess"))
             {
                 string systemImportResultLog;
+                var saveFailed = false;
 
                 var peopleRepository = new PersonRepository(unitOfWork, logger);
                 var personStatusRepository = new PersonStatusRepository(unitOfWork, logger);
@@ -203,8 +204,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                         // personal ID.
                         if (peopleRepository.All.Any(p => p.PersonalId == item.ObjectToImport.PersonalId))
                         {
-                            // The lookup is by name only. The personal ID is compared afterwards,
-                            // so a name match carrying a different personal ID still falls into
+                            // The lookup is by name and personal ID. The personal ID is compared
+                            // again afterwards, so a name match carrying a different personal ID still falls into
                             // the "add with deleted personal number" branch. AsNoTracking keeps
                             // this copy out of the context, so the imported object can be attached
                             // as Modified under the same key without a tracking conflict.
@@ -212,7 +213,8 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                                 .All
                                 .AsNoTracking()
                                 .FirstOrDefault(p => p.FirstName == item.ObjectToImport.FirstName
-                                                     && p.LastName == item.ObjectToImport.LastName);
+                                                     && p.LastName == item.ObjectToImport.LastName
+                                                     && p.PersonalId == item.ObjectToImport.PersonalId);
 
                             if (existingRecordWithSamePersonalId != null &&
                                 existingRecordWithSamePersonalId.PersonalId == item.ObjectToImport.PersonalId)
@@ -321,6 +323,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                             exception.Message));
 
                         systemImportResultLog = exception.Message;
+                        saveFailed = true;
 
                         importLogger.Error("Saving to DB failed! {0}", exception.Message);
                     }
@@ -346,8 +349,11 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                     string.Format(SystemLogMessage.ImportCsv, systemImportResultLog),
                     true);
 
-                // This second save runs after both the success and the failure branch.
-                unitOfWork.SaveChanges();
+                // This second save is skipped when the save above failed.
+                if (!saveFailed)
+                {
+                    unitOfWork.SaveChanges();
+                }
             }
         }
 
