@@ -417,9 +417,9 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 
 			using (IImportUnitOfWork unitOfWork = unitOfWorkFactory.CreateImportUnitOfWork())
 			{
-				// Only initialization media tracked locally in this new context are candidates. If
-				// the context has not loaded any, UpdateMedium receives an empty list.
-				List<InitializationMedium> importedMedia = unitOfWork.Context.Media.Local.OfType<InitializationMedium>().Where(m => m.LockingplanId == lockingPlanId).ToList();
+				// The initialization media of this plan are loaded into this context as the
+				// candidates for UpdateMedium.
+				List<InitializationMedium> importedMedia = unitOfWork.Context.Media.OfType<InitializationMedium>().Where(m => m.LockingplanId == lockingPlanId).ToList();
 
 				restoreLogger.Info("Initialization Media restore started!");
 				foreach (XElement mediumElement in element.Elements(serializerToolkit.InitializationMediumSerializer.ElementName))
