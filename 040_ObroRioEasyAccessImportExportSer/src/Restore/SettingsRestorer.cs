@@ -358,10 +358,16 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
                     }
                     catch (Exception exception)
                     {
-                        // Only the template itself is detached here. The parts marked Added above
-                        // stay tracked by this unit of work.
+                        // The template, its logo and the parts marked Added above are detached
+                        // here, so they are not retried by the next SaveChanges of this unit of work.
                         if (reportTemplate != null)
+                        {
+                            foreach (ReportTemplateText reportTemplatePart in reportTemplate.Parts ?? Enumerable.Empty<ReportTemplateText>())
+                                unitOfWork.SetEntityState(reportTemplatePart, EntityState.Detached);
+                            if (reportTemplate.Logo != null)
+                                unitOfWork.SetEntityState(reportTemplate.Logo, EntityState.Detached);
                             unitOfWork.SetEntityState(reportTemplate, EntityState.Detached);
+                        }
                         notRestored++;
                         restoreLogger.Error(string.Format(RestoreStrings.RestoreUnexpectedError + "Error: {1}", TableNames.ReportTemplate, exception.Message));
                         AppendMessage(string.Format(RestoreStrings.RestoreUnexpectedError, TableNames.ReportTemplate));
