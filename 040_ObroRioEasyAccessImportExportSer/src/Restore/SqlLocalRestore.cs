@@ -68,11 +68,11 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
                     Directory.CreateDirectory(GetSeaRestoreBackupPath());
                 }
 
-                // An existing copy with the same cleaned name is reused and not overwritten, so a
-                // different backup under that name is never copied in.
-                if (!File.Exists(seaRestoreBackupFilePath))
+                // An existing copy with the same cleaned name is overwritten, unless the chosen
+                // backup is that copy itself.
+                if (!string.Equals(Path.GetFullPath(localPath), Path.GetFullPath(seaRestoreBackupFilePath), StringComparison.OrdinalIgnoreCase))
                 {
-                    File.Copy(localPath, seaRestoreBackupFilePath);
+                    File.Copy(localPath, seaRestoreBackupFilePath, true);
                 }
 
                 // Single-user mode and verification run first, so an unreadable backup is rejected
