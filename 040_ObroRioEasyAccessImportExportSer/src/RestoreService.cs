@@ -308,6 +308,10 @@ namespace ObroRio.EasyAccess.ImportExport.Services
                             // after this plan, not a status for this plan alone.
                             resultDictionary.Add(newLockingPlanId.Value, restoreStatistic.IsSuccessful);
                         }
+                        else
+                        {
+                            resultDictionary.Add(Math.Min(resultDictionary.Keys.DefaultIfEmpty(0).Min(), 0) - 1, ImportStatisticStatus.Failed);
+                        }
 
                         if (!userManager.IsRestoreRestart)
                         {
