@@ -23,18 +23,20 @@ namespace ObroRio.EasyAccess.ImportExport.Services
             using (SoltaTra context = new SoltaTra("GarveDexAccess"))
             {
                 // Build a unique temporary table name.
-                int random = new System.Random().Next(0, 10000);
-                // The name comes from a random number from 0 to 9999, so two calls can return the
-                // same name.
-                string temporaryTableName = string.Format("afpTempBackup{0}", random);
+                string random;
+                // The name comes from a new GUID, so two calls get different names.
+                string temporaryTableName;
 
                 // Check table existence.
-                context.Database.ExecuteSqlCommand(
-                    TransactionalBehavior.DoNotEnsureTransaction, 
-                    string.Format(@"SELECT OBJECT_ID('tempdb..##{0}') as xyz", temporaryTableName));
+                do
+                {
+                    random = System.Guid.NewGuid().ToString("N");
+                    temporaryTableName = string.Format("afpTempBackup{0}", random);
+                }
+                while (context.Database.SqlQuery<int?>(
+                    string.Format(@"SELECT OBJECT_ID('tempdb..##{0}') as xyz", temporaryTableName)).FirstOrDefault() != null);
 
-                // The existence query's result is not read, so the returned name is not checked
-                // against tempdb.
+                // The returned name is checked against tempdb and is not taken there.
                 return temporaryTableName;
             }
         }
