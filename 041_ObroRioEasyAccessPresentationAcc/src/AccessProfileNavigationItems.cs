@@ -43,7 +43,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles
             var accessProfileNavigationItemViewModel = new NavigationItemViewModel(ViewNames.AccessProfilesGrid, Philosophy.FocusPro)
                                                 {
                                                     Caption = ObroRio.EasyAccess.Common.Localization.Presentation.Access.Navigation.NavigationStrings.AccessProfilesGroup,
-                                                    Command = mediumTimeProfileListCommandViewModel,
+                                                    Command = accessProfileListCommandViewModel,
                                                     BarGlyph = GlyphHelper.GetGlyph("/Images/accessprofiles-24.png"),
                                                     MenuGlyph = GlyphHelper.GetGlyph("/Images/accessprofiles-16.png")
                                                 };
