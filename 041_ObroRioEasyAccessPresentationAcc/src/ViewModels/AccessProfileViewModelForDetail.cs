@@ -181,6 +181,8 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 					CalculateAccessProfileSize();
 
 					RaisePropertyChanged(() => MediumTimeProfileId);
+					RaisePropertyChanged(() => MediumTimeProfileName);
+					RaisePropertyChanged(() => TimeZoneItem);
 				}
 			}
 		}
