@@ -89,7 +89,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfiles.ViewModels
 
         private bool OnModifyAccessProfileCanExecute()
         {
-            return CanExecuteForAllSelectedItems() && CurrentUserManager.CanExecute(3004);
+            return CanExecuteForSingleSelectedItem() && CurrentUserManager.CanExecute(3004);
         }
 
         #endregion
