@@ -296,7 +296,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.ViewModels
 					}
 
 					MessengerInstance.Send(new UpdateBusyIndicatorState(false));
-				});
+				}, TaskScheduler.FromCurrentSynchronizationContext());
 		}
 
 		private void LoadDataAsync()
