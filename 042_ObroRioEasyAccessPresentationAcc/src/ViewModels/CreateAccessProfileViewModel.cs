@@ -174,6 +174,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessProfileWizard.ViewModels
                 if (value != null)
                 {
                     EntityViewModel.Entity.MediumTimeProfileId = value.Entity.Id;
+                    selectedMediumTimeProfileId = value.Entity.Id;
                     IsMediumTimeProfileAssigned = true;
                 }
                 else
