@@ -120,6 +120,9 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels {
         }
 
         this.FilterDateTime.FastGridViewModel = value;
+        this.HelpToolTip = value != null && value.FilterDateTime.HasValue
+          ? this.filteredToolTip
+          : this.regularToolTip;
       }
     }
 
