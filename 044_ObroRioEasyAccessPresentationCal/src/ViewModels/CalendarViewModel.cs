@@ -170,8 +170,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels {
                                                                                 RepeatYearly = c.RepeatYearly,
                                                                                 CalendarId  = c.CalendarId}, false));
                 Details = new BindingObservableCollection<CalendarDateViewModel>(tmp);
-                // Only collections built here get the AddingNew hook. The collection assigned
-                // after an expand load does not get one.
+                // Collections built here and after an expand load get the AddingNew hook.
                 Details.AddingNew += AddNewRow;
             }
 
@@ -226,6 +225,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels {
                     AssignedComponents = new ObservableCollection<ElectronicComponentGridRowViewModel>(data.Item1.Select(it => new ElectronicComponentGridRowViewModel(it, componentsManager)));
 
                     Details = new BindingObservableCollection<CalendarDateViewModel>(data.Item2);
+                    Details.AddingNew += AddNewRow;
                     IsBusy = false;
                     // The row counts as expanded only once its data is in place.
                     IsExpanded = true;
@@ -249,8 +249,10 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels {
             var components = dataQuery.GetComponentsForCalendar(userManager.GetCurrentLockingplanId(), Id);
             // ToList forces the projection to run here on the background thread, not lazily on the
             // UI thread when the grid first enumerates it.
-            var details = calendarManager
-                    .GetCalendarWithDetailsAndLockingPlan(id)
+            var calendarWithDetails = calendarManager.GetCalendarWithDetailsAndLockingPlan(id);
+            var details = calendarWithDetails.Details == null
+                    ? new List<CalendarDateViewModel>()
+                    : calendarWithDetails
                     .Details.Select(d => new CalendarDateViewModel(d, 
                                                                    new CalendarDetail{
                                                                                         Date = d.Date, 
