@@ -259,9 +259,9 @@ namespace ObroRio.EasyAccess.Presentation.Common.Helpers
 
             foreach (var modifiedId in modifiedEntityIds)
             {
-                // Matches only by entity id, not by the original value, so any pending removal on
-                // that path is cancelled regardless of which id it removed.
-                var existingReferenceModification = existingReferenceModifications.FirstOrDefault(rm => rm.ModificationEntityId == modifiedId);
+                // Matches by entity id and original value, so only a pending removal of the added
+                // entity on that path is cancelled.
+                var existingReferenceModification = existingReferenceModifications.FirstOrDefault(rm => rm.ModificationEntityId == modifiedId && object.Equals(rm.OriginalValue, addedEntity.Id));
 
                 if (existingReferenceModification != null)
                 {
@@ -395,9 +395,9 @@ namespace ObroRio.EasyAccess.Presentation.Common.Helpers
 
             foreach (var modifiedId in modifiedEntityIds)
             {
-                // Matches only by entity id, so any pending addition on that path is cancelled,
-                // whichever id it added.
-                var existingReferenceModification = existingReferenceModifications.FirstOrDefault(rm => rm.ModificationEntityId == modifiedId);
+                // Matches by entity id and new value, so only a pending addition of the removed
+                // entity on that path is cancelled.
+                var existingReferenceModification = existingReferenceModifications.FirstOrDefault(rm => rm.ModificationEntityId == modifiedId && object.Equals(rm.NewValue, removedEntity.Id));
 
                 if (existingReferenceModification != null)
                 {
