@@ -23,8 +23,9 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
 
     public IDisposable BeginWorkingScope()
     {
-      // A second Begin replaces the previous scope without disposing it. The older handle's
-      // Dispose then releases the newer scope.
+      // A second Begin disposes the previous scope before replacing it. An older handle's
+      // Dispose does not release a newer scope.
+      this.ReleaseWorkingScope();
       this.editingScope = this.scope.BeginLifetimeScopeWithTracking();
       return (IDisposable) new EditingScopeProvider.WorkingScopeDisposable(this);
     }
@@ -50,6 +51,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
     private class WorkingScopeDisposable : IDisposable
     {
       private EditingScopeProvider parent;
+      private ILifetimeScope ownedScope;
       private bool isDisposed;
 
       public bool IsDisposed
@@ -63,6 +65,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
       public WorkingScopeDisposable(EditingScopeProvider parent)
       {
         this.parent = parent;
+        this.ownedScope = parent.editingScope;
       }
 
       public void Dispose()
@@ -71,7 +74,8 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
         if (this.isDisposed)
           return;
         this.isDisposed = true;
-        this.parent.ReleaseWorkingScope();
+        if (this.parent.editingScope == this.ownedScope)
+          this.parent.ReleaseWorkingScope();
       }
     }
   }
