@@ -282,7 +282,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
         throw new ArgumentNullException(nameof (controllerServiceName));
       if (moduleType == (Type) null)
         throw new ArgumentNullException(nameof (moduleType));
-      Type[] types = moduleType.Assembly.GetTypes();
+      Type[] types = ((IEnumerable<Type>) moduleType.Assembly.GetTypes()).Where<Type>((Func<Type, bool>) (t => t.IsClass && !t.IsAbstract)).ToArray<Type>();
       SeaAutofacHelper.RegisterWizardControllers(builder, controllerServiceName, hasToExactlyEqual, (IEnumerable<Type>) types);
       // Each view name is registered on its own. The view model and controller share
       // controllerServiceName.
