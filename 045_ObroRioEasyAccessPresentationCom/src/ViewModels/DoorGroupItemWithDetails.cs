@@ -110,9 +110,9 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
 
     public void RefreshExpandedDetails(Action doneCallback = null)
     {
-      // Refresh does nothing for collapsed rows. The refusal still signals doneCallback through
+      // Refresh does nothing for collapsed or busy rows. The refusal still signals doneCallback through
       // ExpandHelper.
-      if (!IsExpanded)
+      if (!IsExpanded || IsBusy)
       {
         ExpandHelper.RefuseExpandAction(null, doneCallback);
         return;
