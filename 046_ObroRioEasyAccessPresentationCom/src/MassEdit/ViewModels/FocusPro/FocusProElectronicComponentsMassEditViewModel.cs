@@ -945,9 +945,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.FocusPr
 			                                                              	.ToList());
 
 			allDoorGroups = dataQuery.GetDoorGroupsInCurrentLockingPlan(UserManager.GetCurrentLockingplanId());
-			// This is a deferred LINQ query. Every enumeration creates new MediumItemViewModel
-			// instances from the same source.
-			allMedia = dataQuery.GetElectronicMediaForDialogList(UserManager.GetCurrentLockingplanId()).Select((Func<ElectronicMediumBase, MediumItemViewModel>)(m => new MediumItemViewModel(m, mediaManager)));
+			// The list is built once, so every enumeration returns the same MediumItemViewModel
+			// instances.
+			allMedia = dataQuery.GetElectronicMediaForDialogList(UserManager.GetCurrentLockingplanId()).Select((Func<ElectronicMediumBase, MediumItemViewModel>)(m => new MediumItemViewModel(m, mediaManager))).ToList();
 
 			// InitObservableCollections assigns the backing fields directly, so no property change
 			// is raised for BatteryOffStatuses or ValidationModes here.
