@@ -181,7 +181,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// </summary>
         private void Cancel()
         {
-            MessengerInstance.Send(new ModalDialogClosedMessage<EntryPointReorderViewModel>(
+            MessengerInstance.Send(new ModalDialogClosedMessage<ComponentReorderViewModel>(
                 null));
         }
 
