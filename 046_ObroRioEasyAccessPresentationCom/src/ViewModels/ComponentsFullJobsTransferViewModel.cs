@@ -274,6 +274,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             // A new list replaces the old one, so any earlier moves are discarded. Preselection is
             // applied afterwards in OnDataLoaded.
             AllElectronicComponents = new BindingList<ComponentsFullJobsTransferItem>(query.ToList());
+            AssignedElectronicComponents = new BindingList<ComponentsFullJobsTransferItem>();
         }
         
         /// <summary>
