@@ -252,7 +252,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             await this.LoadAllowedMedia();
 
             // isExpanded and IsBusy are only reset here once every load has returned. Any loader
-            // that throws would leave IsBusy set, which is why most loaders swallow exceptions.
+            // that throws would leave IsBusy set, which is why every loader swallows exceptions.
             this.isExpanded = true;
             IsBusy = false;
             doneCallback?.Invoke();
@@ -400,19 +400,25 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             // Building the view models runs on a worker thread. Only the ObservableCollection is
             // created back on the calling context.
-            var actMedia = await Task.Run<List<MediumItemViewModel>>(() =>
+            try
             {
-                // This loader has no try/catch. An exception propagates out of LoadDetailsAsync
-                // before isExpanded and IsBusy are reset.
-                var managedMedia = accessRightsManager.GetAllowedMediaForComponent(Entity.Id).ToList();
+                var actMedia = await Task.Run<List<MediumItemViewModel>>(() =>
+                {
+                    // Any failure is swallowed so that LoadDetailsAsync still resets isExpanded
+                    // and IsBusy.
+                    var managedMedia = accessRightsManager.GetAllowedMediaForComponent(Entity.Id).ToList();
 
-                var items = new List<MediumItemViewModel>();
-                managedMedia.ForEach(m => items.Add(new MediumItemViewModel(m, this.mediaManager)));
+                    var items = new List<MediumItemViewModel>();
+                    managedMedia.ForEach(m => items.Add(new MediumItemViewModel(m, this.mediaManager)));
 
-                return items;
-            });
+                    return items;
+                });
 
-            this.AllowedMedia = new ObservableCollection<MediumItemViewModel>(actMedia);
+                this.AllowedMedia = new ObservableCollection<MediumItemViewModel>(actMedia);
+            }
+            catch
+            {
+            }
         }
 
         #region public methods
