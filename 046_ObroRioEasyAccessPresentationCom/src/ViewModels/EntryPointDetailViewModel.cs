@@ -194,10 +194,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// </summary>
         protected override void OnDetailClosing()
         {
-            // Throws if the detail closes before a load created these collections.
-            this.MechanicalComponents.Clear();
+            // These collections are still null if the detail closes before a load created them.
+            this.MechanicalComponents?.Clear();
             this.MechanicalComponents = null;
-            this.ElectronicComponents.Clear();
+            this.ElectronicComponents?.Clear();
             this.ElectronicComponents = null;
 
             this.AssignMechanicalComponentCmd = null;
