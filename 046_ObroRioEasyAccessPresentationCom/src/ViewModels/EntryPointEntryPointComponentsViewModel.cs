@@ -127,11 +127,11 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             UiServices.DispatcherService.RunAsyncAndContinue(() => LoadDetails(ShouldShowMechanicalKeys),
                                                              loadedData =>
                                                              {
-                                                                 // Writes the field directly, so no change
-                                                                 // notification is raised for MechanicalKeys;
-                                                                 // bindings see the new collection only when
-                                                                 // something else refreshes them.
+                                                                 // Writes the field directly and then raises the
+                                                                 // change notification for MechanicalKeys so
+                                                                 // bindings see the new collection.
                                                                  mechanicalKeys = loadedData.MechanicalMedia;
+                                                                 RaisePropertyChanged(() => MechanicalKeys);
                                                                  AllowedMedia = loadedData.AllowedElectronicMedia;
                                                                  AuthorizedAccessProfiles = loadedData.AllowedAccessProfiles;
                                                                  Entity.Photo = loadedData.Photo;
