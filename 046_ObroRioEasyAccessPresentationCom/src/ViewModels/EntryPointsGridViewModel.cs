@@ -484,7 +484,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         /// </summary>
         private void ValidateRow(GridRowValidationEventArgs e)
         {
-            var rowViewModel = e.Row as EntryPointEntryPointComponentsViewModel;
+            var rowViewModel = e.Row as EntryPointRowViewModel;
             if (rowViewModel == null)
             {
                 return;
