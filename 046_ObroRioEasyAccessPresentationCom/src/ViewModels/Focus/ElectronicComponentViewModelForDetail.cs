@@ -325,7 +325,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
             {
                 foreach (MediumItemViewModel medium in mediaForAssignment)
                 {
-                    this.Entity.DeniedMedia.Add((ElectronicMediumBase)(medium.Medium as StandardUseElectronicMedium));
+                    this.Entity.DeniedMedia.Add((ElectronicMediumBase)medium.Medium);
                     // The denied list belongs to the component entity, not to an access profile,
                     // so the job modification is recorded against the ElectronicComponent and its
                     // DeniedMedia collection.
@@ -365,7 +365,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
                         this.Entity,
                         ec => ec.DeniedMedia,
                         medium.Id);
-                    this.Entity.DeniedMedia.Remove((ElectronicMediumBase)(medium.Medium as StandardUseElectronicMedium));
+                    this.Entity.DeniedMedia.Remove((ElectronicMediumBase)medium.Medium);
                     this.deniedMedia.Remove(medium);
                     this.availableMediaForDeny.Add(medium);
                 }
@@ -405,12 +405,12 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
                         this.WhitelistedMedia = new BindingList<MediumItemViewModel>(
                             ap.AssignedMedia.Select(m => new MediumItemViewModel((Medium)m, this.MediaManager)).ToList());
 
-                        // The backing field is written directly, so only the WhitelistedMedia
-                        // assignment above goes through Set here. A medium can be whitelisted only
+                        // Each list is assigned through its property, so the bound grids are
+                        // notified. A medium can be whitelisted only
                         // if it is a StandardUseElectronicMedium, has a MediumManagementStatusId
                         // other than 4, 5 or 6, and is not already assigned to the profile
                         // (matched by Id).
-                        this.availableMediaForWhiteList = new BindingList<MediumItemViewModel>(
+                        this.AvailableMediaForWhiteList = new BindingList<MediumItemViewModel>(
                             data.AvailableMedia.Where(
                                 m => m.Medium is StandardUseElectronicMedium && m.Medium.MediumManagementStatusId != 5
                                      && m.Medium.MediumManagementStatusId != 6
@@ -418,14 +418,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
                                      && ap.AssignedMedia.All(am => ((Medium)am).Id != m.Id)).ToList());
 
                         // The denied list is built from the entity's DeniedMedia. Like
-                        // availableMediaForWhiteList, it is written to its backing field.
-                        this.deniedMedia = new BindingList<MediumItemViewModel>(
+                        // AvailableMediaForWhiteList, it is assigned through its property.
+                        this.DeniedMedia = new BindingList<MediumItemViewModel>(
                             this.Entity.DeniedMedia.Select(m => new MediumItemViewModel((Medium)m, this.MediaManager)).ToList());
 
                         // Only media that are already denied are left out here. No type or status
                         // filter is applied, so one medium can be offered for both the whitelist
                         // and the deny list.
-                        this.availableMediaForDeny = new BindingList<MediumItemViewModel>(
+                        this.AvailableMediaForDeny = new BindingList<MediumItemViewModel>(
                             data.AvailableMedia.Where(m => this.Entity.DeniedMedia.All(dm => ((Medium)dm).Id != m.Id)).ToList());
 
                         this.IsBusy = false;
