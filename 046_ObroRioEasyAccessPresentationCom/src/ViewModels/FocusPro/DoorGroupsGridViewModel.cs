@@ -149,7 +149,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
         /// </summary>
         protected override void OnDataLoadFailed(Exception e, int? idToFocus)
         {
-            var refresh = new RetryRefreshViewModel("PeopleGrid", idToFocus, Logger);
+            var refresh = new RetryRefreshViewModel("DoorGroupsGrid", idToFocus, Logger);
             refresh.Caption = DoorGroupsStrings.DoorGroupsGridLoadFailedInfoBarCaption;
             refresh.Message = DoorGroupsStrings.DoorGroupsGridLoadFailedInfoBarMessage;
             refresh.ActionText = DoorGroupsStrings.DoorGroupsGridLoadFailedInfoBarButtonText;
@@ -220,7 +220,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
         {
             base.Cleanup();
 
-            // GridPrintPreviewCommand is registered in the constructor but not unregistered here.
+            shellCommands.GridPrintPreviewCommand.UnregisterCommand();
             shellCommands.DeleteDoorGroupCommand.UnregisterCommand();
             shellCommands.ModifyDoorGroupCommand.UnregisterCommand();
             shellCommands.NewDoorGroupCommand.UnregisterCommand();
