@@ -288,6 +288,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
                     var availableMediaForDeny = data.AvailableMedia.Where(m => Entity.DeniedMedia.All(dm => dm.Id != m.Id)).ToList();
                     DeniedMedia = new BindingList<MediumItemViewModel>(deniedMedia);
                     AvailableMediaForDeny = new BindingList<MediumItemViewModel>(availableMediaForDeny);
+                    RaisePropertyChanged(() => DeniedMedia);
+                    RaisePropertyChanged(() => AvailableMediaForDeny);
 
                     // Both door group lists are cut from the same lock plan set, so a group the
                     // entity holds outside that set is shown in neither list.
@@ -295,6 +297,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.FocusPro
                     var availableDoorGroups = data.AvailableDoorGroups.Where(dg => Entity.DoorGroups.All(ecdg => ecdg.Id != dg.Id)).ToList();
                     AssignedDoorGroups = new BindingList<DoorGroupItem>(assignedDoorGroups);
                     AvailableDoorGroups = new BindingList<DoorGroupItem>(availableDoorGroups);
+                    RaisePropertyChanged(() => AssignedDoorGroups);
+                    RaisePropertyChanged(() => AvailableDoorGroups);
 
                     IsBusy = false;
                 },
