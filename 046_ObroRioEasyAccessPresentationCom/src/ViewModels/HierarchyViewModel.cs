@@ -203,6 +203,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             }, exception =>
             {
                 this.IsBusy = false;
+                this.uiServicesFacade.MessageBoxService.ShowMessage(exception.Message);
             });
         }
 
@@ -294,7 +295,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                                                                         this.OnDataLoaded,
                                                                         exception =>
                                                                             {
+                                                                                this.OnDataLoaded(new HierarchyData { Hierarchies = new Hierarchy[0] });
                                                                                 this.IsBusy = false;
+                                                                                this.uiServicesFacade.MessageBoxService.ShowMessage(exception.Message);
                                                                             },
                                                                         () =>
                                                                             {
@@ -329,6 +332,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             // The collection is replaced rather than refilled, so its property reference changes
             // after each load.
             this.Hierarchies = new ObservableCollection<HierarchyEditItemViewModel>(result);
+            this.RaisePropertyChanged(() => this.Hierarchies);
         }
 
         private class HierarchyData
