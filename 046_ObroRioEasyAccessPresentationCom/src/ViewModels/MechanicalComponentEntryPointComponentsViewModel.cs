@@ -242,9 +242,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                     // then kept.
                     if (data != null)
                     {
-                        // The field is replaced rather than refilled, and no property change is
-                        // raised here, so bindings read the new list only on their next refresh.
+                        // The field is replaced rather than refilled, and a property change is
+                        // raised so bindings read the new list.
                         this.mechanicalKeys = new ObservableCollection<MediumItemViewModel>(data);
+                        this.RaisePropertyChanged(nameof(this.MechanicalKeys));
                     }
 
                     // isExpanded is set even when nothing was loaded, so RefreshExpandedDetails
