@@ -161,9 +161,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 // list is kept unchanged.
                 if (data != null)
                 {
-                    // The field is replaced with a new collection, but no change notification is
-                    // raised here for MechanicalKeys.
+                    // The field is replaced with a new collection, and change notification is
+                    // raised for MechanicalKeys.
                     mechanicalKeys = new ObservableCollection<MediumItemViewModel>(data);
+                    RaisePropertyChanged(nameof(MechanicalKeys));
                 }
             }
             catch (Exception e)
