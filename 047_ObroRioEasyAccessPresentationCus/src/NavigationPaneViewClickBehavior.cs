@@ -32,8 +32,9 @@ namespace ObroRio.EasyAccess.Presentation.CustomControls
                     {
                         view.SelectItem(item);
 
-                        // Assumes the item has a command; an item without one throws here.
-                        item.Command.Execute(item.CommandParameter);
+                        // Runs the item's command when one is bound.
+                        if (item.Command != null)
+                            item.Command.Execute(item.CommandParameter);
                     }
                 }
             }
