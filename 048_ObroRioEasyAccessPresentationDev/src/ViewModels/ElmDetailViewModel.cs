@@ -156,6 +156,8 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
             this.EntityViewModel.SubnetMask = message.SelectedDevice.NetworkMask;
             this.EntityViewModel.DefaultGateway = message.SelectedDevice.Gateway;
             this.isDiscoveredByDdcp = true;
+            this.RaisePropertyChanged(nameof(this.CanEditIpDetails));
+            ((SafeRelayCommand)this.TestIpAddressCommand).RaiseCanExecuteChanged();
         }
 
         /// <summary>
