@@ -204,11 +204,16 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 		}
 
 		/// <summary>
-		/// This is async void so that DoLoadData can start it without awaiting. Exceptions from the
-		/// sync step are not caught by the try below.
+		/// This is async void so that DoLoadData can start it without awaiting. Exceptions are
+		/// caught and logged here so they do not escape the async void method.
 		/// </summary>
 		private async void MediumSyncBeforeReloadGrids() {
-			await this.MediumSyncBeforeReloadGridsAsync();
+			try {
+				await this.MediumSyncBeforeReloadGridsAsync();
+			}
+			catch (Exception ex) {
+				this.Logger.Error(ex, "Couldnt synchronize this Viewmodel {0}", this.ToString());
+			}
 		}
 
 		private async Task MediumSyncBeforeReloadGridsAsync() {
@@ -420,6 +425,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 
 			List<Tuple<ElectronicComponent, IEnumerable<ComponentCommand>, int>> componentCommands =
 				new List<Tuple<ElectronicComponent, IEnumerable<ComponentCommand>, int>>();
+			List<JobTransfer> skippedTransfers = new List<JobTransfer>();
 
 			foreach (KeyValuePair<JobTransfer, List<JobTransfer>> ongoingTransfer in ongoingTransfers) {
 				JobTransfer jt = ongoingTransfer.Key;
@@ -461,8 +467,17 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 				if (!this.RestrictJobTransfer(jobTransfers) && size <= 1000) {
 					if (!commands.Any(c => !c.MediumCompatible)) {
 						componentCommands.Add(Tuple.Create(jt.ElectronicComponent, commands, jt.JobNumber));
+						continue;
 					}
 				}
+
+				skippedTransfers.Add(jt);
+			}
+
+			// Transfers left out of the message are marked as failed and are not marked Ok later.
+			foreach (JobTransfer skipped in skippedTransfers) {
+				transactionScope.JobManager.UpdateJobTransferStatusByRef(skipped, JobTransferStatus.StoredInJob);
+				ongoingTransfers.Remove(skipped);
 			}
 
 			// The message starts with a medium search, followed by the commands of every component
