@@ -195,11 +195,10 @@ namespace ObroRio.EasyAccess.Presentation.Export.ViewModels
                      && userManager.CanExecute(ExportLockingPlanRight))
             {
                 // Synchronization is paused around the plan export. LockingPlanExport only starts
-                // background work and returns, so the resume message is sent before that work
-                // finishes.
+                // background work and returns; its continuations send the resume message once that
+                // work finishes.
                 MessengerInstance.Send(new SeaNetStopSynchronizationMessage());
                 LockingPlanExport(fileName);
-                MessengerInstance.Send(new SeaNetResumeSynchronizationMessage());
             }
 
         }
@@ -253,6 +252,7 @@ namespace ObroRio.EasyAccess.Presentation.Export.ViewModels
             }, () =>
             {
                 progressIndicator.IsBusyOff();
+                MessengerInstance.Send(new SeaNetResumeSynchronizationMessage());
                 ExportResultInfo = exportService.Message?.ToString() ?? string.Empty;
                 // The deletion offer appears only after a successful export of a plan that is not
                 // a demo plan.
@@ -263,6 +263,7 @@ namespace ObroRio.EasyAccess.Presentation.Export.ViewModels
             }, (e) =>
             {
                 progressIndicator.IsBusyOff();
+                MessengerInstance.Send(new SeaNetResumeSynchronizationMessage());
                 ExportResultInfo = exportService.Message?.ToString() ?? string.Empty;
                 // On an exception the service message, which may be empty, gets a generic unknown
                 // error line added after it.
@@ -348,7 +349,7 @@ namespace ObroRio.EasyAccess.Presentation.Export.ViewModels
                         ExportResultInfo = exportService.Message?.ToString() ?? string.Empty;
                     }
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
