@@ -216,6 +216,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
 
             // A new list instance replaces the old one.
             this.AvailableCalendars = new BindingList<CalendarViewModel>(availableCalendarsVms);
+            this.RaisePropertyChanged(() => this.AvailableCalendars);
         }
 
         private CalendarViewModel CreateEmptyViewModel()
