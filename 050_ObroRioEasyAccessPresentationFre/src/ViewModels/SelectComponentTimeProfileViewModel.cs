@@ -193,6 +193,7 @@ namespace ObroRio.EasyAccess.Presentation.FreepassWizard.ViewModels
 
             AvailableComponentTimeProfiles =
                 new BindingList<ComponentTimeProfileViewModel>(tempAvailableComponentTimeProfiles);
+            RaisePropertyChanged(() => AvailableComponentTimeProfiles);
         }
 
         private ComponentTimeProfileViewModel CreateEmptyViewModel()
