@@ -419,6 +419,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
          this.lockingPlans = this.lockingPlanManager.GetAllLockingplanInfos(true, isLicensedMechanik)
                                     .Select(lpi => new LockingPlanInfoViewModel(this.currentUserManager, lpi))
                                     .ToList();
+         this.RaisePropertyChanged(() => this.LockingPlans);
          if (this.lockingPlans != null && this.lockingPlans.Any()) {
             // Sets the field directly, so no change notification is raised before the switch.
             this.selectedLockingPlanId = this.lockingPlans.First().Id;
