@@ -121,6 +121,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
             // The id and the change flags are read before the editing view model is swapped out,
             // because afterwards EntityViewModel is the read-only one.
             int lockingplanId = EntityViewModel.Id;
+            var isNewLockingplan = EntityViewModel.IsNewLockingplan;
 
             var synchroIntervalUiuChanged = EntityViewModel.SynchroIntervalUiuChanged;
             var synchroIntervalVntChanged = EntityViewModel.SynchroIntervalVntChanged;
@@ -133,10 +134,9 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
             readonlyViewModel.ResetEntity(lockingplanId);
             EntityViewModel = readonlyViewModel;
 
-            LockingplanChanger.LockingPlanHeading = BackstageStrings.LockingPlanCurrentHeading;
-
             if (LockingplanChanger != null)
             {
+                LockingplanChanger.LockingPlanHeading = BackstageStrings.LockingPlanCurrentHeading;
                 LockingplanChanger.IsLockingPlanChangeEnabled = true;
                 LockingplanChanger.IsNewForeignLockingPlanEnabled = true;
             }
@@ -199,7 +199,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
                 LockingPlanNumber = EntityViewModel.LockingplanNumber,
                 LockingPlanName = EntityViewModel.LockingplanName,
                 IsForeignLockingPlan = EntityViewModel.IsForeignLockingPlan,
-                IsNewLockingplan = EntityViewModel.IsNewLockingplan
+                IsNewLockingplan = isNewLockingplan
             });
         }
 
@@ -210,10 +210,9 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
             editingScopeProvider.ReleaseWorkingScope();
             EntityViewModel = readonlyViewModel;
 
-            LockingplanChanger.LockingPlanHeading = BackstageStrings.LockingPlanCurrentHeading;
-
             if (LockingplanChanger != null)
             {
+                LockingplanChanger.LockingPlanHeading = BackstageStrings.LockingPlanCurrentHeading;
                 LockingplanChanger.IsLockingPlanChangeEnabled = true;
                 LockingplanChanger.IsNewForeignLockingPlanEnabled = true;
             }
@@ -233,7 +232,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
         {
             // Guards against a second call, which would open another scope and overwrite
             // readonlyViewModel with the editing model.
-            if (EntityViewModel.IsInEditMode)
+            if (EntityViewModel == null || EntityViewModel.IsInEditMode)
                 return;
 
             // The scope must exist before PrepareEditingViewModel resolves the editing view model
@@ -242,12 +241,11 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
             PrepareEditingViewModel(isNewLockingPlan);
             EntityViewModel.BeginEdit();
 
-            LockingplanChanger.LockingPlanHeading = EntityViewModel.IsNew
-                ? BackstageStrings.NewForeignLockingPlanHeading
-                : BackstageStrings.LockingPlanCurrentHeading;
-
             if (LockingplanChanger != null)
             {
+                LockingplanChanger.LockingPlanHeading = EntityViewModel.IsNew
+                    ? BackstageStrings.NewForeignLockingPlanHeading
+                    : BackstageStrings.LockingPlanCurrentHeading;
                 LockingplanChanger.IsLockingPlanChangeEnabled = false;
                 LockingplanChanger.IsNewForeignLockingPlanEnabled = false;
             }
