@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
@@ -17,12 +18,12 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
         protected bool IsSqlServerOnLocalhost()
         {
             var instance = GetSqlServerInstance().Trim();
-            if (instance.StartsWith("(localdb)") || instance.StartsWith("localhost") || instance.StartsWith("127.0.0.1") || instance.StartsWith(".") || instance.StartsWith(Dns.GetHostName() + "\\"))
+            if (instance.StartsWith("(localdb)", StringComparison.OrdinalIgnoreCase) || instance.StartsWith("localhost", StringComparison.OrdinalIgnoreCase) || instance.StartsWith("127.0.0.1", StringComparison.OrdinalIgnoreCase) || instance.StartsWith(".", StringComparison.OrdinalIgnoreCase) || instance.StartsWith(Dns.GetHostName() + "\\", StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
 
-            return GetLocalIpAddresses().Any(t => instance.StartsWith(t + "\\"));
+            return GetLocalIpAddresses().Any(t => instance.StartsWith(t + "\\", StringComparison.OrdinalIgnoreCase));
         }
 
         private static string GetSqlServerInstance()
