@@ -115,7 +115,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
         private bool postponeRefreshCurrentMainView;
         private int currentLockingPlanId;
         private bool isExitingDialogVisible;
-        private bool isCloseButtonEnabled;
+        private bool isCloseButtonEnabled = true;
 
         public MainWindowViewModel(
             ILifetimeScope container,
