@@ -117,7 +117,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
         {
             AssemblyVersion = newInstallerInformation.AssemblyVersion;
             SEPVersion = newInstallerInformation.SEPVersion;
-            downloadLink = newInstallerInformation.DownloadLink;
+            DownloadLink = newInstallerInformation.DownloadLink;
         }
 
         public ICommand DownloadCommand
