@@ -144,10 +144,12 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             // so receivers see the new language.
             set
             {
-                currentUserAppSettings.CultureId = value;
+                if (currentUserAppSettings != null)
+                    currentUserAppSettings.CultureId = value;
                 registryLanguageSettings.SaveLanguageToRegistry(value);
 
-                SaveUserSettings();
+                if (currentUserAppSettings != null)
+                    SaveUserSettings();
                 MessengerInstance.Send(new CloseVisualizationMessage());
                 RaisePropertyChanged(() => SelectedLanguage);
                 MessengerInstance.Send(new SettingsResetMessage());
@@ -272,6 +274,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 IsBusy = true;
                 IsSqlAuthentication = !value;
                 RaisePropertyChanged(() => IsWindowsAuthentication);
+                IsBusy = false;
             }
         }
 
@@ -291,7 +294,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             set
             {
                 sqlUserName = value;
-                RaisePropertyChanged("SQLUserName");
+                RaisePropertyChanged(() => SqlUserName);
             }
         }
 
@@ -301,7 +304,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             set
             {
                 sqlPassword = value;
-                RaisePropertyChanged("SQLPassword");
+                RaisePropertyChanged(() => SqlPassword);
             }
         }
         #endregion
