@@ -503,6 +503,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             // either call throws, edit mode stays on and the backstage stays blocked.
             currentUserManager.SaveCurrentUserApplicationSettings(userSettings);
             unitOfWork.SaveChanges();
+            StoreInitialMenuValues();
             IsEditMode = false;
             UpdateInfoBar();
         }
@@ -542,7 +543,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             // Reassigning through the setter refreshes the view after the logo revert. If the
             // setter sees a different array it sets edit mode, which is cleared two steps later,
             // so this order must hold.
-            FullPicture = reportTemplate.Logo.Full;
+            FullPicture = reportTemplate.Logo != null ? reportTemplate.Logo.Full : null;
             RevertMenuChanges();
             IsEditMode = false;
             UpdateInfoBar();
