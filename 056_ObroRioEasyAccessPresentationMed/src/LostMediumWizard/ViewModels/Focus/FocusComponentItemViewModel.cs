@@ -53,7 +53,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Focu
             base.SetMechatronic(mechatronicComponent);
 
             // This is the component's current deny list, against which new denials are compared.
-            this.deniedMedia = mechatronicComponent.DeniedMedia;
+            this.deniedMedia = mechatronicComponent.DeniedMedia ?? new int[0];
         }
 
         private void SetDeniedMediaModifications()
