@@ -278,7 +278,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Focu
                                                       .ToList();
 
         // MakeDoorGroupDenied adds to this list, so the list must exist before the loop starts.
-        this.doorGroupsToDenyLeft = new BindingList<DoorGroupItem>();
+        this.DoorGroupsToDenyLeft = new BindingList<DoorGroupItem>();
 
         foreach (var accessProfile in currentMediumAccessProfiles)
         {
@@ -295,7 +295,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Focu
         }
 
         // This runs after the loop, so groups already moved to the "block" side are left out.
-        this.doorGroupsNotToDenyRight = new BindingList<DoorGroupItem>(availableDoorGroups);
+        this.DoorGroupsNotToDenyRight = new BindingList<DoorGroupItem>(availableDoorGroups);
       }
       catch (Exception e)
       {
@@ -438,7 +438,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.LostMediumWizard.ViewModels.Focu
       foreach (FocusProComponentItemViewModel elecComp in affectedComponents)
       {
         // This test compares the underlying ElectronicComponent objects, not their ids.
-        if (!this.DoorGroupsToDenyLeft.Any(dg => dg.DoorGroup.ElectronicComponents.Contains(elecComp.Entity.ElectronicComponent))
+        if (!this.DoorGroupsToDenyLeft.Any(dg => dg.DoorGroup.ElectronicComponents != null && dg.DoorGroup.ElectronicComponents.Contains(elecComp.Entity.ElectronicComponent))
           && this.ComponentsToDenyLeft.All(c => c.Id != elecComp.Id))
         {
           this.ComponentsNotToDenyRight.Add(elecComp);
