@@ -79,7 +79,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
         }
 
         /// <summary>
-        /// Loads the template in the background. On failure IsBusy is never cleared; only the error
+        /// Loads the template in the background. On failure IsBusy is cleared and the error
         /// bar is shown.
         /// </summary>
         public void LoadData(int templateMediumId)
@@ -93,6 +93,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
                 },
                 exception =>
                 {
+                    IsBusy = false;
                     InfoBar.SetError(CommonStrings.UnknownError);
                 });
         }
