@@ -134,13 +134,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Focus
             SetProgress(20);
             FocusMedium[] allMedia = massEditQuery.GetAllMedia(LockingPlanId).ToArray();
             SetProgress(30);
-            // Allowed components are loaded in chunks of 1000 over the medium code range; Min and
-            // Max throw on an empty sequence, so a plan without keys fails here.
+            // Allowed components are loaded in chunks of 1000 over the medium code range; a plan
+            // without keys falls back to the default code for both range bounds.
             var allowedComponents = ProgressedLoader.LoadAllowedComponents(
                 massEditQuery,
                 LockingPlanId,
-                allMedia.Min(m => m.MediumCode),
-                allMedia.Max(m => m.MediumCode),
+                allMedia.Select(m => m.MediumCode).DefaultIfEmpty().Min(),
+                allMedia.Select(m => m.MediumCode).DefaultIfEmpty().Max(),
                 1000,
                 30,
                 70,
