@@ -60,13 +60,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Standard
             .ToArray();
 
       // Allowed components are fetched in batches of 1000 medium codes between the lowest and
-      // highest code in the plan, with progress moving from 30 to 70. Min and Max throw on an
-      // empty sequence, so this step expects the plan to hold at least one medium.
+      // highest code in the plan, with progress moving from 30 to 70. A plan without media
+      // uses the default code for both bounds.
       var allowedComponents = ProgressedLoader.LoadAllowedComponents(
         this.massEditQuery,
         this.LockingPlanId,
-        allMedia.Min(m => m.MediumCode),
-        allMedia.Max(m => m.MediumCode),
+        allMedia.Select(m => m.MediumCode).DefaultIfEmpty().Min(),
+        allMedia.Select(m => m.MediumCode).DefaultIfEmpty().Max(),
         1000, 30, 70, this.BusyService);
 
       // Each list gets its own copy of the components, so removing an entry from the allow list
