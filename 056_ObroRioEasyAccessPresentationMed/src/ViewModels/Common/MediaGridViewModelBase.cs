@@ -280,7 +280,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
 		private async void OnDuplicateMediumClose(ModalDialogClosedMessage<MediumDuplicateCloseMessage> message)
 		{
-			if (message != null)
+			if (message?.Parameters != null)
 			{
 				// Up to five duplicated media are refreshed row by row; six or more reload the
 				// whole grid, which is cheaper than many single reloads.
@@ -389,7 +389,10 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 		{
 			// Only the first report of the array is created. The print dialog is always opened
 			// with a single-element array, as in AskAndCreateReport.
-			this.CreateReport(message.Parameters[0]);
+			if (message?.Parameters != null && message.Parameters.Length > 0)
+			{
+				this.CreateReport(message.Parameters[0]);
+			}
 		}
 
 		/// <summary>
@@ -415,20 +418,25 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 				List<TMediumViewModel> affectedMediumViewModels = this.Data.Where(vm => idsToRefresh.Any(id => id == vm.Id)).ToList();
 				if (affectedMediumViewModels.Any())
 				{
-					// IsBusy is cleared only on success. If a reload throws, the catch below
-					// leaves the grid marked busy.
+					// IsBusy is cleared in the finally block, so a failed reload does not leave
+					// the grid marked busy.
 					this.IsBusy = true;
-					foreach (var mediumViewModel in affectedMediumViewModels)
+					try
 					{
-						// The entity is re-read by the view model's entity id from the data store,
-						// so rows pick up changes saved by the closed dialog.
-						Medium medium = this.GetEntity(mediumViewModel.Entity.Id);
-						mediumViewModel.SetEntity(medium);
-						mediumViewModel.RaisePropertyChanged();
-						await mediumViewModel.RefreshRow();
+						foreach (var mediumViewModel in affectedMediumViewModels)
+						{
+							// The entity is re-read by the view model's entity id from the data store,
+							// so rows pick up changes saved by the closed dialog.
+							Medium medium = this.GetEntity(mediumViewModel.Entity.Id);
+							mediumViewModel.SetEntity(medium);
+							mediumViewModel.RaisePropertyChanged();
+							await mediumViewModel.RefreshRow();
+						}
 					}
-
-					this.IsBusy = false;
+					finally
+					{
+						this.IsBusy = false;
+					}
 				}
 			}
 			catch (Exception ex)
