@@ -397,7 +397,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                 {
                     // The Count check makes sure the device reported a result for that command
                     // before indexing.
-                    if (jobResult.CommandResults.Count > lastIndex && jobResult.CommandResults[lastIndex] is ErrorResponse)
+                    if (lastIndex >= 0 && jobResult.CommandResults.Count > lastIndex && jobResult.CommandResults[lastIndex] is ErrorResponse)
                     {
                         JobExecutionResult = JobExecutionResult.CorruptedData;
                         SearchResult = searchResult;
