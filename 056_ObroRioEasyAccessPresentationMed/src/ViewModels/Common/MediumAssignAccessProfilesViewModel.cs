@@ -183,7 +183,10 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                         this.Medium.AccessProfiles.Add(selectedItem.AccessProfile);
                         // OccupiedBlocks is kept in step with each move so that OnValidate checks
                         // the capacity the user will actually program.
-                        this.Medium.MediumCapacity.OccupiedBlocks += selectedItem.AccessProfile.BlockSize;
+                        if (this.MediumCapacity != null)
+                        {
+                            this.Medium.MediumCapacity.OccupiedBlocks += selectedItem.AccessProfile.BlockSize;
+                        }
 
                         // One job modification is recorded per moved profile, keyed by its Id, for
                         // the later programming job.
@@ -217,7 +220,10 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                         this.assignedAccessProfiles.Remove(selectedItem);
                         this.unassignedAccessProfiles.Add(selectedItem);
                         this.Medium.AccessProfiles.Remove(selectedItem.AccessProfile);
-                        this.Medium.MediumCapacity.OccupiedBlocks -= selectedItem.AccessProfile.BlockSize;
+                        if (this.MediumCapacity != null)
+                        {
+                            this.Medium.MediumCapacity.OccupiedBlocks -= selectedItem.AccessProfile.BlockSize;
+                        }
 
                         // This withdraws the reference change for this profile Id from the pending
                         // job modifications.
@@ -272,7 +278,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
             // Cancel puts back the list captured at load time. Any assignments made since then are
             // dropped from the entity.
-            this.Medium.AccessProfiles = this.originalAccessProfiles;
+            this.Medium.AccessProfiles = this.originalAccessProfiles.ToList();
         }
 
         private List<AccessProfile> GetAffectedAccessProfiles()
