@@ -182,11 +182,11 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             {
                 return this.personList.FirstOrDefault(p => p.Id == this.currentPersonId);
             }
-            // The setter compares against the resolved item, not the stored id. An id that matches
-            // no list entry therefore reads as null, and setting null then does nothing.
+            // The setter compares against the stored id, not the resolved item, so setting null
+            // also clears an id that matches no list entry.
             set
             {
-                if (this.CurrentPerson == value)
+                if (this.currentPersonId == (value == null ? (int?)null : value.Id))
                 {
                     return;
                 }
