@@ -795,8 +795,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             get
             {
 
-                // Unlike ManagementStatus, there is no guard for id 0 here, so the id must be
-                // present in the lookup.
+                // As in ManagementStatus, an id of 0 means no status is set, and the lookup is
+                // skipped.
+                if (this.Entity.MediumManagementStatusId == 0)
+                {
+                    return null;
+                }
+
                 var mediaManagementStatus = this.mediaManager.GetMediaManagementStatusIdAndName()[this.Entity.MediumManagementStatusId];
 
 
