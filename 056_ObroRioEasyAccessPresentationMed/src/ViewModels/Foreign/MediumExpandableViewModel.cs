@@ -324,6 +324,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
             else
             {
                 DeleteValidationMessages(PropertyHelper.GetPropertyName<MediumViewModel, string>(mvm => mvm.ForeignDesignationCode));
+                RaisePropertyChanged(() => IsDesignationCodeValid);
             }
         }
 
