@@ -142,14 +142,20 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels
 
         private void InitalizeComponentsForSelectedMediaToDeny()
         {
-            // The busy indicator is cleared whether the lookup succeeds or fails; on failure the
-            // previous component list stays as it was.
+            // The busy indicator is cleared whether the lookup succeeds or fails; the component
+            // list is unset while loading and stays unset on failure.
+            blockedElectronicComponents = null;
+            RaisePropertyChanged(() => BlockedElectronicComponents);
             Task.Run(() => GetComponentsForDeny()).ContinueWith(task =>
             {
                 if (!task.IsFaulted)
                 {
                     blockedElectronicComponents = task.Result.ComponentsToDeny;
                     RaisePropertyChanged(() => BlockedElectronicComponents);
+                }
+                else
+                {
+                    OnLoadDetailFailed(task.Exception);
                 }
                 MessengerInstance.Send(new UpdateBusyIndicatorState(false));
             });
@@ -343,6 +349,11 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels
         /// </summary>
         private bool SaveChanges()
         {
+            if (blockedElectronicComponents == null)
+            {
+                InfoBar.SetError(CommonStrings.ErrorMassEditSave);
+                return false;
+            }
             RemoveAccessProfilesOfSelectedMedia();
             BlockMediaOnSelectedComponents();
             SetMediaStatusLost();
