@@ -343,7 +343,7 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
         this.ComponentTransfers.Add(new TransferViewModelItem(transfer, this.JobManager, changeTranslationManager, this.logger, currentPlanLockType != 0));
       }
 
-      // Busy is cleared only on the success path.
+      // Busy is cleared here on success and in OnLoadDetailFailed on failure.
       this.IsBusy = false;
     }
 
@@ -360,6 +360,9 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 
     private void OnLoadDetailFailed(Exception obj)
     {
+      this.IsBusy = false;
+      this.logger.Error(obj, "Loading the interface unit details failed.");
+      this.MessengerInstance.Send(OpenInfoBarMessage.CreateError(ObroRio.EasyAccess.Common.Localization.Presentation.Devices.DevicesStrings.DeviceDetailsLoadFailedInfoBarMessage));
     }
 
     /// <summary>
@@ -608,22 +611,35 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
 
       this.SetInterfaceStatuses(states);
 
-      var interfaceLockConfiguration = await device.ReadLockInterfaceConfiguration();
-      foreach (var uiuComponent in interfaceLockConfiguration)
+      var lockConfigurationRead = false;
+      try
       {
-        // Configuration entries for interface numbers with no matching item are ignored.
-        var viewModel = this.uiuComponentsViewModelItems.FirstOrDefault(u => u.InterfaceNumber == uiuComponent.InterfaceNumber);
-
-        if (viewModel != null)
+        var interfaceLockConfiguration = await device.ReadLockInterfaceConfiguration();
+        foreach (var uiuComponent in interfaceLockConfiguration)
         {
-          viewModel.RecentUiuComponent = uiuComponent;
+          // Configuration entries for interface numbers with no matching item are ignored.
+          var viewModel = this.uiuComponentsViewModelItems.FirstOrDefault(u => u.InterfaceNumber == uiuComponent.InterfaceNumber);
+
+          if (viewModel != null)
+          {
+            viewModel.RecentUiuComponent = uiuComponent;
+          }
         }
+
+        lockConfigurationRead = true;
+      }
+      catch (Exception)
+      {
+        this.SynchronizationSummary = SeaNetDeviceStrings.UnknownSynchronizationError;
       }
 
-      // Disconnect is reached only if reading the lock configuration did not throw.
+      // Disconnect is reached whether or not reading the lock configuration threw.
       await device.TryDisconnect();
 
-      this.SynchronizationSummary = string.Empty;
+      if (lockConfigurationRead)
+      {
+        this.SynchronizationSummary = string.Empty;
+      }
     }
   }
 }
