@@ -209,12 +209,15 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
             {
                 this.MediaTransfers.Add(new TransferViewModelItem(transfer, this.JobManager, translationManager, this.logger, false));
             }
-            // IsBusy is cleared only on success; OnLoadDetailFailed leaves it unchanged.
+            // IsBusy is cleared here on success and in OnLoadDetailFailed on failure.
             this.IsBusy = false;
         }
 
         private void OnLoadDetailFailed(Exception obj)
         {
+            this.logger.Error(obj, "Loading the terminal details failed.");
+            this.IsBusy = false;
+            this.MessengerInstance.Send(ObroRio.EasyAccess.Presentation.Common.Messages.OpenInfoBarMessage.CreateError(ObroRio.EasyAccess.Common.Localization.Presentation.Devices.DevicesStrings.DeviceDetailsLoadFailedInfoBarMessage));
         }
 
         public override void ResetEntity(int id)
