@@ -141,7 +141,7 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
         {
             base.OnCancelEdit();
 
-            this.User.UnblockedLockingPlans = this.OriginallyAssignedLockingplans;
+            this.User.UnblockedLockingPlans = this.OriginallyAssignedLockingplans.ToList();
             this.User.HasAllLockingPlanPermission = this.origUser.HasAllLockingPlanPermission;
         }
     }
