@@ -480,15 +480,17 @@ namespace ObroRio.EasyAccess.Presentation.SpeedyMatrix.ViewModels
             root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, IsLockingPlanXml), new XAttribute(IsCheckedAttr, isLockingPlan)));
             root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, IsConceptPlanXml), new XAttribute(IsCheckedAttr, isConceptPlan)));
             root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, IsPaginationEnabledXml), new XAttribute(IsCheckedAttr, isPaginationEnabled)));
-            // Uses the Id of the selected level, so a null selection throws here;
+            // Uses the Id of the selected level, so a null selection is left out;
             // InitPaginationLevels normally sets one.
-            root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, SelectedPaginationLevelXml), new XAttribute(ValueAttr, selectedPaginationLevel.Id)));
+            if (selectedPaginationLevel != null)
+                root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, SelectedPaginationLevelXml), new XAttribute(ValueAttr, selectedPaginationLevel.Id)));
             root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, ShouldPrintCustomerObjectInfoXml), new XAttribute(IsCheckedAttr, shouldPrintCustomerObjectInfo)));
             root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, ShouldRemoveEmptyPagesXml), new XAttribute(IsCheckedAttr, shouldRemoveEmptyPages)));
             root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, ShouldRemoveEmptyDesignationsXml), new XAttribute(IsCheckedAttr, shouldRemoveEmptyDesignations)));
             // Same for the paper format, which stays null when no format with Id 4 is offered and
             // none was restored.
-            root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, SelectedPaperFormatXml), new XAttribute(ValueAttr, selectedPaperFormat.Id)));
+            if (selectedPaperFormat != null)
+                root.Add(new XElement(OptionElement, new XAttribute(FieldNameAttr, SelectedPaperFormatXml), new XAttribute(ValueAttr, selectedPaperFormat.Id)));
             return root.ToString(SaveOptions.DisableFormatting);
         }
 
@@ -573,6 +575,7 @@ namespace ObroRio.EasyAccess.Presentation.SpeedyMatrix.ViewModels
             // A change to the assigned selection may clear the unassigned one below, which changes
             // whether assigning is possible.
             this.assignEntryPointCommand.RaiseCanExecuteChanged();
+            this.unassignEntryPointCommand.RaiseCanExecuteChanged();
             // Only one list may have selected items
             if (selectedAssignedEntryPointList.Count > 0 && selectedUnassignedEntryPointList.Count > 0)
             {
@@ -585,6 +588,7 @@ namespace ObroRio.EasyAccess.Presentation.SpeedyMatrix.ViewModels
             // A change to the unassigned selection may clear the assigned one below, which changes
             // whether unassigning is possible.
             unassignEntryPointCommand.RaiseCanExecuteChanged();
+            assignEntryPointCommand.RaiseCanExecuteChanged();
             // Only one list may have selected items
             if (selectedUnassignedEntryPointList.Count > 0 && selectedAssignedEntryPointList.Count > 0)
             {
