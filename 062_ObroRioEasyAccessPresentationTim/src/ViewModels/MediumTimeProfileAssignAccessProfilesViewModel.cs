@@ -40,8 +40,8 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
         /// </summary>
         private readonly List<AccessProfile> modifiedAccessProfiles = new List<AccessProfile>();
         /// <summary>
-        /// Block size of each loaded access profile keyed by Id, captured at load time, so the
-        /// media size delta on save is measured against the loaded state rather than the last save.
+        /// Block size of each loaded access profile keyed by Id, captured at load time and refreshed
+        /// on each save, so the media size delta on save is measured against the last saved state.
         /// </summary>
         private readonly Dictionary<int, int> accessProfileOriginalSizes = new Dictionary<int, int>();
 
@@ -396,9 +396,10 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
                 }
                 
                 accessProfile.BlockSize += sizeDifferenzInProfile;
-                // Passes the total change since load, not the step just made: an original 20 that
-                // is now 23 reports +3 to the affected media.
+                // Passes the total change since load or the last save, not the step just made: an
+                // original 20 that is now 23 reports +3 to the affected media.
                 this.accessProfileManager.SetInfluencedMediaSizes(accessProfile, accessProfile.BlockSize - this.accessProfileOriginalSizes[accessProfile.Id]);
+                this.accessProfileOriginalSizes[accessProfile.Id] = accessProfile.BlockSize;
                 // Marked by hand because change tracking is off here; without this the new
                 // MediumTimeProfileId would not be written.
                 this.UnitOfWork.SetEntityPropertyModified<AccessProfile, int?>(accessProfile, p => p.MediumTimeProfileId);
