@@ -335,10 +335,10 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
             var unassignedMedia = data.Item2.Select(em => new MediumItemViewModel(em, mediaManager)).ToList();
             var assignedMedia = data.Item1.Select(em => new MediumItemViewModel(em, mediaManager)).ToList();
 
-            // The fields are replaced without calling the property setters, so no property change
-            // is raised for AssignedMedia or UnassignedMedia here.
-            this.unassignedMedia = new BindingList<MediumItemViewModel>(unassignedMedia);
-            this.assignedMedia = new BindingList<MediumItemViewModel>(assignedMedia);
+            // The lists are replaced through the property setters, so a property change is raised
+            // for AssignedMedia and UnassignedMedia here.
+            this.UnassignedMedia = new BindingList<MediumItemViewModel>(unassignedMedia);
+            this.AssignedMedia = new BindingList<MediumItemViewModel>(assignedMedia);
 
             IsBusy = false;
         }
