@@ -41,9 +41,15 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
 
       var mediumItemViewModels = standardAndFocusMedia.Select(m => new MediumItemViewModel(m, this.MediaManager));
 
-      // The property is replaced, not filled; it has a private setter and no change notification
-      // here.
+      // Runs off the UI thread, so the property is replaced here, not filled, and its change is
+      // raised in LoadMissingDetailsFinished on the UI thread.
       MediaWithTimeProfile = new ObservableCollection<MediumItemViewModel>(mediumItemViewModels);
+    }
+
+    protected override void LoadMissingDetailsFinished()
+    {
+      base.LoadMissingDetailsFinished();
+      RaisePropertyChanged(() => MediaWithTimeProfile);
     }
 
     protected override MediumTimeProfile CreateEmptyEntity()
