@@ -69,7 +69,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
       this.shellCommands.ModifyMediumTimeProfileCommand.RegisterCommand(new SafeRelayCommand(ModifyTimeProfile, () => ModifyTimeProfileCanExecute()));
       this.shellCommands.DeleteMediumTimeProfileCommand.RegisterCommand(new SafeRelayCommand(DeleteTimeProfiles, () => DeleteTimeProfileCanExecute() && this.currentUserManager.CanExecute(6004)));
       this.shellCommands.MediumTimeProfileAssignMediumCommand.RegisterCommand(new SafeRelayCommand(AssignMedium, () => AssignMediumCanExecute() && this.currentUserManager.CanExecute(6017)));
-      // GridPrintPreviewCommand is registered here but not unregistered in Cleanup, unlike the
+      // GridPrintPreviewCommand is registered here and unregistered in Cleanup, like the
       // four profile commands.
       this.shellCommands.GridPrintPreviewCommand.RegisterCommand(new SafeRelayCommand(() => MessengerInstance.Send(new GridPrintPreviewMessage()), () => CanExecute() && this.currentUserManager.CanExecute(6006)));
 
@@ -84,6 +84,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.StandardAndFoc
       this.shellCommands.ModifyMediumTimeProfileCommand.UnregisterCommand();
       this.shellCommands.DeleteMediumTimeProfileCommand.UnregisterCommand();
       this.shellCommands.MediumTimeProfileAssignMediumCommand.UnregisterCommand();
+      this.shellCommands.GridPrintPreviewCommand.UnregisterCommand();
 
       // Drops both modal-closed registrations so a disposed grid no longer refreshes rows.
       MessengerInstance.Unregister(this);
