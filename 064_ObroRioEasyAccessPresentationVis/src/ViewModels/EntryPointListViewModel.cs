@@ -338,6 +338,8 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
 				var ddp = this.entryPointDDPList[(int)this.selectedEntryPointIndex];
 				this.SelectedEntryPointDDP = ddp;
 			}
+
+			this.selectedEntryPointIndex = null;
 		}
 
 		private IEnumerable<Tuple<EntryPoint, EntryPointMapPosition>> LoadData()
