@@ -120,6 +120,13 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
             }
             catch (System.Exception)
             {
+                if (this.editWorkingScope != null)
+                {
+                    UseOldViewModel();
+                    DisposeEditScope();
+                    Initialize(false);
+                    this.floorplanViewModel.Load(this.oldFloorPlanViewModel.Entity.HierarchyId);
+                }
                 return false;
             }
         }
@@ -149,11 +156,10 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
 
             if (result == MessageBoxResult.Yes)
             {
-                // A failed save restores the read-only view model but keeps the edit scope, so the
+                // A failed save keeps the edit view model and the edit scope, so the
                 // controller stays in edit mode and EditModeOff can be called again.
                 if (!FloorplanViewModel.SaveChanges()) //Needs to try to save it to know if its possible
                 {
-                    UseOldViewModel();
                     return false;
                 }
             }
