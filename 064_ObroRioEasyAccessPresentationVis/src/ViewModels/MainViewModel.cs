@@ -461,9 +461,9 @@ public class MainViewModel : ViewModelBase, IMouseCoordinatesObserver, IViewerSi
 
         private void OnThumbDragCompleted(DragCompletedEventArgs obj)
         {
-            // Both conditions must hold to return early, so a set selection lets the check run
-            // even outside edit mode.
-            if (this.selectedEntryPointDDP == null && !this.IsInEditMode) return;
+            // Returns early when there is no selection or edit mode is off, so the check runs only
+            // while editing.
+            if (this.selectedEntryPointDDP == null || !this.IsInEditMode) return;
             // ToList copies the selection because DeleteEntryPoint may remove entries while
             // iterating.
             foreach (var cur in this.selectedEntryPointMapPositionDDPList.ToList())
@@ -614,11 +614,12 @@ public class MainViewModel : ViewModelBase, IMouseCoordinatesObserver, IViewerSi
                         item.Y = currentItemPosY;
                         break;
 
-                    // Deletes the whole selection; since this runs in the loop, later iterations
-                    // reach the same selection again.
+                    // Deletes the whole selection once and returns, so later iterations
+                    // do not reach the same selection again.
                     case Key.Delete:
                         this.DeleteEntryPoints();
-                        break;
+                        e.Handled = true;
+                        return;
 
                     default:
                         handled = false;
