@@ -12,6 +12,7 @@ namespace ObroRio.EasyAccess.Service.Core
     using ObroRio.EasyAccess.Common.Services.Security;
     using ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm;
     using ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet.Crons;
+    using Utility.Logging;
 
     #endregion
 
@@ -90,6 +91,7 @@ namespace ObroRio.EasyAccess.Service.Core
             // runs about a minute after start.
             this.uiuSynchronizer.Initialize();
             this.vntSynchronizer.Initialize();
+            var logger = this.scope.Resolve<ILogger>();
 
             Thread m_Thread = new Thread(() =>
                 {
@@ -100,8 +102,8 @@ namespace ObroRio.EasyAccess.Service.Core
                     // The combined task is not awaited; the RunOnCurrentThread call below is what
                     // keeps this thread alive and pumps the continuations.
                     Task.WhenAll(
-                            this.uiuSynchronizer.RunAsync(this.cancellationTokenSource.Token),
-                            this.vntSynchronizer.RunAsync(this.cancellationTokenSource.Token));
+                            ReportFault(this.uiuSynchronizer.RunAsync(this.cancellationTokenSource.Token), logger),
+                            ReportFault(this.vntSynchronizer.RunAsync(this.cancellationTokenSource.Token), logger));
                     this.synchronizationContext.RunOnCurrentThread();
                 })
                 {
@@ -142,6 +144,16 @@ namespace ObroRio.EasyAccess.Service.Core
             this.vntSynchronizer.Dispose();
             this.cancellationTokenSource?.Dispose();
             this.synchronizationContext?.Dispose();
+        }
+
+        private static Task ReportFault(Task task, ILogger logger)
+        {
+            task.ContinueWith(
+                t => logger.Error(t.Exception, "Device synchronization runner failed"),
+                CancellationToken.None,
+                TaskContinuationOptions.OnlyOnFaulted,
+                TaskScheduler.Default);
+            return task;
         }
 
         #endregion
