@@ -213,35 +213,42 @@ public class ComponentDetailViewModel : ViewModel, IViewDispose
     /// </summary>
     public async void NavigateToProject()
     {
-        // Returns silently when there is no startup medium or it has no identifier; the later
-        // calls repeat GetIdentifier and assume it is non-null from here on.
-        if (peripheralController.StartupMedium?.GetIdentifier() == null)
+        try
         {
-            return;
-        }
-
-        var componentStampData = await remoteComponentService.GetLegicLaunchDataOfStamp(peripheralController.StartupMedium.GetIdentifier()!.Identity!);
-        // A stamp with no launch data is looked up with a stamp length of 0; only the first
-        // matching project is used.
-        var project = projectService.Find(new ProjectActiveSpec(peripheralController.StartupMedium.GetIdentifier()!, componentStampData?.StampLength ?? 0), eagerLoading: true).FirstOrDefault();
-        if (project != null)
-        {
-
-            // close the modal
-            if (CloseModal != null)
+            // Returns silently when there is no startup medium or it has no identifier; the later
+            // calls repeat GetIdentifier and assume it is non-null from here on.
+            if (peripheralController.StartupMedium?.GetIdentifier() == null)
             {
-                // The modal is closed before navigating so it does not remain over the project
-                // page.
-                await CloseModal.Invoke();
+                return;
             }
 
-            // go forth to the project
-            await navigationManager.NavigateToAsync($"/project-detail/{project.Id}");
+            var componentStampData = await remoteComponentService.GetLegicLaunchDataOfStamp(peripheralController.StartupMedium.GetIdentifier()!.Identity!);
+            // A stamp with no launch data is looked up with a stamp length of 0; only the first
+            // matching project is used.
+            var project = projectService.Find(new ProjectActiveSpec(peripheralController.StartupMedium.GetIdentifier()!, componentStampData?.StampLength ?? 0), eagerLoading: true).FirstOrDefault();
+            if (project != null)
+            {
+
+                // close the modal
+                if (CloseModal != null)
+                {
+                    // The modal is closed before navigating so it does not remain over the project
+                    // page.
+                    await CloseModal.Invoke();
+                }
+
+                // go forth to the project
+                await navigationManager.NavigateToAsync($"/project-detail/{project.Id}");
+            }
+            else
+            {
+                // project could not be found show no project found error.
+                await modalService.ShowMessage(localizer["ProjectNotFoundTitle"], localizer["ProjectStampNotFoundDescription", peripheralController.StartupMedium.GetIdentifier()!.Identity!]);
+            }
         }
-        else
+        catch (Exception exc)
         {
-            // project could not be found show no project found error.
-            await modalService.ShowMessage(localizer["ProjectNotFoundTitle"], localizer["ProjectStampNotFoundDescription", peripheralController.StartupMedium.GetIdentifier()!.Identity!]);
+            logger.LogError(exc, "Error on navigating to the component project");
         }
     }
 
