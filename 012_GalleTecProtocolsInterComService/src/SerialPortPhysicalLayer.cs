@@ -111,7 +111,7 @@ namespace GalleTec.Protocols.InterCom.Service
 
         private void Run()
         {
-            while (serialPort != null && serialPort.IsOpen)
+            while (serialPort?.IsOpen == true)
             {
                 try
                 {
