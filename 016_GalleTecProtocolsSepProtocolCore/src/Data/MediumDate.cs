@@ -119,7 +119,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Date.GetHashCode() ^ IsEnabled.GetHashCode();
         }
 
         /// <summary>
