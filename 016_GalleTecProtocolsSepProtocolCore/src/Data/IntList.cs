@@ -100,11 +100,11 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
         }
 
         /// <summary>
-        /// The hash is per instance, so lists that compare equal can still hash differently.
+        /// Lists that compare equal have the same count, so the count serves as the hash.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Count;
         }
     }
 }
