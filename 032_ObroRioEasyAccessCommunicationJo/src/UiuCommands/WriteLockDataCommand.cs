@@ -8,8 +8,8 @@ namespace ObroRio.EasyAccess.Communication.Job.UiuCommands
     /// <summary>
     /// Writes the lock data of a component in the layout
     /// <see cref="CommandResponses.Uiu.ReadLockDataResponse"/> reads: codes, model, firmware,
-    /// medium list size, transaction list setup, the current clock (hour, minute, second, year,
-    /// month, day, weekday), the holidays (12 months of
+    /// medium list size, transaction list setup, the current clock (hour, minute, second, day,
+    /// month, year, weekday), the holidays (12 months of
     /// 4 bytes, one bit a day, a cleared bit marks a holiday) and the summer time.
     /// </summary>
     public class WriteLockDataCommand : UiuCommand
@@ -44,9 +44,9 @@ namespace ObroRio.EasyAccess.Communication.Job.UiuCommands
             Writer.Write(now.Hour, 8);
             Writer.Write(now.Minute, 8);
             Writer.Write(now.Second, 8);
-            Writer.Write(now.Year - 2000, 8);
-            Writer.Write(now.Month, 8);
             Writer.Write(now.Day, 8);
+            Writer.Write(now.Month, 8);
+            Writer.Write(now.Year - 2000, 8);
             Writer.Write(now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek, 8);
             Writer.Write(true);
 
