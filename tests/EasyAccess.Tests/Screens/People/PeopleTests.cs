@@ -8,6 +8,7 @@ using Moq;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories.People;
 using ObroRio.EasyAccess.Data.Model.Common;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.Media;
@@ -102,6 +103,34 @@ namespace EasyAccess.Tests.Screens.People
                 Assert.False(manager.CanDeletePersonGroup(staff).IsValid);
                 Assert.True(manager.CanDeletePersonGroup(empty).IsValid);
                 Assert.Equal(new[] { 1, 3 }, manager.GetPeopleForPersonGroup(null).Select(p => p.Id));
+            }
+        }
+
+        [Fact]
+        public void StatusChange_ToAStatusAddedAfterTheStatusesWereRead_IsLogged()
+        {
+            var anna = new Person { Id = 1, FirstName = "Anna", LastName = "Muster", StatusId = 2 };
+            var people = new Mock<IPersonRepository>();
+            people.Setup(p => p.GetOriginalEntity(anna)).Returns(new Person { Id = 1, StatusId = 1 });
+            var statuses = new Mock<IPersonStatusRepository>();
+            statuses.SetupSequence(s => s.GetIdsAndNamesDictionary())
+                .Returns(new Dictionary<int, string> { { 1, "Staff" } })
+                .Returns(new Dictionary<int, string> { { 1, "Staff" }, { 2, "Visitor" } });
+            var log = new Mock<ILoggingManager>();
+
+            using (var container = Build(new object[0], builder =>
+            {
+                builder.RegisterInstance(people.Object).As<IPersonRepository>();
+                builder.RegisterInstance(statuses.Object).As<IPersonStatusRepository>();
+                builder.RegisterInstance(log.Object).As<ILoggingManager>();
+            }))
+            {
+                var manager = container.Resolve<IPeopleManager>();
+                manager.GetStatusIdsAndNames();
+
+                manager.EndEdit(anna);
+
+                log.Verify(l => l.CreateNewManagementLog(It.Is<string>(m => m.Contains("Staff") && m.Contains("Visitor"))));
             }
         }
 
