@@ -228,9 +228,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
         protected override void OnDataLoadFailed(Exception e, int? idToFocus)
         {
             var message = "InfoBarMessageWithButton";
-            // The retry view model is keyed "EntryPointsGrid" and holds idToFocus, so a retry can
+            // The retry view model is keyed to this grid and holds idToFocus, so a retry can
             // refocus the row that was selected before the failure.
-            var parameter = new RetryRefreshViewModel("EntryPointsGrid", idToFocus, Logger);
+            var parameter = new RetryRefreshViewModel("MechanicalComponentsGrid", idToFocus, Logger);
             parameter.Caption = ComponentsStrings.ComponentsGridLoadFailedInfoBarCaption;
             parameter.Message = ComponentsStrings.ComponentsPointsGridLoadFailedInfoBarMessage;
             parameter.ActionText = ComponentsStrings.ComponentsGridLoadFailedInfoBarButtonText;
