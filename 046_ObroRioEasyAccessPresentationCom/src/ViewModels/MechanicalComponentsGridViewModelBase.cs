@@ -340,7 +340,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
             this.MessengerInstance.Send(OpenInfoBarMessage.CreateError(
               "InfoBarMessageWithButton",
               new RetryRefreshViewModel(
-                "EntryPointsGrid",
+                "MechanicalComponentsGrid",
                 idToFocus,
                 this.Logger)
               {
