@@ -187,6 +187,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Standard
                     (m.Medium.MediumManagementStatusId != 5) && (m.Medium.MediumManagementStatusId != 6) &&
                     (m.Medium.MediumManagementStatusId != 4) &&
                     componentAccessProfile.AssignedMedia.All(am => am.Id != m.Id)).ToList());
+                RaisePropertyChanged(() => WhiteListedMedia);
+                RaisePropertyChanged(() => AvailableMediaForWhiteList);
                 IsBusy = false;
             }, exception =>
             {
