@@ -545,12 +545,16 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             }
         }
 
-        // Unlike ManagementStatus, this property also looks up id 0, so it relies on the map
-        // containing that id.
+        // As in ManagementStatus, an id of 0 means no status is set, and the lookup is skipped.
         public string MediaManagementStatus
         {
             get
             {
+                if (this.Entity.MediumManagementStatusId == default(int))
+                {
+                    return null;
+                }
+
                 var managementStatusDb =
                     this.mediaManager.GetMediaManagementStatusIdAndName()[this.Entity.MediumManagementStatusId];
 
