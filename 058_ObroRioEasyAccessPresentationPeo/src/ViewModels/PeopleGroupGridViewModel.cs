@@ -241,11 +241,11 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
                 Data.AddingNew -= AddNewRow;
             }
 
-            // The GridPrintPreview command registered in the constructor is not unregistered here.
             this.shellCommands.NewPersonGroupCommand.UnregisterCommand();
             this.shellCommands.ModifyPersonGroupCommand.UnregisterCommand();
             this.shellCommands.DeletePersonGroupCommand.UnregisterCommand();
             this.shellCommands.AssignPersonToPersonGroupCommand.UnregisterCommand();
+            this.shellCommands.GridPrintPreviewCommand.UnregisterCommand();
         }
 
         /// <summary>
