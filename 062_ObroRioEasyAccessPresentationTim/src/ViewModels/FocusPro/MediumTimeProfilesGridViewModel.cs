@@ -102,6 +102,7 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels.FocusPro
             shellCommands.ModifyMediumTimeProfileCommand.UnregisterCommand();
             shellCommands.DeleteMediumTimeProfileCommand.UnregisterCommand();
             shellCommands.MediumTimeProfileAssignAccessProfileCommand.UnregisterCommand();
+            shellCommands.GridPrintPreviewCommand.UnregisterCommand();
             MessengerInstance.Unregister( this );
         }
 
