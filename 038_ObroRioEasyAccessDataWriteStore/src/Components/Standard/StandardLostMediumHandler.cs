@@ -75,7 +75,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 						"left outer join [AccessProfiles].[Media_AccessProfiles] map on ap.Id = map.AccesProfileId\r\n                          " +
 						"left outer join AccessProfiles.AllowedComponents_AccessProfiles acap on acap.AccessProfileId = ap.Id\r\n                          " +
 						"left outer join [Components].[Component] c on c.Id = acap.[ComponentId]  \r\n                          " +
-						"where ap.LockingplanId = @p0\r\n                          and OwnerTypeId = 2\r\n                          and map.MediumId = @p1",
+						"where ap.LockingplanId = @p0\r\n                          and OwnerTypeId = 2\r\n                          and map.MediumId = @p1\r\n                          and acap.ComponentId is not null",
 						massEditRequest.LockingplanId,
 						massEditRequest.LostMediumId)
 						.ToList();
