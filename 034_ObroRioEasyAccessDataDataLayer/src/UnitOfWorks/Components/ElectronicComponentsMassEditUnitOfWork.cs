@@ -23,7 +23,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Components
     {
         /// <summary>
         /// Kept apart from the base unit of work and written only in SaveChangesAfterContext; the
-        /// list is never cleared.
+        /// list is cleared after each bulk insert.
         /// </summary>
         private readonly List<EntityChange> bulkInsertEntityChanges = new List<EntityChange>();
 
@@ -63,6 +63,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Components
 
             // Called even when no entity changes were added.
             SoltaTra.BulkInsert(bulkInsertEntityChanges);
+            bulkInsertEntityChanges.Clear();
 
             return result;
         }
