@@ -104,6 +104,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories
 						context.BulkInsert(bulkInsertEntityChanges);
 
 					trans.Commit();
+					bulkInsertEntityChanges.Clear();
 
 					// The count covers entity rows plus rows reported by the commands, e.g. 3
 					// entities and a command touching 2 rows gives 5. Bulk-inserted rows are not
