@@ -67,6 +67,14 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports
             return dataHolder.Data.ToArray();
         }
 
+        /// <summary>
+        /// Drops the rows held for the type, once they are written.
+        /// </summary>
+        public void Clear<TEntity>()
+        {
+            ((BulkDataHolder<TEntity>)bulkData[typeof(TEntity)]).Data.Clear();
+        }
+
         private class BulkDataHolder<TEntity>
         {
             public List<TEntity> Data { get; private set; }

@@ -342,9 +342,10 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports
                 return;
             }
 
-            // The cache is not cleared after inserting, so saving this unit of work again would
+            // The cache is cleared after inserting, so saving this unit of work again does not
             // insert the same rows again.
             seaImportContext.BulkInsert(data);
+            bulkDataCache.Clear<TEntity>();
         }
 
         private void BulkInsertIfAnyOnSoltaTra<TEntity>() where TEntity : class
@@ -356,6 +357,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.UnitOfWorks.Imports
             }
 
             SoltaTra.BulkInsert(data);
+            bulkDataCache.Clear<TEntity>();
         }
     }
 }
