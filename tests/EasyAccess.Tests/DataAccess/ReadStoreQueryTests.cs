@@ -89,6 +89,18 @@ namespace EasyAccess.Tests.DataAccess
         }
 
         [Fact]
+        public void PendingTransfer_OfOneChange_ShowsTheMediumOfThatChange()
+        {
+            var medium = new StandardFocusElectronicMedium { Id = 4, MediumCode = 3001 };
+            var row = new Transfer();
+
+            row.Add(new EntityChange { Id = 1, Medium = medium, MediumId = medium.Id });
+
+            Assert.Equal(new int?[] { 4, 3001 }, new[] { row.MediumId, row.MediumCode });
+            Assert.Equal(JobType.Medium, row.JobTypeId);
+        }
+
+        [Fact]
         public void EntryPointsGrid_NamesThePropertyBuildingFloorAndTenantAboveEachEntryPoint()
         {
             var property = new Hierarchy { Id = 1, Name = "Campus", LockingplanId = 1 };

@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
+using ObroRio.EasyAccess.Data.Model.Calendars;
 using ObroRio.EasyAccess.Data.Model.People;
 using Xunit;
 using PeopleNames = ObroRio.EasyAccess.Common.Localization.Model.People.PropertyNames;
@@ -36,6 +40,23 @@ namespace EasyAccess.Tests.Foundation
             Assert.Equal(
                 new[] { PeopleNames.FirstName, PeopleNames.LastName }.Select(n => string.Format("The field {0} is required.", n)).OrderBy(m => m).ToArray(),
                 messages);
+        }
+
+        [Fact]
+        public void CalendarDetail_ReadsBackTheDateItWroteUnderAnotherCalendar()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                var text = new CalendarDetail { Date = new DateTime(2024, 12, 25), RepeatYearly = true, HolidayTypeId = 2 }.ToString();
+
+                Assert.Equal(new DateTime(2024, 12, 25), CalendarDetail.Parse(text).Date);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
