@@ -47,16 +47,14 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
 
                     CheckFunctionalStatus(uiuDevice);
 
-                    // Each device gets its own unit of work, so a failure rolls back only that
-                    // device.
+                    // Each device gets its own unit of work and one save with its ports, so a
+                    // failure rolls back only that device and leaves no row of it behind.
                     using (IImportUnitOfWork uow = ServiceProvider.UnitOfWorkFactory.CreateImportUnitOfWork())
                     {
                         uow.SetEntityState(uiuDevice, EntityState.Added);
-                        uow.SaveChanges();
 
                         // Components are read from the parent element with the device code, not
-                        // from this device's element. The device was saved just above, so the
-                        // conflict query below can see it.
+                        // from this device's element.
                         ImportDeviceComponents(deviceSerializer, element, uiuDevice, uow);
 
                         uow.SaveChanges();
@@ -224,7 +222,6 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                         else
                         {
                             uow.SetEntityState(uiuDevice, EntityState.Added);
-                            uow.SaveChanges();
 
                             ImportDeviceComponents(deviceSerializer, element, uiuDevice, uow);
 
