@@ -160,7 +160,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Focus
 						{ continue; }
 						// Components are added through the tracked profile, so SaveChanges writes
 						// only the new links of this batch.
-						srcComponents.ForEach(accessProfile.AllowedComponents.Add);
+						var added = srcComponents.Where(c => !accessProfile.AllowedComponents.Contains(c)).ToList();
+						added.ForEach(accessProfile.AllowedComponents.Add);
 						try
 						{
 							unitOfWork.SaveChanges();
@@ -172,6 +173,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.Focus
 						{
 							Register.OnFailure(e);
 							failedCounter += batch.Count;
+							added.ForEach(c => accessProfile.AllowedComponents.Remove(c));
 						}
 					}
 				}
