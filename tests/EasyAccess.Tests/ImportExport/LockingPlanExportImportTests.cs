@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autofac;
 using Moq;
 using ObroRio.EasyAccess.Common.Core.Notifications;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
+using ObroRio.EasyAccess.Data.DataLayer.Contexts;
+using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.Media;
@@ -66,6 +69,53 @@ namespace EasyAccess.Tests.ImportExport
                 var component = target.MechanicalComponents.Single();
                 Assert.Equal(new[] { 7, 2, storedPlan.Id }, new[] { component.CylinderNumber, component.Count, component.LockingplanId });
             }
+        }
+
+        /// <summary>
+        /// A Standard plan holding the entity, exported and imported into an empty database.
+        /// </summary>
+        private SoltaTra ExportAndImportBack(object entity)
+        {
+            var plan = Plan();
+            using (var container = ImportExportContainer.Build(ImportExportContainer.Context(plan, plan.State, entity), Philosophy.Standard))
+            {
+                container.Resolve<IExportService>().ExportLockingplanToFile(file, Mock.Of<IProgressIndicator>(), LockingPlanExportOperation.NotIncludingPersonalData);
+            }
+
+            var target = ImportExportContainer.Context();
+            using (var container = ImportExportContainer.Build(target, Philosophy.Standard))
+            {
+                var import = container.Resolve<IImportService>();
+                import.ImportLockingPlanFromFile(file, Mock.Of<IProgressIndicator>());
+                Assert.True(ImportStatus.ImportSuccessful == import.LockingPlanImportStatus, import.Message.ToString());
+            }
+
+            return target;
+        }
+
+        [Fact]
+        public void ExportedLock_KeepsItsAccessOnErrorSettingWhenImportedBack()
+        {
+            var target = ExportAndImportBack(new ElectronicComponent
+            {
+                Id = 5, CylinderCode = 300, LockingplanId = Services.ServicesContainer.LockingPlanId, SwVersion = "DK 100", SwConfigId = 1, AllowAccessOnError = true,
+                StartDate = new ActivableDate(), EndDate = new ActivableDate(), DeniedMedia = new List<ElectronicMediumBase>()
+            });
+
+            Assert.True(target.ElectronicComponents.Single().AllowAccessOnError);
+        }
+
+        [Fact]
+        public void ExportedAccessProfileWithoutDates_IsImportedBack()
+        {
+            var target = ExportAndImportBack(new AccessProfile
+            {
+                Id = 8, Name = "Night", OwnerTypeId = AccessProfileOwnerType.Medium, LockingplanId = Services.ServicesContainer.LockingPlanId,
+                AllowedComponents = new List<ElectronicComponent>(), DeniedComponents = new List<ElectronicComponent>(),
+                AllowedDoorGroups = new List<DoorGroup>(), AssignedMedia = new List<StandardUseElectronicMedium>()
+            });
+
+            Assert.Null(target.AccessProfiles.Single(a => a.Name == "Night").StartDate.Date);
         }
     }
 }
