@@ -41,7 +41,7 @@ public class ComponentGlobalSearchSpec : SpecificationBase<Component>
         var componentTypes = new List<ComponentType>();
         foreach (ComponentType componentType in Enum.GetValues(typeof(ComponentType)))
         {
-            if (Enum.GetName(typeof(ComponentType), componentType).Contains(searchString, StringComparison.OrdinalIgnoreCase))
+            if (searchString != null && Enum.GetName(typeof(ComponentType), componentType).Contains(searchString, StringComparison.OrdinalIgnoreCase))
             {
                 componentTypes.Add(componentType);
             }
