@@ -31,7 +31,7 @@ public class  ProjectActiveSpec : SpecificationBase<Project>
               stampLength * 2 <= identifier.Identity.Length &&
               stampLength * 2 <= project.Stamp.Length &&
               project.Active &&
-              project.Stamp.Substring(0, (stampLength * 2)-1) == identifier.Identity.Substring(0, (stampLength * 2)-1) &&
+              project.Stamp.Substring(0, stampLength * 2) == identifier.Identity.Substring(0, stampLength * 2) &&
               project.StampLength >= stampLength
         : identifier.IsDesfire
             ? project.Active && project.Aid == identifier.Identity && project.DesFireKey == identifier.Key
