@@ -88,6 +88,7 @@ public sealed class CommunicationWorkFlow
 		where TResponse : class, IResponse
 	{
 		cancelRequested = false;
+		status = null;
 		currentCommands = generateDeviceCommands;
 		WorkflowCommandsReturnCode commandsResult;
 		TResponse response;
