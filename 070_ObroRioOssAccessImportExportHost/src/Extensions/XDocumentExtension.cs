@@ -77,7 +77,9 @@ internal static class XDocumentExtension
 
         signedXml.LoadXml(element);
 
-        if (!signedXml.CheckSignature())
+        // The signature must be made with the certificate that Signing.CertificateName names, not with
+        // any key or certificate that the document carries.
+        if (!signedXml.CheckSignature(Signing.CertificateName.ToCertificate(), true))
         {
             throw new CryptographicException("Verification failed: Signature is invalid.");
         }
