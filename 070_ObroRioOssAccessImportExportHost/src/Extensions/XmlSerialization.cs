@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -11,6 +13,13 @@ namespace ObroRio.OssAccess.ImportExport.HostSystem.Extensions;
 /// </summary>
 internal static class XmlSerialization
 {
+    private static readonly ConcurrentDictionary<(Type, string?, string?, string?, bool, bool, string?), XmlSerializer> RootSerializers = new();
+
+    private static XmlSerializer GetRootSerializer(Type type, XmlRootAttribute? root, string? defaultNamespace) =>
+        RootSerializers.GetOrAdd(
+            (type, root?.ElementName, root?.Namespace, root?.DataType, root?.IsNullable ?? false, root != null, defaultNamespace),
+            _ => new XmlSerializer(type, overrides: null, extraTypes: null, root, defaultNamespace));
+
     /// <summary>
     /// Deserialize an XML element into typed object.
     /// </summary>
@@ -40,7 +49,7 @@ internal static class XmlSerialization
     {
         // A non-null root replaces the element name and namespace that T declares, so differently
         // named host elements can still map to T.
-        var xmlSerializer = new XmlSerializer(typeof(T), overrides: null, extraTypes: null, root, defaultNamespace);
+        var xmlSerializer = GetRootSerializer(typeof(T), root, defaultNamespace);
         return (T)xmlSerializer.Deserialize(xElement.CreateReader())!;
     }
 
