@@ -87,7 +87,7 @@ internal abstract class ExportStrategyBase : StrategyBase
         {
             ManufacturerId = ApplicationInformation.OssManufacturerId,
             ManufacturerName = "Example Lock Systems Ltd",
-            ManufacturerProductName = componentsSiteTuple.component.FirmwareVersion?[..3],
+            ManufacturerProductName = componentsSiteTuple.component.FirmwareVersion is { Length: > 3 } firmwareVersion ? firmwareVersion[..3] : componentsSiteTuple.component.FirmwareVersion,
             ManufacturerProductData = componentData,
             Serial = componentsSiteTuple.component.SerialNumber,
             BatteryState = componentsSiteTuple.component.BatteryState?.ToString()
