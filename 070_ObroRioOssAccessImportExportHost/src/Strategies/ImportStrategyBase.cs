@@ -74,7 +74,7 @@ internal abstract class ImportStrategyBase: StrategyBase
 
         // New sites are saved before components are added, so each site can supply the Id that
         // component saving needs.
-        siteService.Add(projectId: project.Id, sites: siteDictionary.Values.Where(a => project.Sites?.Any(b => b.Id == a.Id) == false).ToList());
+        siteService.Add(projectId: project.Id, sites: siteDictionary.Values.Where(a => project.Sites?.Any(b => b.Id == a.Id) != true).ToList());
 
         foreach (var site in siteDictionary.Values.Where(a => project.Sites?.Any(b => b.Id == a.Id) == true))
         {
