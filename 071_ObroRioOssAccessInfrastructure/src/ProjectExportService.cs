@@ -77,10 +77,19 @@ public class ProjectExportService : IProjectExportService, IDisposable
 			await zipFile.ReadEntryAsync(TempDataBasePath, ProjectExportService.DataBaseName);
 		}
 
-		// Import the project from the database copy
+		// Import the project from the database copy. The real path is read first, because the
+		// settings would otherwise be read from a copy that may not be readable.
+		string dataBasePath = DataBasePath;
 		SetDataBasePath(TempDataBasePath);
-		Project? project = projectService.GetAll(true).FirstOrDefault();
-		SetDataBasePath(DataBasePath);
+		Project? project;
+		try
+		{
+			project = projectService.GetAll(true).FirstOrDefault();
+		}
+		finally
+		{
+			SetDataBasePath(dataBasePath);
+		}
 		if (project == null)
 		{
 			throw new ServiceException(this.localizer["ImportError"]);
@@ -269,7 +278,15 @@ public class ProjectExportService : IProjectExportService, IDisposable
 		}
 
 		await using MemoryStream stream = new();
-		await zip.ReadEntryAsync(stream, path);
+		try
+		{
+			await zip.ReadEntryAsync(stream, path);
+		}
+		catch (FileNotFoundException)
+		{
+			return null;
+		}
+
 		return stream.ToArray();
 	}
 
@@ -382,7 +399,8 @@ public class ZipService : IDisposable
 			}
 		}
 
-		ZipEntry? zipEntry = this.zipFile.GetEntry(entryName);
+		ZipEntry? zipEntry = this.zipFile.GetEntry(entryName) ??
+		                     throw new FileNotFoundException("Zip entry not found.", entryName);
 		await using Stream sourceFile = this.zipFile.GetInputStream(zipEntry);
 
 		await sourceFile.CopyToAsync(destinationStream);
