@@ -73,13 +73,14 @@ public class ProjectService : IProjectService
     /// <inheritdoc cref="IProjectService.Add(Project, string, byte[])"/>
     public void Add(Project project, string mimeType, byte[] imageData)
     {
+        Project entityOfPrevId = null;
         try
         {
             this.unitOfWork.BeginTransaction();
 
             // Looked up before the insert, so a null result means the project is new rather than
             // being edited.
-            var entityOfPrevId = this.projectRepository.Find(project.Id, false, -1);
+            entityOfPrevId = this.projectRepository.Find(project.Id, false, -1);
             this.projectRepository.Insert(project);
             // Only when the entity is NEW and no other Equals Projetct type is active then set active
             // Dont change active state if the user edits a Project
@@ -103,8 +104,11 @@ public class ProjectService : IProjectService
         {
             this.unitOfWork.RollbackTransaction();
             // The uploaded file is not covered by the database rollback, so it is removed
-            // explicitly.
-            this.DeleteImage(project.Id);
+            // explicitly when no image was stored before.
+            if (entityOfPrevId?.Image == null)
+            {
+                this.DeleteImage(project.Id);
+            }
             throw;
         }
     }
@@ -112,11 +116,12 @@ public class ProjectService : IProjectService
     /// <inheritdoc cref="IProjectService.Update(Project, string, byte[])"/>
     public void Update(Project project, string mimeType, byte[] imageData)
     {
+        Project entityOfPrevId = null;
         try
         {
             // This lookup runs before the transaction, so a missing id throws before any
             // transaction is begun.
-            var entityOfPrevId = this.projectRepository.Find(project.Id, false, -1);
+            entityOfPrevId = this.projectRepository.Find(project.Id, false, -1);
             if (entityOfPrevId == null)
             {
                 throw new ServiceException(this.localizer["ProjectIdNotFound", project.Id]);
@@ -142,9 +147,11 @@ public class ProjectService : IProjectService
         {
             // Also reached when the id was not found, before any transaction was begun.
             this.unitOfWork.RollbackTransaction();
-            // Deletes the image file on any failure, including one that was already stored before
-            // this update.
-            this.DeleteImage(project.Id);
+            // Deletes the image file on failure only when no image was stored before this update.
+            if (entityOfPrevId?.Image == null)
+            {
+                this.DeleteImage(project.Id);
+            }
             throw;
         }
     }
