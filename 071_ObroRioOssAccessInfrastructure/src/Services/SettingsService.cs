@@ -46,8 +46,9 @@ public class SettingsService : ISettingsService
         }
         catch
         {
-            // Errors are swallowed here, so a caller gets no signal that saving failed.
+            // The transaction is rolled back and the error is passed on to the caller.
             this.unitOfWork.RollbackTransaction();
+            throw;
         }
     }
 
