@@ -160,8 +160,15 @@ namespace ObroRio.OssAccess.Presentation.Common.ViewModels
                 using var lockResultLock = await lockTask;
                 if (lockResultLock.HasLock)
                 {
+                    var cts = cancellationTokenSource;
                     modalSyncContext?.Post(async obj =>
                     {
+                        var postLockTask = setModalLock.LockAsync();
+                        if (postLockTask is null) return;
+                        using var postLock = await postLockTask;
+                        // The run has already finished or timed out.
+                        if (cts is null || cts.IsCancellationRequested) return;
+
                         if (modal is not null)
                         {
                             modal.Close();
