@@ -88,7 +88,8 @@ public class ComponentDescriptionFormViewModel : FormViewModel<ComponentDescript
 
     protected override ComponentDescriptionFormProperty LoadEditFormData()
     {
-        // If no component has been loaded yet, the description starts out null.
+        // Loads the current component so the form starts with its existing description.
+        currentComponent = this.componentService.Get(ComponentId);
         return new ComponentDescriptionFormProperty
                {
                    Description = currentComponent?.Description
