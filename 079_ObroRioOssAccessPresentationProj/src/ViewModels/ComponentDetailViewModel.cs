@@ -44,8 +44,8 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
 {
     /// <summary>
     /// Static, so the flag is shared by every instance of this viewmodel. While it is true,
-    /// CheckForUpdate returns early on every screen. Only the finally block in UpdateAction clears
-    /// it.
+    /// CheckForUpdate returns early on every screen. CheckForUpdate clears it when no update is
+    /// found or the check fails; otherwise the finally block in UpdateAction clears it.
     /// </summary>
     private static bool notificationForAvailableUpdate;
     private readonly IPeripheralController peripheralController;
@@ -600,7 +600,18 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
             // Set before the awaited check, so any later call returns early even while this check
             // is still running.
             notificationForAvailableUpdate = true;
-            var update = await remoteComponentService.CheckForUpdate();
+            bool update;
+            try
+            {
+                update = await remoteComponentService.CheckForUpdate();
+            }
+            catch
+            {
+                notificationForAvailableUpdate = false;
+                throw;
+            }
+
+            notificationForAvailableUpdate = update;
             UpdateAvailable = update;
 
             if (UpdateAvailable)
