@@ -265,9 +265,8 @@ public class ComponentFilter
     private static bool TestDoorId(string testValue, int doorId)
 	{
 		// Each "*" stands for exactly one digit and the pattern is anchored at both ends, e.g.
-		// "1*" matches door 12 but not 1 or 123. Other characters are passed to the regex
-		// unescaped.
-		string expression = "^" + testValue.Replace("*", "\\d").Trim() + "$";
+		// "1*" matches door 12 but not 1 or 123. Other characters are matched literally.
+		string expression = "^" + Regex.Escape(testValue.Trim()).Replace("\\*", "\\d") + "$";
 		var regex = new Regex(expression);
 		return regex.IsMatch(doorId.ToString());
 	}
