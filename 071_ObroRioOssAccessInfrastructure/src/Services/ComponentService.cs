@@ -33,7 +33,7 @@ public class ComponentService : IComponentService
 	/// <inheritdoc />
 	public void Add(int? siteId, Component component, string mimeType, byte[] imageData)
 	{
-		// A component that is already stored (the synchronisation stores it this way) is updated.
+		// A component that is already stored is updated.
 		if (component.Id > 0)
 		{
 			this.Update(component, mimeType, imageData);

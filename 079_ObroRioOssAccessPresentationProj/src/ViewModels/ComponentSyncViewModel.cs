@@ -495,9 +495,9 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                     remoteComponent?.LegicVersion,
                     (int?)remoteComponent?.BatteryState);
 
-                // The component is persisted with Add even when it already exists. The device
+                // The existing component is persisted with Update. The device
                 // write that follows can still fail after this.
-                componentService.Add(SiteId!, component);
+                componentService.Update(component);
 
                 // The device receives the resolved values. The last door-group argument is the
                 // list the device currently holds, passed in addition to the resolved list, and
