@@ -125,9 +125,14 @@ public class SettingsGeneralViewModel : FormViewModel<SettingsFormProperties>, I
             if (cancelled) return;
 
             var settings = settingsService.Get();
+            var previousMode = settings.ApplicationMode;
             // Replaces the general settings with the defaults from GeneralSettings.Create(), then
             // persists them.
             settings.Update(GeneralSettings.Create());
+            if (previousMode != settings.ApplicationMode)
+            {
+                peripheralController.UnregisterMedium();
+            }
             settingsService.Save(settings);
             UpdateConfiguration();
 
