@@ -208,11 +208,12 @@ public class SettingsUpdateViewModel : ViewModel, IViewDispose
             var currentjarvisSoftwareVersion = peripheral?.FirmwareVersion;
             var currentLegicVersion = peripheral?.LegicVersion;
 
-            // The first three characters of the firmware version select the release note, e.g.
-            // "1.2.5" gives "1.2"; a non-null version shorter than three characters makes the
-            // range throw.
+            // The first three characters of the firmware version are its type, which the release
+            // notes are listed under, e.g. "JRV107" gives "JRV"; a shorter version is taken whole.
             var firmwareInformation =
-                this.updateService.GetLatestReleaseNote(currentjarvisSoftwareVersion?[..3]);
+                this.updateService.GetLatestReleaseNote(currentjarvisSoftwareVersion is { Length: > 3 } firmwareVersion
+                    ? firmwareVersion[..3]
+                    : currentjarvisSoftwareVersion);
             var legicFirmwareInformation =
                 this.updateService.GetLatestReleaseNote(peripheral?.LegicOsProductId.ToString());
 
@@ -278,8 +279,15 @@ public class SettingsUpdateViewModel : ViewModel, IViewDispose
         if (args.IsInState(PeripheralState.FirmwareUpdatePossible) ||
             args.IsInState(PeripheralState.FirmwareUpdateAvailable))
         {
-            await UpdateContentAsync();
-            RefreshView?.Invoke();
+            try
+            {
+                await UpdateContentAsync();
+                RefreshView?.Invoke();
+            }
+            catch (Exception e)
+            {
+                this.logger.LogError(e, "Error on update content after peripheral state change");
+            }
         }
     }
 
