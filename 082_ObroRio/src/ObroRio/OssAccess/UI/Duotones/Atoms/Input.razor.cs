@@ -45,9 +45,9 @@ public class Input : InputText
         __builder.AddAttribute(6, "maxlength", MaxLength);
         __builder.AddAttribute(7, "disabled", Disabled);
         __builder.AddAttribute(8, "Value", RuntimeHelpers.TypeCheck(Value));
-        // This gives the inner InputText its own field identifier, based on this component's
-        // Value, not the parent's bound expression.
-        __builder.AddAttribute(9, "ValueExpression", RuntimeHelpers.TypeCheck<Expression<Func<string?>>>(() => Value));
+        // This gives the inner InputText the same field identifier as the parent's bound
+        // expression.
+        __builder.AddAttribute(9, "ValueExpression", RuntimeHelpers.TypeCheck<Expression<Func<string?>>?>(ValueExpression));
         __builder.AddAttribute(10, "ValueChanged", RuntimeHelpers.TypeCheck(EventCallback.Factory.Create<string>(this, OnValueChanged)));
         __builder.CloseComponent();
         __builder.AddMarkupContent(11, "\r\n    ");
