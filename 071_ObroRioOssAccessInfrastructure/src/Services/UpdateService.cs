@@ -203,7 +203,7 @@ public class UpdateService : IUpdateService
     /// takes the last word of its LEGIC version.
     /// </summary>
     private string? GetRequiredLegicVersion(string componentVersion) => this.updateStore.GetLocalUpdatesAsync().GetAwaiter().GetResult()
-        .Updates.Components.Where(a => a.Name == componentVersion?.Substring(0, 3)).FirstOrDefault()?.LegicVersion?.Split(' ').LastOrDefault();
+        .Updates.Components.Where(a => a.Name == (componentVersion is { Length: > 3 } ? componentVersion[..3] : componentVersion)).FirstOrDefault()?.LegicVersion?.Split(' ').LastOrDefault();
 
     private class UpdateVersionPersistence
     {
