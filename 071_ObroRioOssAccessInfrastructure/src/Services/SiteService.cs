@@ -153,7 +153,11 @@ public class SiteService : ISiteService
         catch
         {
             unitOfWork.RollbackTransaction();
-            DeleteImage(site.Id);
+            // The rolled-back site still names a picture that was stored before this update.
+            if (registered.Image == null)
+            {
+                DeleteImage(site.Id);
+            }
             throw;
         }
     }
