@@ -571,7 +571,14 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
 
         LoadComponentData();
         StateHasChanged();       
-        await CheckForUpdate();
+        try
+        {
+            await CheckForUpdate();
+        }
+        catch (Exception ex)
+        {
+            logger.LogError(ex, "Error on update check after peripheral state change");
+        }
     }
 
     /// <summary>
