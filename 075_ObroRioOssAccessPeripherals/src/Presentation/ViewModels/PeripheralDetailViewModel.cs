@@ -355,7 +355,14 @@ public class PeripheralDetailViewModel : ViewModel, IViewDispose
     {
         if(args.IsInState(PeripheralState.Command) || args.IsInState(PeripheralState.Disconnected))
         {
-            await this.UpdateInfo();
+            try
+            {
+                await this.UpdateInfo();
+            }
+            catch (Exception e)
+            {
+                this.logger.LogError(e, "Error on update info after peripheral state change");
+            }
         }
     }
 }
