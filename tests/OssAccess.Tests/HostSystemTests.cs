@@ -97,6 +97,14 @@ public sealed class HostSystemTests : IDisposable
         var tampered = Load("oss-so-2-0.xml").SignDocument();
         tampered.Descendants(Oss + "Name").First().Value = "Back door";
         await Assert.ThrowsAsync<CryptographicException>(() => Import(tampered));
+        XDocument signedByAnother;
+        using (var another = new StoredCertificate())
+        {
+            Signing.CertificateName = another.Name;
+            signedByAnother = Load("oss-so-2-0.xml").SignDocument();
+            Signing.CertificateName = certificate.Name;
+        }
+        await Assert.ThrowsAsync<CryptographicException>(() => Import(signedByAnother));
         Assert.Empty(Doors());
 
         await Import(Load("oss-so-2-0.xml").SignDocument());

@@ -114,6 +114,22 @@ public class InfrastructureTests
     }
 
     [Fact]
+    public async Task AProjectFileWhoseDatabaseCannotBeReadLeavesTheProgramOnItsOwnDatabase()
+    {
+        var services = TestHost.Start(dataDirectory);
+        AddProject(services, "Office");
+        var file = new FileInfo(Path.Combine(dataDirectory, "other.sod"));
+        using (var zip = new ZipService(file.OpenWrite(), true))
+        {
+            await zip.AddEntryAsync(new MemoryStream(new byte[20000]), "database.db");
+        }
+
+        await Assert.ThrowsAnyAsync<Exception>(() => services.GetRequiredService<IProjectExportService>().ImportProjectData(file));
+
+        Assert.Equal(["Office"], services.GetRequiredService<IProjectService>().GetAll().Select(p => p.Name));
+    }
+
+    [Fact]
     public async Task AnUpdateWhoseJobFileIsNotEncryptedForTheProgramsCertificateFails()
     {
         var services = TestHost.Start(dataDirectory);

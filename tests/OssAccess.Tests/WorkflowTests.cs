@@ -42,6 +42,18 @@ public class WorkflowTests
     }
 
     [Fact]
+    public async Task ARunAfterAFailedOneOnTheSameWorkflowCarriesNoOldStatus()
+    {
+        var workflow = new CommunicationWorkFlow();
+        await workflow.StartAsync(new Step(() => WorkflowCommandsReturnCode.FinishedFailed, "NoMediumDetected"), null);
+
+        var response = await workflow.StartAsync(new Step(() => WorkflowCommandsReturnCode.Continue), null);
+
+        Assert.Equal(WorkflowCommandsReturnCode.Success, response.ReturnCode);
+        Assert.Null(response.Status);
+    }
+
+    [Fact]
     public async Task ALostConnectionIsReportedAsSuch()
     {
         var response = await new CommunicationWorkFlow().StartAsync(new Step(() => throw new IOException("port closed")), null);

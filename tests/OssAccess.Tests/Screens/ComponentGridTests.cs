@@ -9,7 +9,7 @@ using static OssAccess.Tests.Screens.ScreenHost;
 namespace OssAccess.Tests.Screens;
 
 /// <summary>
-/// The component cards of a site (079) and their filter.
+/// The component cards of a site (079), their filter and a component's description form.
 /// </summary>
 [Collection(nameof(TestHost))]
 public class ComponentGridTests
@@ -57,6 +57,10 @@ public class ComponentGridTests
         Assert.Equal(["Main entrance", "Back door"], Cards(grid));
         Assert.Equal(1, grid.Filter.Count);
 
+        grid.Filter.DoorIdsFilter = ["10("];
+        grid.ApplyFilter();
+        Assert.Empty(Cards(grid));
+
         grid.ResetFilter();
         Assert.Equal(3, Cards(grid).Length);
         Assert.Null(grid.Filter.DoorIdsFilter);
@@ -83,5 +87,20 @@ public class ComponentGridTests
 
         Assert.Equal(["Back door", "Gate"], Cards(grid));
         Assert.Equal(3, filter.Count);
+    }
+
+    [Fact]
+    public async Task TheDescriptionFormStartsWithTheStoredDescription()
+    {
+        var services = Start();
+        var site = AddSite(services, AddProject(services, "Office"), 1, "Hall");
+        var component = Component.Create(101, [], "Main entrance", "Key at the reception", 5, 20, ComponentType.Knob);
+        services.GetRequiredService<IComponentService>().Add(site.Id, component);
+        var form = services.GetRequiredService<ComponentDescriptionFormViewModel>();
+        form.ComponentId = component.Id;
+
+        await form.OnParametersSetAsync();
+
+        Assert.Equal("Key at the reception", form.Data.Description);
     }
 }

@@ -1,12 +1,16 @@
 using System.Globalization;
+using Autofac;
+using Blazored.Modal.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using ObroRio.OssAccess.Core.Events;
 using ObroRio.OssAccess.Domain.Communication;
 using ObroRio.OssAccess.Domain.Core.Entities.Projects;
 using ObroRio.OssAccess.Domain.Core.Entities.Settings;
+using ObroRio.OssAccess.Domain.Devices.Models;
 using ObroRio.OssAccess.Presentation.Settings.ViewModels;
 using ObroRio.OssAccess.Presentation.StatusBar.ViewModels;
+using OssAccess.Tests.DeviceLink;
 using Prism.Events;
 using Xunit;
 using static OssAccess.Tests.Screens.ScreenHost;
@@ -63,6 +67,28 @@ public class SettingsAndStatusTests
         form.Data.DatabaseFolder = first;
         await Save(services, form);
         Assert.Equal(["Office"], services.GetRequiredService<IProjectService>().GetAll().Select(p => p.Name));
+    }
+
+    [Fact]
+    public async Task AResetThatChangesTheModeForgetsTheRegisteredMedium()
+    {
+        var dialogs = new Dialogs();
+        var services = Start("/settings/general", addModules: (builder, _) => builder.RegisterInstance(dialogs).As<IModalService>());
+        var settings = services.GetRequiredService<ISettingsService>();
+        var desfire = settings.Get();
+        desfire.Update(applicationMode: MediumTechnology.Desfire);
+        settings.Save(desfire);
+        var controller = services.GetRequiredService<IPeripheralController>();
+        controller.RegisterMedium(new StartupMedium(new Identifier("F48120", "0123456789ABCDEF0123456789ABCDEF"), "04A1"));
+        var form = await OpenSettings(services);
+
+        var reset = form.ResetSettings();
+        await WaitFor(() => dialogs.Count == 1);
+        dialogs[0].Close();
+        await reset;
+
+        Assert.Equal(MediumTechnology.Legic, settings.Get().ApplicationMode);
+        Assert.Null(controller.StartupMedium);
     }
 
     [Fact]
