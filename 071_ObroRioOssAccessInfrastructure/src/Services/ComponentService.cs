@@ -33,13 +33,6 @@ public class ComponentService : IComponentService
 	/// <inheritdoc />
 	public void Add(int? siteId, Component component, string mimeType, byte[] imageData)
 	{
-		// A component that is already stored is updated.
-		if (component.Id > 0)
-		{
-			this.Update(component, mimeType, imageData);
-			return;
-		}
-
 		this.ValidateId(siteId);
 		Site? site = siteRepository.Find(siteId!.Value);
 		if (site is null)
