@@ -192,8 +192,7 @@ namespace ox.SpeedyMatrix.Print
         {
             get
             {
-                object objectValue = psLogging;
-                return objectValue;
+                return psLogging;
             }
             set
             {
@@ -221,8 +220,7 @@ namespace ox.SpeedyMatrix.Print
         {
             get
             {
-                object objectValue = psUpdateStatus;
-                return objectValue;
+                return psUpdateStatus;
             }
             // Only raises StatusChange; a handler may set the cancel flag.
             set
@@ -250,8 +248,7 @@ namespace ox.SpeedyMatrix.Print
             bool bRun = false;
             string sFilename = "";
             DateTime dtStart = DateTime.Now;
-            DateTime t = DateTime.Now;
-            int iMilliseclastTime = t.Millisecond;
+            int iMilliseclastTime = DateTime.Now.Millisecond;
             int _hours = 0;
             int _min = 0;
             int _sec = 0;
@@ -441,9 +438,8 @@ namespace ox.SpeedyMatrix.Print
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception oEx = ex;
                 bRun = false;
-                sErrorMsg = oEx.Message.ToString();
+                sErrorMsg = ex.Message.ToString();
                 ProjectData.ClearProjectError();
             }
 
@@ -533,7 +529,7 @@ namespace ox.SpeedyMatrix.Print
             int iCurrentPage;
             piActPageX = checked( 1);
             piActPageY = checked( 1);
-            int ix = psPrintPages.Count();
+            int iTotalSlots = psPrintPages.Count();
             UpdateStatus = "Seiten drucken";
             int loopTo = checked(psPrintPages.Length - 1);
             for (iCurrentPage = 0; iCurrentPage <= loopTo; iCurrentPage++)
@@ -544,9 +540,9 @@ namespace ox.SpeedyMatrix.Print
                     continue;
                 }
 
-                // ix counts all slots and iCurrentPage is the 0-based slot, so the first report
+                // iTotalSlots counts all slots and iCurrentPage is the 0-based slot, so the first report
                 // reads page 0.
-                UpdatePageCount(ix, iCurrentPage);
+                UpdatePageCount(iTotalSlots, iCurrentPage);
                 if (pbUserCancel)
                 {
                     return;
@@ -626,7 +622,7 @@ namespace ox.SpeedyMatrix.Print
         /// </summary>
         private void CalcMatrix()
         {
-            int iXTargetPos, iRow, colIndex, colend, rowend, colstart;
+            int iXTargetPos, iRow, colIndex, colend, rowend, iYTargetPos;
 
             string sTemp = "";
             piTotalMatrixForPrintIndex = 0;
@@ -638,7 +634,7 @@ namespace ox.SpeedyMatrix.Print
 
             colend = 0;
             iXTargetPos = 0;
-            colstart = 0;
+            iYTargetPos = 0;
             rowend = 0;
             iRow = 0;
             int loopTo = checked(paMatrixData.Length - 1);
@@ -662,19 +658,19 @@ namespace ox.SpeedyMatrix.Print
                 // hit) finds the next one. A miss gives -1 + 1 = 0, which ends the loop.
                 do
                 {
-                    CalcPagePosition(ref iXTargetPos, ref colstart, iRow, colIndex);
+                    CalcPagePosition(ref iXTargetPos, ref iYTargetPos, iRow, colIndex);
                     piTotalMatrixForPrintIndex = checked(piTotalMatrixForPrintIndex + 1);
                     // psPrintPages is only searched when the page differs from that of the
                     // previous mark, since consecutive marks usually share a page.
-                    if (colend != iXTargetPos | rowend != colstart)
+                    if (colend != iXTargetPos | rowend != iYTargetPos)
                     {
                         colend = iXTargetPos;
-                        rowend = colstart;
-                        int iPrintPage = Array.IndexOf(psPrintPages, iXTargetPos.ToString().PadLeft(5, '0') + "|" + colstart.ToString().PadLeft(5, '0'));
+                        rowend = iYTargetPos;
+                        int iPrintPage = Array.IndexOf(psPrintPages, iXTargetPos.ToString().PadLeft(5, '0') + "|" + iYTargetPos.ToString().PadLeft(5, '0'));
                         if (iPrintPage == -1)
                         {
                             piPrintPages = checked(piPrintPages + 1);
-                            psPrintPages[piPrintPages] = iXTargetPos.ToString().PadLeft(5, '0') + "|" + colstart.ToString().PadLeft(5, '0');
+                            psPrintPages[piPrintPages] = iXTargetPos.ToString().PadLeft(5, '0') + "|" + iYTargetPos.ToString().PadLeft(5, '0');
                         }
                     }
 
@@ -690,23 +686,23 @@ namespace ox.SpeedyMatrix.Print
         /// <summary>
         /// Turns 1-based grid positions into 1-based page numbers, i.e. ceiling(position / cells
         /// per page). With NBR_COLS = 205, column 205 gives page 1. Column 206 gives (206 - 1) /
-        /// 205 = 1, plus 1 for the remainder, so page 2. colRest holds the row remainder and
-        /// rowRest the column remainder. A position of 0 gives page 0.
+        /// 205 = 1, plus 1 for the remainder, so page 2. rowRest holds the row remainder and
+        /// colRest the column remainder. A position of 0 gives page 0.
         /// </summary>
         private void CalcPagePosition(ref int iXPagePosition, ref int iYPagePosition, int iRowPosition, int iColPosition)
         {
             checked
             {
-                int colRest = iRowPosition % NBR_ROWS;
-                int rowRest = iColPosition % NBR_COLS;
-                iXPagePosition = (int)Math.Round((double)(iColPosition - rowRest) / NBR_COLS);
-                if (rowRest > 0)
+                int rowRest = iRowPosition % NBR_ROWS;
+                int colRest = iColPosition % NBR_COLS;
+                iXPagePosition = (int)Math.Round((double)(iColPosition - colRest) / NBR_COLS);
+                if (colRest > 0)
                 {
                     iXPagePosition += 1;
                 }
 
-                iYPagePosition = (int)Math.Round((double)(iRowPosition - colRest) / NBR_ROWS);
-                if (colRest > 0)
+                iYPagePosition = (int)Math.Round((double)(iRowPosition - rowRest) / NBR_ROWS);
+                if (rowRest > 0)
                 {
                     iYPagePosition += 1;
                 }
@@ -724,7 +720,7 @@ namespace ox.SpeedyMatrix.Print
             int actFontSize;
             double x;
             double y;
-            int colRest, rowRest, iRow = 0, colIndex, pagestart, rowstart;
+            int rowRest, colRest, iRow = 0, colIndex, pagestart, rowstart;
 
             string sTemp = "";
             string[] values;
@@ -765,16 +761,16 @@ namespace ox.SpeedyMatrix.Print
                     // Both are reset to 0 on every pass, so CurrentPage is set before each mark.
                     int iLastPageX = 0;
                     int iLastPageY = 0;
-                    colRest = iRow % NBR_ROWS;
-                    rowRest = colIndex % NBR_COLS;
-                    pagestart = (int)Math.Round((double)(colIndex - rowRest) / NBR_COLS);
-                    if (rowRest > 0)
+                    rowRest = iRow % NBR_ROWS;
+                    colRest = colIndex % NBR_COLS;
+                    pagestart = (int)Math.Round((double)(colIndex - colRest) / NBR_COLS);
+                    if (colRest > 0)
                     {
                         pagestart += 1;
                     }
 
-                    rowstart = (int)Math.Round((double)(iRow - colRest) / NBR_ROWS);
-                    if (colRest > 0)
+                    rowstart = (int)Math.Round((double)(iRow - rowRest) / NBR_ROWS);
+                    if (rowRest > 0)
                     {
                         rowstart += 1;
                     }
@@ -782,13 +778,13 @@ namespace ox.SpeedyMatrix.Print
                     // A remainder of 0 means the last cell of the page. For example, column 410
                     // with NBR_COLS = 205 is cell 205 of page 2, so x = pdCrossX + 204 * 0.368
                     // plus margins.
-                    if (rowRest == 0)
-                        rowRest = NBR_COLS;
                     if (colRest == 0)
-                        colRest = NBR_ROWS;
+                        colRest = NBR_COLS;
+                    if (rowRest == 0)
+                        rowRest = NBR_ROWS;
 
-                    x = pdCrossX + ((rowRest - 1) * ROW_HEIGHT) + CELL_MARGIN + 0.018d;
-                    y = pdCrossY + ((colRest - 1) * COL_HEIGHT) + CELL_MARGIN - 0.04d;
+                    x = pdCrossX + ((colRest - 1) * ROW_HEIGHT) + CELL_MARGIN + 0.018d;
+                    y = pdCrossY + ((rowRest - 1) * COL_HEIGHT) + CELL_MARGIN - 0.04d;
 
                     if ((iLastPageX != pagestart) | (iLastPageY != rowstart))
                     {
@@ -1257,7 +1253,7 @@ namespace ox.SpeedyMatrix.Print
         /// An end coordinate of exactly 0 means the page limit (MAX_RIGHT or MAX_BOTTOM), so a line
         /// can never end at 0. The pen size is restored afterwards.
         /// </summary>
-        private void WriteLine(LineType eLineType, double XStart = 1.5, double YStart = 0.6, double XEnd = 0.0d,
+        private void WriteLine(LineType eLineType, double XStart = MAX_LEFT, double YStart = MAX_TOP, double XEnd = 0.0d,
             double YEnd = 0.0d)
         {
             if (XEnd == 0.0d)
@@ -1495,9 +1491,7 @@ namespace ox.SpeedyMatrix.Print
             string translation = "";
             if (Operators.CompareString(t.StringCode, "", false) != 0)
             {
-                string sLang;
-                sLang = psLanguageCode;
-                switch (sLang)
+                switch (psLanguageCode)
                 {
                     case "FRS":
                         translation = t.Language2;
