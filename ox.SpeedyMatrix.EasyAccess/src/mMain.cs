@@ -14,7 +14,7 @@ namespace ox.SpeedyMatrix.EasyAccess
 		{
 			msSEAServer = "";
 			msSEADatabase = "";
-			msSEAAuth = 0;
+			miSEAAuth = 0;
 			msSEAUser = "";
 			msSEAPW = "";
 			msOutputpath = "";
@@ -84,7 +84,7 @@ namespace ox.SpeedyMatrix.EasyAccess
 					// Conversions.ToInteger throws on a non-numeric value; this happens outside
 					// mbPrint's try block, so bad input ends the program with an unhandled
 					// exception.
-					mMain.msSEAAuth = Conversions.ToInteger(text.Remove(0, amPrefix.Length));
+					mMain.miSEAAuth = Conversions.ToInteger(text.Remove(0, amPrefix.Length));
 				}
 				else if (text.ToLower().StartsWith(usrPrefix))
 				{
@@ -145,8 +145,8 @@ namespace ox.SpeedyMatrix.EasyAccess
 			}
 			// Success needs both a true result and an empty error text; text left in sErrMsg
 			// counts as failure even when mbPrint returns true.
-			bool flag2 = mMain.mbPrint(ref sErrMsg, ref sFileName);
-			if (flag2 & Operators.CompareString(sErrMsg, "", false) == 0)
+			bool printed = mMain.mbPrint(ref sErrMsg, ref sFileName);
+			if (printed & Operators.CompareString(sErrMsg, "", false) == 0)
 			{
 				Console.WriteLine("Drucken erfolgreich");
 				if (mMain.miPreview == 1)
@@ -231,37 +231,37 @@ namespace ox.SpeedyMatrix.EasyAccess
 		private static bool mbPrint(ref string sErrMsg, ref string sFileName)
 		{
 			bool result;
-			ox.SpeedyMatrix.Print.ZALVIMEXSettings zalvimex3Settings = new ox.SpeedyMatrix.Print.ZALVIMEXSettings();
+			ox.SpeedyMatrix.Print.ZALVIMEXSettings settings = new ox.SpeedyMatrix.Print.ZALVIMEXSettings();
 			ox.SpeedyMatrix.Print.ZALVIMEXFilters filters = new ox.SpeedyMatrix.Print.ZALVIMEXFilters();
 			try
 			{
-				zalvimex3Settings.EAServer = mMain.msSEAServer;
-				zalvimex3Settings.EADatabase = mMain.msSEADatabase;
+				settings.EAServer = mMain.msSEAServer;
+				settings.EADatabase = mMain.msSEADatabase;
 				// Integer options are cast straight to their enums without a range check, so an
 				// undefined number passes through to the print library unchanged.
-				zalvimex3Settings.EAAuth = (ox.SpeedyMatrix.Print.ZALVIMEXSettings.eAuthentication)mMain.msSEAAuth;
-				zalvimex3Settings.EAUser = mMain.msSEAUser;
-				zalvimex3Settings.EAPassword = mMain.msSEAPW;
-				zalvimex3Settings.OutPutType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.eOutPutType.FileExport;
-				zalvimex3Settings.OutPutPath = mMain.msOutputpath;
-				zalvimex3Settings.PlanNumber = mMain.msSP;
-				zalvimex3Settings.ShowPreview = (mMain.miPreview != 0);
-				zalvimex3Settings.DeleteEmptyPages = (mMain.miDeleteEmptyPages != 0);
+				settings.EAAuth = (ox.SpeedyMatrix.Print.ZALVIMEXSettings.eAuthentication)mMain.miSEAAuth;
+				settings.EAUser = mMain.msSEAUser;
+				settings.EAPassword = mMain.msSEAPW;
+				settings.OutPutType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.eOutPutType.FileExport;
+				settings.OutPutPath = mMain.msOutputpath;
+				settings.PlanNumber = mMain.msSP;
+				settings.ShowPreview = (mMain.miPreview != 0);
+				settings.DeleteEmptyPages = (mMain.miDeleteEmptyPages != 0);
 				// The single /prti switch controls both the debitor and the object information.
-				zalvimex3Settings.PrintDebitorInformation = (mMain.miPrintInformations != 0);
-				zalvimex3Settings.PrintObjectInformation = (mMain.miPrintInformations != 0);
-				zalvimex3Settings.Origin = ox.SpeedyMatrix.Print.ZALVIMEXSettings.DocOrigin.XML;
-				zalvimex3Settings.Format = (ox.SpeedyMatrix.Print.ZALVIMEXSettings.eFormat)mMain.miFormat;
+				settings.PrintDebitorInformation = (mMain.miPrintInformations != 0);
+				settings.PrintObjectInformation = (mMain.miPrintInformations != 0);
+				settings.Origin = ox.SpeedyMatrix.Print.ZALVIMEXSettings.DocOrigin.XML;
+				settings.Format = (ox.SpeedyMatrix.Print.ZALVIMEXSettings.eFormat)mMain.miFormat;
 				// Only "cp" in any case selects the concept plan; every other value, including an
 				// empty one, falls back to the room plan. The same test is repeated below and must
 				// stay identical in all three places.
 				if (Operators.CompareString(mMain.msPlanType.ToLower(), "cp", false) == 0)
 				{
-					zalvimex3Settings.PlanType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.ePlanType.Concept;
+					settings.PlanType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.ePlanType.Concept;
 				}
 				else
 				{
-					zalvimex3Settings.PlanType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.ePlanType.Room;
+					settings.PlanType = ox.SpeedyMatrix.Print.ZALVIMEXSettings.ePlanType.Room;
 				}
 				if (Operators.CompareString(mMain.msPlanType.ToLower(), "cp", false) == 0)
 				{
@@ -280,13 +280,13 @@ namespace ox.SpeedyMatrix.EasyAccess
 				if (Operators.CompareString(mMain.msPlanType.ToLower(), "cp", false) == 0)
 				{
 					ox.SpeedyMatrix.Print.ZALVIMEXMatrixPrintConcept conceptPrint;
-					conceptPrint = new ox.SpeedyMatrix.Print.ZALVIMEXMatrixPrintConcept(zalvimex3Settings, filters);
+					conceptPrint = new ox.SpeedyMatrix.Print.ZALVIMEXMatrixPrintConcept(settings, filters);
 					// Run takes its message by ref as object, so the string travels through a
 					// local object and is converted back afterwards.
 					errMsg = sErrMsg;
-					bool flag = conceptPrint.Run(ref errMsg);
+					bool printed = conceptPrint.Run(ref errMsg);
 					sErrMsg = Conversions.ToString(errMsg);
-					if (!flag)
+					if (!printed)
 					{
 						// The failure is logged here and again by Main when false returns, so the
 						// message appears twice.
@@ -299,11 +299,11 @@ namespace ox.SpeedyMatrix.EasyAccess
 				else
 				{
 					ox.SpeedyMatrix.Print.ZALVIMEXMatrixPrint matrixPrint;
-					matrixPrint = new ox.SpeedyMatrix.Print.ZALVIMEXMatrixPrint(zalvimex3Settings, filters);
+					matrixPrint = new ox.SpeedyMatrix.Print.ZALVIMEXMatrixPrint(settings, filters);
 					errMsg = sErrMsg;
-					bool flag = matrixPrint.Run(ref errMsg);
+					bool printed = matrixPrint.Run(ref errMsg);
 					sErrMsg = Conversions.ToString(errMsg);
-					if (!flag)
+					if (!printed)
 					{
 						sErrMsg = "Fehler beim Drucken des Schliessplans: " + sErrMsg;
 						mMain.m_WriteEventLog(sErrMsg);
@@ -311,17 +311,17 @@ namespace ox.SpeedyMatrix.EasyAccess
 						return result;
 					}
 				}
-				if (zalvimex3Settings.ShowPreview)
+				if (settings.ShowPreview)
 				{
 					// The comparison is case-sensitive: a path ending in ".PDF" is treated as a
 					// directory and gets the library's FileName appended.
-					if (zalvimex3Settings.OutPutPath.EndsWith(".pdf"))
+					if (settings.OutPutPath.EndsWith(".pdf"))
 					{
-						sFileName = zalvimex3Settings.OutPutPath;
+						sFileName = settings.OutPutPath;
 					}
 					else
 					{
-						sFileName = zalvimex3Settings.OutPutPath + "\\" + zalvimex3Settings.FileName;
+						sFileName = settings.OutPutPath + "\\" + settings.FileName;
 					}
 				}
 				result = true;
@@ -329,11 +329,10 @@ namespace ox.SpeedyMatrix.EasyAccess
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
 				// The exception message is written here and once more below, and Main writes it a
 				// third time.
-				mMain.m_WriteEventLog(ex2.Message);
-				sErrMsg = ex2.Message;
+				mMain.m_WriteEventLog(ex.Message);
+				sErrMsg = ex.Message;
 				mMain.m_WriteEventLog(sErrMsg);
 				result = false;
 				ProjectData.ClearProjectError();
@@ -345,7 +344,7 @@ namespace ox.SpeedyMatrix.EasyAccess
 
 		private static string msSEADatabase;
 
-		private static int msSEAAuth;
+		private static int miSEAAuth;
 
 		private static string msSEAUser;
 
