@@ -105,11 +105,11 @@ namespace ObroRio.Common.UpdateDownload.Download
                 using (var httpClient = new HttpClient())
                 {
                     var releaseNotesUri = new Uri(uri, new Uri(ReleaseNotesPersistence.FileName, UriKind.RelativeOrAbsolute));
-                    var releas = await httpClient.GetAsync(releaseNotesUri);
+                    var response = await httpClient.GetAsync(releaseNotesUri);
 
-                    if (releas.StatusCode == System.Net.HttpStatusCode.OK)
+                    if (response.StatusCode == System.Net.HttpStatusCode.OK)
                     {
-                        var stream = await releas.Content.ReadAsStreamAsync();
+                        var stream = await response.Content.ReadAsStreamAsync();
 
                         var xmlDoc = XDocument.Load(stream);
                         xmlDoc.Validate(_schemas, (s, e) => throw e.Exception);
