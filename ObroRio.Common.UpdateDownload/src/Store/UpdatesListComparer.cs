@@ -137,11 +137,9 @@ namespace ObroRio.Common.UpdateDownload.Store
 
             // Files are compared as sorted sequences, so duplicates count: two copies of one file
             // are not equal to a single copy.
-            var isFilesEqual = source.Files
-                                     .OrderBy(f => f.Md5)
-                                     .SequenceEqual(destination.Files.OrderBy(f => f.Md5), new SoftwareFileComparer());
-
-            return isFilesEqual;
+            return source.Files
+                         .OrderBy(f => f.Md5)
+                         .SequenceEqual(destination.Files.OrderBy(f => f.Md5), new SoftwareFileComparer());
         }
 
         private class CompareVersionRange : IEqualityComparer<VersionRange>
