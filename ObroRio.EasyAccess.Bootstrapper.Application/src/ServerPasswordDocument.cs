@@ -28,7 +28,7 @@ namespace ObroRio.EasyAccess.Bootstrapper.Application
         /// </summary>
         private static FrameworkElement CreatePrintVisual(string userName, string password)
         {
-            var o = new StackPanel
+            var panel = new StackPanel
             {
                 Margin = new Thickness(50),
             };
@@ -38,37 +38,37 @@ namespace ObroRio.EasyAccess.Bootstrapper.Application
                 FontSize = 16,
                 FontWeight = FontWeights.Bold
             };
-            o.Children.Add(label);
+            panel.Children.Add(label);
             label = new Label
             {
                 Content = @"User name:"
             };
-            o.Children.Add(label);
+            panel.Children.Add(label);
             label = new Label
             {
                 Content = userName,
                 FontSize = 12,
                 FontWeight = FontWeights.Bold
             };
-            o.Children.Add(label);
+            panel.Children.Add(label);
             label = new Label
             {
                 Content = @"Password:"
             };
-            o.Children.Add(label);
+            panel.Children.Add(label);
             label = new Label
             {
                 Content = password,
                 FontSize = 12,
                 FontWeight = FontWeights.Bold
             };
-            o.Children.Add(label);
+            panel.Children.Add(label);
             label = new Label
             {
                 Content = @"Keep this credentials safe! You will need it, when installing other clients or when you forget administrator password."
             };
-            o.Children.Add(label);
-            return o;
+            panel.Children.Add(label);
+            return panel;
         }
     }
 }
