@@ -40,7 +40,7 @@ namespace ObroRio.EasyAccess.Data.Model.TimeProfiles
         {
             for (int countTimeZones = TimeZones.Count, max = TimeZonesCountMax; countTimeZones < max; countTimeZones++)
             {
-                TimeZones.Add(new TimeZone { TimeZoneStateId = 1, Time1 = new TimeRange(), Time2 = new TimeRange(), Time3 = new TimeRange() });
+                TimeZones.Add(new TimeZone { TimeZoneStateId = TimeZoneState.Inactive, Time1 = new TimeRange(), Time2 = new TimeRange(), Time3 = new TimeRange() });
             }
         }
 
@@ -57,7 +57,7 @@ namespace ObroRio.EasyAccess.Data.Model.TimeProfiles
             }
 
             // State 3 is the state CreateForbiddenTimeZone gives its zone.
-            if (TimeZones.Count(tz => tz.TimeZoneStateId == 3) > 1)
+            if (TimeZones.Count(tz => tz.TimeZoneStateId == TimeZoneState.Forbidden) > 1)
             {
                 return false;
             }
