@@ -132,13 +132,11 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories
 					// them Detached.
 					if (NoTracking)
 					{
-						var result = GetDataSet().AsNoTracking();
-						return result;
+						return GetDataSet().AsNoTracking();
 					}
 					else
 					{
-						var result = GetDataSet();
-						return result;
+						return GetDataSet();
 					}
 				}
 				catch (Exception ex)

@@ -300,7 +300,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
         private bool ComponentTimeProfileRequired(ElectronicComponent entity)
         {
             // Freepass modes 3 and 4 depend on a time profile, so those two ids need one assigned.
-            return entity.FreepassModeId == 3 || entity.FreepassModeId == 4;
+            return entity.FreepassModeId == FreepassMode.Time || entity.FreepassModeId == FreepassMode.MediumTime;
         }
 
         private void ValidateComponentTimeProfileAssignment(ElectronicComponent entity, ValidationResult<ElectronicComponent> validationResult)

@@ -41,7 +41,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 
             // Exactly one profile of owner type 2 is required. The early return keeps the Single
             // call below from throwing on zero or several matches.
-            if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == 2) != 1)
+            if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component) != 1)
             {
                 validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentAccessProfileError);
                 return;
@@ -49,7 +49,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
 
             // That profile must hold this component and no other. For example, two components
             // sharing it fail.
-            if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2).AllowedComponents.Count != 1)
+            if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component).AllowedComponents.Count != 1)
             {
                 validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentsAccessProfileContainsMoreComponents);
             }

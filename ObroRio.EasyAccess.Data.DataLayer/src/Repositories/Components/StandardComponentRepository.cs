@@ -45,14 +45,14 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Components
             }
 
             // Je exaktně jeden profil pro FOCUSy/Standardní komponenty
-            if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == 2) != 1)
+            if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component) != 1)
             {
                 validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentAccessProfileError);
                 return;
             }
 
             // V profilu je pouze jeden FOCUS/Standardní zámek
-            if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2).AllowedComponents.Count != 1)
+            if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component).AllowedComponents.Count != 1)
             {
                 validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentsAccessProfileContainsMoreComponents);
             }

@@ -23,8 +23,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Logging
 
         public override LogEntry CreateNew()
         {
-            LogEntry entry = base.CreateNew();           
-            return entry;
+            return base.CreateNew();
         }
 
         public void DeleteByExecuteSqlCommand(DateTime logDateTimeBefore)

@@ -369,7 +369,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.Security
             // not trigger the limitation error.
             newUser.HasAllLockingPlanPermission = true;
             newUser.UnblockedLockingPlans = new List<Lockingplan>();
-            newUser.RoleId = 1;
+            newUser.RoleId = Role.Reader;
 
             return newUser;
         }

@@ -58,21 +58,21 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.TimeProfiles.Validators
         private void ValidateFreeDays(TimeZone entity, ValidationResult<TimeZone> validationResult)
         {
             // Das Setzen des Freier Tag darf nur für Tag 1 erfolgen. 
-            if (entity.TimeZoneStateId != 3 &&
+            if (entity.TimeZoneStateId != TimeZoneState.Forbidden &&
                 (entity.Free2Active))
             {
                 validationResult.PropertyValidationErrors.Add(new PropertyValidationError(free2Property,
                     string.Format(ErrorMessages.TimeZoneFreeDayNotAllowed, free2Property)));
             }
 
-            if (entity.TimeZoneStateId != 3 &&
+            if (entity.TimeZoneStateId != TimeZoneState.Forbidden &&
                 (entity.Free3Active))
             {
                 validationResult.PropertyValidationErrors.Add(new PropertyValidationError(free3Property,
                     string.Format(ErrorMessages.TimeZoneFreeDayNotAllowed, free3Property)));
             }
 
-            if (entity.TimeZoneStateId != 3 &&
+            if (entity.TimeZoneStateId != TimeZoneState.Forbidden &&
                 (entity.Free4Active))
             {
                 validationResult.PropertyValidationErrors.Add(new PropertyValidationError(free4Property,
