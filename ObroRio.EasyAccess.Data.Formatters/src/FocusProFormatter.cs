@@ -321,10 +321,10 @@ namespace ObroRio.EasyAccess.Data.Formatters {
 
       if (componentFirmware.SupportsValidationMode(component.TypeId)) {
         // ValidationModeId 2 maps to One, 3 to Two, and anything else to Zero.
-        if (component.ValidationModeId == 2) {
+        if (component.ValidationModeId == ValidationMode.Offline) {
           paramValue = ParameterValue.ValidationOffline;
         }
-        else if (component.ValidationModeId == 3) {
+        else if (component.ValidationModeId == ValidationMode.Ignore) {
           paramValue = ParameterValue.ValidationIgnore;
         }
         else {

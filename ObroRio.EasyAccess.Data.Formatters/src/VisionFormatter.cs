@@ -88,19 +88,19 @@ namespace ObroRio.EasyAccess.Data.Formatters
         /// back to PureLegicMedium.
         /// </summary>
         protected VisionMediumJobSequence SelectSequence(ElectronicMediumBase medium) {
-            if(medium.MediumTypeId == 1) {
+            if(medium.MediumTypeId == MediumType.Key) {
                 // vision key
-                if(medium.Article.MultiApplicationId == 1 && medium.Article.ContactTechnologyId == 1) {
+                if(medium.Article.MultiApplicationId == MultiApplication.Leer && medium.Article.ContactTechnologyId == ContactTechnology.Dallas) {
                     return VisionMediumJobSequence.VisionKey;
                 }
 
                 // vision symbio key
-                if(medium.Article.MultiApplicationId == 2 && medium.Article.ContactTechnologyId == 1) {
+                if(medium.Article.MultiApplicationId == MultiApplication.Symbio && medium.Article.ContactTechnologyId == ContactTechnology.Dallas) {
                     return VisionMediumJobSequence.VisionSymbioKey;
                 }
 
                 // pure legic medium (Multi-App but contactless)
-                if(medium.Article.MultiApplicationId == 2 || medium.Article.MultiApplicationId == 7) {
+                if(medium.Article.MultiApplicationId == MultiApplication.Symbio || medium.Article.MultiApplicationId == MultiApplication.Easy) {
                     return VisionMediumJobSequence.PureLegicMedium;
                 }
             }
