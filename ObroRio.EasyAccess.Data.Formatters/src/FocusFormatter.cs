@@ -418,16 +418,16 @@ namespace ObroRio.EasyAccess.Data.Formatters
             {
                 // Only the cylinder's own whitelist is read; the whole list is resent on every
                 // change.
-                var whiteListamount = this.GenerateAllowedMediaCommands(component.Id, component.CylinderCode);
-                commands.AddRange(whiteListamount);
+                var whiteListCommands = this.GenerateAllowedMediaCommands(component.Id, component.CylinderCode);
+                commands.AddRange(whiteListCommands);
             }
 
             if (componentChanges.Any(c => c.ChangeTypeId == (int)ChangeType.Component_DeniedMedia || c.ChangeTypeId == (int)ChangeType.Component_FullRewrite))
             {
                 // Only the cylinder's own blacklist is read; the whole list is resent on every
                 // change.
-                var blackListamount = this.GenerateDeniedMediaCommands(component.Id, component.CylinderCode);
-                commands.AddRange(blackListamount);
+                var blackListCommands = this.GenerateDeniedMediaCommands(component.Id, component.CylinderCode);
+                commands.AddRange(blackListCommands);
             }
 
             return commands;
