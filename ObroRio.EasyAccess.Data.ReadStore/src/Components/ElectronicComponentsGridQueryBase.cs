@@ -39,7 +39,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                                          select ec).IsPendingChange().Count();
                 var jobTransferGroups = (from jt in df.Context.JobTransfers
                                          where jt.ElectronicComponentId== componentId &&
-                                                 (jt.JobTransferStatusId == (int)JobTransferStatus.Edited || jt.JobTransferStatusId == (int)JobTransferStatus.Transferred)
+                                                 (jt.JobTransferStatusId == JobTransferStatus.Edited || jt.JobTransferStatusId == JobTransferStatus.Transferred)
                                          group jt by jt.JobNumber into jtGroup
                                          select jtGroup).Count();
 
@@ -68,7 +68,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
 
                 var jobTransferGroups = from jt in df.Context.JobTransfers
                     where jt.ElectronicComponent != null && jt.LockingplanId == lockinplanId &&
-                          (jt.JobTransferStatusId == (int)JobTransferStatus.Edited || jt.JobTransferStatusId == (int)JobTransferStatus.Transferred)
+                          (jt.JobTransferStatusId == JobTransferStatus.Edited || jt.JobTransferStatusId == JobTransferStatus.Transferred)
                     group jt by new { jt.ElectronicComponentId, jt.JobNumber }
                     into jtGroup
                     select new { Id = jtGroup.Key.ElectronicComponentId, jtGroup.Key.JobNumber, Count = jtGroup.Count() };
@@ -217,8 +217,8 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                 // queries.
                 var jobTransfers = from jt in df.Context.JobTransfers
                     where jt.JobTypeId == JobType.ElectronicComponent && jt.ElectronicComponentId == electronicComponentId &&
-                          (jt.JobTransferStatusId == (int)JobTransferStatus.Edited ||
-                           jt.JobTransferStatusId == (int)JobTransferStatus.Transferred)
+                          (jt.JobTransferStatusId == JobTransferStatus.Edited ||
+                           jt.JobTransferStatusId == JobTransferStatus.Transferred)
                     select new {Transfer = jt, jt.Changes}; // select changes explicitly which can be loaded from cache, safes one subquery for entity framework
 
                 var changes = from ec in df.Context.EntityChanges
@@ -248,7 +248,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                     {
                         Id = propMaxJobTransfer,
                         Changes = changeList,
-                        JobTransferStatusId = (int)JobTransferStatus.Pending,
+                        JobTransferStatusId = JobTransferStatus.Pending,
                         JobTypeId = JobType.ElectronicComponent,
                         TransferTime = DateTime.MinValue
                     });

@@ -45,7 +45,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.EntryPoints
                 // rows it has. Example: three transfers of job 7 plus one of job 9 give Item2 = 2.
                 var jobTransfersQueryResult =
                     uow.Context.JobTransfers.Where(jt => jt.ElectronicComponent != null && jt.LockingplanId == lockinplanId &&
-                                                         (jt.JobTransferStatusId == (int)JobTransferStatus.Edited || jt.JobTransferStatusId == (int)JobTransferStatus.Transferred)).
+                                                         (jt.JobTransferStatusId == JobTransferStatus.Edited || jt.JobTransferStatusId == JobTransferStatus.Transferred)).
                         GroupBy(jt => new { ElectronicComponentId = jt.ElectronicComponentId, JobNumber = jt.JobNumber }).
                         Select(jtGroup => new { Id = jtGroup.Key.ElectronicComponentId, jtGroup.Key.JobNumber, Count = jtGroup.Count() });
 

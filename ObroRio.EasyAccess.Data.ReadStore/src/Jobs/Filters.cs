@@ -14,8 +14,8 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
         {
             return query.Where(
                 e => e.JobTransfers.All(
-                    jt => jt.JobTransferStatusId == (int)JobTransferStatus.StoredInJob
-                    || jt.JobTransferStatusId == (int)JobTransferStatus.WaitForRelease));
+                    jt => jt.JobTransferStatusId == JobTransferStatus.StoredInJob
+                    || jt.JobTransferStatusId == JobTransferStatus.WaitForRelease));
         }
     }
 }

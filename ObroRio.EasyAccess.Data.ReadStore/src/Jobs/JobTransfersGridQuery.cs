@@ -55,7 +55,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
             // Status 1 is not stored on job transfers here; it is built from pending entity
             // changes. An empty filter means no filtering, so pending changes are always included
             // then.
-            if (jobTransferStatusFilter.Contains(1) || 
+            if (jobTransferStatusFilter.Contains(JobTransferStatus.Pending) || 
                 jobTransferStatusFilter.Length == 0)
             {
                 var tempJobTransfers = MediaPendingJobTransfers(lockingPlanId);
@@ -66,7 +66,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
             // from entity changes instead. With a filter of only { 1 } the result is empty, so the
             // stored query is skipped; with an empty filter it runs unfiltered. Example: a filter
             // of { 1, 3 } gives pending changes plus stored transfers with status 3.
-            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { 1 }).ToArray();
+            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { JobTransferStatus.Pending }).ToArray();
             if (jobTransferFilter.Any() || 
                 jobTransferStatusFilter.Length == 0)
             {
@@ -101,7 +101,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
             }
 
             if (jobTransferStatusFilter.Length == 0 ||
-                jobTransferStatusFilter.Contains(1))
+                jobTransferStatusFilter.Contains(JobTransferStatus.Pending))
             {
                 var tempJobTransfers = ComponentPendingJobTransfers(
                     lockingPlanId,
@@ -110,7 +110,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
                 jobTransfers.AddRange(tempJobTransfers);
             }
 
-            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { 1 }).ToArray();
+            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { JobTransferStatus.Pending }).ToArray();
             if (jobTransferFilter.Any() ||
                 jobTransferStatusFilter.Length == 0)
             {
@@ -132,13 +132,13 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
             var jobTransfers = new List<Transfer>();
 
             if (jobTransferStatusFilter.Length == 0 ||
-                jobTransferStatusFilter.Contains(1))
+                jobTransferStatusFilter.Contains(JobTransferStatus.Pending))
             {
                 var tempJobTransfers = VntPendingJobTransfers(lockingPlanId);
                 jobTransfers.AddRange(tempJobTransfers);
             }
 
-            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { 1 }).ToArray();
+            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { JobTransferStatus.Pending }).ToArray();
             if (jobTransferFilter.Any() ||
                 jobTransferStatusFilter.Length == 0)
             {
@@ -156,13 +156,13 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
             var jobTransfers = new List<Transfer>();
 
             if (jobTransferStatusFilter.Length == 0 ||
-                jobTransferStatusFilter.Contains(1))
+                jobTransferStatusFilter.Contains(JobTransferStatus.Pending))
             {
                 var tempJobTransfers = UiuPendingJobTransfers(lockingPlanId);
                 jobTransfers.AddRange(tempJobTransfers);
             }
 
-            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { 1 }).ToArray();
+            var jobTransferFilter = jobTransferStatusFilter.Except(new int[] { JobTransferStatus.Pending }).ToArray();
             if (jobTransferFilter.Any() ||
                 jobTransferStatusFilter.Length == 0)
             {

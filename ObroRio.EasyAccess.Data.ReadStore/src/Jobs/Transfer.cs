@@ -52,10 +52,10 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
             {
                 // Checked in this order, so a row with both a medium and a component reports 1; 4
                 // is also returned when nothing is set.
-                if (medium is not null) return 1;
-                if (electronicComponent is not null) return 2;
-                if (uiuDevice is not null) return 3;
-                return 4;
+                if (medium is not null) return JobType.Medium;
+                if (electronicComponent is not null) return JobType.ElectronicComponent;
+                if (uiuDevice is not null) return JobType.UiuDevice;
+                return JobType.VntDevice;
             }
         }
 
