@@ -259,11 +259,11 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 		{
 			// An already awaiting medium keeps its person and depot, so repeating the request does
 			// not overwrite the stored old values.
-			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediaManagementStatus.Lost)
+			if (lostMedium.MediumManagementStatusId != Model.Media.MediaManagementStatus.Lost)
 			{
 				this.UpdatePersonAndDepot(lostMedium);
 
-				lostMedium.MediumManagementStatusId = (int)Model.Media.MediaManagementStatus.Lost;
+				lostMedium.MediumManagementStatusId = Model.Media.MediaManagementStatus.Lost;
 			}
 		}
 
@@ -282,7 +282,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Focus
 		{
 			// Runs only on the first loss report; a medium already marked lost keeps its
 			// jobs.
-			if (lostMedium.MediumManagementStatusId != (int)Model.Media.MediaManagementStatus.Lost)
+			if (lostMedium.MediumManagementStatusId != Model.Media.MediaManagementStatus.Lost)
 			{
 				// Delete adding jobs
 				foreach (var jobeTransfer in

@@ -170,11 +170,11 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 		{
 			// A medium that is already lost keeps its current person, depot and old values, so
 			// repeating the call changes nothing here.
-			if (lostMedium.MediumManagementStatusId != (int)MediaManagementStatus.Lost)
+			if (lostMedium.MediumManagementStatusId != MediaManagementStatus.Lost)
 			{
 				UpdatePersonAndDepot(lostMedium);
 
-				lostMedium.MediumManagementStatusId = (int)MediaManagementStatus.Lost;
+				lostMedium.MediumManagementStatusId = MediaManagementStatus.Lost;
 			}
 		}
 
@@ -195,7 +195,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.Components.Standard
 			// Deletes only jobs still to be sent or on a device, as the job manager does for a
 			// lost medium, then changes for this medium that belong to no job transfer. Other
 			// jobs are kept.
-			if (lostMedium.MediumManagementStatusId != (int)MediaManagementStatus.Lost)
+			if (lostMedium.MediumManagementStatusId != MediaManagementStatus.Lost)
 			{
 				var filteredJobTransfers = uow.Context.JobTransfers
 					.Where(jt =>

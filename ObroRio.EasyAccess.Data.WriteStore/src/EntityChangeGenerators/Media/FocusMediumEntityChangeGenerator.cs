@@ -76,7 +76,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
 			// with no assigned medium gives a key of 0; two profiles sharing a first medium make
 			// ToDictionary throw.
 			var mediumAccessProfiles = unitOfWork.Context.AccessProfiles
-				.Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == (int)AccessProfileOwnerType.Medium)
+				.Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == AccessProfileOwnerType.Medium)
 				.Select(ap => new { AccessProfileId = ap.Id, MediumId = ap.AssignedMedia.FirstOrDefault().Id })
 				.ToDictionary(x => x.MediumId, x => x.AccessProfileId);
 

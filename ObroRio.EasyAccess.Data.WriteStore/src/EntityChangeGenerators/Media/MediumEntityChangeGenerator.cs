@@ -79,7 +79,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore.EntityChangeGenerators.Media
             }
 
             // Access profiles owned by media in this locking plan, selected through OwnerTypeId 1.
-            var aps = unitOfWork.Context.AccessProfiles.Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == 1);
+            var aps = unitOfWork.Context.AccessProfiles.Where(ap => ap.LockingplanId == lockingPlanId && ap.OwnerTypeId == AccessProfileOwnerType.Medium);
             var mediaAps =
                 aps.Select(
                     ap =>
