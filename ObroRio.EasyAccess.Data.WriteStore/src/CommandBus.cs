@@ -22,7 +22,7 @@ namespace ObroRio.EasyAccess.Data.WriteStore
             this.scope = scope;
         }
 
-        #region ICommandBus1 Members
+        #region ICommandBus Members
 
         internal ICommandHandler GetHandler( IRequest request )
         {
