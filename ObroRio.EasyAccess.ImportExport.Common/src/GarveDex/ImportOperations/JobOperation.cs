@@ -328,7 +328,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
 
             // Medium and component jobs may also carry one link target. The first id present wins,
             // in this order: device, ELM device, mutation medium, UIU, VNT.
-            if (jobTransfer.JobTypeId == 1 || jobTransfer.JobTypeId == 2)
+            if (jobTransfer.JobTypeId == JobType.Medium || jobTransfer.JobTypeId == JobType.ElectronicComponent)
             {
                 // Read optional link info
                 var mutationMediumId = jobSerializer.GetMutationMediumId(jobElement);
@@ -503,8 +503,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                     // Only completed or failed jobs with a finish time can be skipped. Other
                     // statuses are always imported.
                     if (
-                        (jobTransfer.JobTransferStatusId == (int)JobTransferStatus.Finished
-                         || jobTransfer.JobTransferStatusId == (int)JobTransferStatus.StoredInJob)
+                        (jobTransfer.JobTransferStatusId == JobTransferStatus.Finished
+                         || jobTransfer.JobTransferStatusId == JobTransferStatus.StoredInJob)
                         && jobTransfer.FinishedTime.HasValue
                         && jobTransfer.FinishedTime < timestamp)
                     {

@@ -162,14 +162,14 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
                             {
                                 // Media in management status 4 keep their current holder; the
                                 // imported person is recorded only as the old person.
-                                if (medium.MediumManagementStatusId == 4)
+                                if (medium.MediumManagementStatusId == MediaManagementStatus.Lost)
                                 {
                                     medium.OldPersonId = kvp.Item1;
                                 }
                                 else
                                 {
                                     medium.PersonId = kvp.Item1;
-                                    medium.MediumManagementStatusId = 3;
+                                    medium.MediumManagementStatusId = MediaManagementStatus.HandedOver;
                                 }
                             }
                         }

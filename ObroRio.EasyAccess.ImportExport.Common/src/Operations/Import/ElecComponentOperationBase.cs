@@ -222,7 +222,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
         /// </summary>
         protected void ResolveFreepass(ElectronicComponent component, int freepassModeId, int? timeProfileId)
         {
-            var defaultFreepass = (int) FreepassMode.Permanent;
+            var defaultFreepass = FreepassMode.Permanent;
             component.FreepassModeId = defaultFreepass;
             component.ComponentTimeProfileId = null;
 
@@ -233,7 +233,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
             {
                 // A time profile is kept only when operating mode or inverse operating mode is
                 // available.
-                if (availableFreepass.Contains((int) FreepassMode.Time) || availableFreepass.Contains((int) FreepassMode.MediumTime))
+                if (availableFreepass.Contains(FreepassMode.Time) || availableFreepass.Contains(FreepassMode.MediumTime))
                 {
                     component.ComponentTimeProfileId = timeProfileId;
                 }
@@ -242,7 +242,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
             if (availableFreepass.Contains(freepassModeId)) component.FreepassModeId = freepassModeId;
 
             // ResolveStartDateFreepass
-            if (availableFreepass.Contains((int) FreepassMode.Time) || availableFreepass.Contains((int) FreepassMode.MediumTime))
+            if (availableFreepass.Contains(FreepassMode.Time) || availableFreepass.Contains(FreepassMode.MediumTime))
             {
                 return;
             }
@@ -256,7 +256,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import
         protected bool IsTimeProfileEnabled(ElectronicComponent component)
         {
             var availableFreepass = ComponentsFirmware.AvailableFreepassModeValues(component.TypeId, component.SwVersion);
-            return availableFreepass.Contains((int) FreepassMode.Time) || availableFreepass.Contains((int) FreepassMode.MediumTime);
+            return availableFreepass.Contains(FreepassMode.Time) || availableFreepass.Contains(FreepassMode.MediumTime);
         }
 
         protected Dictionary<int, IEnumerable<int>> ProcessBlackList(XElement element)

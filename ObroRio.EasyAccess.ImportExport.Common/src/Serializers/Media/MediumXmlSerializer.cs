@@ -398,7 +398,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
                                               // which ConvertManagementStatusToXml writes as
                                               // "Depot".
                                               if (medium.MediumManagementStatusId == 0)
-                                                  medium.MediumManagementStatusId = 2;
+                                                  medium.MediumManagementStatusId = MediaManagementStatus.Depot;
 
                                               return medium;
                                           });
@@ -410,8 +410,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Media
         /// </summary>
         public Medium ReadEntity(XElement element)
         {
-            var medium = element.DeserializeSeaAbstractEntity<Medium>(Rules);
-            return medium;
+            return element.DeserializeSeaAbstractEntity<Medium>(Rules);
         }
 
         public XElement WriteEntity(Medium entity)

@@ -108,14 +108,14 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
                             // Status 4 keeps the current holder and records the person only as
                             // OldPersonId; any other status hands the medium over and sets status
                             // 3.
-                            if (assignedMedium.MediumManagementStatusId == 4)
+                            if (assignedMedium.MediumManagementStatusId == MediaManagementStatus.Lost)
                             {
                                 assignedMedium.OldPersonId = ap.Item1.Id;
                             }
                             else
                             {
                                 assignedMedium.PersonId = ap.Item1.Id;
-                                assignedMedium.MediumManagementStatusId = 3;
+                                assignedMedium.MediumManagementStatusId = MediaManagementStatus.HandedOver;
                             }
                         }
                         else

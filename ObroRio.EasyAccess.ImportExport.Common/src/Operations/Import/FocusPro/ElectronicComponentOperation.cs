@@ -195,7 +195,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.FocusPro
             {
                 // These run after the base update, so on upgrade they override whatever the base
                 // set for status and time profile.
-                updElecComponent.FunctionalStatusId = 3;
+                updElecComponent.FunctionalStatusId = ComponentFunctionalStatus.InConstruction;
                 updElecComponent.ComponentTimeProfileId = null;
             }
         }
@@ -211,13 +211,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.FocusPro
         /// </summary>
         void ResolveFreepass(ElectronicComponent component, int freepassModeId, ComponentTimeProfile timeProfile)
         {
-            component.FreepassModeId = (int)FreepassMode.None;
+            component.FreepassModeId = FreepassMode.None;
             int[] freePassModeValues = ComponentsFirmware.AvailableFreepassModeValues(component.TypeId, component.SwVersion);
 
             if (timeProfile !=  null)
             {
-                if (freePassModeValues.Contains((int)FreepassMode.Time) ||
-                    freePassModeValues.Contains((int)FreepassMode.MediumTime))
+                if (freePassModeValues.Contains(FreepassMode.Time) ||
+                    freePassModeValues.Contains(FreepassMode.MediumTime))
                 {
                     component.ComponentTimeProfileId = timeProfile.Id;
                 }
@@ -227,8 +227,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.FocusPro
             {
                 component.FreepassModeId = freepassModeId;
             }
-            if (freePassModeValues.Contains((int)FreepassMode.Time) ||
-                freePassModeValues.Contains((int)FreepassMode.MediumTime))
+            if (freePassModeValues.Contains(FreepassMode.Time) ||
+                freePassModeValues.Contains(FreepassMode.MediumTime))
             {
                 return;
             }

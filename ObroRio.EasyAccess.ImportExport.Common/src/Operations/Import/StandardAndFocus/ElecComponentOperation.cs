@@ -48,13 +48,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
 
                         // Any imported status other than 2 is forced to 2, which the warning
                         // reports as Programmed.
-                        if (component.FunctionalStatusId != 2)
+                        if (component.FunctionalStatusId != ComponentFunctionalStatus.Programmed)
                         {
                             Register.Warn(
                                 "RKM Import: Component F-Status set to Programmed. (SC:'{0}', Unsupported status ID:'{1}')",
                                 component.CylinderCode,
                                 component.FunctionalStatusId);
-                            component.FunctionalStatusId = 2;
+                            component.FunctionalStatusId = ComponentFunctionalStatus.Programmed;
                         }
 
                         // The profile is added and saved together with the component in the same
@@ -247,7 +247,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
             {
                 Name = "ComponentAP_" + component.CylinderCode,
                 LockingplanId = LockingPlanId,
-                OwnerTypeId = 2,
+                OwnerTypeId = AccessProfileOwnerType.Component,
                 AllowedComponents = new Collection<ElectronicComponent> { component },
                 AssignedMedia = new Collection<StandardUseElectronicMedium>(),
                 StartDate = ActivableDateExtensions.CreateMin(false),
@@ -310,13 +310,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
             // here.
             newAddedComponents.Add(Tuple.Create(elecComponent.CylinderCode, accessProfile));
 
-            if (elecComponent.FunctionalStatusId != 2)
+            if (elecComponent.FunctionalStatusId != ComponentFunctionalStatus.Programmed)
             {
                 Register.Warn(
                     "RKM Import: Component F-Status set to Programmed. (SC:'{0}', Unsupported status ID:'{1}')",
                     elecComponent.CylinderCode,
                     elecComponent.FunctionalStatusId);
-                elecComponent.FunctionalStatusId = 2;
+                elecComponent.FunctionalStatusId = ComponentFunctionalStatus.Programmed;
             }
 
             ResolveBlackList(nachImportBlackList, elecComponent, uow, LockingPlanId);

@@ -242,7 +242,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
             // Only profiles owned by an electronic medium and assigned to this one medium alone
             // are deleted, before the base deletes the medium.
             uow.BulkDelete(uow.Context.AccessProfiles
-                .Where(ap => ap.OwnerTypeId == (int)AccessProfileOwnerType.ElectronicMedium
+                .Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.ElectronicMedium
                     && ap.AssignedMedia.Count == 1 && ap.AssignedMedia.Any(m => m.Id == electronicMedium.Id))
                 .ToList());
 
@@ -257,7 +257,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
             {
                 Name = string.Concat("MediumAP_", elctrMedium.MediumCode),
                 LockingplanId = LockingPlanId,
-                OwnerTypeId = (int)AccessProfileOwnerType.ElectronicMedium,
+                OwnerTypeId = AccessProfileOwnerType.ElectronicMedium,
                 AllowedComponents = new System.Collections.ObjectModel.Collection<ElectronicComponent>(),
                 AssignedMedia = new System.Collections.ObjectModel.Collection<StandardUseElectronicMedium>() { elctrMedium },
                 StartDate = ActivableDateExtensions.CreateMin(false),

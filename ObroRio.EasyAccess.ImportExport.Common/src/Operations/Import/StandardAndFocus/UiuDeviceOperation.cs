@@ -317,11 +317,11 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
         {
             // Devices from an Sxf source may not arrive in status 1; they are warned about and
             // moved to status 2.
-            if (ServiceProvider.LockingPlanInfo.SourceType == SourceType.Sxf && uiuDevice.FunctionalStatusId == 1)
+            if (ServiceProvider.LockingPlanInfo.SourceType == SourceType.Sxf && uiuDevice.FunctionalStatusId == SeaNetFunctionalStatus.Recorded)
             {
                 Register.Warn("Unexpected status ({0}) of the UiuDevice:{1}.", uiuDevice.FunctionalStatusId,
                     uiuDevice.Name);
-                uiuDevice.FunctionalStatusId = 2;
+                uiuDevice.FunctionalStatusId = SeaNetFunctionalStatus.Programmed;
             }
         }
     }

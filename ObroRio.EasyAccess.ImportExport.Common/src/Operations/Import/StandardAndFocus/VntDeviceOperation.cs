@@ -138,7 +138,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
                     {
                         // Only devices still merely recorded are removed; any other status is
                         // counted as a failed delete and left in place.
-                        if (vntDevice.FunctionalStatusId != (int)SeaNetFunctionalStatus.Recorded)
+                        if (vntDevice.FunctionalStatusId != SeaNetFunctionalStatus.Recorded)
                         {
                             // We cannot delete a VNT/UIU which is in use!
                             Register.Warn("VNT with Code:{0} is not set to 'recorded'", vntDevice.Code);
@@ -190,10 +190,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.StandardAndFo
             // Devices from this source type must not arrive as recorded; they are downgraded to
             // created with a warning.
             if (ServiceProvider.LockingPlanInfo.SourceType == SourceType.ImportSeam4 &&
-                vntDevice.FunctionalStatusId == (int)SeaNetFunctionalStatus.Recorded)
+                vntDevice.FunctionalStatusId == SeaNetFunctionalStatus.Recorded)
             {
-                Register.Warn("Unexpected status ({0}) of the UiuDevice:{1}.", (int)SeaNetFunctionalStatus.Recorded, vntDevice.Name);
-                vntDevice.FunctionalStatusId = (int)SeaNetFunctionalStatus.Programmed;
+                Register.Warn("Unexpected status ({0}) of the UiuDevice:{1}.", SeaNetFunctionalStatus.Recorded, vntDevice.Name);
+                vntDevice.FunctionalStatusId = SeaNetFunctionalStatus.Programmed;
             }
         }
     }
