@@ -58,10 +58,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Navision
 
             // A fresh ImportProcess with its own SharedContext per call keeps state from one
             // import out of the next.
-            ImportProcess s1 = new ImportProcess(registers, changeTracker, unitOfWorkFactory, serializerFactory, componentsFirmware, new SharedContext(null));
+            ImportProcess importer = new ImportProcess(registers, changeTracker, unitOfWorkFactory, serializerFactory, componentsFirmware, new SharedContext(null));
             // The demo flag comes from the target plan itself; a null lockingplan throws here
             // before any step runs.
-            return s1.RunImport(lockingplan, element, progressAction, operationsDefinitions, lockingplan.IsDemoPlan, true);
+            return importer.RunImport(lockingplan, element, progressAction, operationsDefinitions, lockingplan.IsDemoPlan, true);
         }
 
         public ImportStatus NachImportLockingPlan(
@@ -84,8 +84,8 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Navision
                 new OperationDefinition {Type = OperationType.EntryPoint, ProgressDone = 90}
             };
 
-            ImportProcess s1 = new ImportProcess(registers, changeTracker, unitOfWorkFactory, serializerFactory, componentsFirmware, new SharedContext(null));
-            return s1.RunNachImport(lockingplan, element, progressAction, operationsDefinitions);
+            ImportProcess importer = new ImportProcess(registers, changeTracker, unitOfWorkFactory, serializerFactory, componentsFirmware, new SharedContext(null));
+            return importer.RunNachImport(lockingplan, element, progressAction, operationsDefinitions);
         }
     }
 }

@@ -134,11 +134,11 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.LockingPlans
 			lockingplan.PartnerPhone.Work = base.GetChildElementValue(element, this.XPartnerNr, 24);
 			lockingplan.EventsConservationTimeEnabled = GetBool(element.Element(this.XEventConservationTimeEnabled));
 			// Conservation times default to 90 when the element is missing or not a number.
-			int? nullableInt2 = GetNullableInt(base.GetChildElementValue(element, this.XEventConservationTime, -1));
-			lockingplan.EventsConservationTime = (nullableInt2.HasValue ? nullableInt2.Value : 90);
+			int? eventsConservationTime = GetNullableInt(base.GetChildElementValue(element, this.XEventConservationTime, -1));
+			lockingplan.EventsConservationTime = (eventsConservationTime.HasValue ? eventsConservationTime.Value : 90);
 			lockingplan.JobsConservationTimeEnabled = GetBool(element.Element(this.XJobConservationTimeEnabled));
-			int? nullableInt3 = GetNullableInt(base.GetChildElementValue(element, this.XJobConservationTime, -1));
-			lockingplan.JobsConservationTime = (nullableInt3.HasValue ? nullableInt3.Value : 90);
+			int? jobsConservationTime = GetNullableInt(base.GetChildElementValue(element, this.XJobConservationTime, -1));
+			lockingplan.JobsConservationTime = (jobsConservationTime.HasValue ? jobsConservationTime.Value : 90);
 			lockingplan.FourEyesRuleEnabled = GetBoolChecked(element.Element(this.XFourEyesRuleEnabled), false);
 			lockingplan.FourEyesRuleForTransaction = GetBoolChecked(element.Element(this.XFourEyesRuleForTransaction), false);
 			lockingplan.IsDemoPlan = GetBoolChecked(element.Element(this.XDemoPlan), false);

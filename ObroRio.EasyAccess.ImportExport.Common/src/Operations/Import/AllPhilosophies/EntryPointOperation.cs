@@ -114,9 +114,9 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
 						unitOfWork.SetEntityState( entryPoint, System.Data.Entity.EntityState.Added );
 						unitOfWork.SaveChanges();
 					}
-					catch ( Exception ex1 )
+					catch ( Exception ex )
 					{
-						this.Register.OnFailure( ex1 );
+						this.Register.OnFailure( ex );
 						FailedCounter++;
 					}
 					allCounter++;

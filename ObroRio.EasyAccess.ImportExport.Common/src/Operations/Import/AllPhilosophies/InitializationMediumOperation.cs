@@ -40,13 +40,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
 						unitOfWork.SaveChanges();
 						this.Counter++;
 					}
-					catch ( Exception ex1 )
+					catch ( Exception ex )
 					{
 						if ( medium != null )
 						{
 							unitOfWork.SetEntityState( medium, System.Data.Entity.EntityState.Unchanged );
 						}
-						this.Register.OnFailure( ex1 );
+						this.Register.OnFailure( ex );
 						FailedCounter++;
 					}
 				}
@@ -83,7 +83,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
 							this.Register.Warn( "No initialization media for element." );
 						}
 					}
-					catch ( Exception ex1 )
+					catch ( Exception ex )
 					{
 						if ( medium != null )
 						{
@@ -91,7 +91,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Operations.Import.AllPhilosophi
 							// reset to keep later saves from retrying its changes.
 							unitOfWork.SetEntityState( medium, System.Data.Entity.EntityState.Unchanged );
 						}
-						this.Register.OnFailure( ex1 );
+						this.Register.OnFailure( ex );
 						failedCounter++;
 					}
 				}
