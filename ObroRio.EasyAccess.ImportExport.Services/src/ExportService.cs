@@ -416,7 +416,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services
 			catch (Exception e)
 			{
 				Message.AppendLine(CommonStrings.LockingPlanStatusErrorValueNotSet);
-				this.exportLogger.Error(string.Format(CommonStrings.LockingPlanStatusErrorValueNotSetLog, (int)newStatus, e));
+				this.exportLogger.Error(string.Format(CommonStrings.LockingPlanStatusErrorValueNotSetLog, newStatus, e));
 				return false;
 			}
 		}

@@ -2029,7 +2029,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 			// restored.
 			switch (jobTransfer.JobTypeId)
 			{
-				case (int)JobType.Medium:
+				case JobType.Medium:
 					var mediumId = serializer.GetMediumId(jobElement);
 					if (mediumId == null)
 					{
@@ -2037,7 +2037,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 					}
 					jobTransfer.MediumId = importCache.GetRecord<Medium>(mediumId.Value).Id;
 					break;
-				case (int)JobType.ElectronicComponent:
+				case JobType.ElectronicComponent:
 					var componentId = serializer.GetComponentId(jobElement);
 					if (componentId == null)
 					{
@@ -2045,7 +2045,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 					}
 					jobTransfer.ElectronicComponentId = importCache.GetRecord<ElectronicComponent>(componentId.Value).Id;
 					break;
-				case (int)JobType.UiuDevice:
+				case JobType.UiuDevice:
 					var uiuDeviceId = serializer.GetUiuDeviceId(jobElement);
 					if (uiuDeviceId == null)
 					{
@@ -2053,7 +2053,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 					}
 					jobTransfer.UiuDeviceId = importCache.GetRecord<UiuDevice>(uiuDeviceId.Value).Id;
 					break;
-				case (int)JobType.VntDevice:
+				case JobType.VntDevice:
 					var vntDeviceId = serializer.GetVntDeviceId(jobElement);
 					if (vntDeviceId == null)
 					{
@@ -2067,7 +2067,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 
 			// Only medium and component transfers carry a secondary target. At most one is
 			// applied, in the order device, ELM device, mutation medium, UIU device, VNT device.
-			if (jobTransfer.JobTypeId != (int)JobType.Medium && jobTransfer.JobTypeId != (int)JobType.ElectronicComponent)
+			if (jobTransfer.JobTypeId != JobType.Medium && jobTransfer.JobTypeId != JobType.ElectronicComponent)
 			{
 				return;
 			}

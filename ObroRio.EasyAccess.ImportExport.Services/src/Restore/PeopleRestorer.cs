@@ -335,7 +335,7 @@ namespace ObroRio.EasyAccess.ImportExport.Services.Restore
 
                     lockingPlanIds.Add(medium.LockingplanId);
                     medium.PersonId = newPerson.Id;
-                    medium.MediumManagementStatusId = 3;
+                    medium.MediumManagementStatusId = MediaManagementStatus.HandedOver;
 
                     unitOfWork.SetEntityState(medium, EntityState.Modified);
                     // Each medium is saved on its own, so a failure partway through leaves earlier
