@@ -34,7 +34,7 @@ namespace ObroRio.EasyAccess.Common.Services
                     .Select(ec => new
                     {
                         component = ec,
-                        Media = ec.AllowedAccessProfiles.FirstOrDefault(ap => ap.OwnerTypeId == 2).AssignedMedia,
+                        Media = ec.AllowedAccessProfiles.FirstOrDefault(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component).AssignedMedia,
                         TimeProfile = ec.TimeProfile.TimeZones,
                         CalendarDetails = ec.Calendar.Details
                     })
@@ -59,7 +59,7 @@ namespace ObroRio.EasyAccess.Common.Services
                     {
                         component = ec,
                         BlackList = ec.DeniedMedia,
-                        AllowedMedia = ec.AllowedAccessProfiles.FirstOrDefault(ap => ap.OwnerTypeId == 2).AssignedMedia,
+                        AllowedMedia = ec.AllowedAccessProfiles.FirstOrDefault(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component).AssignedMedia,
                         TimeProfile = ec.TimeProfile.TimeZones,
                         CalendarDetails = ec.Calendar.Details
                     })

@@ -179,8 +179,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
 				// Default statuses come first, followed by user-defined statuses that have no
 				// ImportKey.
-				var allComponentStatuses = componentStatuses.Concat(otherComponentStatuses);
-				return allComponentStatuses;
+				return componentStatuses.Concat(otherComponentStatuses);
 			}
 			catch (System.Exception e)
 			{

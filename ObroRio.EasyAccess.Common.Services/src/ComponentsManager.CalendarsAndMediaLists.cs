@@ -71,7 +71,7 @@ namespace ObroRio.EasyAccess.Common.Services
             var lockingplanId = UserManager.GetCurrentLockingplanId();
             // Several matching profiles with owner type 2 contribute all their media, so a medium
             // can appear more than once.
-            return AccessProfileRepository.AllForLockingplanIncluding(lockingplanId, a => a.AssignedMedia).Where(ap => ap.OwnerTypeId == 2 && ap.AllowedComponents.Any(c => c.Id == electronicComponentId)).SelectMany(a => a.AssignedMedia)
+            return AccessProfileRepository.AllForLockingplanIncluding(lockingplanId, a => a.AssignedMedia).Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component && ap.AllowedComponents.Any(c => c.Id == electronicComponentId)).SelectMany(a => a.AssignedMedia)
                 .Include(m => m.Depot).Include(m => m.Person).Include(m => m.MediumManagementStatus).Include(m => m.MediumType).Include(m => m.Designation).ToList();
         }
 
@@ -80,7 +80,7 @@ namespace ObroRio.EasyAccess.Common.Services
             var lockingplanId = UserManager.GetCurrentLockingplanId();
             // Single throws unless exactly one profile with owner type 2 allows this component, so
             // zero or several such profiles fail here rather than yielding an empty list.
-            return AccessProfileRepository.AllForLockingplanIncluding(lockingplanId, a => a.AssignedMedia).Single(a => a.OwnerTypeId == 2 && a.AllowedComponents.Any(c => c.Id == electronicComponentId)).AssignedMedia.OfType<ElectronicMediumBase>().Select(m => m.MediumCode);
+            return AccessProfileRepository.AllForLockingplanIncluding(lockingplanId, a => a.AssignedMedia).Single(a => a.OwnerTypeId == AccessProfileOwnerType.Component && a.AllowedComponents.Any(c => c.Id == electronicComponentId)).AssignedMedia.OfType<ElectronicMediumBase>().Select(m => m.MediumCode);
         }
 
         public IEnumerable<ElectronicMediumBase> GetScMedia(int electronicComponentId)
@@ -88,7 +88,7 @@ namespace ObroRio.EasyAccess.Common.Services
             var lockingplanId = UserManager.GetCurrentLockingplanId();
             // Returns a deferred query, not a list: it runs on each enumeration against the
             // context, unlike the sibling methods that call ToList.
-            return AccessProfileRepository.AllForLockingplan(lockingplanId).AsNoTracking().Where(a => a.OwnerTypeId == 1 && a.AllowedComponents.Any(c => c.Id == electronicComponentId)).SelectMany(a => a.AssignedMedia)
+            return AccessProfileRepository.AllForLockingplan(lockingplanId).AsNoTracking().Where(a => a.OwnerTypeId == AccessProfileOwnerType.Medium && a.AllowedComponents.Any(c => c.Id == electronicComponentId)).SelectMany(a => a.AssignedMedia)
                 .Include(m => m.Depot).Include(m => m.Person).Include(m => m.MediumManagementStatus).Include(m => m.MediumType).Include(m => m.Designation);
         }
 

@@ -130,7 +130,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // profile has OwnerTypeId 2, so a component with none or several of them fails here.
             if (ecs != null && UserManager.GetCurrentLockingPlanPhilosophy() != Common.Core.Philosophy.Philosophy.FocusPro)
             {
-                AccessProfileRepository.LoadCollection(ecs.AllowedAccessProfiles.Single(a => a.OwnerTypeId == 2), ac => ac.AssignedMedia);
+                AccessProfileRepository.LoadCollection(ecs.AllowedAccessProfiles.Single(a => a.OwnerTypeId == Data.Model.AccessProfiles.AccessProfileOwnerType.Component), ac => ac.AssignedMedia);
             }
             return ecs;
         }
