@@ -191,22 +191,22 @@ namespace ObroRio.EasyAccess.Common.Core.Firmware
         {
             List<int> availableModes = new List<int>()
                                            {
-                                               (int)FreepassMode.Permanent
+                                               FreepassMode.Permanent
                                            };
 
             if (this.FreepassModeMediumOptionEnabled(cylinderType, softwareVersion))
             {
-                availableModes.Add((int)FreepassMode.Medium);
+                availableModes.Add(FreepassMode.Medium);
             }
 
             if (this.FreepassModeTimeOptionEnabled(cylinderType, softwareVersion))
             {
-                availableModes.Add((int)FreepassMode.Time);
+                availableModes.Add(FreepassMode.Time);
             }
 
             if (this.FreepassModeMediumTimeOptionEnabled(cylinderType, softwareVersion))
             {
-                availableModes.Add((int)FreepassMode.MediumTime);
+                availableModes.Add(FreepassMode.MediumTime);
             }
 
             return availableModes.ToArray();
@@ -301,13 +301,13 @@ namespace ObroRio.EasyAccess.Common.Core.Firmware
         {
             List<int> availableValues = new List<int>()
                 {
-                    (int)BatteryOffStatus.Disabled
+                    BatteryOffStatus.Disabled
                 };
 
             if (this.HasBatteryOffStatusFunction(cylinderType, softwareVersion))
             {
-                availableValues.Add((int)BatteryOffStatus.Closed);
-                availableValues.Add((int)BatteryOffStatus.Open);
+                availableValues.Add(BatteryOffStatus.Closed);
+                availableValues.Add(BatteryOffStatus.Open);
             }
 
             return availableValues.ToArray();
@@ -576,7 +576,7 @@ namespace ObroRio.EasyAccess.Common.Core.Firmware
             this.SetElectronicComponentFunctions(electronicComponent, mediaPhilosophy);
             if (!electronicComponent.FreepassEnabled || electronicComponent.FreepassModeId == default(int))
             {
-                electronicComponent.FreepassModeId = (int)FreepassMode.Permanent;
+                electronicComponent.FreepassModeId = FreepassMode.Permanent;
                 electronicComponent.ComponentTimeProfileId = null;
                 electronicComponent.StartDate = new ActivableDate();
                 electronicComponent.EndDate = new ActivableDate();
@@ -586,14 +586,14 @@ namespace ObroRio.EasyAccess.Common.Core.Firmware
             // an unset or Disabled value becomes Open, so such a component never stays Disabled.
             if (!electronicComponent.BatteryOffStatusEnabled)
             {
-                electronicComponent.BatteryOffStatusId = (int)BatteryOffStatus.Disabled;
+                electronicComponent.BatteryOffStatusId = BatteryOffStatus.Disabled;
             }
             else
             {
                 if (electronicComponent.BatteryOffStatusId == default(int)
-                    || electronicComponent.BatteryOffStatusId == (int)BatteryOffStatus.Disabled)
+                    || electronicComponent.BatteryOffStatusId == BatteryOffStatus.Disabled)
                 {
-                    electronicComponent.BatteryOffStatusId = (int)BatteryOffStatus.Open;
+                    electronicComponent.BatteryOffStatusId = BatteryOffStatus.Open;
                 }
             }
 
@@ -634,7 +634,7 @@ namespace ObroRio.EasyAccess.Common.Core.Firmware
             bool isSwChange = this.GetSoftwareVersionPrefix(original.SwVersion)
                               != this.GetSoftwareVersionPrefix(replacement.SwVersion);
 
-            original.FunctionalStatusId = (int)FunctionalStatus.Replaced;
+            original.FunctionalStatusId = FunctionalStatus.Replaced;
             original.SwVersion = replacement.SwVersion;
             original.SwConfigId = replacement.SwConfigId;
             original.MountingTypeId = replacement.MountingTypeId;

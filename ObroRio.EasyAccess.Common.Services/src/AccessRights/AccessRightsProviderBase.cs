@@ -134,14 +134,14 @@ namespace ObroRio.EasyAccess.Common.Services.AccessRights
         {
             // Select permissions based on the access profiles assigned to the medium.
             var mediumPermissions = this.AccessProfileRepository.GetAllForLockingPlan(this.LockingPlanId)
-                .Where(ap => ap.OwnerTypeId == (int)AccessProfileOwnerType.Medium && ap.AssignedMedia.Any(m => m.Id == mediumId))
+                .Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Medium && ap.AssignedMedia.Any(m => m.Id == mediumId))
                 .SelectMany(ap => ap.AllowedComponents)
                 .Select(c => c.Id)
                 .ToList();
             // Same filter as above but for profiles owned by a component, so a component reached
             // through both kinds gets Medium and Component together.
             var componentPermissions = this.AccessProfileRepository.GetAllForLockingPlan(this.LockingPlanId)
-                .Where(ap => ap.OwnerTypeId == (int)AccessProfileOwnerType.Component && ap.AssignedMedia.Any(m => m.Id == mediumId))
+                .Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component && ap.AssignedMedia.Any(m => m.Id == mediumId))
                 .SelectMany(ap => ap.AllowedComponents)
                 .Select(c => c.Id)
                 .ToList();

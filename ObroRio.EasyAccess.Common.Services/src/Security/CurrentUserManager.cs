@@ -274,13 +274,13 @@ namespace ObroRio.EasyAccess.Common.Services.Security
 
             if (user == null)
             {
-                this.SaveLogEntry(loginName, (int)LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
+                this.SaveLogEntry(loginName, LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
                 return LoginResult.FailureWrongLogin;
             }
 
             if (!PasswordHelper.ValidatePassword(user, password))
             {
-                this.SaveLogEntry(loginName, (int)LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
+                this.SaveLogEntry(loginName, LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
                 return LoginResult.FailureWrongLogin;
             }
 
@@ -298,7 +298,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
         public void LogOut()
         {
             this.lastUsedLockingPlanSettings.SaveLastUsedLockingPlanNumber(GetCurrentLockingPlanNumber());
-            this.SaveLogEntry(this.GetCurrentUserLogin(), (int)LogEvent.LogOutOfUser, string.Format(SystemLogMessage.LogOutOfUser, currentLockingPlanNumber));
+            this.SaveLogEntry(this.GetCurrentUserLogin(), LogEvent.LogOutOfUser, string.Format(SystemLogMessage.LogOutOfUser, currentLockingPlanNumber));
         }
 
         public LoginResult SwitchLockingplan(int newLockingplanId, bool logAction = true, bool isNewLockingplan = false)
@@ -330,13 +330,13 @@ namespace ObroRio.EasyAccess.Common.Services.Security
 
             if (user == null)
             {
-                this.SaveLogEntry(loginName, (int)LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
+                this.SaveLogEntry(loginName, LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
                 return LoginResult.FailureWrongLogin;
             }
 
             if (!PasswordHelper.ValidatePassword(user, password))
             {
-                this.SaveLogEntry(loginName, (int)LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
+                this.SaveLogEntry(loginName, LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
                 return LoginResult.FailureWrongLogin;
             }
 
@@ -344,7 +344,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
             // satisfy both sides of the four-eyes rule.
             if (primaryUser.Id == user.Id)
             {
-                this.SaveLogEntry(loginName, (int)LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
+                this.SaveLogEntry(loginName, LogEvent.AccessAttempts, string.Format(SystemLogMessage.AccessAttempts, loginName));
                 return LoginResult.FailureWrongLogin;
             }
 
@@ -415,7 +415,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
                 saveUnitOfWork.SaveChanges();
             }
 
-            this.SaveLogEntry(GetCurrentUserLogin(), (int)LogEvent.PasswordChanges,
+            this.SaveLogEntry(GetCurrentUserLogin(), LogEvent.PasswordChanges,
                 string.Format(SystemLogMessage.PasswordChanges, user.Login));
 
             // Reloads the cached user so it carries the new hash and the cleared reset flag.
@@ -503,7 +503,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
 
             if (logAction)
             {
-                this.SaveLogEntry(user.Login, (int)LogEvent.LogInOfUser, string.Format(SystemLogMessage.LogInOfUser, newLockingplan.LockingplanNumber)); 
+                this.SaveLogEntry(user.Login, LogEvent.LogInOfUser, string.Format(SystemLogMessage.LogInOfUser, newLockingplan.LockingplanNumber)); 
             }
 
             return LoginResult.Success;
@@ -617,7 +617,7 @@ namespace ObroRio.EasyAccess.Common.Services.Security
             var loadedLockingPlanState = lockingPlanRepository.GetLockingPlanState(lockingPlanId);
             // A status of 0 counts as not disabled, as does Active. Every other status blocks the
             // switch.
-            return loadedLockingPlanState.Status != 0 && loadedLockingPlanState.Status != (int)LockingPlanStatus.Active;
+            return loadedLockingPlanState.Status != 0 && loadedLockingPlanState.Status != LockingPlanStatus.Active;
         }
 
         /// <summary>

@@ -153,7 +153,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.ViewModels
                 // Transferred status.
                 var lastTransferred = jobTransfers
                     .OrderByDescending(j => j.Id)
-                    .FirstOrDefault(j => j.JobTransferStatusId == (int)JobTransferStatus.Transferred);
+                    .FirstOrDefault(j => j.JobTransferStatusId == JobTransferStatus.Transferred);
                 
                 // Blocks when that job number has no entry for transferDevice. For example, with
                 // Id 3 (job 7, device 1) and Id 5 (job 9, device 2) both Transferred, device 1 is
@@ -185,7 +185,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.ViewModels
         {
             // Looks through the status-change history, not only the current status.
             return transfers.Any(transfer =>
-                transfer.Changes.Any(ch => ch.JobTransferStatusId == (int)JobTransferStatus.Edited));
+                transfer.Changes.Any(ch => ch.JobTransferStatusId == JobTransferStatus.Edited));
         }
 
         protected virtual void OnDataLoadSucceeded()
