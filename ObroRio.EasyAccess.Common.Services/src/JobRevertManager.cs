@@ -66,8 +66,8 @@ namespace ObroRio.EasyAccess.Common.Services {
             // With detectProgress, changes whose transfer is under way (Edited) are loaded too, so
             // TransferInProgress can become true. Without it, that flag always stays false.
             var entityChangeStates = detectProgress 
-                ? new[] { (int)JobTransferStatus.Finished, (int)JobTransferStatus.Cancelled, (int)JobTransferStatus.Edited, } 
-                : new[] { (int)JobTransferStatus.Finished, (int)JobTransferStatus.Cancelled, };
+                ? new[] { JobTransferStatus.Finished, JobTransferStatus.Cancelled, JobTransferStatus.Edited, } 
+                : new[] { JobTransferStatus.Finished, JobTransferStatus.Cancelled, };
             entityChange = change;
             allChangesList = jobManager.GetEntityChanges(entityChangeStates, userManager.GetCurrentLockingplanId()).CastToList();
             mediaToChangesMap = new Dictionary<int, List<EntityChange>>();
@@ -122,11 +122,11 @@ namespace ObroRio.EasyAccess.Common.Services {
             // undone in that order.
             changesToRevertPreview = filteredByHashChanges.OrderByDescending(x => x.Id).ToList();
             HasBlockingOperation = changesToRevert.Any(ch => ch.ChangeTypeId == (int)ChangeType.Medium_FullRewriteBlocking || ch.ChangeTypeId == (int)ChangeType.Component_FullRewriteBlocking || ch.ChangeTypeId == (int)ChangeType.UiuDevice_FullRewriteBlocking || ch.ChangeTypeId == (int)ChangeType.VntDevice_FullRewriteBlocking);
-            TransferInProgress = changesToRevert.Any(ch => ch.JobTransferStatusId == (int) JobTransferStatus.Edited);
+            TransferInProgress = changesToRevert.Any(ch => ch.JobTransferStatusId == JobTransferStatus.Edited);
             HasRevertedChanges = changesToRevert.Any(ch => ch.IsRevert);
             // For media, the ignore flag alone blocks. For components, the flag blocks only when
             // the change is already reverted.
-            HasJobNumberResetJobs = changesToRevert.Any(ch => ch.Medium != null ? ch.Medium.IgnoreMutationNumber : (ch.ElectronicComponent != null && ch.ElectronicComponent.IgnoreMutationNumber && ch.JobTransferStatusId == (int) JobTransferStatus.Cancelled));
+            HasJobNumberResetJobs = changesToRevert.Any(ch => ch.Medium != null ? ch.Medium.IgnoreMutationNumber : (ch.ElectronicComponent != null && ch.ElectronicComponent.IgnoreMutationNumber && ch.JobTransferStatusId == JobTransferStatus.Cancelled));
         }
 
         
@@ -205,16 +205,14 @@ namespace ObroRio.EasyAccess.Common.Services {
                     case ChangeType.AccessProfile_DeniedComponents: {
                         // Both checks run in full, not short-circuited, so the medium's data is
                         // always loaded here.
-                        var hash1 = FindRecentlyUnassignedAccessProfile(unfinishedChanges, evalChange.EntityId);
-                        var hash2 = CheckAccessProfileAssignment(mediumId, evalChange.EntityId);
-                        var eval = hash1 || hash2;
-                        return eval;
+                        var recentlyUnassigned = FindRecentlyUnassignedAccessProfile(unfinishedChanges, evalChange.EntityId);
+                        var stillAssigned = CheckAccessProfileAssignment(mediumId, evalChange.EntityId);
+                        return recentlyUnassigned || stillAssigned;
                     }
                     case ChangeType.MediumTimeProfile_TimeZones: {
-                        var hash1 = FindRecentlyUnassignedMediumTimeProfile(unfinishedChanges, evalChange.EntityId, mediumId);
-                        var hash2 = CheckMediumTimeProfileAssignment(mediumId, evalChange.EntityId);
-                        var eval = hash1 || hash2;
-                        return eval;
+                        var recentlyUnassigned = FindRecentlyUnassignedMediumTimeProfile(unfinishedChanges, evalChange.EntityId, mediumId);
+                        var stillAssigned = CheckMediumTimeProfileAssignment(mediumId, evalChange.EntityId);
+                        return recentlyUnassigned || stillAssigned;
                     }
                     default:
                         return true;
@@ -226,16 +224,14 @@ namespace ObroRio.EasyAccess.Common.Services {
             unfinishedChanges = componentsToChangesMap.GetValueOrDefault(componentId);
             switch ((ChangeType)evalChange.ChangeTypeId) {
                 case ChangeType.Calendar_Details: {
-                    var hash1 = FindRecentlyUnassignedCalendar(unfinishedChanges, evalChange.EntityId);
-                    var hash2 = CheckCalendarAssignment(componentId, evalChange.EntityId);
-                    var eval = hash1 || hash2;
-                    return eval;
+                    var recentlyUnassigned = FindRecentlyUnassignedCalendar(unfinishedChanges, evalChange.EntityId);
+                    var stillAssigned = CheckCalendarAssignment(componentId, evalChange.EntityId);
+                    return recentlyUnassigned || stillAssigned;
                 }
                 case ChangeType.ComponentTimeProfile_TimeZones: {
-                    var hash1 = FindRecentlyUnassignedComponentTimeProfile(unfinishedChanges, evalChange.EntityId);
-                    var hash2 = CheckComponentTimeProfileAssignment(componentId, evalChange.EntityId);
-                    var eval = hash1 || hash2;
-                    return eval;
+                    var recentlyUnassigned = FindRecentlyUnassignedComponentTimeProfile(unfinishedChanges, evalChange.EntityId);
+                    var stillAssigned = CheckComponentTimeProfileAssignment(componentId, evalChange.EntityId);
+                    return recentlyUnassigned || stillAssigned;
                 }
                 default:
                     return true;
