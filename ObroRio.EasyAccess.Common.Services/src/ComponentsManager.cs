@@ -202,21 +202,21 @@ namespace ObroRio.EasyAccess.Common.Services
 				// The old status name is null when there is no original entity or it had no
 				// status. A status id missing from the preloaded dictionary throws
 				// KeyNotFoundException.
-				string arg = ((originalEntity != null && originalEntity.StatusId.HasValue) ? componentStatusIdsAndNames[originalEntity.StatusId.Value] : null);
+				string oldStatusName = ((originalEntity != null && originalEntity.StatusId.HasValue) ? componentStatusIdsAndNames[originalEntity.StatusId.Value] : null);
 				// The new status name is null when the entity has no status, so the log message
 				// may show empty values on either side.
-				string arg2 = ((entity.StatusId.HasValue && entity.StatusId.HasValue) ? componentStatusIdsAndNames[entity.StatusId.Value] : null);
+				string newStatusName = ((entity.StatusId.HasValue && entity.StatusId.HasValue) ? componentStatusIdsAndNames[entity.StatusId.Value] : null);
 				// An electronic component is logged by its cylinder code and a mechanical one by
 				// its article number. A component of neither type passes the check above but
 				// writes no log entry.
 				if (electronicComponent != null)
 				{
 					int cylinderCode = electronicComponent.CylinderCode;
-					loggingManager.CreateNewManagementLog(string.Format(ManagementLogMessage.ElectronicComponentStatusChange, cylinderCode, arg, arg2));
+					loggingManager.CreateNewManagementLog(string.Format(ManagementLogMessage.ElectronicComponentStatusChange, cylinderCode, oldStatusName, newStatusName));
 				}
 				else if (mechanicalComponent != null)
 				{
-					loggingManager.CreateNewManagementLog(string.Format(ManagementLogMessage.MechanicalComponentStatusChange, entity.ArticleNumber, arg, arg2));
+					loggingManager.CreateNewManagementLog(string.Format(ManagementLogMessage.MechanicalComponentStatusChange, entity.ArticleNumber, oldStatusName, newStatusName));
 				}
 			}
 		}
