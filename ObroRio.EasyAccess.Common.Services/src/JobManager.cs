@@ -236,7 +236,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			var concurentUidCodeChanges = query
 				.Where(c => c.LockingplanId == changeInstance.LockingplanId && c.UiuDeviceId != null && c.UiuDeviceId != changeInstance.UiuDeviceId && c.Id > changeInstance.Id)
 				.ToArray()
-				.Where(c => (c.JobTransferStatusId == JobTransferStatus.Pending || c.JobTransferStatusId == 5)
+				.Where(c => (c.JobTransferStatusId == JobTransferStatus.Pending || c.JobTransferStatusId == JobTransferStatus.Finished)
 							&& ((c.IsUiuDeviceComponentCylinderCodeChange() && (c.OriginalValue.EndsWith(origValString) || c.NewValue.EndsWith(origValString)))
 								|| c.IsUiuDeviceComponentStatusChange()))
 				.OrderByDescending(c => c.Id).ToArray();
@@ -270,7 +270,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				{
 					entityChangeRepository.Delete(concurentChange.Id);
 				}
-				else if(concurentChange.JobTransferStatusId == 5)
+				else if(concurentChange.JobTransferStatusId == JobTransferStatus.Finished)
 				{
 					// Because we need to revert change so jobTransfer (that is in desktop only) can be deleted
 					// If we mark change as cancled (revert) tablet won't be able to finish commit to tablet, change will be removed (and removed for hierarchy)
@@ -553,9 +553,9 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobTransIds = jobTransferRepository
 				.AllPlain()
 				.Where(jt => jt.LockingplanId == lockingPlanId
-					&& (jt.JobTransferStatusId == 2
-						|| jt.JobTransferStatusId == 3
-						|| jt.JobTransferStatusId == 4))
+					&& (jt.JobTransferStatusId == JobTransferStatus.Edited
+						|| jt.JobTransferStatusId == JobTransferStatus.Transferred
+						|| jt.JobTransferStatusId == JobTransferStatus.StoredInJob))
 				.ToList()
 				.Where(jt => media.Any(m => m.Id == jt.MediumId)
 					|| components.Any(c => c.Id == jt.ElectronicComponentId))
@@ -573,8 +573,8 @@ namespace ObroRio.EasyAccess.Common.Services
 					.Where(ch => mediaIds.Any(mId => mId == ch.MediumId))
 					.AsEnumerable()
 					.Where(ch => ch.JobTransferStatusId == JobTransferStatus.Pending
-								 || ch.JobTransferStatusId == 3
-								 || ch.JobTransferStatusId == 2)
+								 || ch.JobTransferStatusId == JobTransferStatus.Transferred
+								 || ch.JobTransferStatusId == JobTransferStatus.Edited)
 					.Select(ch => ch.Id)
 					.ToList();
 
@@ -783,7 +783,7 @@ namespace ObroRio.EasyAccess.Common.Services
 		{
 			result.Changes = referenceTransfer.Changes
 				.ToList();
-			result.JobTransferStatusId = 2;
+			result.JobTransferStatusId = JobTransferStatus.Edited;
 			result.LockingplanId = referenceTransfer.LockingplanId;
 			result.ElectronicComponentId = referenceTransfer.ElectronicComponentId;
 			result.ElectronicComponent = referenceTransfer.ElectronicComponent;
@@ -816,26 +816,26 @@ namespace ObroRio.EasyAccess.Common.Services
 		/// </summary>
 		public JobTransfer UpdateJobTransferStatus(JobTransfer jobTransfer, int newState)
 		{	
-			if (jobTransfer.JobTransferStatusId != 2 &&
-				jobTransfer.JobTransferStatusId != 3 &&
-				jobTransfer.JobTransferStatusId != 7)
+			if (jobTransfer.JobTransferStatusId != JobTransferStatus.Edited &&
+				jobTransfer.JobTransferStatusId != JobTransferStatus.Transferred &&
+				jobTransfer.JobTransferStatusId != JobTransferStatus.WaitForRelease)
 			{
 				throw new InvalidOperationException("unsupported job transfer state");
 			}
 
 			switch (newState)
 			{
-				case 4:
-				case 5:
+				case JobTransferStatus.StoredInJob:
+				case JobTransferStatus.Finished:
 				case JobTransferStatus.Cancelled:
-				case 7:
+				case JobTransferStatus.WaitForRelease:
 
 					jobTransfer.FinishedTime = DateTime.Now;
 					break;
 
-				case 3:
+				case JobTransferStatus.Transferred:
 
-					if(jobTransfer.JobTransferStatusId != 2)
+					if(jobTransfer.JobTransferStatusId != JobTransferStatus.Edited)
 						throw new InvalidOperationException(string.Format("Unsupported job state change from {0} to {1}.", jobTransfer.JobTransferStatusId, newState));
 				
 					break;
@@ -941,8 +941,8 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobsWaitingForCompletation = jobTransferRepository
 				.AllPlain()
 				.Where(tr => tr.MediumId == mediumId
-					&& (tr.JobTransferStatusId == 2
-						|| tr.JobTransferStatusId == 3))
+					&& (tr.JobTransferStatusId == JobTransferStatus.Edited
+						|| tr.JobTransferStatusId == JobTransferStatus.Transferred))
 				.GroupBy(tr => new
 				{
 					tr.JobNumber
@@ -974,8 +974,8 @@ namespace ObroRio.EasyAccess.Common.Services
 			var waitingMediumJobsQuery = jobTransferRepository
 				.AllPlain()
 				.Where(tr => tr.MediumId != null
-					&& (tr.JobTransferStatusId == 2
-						|| tr.JobTransferStatusId == 3))
+					&& (tr.JobTransferStatusId == JobTransferStatus.Edited
+						|| tr.JobTransferStatusId == JobTransferStatus.Transferred))
 				.GroupBy(tr => new 
 					{ 
 						tr.MediumId, 
@@ -1016,8 +1016,8 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobsWaitingForCompletation = jobTransferRepository
 				.AllPlain()
 				.Where(tr => tr.ElectronicComponentId == electronicComponentId
-					&& (tr.JobTransferStatusId == 2
-						|| tr.JobTransferStatusId == 3))
+					&& (tr.JobTransferStatusId == JobTransferStatus.Edited
+						|| tr.JobTransferStatusId == JobTransferStatus.Transferred))
 				.GroupBy(tr => new
 				{
 					tr.JobNumber
@@ -1151,9 +1151,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
 		public IEnumerable<EntityChange> GetEntityChangesForExport(int lockingPlanId)
 		{
-			var entityChanges = entityChangeRepository.AllPlainForLockignplan(lockingPlanId).ToList();
-
-			return entityChanges;
+			return entityChangeRepository.AllPlainForLockignplan(lockingPlanId).ToList();
 		}
 
 		public IEnumerable<EntityChange> GetEntityChanges(int[] statusFilter, int lockingPlanId)
@@ -1190,8 +1188,8 @@ namespace ObroRio.EasyAccess.Common.Services
 			var result = jobTransferRepository
 				.GetAllForMediumJobTransfer()
 				.Where(jt => jt.MediumId == mediumId
-					&& (jt.JobTransferStatusId == 2
-						|| jt.JobTransferStatusId == 3))
+					&& (jt.JobTransferStatusId == JobTransferStatus.Edited
+						|| jt.JobTransferStatusId == JobTransferStatus.Transferred))
 				.ToList();
 
 			int maxId = result.Count > 0 ? result.Max(jt => jt.Id) : 0;
@@ -1233,7 +1231,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			try
 			{
 				var jobTransfers = jobTransferRepository.AllForLockingPlan(lockingPlanId)
-				.Where(jt => jt.JobTransferStatusId == 3)
+				.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred)
 				.ToList();
 
 				var entityChanges = entityChangeRepository.AllForLockingPlan(lockingPlanId)
@@ -1312,8 +1310,8 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobTransferList = jobTransferRepository
 				.GetAllForComponentJobTransfer()
 				.Where(jt => jt.ElectronicComponentId == componentId
-					&& (jt.JobTransferStatusId == 2
-						|| jt.JobTransferStatusId == 3))
+					&& (jt.JobTransferStatusId == JobTransferStatus.Edited
+						|| jt.JobTransferStatusId == JobTransferStatus.Transferred))
 				.ToList();
 
 			int maxJobTransferId = jobTransferList.Count > 0 ? jobTransferList.Max(jt => jt.Id) : 0;
@@ -1334,8 +1332,8 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobTransferList = jobTransferRepository
 				.GetAllForMediumJobTransfer()
 				.Where(jt => jt.MediumId == mediumId
-					&& (jt.JobTransferStatusId == 2
-						|| jt.JobTransferStatusId == 3))
+					&& (jt.JobTransferStatusId == JobTransferStatus.Edited
+						|| jt.JobTransferStatusId == JobTransferStatus.Transferred))
 				.ToList();
 			
 			int maxJobTransferId = jobTransferList.Count > 0 ? jobTransferList.Max(jt => jt.Id) : 0;
@@ -1355,7 +1353,7 @@ namespace ObroRio.EasyAccess.Common.Services
 		{
 			var jobTransferList = jobTransferRepository
 				.GetAllForUiuJobTransfer()
-				.Where(jt => jt.UiuDeviceId == uiuId && jt.JobTransferStatusId == 3)
+				.Where(jt => jt.UiuDeviceId == uiuId && jt.JobTransferStatusId == JobTransferStatus.Transferred)
 				.ToList();
 
 			int maxJobTransferId = jobTransferList.Count > 0 ? jobTransferList.Max(jt => jt.Id) : 0;
@@ -1375,7 +1373,7 @@ namespace ObroRio.EasyAccess.Common.Services
 		{
 			var jobTransferList = jobTransferRepository
 				.GetAllForVntJobTransfer()
-				.Where(jt => jt.VntDeviceId == vntId && jt.JobTransferStatusId == 3)
+				.Where(jt => jt.VntDeviceId == vntId && jt.JobTransferStatusId == JobTransferStatus.Transferred)
 				.ToList();
 
 			int maxJobTransferId = jobTransferList.Count > 0 ? jobTransferList.Max(jt => jt.Id) : 0;
@@ -1643,7 +1641,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				.GetAllForMediumJobTransfer()
 				.Where(jt => jt.LockingplanId == lockingPlanId &&
 					jt.JobTypeId == JobType.Medium &&
-					jt.JobTransferStatusId == 3
+					jt.JobTransferStatusId == JobTransferStatus.Transferred
 				).ToList();
 		}
 
@@ -1654,7 +1652,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				.GetAllForMediumJobTransfer()
 				.Where(jt => jt.LockingplanId == lockingPlanId &&
 					jt.JobTypeId == JobType.Medium &&
-					jt.JobTransferStatusId == 3
+					jt.JobTransferStatusId == JobTransferStatus.Transferred
 				).ToList();
 
 			var changes = entityChangeRepository
@@ -1676,7 +1674,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobTransfers = jobTransferRepository
 				.GetAllForMediumJobTransfer()
 				.Where(jt => jt.MediumId == mediumId 
-					&& jt.JobTransferStatusId == 3
+					&& jt.JobTransferStatusId == JobTransferStatus.Transferred
 				).ToList();
 
 			var changes = entityChangeRepository
@@ -1694,7 +1692,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
 		public IEnumerable<JobTransfer> GetCompletedMediumJobTransfersInCurrentLockingPlan(int mediumId)
 		{
-			return jobTransferRepository.GetAllForMediumJobTransfer().Where(jt => jt.MediumId == mediumId && jt.JobTransferStatusId == 5).ToList();
+			return jobTransferRepository.GetAllForMediumJobTransfer().Where(jt => jt.MediumId == mediumId && jt.JobTransferStatusId == JobTransferStatus.Finished).ToList();
 		}
 
 		public IEnumerable<JobTransfer> GetActiveComponentJobTransfersInCurrentLockingPlan()
@@ -1703,7 +1701,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			return jobTransferRepository
 				.AllForLockingPlan(lockingPlanId)
 				.Where(jt => jt.JobTypeId == JobType.ElectronicComponent &&
-					jt.JobTransferStatusId == 3
+					jt.JobTransferStatusId == JobTransferStatus.Transferred
 				).ToList();
 		}
 
@@ -1712,7 +1710,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			int lockingPlanId = userManager.GetCurrentLockingplanId();
 			var jobTransfers = jobTransferRepository
 				.GetAll()
-				.Where(jt => jt.DeviceId == deviceId && jt.LockingplanId == lockingPlanId && (jt.JobTransferStatusId == 3 || jt.JobTransferStatusId == 2));
+				.Where(jt => jt.DeviceId == deviceId && jt.LockingplanId == lockingPlanId && (jt.JobTransferStatusId == JobTransferStatus.Transferred || jt.JobTransferStatusId == JobTransferStatus.Edited));
 			return TransformJobTransferAndChangesToTransfers(jobTransfers);
 		}
 
@@ -1721,7 +1719,7 @@ namespace ObroRio.EasyAccess.Common.Services
 			int lockingPlanId = userManager.GetCurrentLockingplanId();
 			var jobTransfers = jobTransferRepository
 				.GetAll()
-				.Where(jt => jt.ElmDeviceId == elmDeviceId && jt.LockingplanId == lockingPlanId && (jt.JobTransferStatusId == 3 || jt.JobTransferStatusId == 2));
+				.Where(jt => jt.ElmDeviceId == elmDeviceId && jt.LockingplanId == lockingPlanId && (jt.JobTransferStatusId == JobTransferStatus.Transferred || jt.JobTransferStatusId == JobTransferStatus.Edited));
 			return TransformJobTransferAndChangesToTransfers(jobTransfers);
 		}
 
@@ -1731,13 +1729,13 @@ namespace ObroRio.EasyAccess.Common.Services
 			var jobTransfers = jobTransferRepository
 				.GetAll()
 				.Where(jt => jt.MutationMediumId == mediumId && jt.LockingplanId == lockingPlanId
-					&& (jt.JobTransferStatusId == 3 || jt.JobTransferStatusId == 2));
+					&& (jt.JobTransferStatusId == JobTransferStatus.Transferred || jt.JobTransferStatusId == JobTransferStatus.Edited));
 			return TransformJobTransferAndChangesToTransfers(jobTransfers);
 		}
 
 		public IEnumerable<JobTransfer> GetActiveJobTransfersForMutationMedium(int mediumId)
 		{
-			return jobTransferRepository.GetAll().Where(jt => jt.MutationMediumId == mediumId && jt.JobTransferStatusId == 3).ToList();
+			return jobTransferRepository.GetAll().Where(jt => jt.MutationMediumId == mediumId && jt.JobTransferStatusId == JobTransferStatus.Transferred).ToList();
 		}
 
 

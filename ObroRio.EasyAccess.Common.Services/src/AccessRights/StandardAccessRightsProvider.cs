@@ -70,7 +70,7 @@ namespace ObroRio.EasyAccess.Common.Services.AccessRights
         protected override IQueryable<StandardUseElectronicMedium> QueryAllowedMediaForComponent(int componentId)
         {
             var assignedMedia = AccessProfileRepository.AllForLockingplanIncluding(LockingPlanId, a => a.AssignedMedia)
-                .Where(ap => ap.OwnerTypeId == 2
+                .Where(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component
                              && ap.AllowedComponents.Any(c => c.Id == componentId))
                 .SelectMany(a => a.AssignedMedia);
 

@@ -178,9 +178,9 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.ProcessResponse
 
 		private void MarkJobsAsDeleted(IJobManager transactionJobManager, List<JobTransfer> jobs)
 		{
-			foreach (JobTransfer job in jobs.Where(job => job.DeviceId == seaDevice.Device.Id && job.JobTransferStatusId == 3))
+			foreach (JobTransfer job in jobs.Where(job => job.DeviceId == seaDevice.Device.Id && job.JobTransferStatusId == JobTransferStatus.Transferred))
 			{
-				transactionJobManager.UpdateJobTransferStatus(job, 7);
+				transactionJobManager.UpdateJobTransferStatus(job, JobTransferStatus.WaitForRelease);
 			}
 		}
 
@@ -226,7 +226,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.ProcessResponse
 			}
 			foreach (JobTransfer job in allJobs)
 			{
-				transactionJobManager.UpdateJobTransferStatus(job, 5);
+				transactionJobManager.UpdateJobTransferStatus(job, JobTransferStatus.Finished);
 				job.FinishedTime = jobResult.TimeStamp;
 				string logMessage = string.Format(IsMediumJob ? SystemLogMessage.SepSynchronizationResultMC : SystemLogMessage.SepSynchronizationResultSC, jobResult.EntityCode, SystemLogMessage.SepSynchronizationSuccessResult);
 				loggingManager.CreateNewSystemLog(9, logMessage);
@@ -336,7 +336,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.ProcessResponse
 		{
 			// Only jobs still in status 3 can be matched. The newest job comes first in every
 			// branch.
-			IEnumerable<JobTransfer> enumerable = jobTransfers.Where(j => j.JobTransferStatusId == 3);
+			IEnumerable<JobTransfer> enumerable = jobTransfers.Where(j => j.JobTransferStatusId == JobTransferStatus.Transferred);
 			if (IsMediumJob)
 			{
 				return (from j in enumerable

@@ -157,8 +157,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
 
             CommandResult cr = response.ParseUiuResponse();
 
-            ReadLockDataResponse result = cr as ReadLockDataResponse;
-            return result;
+            return cr as ReadLockDataResponse;
         }
 
         public override void Reload()
@@ -259,9 +258,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
 
             // The blocking send runs on the thread pool so callers can await it without holding
             // their thread.
-            UiuContainerCommandResponse response = await Task.Run(() => this.SendUiuCommand(command));
-
-            return response;
+            return await Task.Run(() => this.SendUiuCommand(command));
         }
 
         private void ReadIdentification()
@@ -363,7 +360,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                         JobTransfer jobPlanTransfer = scope.JobManager.CreateNewJobTransfer(jobTransfer, uiu);
                         // The new transfer records the sent changes against this device with
                         // status 5. It is saved only after every command succeeded.
-                        scope.JobManager.UpdateJobTransferStatus(jobPlanTransfer, 5);
+                        scope.JobManager.UpdateJobTransferStatus(jobPlanTransfer, JobTransferStatus.Finished);
 
                         // Save to database.
                         scope.UnitOfWork.SaveChanges();
@@ -500,7 +497,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.SeaNet
                         {   
                             // Create new transfer
                             JobTransfer jobComponentTransfer2 = scope.JobManager.CreateNewJobTransfer(jobComponentTransfer, uiu);
-                            scope.JobManager.UpdateJobTransferStatus(jobComponentTransfer2, 5);
+                            scope.JobManager.UpdateJobTransferStatus(jobComponentTransfer2, JobTransferStatus.Finished);
 
                             // Save to database.
                             scope.UnitOfWork.SaveChanges();
