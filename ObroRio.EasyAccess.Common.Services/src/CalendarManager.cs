@@ -399,9 +399,7 @@ namespace ObroRio.EasyAccess.Common.Services
             if (calendar != null)
                 return calendar.AssignedComponents;
 
-            ICollection<ElectronicComponent> list = new List<ElectronicComponent>();
-
-            return list;
+            return new List<ElectronicComponent>();
         }
 
         /// <summary>

@@ -290,14 +290,12 @@ namespace ObroRio.EasyAccess.Common.Services
 
         public ValidationResult<EntryPoint> ValidatePropertyOnEntryPoint(EntryPoint entity, System.Linq.Expressions.Expression<Func<EntryPoint, object>> propertyDescriptor)
         {
-            var result = this.entryPointRepository.ValidateProperty(entity, propertyDescriptor);
-            return result;
+            return this.entryPointRepository.ValidateProperty(entity, propertyDescriptor);
         }
 
         public ValidationResult<EntryPoint> ValidateEntryPoint(EntryPoint entity)
         {
-            var result = this.entryPointRepository.Validate(entity);
-            return result;
+            return this.entryPointRepository.Validate(entity);
         }
 
         public void RevertChangesOnEntryPoint(EntryPoint entity)
@@ -314,8 +312,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
         public ValidationResult<EntryPoint> CanDeleteEntryPoint(EntryPoint entity)
         {
-            var result = this.entryPointRepository.CanDelete(entity);
-            return result;
+            return this.entryPointRepository.CanDelete(entity);
         }
 
         public void DeleteEntryPoint(int id)

@@ -117,8 +117,7 @@ namespace ObroRio.EasyAccess.Common.Services
             // instead of catching exceptions.
             try
             {
-                var lockingplan = lockingplanRepository.GetLockingplanWithDetails(lockingplanId);
-                return lockingplan;
+                return lockingplanRepository.GetLockingplanWithDetails(lockingplanId);
             }
             catch (Exception exception)
             {
@@ -224,8 +223,7 @@ namespace ObroRio.EasyAccess.Common.Services
         /// <returns>Lockingplan with the given id.</returns>
         public Lockingplan GetLockingplanById(int lockingplanId)
         {
-            var locingplan = lockingplanRepository.Find(lockingplanId);
-            return locingplan;
+            return lockingplanRepository.Find(lockingplanId);
         }
 
         /// <summary>

@@ -93,8 +93,7 @@ namespace ObroRio.EasyAccess.Common.Services.SeaNet
 
         public UiuDevice GetUiuWithDetails(int uiuId)
         {
-            var uiui = this.uiuRepository.Find(uiuId);
-            return uiui;
+            return this.uiuRepository.Find(uiuId);
         }
 
         public IEnumerable<ElectronicComponent> GetAvailableComponentsForUiu(int uiuId)

@@ -86,8 +86,7 @@ namespace ObroRio.EasyAccess.Common.Services.SeaNet
         {
             // Only devices with FunctionalStatusId 2 count as programmed; HasActiveVntDevices uses
             // the same test.
-            IEnumerable<VntDevice> programmedVnts = this.vntDeviceRepository.AllForLockingplan(currentUserManager.GetCurrentLockingplanId()).Where(v => v.FunctionalStatusId == 2).ToList();
-            return programmedVnts;
+            return this.vntDeviceRepository.AllForLockingplan(currentUserManager.GetCurrentLockingplanId()).Where(v => v.FunctionalStatusId == 2).ToList();
         }
 
         public bool ExistsAnyVntDevice()
@@ -102,8 +101,7 @@ namespace ObroRio.EasyAccess.Common.Services.SeaNet
 
         public VntDevice GetVntWithDetails(int vntId)
         {
-            var vnti = this.vntDeviceRepository.Find(vntId);
-            return vnti;
+            return this.vntDeviceRepository.Find(vntId);
         }
 
         /// <summary>

@@ -143,8 +143,7 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice.Elm
 
         public async Task<IElmDeviceConnection> CreateConnectionAsync(IPAddress address)
         {
-            var connection = await GetConnectionHandler(address).CreateConnectionAsync();
-            return connection;
+            return await GetConnectionHandler(address).CreateConnectionAsync();
         }
 
         public bool IsElmSynchronizing(int id) => this.syncManager.IsElmSynchronizing(id);
