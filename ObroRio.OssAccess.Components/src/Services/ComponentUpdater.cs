@@ -139,8 +139,8 @@ namespace ObroRio.OssAccess.Components.Services
                 return false;
             }
 
-            var comResult = await this.AskConfirmation(firstInfo.Component);
-            if (comResult?.Cancelled == true)
+            var resultConfirmation = await this.AskConfirmation(firstInfo.Component);
+            if (resultConfirmation?.Cancelled == true)
             {
                 return false;
             }
@@ -198,11 +198,11 @@ namespace ObroRio.OssAccess.Components.Services
         {
             var component = await this.remoteComponentService.GetComponent();
             var recommendedNote = this.updateService.GetRecommendedUpdateNote(componentType, component?.FirmwareVersion ?? string.Empty);
-            var lang = recommendedNote?.Title?.GetLocalized(CultureInfo.DefaultThreadCurrentCulture.ValidOrDefault(ApplicationInformation.AvailableLanguageCodes).Name);
+            var releaseNoteTitle = recommendedNote?.Title?.GetLocalized(CultureInfo.DefaultThreadCurrentCulture.ValidOrDefault(ApplicationInformation.AvailableLanguageCodes).Name);
             return await this.modalService.ShowUpdateConfirmation(this.localizer["UpdateComponentInstallTitle", component?.Type.ToString() ?? string.Empty],
                 this.localizer["UpdateComponentInstallDescription"],
                 $"{this.localizer["Version"]} {recommendedNote?.Version}",
-                lang);
+                releaseNoteTitle);
         }
 
         /// <summary>

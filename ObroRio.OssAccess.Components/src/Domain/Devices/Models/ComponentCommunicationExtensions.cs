@@ -28,9 +28,9 @@ public static class ComponentCommunicationExtensions
             {
                 // The block number is a byte, so after block 255 it wraps to 0 and the same blocks
                 // are requested again.
-                byte[] f = new[] { block++ };
-                DeviceCommand w = new(GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadDoorGroupIdList, f);
-                var ids = await deviceCommunication.SendReceiveAsync<ReadDoorGroupIdListResponse>(w);
+                byte[] data = new[] { block++ };
+                DeviceCommand command = new(GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadDoorGroupIdList, data);
+                var ids = await deviceCommunication.SendReceiveAsync<ReadDoorGroupIdListResponse>(command);
 
                 // In ids are 0 padding elements so are we converting two bytes to an ushort and
                 // only data >0 are accepted. When a 0 element is found the a flag is set to stop next call.
@@ -74,11 +74,11 @@ public static class ComponentCommunicationExtensions
         {
             while (nextBLock)
             {
-                var f = new[] { block++ };
-                DeviceCommand w = new DeviceCommand(
+                var data = new[] { block++ };
+                DeviceCommand command = new DeviceCommand(
                     GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadTransactionEntryList,
-                    f);
-                var trans = await deviceCommunication.SendReceiveAsync<ReadTransactionEntryListResponse>(w);
+                    data);
+                var trans = await deviceCommunication.SendReceiveAsync<ReadTransactionEntryListResponse>(command);
                 // A response with no list ends the read the same way an empty entry does.
                 if (!trans.TransactionList.HasValue)
                     break;
@@ -107,7 +107,7 @@ public static class ComponentCommunicationExtensions
     public static async Task<BlackListEntry[]> BlacklistListCommand(this IDeviceCommunicationHandler deviceCommunication,
         ILogger logger)
     {
-        List<BlackListEntry> transactions = new();
+        List<BlackListEntry> entries = new();
 
         byte block = 0;
         bool nextBLock = true;
@@ -116,22 +116,22 @@ public static class ComponentCommunicationExtensions
         {
             while (nextBLock)
             {
-                var f = new[] { block++ };
-                var w = new DeviceCommand(
-                    GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadBlacklistEntryList, f);
-                var trans = await deviceCommunication.SendReceiveAsync<ReadBlacklistEntryListResponse>(w);
-                if (!trans.BlackList.HasValue)
+                var data = new[] { block++ };
+                var command = new DeviceCommand(
+                    GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.DeviceCommandResponseCode.ReadBlacklistEntryList, data);
+                var response = await deviceCommunication.SendReceiveAsync<ReadBlacklistEntryListResponse>(command);
+                if (!response.BlackList.HasValue)
                     break;
 
-                foreach (var transaction in trans.BlackList.Value.Entries)
+                foreach (var entry in response.BlackList.Value.Entries)
                 {
-                    if (transaction.isEmpty())
+                    if (entry.isEmpty())
                     {
                         nextBLock = false;
                         break;
                     }
                     else
-                        transactions.Add(transaction);
+                        entries.Add(entry);
                 }
             }
         }
@@ -141,6 +141,6 @@ public static class ComponentCommunicationExtensions
             logger.LogError(e, "Could not load black list");
         }
 
-        return transactions.ToArray();
+        return entries.ToArray();
     }
 }

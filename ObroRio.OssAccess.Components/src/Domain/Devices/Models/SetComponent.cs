@@ -167,13 +167,13 @@ public class SetComponent(
 				int[] intersectGroups = doorGroups.Intersect(currentDoorGroups).ToArray();
 				// currentDoorGroups must not be null whenever doorGroups is given, otherwise
 				// Intersect throws.
-				int[] doLater = doorGroups.Except(intersectGroups).ToArray();
+				int[] toAddDoorGroups = doorGroups.Except(intersectGroups).ToArray();
 
 				int[] toRemoveDoorGroups = currentDoorGroups.Except(intersectGroups).ToArray();
 
 				// New groups are enabled before old ones are disabled, so a group that stays is
 				// never dropped in between.
-				foreach (int group in doLater)
+				foreach (int group in toAddDoorGroups)
 				{
 					_ = await deviceCommunication.SendReceiveAsync<DeviceResponse>(new EnableDoorGroupIdCommand { DoorGroupId = group });
 				}
