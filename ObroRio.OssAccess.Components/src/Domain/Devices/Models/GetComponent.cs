@@ -112,18 +112,14 @@ public class GetComponent : CommunicationGenerateDeviceCommands<RemoteComponent>
         IReadOnlyList<Transaction> transactions = null;
         if (loadEvents)
         {
-            var transactionsArray = await deviceCommunication.TransactionListCommand(logger).ConfigureAwait(false);
-
-            transactions = transactionsArray;
+            transactions = await deviceCommunication.TransactionListCommand(logger).ConfigureAwait(false);
         }
 
         // Null means the blocked-media list was not requested.
         IReadOnlyList<BlackListEntry> blacklist = null;
         if (loadBlackList)
         {
-            var blackListArray = await deviceCommunication.BlacklistListCommand(logger).ConfigureAwait(false);
-
-            blacklist = blackListArray;
+            blacklist = await deviceCommunication.BlacklistListCommand(logger).ConfigureAwait(false);
         }
 
         component = new RemoteComponent(
