@@ -32,13 +32,13 @@ public static class CommandsExtensions
 		{
 			var bytes = componentCommand.Data;
 			// With a 3 byte header and 128 data bytes, anything over 131 bytes is split.
-			if (bytes.Length > 3 + MaxUpdateSize)
+			if (bytes.Length > UpdateFrameHeaderSize + MaxUpdateSize)
 			{
 				// send header with the first data block
-				executionList.AddCommand(commandFactory.CreateCommand(componentCommand.Command, bytes, 0, 3 + MaxUpdateSize));
+				executionList.AddCommand(commandFactory.CreateCommand(componentCommand.Command, bytes, 0, UpdateFrameHeaderSize + MaxUpdateSize));
 
 				// remove data, already saved in new array above
-				bytes = bytes.Take(UpdateFrameHeaderSize).Concat(bytes.Skip(3 + MaxUpdateSize)).ToArray();
+				bytes = bytes.Take(UpdateFrameHeaderSize).Concat(bytes.Skip(UpdateFrameHeaderSize + MaxUpdateSize)).ToArray();
 
 				// change update size
 				bytes[0] += MaxUpdateSize;
