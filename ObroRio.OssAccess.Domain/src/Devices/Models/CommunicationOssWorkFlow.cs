@@ -188,15 +188,15 @@ public sealed class CommunicationWorkFlow
 			logger.Error(ex, "Lost communication");
 			commandResult = WorkflowCommandsReturnCode.LossOfCommunication;
 		}
-		catch (Exception ex2) when (ex2 is GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.ErrorMessageException || ex2 is GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.ErrorMessageException)
+		catch (Exception ex) when (ex is GalleTec.Protocols.SepProtocol.Peripheral.Telegrams.ErrorMessageException || ex is GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.ErrorMessageException)
 		{
-			logger.Error(ex2, "Received error message from commands");
+			logger.Error(ex, "Received error message from commands");
 			// Error answers from the device are reported as not found.
 			commandResult = WorkflowCommandsReturnCode.NotFound;
 		}
-		catch (Exception ex3)
+		catch (Exception ex)
 		{
-			logger.Error(ex3, "Couldn't send commands");
+			logger.Error(ex, "Couldn't send commands");
 			commandResult = WorkflowCommandsReturnCode.Failure;
 		}
 
