@@ -64,11 +64,11 @@ internal abstract class ExportStrategyBase : StrategyBase
         where TDoor : IDoor, new()
         where TManufacturerData : IManufacturerData, new()
     {
-        var component = AutoMapper.Map<TDoor>(componentsSiteTuple.component);
-        component.OssSiteId = componentsSiteTuple.ossSiteId;
-        component.ManufacturerData = CreateManufacturerData<TManufacturerData>(componentsSiteTuple);
+        var door = AutoMapper.Map<TDoor>(componentsSiteTuple.component);
+        door.OssSiteId = componentsSiteTuple.ossSiteId;
+        door.ManufacturerData = CreateManufacturerData<TManufacturerData>(componentsSiteTuple);
 
-        return component.ToXElement();
+        return door.ToXElement();
     }
 
     protected TManufacturerData CreateManufacturerData<TManufacturerData>((int ossSiteId, Component component) componentsSiteTuple)
