@@ -279,10 +279,10 @@ public class ProjectService : IProjectService
         // Deactivating changes only this project and may leave no project of its kind active.
         if (status)
         {
-            foreach (var group in list)
+            foreach (var project in list)
             {
-                group.Active = false;
-                this.projectRepository.Insert(group);
+                project.Active = false;
+                this.projectRepository.Insert(project);
             }
         }
 

@@ -131,8 +131,8 @@ public class SiteService : ISiteService
         }
 
         var ossSiteIdAlreadyRegisteredSpec = new SiteAlreadyRegisteredSpec(site.ProjectId, site.Id, site.OssSiteId);
-        var existingOssSiteId = siteRepository.Find(ossSiteIdAlreadyRegisteredSpec);
-        if (existingOssSiteId != null)
+        var existingSite = siteRepository.Find(ossSiteIdAlreadyRegisteredSpec);
+        if (existingSite != null)
         {
             throw new ServiceException(localizer["SiteIdAlreadyRegistered", site.OssSiteId]);
         }

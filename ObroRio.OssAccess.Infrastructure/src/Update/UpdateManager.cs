@@ -80,12 +80,12 @@ public class UpdateManager<TGenerateCommands>
 		while (remainingUpdates.Count > 0)
 		{
 			UpdateItem update = remainingUpdates.Dequeue();
-			DoComponentJob? firstJob = await PrepareUpdate(update.File.Filename);
+			DoComponentJob? job = await PrepareUpdate(update.File.Filename);
 			// An item with no file name or a job file that can't be decrypted and read fails the
 			// run like a failed job: nothing of it went to the device.
-			if (firstJob != null)
+			if (job != null)
 			{
-				WorkflowResponse<DoComponentJobResponse> reply = await this.ExecuteWorkflow(firstJob, workflow);
+				WorkflowResponse<DoComponentJobResponse> reply = await this.ExecuteWorkflow(job, workflow);
 				if (reply.ReturnCode != WorkflowCommandsReturnCode.Success)
 				{
 					return false;
@@ -127,14 +127,14 @@ public class UpdateManager<TGenerateCommands>
 			return null;
 		}
 
-		DoComponentJob? firstJob;
+		DoComponentJob? job;
 		// The stream is disposed before the job is returned, so the parsed object must not depend
 		// on it.
 		await using (Stream dataStream = fileStorage.OpenFile(updateFilePath, FileMode.Open, FileAccess.Read))
 		{
-			firstJob = fileTransformation.XmlToObject<DoComponentJob>(dataStream);
+			job = fileTransformation.XmlToObject<DoComponentJob>(dataStream);
 		}
 		
-		return firstJob;
+		return job;
 	}
 }
