@@ -36,8 +36,7 @@ namespace ObroRio.OssAccess.Infrastructure.LiteDb
             // Matches by substring of the id, so every file whose id contains the argument is
             // returned, not just an exact match.
             var files = Storage.Find(a => a.Id.Contains(id)).ToList();
-            var result = files.Select(CreateStorageObject);
-            return result;
+            return files.Select(CreateStorageObject);
         }
 
         public bool Delete(string id) => Storage.Delete(id);

@@ -126,15 +126,15 @@ namespace ObroRio.OssAccess.Infrastructure.LiteDb
             }
         }
 
-        private void OnConfigurationChanged(AppSettings a)
+        private void OnConfigurationChanged(AppSettings appSettings)
         {
             // Skipping an unchanged string avoids reopening the database on every settings reload.
-            if (a.ConnectionString == ConnectionString)
+            if (appSettings.ConnectionString == ConnectionString)
             {
                 return;
             }
 
-            ConnectionString = a.ConnectionString ?? string.Empty;
+            ConnectionString = appSettings.ConnectionString ?? string.Empty;
         }
 
         #endregion Initialize
