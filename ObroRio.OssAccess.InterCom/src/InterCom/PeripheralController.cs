@@ -188,8 +188,7 @@ namespace ObroRio.OssAccess.InterCom.InterCom
                 throw new NotSupportedException("Can't send commands if peripheral is not connected");
             }
 
-            var response = await peripheralConnectionHandler.SendReceiveAsync<TResponse>(command);
-            return response;
+            return await peripheralConnectionHandler.SendReceiveAsync<TResponse>(command);
         }
 
         public async Task<TResponse> SendReceiveAsync<TResponse>(DeviceCommand command) where TResponse : DeviceResponse, new()
@@ -199,8 +198,7 @@ namespace ObroRio.OssAccess.InterCom.InterCom
                 throw new NotSupportedException("Can't send commands if component is not connected");
             }
 
-            var response = await componentConnectionHandler.SendReceiveAsync<TResponse>(command);
-            return response;
+            return await componentConnectionHandler.SendReceiveAsync<TResponse>(command);
         }
 
         public async ValueTask<int> GetNumberOfHopsAsync()
@@ -210,8 +208,7 @@ namespace ObroRio.OssAccess.InterCom.InterCom
                 throw new NotSupportedException("Can't send commands if component is not connected");
             }
 
-            var hops = await componentConnectionHandler.GetNumberOfHopsAsync();
-            return hops;
+            return await componentConnectionHandler.GetNumberOfHopsAsync();
         }
 
         public void RegisterMedium(StartupMedium medium)
