@@ -40,16 +40,16 @@ namespace ObroRio.OssAccess.InterCom.Serial
 		/// </summary>
 		public async Task<IPeripheralConnectionHandler> ConnectAsync(string connectionSettings)
 		{
-			ConnectionSettings s = JsonSerializer.Deserialize<ConnectionSettings>(connectionSettings);
-			if (s != null)
+			ConnectionSettings settings = JsonSerializer.Deserialize<ConnectionSettings>(connectionSettings);
+			if (settings != null)
 			{
-				if (s.PortScan)
+				if (settings.PortScan)
 				{
-					return await FindPeripheralAsync(s);
+					return await FindPeripheralAsync(settings);
 				}
-				else if (s.Port != null)
+				else if (settings.Port != null)
 				{
-					return await TryConnectPeripheralAsync(s.Port);
+					return await TryConnectPeripheralAsync(settings.Port);
 				}
 			}
 			throw new ArgumentException("Not enough parameter specified");
@@ -68,11 +68,11 @@ namespace ObroRio.OssAccess.InterCom.Serial
 			// Except keeps the preferred port from being tried twice. For example, preferred "B"
 			// with ports A, B, C gives the order B, A, C.
 			allPorts = preferredPorts.Concat(allPorts.Except(preferredPorts)).ToList();
-			foreach (string p in allPorts)
+			foreach (string port in allPorts)
 			{
 				try
 				{
-					return await TryConnectPeripheralAsync(p);
+					return await TryConnectPeripheralAsync(port);
 				}
 				catch (Exception e)
 				{
