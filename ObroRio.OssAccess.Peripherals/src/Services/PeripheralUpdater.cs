@@ -215,12 +215,12 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 
 	private async Task<bool> StartPeripheralUpdateAsync(int modalDelay = 0)
 	{
-		UpdateFileInformation? firmware = await ListPendingUpdatesAndReturnInfoOfFirst();
-		if (firmware == null)
+		UpdateFileInformation? firstInfo = await ListPendingUpdatesAndReturnInfoOfFirst();
+		if (firstInfo == null)
 		{
 			return false;
 		}
-		ModalResult? resultConfirmation = await this.AskConfirmation(firmware.Component);
+		ModalResult? resultConfirmation = await this.AskConfirmation(firstInfo.Component);
 		// A null result or one not cancelled counts as confirmed.
 		if (resultConfirmation?.Cancelled ?? false)
 		{
@@ -232,27 +232,27 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 		{
 			// A null result ends the update as failed; true ends it as done; otherwise the error
 			// dialog offers a restart until the user closes it.
-			var t = await TryUpdate(modalDelay, modalAction);
+			var updateResult = await TryUpdate(modalDelay, modalAction);
 			while (true)
 			{
-				if (t == null)
+				if (updateResult == null)
 				{
 					return false;
 				}
 
-				if (t.Value)
+				if (updateResult.Value)
 				{
 					return true;
 				}
 
-				if (t.DialogResult == RestartableModalAction.DialogResult.Canceled)
+				if (updateResult.DialogResult == RestartableModalAction.DialogResult.Canceled)
 				{
 					break;
 				}
 				// Short pause before showing the error, so the connection state it shows has time
 				// to settle.
 				await Task.Delay(1000);
-				t = await modalAction.CancelOrRestart(() => modalService.ShowUpdateError(peripheralController.IsInState(PeripheralState.NoMedium)), TryUpdate);
+				updateResult = await modalAction.CancelOrRestart(() => modalService.ShowUpdateError(peripheralController.IsInState(PeripheralState.NoMedium)), TryUpdate);
 			}
 		}
 		finally
@@ -303,12 +303,12 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 		var latestNote = updateService.GetRecommendedUpdateNote(componentType, peripheral?.FirmwareVersion ?? string.Empty);
 		// Uses the default thread culture, falling back to an available language when it is not
 		// supported.
-		var releaseNotes = latestNote?.Title?.GetLocalized(CultureInfoExtension.ValidOrDefault(CultureInfo.DefaultThreadCurrentCulture, ApplicationInformation.AvailableLanguageCodes).Name);
+		var releaseNoteTitle = latestNote?.Title?.GetLocalized(CultureInfoExtension.ValidOrDefault(CultureInfo.DefaultThreadCurrentCulture, ApplicationInformation.AvailableLanguageCodes).Name);
 		return await this.modalService.ShowUpdateConfirmation(
 			localizer["UpdateComponentInstallTitle", "OSZ"],
 			localizer["UpdateComponentInstallDescription"],
 			$"{localizer["Version"]} {latestNote?.Version}",
-			releaseNotes);
+			releaseNoteTitle);
 	}
 
 	/// <summary>

@@ -161,18 +161,18 @@ internal abstract class MediumSearchWorkflowBase
         List<LegicLaunchData> postStamps = peripheral?.LegicLaunchData.ToList() ?? new List<LegicLaunchData>();
 
         // Stamp present before the launch but missing afterwards.
-        LegicLaunchData? launchedStamp = PreStampList?.FirstOrDefault(a => postStamps?.Contains(a) == false);
+        LegicLaunchData? removedStamp = PreStampList?.FirstOrDefault(a => postStamps?.Contains(a) == false);
         // Stamp present afterwards but not before, i.e. the newly written one.
-        LegicLaunchData? existingStamp = postStamps.FirstOrDefault(a => PreStampList?.Contains(a) == false);
+        LegicLaunchData? addedStamp = postStamps.FirstOrDefault(a => PreStampList?.Contains(a) == false);
 
         // Defaults to AlreadyExists when the stamp list is unchanged. A new stamp wins over a
         // vanished one, so both differing still counts as Launched.
         LegicLaunchCompletion launchCompletion = LegicLaunchCompletion.AlreadyExists;
-        if (existingStamp is not null)
+        if (addedStamp is not null)
         {
             launchCompletion = LegicLaunchCompletion.Launched;
         }
-        else if (launchedStamp is not null)
+        else if (removedStamp is not null)
         {
             launchCompletion = LegicLaunchCompletion.RequiresNewibutton;
         }
@@ -180,7 +180,7 @@ internal abstract class MediumSearchWorkflowBase
         // With no differing stamp the identifier is an empty string, and the completion is
         // AlreadyExists.
         return new Medium([
-            new Identifier(existingStamp?.Stamp ?? launchedStamp?.Stamp ?? string.Empty, null)
+            new Identifier(addedStamp?.Stamp ?? removedStamp?.Stamp ?? string.Empty, null)
         ], null, new LegicLaunchInfo(launchCompletion, postStamps));
     }
 
