@@ -284,8 +284,7 @@ public class PeripheralDetailViewModel : ViewModel, IViewDispose
             yield break;
         }
 
-        var title = new DescriptionListItem($"{this.localizer["SerialNumber"]}", [new DescriptionListItemValue(this.serialNumber)]);
-        yield return title;
+        yield return new DescriptionListItem($"{this.localizer["SerialNumber"]}", [new DescriptionListItemValue(this.serialNumber)]);
     }
 
     private IEnumerable<DescriptionListItem> BuildDescriptionListForBleMac()
@@ -295,8 +294,7 @@ public class PeripheralDetailViewModel : ViewModel, IViewDispose
             yield break;
         }
 
-        var title = new DescriptionListItem($"{this.localizer["BleMac"]}", [new DescriptionListItemValue(this.bleMacAddress)]);
-        yield return title;
+        yield return new DescriptionListItem($"{this.localizer["BleMac"]}", [new DescriptionListItemValue(this.bleMacAddress)]);
     }
 
     /// <summary>

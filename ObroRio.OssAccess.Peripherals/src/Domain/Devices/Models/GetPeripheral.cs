@@ -56,10 +56,9 @@ namespace ObroRio.OssAccess.Peripherals.Domain.Devices.Models
         /// </summary>
         private async Task<LegicLaunchData[]> GetStampsAsync(IDeviceCommunicationHandler deviceCommunication)
         {
-            var datas = await GetStampsAsyncInternal(deviceCommunication)
+            return await GetStampsAsyncInternal(deviceCommunication)
                 .Where(a => a.IsValid)
                 .ToArrayAsync();
-            return datas;
         }
 
         private async IAsyncEnumerable<LegicLaunchData> GetStampsAsyncInternal(IDeviceCommunicationHandler deviceCommunication)
@@ -74,8 +73,7 @@ namespace ObroRio.OssAccess.Peripherals.Domain.Devices.Models
                 });
                 // Items are yielded one by one, so the next slot is only requested after the
                 // previous one has been consumed.
-                var data = new LegicLaunchData(reply.Zone, reply.RecordType, reply.StampLength, reply.OssStamp);
-                yield return data;
+                yield return new LegicLaunchData(reply.Zone, reply.RecordType, reply.StampLength, reply.OssStamp);
             }
         }
     }

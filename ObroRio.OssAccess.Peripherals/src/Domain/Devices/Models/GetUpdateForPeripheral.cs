@@ -36,8 +36,7 @@ namespace ObroRio.OssAccess.Peripherals.Domain.Devices.Models
         /// </summary>
         public override ICommandExecutionList GetListOfCommandsFromDataAccess()
         {
-            var list = doComponentJob.ComponentCommands.ToCommandExecutionList(PeripheralCommandFactory.Instance);
-            return list;
+            return doComponentJob.ComponentCommands.ToCommandExecutionList(PeripheralCommandFactory.Instance);
         }
     }
 }
