@@ -102,16 +102,15 @@ namespace ObroRio.OssAccess.Presentation.GlobalSearch.ViewModels
 			var projectSpec = new ProjectGlobalSearchSpec(searchString);
 			var projects = projectService.Find(projectSpec);
 			foreach (var project in projects) {
-				GetProjectResultMaybeCreateAndInsertFirst(projectResults, project, true);
+				GetProjectResultMaybeCreateAndAppend(projectResults, project, true);
 			}
 		}
 
-		private SearchResultProjectModel GetProjectResultMaybeCreateAndInsertFirst(List<SearchResultProjectModel> projectResults, 
+		private SearchResultProjectModel GetProjectResultMaybeCreateAndAppend(List<SearchResultProjectModel> projectResults, 
 			Project project, bool shallCount = false)
 		{
 			// Lookup is by Id, so a project met again by a later site or component reuses its one
-			// entry instead of adding a duplicate; despite the method name, new entries are
-			// appended, not inserted first.
+			// entry instead of adding a duplicate; new entries are appended.
 			var projectIndex = projectResults.FindIndex(a => a.Id == project.Id);
 			if (projectIndex == -1) {
 				// The project is was not found so it has to be created 
@@ -136,17 +135,17 @@ namespace ObroRio.OssAccess.Presentation.GlobalSearch.ViewModels
 			var siteSpec = new SiteGlobalSearchSpec(searchString, false);
 			var sites = siteService.Find(siteSpec);
 			foreach (var site in sites) {
-				GetResultParentsMaybeCreateAndInsertFirst(projectResults, site, true);
+				GetResultParentsMaybeCreateAndAppend(projectResults, site, true);
 			}
 		}
 
-		private (SearchResultProjectModel, SearchResultSiteModel) GetResultParentsMaybeCreateAndInsertFirst(List<SearchResultProjectModel> projectResults, 
+		private (SearchResultProjectModel, SearchResultSiteModel) GetResultParentsMaybeCreateAndAppend(List<SearchResultProjectModel> projectResults, 
 			Site site, bool shallCount = false)
 		{
 			var project = projectService.Get(site.ProjectId);
 			// No shallCount here: a project reached only through a matching site is shown as a
 			// parent but does not add to any count.
-			var projectResult = GetProjectResultMaybeCreateAndInsertFirst(projectResults, project);
+			var projectResult = GetProjectResultMaybeCreateAndAppend(projectResults, project);
 			var siteIndex = projectResult.Sites.FindIndex(a => a.Id == site.Id);
 			if (siteIndex == -1) {
 				// The site was not found so it has to be created
@@ -195,7 +194,7 @@ namespace ObroRio.OssAccess.Presentation.GlobalSearch.ViewModels
 		private void AddComponentResult(List<SearchResultProjectModel> projectResults, Component component) {
 			var siteModel = siteService.Get(component.SiteId);
 			var (projectResultModel, siteResultModel) = 
-				GetResultParentsMaybeCreateAndInsertFirst(projectResults, siteModel);
+				GetResultParentsMaybeCreateAndAppend(projectResults, siteModel);
 			ICommand navigateToComponentDetail = new DelegateCommand<int?>(componentId =>
 			{
 				navigationManager.NavigateTo(
