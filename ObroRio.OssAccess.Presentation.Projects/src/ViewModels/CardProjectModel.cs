@@ -17,7 +17,7 @@ public record CardProjectModel : CardModel
     public CardProjectModel(bool available, string? actionText, Image? image, string title, string? badgeText,
         string? status, bool disabled, IEnumerable<string>? statusDescription,
         IEnumerable<IImageHeaderInfoItem>? imageHeaderInfoItems, IEnumerable<DescriptionListItem>? descriptionListItems,
-        ICommand cardAction, int? projectId, bool? currentMode)
+        ICommand cardAction, int? projectId, bool? otherMode)
         : base("project", actionText, true, image, title, badgeText, cardAction, projectId)
     {
         HasStamp = available;
@@ -26,7 +26,7 @@ public record CardProjectModel : CardModel
         StatusBadgeToolTipContent = statusDescription;
         ImageHeaderInfo = imageHeaderInfoItems;
         DescriptionList = descriptionListItems;
-        Disabled = currentMode;
+        Disabled = otherMode;
     }
 
     /// <summary>

@@ -638,17 +638,17 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
     /// <summary>
     /// Handles the component state events for the component.  
     /// </summary>
-    /// <param name="type">A <see cref="DataChangedEventArgs"/> with required information.</param>
-    private async void ComponentStateChangedAsync(DataChangedEventArgs type)
+    /// <param name="args">A <see cref="DataChangedEventArgs"/> with required information.</param>
+    private async void ComponentStateChangedAsync(DataChangedEventArgs args)
     {
         // The shown component switches to whatever component id the event carries, even if the
         // event concerns another component. Project and site changes carry no component id.
-        if (type.ChangedType is DataChangedType.ProjectChanged or DataChangedType.SiteChanged)
+        if (args.ChangedType is DataChangedType.ProjectChanged or DataChangedType.SiteChanged)
         {
             return;
         }
 
-        Id = type.Id;
+        Id = args.Id;
         await LoadDeviceDataAsync();
         LoadComponentData();
         StateHasChanged();

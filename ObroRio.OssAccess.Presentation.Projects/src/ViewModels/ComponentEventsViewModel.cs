@@ -244,18 +244,17 @@ public class ComponentEventsViewModel : ViewModel, IViewDispose
 
     private void SortRows(HeaderClickEventArgs args)
     {
-        var headerObj = args.Header;
         // Headers are reference-compared below, so the click must carry the same Header instance
         // that was placed in TableColumns.
-        if (headerObj is not Header header) return;
+        if (args.Header is not Header header) return;
 
         if (TableColumns is null || TableRows is null) return;
 
         // Every header except the clicked one is marked inactive, so at most one column shows a
         // sort direction.
-        foreach (var column in TableColumns.Select(a => a.Header).Where(a => a != header))
+        foreach (var otherHeader in TableColumns.Select(a => a.Header).Where(a => a != header))
         {
-            column.Disabled = true;
+            otherHeader.Disabled = true;
         }
 
         // A second click on the active column reverses its direction; the first click on a new

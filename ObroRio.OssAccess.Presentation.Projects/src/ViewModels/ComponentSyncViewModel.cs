@@ -647,11 +647,11 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
             StateHasChanged();
         }
 
-        public void DoorGroupItemRemove(IDoorGroupTypeaheadItem doorGroupId)
+        public void DoorGroupItemRemove(IDoorGroupTypeaheadItem doorGroup)
         {
             SetFormHasPendingEdits(true);
 
-            Data.DoorGroups.Value.Remove(doorGroupId);
+            Data.DoorGroups.Value.Remove(doorGroup);
 
             // update hidden door list of the component data
             FilterDoorList(Data, Device);
@@ -1035,12 +1035,12 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
 
         #region Event handling
 
-        private async void ComponentInitializedStateChangedAsync(DataChangedEventArgs type)
+        private async void ComponentInitializedStateChangedAsync(DataChangedEventArgs args)
         {
-            if (type.ChangedType is DataChangedType.ComponentInitialized or DataChangedType.ComponentNeutralized)
+            if (args.ChangedType is DataChangedType.ComponentInitialized or DataChangedType.ComponentNeutralized)
             {
                 // A neutral lock gives no data to read, so its side is shown empty, as on a new view.
-                if (type.ChangedType == DataChangedType.ComponentNeutralized)
+                if (args.ChangedType == DataChangedType.ComponentNeutralized)
                 {
                     Device = new ComponentProperties();
                 }
@@ -1106,9 +1106,9 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
 
             try
             {
-                var image = type.GetValueOrDefault();
+                var componentType = type.GetValueOrDefault();
 
-                relativeImagePath = Path.Combine("images", $"{image}".ToLower() + ".png");
+                relativeImagePath = Path.Combine("images", $"{componentType}".ToLower() + ".png");
 
                 _ = new FileExtensionContentTypeProvider().TryGetContentType(Path.Combine(configuration["host.ContentRootPath"] ?? string.Empty, relativeImagePath), out contentType);
             }

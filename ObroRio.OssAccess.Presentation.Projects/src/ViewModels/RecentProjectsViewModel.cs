@@ -136,8 +136,6 @@ public class RecentProjectsViewModel : ViewModel, IViewDispose
             {
                 (int total, int initialized) = projectService.GetComponentCountAndInitializedCount(project.Id);
 
-                // currentMode is true when the project's mode differs from the application mode,
-                // despite its name.
                 items.Add(new
                 (
                     available: peripheralController.MediumHasIdentety(project.GetIdentifier()),
@@ -152,7 +150,7 @@ public class RecentProjectsViewModel : ViewModel, IViewDispose
                     descriptionListItems: BuildDescriptionList(project).ToList(),
                     cardAction: projectDetailCommand,
                     projectId: project.Id,
-                    currentMode: project.Mode != settingsService.Get().ApplicationMode
+                    otherMode: project.Mode != settingsService.Get().ApplicationMode
                 ));
             }
 
@@ -189,9 +187,7 @@ public class RecentProjectsViewModel : ViewModel, IViewDispose
 
     private IEnumerable<DescriptionListItem> BuildDescriptionList(Project project)
     {
-        DescriptionListItem ds = new("lastModified:", project.UpdatedDate.ToLongDateString());
-
-        yield return ds;
+        yield return new DescriptionListItem("lastModified:", project.UpdatedDate.ToLongDateString());
     }
 
     /// <summary>

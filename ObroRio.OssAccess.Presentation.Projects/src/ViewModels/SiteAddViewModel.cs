@@ -88,7 +88,6 @@ public class SiteAddViewModel(
 
     protected override SiteFormProperties LoadEditFormData()
     {
-        SiteFormProperties properties = new();
-        return properties;
+        return new SiteFormProperties();
     }
 }

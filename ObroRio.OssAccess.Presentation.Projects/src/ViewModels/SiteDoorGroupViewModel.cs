@@ -331,11 +331,11 @@ public class SiteDoorGroupViewModel : ViewModel
             // The id cell holds the edited id text, while Source still holds the id the row was
             // loaded with; a difference means the id was changed or the row is new. An empty id
             // cell parses as 0.
-            int prevId = int.Parse(row.Data.Id.Value ?? "0");
+            int editedId = int.Parse(row.Data.Id.Value ?? "0");
 
             // The "ID" rule set runs only when the id changed, and only after the validator has
             // been given the current site, so an unchanged id is never checked against itself.
-            if (row.Source.Id != prevId)
+            if (row.Source.Id != editedId)
             {
                 Validator?.SetSite(site);
 
@@ -352,7 +352,7 @@ public class SiteDoorGroupViewModel : ViewModel
 
             if (doorGroup != null)
             {
-                doorGroup.Id = prevId;
+                doorGroup.Id = editedId;
                 doorGroup.Name = row.Data.Name.Value;
                 doorGroup.Description = row.Data.Description.Value;
             }
