@@ -30,7 +30,7 @@ public class ProjectValidator : AbstractValidator<ProjectFormProperties>
                         // Trimming applies only to the check. The stored value keeps its spaces.
                         var stamp = a.Trim();
                         // check if stamp is hex string
-                        if (!Regex.IsMatch(stamp, "^(?:[0-9A-Fa-f]{2})+$") || (stamp.Length / 2) > 12)
+                        if (!Regex.IsMatch(stamp, "^(?:[0-9A-Fa-f]{2})+$") || (stamp.Length / 2) > ApplicationInformation.LegicLaunchDataLength)
                             context.AddFailure(localizer["InvalidStampFormat"]);
                     }
                 });
@@ -38,7 +38,7 @@ public class ProjectValidator : AbstractValidator<ProjectFormProperties>
             // The upper limit of 12 matches the largest stamp the format check accepts, 12 bytes.
             RuleFor(p => p.StampLength)
             .GreaterThanOrEqualTo(p => p.MinStampLength)
-            .LessThanOrEqualTo(12)
+            .LessThanOrEqualTo(ApplicationInformation.LegicLaunchDataLength)
             .WithName(localizer["Length"]);
         }
         else

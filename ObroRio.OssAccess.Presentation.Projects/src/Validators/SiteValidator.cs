@@ -16,7 +16,7 @@ public class SiteValidator : AbstractValidator<SiteFormProperties>
         // Valid IDs run from 1 to 65535. Zero and anything above the 16-bit range are rejected.
         RuleFor(p => p.SiteId)
             .GreaterThan(0)
-            .LessThanOrEqualTo(65535)
+            .LessThanOrEqualTo(UInt16.MaxValue)
             .WithName(localizer["SiteId"]);
 
         RuleFor(p => p.Title)
