@@ -16,10 +16,7 @@ public class SettingsFormProperties : ViewModel
         set => SetValue(value);
     }
     
-    /// <summary>
-    /// Despite the name, this holds a CultureInfo object, not a culture name string.
-    /// </summary>
-    public CultureInfo? CultureName
+    public CultureInfo? Culture
     {
         get => GetValue<CultureInfo?>();
         set => SetValue(value);

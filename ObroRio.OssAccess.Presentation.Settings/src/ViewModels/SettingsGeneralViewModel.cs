@@ -79,8 +79,8 @@ public class SettingsGeneralViewModel : FormViewModel<SettingsFormProperties>, I
             {
                 peripheralController.UnregisterMedium();
             }
-            // A null CultureName passes a null culture name to Update.
-            settings.Update(cultureName: Data.CultureName?.Name, databaseLocation: Data.DatabaseFolder,
+            // A null Culture passes a null culture name to Update.
+            settings.Update(cultureName: Data.Culture?.Name, databaseLocation: Data.DatabaseFolder,
                 mediumIdFormat: Data.MediumIdFormat, applicationMode: Data.ApplicationMode);
             settingsService.Save(settings);
             // Culture and configuration are refreshed only after Save returns. If Save throws,
@@ -152,7 +152,7 @@ public class SettingsGeneralViewModel : FormViewModel<SettingsFormProperties>, I
         var settings = settingsService.Get();
         return new SettingsFormProperties()
         {
-            CultureName = new CultureInfo(settings.CultureName ?? ApplicationInformation.AvailableLanguageCodes.First()),
+            Culture = new CultureInfo(settings.CultureName ?? ApplicationInformation.AvailableLanguageCodes.First()),
             DatabaseFolder = settings.DatabaseLocation,
             MediumIdFormat = settings.MediumIdFormat,
             ApplicationMode = settings.ApplicationMode

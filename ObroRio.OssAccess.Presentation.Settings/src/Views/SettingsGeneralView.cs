@@ -69,14 +69,14 @@ public class SettingsGeneralView : MvvmViewBase<SettingsGeneralViewModel>
 
                 content.OpenComponent<InputTypeahead<CultureInfo>>(13);
                 content.AddComponentParameter(14, "DataSource", BindingContext.AvailableLanguages);
-                content.AddComponentParameter(15, "SelectedOption", BindingContext.Data.CultureName);
+                content.AddComponentParameter(15, "SelectedOption", BindingContext.Data.Culture);
                 content.AddComponentParameter(16, "ToggleIcon", "chevron");
                 content.AddComponentParameter(17, "FilterEnable", true);
                 content.AddComponentParameter(18, "HideSelectedOption", false);
                 content.AddComponentParameter(19, "Mode", TypeaheadMode.Select);
-                // The picked CultureInfo is stored directly on CultureName. The typeahead's
+                // The picked CultureInfo is stored directly on Culture. The typeahead's
                 // SelectedOption reads it back from there.
-                content.AddComponentParameter(20, "OnItemSelected", EventCallback.Factory.Create<CultureInfo>(this, culture => BindingContext.Data.CultureName = culture));
+                content.AddComponentParameter(20, "OnItemSelected", EventCallback.Factory.Create<CultureInfo>(this, culture => BindingContext.Data.Culture = culture));
                 // A null culture renders empty text instead of throwing.
                 content.AddComponentParameter(21, "SelectedOptionTemplate", (RenderFragment<CultureInfo>)(item => itemBuilder => itemBuilder.AddContent(22, item?.DisplayName)));
                 content.AddComponentParameter(23, "OptionTemplate", (RenderFragment<CultureInfo>)(item => itemBuilder => itemBuilder.AddContent(24, item?.DisplayName)));

@@ -42,12 +42,12 @@ public class SettingsAndStatusTests
         var services = Start("/settings/general");
         var form = await OpenSettings(services);
         form.Data.MediumIdFormat = MediumIdFormats.Hexadecimal;
-        form.Data.CultureName = new CultureInfo("en");
+        form.Data.Culture = new CultureInfo("en");
 
         await Save(services, form);
 
         var again = await OpenSettings(services);
-        Assert.Equal((MediumIdFormats.Hexadecimal, "en"), (again.Data.MediumIdFormat, again.Data.CultureName.Name));
+        Assert.Equal((MediumIdFormats.Hexadecimal, "en"), (again.Data.MediumIdFormat, again.Data.Culture.Name));
         Assert.Equal("en", CultureInfo.DefaultThreadCurrentUICulture.Name);
     }
 
