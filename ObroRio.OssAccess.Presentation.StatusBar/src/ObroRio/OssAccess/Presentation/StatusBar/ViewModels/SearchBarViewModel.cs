@@ -142,32 +142,32 @@ namespace ObroRio.OssAccess.Presentation.StatusBar.ViewModels
             // is kept as it was.
             if (uriBeforeSearch.Contains("site-grid") && ids.Count == 1)
             {
-                uriBeforeSearch = ("/project-detail/" + ids[0]).ToString();
+                uriBeforeSearch = "/project-detail/" + ids[0];
             }
 
             if (uriBeforeSearch.Contains("component-grid") && ids.Count == 2)
             {
-                uriBeforeSearch = ("/site-detail/" + ids[0] + '/' + ids[1]).ToString();
+                uriBeforeSearch = "/site-detail/" + ids[0] + '/' + ids[1];
             }
 
             if (uriBeforeSearch.Contains("component-sync") && ids.Count == 3)
             {
-                uriBeforeSearch = ("/component-detail/" + ids[0] + '/' + ids[1] + '/' + ids[2]).ToString();
+                uriBeforeSearch = "/component-detail/" + ids[0] + '/' + ids[1] + '/' + ids[2];
             }
 
             if (uriBeforeSearch.Contains("project-edit") && ids.Count == 1)
             {
-                uriBeforeSearch = ("/project-detail/" + ids[0]).ToString();
+                uriBeforeSearch = "/project-detail/" + ids[0];
             }
 
             if (uriBeforeSearch.Contains("site-add") && ids.Count == 1)
             {
-                uriBeforeSearch = ("/project-detail/" + ids[0]).ToString();
+                uriBeforeSearch = "/project-detail/" + ids[0];
             }
 
             if (uriBeforeSearch.Contains("site-edit") && ids.Count == 2)
             {
-                uriBeforeSearch = ("/site-detail/" + ids[0] + '/' + ids[1]).ToString();
+                uriBeforeSearch = "/site-detail/" + ids[0] + '/' + ids[1];
             }
         }
 
