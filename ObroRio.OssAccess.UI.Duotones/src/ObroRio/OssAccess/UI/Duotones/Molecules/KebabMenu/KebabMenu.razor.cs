@@ -17,25 +17,25 @@ public partial class KebabMenu : ComponentBase, IDisposable
     /// Created once and disposed with the component, so script holds no reference to a disposed
     /// instance.
     /// </summary>
-    private DotNetObjectReference<Handler>? notificationHandler;
+    private DotNetObjectReference<Handler>? outsideClickHandler;
     private ElementReference reference;
 
     public void Dispose()
     {
-        notificationHandler?.Dispose();
+        outsideClickHandler?.Dispose();
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
         if (firstRender)
         {
-            if (notificationHandler is null)
+            if (outsideClickHandler is null)
             {
-                notificationHandler = DotNetObjectReference.Create(new Handler(this));
+                outsideClickHandler = DotNetObjectReference.Create(new Handler(this));
             }
             // Registered only after the first render, when the element reference is set; the
             // handler closes the menu on clicks elsewhere.
-            await jSRuntime.InvokeVoidAsync("AddEventListener", "click", reference, notificationHandler);
+            await jSRuntime.InvokeVoidAsync("AddEventListener", "click", reference, outsideClickHandler);
         }
         await base.OnAfterRenderAsync(firstRender);
     }
