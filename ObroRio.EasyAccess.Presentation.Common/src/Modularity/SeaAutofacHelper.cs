@@ -66,7 +66,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
       bool hasToExactlyEqual,
       IEnumerable<Type> allTypes)
     {
-      List<Type> vmTypes = ((IEnumerable<Type>) allTypes).Where<Type>((Func<Type, bool>) (t =>
+      List<Type> vmTypes = allTypes.Where<Type>((Func<Type, bool>) (t =>
       {
         // Without an exact match, any type whose name ends with "XViewModel" is picked up, e.g.
         // "FooXViewModel" for component "X". Every match gets the same service name.
@@ -77,8 +77,8 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
       SeaAutofacHelper.CheckPhilosophySpecificAttributes((IList<Type>) vmTypes);
       vmTypes.ForEach((Action<Type>) (vmType =>
       {
-        foreach (string componentName1 in SeaAutofacHelper.GetComponentNames(vmType, componentName))
-          builder.RegisterType(vmType).AsImplementedInterfaces().Named<INotifyPropertyChanged>(componentName1).InstancePerLifetimeScope();
+        foreach (string registrationName in SeaAutofacHelper.GetComponentNames(vmType, componentName))
+          builder.RegisterType(vmType).AsImplementedInterfaces().Named<INotifyPropertyChanged>(registrationName).InstancePerLifetimeScope();
       }));
     }
 
@@ -88,7 +88,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
       bool hasToExactlyEqual,
       IEnumerable<Type> allTypes)
     {
-      List<Type> viewTypes = ((IEnumerable<Type>) allTypes).Where<Type>((Func<Type, bool>) (t =>
+      List<Type> viewTypes = allTypes.Where<Type>((Func<Type, bool>) (t =>
       {
         if (SeaAutofacHelper.EvaluateTypeName(t, componentName + "View", hasToExactlyEqual))
           return typeof (FrameworkElement).IsAssignableFrom(t);
@@ -97,8 +97,8 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
       SeaAutofacHelper.CheckPhilosophySpecificAttributes((IList<Type>) viewTypes);
       viewTypes.ForEach((Action<Type>) (viewType =>
       {
-        foreach (string componentName1 in SeaAutofacHelper.GetComponentNames(viewType, componentName))
-          builder.RegisterType(viewType).AsImplementedInterfaces().Named<FrameworkElement>(componentName1).InstancePerLifetimeScope();
+        foreach (string registrationName in SeaAutofacHelper.GetComponentNames(viewType, componentName))
+          builder.RegisterType(viewType).AsImplementedInterfaces().Named<FrameworkElement>(registrationName).InstancePerLifetimeScope();
       }));
     }
 
@@ -313,7 +313,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
       bool hasToExactlyEqual,
       IEnumerable<Type> allTypes)
     {
-      List<Type> vmTypes = ((IEnumerable<Type>) allTypes).Where<Type>((Func<Type, bool>) (t =>
+      List<Type> vmTypes = allTypes.Where<Type>((Func<Type, bool>) (t =>
       {
         if (SeaAutofacHelper.EvaluateTypeName(t, componentName + "ViewModel", hasToExactlyEqual))
           return typeof (INavigationPage).IsAssignableFrom(t);
@@ -322,8 +322,8 @@ namespace ObroRio.EasyAccess.Presentation.Common.Modularity
       SeaAutofacHelper.CheckPhilosophySpecificAttributes((IList<Type>) vmTypes);
       vmTypes.ForEach((Action<Type>) (vmType =>
       {
-        foreach (string componentName1 in SeaAutofacHelper.GetComponentNames(vmType, componentName))
-          builder.RegisterType(vmType).AsImplementedInterfaces().Named<INavigationPage>(componentName1).InstancePerLifetimeScope();
+        foreach (string registrationName in SeaAutofacHelper.GetComponentNames(vmType, componentName))
+          builder.RegisterType(vmType).AsImplementedInterfaces().Named<INavigationPage>(registrationName).InstancePerLifetimeScope();
       }));
     }
   }
