@@ -270,14 +270,14 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
                 // Allowed ends up as the union of allowed and white-listed media, minus
                 // black-listed media, matched by Id. For example, allowed {1,2}, white {3} and
                 // black {2} give {1,3}. Black always wins, even over a white-list entry.
-                var allowed2 = allowed.Union(whiteList, entityEqualthComparer).Except(blacklist, entityEqualthComparer).ToList();
+                var effectiveAllowed = allowed.Union(whiteList, entityEqualthComparer).Except(blacklist, entityEqualthComparer).ToList();
 
                 IEnumerable<MediumRowItemViewModel> blackListedMediaViewModels = blacklist.Select(m => new MediumRowItemViewModel(m, true, false, mediaManager));
                 IEnumerable<MediumRowItemViewModel> whiteListedMediaViewModels = whiteList.Select(m => new MediumRowItemViewModel(m, true, false, mediaManager));
-                // The two flags are taken from the raw lists, not from allowed2, so each row shows
+                // The two flags are taken from the raw lists, not from effectiveAllowed, so each row shows
                 // whether it is white-listed and whether it was directly allowed. A medium that is
                 // only white-listed gets (true, false).
-                IEnumerable<MediumRowItemViewModel> allowedMediaViewModels = allowed2.Select(m => new MediumRowItemViewModel(m,
+                IEnumerable<MediumRowItemViewModel> allowedMediaViewModels = effectiveAllowed.Select(m => new MediumRowItemViewModel(m,
                     whiteList.Any(w => w.Id == m.Id),
                     allowed.Any(a => a.Id == m.Id),
                     mediaManager));
