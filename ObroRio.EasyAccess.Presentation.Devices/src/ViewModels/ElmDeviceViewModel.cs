@@ -178,11 +178,11 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                 // an error.
                 switch (ElmStatusId)
                 {
-                    case 1:
+                    case ElmStatus.New:
                         return ElmStatusType.New;
-                    case 2:
+                    case ElmStatus.Connected:
                         return ElmStatusType.Connected;
-                    case 3:
+                    case ElmStatus.Synchronizing:
                         return ElmStatusType.Synchronizing;
                     default:
                         return ElmStatusType.Error;
@@ -219,7 +219,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
         /// messenger overrides the stored status, so the screen shows synchronisation before the
         /// database records it.
         /// </summary>
-        private int ElmStatusId => isSynchronizing ? 3 : Entity.ElmStatusId;
+        private int ElmStatusId => isSynchronizing ? ElmStatus.Synchronizing : Entity.ElmStatusId;
 
 
         public void RefreshExpandedDetails(Action doneCallback)

@@ -223,7 +223,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 				// Sorting by descending Id makes First() in each group the newest transfer. The
 				// choice of which transfer to use depends on this order.
 				List<KeyValuePair<JobTransfer, EntryPoint>> jobs = this.jobManager.GetJobTransfersWithEntrypointInCurrentLockingPlan()
-					.Where(jt => jt.Key.JobTypeId == 2).OrderByDescending(j => j.Key.Id).ToList();
+					.Where(jt => jt.Key.JobTypeId == JobType.ElectronicComponent).OrderByDescending(j => j.Key.Id).ToList();
 
 				List<JobTransferViewModelItem> unassigned = new List<JobTransferViewModelItem>();
 
@@ -243,11 +243,11 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 					// This counts distinct JobNumbers among transfers with status 3, not rows.
 					// Once there are more than two, the stored commands of the newest status-3
 					// transfer are used instead of regenerating commands from the changes.
-					int fails = jgroup.Where(jt => jt.JobTransferStatusId == 3).GroupBy(j => j.JobNumber).Count();
+					int fails = jgroup.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred).GroupBy(j => j.JobNumber).Count();
 					JobTransfer jobTransfer = jgroup.First();
 
 					if (fails > 2) {
-						jobTransfer = jgroup.First(j => j.JobTransferStatusId == 3);
+						jobTransfer = jgroup.First(j => j.JobTransferStatusId == JobTransferStatus.Transferred);
 					}
 
 					JobTransferViewModelItem model = new JobTransferViewModelItem(jobTransfer, false)
@@ -384,7 +384,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 					using (IJobTransactionScope jobScope = this.scope.BeginLifetime(TransactionScopeKind.Components)) {
 						List<JobTransfer> ongoingTransfers =
 							jobScope.JobManager.GetJobTransfersForComponent(
-								new[] { 3, 2, 1 },
+								new[] { JobTransferStatus.Transferred, JobTransferStatus.Edited, JobTransferStatus.Available },
 									jobVM.JobTransfer.ElectronicComponent.Id).OrderByDescending(jt => jt.Id).ToList();
 
 						if (this.CheckOngoingTransfer(ongoingTransfers)) {
@@ -394,17 +394,17 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 						}
 
 						List<JobTransfer> older = ongoingTransfers.Where(jt =>
-							jt.JobTransferStatusId == 3).ToList();
+							jt.JobTransferStatusId == JobTransferStatus.Transferred).ToList();
 
 						// This choice mirrors MediumSyncBeforeReloadGridsAsync. With more than two
 						// distinct failing JobNumbers the newest status-3 transfer is the base,
 						// otherwise the newest of all. ongoingTransfers is sorted by descending Id
 						// first, so First() is the newest.
-						JobTransfer jt1 = older.GroupBy(j => j.JobNumber).Count() > 2
+						JobTransfer baseTransfer = older.GroupBy(j => j.JobNumber).Count() > 2
 							? older.First()
 							: ongoingTransfers.First();
 
-						JobTransfer mediumjt = jobScope.JobManager.CreateNewJobTransfer(jt1, this.mediumEntity);
+						JobTransfer mediumjt = jobScope.JobManager.CreateNewJobTransfer(baseTransfer, this.mediumEntity);
 
 						jobScope.UnitOfWork.SaveChanges();
 						transactionScope.Complete();
@@ -433,7 +433,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 				IEnumerable<ComponentCommand> commands;
 
 				bool useStoredCommands = jobTransfers.Where(j =>
-						j.JobTransferStatusId == 3).GroupBy(j => j.JobNumber).Count() > 2;
+						j.JobTransferStatusId == JobTransferStatus.Transferred).GroupBy(j => j.JobNumber).Count() > 2;
 
 				if (useStoredCommands) {
 					XElement commandList = XElement.Parse(jt.StoredCommands);

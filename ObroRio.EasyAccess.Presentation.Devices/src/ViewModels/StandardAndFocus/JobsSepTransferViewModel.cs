@@ -11,6 +11,7 @@ using ObroRio.EasyAccess.Communication.ProgrammingDevice;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Helpers;
 using ObroRio.EasyAccess.Communication.ProgrammingDevice.Packets;
 using ObroRio.EasyAccess.Data.Formatters;
+using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Devices;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
@@ -103,10 +104,10 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels.StandardAndFocus
                     // With more than two distinct job numbers among status-3 transfers, the first
                     // status-3 transfer replaces the newest one; with two or fewer the newest is
                     // kept.
-                    if (mediumTransfers.Where(j => j.JobTransferStatusId == 3).GroupBy(j => j.JobNumber).Count() > 2)
+                    if (mediumTransfers.Where(j => j.JobTransferStatusId == JobTransferStatus.Transferred).GroupBy(j => j.JobNumber).Count() > 2)
                     {
                         // if job measurements for same job number from device, then take only job medium from that job as a transfer
-                        jt = mediumTransfers.First(j => j.JobTransferStatusId == 3);
+                        jt = mediumTransfers.First(j => j.JobTransferStatusId == JobTransferStatus.Transferred);
                     }
 
                     sortedJobTransfers.Add(new JobTransferViewModelItem(jt, false));
@@ -125,7 +126,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels.StandardAndFocus
 
                 // Components with SwConfigId 2 or 3 are never offered for transfer from this
                 // screen.
-                if (jt.ElectronicComponent.SwConfigId == 2 || jt.ElectronicComponent.SwConfigId == 3) continue;
+                if (jt.ElectronicComponent.SwConfigId == SoftwareConfiguration.Online || jt.ElectronicComponent.SwConfigId == SoftwareConfiguration.Remote) continue;
 
                 if (RestrictJobTransfer(entrypointTransfers, deviceEntity, true)) continue;
 
@@ -167,7 +168,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels.StandardAndFocus
                     // Statuses 3, 2 and 1 are fetched, newest first, so the new transfer below is
                     // based on the latest one.
                     var jobTransfers = childContext.JobManager
-                        .GetJobTransfersForComponent(new[] {3, 2, 1},
+                        .GetJobTransfersForComponent(new[] {JobTransferStatus.Transferred, JobTransferStatus.Edited, JobTransferStatus.Available},
                             sortedJt.JobTransfer.ElectronicComponent.Id).OrderByDescending(jt => jt.Id).ToList();
 
                     // Leaving the using block without Complete() rolls the transaction back, so a
@@ -237,7 +238,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels.StandardAndFocus
 
                 // if job number changes, then SEPHost will generate new cmd-file and will also execute those commands
                 // otherwise job number changes, but the job number is not found from the cmd-file, and therefore IJD cannot be read with new job number, but old job number instead
-                if (jobTransfers.Where(jt => jt.JobTransferStatusId == 3).GroupBy(j => j.JobNumber).Count() > 2)
+                if (jobTransfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred).GroupBy(j => j.JobNumber).Count() > 2)
                 {
                     // if job measurements for same job number from device, then take only transfers with same job
                     mediaPacket.AddMediumJob(jobTransfer.Id, jobTransfer.JobNumber, jobTransfer.Medium.MediumCode, ownerName, groupName, jobTransfer.StoredCommands, jobTransfer.IgnoreJobNumber);
