@@ -116,7 +116,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators
         private void ValidateFreepassModeValue(ElectronicComponent entity, ValidationResult validationResult)
         {
             // Allowed free-pass modes depend on both device type and software version.
-            if (!Firmware.AvailableFreepassModeValues(entity.TypeId, entity.SwVersion).Contains((int) entity.FreepassModeId))
+            if (!Firmware.AvailableFreepassModeValues(entity.TypeId, entity.SwVersion).Contains(entity.FreepassModeId))
             {
                 validationResult.PropertyValidationErrors.Add(new PropertyValidationError(freepassModePropertyName, ErrorMessages.FreepassModeValueNotAllowed));
             }
@@ -139,8 +139,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators
             }
 
             // Free-pass modes 3 and 4 need a time profile.
-            if (entity.FreepassModeId == 3 ||
-                entity.FreepassModeId == 4)
+            if (entity.FreepassModeId == FreepassMode.Time ||
+                entity.FreepassModeId == FreepassMode.MediumTime)
             {
                 if (!entity.ComponentTimeProfileId.HasValue)
                 {

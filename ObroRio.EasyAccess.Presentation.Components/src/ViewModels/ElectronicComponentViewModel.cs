@@ -952,18 +952,18 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         public ICommand ResetComponentBatteryStatusCommand =>
             resetComponentBatteryStatusCommand ?? (resetComponentBatteryStatusCommand = new SafeRelayCommand(
                 ResetBatteryStatus,
-                () => (Entity.BatteryStatusId == 1 || Entity.BatteryStatusId == 2) &&
+                () => (Entity.BatteryStatusId == Data.Model.Components.BatteryStatus.Low || Entity.BatteryStatusId == Data.Model.Components.BatteryStatus.Empty) &&
                       currentUserManager.CanExecute(ComponentsActions.BatteryStatusReset)));
 
         internal void ResetBatteryStatus()
         {
-            if ((Entity.BatteryStatusId == 1 || Entity.BatteryStatusId == 2) &&
+            if ((Entity.BatteryStatusId == Data.Model.Components.BatteryStatus.Low || Entity.BatteryStatusId == Data.Model.Components.BatteryStatus.Empty) &&
                 currentUserManager.CanExecute(ComponentsActions.BatteryStatusReset))
             {
                 // Sets status id 4 through the property setters rather than on the entity, so
                 // validation and change notification run. The date is taken from local time, not
                 // UTC.
-                BatteryStatusId = 4;
+                BatteryStatusId = Data.Model.Components.BatteryStatus.Reset;
                 BatteryStatusDate = DateTime.Now;
             }
         }

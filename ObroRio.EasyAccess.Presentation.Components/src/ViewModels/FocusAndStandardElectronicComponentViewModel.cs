@@ -168,7 +168,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
       // Single throws when the component has no profile with owner type 2, or more than one, so a
       // component without exactly one standard profile cannot be edited here.
       var standardAccessProfile =
-        Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2);
+        Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component);
       standardAccessProfile.AssignedMedia.Add(electronicMedium);
       // Records the reference change by medium id so a job can later be raised for the profile's
       // media.
@@ -178,7 +178,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
     public void RemoveAllowedMedium(StandardUseElectronicMedium electronicMedium)
     {
       var standardAccessProfile =
-        Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2);
+        Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component);
       standardAccessProfile.AssignedMedia.Remove(electronicMedium);
       JobTriggeringHandler.RemoveJobReferenceModification(standardAccessProfile, ap => ap.AssignedMedia, ((Medium)electronicMedium).Id);
     }

@@ -8,6 +8,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators.Standard
 
     using Data.DataLayer;
     using Data.DataLayer.Repositories.Validation;
+    using Data.Model.AccessProfiles;
     using Data.Model.Components;
 
     /// <summary>
@@ -130,13 +131,13 @@ namespace ObroRio.EasyAccess.Presentation.Components.Validators.Standard
             {
                 // Exactly one profile with OwnerTypeId 2 is required. Returning early keeps the
                 // Single call below from throwing when there are zero or several.
-                if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == 2) != 1)
+                if (entity.AllowedAccessProfiles.Count(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component) != 1)
                 {
                     validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentAccessProfileError);
                     return;
                 }
 
-                if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2).AllowedComponents.Count != 1)
+                if (entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component).AllowedComponents.Count != 1)
                 {
                     validationResult.EntityValidationErrors.Add(ErrorMessages.FocusAndStandardComponentsAccessProfileContainsMoreComponents);
                 }

@@ -244,7 +244,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
             // Single throws unless the component has exactly one allowed access profile with
             // OwnerTypeId 2. That profile holds the component's own whitelist, so zero or several
             // such profiles make the command fail before any list changes.
-            AccessProfile componentAp = this.Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2);
+            AccessProfile componentAp = this.Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component);
 
             // Events from both bound lists are held back until the using block ends, so the grids
             // refresh once for the whole batch instead of once per moved medium.
@@ -284,7 +284,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
             IList<MediumItemViewModel> mediaForAssignment = this.SelectedWhitelistedMedia.ToList();
             // This throws, like the assign command, unless there is exactly one profile with
             // OwnerTypeId 2.
-            AccessProfile componentAp = this.Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2);
+            AccessProfile componentAp = this.Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component);
 
             using (
                 new BindingListEventsPostponer<MediumItemViewModel>(
@@ -401,7 +401,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
                         // The same single-profile rule as in the commands applies: exactly one
                         // profile with OwnerTypeId 2 must exist, or loading stops in the
                         // continuation.
-                        AccessProfile ap = this.Entity.AllowedAccessProfiles.Single(profile => profile.OwnerTypeId == 2);
+                        AccessProfile ap = this.Entity.AllowedAccessProfiles.Single(profile => profile.OwnerTypeId == AccessProfileOwnerType.Component);
                         this.WhitelistedMedia = new BindingList<MediumItemViewModel>(
                             ap.AssignedMedia.Select(m => new MediumItemViewModel((Medium)m, this.MediaManager)).ToList());
 
@@ -412,9 +412,9 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Focus
                         // (matched by Id).
                         this.AvailableMediaForWhiteList = new BindingList<MediumItemViewModel>(
                             data.AvailableMedia.Where(
-                                m => m.Medium is StandardUseElectronicMedium && m.Medium.MediumManagementStatusId != 5
-                                     && m.Medium.MediumManagementStatusId != 6
-                                     && m.Medium.MediumManagementStatusId != 4
+                                m => m.Medium is StandardUseElectronicMedium && m.Medium.MediumManagementStatusId != MediaManagementStatus.Destroyed
+                                     && m.Medium.MediumManagementStatusId != MediaManagementStatus.Defect
+                                     && m.Medium.MediumManagementStatusId != MediaManagementStatus.Lost
                                      && ap.AssignedMedia.All(am => ((Medium)am).Id != m.Id)).ToList());
 
                         // The denied list is built from the entity's DeniedMedia. Like

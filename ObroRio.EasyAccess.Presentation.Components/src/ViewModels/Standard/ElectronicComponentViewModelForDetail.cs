@@ -102,7 +102,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Standard
             // Single throws unless exactly one allowed access profile has OwnerTypeId 2; the same
             // profile is used in load and unassign, so the whitelist always edits that one
             // profile.
-            var electronicComponent = Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2);
+            var electronicComponent = Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component);
             // Events on both lists are held back while items move, so bound grids refresh once
             // after the whole batch rather than once per medium.
             var lists = new List<BindingList<MediumItemViewModel>>() { AvailableMediaForWhiteList, WhiteListedMedia };
@@ -134,7 +134,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Standard
             // Mirror of assign: the copied selection moves back to the available list and the job
             // handler records removed references.
             var selectedParts = SelectedWhiteListedMedia.ToList();
-            var electronicComponent = Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == 2);
+            var electronicComponent = Entity.AllowedAccessProfiles.Single(ap => ap.OwnerTypeId == AccessProfileOwnerType.Component);
             var lists = new List<BindingList<MediumItemViewModel>>() { AvailableMediaForWhiteList, WhiteListedMedia };
             using (new BindingListEventsPostponer<MediumItemViewModel>(lists))
             {
@@ -173,7 +173,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Standard
                 var assignedEntryPoint = data.EntryPoints.FirstOrDefault(e => e.EntryPoint.ElectronicComponentId == Id);
                 AssignedEntryPointId = assignedEntryPoint?.Id;
 
-                var componentAccessProfile = Entity.AllowedAccessProfiles.Single(a => a.OwnerTypeId == 2);
+                var componentAccessProfile = Entity.AllowedAccessProfiles.Single(a => a.OwnerTypeId == AccessProfileOwnerType.Component);
 
                 var whitelistedMedia = componentAccessProfile.AssignedMedia
                     .Select(m => new MediumItemViewModel(m, MediaManager)).ToList();
@@ -184,8 +184,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Standard
                 // any medium already whitelisted, so one medium never appears in both lists.
                 AvailableMediaForWhiteList = new BindingList<MediumItemViewModel>(data.AvailableMedia.Where(m =>
                     (m.Medium as StandardUseElectronicMedium != null) &&
-                    (m.Medium.MediumManagementStatusId != 5) && (m.Medium.MediumManagementStatusId != 6) &&
-                    (m.Medium.MediumManagementStatusId != 4) &&
+                    (m.Medium.MediumManagementStatusId != MediaManagementStatus.Destroyed) && (m.Medium.MediumManagementStatusId != MediaManagementStatus.Defect) &&
+                    (m.Medium.MediumManagementStatusId != MediaManagementStatus.Lost) &&
                     componentAccessProfile.AssignedMedia.All(am => am.Id != m.Id)).ToList());
                 RaisePropertyChanged(() => WhiteListedMedia);
                 RaisePropertyChanged(() => AvailableMediaForWhiteList);

@@ -90,7 +90,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
                 // Only a component whose current battery status id is 1 or 2 accepts a new status;
                 // for any other status the assignment is silently ignored. The status change also
                 // records a change timestamp in local time, with its own original value.
-                if (Entity.BatteryStatusId == 1 || Entity.BatteryStatusId == 2)
+                if (Entity.BatteryStatusId == BatteryStatus.Low || Entity.BatteryStatusId == BatteryStatus.Empty)
                 {
                     SetPropertyModification(ElectronicComponentModificationType.BatteryStatus, value);
                     SetPropertyModification(ElectronicComponentModificationType.BatteryStatusDate, DateTime.Now);
