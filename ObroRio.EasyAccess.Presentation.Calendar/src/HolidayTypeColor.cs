@@ -13,13 +13,13 @@ namespace ObroRio.EasyAccess.Presentation.Calendar
         {
             switch(holidayTypeId)
             {
-                case 1:
+                case HolidayType.Holiday1:
                     return Brushes.OrangeRed;
-                case 2:
+                case HolidayType.Holiday2:
                     return Brushes.LightGreen;
-                case 3:
+                case HolidayType.Holiday3:
                     return Brushes.Cyan;
-                case 4:
+                case HolidayType.Holiday4:
                     return Brushes.Magenta;
                 default:
                     return Brushes.White;

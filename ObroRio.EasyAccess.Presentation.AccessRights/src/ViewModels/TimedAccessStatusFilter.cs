@@ -133,7 +133,7 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels
         private bool IsTimeZoneEnabled(TimeZone timeZone, DateTime dateTime)
         {
             // State 3 disables the zone for every date, before holidays or weekdays are looked at.
-            if (timeZone.TimeZoneStateId == 3)
+            if (timeZone.TimeZoneStateId == TimeZoneState.Forbidden)
             {
                 return false;
             }
@@ -159,13 +159,13 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels
                 {
                     switch (holiday.HolidayTypeId)
                     {
-                        case 1:
+                        case HolidayType.Holiday1:
                             return timeZone.Free1Active;
-                        case 2:
+                        case HolidayType.Holiday2:
                             return timeZone.Free2Active;
-                        case 3:
+                        case HolidayType.Holiday3:
                             return timeZone.Free3Active;
-                        case 4:
+                        case HolidayType.Holiday4:
                             return timeZone.Free4Active;
                     }
                 }

@@ -170,13 +170,13 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
         {
             switch(id)
             {
-                case 1:
+                case Data.Model.Calendars.HolidayType.Holiday1:
                     return ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday1;
-                case 2:
+                case Data.Model.Calendars.HolidayType.Holiday2:
                     return ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday2;
-                case 3:
+                case Data.Model.Calendars.HolidayType.Holiday3:
                     return ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday3;
-                case 4:
+                case Data.Model.Calendars.HolidayType.Holiday4:
                     return ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday4;
                 default:
                     return string.Empty;
@@ -191,19 +191,19 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
         {
             if(HolidayType == ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday1)
             {
-                return 1;
+                return Data.Model.Calendars.HolidayType.Holiday1;
             }
             else if(HolidayType == ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday2)
             {
-                return 2;
+                return Data.Model.Calendars.HolidayType.Holiday2;
             }
             else if(HolidayType == ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday3)
             {
-                return 3;
+                return Data.Model.Calendars.HolidayType.Holiday3;
             }
             else
             {
-                return 4;
+                return Data.Model.Calendars.HolidayType.Holiday4;
             }
         }
 

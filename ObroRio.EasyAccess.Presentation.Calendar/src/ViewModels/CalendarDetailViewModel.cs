@@ -109,7 +109,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
                     ClearAllHolidayTypes();
                     holidayType1 = value;
                     if (value)
-                        SelectedHolidayTypeId = 1;
+                        SelectedHolidayTypeId = Data.Model.Calendars.HolidayType.Holiday1;
                     // All four flags are raised because clearing changed the other three as well.
                     RaiseAllHolidayProperty();
                 }
@@ -129,7 +129,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
                     ClearAllHolidayTypes();
                     holidayType2 = value;
                     if (value)
-                        SelectedHolidayTypeId = 2;
+                        SelectedHolidayTypeId = Data.Model.Calendars.HolidayType.Holiday2;
                     RaiseAllHolidayProperty();
                 }
             }
@@ -148,7 +148,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
                     ClearAllHolidayTypes();
                     holidayType3 = value;
                     if (value)
-                        SelectedHolidayTypeId = 3;
+                        SelectedHolidayTypeId = Data.Model.Calendars.HolidayType.Holiday3;
                     RaiseAllHolidayProperty();
                 }
             }
@@ -167,7 +167,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
                     ClearAllHolidayTypes();
                     holidayType4 = value;
                     if (value)
-                        SelectedHolidayTypeId = 4;
+                        SelectedHolidayTypeId = Data.Model.Calendars.HolidayType.Holiday4;
                     RaiseAllHolidayProperty();
                 }
             }
@@ -356,7 +356,7 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
             {
                 // Both the entity id and the display name are set, so the id and the name shown in
                 // the grid stay in step. Type 1 is the default.
-                detail.Entity.HolidayTypeId = 1;
+                detail.Entity.HolidayTypeId = Data.Model.Calendars.HolidayType.Holiday1;
                 detail.HolidayType = ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.Holiday1;
             }
 
@@ -544,10 +544,10 @@ namespace ObroRio.EasyAccess.Presentation.Calendar.ViewModels
                 HolidayTypes.Add(new { TypeId = holidayType.Key, TypeName = LocalizeKeyCode(holidayType.Value, ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.HolidayType.EnumNames.ResourceManager) });
             }
 
-            holiday1Description = GetHolidayDescription(1, holidayTypes);
-            holiday2Description = GetHolidayDescription(2, holidayTypes);
-            holiday3Description = GetHolidayDescription(3, holidayTypes);
-            holiday4Description = GetHolidayDescription(4, holidayTypes);
+            holiday1Description = GetHolidayDescription(Data.Model.Calendars.HolidayType.Holiday1, holidayTypes);
+            holiday2Description = GetHolidayDescription(Data.Model.Calendars.HolidayType.Holiday2, holidayTypes);
+            holiday3Description = GetHolidayDescription(Data.Model.Calendars.HolidayType.Holiday3, holidayTypes);
+            holiday4Description = GetHolidayDescription(Data.Model.Calendars.HolidayType.Holiday4, holidayTypes);
             #endregion
 
             SeriesTypes = new ObservableCollection<string> { ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.SeriesType.EnumNames.Repetitive, ObroRio.EasyAccess.Common.Localization.Model.CalendarDetail.SeriesType.EnumNames.OneOff };

@@ -37,8 +37,8 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
                 this.TimeZones =
                     new ObservableCollection<ITimeZoneItem>(
                         this.timeProfile.TimeZones
-                            .Where(tz => tz.TimeZoneStateId != 2
-                                         && tz.TimeZoneStateId != 1)
+                            .Where(tz => tz.TimeZoneStateId != TimeZoneState.ToBeDefined
+                                         && tz.TimeZoneStateId != TimeZoneState.Inactive)
                             .OrderBy(tz => TimeZoneState.SortIndex(tz.TimeZoneStateId))
                             .ThenBy(tz => tz.Id)
                             .Select(tz => new TimeZoneItem(tz, timeZonesStatesIdsAndNames)));
