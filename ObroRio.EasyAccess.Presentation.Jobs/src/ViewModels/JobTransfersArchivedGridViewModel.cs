@@ -25,8 +25,8 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
             {
                 return new[]
                 {
-                    (int)JobTransferStatus.Finished,
-                    (int)JobTransferStatus.Cancelled
+                    JobTransferStatus.Finished,
+                    JobTransferStatus.Cancelled
                 };
             }
         }

@@ -8,6 +8,7 @@ using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Changes;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Common.Services.Security.Data;
+using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 using ObroRio.EasyAccess.Presentation.Common.Commands;
 using ObroRio.EasyAccess.Presentation.Common.Messages;
@@ -43,7 +44,7 @@ namespace ObroRio.EasyAccess.Presentation.Jobs.ViewModels
         /// Job status ids passed to the query; subclasses override this to show a different set of
         /// statuses, and a null override falls back to an empty filter in LoadData.
         /// </summary>
-        protected virtual int[] JobStatusesFilter => new[] { 1, 2, 3 };
+        protected virtual int[] JobStatusesFilter => new[] { JobTransferStatus.Available, JobTransferStatus.Edited, JobTransferStatus.Transferred };
 
         public JobTransfersGridViewModel(
             IJobTransfersGridQuery jobTransfersGridQuery,
