@@ -143,7 +143,7 @@ namespace ObroRio.EasyAccess.Presentation.Export.ViewModels
             {
                 var defaultFileName = new StringBuilder();
 
-                defaultFileName.Append((lockingplanManager.GetCurrentLockingplanDetails().PhilosophyId == 7 ? "F" : string.Empty)+lockingplanNumber + "_");
+                defaultFileName.Append((lockingplanManager.GetCurrentLockingplanDetails().PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.Foreign ? "F" : string.Empty)+lockingplanNumber + "_");
                 defaultFileName.Append(DateTime.Now.ToString("yyMMdd") + "_");
                 defaultFileName.Append(DateTime.Now.ToString("HHmmss"));
                 if (this.SelectedExportOperation == ExportOperation.ExportPersonalDataOption)

@@ -801,21 +801,21 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
 		{
 			// Holiday type 1 is loaded for philosophies 1-6. Types 2-4 are loaded only for 5 and
 			// 6. Any other philosophy leaves all four view models as they were.
-			if (Entity.PhilosophyId == 3 ||
-				Entity.PhilosophyId == 1 ||
-				Entity.PhilosophyId == 4 ||
-				Entity.PhilosophyId == 2 ||
-				Entity.PhilosophyId == 5 ||
-				Entity.PhilosophyId == 6)
+			if (Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.EasyStandard ||
+				Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.VisionStandard ||
+				Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.EasyFocus ||
+				Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.VisionFocus ||
+				Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.FocusProSmall ||
+				Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.FocusProBig)
 			{
-				CalendarHolidayTypeViewModel1 = SetCalendarHolidayTypeViewModel(1);
+				CalendarHolidayTypeViewModel1 = SetCalendarHolidayTypeViewModel(HolidayType.Holiday1);
 
-				if (Entity.PhilosophyId == 5
-					|| Entity.PhilosophyId == 6)
+				if (Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.FocusProSmall
+					|| Entity.PhilosophyId == Data.Model.LockingPlans.MediaPhilosophy.FocusProBig)
 				{
-					CalendarHolidayTypeViewModel2 = SetCalendarHolidayTypeViewModel(2);
-					CalendarHolidayTypeViewModel3 = SetCalendarHolidayTypeViewModel(3);
-					CalendarHolidayTypeViewModel4 = SetCalendarHolidayTypeViewModel(4);
+					CalendarHolidayTypeViewModel2 = SetCalendarHolidayTypeViewModel(HolidayType.Holiday2);
+					CalendarHolidayTypeViewModel3 = SetCalendarHolidayTypeViewModel(HolidayType.Holiday3);
+					CalendarHolidayTypeViewModel4 = SetCalendarHolidayTypeViewModel(HolidayType.Holiday4);
 				}
 			}
 		}

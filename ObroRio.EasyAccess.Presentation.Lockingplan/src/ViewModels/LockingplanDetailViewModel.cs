@@ -266,7 +266,7 @@ namespace ObroRio.EasyAccess.Presentation.Lockingplan.ViewModels
             {
                 editingViewModel.CreateEntity();
                 // A new external plan always starts with the foreign philosophy id (7).
-                editingViewModel.Entity.PhilosophyId = 7;
+                editingViewModel.Entity.PhilosophyId = MediaPhilosophy.Foreign;
                 editingViewModel.IsNewLockingplan = true;
             }
             else
