@@ -309,12 +309,10 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels
         {
             var hierarchies = this.hierarchyManager.LoadAllForCurrentLockingPlan();
 
-            var hierarchyData = new HierarchyData
+            return new HierarchyData
                          {
                              Hierarchies = hierarchies.ToArray()
                          };
-
-            return hierarchyData;
         }
 
         private void OnDataLoaded(HierarchyData data)

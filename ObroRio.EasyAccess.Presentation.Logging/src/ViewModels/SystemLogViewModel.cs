@@ -132,8 +132,7 @@ namespace ObroRio.EasyAccess.Presentation.Logging.ViewModels
 
             // Throws KeyNotFoundException when the entry's event id is missing from the cached
             // events, which stops EventCode and EventName from rendering for that row.
-            var item = logEvents[id];
-            return item;
+            return logEvents[id];
         }
 
         #endregion Helper functions

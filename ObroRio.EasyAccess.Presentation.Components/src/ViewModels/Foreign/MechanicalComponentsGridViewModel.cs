@@ -321,8 +321,7 @@ namespace ObroRio.EasyAccess.Presentation.Components.ViewModels.Foreign
 
         private MechanicalComponentsViewModelForDetailBase CreatedForNewItem()
         {
-            var model = new MechanicalComponentsViewModelForDetailBase(UnitOfWork, UiServices, EntryPointsManager, componentsManager, JobsManager, MediaManager, CurrentUserManager, hierarchyLogic, entryPointPositionManager, DatesValidator, Logger, CommandBus, null);
-            return model;
+            return new MechanicalComponentsViewModelForDetailBase(UnitOfWork, UiServices, EntryPointsManager, componentsManager, JobsManager, MediaManager, CurrentUserManager, hierarchyLogic, entryPointPositionManager, DatesValidator, Logger, CommandBus, null);
         }
 
         /// <summary>
