@@ -38,8 +38,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
     public ushort FacilityCode
     {
       get { return EndianBitConverter.Little.ToUInt16(Data, FacilityCodeIndex); }
-      // Index 0 is the same position as FacilityCodeIndex.
-      set { EndianBitConverter.Little.CopyBytes(value, Data, 0); }
+      set { EndianBitConverter.Little.CopyBytes(value, Data, FacilityCodeIndex); }
     }
 
     /// <summary>

@@ -39,8 +39,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
     public uint MediumCode
     {
       // The medium code takes three little-endian bytes, so it spans 0 to 0xFFFFFF.
-      get { return EndianBitConverter.Little.ToUInt32(Data, 0, 3); }
-      set { EndianBitConverter.Little.CopyBytes(value, 3, Data, 0); }
+      get { return EndianBitConverter.Little.ToUInt32(Data, _mcIndex, 3); }
+      set { EndianBitConverter.Little.CopyBytes(value, 3, Data, _mcIndex); }
     }
     #endregion
   }

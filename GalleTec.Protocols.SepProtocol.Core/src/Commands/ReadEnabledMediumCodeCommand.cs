@@ -46,7 +46,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
       get 
       { 
         // a little hack to get a 4 byte value from a 3 byte array...
-        return EndianBitConverter.Little.ToUInt32(Data, 0, 3); 
+        return EndianBitConverter.Little.ToUInt32(Data, _startMCIndex, 3); 
       }
       set 
       {

@@ -16,7 +16,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
     {
       set
       {
-        this.Data[0] = value;
+        this.Data[_subCommand] = value;
       }
     }
 
@@ -24,7 +24,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
     {
       set
       {
-        this.Data[1] = value;
+        this.Data[_select] = value;
       }
     }
 

@@ -15,11 +15,11 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
       {
         // The selector is the only payload byte. The FocusPro variant uses a 2-byte payload with
         // the same command code.
-        return (TimeZoneVisionSelector)this.Data[0];
+        return (TimeZoneVisionSelector)this.Data[_select];
       }
       set
       {
-        this.Data[0] = (byte)value;
+        this.Data[_select] = (byte)value;
       }
     }
 

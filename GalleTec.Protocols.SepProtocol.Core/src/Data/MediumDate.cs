@@ -92,7 +92,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
         /// </summary>
         public static MediumDate GetDateFromByteArray(byte[] data)
         {
-            int day = BitCopy.GetBits(data[0], _dayByte, _dayByteLength);
+            int day = BitCopy.GetBits(data[_firstByte], _dayByte, _dayByteLength);
             int month = BitCopy.AppendBits(data[_secondByte], _monthSecondByte, _monthSecondByteLength, data[_firstByte], _monthFirstByte, _monthFirstByteLength);
             int year = GetDateTimeSepFormat.Get4LetterYear(BitCopy.GetBits(data[_secondByte], _yearByte, _yearByteLength));
             bool enable = BitCopy.GetBitToBoolean(data[_secondByte], _enableByte);

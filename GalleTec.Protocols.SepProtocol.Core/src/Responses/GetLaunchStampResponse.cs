@@ -29,8 +29,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         {
             get
             {
-                byte[] destinationArray = new byte[12];
-                Array.Copy((Array)this.Data, 4, (Array)destinationArray, 0, 12);
+                byte[] destinationArray = new byte[MaxStampLength];
+                Array.Copy((Array)this.Data, 4, (Array)destinationArray, 0, MaxStampLength);
                 return BitConverter.ToString(destinationArray).Replace("-", "");
             }
         }

@@ -9,13 +9,13 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         private const int _loopResponseDelayIndex = 3;
         private const int _respFallbackIndex = 5;
 
-        public byte validationTime => this.Data[0];
+        public byte validationTime => this.Data[_validationTimeIndex];
 
-        public ushort IdleLoopDelayTime => EndianBitConverter.Little.ToUInt16(this.Data, 1);
+        public ushort IdleLoopDelayTime => EndianBitConverter.Little.ToUInt16(this.Data, _loopDelayIndex);
 
-        public ushort WaitResponseLoopDelayTime => EndianBitConverter.Little.ToUInt16(this.Data, 3);
+        public ushort WaitResponseLoopDelayTime => EndianBitConverter.Little.ToUInt16(this.Data, _loopResponseDelayIndex);
 
-        public byte RspFallbackTime => this.Data[5];
+        public byte RspFallbackTime => this.Data[_respFallbackIndex];
 
         public ReadActAcConfigurationResponse()
           : base(DeviceCommandResponseCode.ReadActAcConfiguration, new byte[6])

@@ -8,7 +8,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
 
         public bool IsInList
         {
-            get => !EndianBitConverter.Little.ToBoolean(this.Data, 0);
+            get => !EndianBitConverter.Little.ToBoolean(this.Data, IsInListIndex);
             set => this.Data = EndianBitConverter.Little.GetBytes(!value);
         }
 

@@ -6,7 +6,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
     {
         private const int _stateIndex = 0;
 
-        public BatteryState State => (BatteryState)this.Data[0];
+        public BatteryState State => (BatteryState)this.Data[_stateIndex];
 
         public ReadBatteryStateResponse()
           : base(DeviceCommandResponseCode.ReadBatteryState, new byte[1])

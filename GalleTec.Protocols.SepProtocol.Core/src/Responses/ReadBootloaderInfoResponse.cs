@@ -13,10 +13,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         {
         }
 
-        public byte Major => this.Data[0];
+        public byte Major => this.Data[_majorIndex];
 
-        public byte Minor => this.Data[1];
+        public byte Minor => this.Data[_minorIndex];
 
-        public string BootloaderType => Encoding.ASCII.GetString(this.Data, 2, 3);
+        public string BootloaderType => Encoding.ASCII.GetString(this.Data, _bootloaderTypeIndex, _bootloaderTypeSize);
     }
 }

@@ -16,7 +16,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         private const int TotalLength = 48;
 
         public ReadBuildInfoResponse()
-          : base(DeviceCommandResponseCode.ReadBuildInfo, new byte[48])
+          : base(DeviceCommandResponseCode.ReadBuildInfo, new byte[TotalLength])
         {
         }
 
@@ -25,21 +25,21 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
           string buildRevision,
           string buildType,
           string buildDate)
-          : base(DeviceCommandResponseCode.ReadBuildInfo, new byte[48])
+          : base(DeviceCommandResponseCode.ReadBuildInfo, new byte[TotalLength])
         {
-            this.SetString(firmwareVersion, 0, 8);
-            this.SetString(buildRevision, 8, 12);
-            this.SetString(buildType, 20, 8);
-            this.SetString(buildDate, 28, 20);
+            this.SetString(firmwareVersion, FirmwareVersionIndex, FirmwareVersionLength);
+            this.SetString(buildRevision, BuildRevisionIndex, BuildRevisionLength);
+            this.SetString(buildType, BuildTypeIndex, BuildTypeLength);
+            this.SetString(buildDate, BuildDateIndex, BuildDateLength);
         }
 
-        public string FirmwareVersion => this.GetString(0, 8);
+        public string FirmwareVersion => this.GetString(FirmwareVersionIndex, FirmwareVersionLength);
 
-        public string BuildRevision => this.GetString(8, 12);
+        public string BuildRevision => this.GetString(BuildRevisionIndex, BuildRevisionLength);
 
-        public string BuildType => this.GetString(20, 8);
+        public string BuildType => this.GetString(BuildTypeIndex, BuildTypeLength);
 
-        public string BuildDate => this.GetString(28, 20);
+        public string BuildDate => this.GetString(BuildDateIndex, BuildDateLength);
 
         private string GetString(int index, int length) => Encoding.ASCII.GetString(this.Data, index, length).TrimEnd(' ', char.MinValue);
 

@@ -11,9 +11,9 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         {
             get
             {
-                uint[] counters = new uint[8];
-                for (int index = 0; index < 8; ++index)
-                    counters[index] = EndianBitConverter.Little.ToUInt32(this.Data, index * 3, 3);
+                uint[] counters = new uint[MaxCounters];
+                for (int index = 0; index < MaxCounters; ++index)
+                    counters[index] = EndianBitConverter.Little.ToUInt32(this.Data, index * CounterSize, CounterSize);
                 return counters;
             }
         }

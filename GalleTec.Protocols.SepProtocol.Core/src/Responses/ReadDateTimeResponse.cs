@@ -13,7 +13,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         private const int _dowIndex = 6;
         private const int _satIndex = 7;
 
-        public ComponentDateTime ComponentDateTime => new ComponentDateTime((int)this.Data[0], (int)this.Data[1], (int)this.Data[2], (int)this.Data[3], (int)this.Data[4], (int)this.Data[5], (int)this.Data[6], (int)this.Data[7]);
+        public ComponentDateTime ComponentDateTime => new ComponentDateTime((int)this.Data[_secIndex], (int)this.Data[_minIndex], (int)this.Data[_hurIndex], (int)this.Data[_dayIndex], (int)this.Data[_monIndex], (int)this.Data[_yarIndex], (int)this.Data[_dowIndex], (int)this.Data[_satIndex]);
 
         public ReadDateTimeResponse()
           : base(DeviceCommandResponseCode.ReadDateTime, new byte[8])
@@ -23,14 +23,14 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         public ReadDateTimeResponse(ComponentDateTime dateTime)
           : base(DeviceCommandResponseCode.ReadDateTime, new byte[8])
         {
-            this.Data[0] = (byte)dateTime.DateTime.Second;
-            this.Data[1] = (byte)dateTime.DateTime.Minute;
-            this.Data[2] = (byte)dateTime.DateTime.Hour;
-            this.Data[3] = (byte)dateTime.DateTime.Day;
-            this.Data[4] = (byte)dateTime.DateTime.Month;
-            this.Data[5] = (byte)GetDateTimeSepFormat.Get2LetterYear(dateTime.DateTime.Year);
-            this.Data[6] = (byte)dateTime.DayOfTheWeek;
-            this.Data[7] = System.Convert.ToByte(dateTime.DateTimeStatus);
+            this.Data[_secIndex] = (byte)dateTime.DateTime.Second;
+            this.Data[_minIndex] = (byte)dateTime.DateTime.Minute;
+            this.Data[_hurIndex] = (byte)dateTime.DateTime.Hour;
+            this.Data[_dayIndex] = (byte)dateTime.DateTime.Day;
+            this.Data[_monIndex] = (byte)dateTime.DateTime.Month;
+            this.Data[_yarIndex] = (byte)GetDateTimeSepFormat.Get2LetterYear(dateTime.DateTime.Year);
+            this.Data[_dowIndex] = (byte)dateTime.DayOfTheWeek;
+            this.Data[_satIndex] = System.Convert.ToByte(dateTime.DateTimeStatus);
         }
     }
 }

@@ -4,7 +4,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
     {
         private const int _freepassStatusIndex = 0;
 
-        public byte FreepassStatus => this.Data[0];
+        public byte FreepassStatus => this.Data[_freepassStatusIndex];
 
         public ReadFreePassStatResponse()
           : base(DeviceCommandResponseCode.ReadFreePassStat, new byte[1])

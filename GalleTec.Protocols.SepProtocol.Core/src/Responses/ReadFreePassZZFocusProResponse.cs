@@ -12,16 +12,16 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         private const int _dateIndex = 2;
         private const int _dateLength = 2;
 
-        public ushort SubCommand => (ushort)this.Data[0];
+        public ushort SubCommand => (ushort)this.Data[_subCommand];
 
-        public ushort Select => (ushort)this.Data[1];
+        public ushort Select => (ushort)this.Data[_selectIndex];
 
         public TimeZoneData TimeZoneData
         {
             get
             {
-                byte[] destinationArray = new byte[5];
-                Array.Copy((Array)this.Data, 2, (Array)destinationArray, 0, 5);
+                byte[] destinationArray = new byte[_timeZoneSize];
+                Array.Copy((Array)this.Data, _timeZoneIndex, (Array)destinationArray, 0, _timeZoneSize);
                 return TimeZoneData.GetTimeZoneData(destinationArray);
             }
         }
@@ -30,8 +30,8 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
         {
             get
             {
-                byte[] destinationArray = new byte[2];
-                Array.Copy((Array)this.Data, 2, (Array)destinationArray, 0, 2);
+                byte[] destinationArray = new byte[_dateLength];
+                Array.Copy((Array)this.Data, _dateIndex, (Array)destinationArray, 0, _dateLength);
                 return MediumDate.GetDateFromByteArray(destinationArray);
             }
         }

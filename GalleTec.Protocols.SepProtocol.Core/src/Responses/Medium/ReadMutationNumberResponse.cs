@@ -12,10 +12,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses.Medium
 
         public PeripherieSubCommandResponseCode SubCommand => (PeripherieSubCommandResponseCode)base.Data[0];
 
-        /// <summary>
-        /// The literal 1 matches _mutationNumberIndex; keep both in step if the layout changes.
-        /// </summary>
-        public ushort MutationNumber => EndianBitConverter.Little.ToUInt16(base.Data, 1);
+        public ushort MutationNumber => EndianBitConverter.Little.ToUInt16(base.Data, _mutationNumberIndex);
 
         public ReadMutationNumberResponse()
             : base()

@@ -13,9 +13,9 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses.Medium
 
         public PeripherieSubCommandResponseCode SubCommand => (PeripherieSubCommandResponseCode)Data[0];
 
-        public ushort SegmentLength => EndianBitConverter.Little.ToUInt16(base.Data, 1);
+        public ushort SegmentLength => EndianBitConverter.Little.ToUInt16(base.Data, _segmentLengthIndex);
 
-        public ushort DataLength => EndianBitConverter.Little.ToUInt16(base.Data, 3);
+        public ushort DataLength => EndianBitConverter.Little.ToUInt16(base.Data, _dataLengthIndex);
 
         public ReadSegmentLengthResponse() : base()
         {

@@ -10,7 +10,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses.Medium
   {
     private const int _isActiveIndex = 1;
 
-    public SegmentStatusType SegmentStatus => (SegmentStatusType)Data[1];
+    public SegmentStatusType SegmentStatus => (SegmentStatusType)Data[_isActiveIndex];
 
     public ReadSegmentStatusResponse() : base()
     {

@@ -9,7 +9,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses.Medium
     {
         private const int _txpTypeIndex = 1;
 
-        public TxpType TxpType => (TxpType)Data[1];
+        public TxpType TxpType => (TxpType)Data[_txpTypeIndex];
 
         public ReadTxpTypeResponse() : base()
         {

@@ -15,7 +15,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Framing
 				inputBuffer[i] ^= encryptionCode;
 				// Rotates right by one bit; Decrypt rotates left to undo it.
 				inputBuffer[i] = (byte)((inputBuffer[i] >> 1) + (inputBuffer[i] << 7));
-				inputBuffer[i] ^= 66;
+				inputBuffer[i] ^= DefaultEncryptionCode;
 				// Swaps the nibbles, a step that is its own inverse.
 				inputBuffer[i] = (byte)((inputBuffer[i] >> 4) + (inputBuffer[i] << 4));
 			}
@@ -23,11 +23,10 @@ namespace GalleTec.Protocols.SepProtocol.Core.Framing
 
 		public static void Decrypt(byte[] inputBuffer, int inputCount, byte encryptionCode)
 		{
-			byte b = 66;
 			for (int i = 0; i < inputCount; i++)
 			{
 				inputBuffer[i] = (byte)((inputBuffer[i] << 4) + (inputBuffer[i] >> 4));
-				inputBuffer[i] ^= b;
+				inputBuffer[i] ^= DefaultEncryptionCode;
 				inputBuffer[i] = (byte)((inputBuffer[i] << 1) + (inputBuffer[i] >> 7));
 				inputBuffer[i] ^= encryptionCode;
 			}
