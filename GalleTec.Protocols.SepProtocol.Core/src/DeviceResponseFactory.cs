@@ -11,7 +11,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams
         public T CreateResponse<T>(byte[] data) where T : DeviceResponse
         {
             DeviceCommandResponseCode responseCode = (DeviceCommandResponseCode)new CommandReader(data).ReadByte();
-            DeviceResponse response = (DeviceResponse)this.CreateEmptyResponse<T>(responseCode);
+            DeviceResponse response = this.CreateEmptyResponse<T>(responseCode);
             response.Data = new byte[data.Length - 1];
             Array.Copy((Array)data, 1, (Array)response.Data, 0, response.Data.Length);
             ErrorMessageResponse errorResponse = response as ErrorMessageResponse;

@@ -49,7 +49,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands
         // An empty Data is replaced by a one-byte array holding the value, so the payload grows
         // only once a selector is set.
         if (Data.Length > 0)
-          Data[_selectIndex] = (byte)value;
+          Data[_selectIndex] = value;
         else
           Data = new byte[] { value };
       }

@@ -152,7 +152,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 			var code = new byte[3];
 			code[0] = data[4];
 			code[1] = data[5];
-			code[2] = (byte)data[6].GetBits(0, 1);
+			code[2] = data[6].GetBits(0, 1);
 
 			// Check Checksum
 			if (Checksum.CalculateChecksum(data.Take(7)) != data[7])
@@ -182,7 +182,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
 			var strMediumId = new byte[3];
 			strMediumId[0] = data[4];
 			strMediumId[1] = data[5];
-			strMediumId[2] = (byte)data[6].GetBits(0, 1);
+			strMediumId[2] = data[6].GetBits(0, 1);
 
 			// Check Checksum
 			if (Checksum.CalculateChecksum(data.Take(7)) != data[7])

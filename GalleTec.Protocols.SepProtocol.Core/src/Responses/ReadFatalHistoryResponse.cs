@@ -30,14 +30,14 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses
           byte year_l,
           byte year_h = 20)
         {
-            return DateTimeFactory.Create(this.getFromBCD(year_h) * 100 + this.getFromBCD(year_l), (int)this.getFromBCD(month), (int)this.getFromBCD(day), (int)this.getFromBCD(hour), (int)this.getFromBCD(minute), 0);
+            return DateTimeFactory.Create(this.getFromBCD(year_h) * 100 + this.getFromBCD(year_l), this.getFromBCD(month), this.getFromBCD(day), this.getFromBCD(hour), this.getFromBCD(minute), 0);
         }
 
         private string GetFatal(int index)
         {
             if (this.Data == null)
                 return string.Empty;
-            int srcOffset = 12 * index;
+            int srcOffset = FATALSIZE * index;
             int fatalCode = (int)BitConverter.ToUInt16(this.Data, srcOffset);
             byte yearHigh = this.Data[2 + srcOffset];
             byte yearLow = this.Data[3 + srcOffset];

@@ -60,7 +60,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Commands.Medium.Legacy
                 // Each code must fall inside the current Data length.
                 foreach (int lockcode in value)
                 {
-                    int index = (int)(lockcode / _byteSize);
+                    int index = lockcode / _byteSize;
                     int shift = lockcode % _byteSize;
 
                     // For example, code 13 sets bit 5 of byte 1, which is mask 0x20.
