@@ -41,11 +41,9 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Data
             // call only validates the input.
             UInt64.Parse(serialNumber);
 
-            string data2 = serialNumber;
-
-            for (int index = 0; index < data2.Length; index++)
+            for (int index = 0; index < serialNumber.Length; index++)
             {
-                char c = data2[index];
+                char c = serialNumber[index];
                 data[offset++] = (byte)(c - '0');
             }
         }

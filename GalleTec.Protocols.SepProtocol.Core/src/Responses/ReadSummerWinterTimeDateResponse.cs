@@ -36,15 +36,13 @@ namespace GalleTec.Protocols.SepProtocol.Core.Telegrams.Responses {
         /// </summary>
         public DateTime? StartDate {
             get {
-                var tmp = DateTimeFactory.TryCreate(Year, Data[_startMonthIndex], Data[_startDayIndex]);
-                return tmp;
+                return DateTimeFactory.TryCreate(Year, Data[_startMonthIndex], Data[_startDayIndex]);
             }
         }
 
         public DateTime? EndDate {
             get {
-                var tmp = DateTimeFactory.TryCreate(Year, Data[_endMonthIndex], Data[_endDayIndex]);
-                return tmp;
+                return DateTimeFactory.TryCreate(Year, Data[_endMonthIndex], Data[_endDayIndex]);
             }
         }
 

@@ -80,33 +80,33 @@ namespace GalleTec.Protocols.SepProtocol.Core.Framing
 			}
 			List<byte> list = new List<byte>();
 			EndianBitConverter littleConverter = EndianBitConverter.Little;
-			list.Add(1);
+			list.Add(StartOfHeader);
 			byte[] bytes = littleConverter.GetBytes(target);
 			list.Add(bytes[0]);
 			list.Add(bytes[1]);
 			// Random scramble code in 0..254, sent in the header so the receiver can undo the
 			// payload scrambling.
-			byte b = (byte)_random.Next(255);
-			list.Add(b);
+			byte scrambleCode = (byte)_random.Next(255);
+			list.Add(scrambleCode);
 			// Only the low two bytes of the length are sent; the receiver rejects lengths above
 			// its 500-byte buffer.
-			byte[] bytes2 = littleConverter.GetBytes(frameData.Length);
-			list.Add(bytes2[0]);
-			list.Add(bytes2[1]);
+			byte[] lengthBytes = littleConverter.GetBytes(frameData.Length);
+			list.Add(lengthBytes[0]);
+			list.Add(lengthBytes[1]);
 			// The header checksum skips the start byte and covers target, scramble code and
 			// length, five bytes in all.
-			byte value = Checksum.CalculateChecksum(list.Skip(1));
-			list.Add(value);
-			list.Add(2);
+			byte checksum = Checksum.CalculateChecksum(list.Skip(1));
+			list.Add(checksum);
+			list.Add(StartOfText);
 			// Scrambling works on a copy so the caller's payload stays unchanged.
 			byte[] array = frameData.ToArray();
-			FrameCryptography.Encrypt(array, array.Length, b);
+			FrameCryptography.Encrypt(array, array.Length, scrambleCode);
 			list.AddRange(array);
 			// The data checksum is taken over the scrambled bytes, matching what the receiver
 			// checks before decrypting.
-			value = Checksum.CalculateChecksum(array);
-			list.Add(value);
-			list.Add(3);
+			checksum = Checksum.CalculateChecksum(array);
+			list.Add(checksum);
+			list.Add(EndOfText);
 			return list.ToArray();
 		}
 
@@ -148,21 +148,21 @@ namespace GalleTec.Protocols.SepProtocol.Core.Framing
 			source = 0;
 			response = 0;
 			responseData = new byte[0];
-			bool num = Receive(out frameData);
-			if (num)
+			bool received = Receive(out frameData);
+			if (received)
 			{
 				BuildResponse(frameData, out source, out response, out responseData);
 			}
-			return num;
+			return received;
 		}
 
 		public bool Receive(out byte[] frameData)
 		{
-			bool num = false;
+			bool readEnded = false;
 			frameData = null;
 			FrameReceiver frameReceiver = new FrameReceiver();
 			// Reads byte by byte until a full frame is assembled or a read times out.
-			while (!num && !frameReceiver.HasFrameReceived)
+			while (!readEnded && !frameReceiver.HasFrameReceived)
 			{
 				byte b = 0;
 				try
@@ -171,7 +171,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Framing
 					int value = _stream.ReadByte();
 					if (value < 0)
 					{
-						num = true;
+						readEnded = true;
 					}
 					else
 					{
@@ -181,9 +181,9 @@ namespace GalleTec.Protocols.SepProtocol.Core.Framing
 				catch (TimeoutException exception)
 				{
 					Logger.Debug(exception, "Had a timeout while reading from serial port");
-					num = true;
+					readEnded = true;
 				}
-				if (!num)
+				if (!readEnded)
 				{
 					frameReceiver.HandleByte(b);
 				}

@@ -71,13 +71,13 @@ namespace GalleTec.Protocols.SepProtocol.Core.States
 			{
 				throw new ArgumentNullException("frameData");
 			}
-			byte[] frameData2 = null;
+			byte[] receivedFrameData = null;
 			CommunicationFrame communicationFrame = new CommunicationFrame(base.Stream);
 			if (communicationFrame.Send(target, frameData))
 			{
-				communicationFrame.Receive(out frameData2);
+				communicationFrame.Receive(out receivedFrameData);
 			}
-			return frameData2;
+			return receivedFrameData;
 		}
 
 		public override void Connect()
@@ -86,7 +86,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.States
 			// Short timeouts keep each retry in the login loop brief.
 			base.Stream.WriteTimeout = 400;
 			base.Stream.ReadTimeout = 200;
-			bool flag = false;
+			bool connected = false;
 			using (FocusProCryptography cryptography = new FocusProCryptography())
 			{
 				// The login frame payload is encrypted with the initial key; the reply is
@@ -112,13 +112,13 @@ namespace GalleTec.Protocols.SepProtocol.Core.States
 						if (array != null)
 						{
 							array = cryptography.Decrypt(array);
-							DeviceResponse source = BuildResponse<DeviceResponse>(array);
-							flag = source.HasSucceeded;
+							DeviceResponse enableProResponse = BuildResponse<DeviceResponse>(array);
+							connected = enableProResponse.HasSucceeded;
 						}
 					}
 				}
 			}
-			if (flag)
+			if (connected)
 			{
 				Logger.Debug("Connected");
 				// Only a successful login followed by a successful EnablePro moves the context to
