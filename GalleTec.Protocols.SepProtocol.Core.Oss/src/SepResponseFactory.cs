@@ -34,15 +34,15 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams
         /// </summary>
         public T CreateResponse<T> (byte[] data) where T : DeviceResponseBase
         {
-            var tmp = CreateResponse (data);
-            if (tmp is ErrorMessageResponse) {
-                throw new ErrorMessageException((ErrorMessageResponse)tmp);
+            var untypedResponse = CreateResponse (data);
+            if (untypedResponse is ErrorMessageResponse) {
+                throw new ErrorMessageException((ErrorMessageResponse)untypedResponse);
             }
-            var response = tmp as T;
+            var response = untypedResponse as T;
             if (response == null) {
                 // Thrown, for example, when a ReadTimeDate reply arrives where ReadCounters was
                 // expected.
-                throw new ErrorMessageException (string.Format ("Expected {0} but got {1}", typeof(T).Name,tmp.GetType().Name));
+                throw new ErrorMessageException (string.Format ("Expected {0} but got {1}", typeof(T).Name,untypedResponse.GetType().Name));
             }
             return response;
         }

@@ -34,7 +34,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
                 }
                 catch (System.TypeLoadException ex)
                 {
-                    this.logger.Error(ex, string.Format("Unknown command code 0x{0:X2}", (int)0x00));
+                    this.logger.Error(ex, string.Format("Unknown command code 0x{0:X2}", 0x00));
                 }
             }
         }

@@ -37,17 +37,17 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Responses
             var data = reader.ReadBytes (LegicOsVersionLength);
             VersionInfo = BitConverter.ToString(data).Replace("-","");
             ProductType = (ProductType)data[PidPosition];
-            var r = new CommandReader (data);
+            var versionReader = new CommandReader (data);
 
             // SM63 and SM64 use their own layout, and every other product uses the generic one, so
             // only one of the two info properties is set.
             switch (ProductType) {
                 case ProductType.SM6310:
                 case ProductType.SM6300:
-                    LegicOs6xInfo = r.ReadLegicSM6xOsInfo ();
+                    LegicOs6xInfo = versionReader.ReadLegicSM6xOsInfo ();
                     break;
                 default:
-                    LegicOsInfo = r.ReadLegicOsInfo ();
+                    LegicOsInfo = versionReader.ReadLegicOsInfo ();
                     break;
             }
         }
