@@ -172,9 +172,9 @@ namespace GalleTec.Protocols.InterCom.Net
                 {
                     throw new ArgumentOutOfRangeException();
                 }
-                var tmp = (int)Direction | value;
-                SetLowNibble(tmp, headerBackup, NetOffset + 9);
-                SetLowNibble(tmp, rawData, TrpOffset);
+                var nibble = (int)Direction | value;
+                SetLowNibble(nibble, headerBackup, NetOffset + 9);
+                SetLowNibble(nibble, rawData, TrpOffset);
             }
         }
 
@@ -184,9 +184,9 @@ namespace GalleTec.Protocols.InterCom.Net
             set
             {
                 CheckCobsed();
-                var tmp = (int)value | Port;
-                SetLowNibble(tmp, headerBackup, NetOffset + 9);
-                SetLowNibble(tmp, rawData, TrpOffset);
+                var nibble = (int)value | Port;
+                SetLowNibble(nibble, headerBackup, NetOffset + 9);
+                SetLowNibble(nibble, rawData, TrpOffset);
             }
         }
 

@@ -17,8 +17,7 @@ namespace GalleTec.Protocols.InterCom.Net.Utilities
 
                 for (var j = 0; j < 8; ++j)
                 {
-                    var tmp = (iter << 1) ^ ((iter & 0x80) != 0 ? DI : 0);
-                    iter = tmp;
+                    iter = (iter << 1) ^ ((iter & 0x80) != 0 ? DI : 0);
                 }
 
                 CrcTable[i] = (byte)(iter & 0xFF);

@@ -150,11 +150,11 @@ namespace GalleTec.Protocols.InterCom.Net.Utilities
         {
             if (_index > 3)
             {   // Index is 4 or higher, we need to generate a new 4 byte keystream
-                var foo = GetOutput();
-                _outArray[0] = (byte)foo;
-                _outArray[1] = (byte)(foo >> 8);
-                _outArray[2] = (byte)(foo >> 16);
-                _outArray[3] = (byte)(foo >> 24);
+                var keystream = GetOutput();
+                _outArray[0] = (byte)keystream;
+                _outArray[1] = (byte)(keystream >> 8);
+                _outArray[2] = (byte)(keystream >> 16);
+                _outArray[3] = (byte)(keystream >> 24);
                 _nfsr = Shift(_nfsr, GetOutputNfsr() ^ _lfsr[0]); // Left Shift
                 _lfsr = Shift(_lfsr, GetOutputLfsr()); // Left Shift
                 _index = 0;
