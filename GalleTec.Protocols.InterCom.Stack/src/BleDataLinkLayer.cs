@@ -104,7 +104,7 @@ namespace GalleTec.Protocols.InterCom.Stack
             int csmaCaSlot = 2;
             while (_physicalLayer.IsOccupied)
             {
-                var waitTime = (int)(_random.Next(csmaCaSlot));
+                var waitTime = _random.Next(csmaCaSlot);
                 _totalWaitTime += waitTime;
                 MaxWaitTime = Math.Max(MaxWaitTime, waitTime);
 

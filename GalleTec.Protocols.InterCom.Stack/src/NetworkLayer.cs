@@ -441,9 +441,9 @@ namespace GalleTec.Protocols.InterCom.Stack
 				{
 					var address = PacketBuffer.GetAddress(buffer.RawData, offset);
 					offset += 4;
-					var tmp = buffer.RawData[offset++];
-					var hops = (byte)(tmp & 0xF);
-					var version = (byte)(tmp >> 4);
+					var hopsAndVersion = buffer.RawData[offset++];
+					var hops = (byte)(hopsAndVersion & 0xF);
+					var version = (byte)(hopsAndVersion >> 4);
 					var age = buffer.RawData[offset++];
 
 					Add(new RoutingEntry(address, hops, version, age));
