@@ -96,23 +96,23 @@ internal class SerialDeviceWatcher : IDeviceWatcher
             }
         };
 
-        watcher.Updated += (DeviceWatcher a,
-            DeviceInformationUpdate b) =>
+        watcher.Updated += (DeviceWatcher deviceWatcher,
+            DeviceInformationUpdate deviceInfo) =>
         {
             logger.LogDebug("DeviceInformation::Updated: " +
-                b?.Id);
+                deviceInfo?.Id);
         };
 
-        watcher.EnumerationCompleted += (DeviceWatcher a,
-            object b) =>
+        watcher.EnumerationCompleted += (DeviceWatcher deviceWatcher,
+            object args) =>
         {
             logger.LogDebug("DeviceInformation::EnumerationCompleted");
         };
 
-        watcher.Stopped += (DeviceWatcher a,
-            object b) =>
+        watcher.Stopped += (DeviceWatcher deviceWatcher,
+            object args) =>
         {
-            logger.LogDebug($"DeviceInformation::Stopped: {b}");
+            logger.LogDebug($"DeviceInformation::Stopped: {args}");
         };
         watcher.Start();
     }
