@@ -26,19 +26,19 @@ internal class PeripheralConnectionSetup : IPeripheralConnectionSetup
 
     public async Task<IPeripheralConnectionHandler> ConnectAsync(string connectionSettings)
     {
-        var s = JsonSerializer.Deserialize<ConnectionSettings>(connectionSettings);
-        if (s != null)
+        var settings = JsonSerializer.Deserialize<ConnectionSettings>(connectionSettings);
+        if (settings != null)
         {
             // PortScan takes precedence over Port; during a scan Port only chooses which port is
             // tried first.
-            if (s.PortScan)
+            if (settings.PortScan)
             {
-                return await this.FindPeripheralAsync(s);
+                return await this.FindPeripheralAsync(settings);
             }
 
-            if (s.Port != null)
+            if (settings.Port != null)
             {
-                return await this.TryConnectPeripheralAsync(s.Port);
+                return await this.TryConnectPeripheralAsync(settings.Port);
             }
         }
 
