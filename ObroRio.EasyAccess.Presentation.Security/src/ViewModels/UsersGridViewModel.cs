@@ -135,9 +135,9 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
 			base.SelectedItems.Clear();
 			using (base.Data.PostponeEvents<UserViewModel>())
 			{
-				foreach (UserViewModel user2 in usersToDelete)
+				foreach (UserViewModel user in usersToDelete)
 				{
-					base.Data.Remove(user2);
+					base.Data.Remove(user);
 				}
 			}
 			base.UiServices.MessageBoxService.ShowMessage(UsersStrings.UserDeleteSuccess);
@@ -147,7 +147,7 @@ namespace ObroRio.EasyAccess.Presentation.Security.ViewModels
 		{
 			// Needs exactly one selected user, and users with RoleId 5 cannot be given locking
 			// plans.
-			return base.CanExecuteForSingleSelectedItem() && Enumerable.Single<UserViewModel>(this.SelectedItems).RoleId != 5;
+			return base.CanExecuteForSingleSelectedItem() && Enumerable.Single<UserViewModel>(this.SelectedItems).RoleId != Role.Administrator;
 		}
 
 		private void AssignLockingPlan()
