@@ -62,7 +62,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.Controllers
 
             entity.InitializeData();
             // The status is set after InitializeData so that initialisation cannot overwrite it.
-            entity.CurrentStatusId = 3;
+            entity.CurrentStatusId = MediaManagementStatus.HandedOver;
             return entity;
         }
 

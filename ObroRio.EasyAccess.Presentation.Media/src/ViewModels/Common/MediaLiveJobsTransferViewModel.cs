@@ -86,11 +86,11 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             // load medium and prepare job transfer
             Medium = new MediumItemViewModel(mediaManager.GetElectronicMediumFullDetails(EntityId), mediaManager);
 
-            var tmp = jobManager.GetJobTransfersForMedium(EntityId).OrderByDescending(j => j.Id).ToList();
+            var jobTransfers = jobManager.GetJobTransfersForMedium(EntityId).OrderByDescending(j => j.Id).ToList();
 
             // With no transfer to send, the dialog is closed. BeginInvoke lets this load finish
             // before Close runs.
-            if (tmp.Count == 0 || RestrictJobTransfer(tmp, Device as Device, false))
+            if (jobTransfers.Count == 0 || RestrictJobTransfer(jobTransfers, Device as Device, false))
             {
                 UiServicesFacade.MessageBoxService.ShowMessage(MediaStrings.MediaLiveMutationNoJob);
                 UiServicesFacade.DispatcherService.BeginInvoke(Close);
@@ -98,7 +98,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             }
 
             // sync table selected jobTransfer with new jt
-            JobTransfer = new JobTransferViewModelItem(tmp.First());
+            JobTransfer = new JobTransferViewModelItem(jobTransfers.First());
         }
 
         protected override DeviceResult DoMutation()
@@ -163,7 +163,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
                 // A successful run gets status 5 and any other outcome gets 4. Transfers still at
                 // status 3 are moved to the same 5 below.
-                var status = JobExecutionResult == JobExecutionResult.Success ? 5 : 4;
+                var status = JobExecutionResult == JobExecutionResult.Success ? JobTransferStatus.Finished : JobTransferStatus.StoredInJob;
                 localJobManager.UpdateJobTransferStatus(jobTransfer, status);
 
                 if (JobExecutionResult == JobExecutionResult.Success)
@@ -175,9 +175,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                     jobTransfer.Medium.IgnoreMutationNumber = false;
                     jobTransfer.Medium.CorruptedData = false;
 
-                    foreach (var jt in transfers.Where(jt => jt.JobTransferStatusId == 3))
+                    foreach (var jt in transfers.Where(jt => jt.JobTransferStatusId == JobTransferStatus.Transferred))
                     {
-                        localJobManager.UpdateJobTransferStatus(jt, 5);
+                        localJobManager.UpdateJobTransferStatus(jt, JobTransferStatus.Finished);
                         jt.FinishedTime = now;
                     }
                 }
@@ -324,8 +324,8 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
             // Changes from every transfer of the medium are merged, and Distinct keeps a change
             // shared by several transfers from being sent more than once.
-            var tmpChanges = transfers.SelectMany(jt => jt.Changes).Distinct();
-            var commands = formatter.GenerateMediumCommandsLive(jobTransfer.Medium, tmpChanges);
+            var changes = transfers.SelectMany(jt => jt.Changes).Distinct();
+            var commands = formatter.GenerateMediumCommandsLive(jobTransfer.Medium, changes);
             doJob.AddMediumCommands(commands);
 
             // The command list is kept so that FailedTransfer can match command results to

@@ -67,13 +67,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// Statuses 4 and 5 turn off communication, validity, validation and event editing on every
         /// flag below; the rules lookup only runs after the medium is known to be electronic.
         /// </summary>
-        public virtual bool IsCommunicationSupported => EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 &&
+        public virtual bool IsCommunicationSupported => EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != MediaManagementStatus.Lost &&
             MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).IsCommunicationSupported;
 
-        public virtual bool IsValiditySupported => EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 &&
+        public virtual bool IsValiditySupported => EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != MediaManagementStatus.Lost &&
             MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).IsValiditySupported;
 
-        public virtual bool IsValidationSupported => EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4
+        public virtual bool IsValidationSupported => EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != MediaManagementStatus.Lost
             && CurrentUserManager.IsCurrentLockingPlanSeaNet() && MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).IsValidationSupported;
 
         public virtual bool AreEventsSupported
@@ -101,17 +101,17 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
 
         public bool IsLockingPlanSeaNet => CurrentUserManager.IsCurrentLockingPlanSeaNet();
 
-        public virtual bool IsCollectBatteryStatusEditEnabled => this.isEditEnabled && EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 &&
+        public virtual bool IsCollectBatteryStatusEditEnabled => this.isEditEnabled && EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != MediaManagementStatus.Lost &&
             MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.BatteryWarning);
 
-        public virtual bool IsCollectEventsEditEnabled => this.isEditEnabled && EntityViewModel.IsElectronicMedium  && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 &&
+        public virtual bool IsCollectEventsEditEnabled => this.isEditEnabled && EntityViewModel.IsElectronicMedium  && EntityViewModel.ManagementStatusId != MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != MediaManagementStatus.Lost &&
             MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Transaction);
 
         /// <summary>
         /// Depends on AutoUpdateEndDateActive, which is why that setter raises a change for this
         /// property.
         /// </summary>
-        public virtual bool AutoUpdateDistanceEnabled => this.isEditEnabled && AutoUpdateEndDateActive && EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != 5 && EntityViewModel.ManagementStatusId != 4 && 
+        public virtual bool AutoUpdateDistanceEnabled => this.isEditEnabled && AutoUpdateEndDateActive && EntityViewModel.IsElectronicMedium && EntityViewModel.ManagementStatusId != MediaManagementStatus.Destroyed && EntityViewModel.ManagementStatusId != MediaManagementStatus.Lost && 
             MediaBusinessLogic.Rules(EntityViewModel.Entity as ElectronicMediumBase).EventsSupport.HasFlag(EventsSupport.Transaction);
 
         public virtual bool StartDateEnabled => this.isEditEnabled && StartDateActive;

@@ -144,7 +144,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// </summary>
         public bool IsChangeLostToDelivered
         {
-            get { return this.OriginalMediumManagementStatusIdId == (int)MediaManagementStatus.Lost && this.currentStatusId == (int)MediaManagementStatus.Delivered; }
+            get { return this.OriginalMediumManagementStatusIdId == MediaManagementStatus.Lost && this.currentStatusId == MediaManagementStatus.Delivered; }
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// </summary>
         public bool IsChangeAnyToLost
         {
-            get { return this.OriginalMediumManagementStatusIdId != (int)MediaManagementStatus.Lost && this.currentStatusId == (int)MediaManagementStatus.Lost; }
+            get { return this.OriginalMediumManagementStatusIdId != MediaManagementStatus.Lost && this.currentStatusId == MediaManagementStatus.Lost; }
         }
 
         public DepotItem CurrentDepot
@@ -299,7 +299,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             get
             {
-                return this.currentStatusId == (int) MediaManagementStatus.Lost
+                return this.currentStatusId == MediaManagementStatus.Lost
                        && this.OriginalMediumManagementStatusIdId != this.currentStatusId
                        && this.Entity is IElectronicMediumBase;
             }
@@ -322,7 +322,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             get
             {
-                return this.currentStatusId == (int) MediaManagementStatus.HandedOver
+                return this.currentStatusId == MediaManagementStatus.HandedOver
                     && (this.currentStatusId != this.originalStatusId || this.currentPersonId != this.originalPersonId);
             }
         }
@@ -355,7 +355,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// </summary>
         private void InitElecomDeniedOnList()
         {
-            if (this.OriginalMediumManagementStatusIdId == (int)MediaManagementStatus.Lost)
+            if (this.OriginalMediumManagementStatusIdId == MediaManagementStatus.Lost)
             {
                 var elecomList = this.MediaManager.GetBlackListElectronicComponentsForMedium(this.Id);
                 this.ElecomsDeniedOnList.Clear();
@@ -409,17 +409,17 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         {
             switch (this.currentStatusId)
             {
-                case (int)MediaManagementStatus.HandedOver:
+                case MediaManagementStatus.HandedOver:
                     return this.MediaOnStatusHandedOverBehavior();
-                case (int)MediaManagementStatus.Depot:
+                case MediaManagementStatus.Depot:
                     return this.MediaOnStatusDepotBehavior();
-                case (int)MediaManagementStatus.Defect:
+                case MediaManagementStatus.Defect:
                     return this.MediaOnStatusDefectBehavior();
-                case (int)MediaManagementStatus.Lost:
+                case MediaManagementStatus.Lost:
                     return this.MediaOnStatusLostBehavior();
-                case (int)MediaManagementStatus.Destroyed:
+                case MediaManagementStatus.Destroyed:
                     return this.MediaOnStatusDestroyedBehavior();
-                case (int)MediaManagementStatus.Delivered:
+                case MediaManagementStatus.Delivered:
                     return this.MediaOnStatusDeliveredBehavior();
                 default:
                     return false;
@@ -448,13 +448,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             IEnumerable<MediaManagementStatus> mediumStatusList =
                 this.MediaManager.GetAllMediaManagementStatuses(false);
             // A medium loaded as Lost or Destroyed may only keep its status or move to Delivered.
-            if (this.OriginalMediumManagementStatusIdId == (int) MediaManagementStatus.Lost
-                || this.OriginalMediumManagementStatusIdId == (int) MediaManagementStatus.Destroyed)
+            if (this.OriginalMediumManagementStatusIdId == MediaManagementStatus.Lost
+                || this.OriginalMediumManagementStatusIdId == MediaManagementStatus.Destroyed)
             {
                 mediumStatusList = mediumStatusList.Where(
                     s =>
                         s.Id == this.OriginalMediumManagementStatusIdId
-                        || s.Id == (int) MediaManagementStatus.Delivered);
+                        || s.Id == MediaManagementStatus.Delivered);
             }
 
             foreach (var mediumStatus in mediumStatusList)
@@ -668,12 +668,12 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             // When there is no current depot, the old depot is suggested, except for the Depot and
             // Defect statuses, where the field is left empty. The place on the next line follows
             // the same rule.
-            var suggestedDepotId = this.originalDepotId ?? ((this.currentStatusId == (int)MediaManagementStatus.Depot || this.currentStatusId == (int)MediaManagementStatus.Defect) ? null : this.Entity.OldDepotId);
-            var suggestedDepotPlace = this.originalDepotPlace ?? ((this.currentStatusId == (int)MediaManagementStatus.Depot || this.currentStatusId == (int)MediaManagementStatus.Defect) ? null : this.Entity.OldDepotPlace);
+            var suggestedDepotId = this.originalDepotId ?? ((this.currentStatusId == MediaManagementStatus.Depot || this.currentStatusId == MediaManagementStatus.Defect) ? null : this.Entity.OldDepotId);
+            var suggestedDepotPlace = this.originalDepotPlace ?? ((this.currentStatusId == MediaManagementStatus.Depot || this.currentStatusId == MediaManagementStatus.Defect) ? null : this.Entity.OldDepotPlace);
 
             // A handed-over medium with no holder gets no suggestion, so the old holder is not
             // silently reassigned.
-            this.currentPersonId = this.currentStatusId == (int)MediaManagementStatus.HandedOver && this.Entity.PersonId == null ? null : suggestedPersonId;
+            this.currentPersonId = this.currentStatusId == MediaManagementStatus.HandedOver && this.Entity.PersonId == null ? null : suggestedPersonId;
             this.currentDepotId = suggestedDepotId;
             // The backing fields are written directly, so loading does not set IsThereAnyChange.
             this.depotPlace = suggestedDepotPlace;

@@ -184,7 +184,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
                 {
                     // Components with SwConfigId 2 or 3 never appear as available, though they
                     // still show as authorized when already allowed.
-                    if (electronicComponent.SwConfigId != 2 && electronicComponent.SwConfigId != 3)
+                    if (electronicComponent.SwConfigId != SoftwareConfiguration.Online && electronicComponent.SwConfigId != SoftwareConfiguration.Remote)
                         AvailableComponentList.Add(item);
                 }
             }

@@ -59,11 +59,11 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
             // the medium is lost.
             switch (OriginalMediumManagementStatusIdId )
             {
-                case 2:
-                case 6:
+                case MediaManagementStatus.Depot:
+                case MediaManagementStatus.Defect:
                     ClearDepot();
                     break;
-                case 3:
+                case MediaManagementStatus.HandedOver:
                     ClearPerson();
                     break;
                 // Losing a medium from any other original status throws, so a new status that can

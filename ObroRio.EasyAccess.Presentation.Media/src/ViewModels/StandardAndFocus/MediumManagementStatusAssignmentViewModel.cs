@@ -67,7 +67,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
 
             // Only an electronic medium whose original status id is 4 goes through the unlocking
             // process on delivery.
-            if (this.OriginalMediumManagementStatusIdId == 4 && Entity is ElectronicMediumBase)
+            if (this.OriginalMediumManagementStatusIdId == MediaManagementStatus.Lost && Entity is ElectronicMediumBase)
             {
                 this.MediaOnUnlockingProcess();
             }

@@ -214,7 +214,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 			{
 				// The box reads as checked only when every edited medium resolves to management
 				// status 2, the value the setter writes for depot assignment.
-				if ((int?)GetMassEditValue(m => ((IMediumItemViewModel)m).ManagementStatusId) == 2)
+				if ((int?)GetMassEditValue(m => ((IMediumItemViewModel)m).ManagementStatusId) == MediaManagementStatus.Depot)
 					return true;
 
 				return false;
@@ -227,7 +227,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.Common
 					// again; leaving it removes status, depot, place and person values together
 					// with their Old counterparts, so nothing from a depot assignment is left
 					// behind.
-					SetMassEditValue(m => ((IMediumItemViewModel)m).ManagementStatusId, 2);
+					SetMassEditValue(m => ((IMediumItemViewModel)m).ManagementStatusId, MediaManagementStatus.Depot);
 					DepotId = null;
 					DepotPlace = null;
 				}
