@@ -90,8 +90,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
                         .GetElectronicComponentsForMedium(Entity.Id)
                         .Select(elec =>
                         {
-                            var eci = new ElectronicComponentItem(elec.Item1, ComponentsManager, elec.Item2);
-                            return eci;
+                            return new ElectronicComponentItem(elec.Item1, ComponentsManager, elec.Item2);
                         })
                         .ToList();
                 }
@@ -116,21 +115,21 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Focus
                     // null. That empty collection is also cached.
                     if (ShouldShowMechanicalDetails)
                     {
-                        var temp = MediaManagerStandardAndFocus.GetAllowedMechanicalComponentsForMedium(Id)
+                        var mechanicalComponentItems = MediaManagerStandardAndFocus.GetAllowedMechanicalComponentsForMedium(Id)
                             .Select(
                                 almc =>
                                 {
                                     var mci = new MechanicalComponentItem(almc.Item1, ComponentsManager, almc.Item2);
                                     return new Tuple<MechanicalComponentItem, bool>(mci, almc.Item3);
                                 }).ToList();
-                        temp.ForEach((m) =>
+                        mechanicalComponentItems.ForEach((m) =>
                         {
                             // The third value from the manager sets whether each mechanical
                             // component is also authorised electronically.
                             m.Item1.ElectronicAuthorized = m.Item2;
                         });
 
-                        list = temp.Select(i => i.Item1).ToList();
+                        list = mechanicalComponentItems.Select(i => i.Item1).ToList();
                     }
 
                     allowedMechanicalComponents = new ObservableCollection<MechanicalComponentItem>(list ?? new List<MechanicalComponentItem>());
