@@ -171,8 +171,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels
                 var mediumWithDetail = media.ElectronicMedium as StandardUseElectronicMedium;
                 result.UnionWith(mediaManager.GetElectronicComponentIdsForElectronicMedium(mediumWithDetail));
             }
-            var componentIds = result.ToArray();
-            return componentIds;
+            return result.ToArray();
         }
 
         private LoadedData GetComponentsForDeny()
@@ -226,8 +225,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels
 
         private IEnumerable<Medium> LoadMediaSelectionData()
         {
-            var media = this.mediaManager.GetAllElectronicMediaWithFullDetailAccessProfilesForCurrentLockingPlan();
-            return media;
+            return this.mediaManager.GetAllElectronicMediaWithFullDetailAccessProfilesForCurrentLockingPlan();
         }
 
         private void OnLoadDetailFailed(Exception e)
@@ -318,7 +316,7 @@ namespace ObroRio.EasyAccess.Presentation.MediaBlockWizard.ViewModels
                     m.OldPersonId = m.PersonId;
                     m.PersonId = null;
                 }
-                m.MediumManagementStatusId = 4;
+                m.MediumManagementStatusId = MediaManagementStatus.Lost;
             }
         }
         private void GenerateJobs()
