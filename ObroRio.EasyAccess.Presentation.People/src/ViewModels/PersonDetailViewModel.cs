@@ -107,9 +107,9 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
         {
             // Only the group names are kept, sorted alphabetically; the ids from the dictionary
             // are dropped here.
-            var tmpGroups = peopleManager.GetGroupsIdsAndNames(false);
+            var groups = peopleManager.GetGroupsIdsAndNames(false);
 
-            PersonGroups = new ObservableCollection<string>(tmpGroups.Values.OrderBy(a => a));
+            PersonGroups = new ObservableCollection<string>(groups.Values.OrderBy(a => a));
         }
 
         private void InitLockingPlans()
@@ -121,9 +121,9 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 
         private void InitPersonStatuses()
         {
-            var tmpStatuses = peopleManager.GetStatusIdsAndNames(false);
+            var statuses = peopleManager.GetStatusIdsAndNames(false);
 
-            PersonStatuses = new ObservableCollection<string>(tmpStatuses.Values.OrderBy(a => a));
+            PersonStatuses = new ObservableCollection<string>(statuses.Values.OrderBy(a => a));
         }
     }
 }

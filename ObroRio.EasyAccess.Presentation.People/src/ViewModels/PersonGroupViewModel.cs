@@ -201,10 +201,10 @@ namespace ObroRio.EasyAccess.Presentation.People.ViewModels
 
             foreach (var person in peopleForGroup)
             {
-                var tmpVM = CreateEmptyPersonViewModel();
-                tmpVM.SetEntity(person);
+                var personViewModel = CreateEmptyPersonViewModel();
+                personViewModel.SetEntity(person);
 
-                allPeopleInPeopleGroup.Add(tmpVM);
+                allPeopleInPeopleGroup.Add(personViewModel);
             }
 
             return allPeopleInPeopleGroup;
