@@ -157,8 +157,8 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
 
             // Free-passage modes 3 and 4 require a component time profile; other modes accept
             // either state.
-            if (entity.FreepassModeId == 3 ||
-                entity.FreepassModeId == 4)
+            if (entity.FreepassModeId == FreepassMode.Time ||
+                entity.FreepassModeId == FreepassMode.MediumTime)
             {
                 if (!entity.ComponentTimeProfileId.HasValue)
                 {
