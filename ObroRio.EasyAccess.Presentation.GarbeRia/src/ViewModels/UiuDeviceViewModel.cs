@@ -334,13 +334,13 @@ namespace ObroRio.EasyAccess.Presentation.GarbeRia.ViewModels
       foreach (var transfer in data.Item2)
       {
         // The last argument is true whenever the current locking plan philosophy is not zero.
-        this.Transfers.Add(new TransferViewModelItem(transfer, this.JobManager, changeTranslationManager, this.logger, currentPlanLockType != 0));
+        this.Transfers.Add(new TransferViewModelItem(transfer, this.JobManager, changeTranslationManager, this.logger, currentPlanLockType != Philosophy.FocusPro));
       }
 
       this.ComponentTransfers.Clear();
       foreach (var transfer in data.Item3)
       {
-        this.ComponentTransfers.Add(new TransferViewModelItem(transfer, this.JobManager, changeTranslationManager, this.logger, currentPlanLockType != 0));
+        this.ComponentTransfers.Add(new TransferViewModelItem(transfer, this.JobManager, changeTranslationManager, this.logger, currentPlanLockType != Philosophy.FocusPro));
       }
 
       // Busy is cleared here on success and in OnLoadDetailFailed on failure.
