@@ -980,7 +980,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                             this.FinishSepSynchronization();
                             break;
                         case DeviceSyncingState.FinishedSep:
-                            // ISSUE #171 - Take backward compatibility as warning
+                            // Take backward compatibility as warning
                             if ((this.repairErrors.Count == 0) && (msg.Device != null)
                                                                && Version.TryParse(msg.Device.FirmwareVersion, out var firmwareVersion)
                                                                // 1.2.x is starting point for qualified version (after base mutation synchro is implemented)
@@ -1099,9 +1099,9 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             }
             else
             {
-                FrameworkElement v = this.container.ResolveOptionalNamed<FrameworkElement>(message.ViewName);
-                v.DataContext = message.ViewModel;
-                this.InfoBarContent = v;
+                FrameworkElement view = this.container.ResolveOptionalNamed<FrameworkElement>(message.ViewName);
+                view.DataContext = message.ViewModel;
+                this.InfoBarContent = view;
             }
 
             this.IsInfoBarIndicatingError = message.IndicatesError;
@@ -1443,10 +1443,10 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             // changes; RefreshCurrentMainView opens that view.
             if (!navigationGroupItem.IsVisible || navigationGroupItem.Children.Any(i => !i.IsVisible))
             {
-                NavigationItemViewModel o = navigationGroupItem.IsVisible
+                NavigationItemViewModel firstVisibleItem = navigationGroupItem.IsVisible
                     ? navigationGroupItem.Children.First(i => i.IsVisible)
                     : this.NavigationItems.First(n => n.IsVisible && n.Children.FirstOrDefault(c => c.IsVisible) != null);
-                this.currentMainViewName = o.Name;
+                this.currentMainViewName = firstVisibleItem.Name;
             }
         }
 
