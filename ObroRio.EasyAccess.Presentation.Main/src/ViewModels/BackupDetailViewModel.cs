@@ -206,7 +206,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             BusyService.IsBusyOn();
 
             BusyService.ShowCustomContent = true;
-            ((IProgressIndicator)BusyService).SetProgress(0, 100);
+            BusyService.SetProgress(0, 100);
 
             uiServices.DispatcherService.RunAsyncAndContinue(
                 () =>
@@ -214,7 +214,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                     // Runs before the file is written, so the last-backup time is stored even if
                     // BackupToFile then fails.
                     UpdateLastBackupTime();
-                    backupService.BackupToFile(fullSqlBackupFilePath, (IProgressIndicator)BusyService);
+                    backupService.BackupToFile(fullSqlBackupFilePath, BusyService);
                 },
                 () =>
                 {
@@ -234,7 +234,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 },
                 null);
 
-            ((IProgressIndicator)BusyService).SetProgress(100, 100);
+            BusyService.SetProgress(100, 100);
         }
 
         private void UpdateLastBackupTime()

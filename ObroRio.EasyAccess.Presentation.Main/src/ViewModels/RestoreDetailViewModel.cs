@@ -223,13 +223,13 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 // Every other file goes to RestoreFromBackup.
                 if (extension != null && extension.EndsWith("bak", StringComparison.OrdinalIgnoreCase))
                 {
-                    restoredLockingPlansIDs = this.restoreService.RestoreSqlDatabase(path, (IProgressIndicator)this.BusyService);
+                    restoredLockingPlansIDs = this.restoreService.RestoreSqlDatabase(path, this.BusyService);
                 }
                 else
                 {
                     restoredLockingPlansIDs = this.restoreService.RestoreFromBackup(
                     this.uiServices.FileService.FileName,
-                    (IProgressIndicator)this.BusyService);
+                    this.BusyService);
                 }
 
                 this.FinishRestore(restoredLockingPlansIDs);

@@ -165,19 +165,19 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
             if (userSettings.DefaultTemplateTextVersionId == 0)
             {
                 // A zero text version is treated as unset, and version 1 is used instead.
-                userSettings.DefaultTemplateTextVersionId = 1;
+                userSettings.DefaultTemplateTextVersionId = ReportTemplateTextVersion.TypeA;
             }
 
             // Set default value
             if (userSettings.DefaultTemplatePrintOperationId == 0)
             {
-                userSettings.DefaultTemplatePrintOperationId = 2;
+                userSettings.DefaultTemplatePrintOperationId = PrintOperation.AskBeforePrint;
             }
             
             // Set default language
             if (userSettings.DefaultTemplateLanguageOptionId == 0)
             {
-                userSettings.DefaultTemplateLanguageOptionId = (int)LanguageOption.German;
+                userSettings.DefaultTemplateLanguageOptionId = LanguageOption.German;
             }
 
             // Clears any message left on the infobar before this view model existed.
@@ -433,7 +433,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 if (userSettings == null)
                 {
                     // With no settings object, German is reported as the selected language.
-                    return (int)LanguageOption.German;
+                    return LanguageOption.German;
                 }
 
                 return userSettings.DefaultTemplateLanguageOptionId;
