@@ -397,18 +397,18 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
             // Counts how many ancestors the node has among the loaded items; a ParentId not found
             // among them ends the walk and still counts as one level. Example: parent chain of
             // three gives 3, which is below the limit of 4.
-            var tempId = passInHierarchy.ParentId ?? 0;
-            while (tempId != 0)
+            var parentId = passInHierarchy.ParentId ?? 0;
+            while (parentId != 0)
             {
-                var parentHierarchyPassIn = this.Hierarchies.FirstOrDefault(hp => hp.Entity.Id == tempId);
+                var parentHierarchyPassIn = this.Hierarchies.FirstOrDefault(hp => hp.Entity.Id == parentId);
                 if (parentHierarchyPassIn != null)
                 {
-                    var sHierarchy = parentHierarchyPassIn.Entity;
-                    tempId = sHierarchy.ParentId ?? 0;
+                    var parentHierarchy = parentHierarchyPassIn.Entity;
+                    parentId = parentHierarchy.ParentId ?? 0;
                 }
                 else
                 {
-                    tempId = 0;
+                    parentId = 0;
                 }
 
                 level++;

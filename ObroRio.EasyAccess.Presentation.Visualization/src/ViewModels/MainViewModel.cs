@@ -329,13 +329,13 @@ public class MainViewModel : ViewModelBase, IMouseCoordinatesObserver, IViewerSi
             // match keep their coordinates and are not added.
             foreach (var currentEpmpItem in this.entryPointMapPositionDDPList.Select(epddp => epddp.Item as EntryPointMapPositionItem))
             {
-                var temp = this.FloorPlanViewModel.EntryPointMapPositions
+                var entryPointMapPosition = this.FloorPlanViewModel.EntryPointMapPositions
                     .FirstOrDefault(sepmp => sepmp.EntryPointId == currentEpmpItem.EntryPointId);
 
-                if (temp != null)
+                if (entryPointMapPosition != null)
                 {
-                    temp.X = currentEpmpItem.X;
-                    temp.Y = currentEpmpItem.Y;
+                    entryPointMapPosition.X = currentEpmpItem.X;
+                    entryPointMapPosition.Y = currentEpmpItem.Y;
                 }
                 
             }

@@ -185,7 +185,7 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.Views
             var backUp = dropVM.Entity.Parent;
             int? parentId = dropVM.Entity.ParentId;
             dropVM.Entity.Parent = targetVM.Entity;
-            dropVM.Entity.ParentId = ((Data.Model.EntityBase)targetVM.Entity).Id;
+            dropVM.Entity.ParentId = targetVM.Entity.Id;
             ViewModel.UpdateHierarchyRelations();
             // The move is first applied in memory, then validated as a whole tree and for the
             // moved entity's level before saving.
