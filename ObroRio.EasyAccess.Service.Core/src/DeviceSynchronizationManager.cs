@@ -93,7 +93,7 @@ namespace ObroRio.EasyAccess.Service.Core
             this.vntSynchronizer.Initialize();
             var logger = this.scope.Resolve<ILogger>();
 
-            Thread m_Thread = new Thread(() =>
+            Thread syncThread = new Thread(() =>
                 {
                     // The context is created on the sync thread itself so every continuation of
                     // both runners resumes on this one thread.
@@ -111,7 +111,7 @@ namespace ObroRio.EasyAccess.Service.Core
                     IsBackground = true,
                     Name = "SyncRunner"
                 };
-            m_Thread.Start();
+            syncThread.Start();
         }
 
         /// <summary>

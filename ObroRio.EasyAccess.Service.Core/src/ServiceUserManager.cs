@@ -454,15 +454,15 @@ namespace ObroRio.EasyAccess.Service.Core
             // rights.
             switch (role.Id)
             {
-                case 1:
+                case Role.Reader:
                     return new ReaderActionSet();
-                case 5:
+                case Role.Administrator:
                     return new AdminActionSet();
-                case 2:
+                case Role.MediaManager:
                     return new MediaManagerActionSet();
-                case 4:
+                case Role.LockingPlanManager:
                     return new LockingPlanManagerActionSet();
-                case 3:
+                case Role.PersonsManager:
                     return new PersonsManagerActionSet();
                 default:
                     return new EmptyActionSet();
