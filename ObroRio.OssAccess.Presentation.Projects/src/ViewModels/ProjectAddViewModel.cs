@@ -165,7 +165,7 @@ namespace ObroRio.OssAccess.Presentation.Projects.ViewModels
                 else
                 {
                     // add initial site
-                    siteService.Add(project.Id, Site.Create(init: 1, project.Name));
+                    siteService.Add(project.Id, Site.Create(ossSiteId: 1, project.Name));
                 }
 
                 await notificationMessageService.SuccessAsync(localizer["ProjectAddSuccess", Data.Title]);

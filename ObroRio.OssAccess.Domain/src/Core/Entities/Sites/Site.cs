@@ -17,11 +17,11 @@ namespace ObroRio.OssAccess.Domain.Core.Entities.Sites
 
         public string Name { get; private set; }
 
-        public static Site Create(int init, string name)
+        public static Site Create(int ossSiteId, string name)
         {
             return new()
             {
-                OssSiteId = init,
+                OssSiteId = ossSiteId,
                 Name = name
             };
         }
