@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using Autofac;
-using ObroRio.EasyAccess.Common.Core.Notifications;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Core.WindowsRegistry;
 using ObroRio.EasyAccess.Common.Licensing;

@@ -10,7 +10,6 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
     using ObroRio.EasyAccess.Presentation.Common.Messages;
     using ObroRio.EasyAccess.ImportExport.Services;
     using ObroRio.EasyAccess.Presentation.Common.ViewModels;
-    using ObroRio.EasyAccess.Common.Core.Notifications;
     using ObroRio.EasyAccess.Common.Core.Services;
     using ObroRio.EasyAccess.Common.Core.WindowsRegistry;
     using ObroRio.EasyAccess.Common.Licensing;
