@@ -204,22 +204,17 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels {
 		}
 
 		/// <summary>
-		/// This is async void so that DoLoadData can start it without awaiting. Exceptions are
-		/// caught and logged here so they do not escape the async void method.
+		/// This is async void so that DoLoadData can start it without awaiting. Exceptions, also
+		/// those of the sync step, are caught and logged in MediumSyncBeforeReloadGridsAsync.
 		/// </summary>
 		private async void MediumSyncBeforeReloadGrids() {
-			try {
-				await this.MediumSyncBeforeReloadGridsAsync();
-			}
-			catch (Exception ex) {
-				this.Logger.Error(ex, "Couldnt synchronize this Viewmodel {0}", this.ToString());
-			}
+			await this.MediumSyncBeforeReloadGridsAsync();
 		}
 
 		private async Task MediumSyncBeforeReloadGridsAsync() {
-			await this.OfferMediumSynchronizationAsync();
-
 			try {
+				await this.OfferMediumSynchronizationAsync();
+
 				// Sorting by descending Id makes First() in each group the newest transfer. The
 				// choice of which transfer to use depends on this order.
 				List<KeyValuePair<JobTransfer, EntryPoint>> jobs = this.jobManager.GetJobTransfersWithEntrypointInCurrentLockingPlan()
