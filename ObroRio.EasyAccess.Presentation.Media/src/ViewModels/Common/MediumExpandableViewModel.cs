@@ -545,22 +545,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
             }
         }
 
-        // As in ManagementStatus, an id of 0 means no status is set, and the lookup is skipped.
-        public string MediaManagementStatus
-        {
-            get
-            {
-                if (this.Entity.MediumManagementStatusId == default(int))
-                {
-                    return null;
-                }
-
-                var managementStatusDb =
-                    this.mediaManager.GetMediaManagementStatusIdAndName()[this.Entity.MediumManagementStatusId];
-
-                return this.LocalizeKeyCode(managementStatusDb, CommonMediumResources.MediaManagementStatus.EnumNames.ResourceManager);
-            }
-        }
+        public string MediaManagementStatus => this.ManagementStatus;
 
         public bool? IsBatteryCharger
         {

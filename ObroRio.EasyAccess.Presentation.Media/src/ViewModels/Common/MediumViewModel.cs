@@ -790,24 +790,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
         /// <summary>
         /// Gets the medium management status
         /// </summary>
-        public string MediaManagementStatus
-        {
-            get
-            {
-
-                // As in ManagementStatus, an id of 0 means no status is set, and the lookup is
-                // skipped.
-                if (this.Entity.MediumManagementStatusId == 0)
-                {
-                    return null;
-                }
-
-                var mediaManagementStatus = this.mediaManager.GetMediaManagementStatusIdAndName()[this.Entity.MediumManagementStatusId];
-
-
-                return this.LocalizeKeyCode(mediaManagementStatus, MediaManagementStatus_EnumNames.ResourceManager);
-            }
-        }
+        public string MediaManagementStatus => this.ManagementStatus;
 
         /// <summary>
         /// Gets a value indicating whether the medium article is for Battery Charger service function
