@@ -319,13 +319,13 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
             {
                 AppendValidationMessage(PropertyHelper.GetPropertyName<MediumViewModel, string>(mvm => mvm.ForeignDesignationCode),
                     ErrorMessages.ForeignDesignationCodeEmpty);
-                RaisePropertyChanged(() => IsDesignationCodeValid);               
             }
             else
             {
                 DeleteValidationMessages(PropertyHelper.GetPropertyName<MediumViewModel, string>(mvm => mvm.ForeignDesignationCode));
-                RaisePropertyChanged(() => IsDesignationCodeValid);
             }
+
+            RaisePropertyChanged(() => IsDesignationCodeValid);
         }
 
         /// <summary>
