@@ -572,9 +572,8 @@ namespace ObroRio.EasyAccess.Presentation.SpeedyMatrix.ViewModels
 
         private void OnSelectedAssignedEntryPointsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // A change to the assigned selection may clear the unassigned one below, which changes
-            // whether assigning is possible.
-            this.assignEntryPointCommand.RaiseCanExecuteChanged();
+            // Unassigning depends on the assigned selection. Clearing the unassigned one below runs
+            // its own handler, which refreshes assigning.
             this.unassignEntryPointCommand.RaiseCanExecuteChanged();
             // Only one list may have selected items
             if (selectedAssignedEntryPointList.Count > 0 && selectedUnassignedEntryPointList.Count > 0)
@@ -585,9 +584,8 @@ namespace ObroRio.EasyAccess.Presentation.SpeedyMatrix.ViewModels
 
         private void OnSelectedUnassignedEntryPointsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // A change to the unassigned selection may clear the assigned one below, which changes
-            // whether unassigning is possible.
-            unassignEntryPointCommand.RaiseCanExecuteChanged();
+            // Assigning depends on the unassigned selection. Clearing the assigned one below runs
+            // its own handler, which refreshes unassigning.
             assignEntryPointCommand.RaiseCanExecuteChanged();
             // Only one list may have selected items
             if (selectedUnassignedEntryPointList.Count > 0 && selectedAssignedEntryPointList.Count > 0)
