@@ -214,7 +214,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
 
                 // The query is materialised before the transfers are built, so the Transfer
                 // constructor can use the unit of work while it is still open.
-                return query.ToList().Select(mjt => new Transfer(uow, mjt, lockingPlanId, JobTransferType.Medium)).ToList();
+                return query.ToList().Select(mjt => new Transfer(uow, mjt, JobTransferType.Medium)).ToList();
             }
         }
         #endregion Browse media
@@ -273,7 +273,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
                 return query.ToList()
                     .Select(cjt =>
                     {
-                        var transfer = new Transfer(uow, cjt, lockingPlanId, JobTransferType.Component);
+                        var transfer = new Transfer(uow, cjt, JobTransferType.Component);
                         SetEntryPointToTransfer(transfer, entryPoints);
 
                         return transfer;
@@ -319,7 +319,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
                 }
 
                 return query.ToList()
-                    .Select(pc => new Transfer(uow, pc, lockingPlanId, JobTransferType.Vnt))
+                    .Select(pc => new Transfer(uow, pc, JobTransferType.Vnt))
                     .ToArray();
             }
         }
@@ -362,7 +362,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
                 }
 
                 return query.ToList()
-                    .Select(ujt => new Transfer(uow, ujt, lockingPlanId, JobTransferType.Uiu))
+                    .Select(ujt => new Transfer(uow, ujt, JobTransferType.Uiu))
                     .ToArray();
             }
         }

@@ -79,9 +79,9 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
             SetPendingJobTransferPropertiesForJobTransferGrid(uow, entityChange, lockingPlanId, jobTransferType);
         }
 
-        internal Transfer(IUnitOfWork uow, JobTransfer jobTransfer, int lockingPlanId, JobTransferType jobTransferType)
+        internal Transfer(IUnitOfWork uow, JobTransfer jobTransfer, JobTransferType jobTransferType)
         {
-            SetJobTransferPropertiesForJobTransferGrid(uow, jobTransfer, lockingPlanId, jobTransferType);
+            SetJobTransferPropertiesForJobTransferGrid(uow, jobTransfer, jobTransferType);
         }
 
         public void Add(JobTransfer jobTransfer)
@@ -245,7 +245,7 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Jobs
                 throw new InvalidOperationException();
         }
 
-        private void SetJobTransferPropertiesForJobTransferGrid(IUnitOfWork uow, JobTransfer jobTransfer, int lockingPlanId, JobTransferType jobTransferType)
+        private void SetJobTransferPropertiesForJobTransferGrid(IUnitOfWork uow, JobTransfer jobTransfer, JobTransferType jobTransferType)
         {
             JobTransfer? job;
 
