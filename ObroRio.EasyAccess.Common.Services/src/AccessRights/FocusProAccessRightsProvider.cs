@@ -153,10 +153,10 @@ namespace ObroRio.EasyAccess.Common.Services.AccessRights
 	    {
 		    // Within one profile, a denied component blocks that profile's door groups, but an
 		    // explicit entry in its allowed list still grants access.
-		    if (accessProfile.DeniedComponents.Any(c => c.Id == component.Id)
-				&& accessProfile.AllowedComponents.All(c => c.Id != component.Id))
+		    var isAllowedComponent = accessProfile.AllowedComponents.Any(c => c.Id == component.Id);
+		    if (accessProfile.DeniedComponents.Any(c => c.Id == component.Id) && !isAllowedComponent)
 			    return null;
-		    if (accessProfile.AllowedComponents.Any(c => c.Id == component.Id) 
+		    if (isAllowedComponent 
 				|| accessProfile.AllowedDoorGroups.Any(dg => component.DoorGroups.Any(g => g.Id == dg.Id)))
 		    {
 			    // A null restriction means the profile has no start date, end date or time profile
