@@ -84,9 +84,9 @@ namespace ObroRio.EasyAccess.Common.Services.SeaNet
 
         public IEnumerable<VntDevice> GetAllProgrammedVntsForCurrentLockingPlan()
         {
-            // Only devices with FunctionalStatusId 2 count as programmed; HasActiveVntDevices uses
+            // Only devices with FunctionalStatusId Programmed count; HasActiveVntDevices uses
             // the same test.
-            return this.vntDeviceRepository.AllForLockingplan(currentUserManager.GetCurrentLockingplanId()).Where(v => v.FunctionalStatusId == 2).ToList();
+            return this.vntDeviceRepository.AllForLockingplan(currentUserManager.GetCurrentLockingplanId()).Where(v => v.FunctionalStatusId == SeaNetFunctionalStatus.Programmed).ToList();
         }
 
         public bool ExistsAnyVntDevice()
@@ -96,7 +96,7 @@ namespace ObroRio.EasyAccess.Common.Services.SeaNet
 
         public bool HasActiveVntDevices()
         {
-            return this.vntDeviceRepository.AllForLockingplan(currentUserManager.GetCurrentLockingplanId()).Any(v => v.FunctionalStatusId == 2);
+            return this.vntDeviceRepository.AllForLockingplan(currentUserManager.GetCurrentLockingplanId()).Any(v => v.FunctionalStatusId == SeaNetFunctionalStatus.Programmed);
         }
 
         public VntDevice GetVntWithDetails(int vntId)
