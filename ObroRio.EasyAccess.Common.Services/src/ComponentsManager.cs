@@ -205,7 +205,7 @@ namespace ObroRio.EasyAccess.Common.Services
 				string oldStatusName = ((originalEntity != null && originalEntity.StatusId.HasValue) ? componentStatusIdsAndNames[originalEntity.StatusId.Value] : null);
 				// The new status name is null when the entity has no status, so the log message
 				// may show empty values on either side.
-				string newStatusName = ((entity.StatusId.HasValue && entity.StatusId.HasValue) ? componentStatusIdsAndNames[entity.StatusId.Value] : null);
+				string newStatusName = ((entity.StatusId.HasValue) ? componentStatusIdsAndNames[entity.StatusId.Value] : null);
 				// An electronic component is logged by its cylinder code and a mechanical one by
 				// its article number. A component of neither type passes the check above but
 				// writes no log entry.
