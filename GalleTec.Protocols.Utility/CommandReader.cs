@@ -16,13 +16,16 @@ namespace GalleTec.Protocols.Utility
         public CommandReader(byte[] data) : this(data, null) { }
 
         /// <summary>Reads the first length bytes of data, or all of it when length is null.</summary>
-        public CommandReader(byte[] data, int? length)
+        public CommandReader(byte[] data, int? length) : this(data, 0, length) { }
+
+        /// <summary>Reads length bytes of data from offset on, or all the rest when length is null.</summary>
+        public CommandReader(byte[] data, int offset, int? length)
         {
             if (data == null) throw new ArgumentNullException(nameof(data));
-            int count = length ?? data.Length;
-            if (count < 0 || count > data.Length) throw new ArgumentOutOfRangeException(nameof(length));
+            int count = length ?? data.Length - offset;
+            if (count < 0 || offset + count > data.Length) throw new ArgumentOutOfRangeException(nameof(length));
             this.data = new byte[count];
-            Array.Copy(data, this.data, count);
+            Array.Copy(data, offset, this.data, 0, count);
         }
 
         /// <summary>Reads the bytes of a base64 text.</summary>

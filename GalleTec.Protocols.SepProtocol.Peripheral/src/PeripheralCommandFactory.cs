@@ -70,12 +70,7 @@ namespace GalleTec.Protocols.SepProtocol.Peripheral.Telegrams {
             PeripheralCommandBase command = this.CreateEmptyCommand(commandCode);
             // The code arrives as a separate argument, so the reader covers the payload alone.
             // Unlike the single-array overload, no leading code byte is expected.
-            byte[] payload = data;
-            if (offset != 0) {
-                payload = new byte[data.Length - offset];
-                Array.Copy(data, offset, payload, 0, payload.Length);
-            }
-            CommandReader reader = new CommandReader(payload, length);
+            CommandReader reader = new CommandReader(data, offset, length);
             command.LoadPayload(reader);
             return command;
         }

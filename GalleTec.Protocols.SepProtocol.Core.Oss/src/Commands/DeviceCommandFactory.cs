@@ -54,7 +54,7 @@ namespace GalleTec.Protocols.SepProtocol.Core.Oss.Telegrams.Commands
         public DeviceCommand CreateCommand(DeviceCommandResponseCode commandCode, byte[] data, int offset, int? length = null)
         {
             var command = this.CreateEmptyCommand(commandCode);
-            var reader = new CommandReader(offset == 0 ? data : data.Skip(offset).ToArray(), length);
+            var reader = new CommandReader(data, offset, length);
             command.LoadPayload(reader);
             return command;
         }
