@@ -101,11 +101,7 @@ namespace ObroRio.EasyAccess.ImportExport.Common.Serializers.Components
             component.LogBatteryStatusCount = (int)element.Element(XLogBatteryStatusCount);
             component.LogTransactions = (bool)element.Element(XLogTransactions);
             component.LogTransactionsCount = (int)element.Element(XLogTransactionsCount);
-            var allowAccessOnErrorElement = element.Element(XAllowAccessOnError);
-            if (allowAccessOnErrorElement != null)
-            {
-                component.AllowAccessOnError = (bool)allowAccessOnErrorElement;
-            }
+            component.AllowAccessOnError = GetBool(element.Element(XAllowAccessOnError));
 
             component.OfflineManaged = (bool)element.Element(XOfflineManaged);
             component.FreepassModeId = GetFreepassModeIdFromXmlValue(GetChildElementValue(element, XFreepassMode));
