@@ -133,14 +133,7 @@ JOIN @mediaIds MID on APM.[{AccessProfileMapping.AssignedMediaMediumId}] = MID.[
 			// Each row is (access profile ID, medium ID), matching the column order of the INSERT.
 			var insertValuesString = string.Join(",", ids.Select(Id => $"({Id}, {focusProMediumId})").ToArray());
 			var insertSqlStatement = $"INSERT INTO [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AssignedMediaTable}] ({AccessProfileMapping.AssignedMediaAccessProfileId}, {AccessProfileMapping.AssignedMediaMediumId}) VALUES {insertValuesString}";
-			// OccupiedBlocks becomes the sum of BlockSize over all profile IDs assigned to the medium.
-			// ISNULL turns an empty sum into 0. For example, IDs 3 and 7 with BlockSize 2 and 5
-			// give 7.
-			var updateSqlStatement = $@"UPDATE [Media].[MediumCapacity] 
-                SET OccupiedBlocks = ISNULL((SELECT SUM(AP.BlockSize) from [AccessProfiles].[AccessProfile] as AP where AP.Id in (SELECT APM.[{AccessProfileMapping.AssignedMediaAccessProfileId}] FROM [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AssignedMediaTable}] AS APM WHERE APM.[{AccessProfileMapping.AssignedMediaMediumId}] = {focusProMediumId})), 0)
-                FROM [Media].[MediumCapacity] AS C
-                JOIN [Media].[Medium] AS M ON M.MediumCapacityId = C.Id
-                WHERE M.ID = {focusProMediumId}";
+			var updateSqlStatement = CreateOccupiedBlocksUpdateStatement(focusProMediumId);
 			// The INSERT runs before the capacity UPDATE in the same command, joined with ";".
 			var sqlStatement = string.Join(";", insertSqlStatement, updateSqlStatement);
 			var sqlCommand = new SqlCommand(sqlStatement);
@@ -152,17 +145,23 @@ JOIN @mediaIds MID on APM.[{AccessProfileMapping.AssignedMediaMediumId}] = MID.[
 		{
 			var StringIds = string.Join(",", ids.Select(id => id.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray());
 			var deleteSqlStatement = $"DELETE FROM [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AssignedMediaTable}] WHERE [{AccessProfileMapping.AssignedMediaMediumId}] = {focusProMediumId} AND [{AccessProfileMapping.AssignedMediaAccessProfileId}] IN ({StringIds})";
-			// The capacity is recomputed from the IDs still assigned to the medium, using the same
-			// formula as the insert path.
-			var updateSqlStatement = $@"UPDATE [Media].[MediumCapacity] 
-                SET OccupiedBlocks = ISNULL((SELECT SUM(AP.BlockSize) from [AccessProfiles].[AccessProfile] as AP where AP.Id in (SELECT APM.[{AccessProfileMapping.AssignedMediaAccessProfileId}] FROM [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AssignedMediaTable}] AS APM WHERE APM.[{AccessProfileMapping.AssignedMediaMediumId}] = {focusProMediumId})), 0)
-                FROM [Media].[MediumCapacity] AS C
-                JOIN [Media].[Medium] AS M ON M.MediumCapacityId = C.Id
-                WHERE M.ID = {focusProMediumId}";
+			var updateSqlStatement = CreateOccupiedBlocksUpdateStatement(focusProMediumId);
 			var sqlStatement = string.Join(";", deleteSqlStatement, updateSqlStatement);
 			var sqlCommand = new SqlCommand(sqlStatement);
 
 			return sqlCommand;
+		}
+
+		private static string CreateOccupiedBlocksUpdateStatement(int focusProMediumId)
+		{
+			// OccupiedBlocks becomes the sum of BlockSize over all profile IDs assigned to the medium,
+			// after an insert as after a delete. ISNULL turns an empty sum into 0. For example, IDs 3
+			// and 7 with BlockSize 2 and 5 give 7.
+			return $@"UPDATE [Media].[MediumCapacity] 
+                SET OccupiedBlocks = ISNULL((SELECT SUM(AP.BlockSize) from [AccessProfiles].[AccessProfile] as AP where AP.Id in (SELECT APM.[{AccessProfileMapping.AssignedMediaAccessProfileId}] FROM [{AccessProfileCommon.Schema}].[{AccessProfileMapping.AssignedMediaTable}] AS APM WHERE APM.[{AccessProfileMapping.AssignedMediaMediumId}] = {focusProMediumId})), 0)
+                FROM [Media].[MediumCapacity] AS C
+                JOIN [Media].[Medium] AS M ON M.MediumCapacityId = C.Id
+                WHERE M.ID = {focusProMediumId}";
 		}
 	}
 }
