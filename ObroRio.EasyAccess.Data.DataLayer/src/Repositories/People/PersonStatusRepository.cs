@@ -155,7 +155,8 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.People
             {
                 // The store query compares lower-cased names and excludes the entity by
                 // identifier; a new entity with identifier 0 is compared against all stored rows.
-                return this.GetDataSet().Any(p => p.Id != entity.Id && p.Name.ToLower() == entity.Name.ToLower());
+                var loweredName = entity.Name == null ? null : entity.Name.ToLower();
+                return this.GetDataSet().Any(p => p.Id != entity.Id && p.Name.ToLower() == loweredName);
             }
 
             // The local check excludes the entity by reference and ignores case ordinally; it sees
