@@ -152,23 +152,30 @@ public class ProjectExportService : IProjectExportService, IDisposable
 			fileInfo.Delete();
 		}
 
-		File.Copy(this.DataBasePath, TempDataBasePath, true);
+		string dataBasePath = this.DataBasePath;
+		File.Copy(dataBasePath, TempDataBasePath, true);
 
 		using ZipService zip = new(fileInfo.OpenWrite(), true);
 
 		//Remove other projects from local file
 		SetDataBasePath(TempDataBasePath);
-		foreach (Project p in projectService.GetAll(true).Where(p => p.Id != project!.Id).ToList())
+		try
 		{
-			projectService.Delete(p.Id);
+			foreach (Project p in projectService.GetAll(true).Where(p => p.Id != project!.Id).ToList())
+			{
+				projectService.Delete(p.Id);
+			}
+
+			//Remove all global file storage files
+			fileService.Delete("/");
+
+			await zip.AddEntryAsync(TempDataBasePath, DataBaseName);
 		}
-
-		//Remove all global file storage files
-		fileService.Delete("/");
-
-		await zip.AddEntryAsync(TempDataBasePath, DataBaseName);
-
-		SetDataBasePath(DataBasePath);
+		finally
+		{
+			// As in the import, the program goes back to its own database also after a failure.
+			SetDataBasePath(dataBasePath);
+		}
 		await AddToZipIfExistingAsync(zip, project.Image?.ImagePath);
 
 		foreach (Site site in project.Sites)
