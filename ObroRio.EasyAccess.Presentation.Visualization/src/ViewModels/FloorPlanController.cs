@@ -122,10 +122,7 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
             {
                 if (this.editWorkingScope != null)
                 {
-                    UseOldViewModel();
-                    DisposeEditScope();
-                    Initialize(false);
-                    this.floorplanViewModel.Load(this.oldFloorPlanViewModel.Entity.HierarchyId);
+                    ReturnToReadMode();
                 }
                 return false;
             }
@@ -170,6 +167,19 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
                 hierarchySelected = true;
             }
 
+            ReturnToReadMode();
+
+            this.messenger.Send(new DisableVisualizationHierarchyMessage(Presentation.Common.Visualization.VisualizationMode.ReadMode));
+            if (hierarchySelected)
+            {
+                this.messenger.Send(new VisualizationHierarchySelectedMessage(this.FloorplanViewModel.Entity.HierarchyId));
+            }
+
+            return true;
+        }
+
+        private void ReturnToReadMode()
+        {
             // Restore, release and re-create in this order: the edit view model is cleaned up
             // before its scope is released, and the new read-only scope is created afterwards.
             UseOldViewModel();
@@ -179,14 +189,6 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.ViewModels
             // Reloads into the fresh read-only view model so saved changes from the edit scope
             // show up.
             this.floorplanViewModel.Load(this.oldFloorPlanViewModel.Entity.HierarchyId);
-
-            this.messenger.Send(new DisableVisualizationHierarchyMessage(Presentation.Common.Visualization.VisualizationMode.ReadMode));
-            if (hierarchySelected)
-            {
-                this.messenger.Send(new VisualizationHierarchySelectedMessage(this.FloorplanViewModel.Entity.HierarchyId));
-            }
-
-            return true;
         }
 
         private void UseOldViewModel()
