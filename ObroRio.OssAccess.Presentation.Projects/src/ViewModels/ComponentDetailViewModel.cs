@@ -44,8 +44,8 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
 {
     /// <summary>
     /// Static, so the flag is shared by every instance of this viewmodel. While it is true,
-    /// CheckForUpdate returns early on every screen. CheckForUpdate clears it when no update is
-    /// found or the check fails; otherwise the finally block in UpdateAction clears it.
+    /// CheckForUpdate returns early on every screen. CheckForUpdate clears it when its check and
+    /// any update it starts are done; the finally block in UpdateAction clears it too.
     /// </summary>
     private static bool notificationForAvailableUpdate;
     private readonly IPeripheralController peripheralController;
@@ -607,25 +607,21 @@ public partial class ComponentDetailViewModel : DetailViewModel<Domain.Core.Enti
             // Set before the awaited check, so any later call returns early even while this check
             // is still running.
             notificationForAvailableUpdate = true;
-            bool update;
             try
             {
-                update = await remoteComponentService.CheckForUpdate();
+                UpdateAvailable = await remoteComponentService.CheckForUpdate();
+
+                if (UpdateAvailable)
+                {
+                    // An available update is installed without asking the user.
+                    await UpdateAction();
+                }
             }
-            catch
+            finally
             {
+                // Cleared when no update is found, when the check fails and after the update, so
+                // a later check can run again.
                 notificationForAvailableUpdate = false;
-                throw;
-            }
-
-            notificationForAvailableUpdate = update;
-            UpdateAvailable = update;
-
-            if (UpdateAvailable)
-            {
-                // An available update is installed without asking the user. UpdateAction clears
-                // the static flag when it finishes, so a later check can run again.
-                await UpdateAction();
             }
 
         }
