@@ -27,7 +27,7 @@ public class InputCheckBox : InputCheckbox
         __builder.OpenComponent<InputCheckbox>(2);
         __builder.AddAttribute(3, "disabled", Disabled);
         __builder.AddAttribute(4, "Value", RuntimeHelpers.TypeCheck(Value));
-        __builder.AddAttribute(5, "ValueExpression", RuntimeHelpers.TypeCheck<Expression<Func<bool>>>(ValueExpression ?? (() => Value)));
+        __builder.AddAttribute(5, "ValueExpression", RuntimeHelpers.TypeCheck<Expression<Func<bool>>?>(ValueExpression));
         __builder.AddAttribute(6, "ValueChanged", RuntimeHelpers.TypeCheck(EventCallback.Factory.Create<bool>(this, OnValueChanged)));
         __builder.CloseComponent();
         __builder.AddMarkupContent(7, "\r\n    ");
