@@ -197,7 +197,8 @@ public sealed class DeviceLinkTests : IDisposable
         var search = program.GetRequiredService<ComponentSearchViewModel>();
         Assert.False(search.IsEnabled);
         await RegisterMediumAsync();
-        Assert.True(search.IsEnabled);
+        // The view model hears of Ready through an event dispatched to the UI context, after the controller.
+        await Until(() => search.IsEnabled);
         search.ComponentSearchCommand.Execute();
         await Until(() => controller.IsInState(PeripheralState.WithComponent));
         return program.GetRequiredService<IRemoteComponentService>();
