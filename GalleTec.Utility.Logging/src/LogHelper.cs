@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using System;
 using NLog;
+using NLog.Extensions.Logging;
 using LogLevel = NLog.LogLevel;
 
 namespace GalleTec.Utility.Logging
@@ -65,9 +66,9 @@ namespace GalleTec.Utility.Logging
 
 
         /// <summary>
-        /// One factory is shared by all callers of CreateLogger.
+        /// One factory is shared by all callers of CreateLogger. It writes to NLog, as GetLogger's loggers do.
         /// </summary>
-        private static readonly LoggerFactory loggerFactory = new LoggerFactory();
+        private static readonly LoggerFactory loggerFactory = new LoggerFactory(new[] { new NLogLoggerProvider() });
 
         public static ILogger<T> CreateLogger<T>()
         {

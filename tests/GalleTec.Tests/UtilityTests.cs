@@ -26,6 +26,19 @@ public class LoggerExtensionsTests
         Assert.Equal(new[] { "Warn|port 7 failed|boom" }, target.Logs);
         Assert.Equal(typeof(LoggerExtensionsTests).FullName, logger.Name);
     }
+
+    [Fact]
+    public void CreateLogger_WritesToNLog()
+    {
+        var target = new MemoryTarget { Layout = "${level}|${logger}|${message}" };
+        var config = new LoggingConfiguration();
+        config.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, target, typeof(AsyncHelperTests).FullName);
+        LogManager.Configuration = config;
+
+        Microsoft.Extensions.Logging.LoggerExtensions.LogWarning(LogHelper.CreateLogger<AsyncHelperTests>(), "port {Port} failed", 7);
+
+        Assert.Equal(new[] { $"Warn|{typeof(AsyncHelperTests).FullName}|port 7 failed" }, target.Logs);
+    }
 }
 
 public class AsyncHelperTests
