@@ -10,7 +10,7 @@ namespace GalleTec.Utility.Async
             new BlockingCollection<Tuple<SendOrPostCallback, object>>();
 
         /// <summary>
-        /// Add throws once the queue is disposed.
+        /// Add throws once the context is disposed.
         /// </summary>
         public override void Post(SendOrPostCallback d, object state)
         {
@@ -18,19 +18,20 @@ namespace GalleTec.Utility.Async
         }
     
         /// <summary>
-        /// Runs posted callbacks in order on the calling thread; blocks until the queue is marked
-        /// complete, and Dispose does not mark it.
+        /// Runs posted callbacks in order on the calling thread; blocks until Dispose marks the
+        /// queue complete, then runs what is left and returns.
         /// </summary>
         public void RunOnCurrentThread()
         {
             while (queue.TryTake(out var workItem, Timeout.Infinite)){
                 workItem.Item1(workItem.Item2);
             }
+            queue.Dispose();
         }
 
         public void Dispose()
         {
-            queue.Dispose();
+            queue.CompleteAdding();
         }
     }
 }

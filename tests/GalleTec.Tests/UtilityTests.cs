@@ -57,6 +57,28 @@ public class AsyncHelperTests
     }
 
     [Fact]
+    public void SingleThreadSynchronizationContext_RunEndsWhenDisposed()
+    {
+        var context = new SingleThreadSynchronizationContext();
+        var ran = new List<int>();
+        Exception failure = null;
+        var thread = new Thread(() =>
+        {
+            try { context.RunOnCurrentThread(); }
+            catch (Exception ex) { failure = ex; }
+        });
+        thread.Start();
+        context.Post(_ => ran.Add(1), null);
+        context.Post(_ => ran.Add(2), null);
+
+        context.Dispose();
+
+        Assert.True(thread.Join(TimeSpan.FromSeconds(5)));
+        Assert.Null(failure);
+        Assert.Equal(new[] { 1, 2 }, ran);
+    }
+
+    [Fact]
     public async Task WithTimeoutAsync_ThrowsWhenTheTaskIsLate()
     {
         var never = new TaskCompletionSource<int>().Task;
