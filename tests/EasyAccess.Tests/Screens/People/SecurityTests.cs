@@ -12,6 +12,7 @@ using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Common.Services.Security.Data;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories.LockingPlans;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Logging;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Security;
 using ObroRio.EasyAccess.Data.Model.Licensing;
@@ -146,6 +147,21 @@ namespace EasyAccess.Tests.Screens.People
                 Assert.Equal(1, users.GetCurrentUserId());
                 Assert.Equal(2, users.GetSecondaryUserId());
                 Assert.Equal(FourEyesPlanId, users.GetCurrentLockingplanId());
+            }
+        }
+
+        [Fact]
+        public void LockingPlanIdsAndNames_ForAUser_AreThoseOfThePlansTheUserMayOpen()
+        {
+            var anna = NewUser(1, "anna", Role.PersonsManager, this.plan);
+            var admin = NewUser(2, "admin", Role.Administrator);
+            admin.HasAllLockingPlanPermission = true;
+            using (var container = this.Build(anna, admin))
+            {
+                var plans = container.Resolve<ILockingplanRepository>();
+
+                Assert.Equal(new[] { ServicesContainer.LockingPlanId }, plans.GetAvaliableLockingplanIdsAndNamesForUser(1).Keys);
+                Assert.Equal(2, plans.GetAvaliableLockingplanIdsAndNamesForUser(2).Count);
             }
         }
 
