@@ -121,7 +121,9 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.LockingPlans
         /// <returns>List of available lockingplans for user.</returns>
         public IEnumerable<Lockingplan> GetAvailableLockingPlansForUser(int userId)
         {
-            return Context.Lockingplans.Join(Context.Users, l => 1, u => 1, (l, u) => l).Distinct().AsNoTracking();
+            return Context.Lockingplans.Join(Context.Users.Where(u => u.Id == userId), l => 1, u => 1, (l, u) => new { l, u })
+                .Where(x => x.u.RoleId == Role.Administrator || x.u.HasAllLockingPlanPermission || x.u.UnblockedLockingPlans.Any(p => p.Id == x.l.Id))
+                .Select(x => x.l).Distinct().AsNoTracking();
         }
 
         /// <summary>

@@ -166,6 +166,20 @@ namespace EasyAccess.Tests.Screens.People
         }
 
         [Fact]
+        public void AvailableLockingPlans_AreThoseTheLoggedInUserMayOpen()
+        {
+            var anna = NewUser(1, "anna", Role.PersonsManager, this.plan);
+            using (var container = this.Build(anna))
+            {
+                Assert.Equal(LoginResult.Success, container.Resolve<ICurrentUserManager>().Login("anna", "anna-pw", ServicesContainer.LockingPlanId));
+
+                var available = container.Resolve<ILockingplanManager>().GetAvailableLockingPlans();
+
+                Assert.Equal(new[] { "80000" }, available.Select(p => p.LockingPlanNumber));
+            }
+        }
+
+        [Fact]
         public void UserDeletion_RefusesTheUserHimselfAndTheLastAdministrator()
         {
             var admin = NewUser(1, "admin", Role.Administrator);
