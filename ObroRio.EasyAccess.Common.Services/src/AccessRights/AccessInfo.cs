@@ -27,10 +27,11 @@ namespace ObroRio.EasyAccess.Common.Services.AccessRights
         public AccessRightStatus Status { get; }
         public IReadOnlyList<AccessTimeRestriction> AccessTimeRestrictions { get; }
 
+        // Declared before the shared instances, as static fields initialize in textual order.
+        private static readonly IReadOnlyList<AccessTimeRestriction> NoAccessTimeRestriction = new AccessTimeRestriction[0];
+
         public static readonly AccessInfo Allowed = new AccessInfo(AccessRightStatus.Allowed);
         public static readonly AccessInfo Denied = new AccessInfo(AccessRightStatus.Denied);
         public static readonly AccessInfo NoAccess = new AccessInfo(AccessRightStatus.NoAccess);
-
-        private static readonly IReadOnlyList<AccessTimeRestriction> NoAccessTimeRestriction = new AccessTimeRestriction[0];
     }
 }

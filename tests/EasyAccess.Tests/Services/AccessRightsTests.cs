@@ -35,6 +35,14 @@ namespace EasyAccess.Tests.Services
         }
 
         [Fact]
+        public void SharedAccessInfos_CarryAnEmptyRestrictionList()
+        {
+            Assert.Empty(AccessInfo.Allowed.AccessTimeRestrictions);
+            Assert.Empty(AccessInfo.Denied.AccessTimeRestrictions);
+            Assert.Empty(AccessInfo.NoAccess.AccessTimeRestrictions);
+        }
+
+        [Fact]
         public void FocusProMedium_GetsEachComponentsRightFromItsProfilesDoorGroupsTimeProfileAndDenials()
         {
             var direct = Component(1);
