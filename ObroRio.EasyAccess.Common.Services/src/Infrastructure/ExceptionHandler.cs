@@ -144,14 +144,15 @@ namespace ObroRio.EasyAccess.Common.Services.Infrastructure
         }
 
         /// <summary>
-        /// Returns false on any failure so the caller can fall back to the file. Entities added
-        /// before the failure may stay pending in the unit of work.
+        /// Returns false on any failure so the caller can fall back to the file. The entry is then
+        /// taken back out of the unit of work, so no later save stores it beside the file copy.
         /// </summary>
         private bool SaveExceptionToRepository(Exception ex, string loginName, DateTime time)
         {
+            ErrorLog errorLog = null;
             try
             {
-                var errorLog = ConvertExceptionToErrorLog(ex, loginName, time);
+                errorLog = ConvertExceptionToErrorLog(ex, loginName, time);
                 errorLogRepository.InsertOrUpdate(errorLog);
                 unitOfWork.SaveChanges();
                 return true;
@@ -159,6 +160,11 @@ namespace ObroRio.EasyAccess.Common.Services.Infrastructure
             // Catch all, we hope that this block will not fail.
             catch
             {
+                if (errorLog != null)
+                {
+                    errorLogRepository.RevertChanges(errorLog);
+                }
+
                 return false;
             }
         }

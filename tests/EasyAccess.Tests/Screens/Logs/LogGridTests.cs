@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
+using System.IO;
 using System.Linq;
 using Autofac;
 using EasyAccess.Tests.DataAccess;
@@ -6,6 +9,9 @@ using EasyAccess.Tests.Services;
 using Moq;
 using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Services;
+using ObroRio.EasyAccess.Common.Services.Infrastructure;
+using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories.Logging;
 using ObroRio.EasyAccess.Data.Model.Logging;
 using Xunit;
@@ -45,6 +51,30 @@ namespace EasyAccess.Tests.Screens.Logs
                 Assert.Equal("plan renamed", Assert.Single(management).Content);
                 Assert.Null(management[0].EventId);
                 Assert.Equal(new[] { "timeout", "refused" }, manager.GetAllErrorLogFullDetails().Select(e => e.ErrorMessage));
+            }
+        }
+
+        [Fact]
+        public void ErrorTheDatabaseRefuses_IsTakenBackOutOfTheUnitOfWork()
+        {
+            var entry = new ErrorLog();
+            var errors = new Mock<IErrorLogRepository>();
+            errors.Setup(r => r.CreateNew<ErrorLog>()).Returns(entry);
+            var unitOfWork = new Mock<IUnitOfWork>();
+            unitOfWork.Setup(u => u.SaveChanges()).Throws(new DataException("connection lost"));
+            // The entry falls back to the error file; the file is put back as it was afterwards.
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "IxdaNix", "IxdaNixErrors.log");
+            var before = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            try
+            {
+                new ExceptionHandler(errors.Object, new Mock<ICurrentUserManager>().Object, unitOfWork.Object).HandleException(new InvalidOperationException("failed"));
+
+                // left pending, the next save of the shared unit of work would store it beside the file copy
+                errors.Verify(r => r.RevertChanges(entry), Times.Once);
+            }
+            finally
+            {
+                if (before == null) File.Delete(file); else File.WriteAllBytes(file, before);
             }
         }
     }
