@@ -88,7 +88,7 @@ namespace ObroRio.EasyAccess.Common.Services
 
         public int? GetReportTemplateIdFromNameId(int nameId)
         {
-            return reportTemplateRepository.All.FirstOrDefault()?.Id;
+            return reportTemplateRepository.All.FirstOrDefault(r => r.Parts.Any(p => p.TemplateId == nameId))?.Id;
         }
 
         /// <summary>

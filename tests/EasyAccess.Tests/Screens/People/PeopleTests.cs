@@ -135,6 +135,22 @@ namespace EasyAccess.Tests.Screens.People
         }
 
         [Fact]
+        public void ReceiptTemplateOfAName_IsTheTemplateHoldingThatNamesTexts()
+        {
+            var keyReceipt = new ReportTemplate { Id = 1 };
+            keyReceipt.Parts.Add(new ReportTemplateText { Id = 1, TemplateId = ReportTemplateName.SchlusselQuitung });
+            var returnReceipt = new ReportTemplate { Id = 2 };
+            returnReceipt.Parts.Add(new ReportTemplateText { Id = 2, TemplateId = ReportTemplateName.MediumRucknahme });
+            var context = ServicesContainer.Context();
+            context.ReportTemplates = new InMemoryDbSet<ReportTemplate>(keyReceipt, returnReceipt);
+
+            using (var container = ServicesContainer.Build(context, Philosophy.Standard))
+            {
+                Assert.Equal(2, container.Resolve<IReportTemplateManager>().GetReportTemplateIdFromNameId(ReportTemplateName.MediumRucknahme));
+            }
+        }
+
+        [Fact]
         public void KeyReceipt_ListsThePersonsMediaWithTheTextsOfTheUsersLanguageAndVersion()
         {
             var anna = new Person { Id = 1, FirstName = "Anna", LastName = "Muster" };
