@@ -178,6 +178,11 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice
             // The medium is only pushed to the device when it has active job transfers; otherwise
             // the call succeeds without contacting the device.
             var activeTransfers = jobManager.GetActiveJobTransfersForMutationMedium(medium.Id);
+            if (seaDevice == null && activeTransfers.Any())
+            {
+                logger.Warn("Connected device hasn't been found. (DeviceName:{0}, FirmwareVersion:{1}, SerialNumber:{2})", device.DeviceName, device.FirmwareVersion, device.SerialNumber);
+                return false;
+            }
             if (activeTransfers.Any()) return await seaDevice.SynchronizeMutationMediumAsync(medium);
             return true;
         }

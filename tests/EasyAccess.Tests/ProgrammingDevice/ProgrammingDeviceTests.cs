@@ -275,6 +275,18 @@ namespace EasyAccess.Tests.ProgrammingDevice
         }
 
         [Fact]
+        public void SyncMutationMedium_WithActiveTransfersAndNoConnectedDevice_Fails()
+        {
+            var medium = new MutationMedium { Id = 9, MediumCode = 3001 };
+            var context = ServicesContainer.Context();
+            context.JobTransfers = new InMemoryDbSet<JobTransfer>(ComponentJob(3, 4711, medium.Id));
+            using (var container = Build(context))
+            {
+                Assert.False(container.Resolve<IPelriRel>().SyncMutationMedium(known, medium).Result);
+            }
+        }
+
+        [Fact]
         public void DeviceDetection_LooksForNoDeviceWithoutALicence()
         {
             var context = ServicesContainer.Context();
