@@ -90,12 +90,11 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
                 ec.LogTransactionsCount = 5;
             }
 
-            // Every electronic component, whatever plan it belongs to, takes the summer time
-            // setting of each airport or hotel plan in turn. With several such plans, the last one
-            // enumerated wins.
+            // The electronic components of each airport or hotel plan take that plan's summer
+            // time setting; components of other plans are left unchanged.
             foreach (var lockingplan in context.Lockingplans.Where(lp => lp.PhilosophyId == Model.LockingPlans.MediaPhilosophy.FocusProSmall || lp.PhilosophyId == Model.LockingPlans.MediaPhilosophy.FocusProBig))
             {
-                foreach (var ec in context.ElectronicComponents.Where(ec => ec.SummerTime != lockingplan.Summertime))
+                foreach (var ec in context.ElectronicComponents.Where(ec => ec.LockingplanId == lockingplan.Id && ec.SummerTime != lockingplan.Summertime))
                 {
                     ec.SummerTime = lockingplan.Summertime;
                 }

@@ -2,10 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Moq;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts;
+using ObroRio.EasyAccess.Data.DataLayer.Migrations;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
+using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.Media;
+using ObroRio.EasyAccess.Data.Model.People;
+using ObroRio.EasyAccess.Data.Model.Reports;
+using ObroRio.EasyAccess.Data.Model.UserPreferences;
 using ObroRio.EasyAccess.Data.ReadStore.EntryPoints;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 using ObroRio.EasyAccess.Data.ReadStore.Media.Filters;
@@ -116,6 +121,39 @@ namespace EasyAccess.Tests.DataAccess
             Assert.Equal(new[] { "Campus", "House A", "Ground floor", null }, new[] { row.PropertyName, row.BuildingName, row.FloorName, row.TenantName });
             Assert.Equal("A-001", row.DoorNumber);
             Assert.Equal(7, row.ElectronicComponentId);
+        }
+
+        private class SavelessContext : SoltaTra
+        {
+            public SavelessContext() : base("Data Source=localhost,1;Initial Catalog=EasyAccess;Connect Timeout=1")
+            {
+            }
+
+            public override int SaveChanges() => 0;
+        }
+
+        [Fact]
+        public void DataMigration_GivesAHotelPlansSummerTimeOnlyToTheComponentsOfThatPlan()
+        {
+            var context = new SavelessContext
+            {
+                Hierarchies = new InMemoryDbSet<Hierarchy>(),
+                ReportTemplatesTexts = new InMemoryDbSet<ReportTemplateText>(),
+                ReportDefinitions = new InMemoryDbSet<ReportDefinition>(),
+                ReportTemplates = new InMemoryDbSet<ReportTemplate>(),
+                People = new InMemoryDbSet<Person>(),
+                GridLayouts = new InMemoryDbSet<GridLayout>(),
+                Lockingplans = new InMemoryDbSet<Lockingplan>(
+                    new Lockingplan { Id = 1, PhilosophyId = MediaPhilosophy.FocusProSmall, Summertime = false },
+                    new Lockingplan { Id = 2, PhilosophyId = MediaPhilosophy.FocusProBig, Summertime = true }),
+                ElectronicComponents = new InMemoryDbSet<ElectronicComponent>(
+                    new ElectronicComponent { Id = 7, LockingplanId = 1, SummerTime = true },
+                    new ElectronicComponent { Id = 8, LockingplanId = 3, SummerTime = false })
+            };
+
+            DataMigration.Migrate(context);
+
+            Assert.Equal(new[] { false, false }, context.ElectronicComponents.Select(ec => ec.SummerTime).ToArray());
         }
     }
 }
