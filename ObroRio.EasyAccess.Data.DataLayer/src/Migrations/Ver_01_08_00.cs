@@ -37,7 +37,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
                     })
                 .PrimaryKey(t => t.Id);
             
-            AddColumn("Components.ElectronicComponent", "ValidationModeId", c => c.Int(nullable: false));
+            AddColumn("Components.ElectronicComponent", "ValidationModeId", c => c.Int());
             CreateIndex("Components.ElectronicComponent", "ValidationModeId");
             AddForeignKey("Components.ElectronicComponent", "ValidationModeId", "Components.ValidationMode", "Id");
             DropColumn("Components.ElectronicComponent", "Validation");
