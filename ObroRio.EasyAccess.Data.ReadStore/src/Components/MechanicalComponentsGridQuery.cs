@@ -88,16 +88,21 @@ namespace ObroRio.EasyAccess.Data.ReadStore.Components
                                .Where(m => designations.Any(d => d == m.Designation.Id))
                                .ToList();
 
-                // Holds at most one id: the entry point's electronic component, and only when it
-                // belongs to the same locking plan. An entry point with no electronic component
-                // gives an empty array, so every flag is false.
+                // The ids of the media that the entry point's electronic component allows: media of
+                // the plan's access profiles that grant it, directly or through a door group, and do
+                // not deny it, less the media the component denies. An entry point with no
+                // electronic component gives an empty array, so every flag is false.
                 var entryDesignations = entryPoint != null && entryPoint.ElectronicComponentId != null
-                                            ? uow.Context.ElectronicComponents.Where(ec => ec.Id == entryPoint.ElectronicComponentId && ec.LockingplanId == lockingPlanId).Select(ec => ec.Id).ToArray()
+                                            ? uow.Context.AccessProfiles.Where(ap => ap.LockingplanId == lockingPlanId
+                                                                                    && (ap.AllowedComponents.Any(ec => ec.Id == entryPoint.ElectronicComponentId) || ap.AllowedDoorGroups.Any(dg => dg.ElectronicComponents.Any(ec => ec.Id == entryPoint.ElectronicComponentId)))
+                                                                                    && ap.DeniedComponents.All(ec => ec.Id != entryPoint.ElectronicComponentId))
+                                                                        .SelectMany(ap => ap.AssignedMedia)
+                                                                        .Where(m => m.ElectronicComponentsWhichMediumIsDenied.All(ec => ec.Id != entryPoint.ElectronicComponentId))
+                                                                        .Select(m => m.Id).Distinct().ToArray()
                                             : new int[] { };
 
-                // Left join of media against entry designations; the flag is true only where a
-                // medium id equals an id in entryDesignations, since an unmatched row yields the
-                // default 0. The ids compared are medium ids against electronic component ids.
+                // Left join of media against the allowed media ids; the flag is true only where the
+                // medium is among them, since an unmatched row yields the default 0.
                 return (from mecM in media
                         join eid in entryDesignations on mecM.Id equals eid into completeData
                         from item in completeData.DefaultIfEmpty()

@@ -4,6 +4,7 @@ using Moq;
 using ObroRio.EasyAccess.Data.DataLayer.Contexts;
 using ObroRio.EasyAccess.Data.DataLayer.Migrations;
 using ObroRio.EasyAccess.Data.DataLayer.Repositories;
+using ObroRio.EasyAccess.Data.Model.AccessProfiles;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.Jobs;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
@@ -11,11 +12,13 @@ using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.Data.Model.People;
 using ObroRio.EasyAccess.Data.Model.Reports;
 using ObroRio.EasyAccess.Data.Model.UserPreferences;
+using ObroRio.EasyAccess.Data.ReadStore.Components;
 using ObroRio.EasyAccess.Data.ReadStore.EntryPoints;
 using ObroRio.EasyAccess.Data.ReadStore.Jobs;
 using ObroRio.EasyAccess.Data.ReadStore.Media.Filters;
 using Xunit;
 using StandardGridQuery = ObroRio.EasyAccess.Data.ReadStore.Components.Standard.ElectronicComponentsGridQuery;
+using MatrixCell = ObroRio.EasyAccess.Data.Model.Matrix.Matrix;
 
 namespace EasyAccess.Tests.DataAccess
 {
@@ -121,6 +124,32 @@ namespace EasyAccess.Tests.DataAccess
             Assert.Equal(new[] { "Campus", "House A", "Ground floor", null }, new[] { row.PropertyName, row.BuildingName, row.FloorName, row.TenantName });
             Assert.Equal("A-001", row.DoorNumber);
             Assert.Equal(7, row.ElectronicComponentId);
+        }
+
+        [Fact]
+        public void MechanicalKeys_AreElectronicallyAuthorizedOnlyWhenTheDoorsElectronicComponentAllowsThem()
+        {
+            var designation = new Designation { Id = 3 };
+            StandardFocusElectronicMedium Key(int id) => new StandardFocusElectronicMedium { Id = id, Designation = designation, DesignationId = 3, ElectronicComponentsWhichMediumIsDenied = new List<ElectronicComponent>() };
+            var component = new ElectronicComponent { Id = 7, LockingplanId = 1 };
+            var allowedKey = Key(22);
+            var context = Context();
+            context.MechanicalComponents = new InMemoryDbSet<MechanicalComponent>(new MechanicalComponent { Id = 5, LockingplanId = 1, ConceptPositionId = 9 });
+            context.EntryPoints = new InMemoryDbSet<EntryPoint>(new EntryPoint { Id = 10, LockingplanId = 1, MechanicalComponentId = 5, ElectronicComponentId = 7 });
+            context.Matrices = new InMemoryDbSet<MatrixCell>(new MatrixCell { PositionId = 9, DesignationId = 3, LockingplanId = 1 });
+            context.Media = new InMemoryDbSet<Medium>(Key(21), allowedKey);
+            context.ElectronicComponents = new InMemoryDbSet<ElectronicComponent>(component);
+            context.AccessProfiles = new InMemoryDbSet<AccessProfile>(new AccessProfile
+            {
+                LockingplanId = 1,
+                AllowedComponents = new List<ElectronicComponent> { component },
+                DeniedComponents = new List<ElectronicComponent>(),
+                AssignedMedia = new List<StandardUseElectronicMedium> { allowedKey }
+            });
+
+            var keys = new MechanicalComponentsGridQuery(Factory(context)).GetAllowedMediaForMechanicalComponent(5, 1);
+
+            Assert.Equal(new[] { "21:False", "22:True" }, keys.Select(k => k.Item1.Id + ":" + k.Item2).ToArray());
         }
 
         private class SavelessContext : SoltaTra
