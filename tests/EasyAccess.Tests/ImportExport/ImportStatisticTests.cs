@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Autofac;
 using Moq;
 using ObroRio.EasyAccess.Common.Core.Notifications;
@@ -9,6 +10,7 @@ using ObroRio.EasyAccess.Common.Core.Philosophy;
 using ObroRio.EasyAccess.Common.Localization.Model;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.Security;
+using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.Media;
 using ObroRio.EasyAccess.ImportExport.Common;
@@ -51,6 +53,28 @@ namespace EasyAccess.Tests.ImportExport
                     .Split(new[] { ' ', '\r' }, StringSplitOptions.RemoveEmptyEntries);
                 Assert.Equal(new[] { "1", "1" }, cells.Skip(cells.Length - 2));
                 Assert.Equal("A", target.Designations.Single().Code);
+            }
+        }
+
+        [Fact]
+        public void ComponentStatusThatCannotBeRead_IsCountedAndTheNextOneIsImported()
+        {
+            var target = ImportExportContainer.Context();
+            using (var container = ImportExportContainer.Build(target, Philosophy.Standard))
+            {
+                var toolkit = container.Resolve<ISerializerToolkit>();
+                var plan = toolkit.LockingPlanSerializer.WriteEntity(new Lockingplan { LockingplanNumber = "4713", PhilosophyId = 2, PlanningTypeId = 1, SystemId = 1 });
+                var unreadable = toolkit.ComponentStatusSerializer.WriteEntity(new ComponentStatus { Id = 1, Name = "Broken" });
+                unreadable.RemoveAttributes();
+                plan.Add(new XElement(toolkit.ComponentStatusSerializer.CollectionElementName,
+                    unreadable, toolkit.ComponentStatusSerializer.WriteEntity(new ComponentStatus { Id = 2, Name = "Defect" })));
+
+                var status = container.Resolve<ILockingPlanImporter>().ImportLockingPlanFromXElement(
+                    plan, new Dictionary<string, MemoryStream>(), new MessageBuilder(), Mock.Of<IProgressIndicator>(), new ImportLockingplanStatistic(),
+                    container.Resolve<IImportLogger>(), new ChangeTracker(), container.Resolve<IJobManager>(), container.Resolve<ICurrentUserManager>());
+
+                Assert.Equal(ImportStatus.ImportSuccessfulWithDataErrors, status);
+                Assert.Equal("Defect", target.ComponentStatuses.Single().Name);
             }
         }
     }

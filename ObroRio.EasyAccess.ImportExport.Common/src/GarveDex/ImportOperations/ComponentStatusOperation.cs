@@ -44,10 +44,10 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
             var componentStatusTuples = new List<Tuple<int, ComponentStatus>>();
             foreach( var childElement in entityElement.Elements( serializer.ElementName ) )
             {
-                var componentStatus = serializer.ReadEntity( childElement );
-                var importId = serializer.GetImportId( childElement );
                 try
                 {
+                    var componentStatus = serializer.ReadEntity( childElement );
+                    var importId = serializer.GetImportId( childElement );
                     // Matching tries the import key first, then the name. An incoming status with
                     // a new key but a stored status's name reuses the stored one.
                     var existingComponentStatus = existingComponentStatuses.FirstOrDefault( cs => cs.ImportKey == importId ) ??
