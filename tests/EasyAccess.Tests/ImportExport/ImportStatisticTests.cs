@@ -13,6 +13,7 @@ using ObroRio.EasyAccess.Common.Services.Security;
 using ObroRio.EasyAccess.Data.Model.Components;
 using ObroRio.EasyAccess.Data.Model.LockingPlans;
 using ObroRio.EasyAccess.Data.Model.Media;
+using ObroRio.EasyAccess.Data.Model.TimeProfiles.StandardAndFocus;
 using ObroRio.EasyAccess.ImportExport.Common;
 using ObroRio.EasyAccess.ImportExport.Common.Facades;
 using ObroRio.EasyAccess.ImportExport.Common.Helpers;
@@ -75,6 +76,30 @@ namespace EasyAccess.Tests.ImportExport
 
                 Assert.Equal(ImportStatus.ImportSuccessfulWithDataErrors, status);
                 Assert.Equal("Defect", target.ComponentStatuses.Single().Name);
+            }
+        }
+
+        [Fact]
+        public void ComponentTimeProfileThatCannotBeRead_IsCountedAndTheNextOneIsImported()
+        {
+            var target = ImportExportContainer.Context();
+            using (var container = ImportExportContainer.Build(target, Philosophy.Standard))
+            {
+                var toolkit = container.Resolve<ISerializerToolkit>();
+                var serializer = toolkit.ComponentProTimeProfileSerializer;
+                var plan = toolkit.LockingPlanSerializer.WriteEntity(new Lockingplan { LockingplanNumber = "4714", PhilosophyId = 2, PlanningTypeId = 1, SystemId = 1 });
+                var profile = new StandardAndFocusComponentTimeProfile { Id = 2, Name = "Day", TimeZones = new List<ObroRio.EasyAccess.Data.Model.TimeProfiles.TimeZone>() };
+                profile.TimeZones.Add(profile.CreateForbiddenTimeZone());
+                // A profile without time zones is not valid, so reading it throws.
+                plan.Add(new XElement(serializer.CollectionElementName,
+                    serializer.WriteEntity(new StandardAndFocusComponentTimeProfile { Id = 1, Name = "Empty" }), serializer.WriteEntity(profile)));
+
+                var status = container.Resolve<ILockingPlanImporter>().ImportLockingPlanFromXElement(
+                    plan, new Dictionary<string, MemoryStream>(), new MessageBuilder(), Mock.Of<IProgressIndicator>(), new ImportLockingplanStatistic(),
+                    container.Resolve<IImportLogger>(), new ChangeTracker(), container.Resolve<IJobManager>(), container.Resolve<ICurrentUserManager>());
+
+                Assert.Equal(ImportStatus.ImportSuccessfulWithDataErrors, status);
+                Assert.Equal("Day", target.ComponentTimeProfiles.Single().Name);
             }
         }
     }

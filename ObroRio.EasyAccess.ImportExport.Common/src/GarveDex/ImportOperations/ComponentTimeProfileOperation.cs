@@ -35,13 +35,13 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
 
             foreach (var childElement in entityElement.Elements(serializer.ElementName))
             {
-                var timeProfile = serializer.ReadEntity(childElement);
-                var importId = serializer.GetImportId(childElement);
-
-                timeProfile.LockingplanId = this.LockingPlanId;
-
                 try
                 {
+                    var timeProfile = serializer.ReadEntity(childElement);
+                    var importId = serializer.GetImportId(childElement);
+
+                    timeProfile.LockingplanId = this.LockingPlanId;
+
                     // Each profile is saved in its own unit of work, so a failure loses only that
                     // profile and is counted once.
                     using (var unitOfWork = this.CreateUnitOfWork())
