@@ -36,15 +36,15 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
 
             foreach( var childElement in entityElement.Elements( serializer.ElementName ) )
             {
-                var doorGroup = serializer.ReadEntity( childElement );
-                doorGroup.LockingplanId = this.LockingPlanId;
-
-                var importId = serializer.GetImportId( childElement );
-
-                var electronicComponentCylinderCodes = serializer.GetElectronicComponentsCodes( childElement );
-
                 try
                 {
+                    var doorGroup = serializer.ReadEntity( childElement );
+                    doorGroup.LockingplanId = this.LockingPlanId;
+
+                    var importId = serializer.GetImportId( childElement );
+
+                    var electronicComponentCylinderCodes = serializer.GetElectronicComponentsCodes( childElement );
+
                     // Each group is saved on its own first, so its generated Id exists before the
                     // link rows are built.
                     using( var unitOfWork = this.CreateUnitOfWork() )

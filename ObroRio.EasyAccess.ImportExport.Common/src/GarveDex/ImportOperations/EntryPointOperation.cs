@@ -30,11 +30,11 @@ internal class EntryPointOperation : BaseOperation {
         // is saved.
         List<Tuple<int, EntryPoint>> entries = new();
         foreach (XElement el in element.Elements(serializer.ElementName)) {
-            EntryPoint entryPoint = serializer.ReadEntity(el);
-            entryPoint.LockingplanId = LockingPlanId;
-            // An entry point whose lookup or import id fails is counted as failed and left out of
-            // the batch. The other entry points still import.
+            // An entry point whose read, lookup or import id fails is counted as failed and left out
+            // of the batch. The other entry points still import.
             try {
+                EntryPoint entryPoint = serializer.ReadEntity(el);
+                entryPoint.LockingplanId = LockingPlanId;
                 int importId = serializer.GetImportId(el, true);
 
                 if (entryPoint.ElectronicComponentId.HasValue)

@@ -46,13 +46,11 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
             var mediaElements = depotCollectionElement.Elements(deserializer.ElementName);
             foreach (var mediaElement in mediaElements)
             {
-                // Reading happens outside the try. A malformed depot is not counted but propagates
-                // out of Executing.
-                var depot = deserializer.ReadEntity(mediaElement);
-                var id = deserializer.GetImportId(mediaElement);
-
                 try
                 {
+                    var depot = deserializer.ReadEntity(mediaElement);
+                    var id = deserializer.GetImportId(mediaElement);
+
                     var existingDepot = depots.FirstOrDefault(d => string.Equals(depot.Name,d.Name,StringComparison.CurrentCultureIgnoreCase));
 
                     using (var unitOfWork = CreateUnitOfWork())

@@ -38,14 +38,12 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
             var timeProfileElements = timeProfilesCollectionElement.Elements(deserializer.ElementName);
             foreach (var timeProfileElement in timeProfileElements)
             {
-                // Reading happens outside the try. A malformed profile is not counted but
-                // propagates out of Executing.
-                var timeProfile = deserializer.ReadEntity(timeProfileElement);
-                var id = deserializer.GetImportId(timeProfileElement);
-                timeProfile.LockingplanId = this.LockingPlanId;
-
                 try
                 {
+                    var timeProfile = deserializer.ReadEntity(timeProfileElement);
+                    var id = deserializer.GetImportId(timeProfileElement);
+                    timeProfile.LockingplanId = this.LockingPlanId;
+
                     using (var unitOfWork = CreateUnitOfWork())
                     {
                         unitOfWork.SetEntityState(timeProfile, System.Data.Entity.EntityState.Added);

@@ -49,21 +49,19 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
 
             foreach (var personGroupElement in personGroupsElement.Elements(deserializer.ElementName))
             {
-                // Reading happens outside the try, so a malformed group propagates out of
-                // Executing.
-                var personGroup = deserializer.ReadEntity(personGroupElement);
-                var id = deserializer.GetImportId(personGroupElement);
-                var pg = existingGroups.FirstOrDefault(g => g.Name == personGroup.Name);
-                var state = System.Data.Entity.EntityState.Added;
-                if (pg != null)
-                {
-                    personGroup.Id = pg.Id;
-                    personGroup.Timestamp = pg.Timestamp;
-                    state = System.Data.Entity.EntityState.Modified;
-                }
-
                 try
                 {
+                    var personGroup = deserializer.ReadEntity(personGroupElement);
+                    var id = deserializer.GetImportId(personGroupElement);
+                    var pg = existingGroups.FirstOrDefault(g => g.Name == personGroup.Name);
+                    var state = System.Data.Entity.EntityState.Added;
+                    if (pg != null)
+                    {
+                        personGroup.Id = pg.Id;
+                        personGroup.Timestamp = pg.Timestamp;
+                        state = System.Data.Entity.EntityState.Modified;
+                    }
+
                     using (var unitOfWork = CreateUnitOfWork())
                     {
                         unitOfWork.SetEntityState(personGroup, state);

@@ -42,23 +42,23 @@ namespace ObroRio.EasyAccess.ImportExport.Common.GarveDex.ImportOperations
 
             foreach (var ps in definitionElement.Elements(serializer.ElementName))
             {
-                PersonStatus pStatus = serializer.ReadEntity(ps);
-                int importId = serializer.GetImportId(ps);
-
-                // Matching is by name only; the import id plays no part.
-                PersonStatus exsiting = statuses.FirstOrDefault(s => s.Name == pStatus.Name);
-
-                System.Data.Entity.EntityState state = System.Data.Entity.EntityState.Added;
-                if (exsiting != null)
-                {
-                    pStatus.Id = exsiting.Id;
-                    state = System.Data.Entity.EntityState.Modified;
-                }
-
                 // Each status is saved in its own unit of work, so one failure does not undo the
                 // others.
                 try
                 {
+                    PersonStatus pStatus = serializer.ReadEntity(ps);
+                    int importId = serializer.GetImportId(ps);
+
+                    // Matching is by name only; the import id plays no part.
+                    PersonStatus exsiting = statuses.FirstOrDefault(s => s.Name == pStatus.Name);
+
+                    System.Data.Entity.EntityState state = System.Data.Entity.EntityState.Added;
+                    if (exsiting != null)
+                    {
+                        pStatus.Id = exsiting.Id;
+                        state = System.Data.Entity.EntityState.Modified;
+                    }
+
                     using (var uow = CreateUnitOfWork())
                     {
                         uow.SetEntityState(pStatus, state);
