@@ -79,9 +79,7 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Repositories.LockingPlans
         /// <returns>Dictionary where key is .Id property of the lockingplan and value is .Name property of the lockingplan.</returns>
         public IDictionary<int, string> GetAvaliableLockingplanIdsAndNamesForUser(int userId)
         {
-            return Context.Lockingplans.Join(Context.Users.Where(u => u.Id == userId), l => 1, u => 1, (l, u) => new { l, u })
-                .Where(x => x.u.RoleId == Role.Administrator || x.u.HasAllLockingPlanPermission || x.u.UnblockedLockingPlans.Any(p => p.Id == x.l.Id))
-                .Select(x => x.l).Distinct().ToDictionary(l => l.Id, l => l.Name);
+            return GetAvailableLockingPlansForUser(userId).ToDictionary(l => l.Id, l => l.Name);
         }
 
         public override void InsertOrUpdate(Lockingplan entity)
