@@ -41,9 +41,7 @@ namespace EasyAccess.Tests.ImportExport
                 plan.Add(unreadable);
                 var statistic = new ImportLockingplanStatistic();
 
-                var status = container.Resolve<ILockingPlanImporter>().ImportLockingPlanFromXElement(
-                    plan, new Dictionary<string, MemoryStream>(), new MessageBuilder(), Mock.Of<IProgressIndicator>(), statistic,
-                    container.Resolve<IImportLogger>(), new ChangeTracker(), container.Resolve<IJobManager>(), container.Resolve<ICurrentUserManager>());
+                var status = Import(container, plan, statistic);
 
                 Assert.Equal(ImportStatus.ImportSuccessfulWithDataErrors, status);
                 Assert.Equal(ImportStatisticStatus.SuccessWithDataErrors, statistic.Status);
@@ -70,9 +68,7 @@ namespace EasyAccess.Tests.ImportExport
                 plan.Add(new XElement(toolkit.ComponentStatusSerializer.CollectionElementName,
                     unreadable, toolkit.ComponentStatusSerializer.WriteEntity(new ComponentStatus { Id = 2, Name = "Defect" })));
 
-                var status = container.Resolve<ILockingPlanImporter>().ImportLockingPlanFromXElement(
-                    plan, new Dictionary<string, MemoryStream>(), new MessageBuilder(), Mock.Of<IProgressIndicator>(), new ImportLockingplanStatistic(),
-                    container.Resolve<IImportLogger>(), new ChangeTracker(), container.Resolve<IJobManager>(), container.Resolve<ICurrentUserManager>());
+                var status = Import(container, plan, new ImportLockingplanStatistic());
 
                 Assert.Equal(ImportStatus.ImportSuccessfulWithDataErrors, status);
                 Assert.Equal("Defect", target.ComponentStatuses.Single().Name);
@@ -94,13 +90,18 @@ namespace EasyAccess.Tests.ImportExport
                 plan.Add(new XElement(serializer.CollectionElementName,
                     serializer.WriteEntity(new StandardAndFocusComponentTimeProfile { Id = 1, Name = "Empty" }), serializer.WriteEntity(profile)));
 
-                var status = container.Resolve<ILockingPlanImporter>().ImportLockingPlanFromXElement(
-                    plan, new Dictionary<string, MemoryStream>(), new MessageBuilder(), Mock.Of<IProgressIndicator>(), new ImportLockingplanStatistic(),
-                    container.Resolve<IImportLogger>(), new ChangeTracker(), container.Resolve<IJobManager>(), container.Resolve<ICurrentUserManager>());
+                var status = Import(container, plan, new ImportLockingplanStatistic());
 
                 Assert.Equal(ImportStatus.ImportSuccessfulWithDataErrors, status);
                 Assert.Equal("Day", target.ComponentTimeProfiles.Single().Name);
             }
+        }
+
+        private static ImportStatus Import(IContainer container, XElement plan, ImportLockingplanStatistic statistic)
+        {
+            return container.Resolve<ILockingPlanImporter>().ImportLockingPlanFromXElement(
+                plan, new Dictionary<string, MemoryStream>(), new MessageBuilder(), Mock.Of<IProgressIndicator>(), statistic,
+                container.Resolve<IImportLogger>(), new ChangeTracker(), container.Resolve<IJobManager>(), container.Resolve<ICurrentUserManager>());
         }
     }
 }
