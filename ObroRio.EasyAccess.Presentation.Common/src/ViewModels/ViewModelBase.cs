@@ -93,7 +93,6 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
             get { return this.isBusyService.IsBusy; }
             set
             {
-                this.DoNotRaisePropertyChanged = value;
                 if (value)
                 {
                     this.isBusyService.IsBusyOn();
@@ -102,6 +101,7 @@ namespace ObroRio.EasyAccess.Presentation.Common.ViewModels
                 {
                     this.isBusyService.IsBusyOff();
                 }
+                this.DoNotRaisePropertyChanged = value;
             }
         }
 
