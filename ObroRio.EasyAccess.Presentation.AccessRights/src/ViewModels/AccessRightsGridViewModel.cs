@@ -5,6 +5,7 @@ using System.Linq;
 using GalaSoft.MvvmLight.Threading;
 using ObroRio.EasyAccess.Common.Core.Services;
 using ObroRio.EasyAccess.Common.Localization.Presentation.AccessRights;
+using ObroRio.EasyAccess.Common.Localization.Presentation.Common;
 using ObroRio.EasyAccess.Common.Services;
 using ObroRio.EasyAccess.Common.Services.AccessRights;
 using ObroRio.EasyAccess.Common.Services.Security;
@@ -172,6 +173,8 @@ namespace ObroRio.EasyAccess.Presentation.AccessRights.ViewModels {
     }
 
     private void OnDataLoadFailed(Exception exception, int? idToFocus) {
+      this.logger.Error(exception, "Loading of the access rights failed");
+      this.MessengerInstance.Send(OpenInfoBarMessage.CreateError(CommonStrings.LoadOfDataFailed));
     }
 
     private LockingPlanAccessInfo LoadData() {
