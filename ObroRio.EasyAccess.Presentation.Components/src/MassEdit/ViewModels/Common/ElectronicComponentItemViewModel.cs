@@ -148,6 +148,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
 
         public virtual void SetMechatronic(TMechatronic mechatronicComponent)
         {
+            // Pending edits are undone on the entity they were made to, before it is replaced.
+            ResetModifications();
             SetEntity(mechatronicComponent.ElectronicComponent);
             // EntryPoint is assigned after SetEntity, so during OnSetEntity it still refers to the
             // previous mechatronic component.
@@ -155,8 +157,8 @@ namespace ObroRio.EasyAccess.Presentation.Components.MassEdit.ViewModels.Common
         }
 
         /// <summary>
-        /// A newly set entity starts with no modifications. The reset runs after the base call, so
-        /// it writes original values into the new entity, not the old one.
+        /// A newly set entity starts with no modifications. The reset runs after the base call, on
+        /// the new entity, so SetMechatronic undoes the old entity's edits before replacing it.
         /// </summary>
         protected override void OnSetEntity(ElectronicComponent newEntity)
         {
