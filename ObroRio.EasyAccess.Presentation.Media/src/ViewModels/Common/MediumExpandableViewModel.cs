@@ -281,7 +281,7 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                 return this.Entity.Description;
             }
 
-            // Validation runs before the new value is stored.
+            // The value is validated after it is stored, so validation sees the new description.
             set
             {
                 if (this.Entity.Description == value)
@@ -289,9 +289,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Common
                     return;
                 }
 
-                this.Validate(() => this.Description, p => p.Description);
-
                 this.Entity.Description = value;
+
+                this.Validate(() => this.Description, p => p.Description);
             }
         }
 
