@@ -297,18 +297,18 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Foreign
         }
 
         /// <summary>
-        /// Only a change away from the loaded status counts. Leaving InStock clears the person.
-        /// Leaving WithPerson clears the depot and sets the place to an empty string, not null.
+        /// Only a change away from the loaded status counts. Leaving HandedOver clears the person.
+        /// Leaving Depot clears the depot and sets the place to an empty string, not null.
         /// Changing to the same status, or from any other status, keeps both.
         /// </summary>
         private void ProcessPersonOnEndEdit()
         {
-            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == Data.Model.Media.MediaManagementStatus.Depot)
+            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == Data.Model.Media.MediaManagementStatus.HandedOver)
             {
                 Entity.PersonId = null;
             }
 
-            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == Data.Model.Media.MediaManagementStatus.HandedOver)
+            if (InitialManagementStatusId != CurrentStatusId && InitialManagementStatusId == Data.Model.Media.MediaManagementStatus.Depot)
             {
                 Entity.DepotId = null;
                 Entity.DepotPlace = string.Empty;
