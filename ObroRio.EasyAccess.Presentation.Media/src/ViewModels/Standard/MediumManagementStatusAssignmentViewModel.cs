@@ -50,13 +50,14 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
 					// Single throws if a component has zero or several profiles with owner type 2,
 					// so every component must carry exactly one.
 					var ap = electronicComponent.AllowedAccessProfiles.Single(e => e.OwnerTypeId == 2);
-					// Removing a medium that is not assigned leaves the collection unchanged, but
-					// the modification below is still recorded.
-					ap.AssignedMedia.Remove(entity);
-
-                    // Track changes to reference of media in AccessProfile to trigger jobs if necessary
-                    JobTriggeringHandler.RemoveJobReferenceModification
-                        (ap, e => e.AssignedMedia, entity.Id);
+					// Removing a medium that is not assigned leaves the collection unchanged, and
+					// no modification is recorded for that component.
+					if (ap.AssignedMedia.Remove(entity))
+					{
+                        // Track changes to reference of media in AccessProfile to trigger jobs if necessary
+                        JobTriggeringHandler.RemoveJobReferenceModification
+                            (ap, e => e.AssignedMedia, entity.Id);
+					}
                 }
 			}
 		}
