@@ -146,10 +146,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.StandardAndFocus
             {
                 if (CurrentAccessProfile.MediumTimeProfileId.HasValue)
                 {
-                    // This takes the first item with any time profile and does not match it to
-                    // MediumTimeProfileId. First throws if no item in AccessProfiles has a time
-                    // profile, even though the current profile has an id.
-                    var accessProfileItem = AccessProfiles.First(ap => ap.MediumTimeProfile != null);
+                    // The medium's own profile is the one item of AccessProfiles owned by the
+                    // medium, the same profile CurrentAccessProfile returns.
+                    var accessProfileItem = AccessProfiles.First(ap => ap.AccessProfile.OwnerTypeId == AccessProfileOwnerType.Medium);
                     CurrentMediumTimeProfileName = accessProfileItem.MediumTimeProfile;
                     MediumTimeProfileId = accessProfileItem.AccessProfile.MediumTimeProfileId;
                 }
