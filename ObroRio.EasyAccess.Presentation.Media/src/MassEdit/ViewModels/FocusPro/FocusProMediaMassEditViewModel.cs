@@ -16,7 +16,7 @@ using Utility.Logging;
 namespace ObroRio.EasyAccess.Presentation.Media.MassEdit.ViewModels.FocusPro
 {
     /// <summary>
-    /// Only registered for the lock-systems philosophy; other philosophies never resolve this view
+    /// Only registered for the FocusPro philosophy; other philosophies never resolve this view
     /// model.
     /// </summary>
     [PhilosophySpecific(Philosophy.FocusPro)]
