@@ -225,10 +225,10 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.ViewModels
         private bool _createTimeProfileCommandCanExecute() => CreateTimeProfileCanExecute() && currentUserManager.CanExecute(TimeProfileActions.ComponentTimeProfileManagementCreate);
 
         /// <summary>
-        /// Modify must be allowed for every selected row and also needs the TimeProfileModify
-        /// permission.
+        /// Modifying needs a single selected row, which matches the Single() call in
+        /// ModifyTimeProfile, and also the TimeProfileModify permission.
         /// </summary>
-        private bool _modifyTimeProfileCommandCanExecute() => CanExecuteForAllSelectedItems() && currentUserManager.CanExecute(TimeProfileActions.ComponentTimeProfileManagementUpdate);
+        private bool _modifyTimeProfileCommandCanExecute() => CanExecuteForSingleSelectedItem() && currentUserManager.CanExecute(TimeProfileActions.ComponentTimeProfileManagementUpdate);
         /// <summary>
         /// Assigning components needs a single selected row, which matches the Single() call in
         /// AssignElectronicComponentsToTimeProfile.

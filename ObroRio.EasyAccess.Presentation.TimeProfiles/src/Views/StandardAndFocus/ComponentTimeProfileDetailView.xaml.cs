@@ -9,8 +9,8 @@ namespace ObroRio.EasyAccess.Presentation.TimeProfiles.Views.StandardAndFocus
     {
         public ComponentTimeProfileDetailView()
         {
-            // Shares its class name with the FocusPro view; the namespace and the Phoenix and
-            // Uranus marking keep the two apart.
+            // Shares its class name with the FocusPro view; the namespace and the Standard and
+            // Focus marking keep the two apart.
             InitializeComponent();
         }
     }
