@@ -21,7 +21,7 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.Views
         /// </summary>
         private bool isDrawSelectionHappening;
         /// <summary>
-        /// Set on any mouse down over the grid, and cleared only by a mouse up that follows a drag.
+        /// Set on any mouse down over the grid, and cleared by the mouse up that follows it.
         /// </summary>
         private bool isMouseDownOnFloorPlanGrid;
         /// <summary>
@@ -169,18 +169,19 @@ namespace ObroRio.EasyAccess.Presentation.Visualization.Views
         /// <param name="e"></param>
         private void FloorPlanGridMouseUp(object sender, MouseButtonEventArgs e)
         {
+            // Every release ends the press, a plain click as well as a drag, so capture and the
+            // mouse-down flag do not outlive it.
+            this.isMouseDownOnFloorPlanGrid = false;
+
+            this.FloorPlanGrid.ReleaseMouseCapture();
+
+            this.selectionBox.Visibility = Visibility.Collapsed;
+
             // Ignore this call if the user simply clicked and released. Only process
             // this call when actually dragging the rectangle around.
             if (this.isDrawSelectionHappening)
             {
-                // After a plain click, capture and the mouse-down flag are not cleared here, so
-                // the next mouse move still starts drawing a box.
                 this.isDrawSelectionHappening = false;
-                this.isMouseDownOnFloorPlanGrid = false;
-
-                this.FloorPlanGrid.ReleaseMouseCapture();
-
-                this.selectionBox.Visibility = Visibility.Collapsed;
 
                 Point mouseUpPosition = e.GetPosition(this.FloorPlanGrid);
                 HandleRubberBandSelection(mouseUpPosition);
