@@ -409,7 +409,7 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 
                     // Skips a queued device whose id already came back from GetAllDevices, so a
                     // device reported both ways appears once in the grid.
-                    if (viewModels.All(d => d.DeviceEntity.Id != newDeviceVm.DeviceEntity.Id))
+                    if (viewModels.All(d => d.DeviceEntity == null || d.DeviceEntity.Id != newDeviceVm.DeviceEntity.Id))
                     {
                         viewModels.Add(newDeviceVm);
                     }
