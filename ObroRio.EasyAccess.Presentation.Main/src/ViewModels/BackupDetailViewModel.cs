@@ -184,11 +184,10 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                 registrySettings.SetRegistryValue(RegistryKey, backupFileDir);
             }
 
-            // Synchronization is paused before the backup starts and resumed once DoBackup
-            // returns.
+            // Synchronization is paused before the backup starts. DoBackup only starts the
+            // background backup; its done callback resumes synchronization once that work ends.
             MessengerInstance.Send(new SeaNetStopSynchronizationMessage());
             DoBackup(uiServices.FileService.FileName);
-            MessengerInstance.Send(new SeaNetResumeSynchronizationMessage());
         }
 
         private void DoBackup(string fullSqlBackupFilePath)
@@ -231,7 +230,7 @@ namespace ObroRio.EasyAccess.Presentation.Main.ViewModels
                     BackupResultInfo = backupService.Message == null ? string.Empty : backupService.Message.ToString();
                     InfoBar.SetError(string.Empty);
                 },
-                null);
+                () => MessengerInstance.Send(new SeaNetResumeSynchronizationMessage()));
 
             BusyService.SetProgress(100, 100);
         }
