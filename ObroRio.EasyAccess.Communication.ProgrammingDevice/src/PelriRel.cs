@@ -151,19 +151,27 @@ namespace ObroRio.EasyAccess.Communication.ProgrammingDevice
 
                 messenger.Send(new DeviceSyncingMessage { SyncingState = DeviceSyncingState.StartedSep, Device = device, IsConnected = IsConnectedDevice(device) });
 
-                var isSuccessFinish = await seaDevice.SynchronizeAsync();
-
-                logger.Debug("Device synchronisation has finished. isSuccessFinish: {0}", isSuccessFinish);
-
-                // The out parameter overwrites seaDevice; it is not used afterwards.
-                syncingDevices.TryRemove(device.Id, out seaDevice);
-                
-                messenger.Send(new DeviceSyncingMessage
+                var isSuccessFinish = false;
+                try
                 {
-                    IsConnected = IsConnectedDevice(device),
-                    SyncingState = isSuccessFinish ? DeviceSyncingState.FinishedSep : DeviceSyncingState.FailedSep,
-                    Device = device
-                });
+                    isSuccessFinish = await seaDevice.SynchronizeAsync();
+
+                    logger.Debug("Device synchronisation has finished. isSuccessFinish: {0}", isSuccessFinish);
+                }
+                finally
+                {
+                    // Runs also when the sync throws, so the device stops being reported as
+                    // syncing and a failed message is sent. The out parameter overwrites
+                    // seaDevice; it is not used afterwards.
+                    syncingDevices.TryRemove(device.Id, out seaDevice);
+
+                    messenger.Send(new DeviceSyncingMessage
+                    {
+                        IsConnected = IsConnectedDevice(device),
+                        SyncingState = isSuccessFinish ? DeviceSyncingState.FinishedSep : DeviceSyncingState.FailedSep,
+                        Device = device
+                    });
+                }
 
                 return isSuccessFinish;
             }
