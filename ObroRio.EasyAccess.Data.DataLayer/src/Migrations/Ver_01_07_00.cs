@@ -17,6 +17,8 @@ namespace ObroRio.EasyAccess.Data.DataLayer.Migrations
                         LockingplanId = c.Int(nullable: false),
                         ElmDeviceNumber = c.Int(nullable: false),
                         HierarchyId = c.Int(nullable: false),
+                        RoomName = c.String(maxLength: 25),
+                        DoorNumber = c.String(maxLength: 10),
                         ElmDescription = c.String(nullable: false, maxLength: 500),
                         ElmNetworkId = c.String(nullable: false, maxLength: 20),
                         ElmStatusId = c.Int(nullable: false),
