@@ -236,10 +236,10 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
 
             UiServices.DispatcherService.BeginInvoke(() =>
             {
-                // Sets the row flag and the grid-wide flag together; the grid flag follows the
-                // last message received, not every row, so a later message from any device can
-                // clear it.
-                isSyncing = deviceVm.IsSyncing = msg.SyncingState == DeviceSyncingState.StartedSep;
+                // Sets the row flag, then recomputes the grid-wide flag from all rows, because
+                // another device may still be syncing.
+                deviceVm.IsSyncing = msg.SyncingState == DeviceSyncingState.StartedSep;
+                isSyncing = Data.Any(d => d.IsSyncing);
                 deviceVm.IsConnected = msg.IsConnected;
                    
                 if (msg.SyncingState == DeviceSyncingState.FinishedSep)
@@ -386,13 +386,6 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                 deviceVm.IsSyncing = pelriRel.IsSyncingDevice(device);
                 deviceVm.TransferedJobs = deviceVm.GetTransferedJobsCount();
 
-                // isSyncing is only ever raised here, never cleared, so one syncing device keeps
-                // it true for the rest of the load.
-                if (!isSyncing)
-                {
-                    isSyncing = deviceVm.IsSyncing;
-                }
-
                 viewModels.Add(deviceVm);
             });
 
@@ -415,6 +408,9 @@ namespace ObroRio.EasyAccess.Presentation.Devices.ViewModels
                     }
                 }
             }
+            // The grid-wide flag is recomputed from all loaded rows, queued new devices included,
+            // so a flag left from before the load does not survive it.
+            isSyncing = viewModels.Any(d => d.IsSyncing);
             return viewModels;
         }
 
