@@ -175,9 +175,9 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
 
         /// <summary>
         /// Mechanical media have no electronic access profile, so the profile is null for them; the
-        /// mechanical flag itself is not used here.
+        /// allowed mechanical components are read only when mechanical details are shown.
         /// </summary>
-        private Tuple<AccessProfile, IEnumerable<Tuple<ElectronicComponent, EntryPoint>>> LoadData(
+        private Tuple<AccessProfile, IEnumerable<Tuple<ElectronicComponent, EntryPoint>>, List<MechanicalComponentItem>> LoadData(
             bool isMechanicalMedium, bool shouldLoadMechComps)
         {
             // get AccessProfile of current medium
@@ -188,8 +188,19 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
             var electronicComponentWithAppAndEPTupleList = this.ComponentsManagerStandardAndFocus
                 .GetAllElectronicComponentsWithAccessProfilesAndEntryPointsForCurrentLockingPlan();
 
-            return new Tuple<AccessProfile, IEnumerable<Tuple<ElectronicComponent, EntryPoint>>>
-                (ap, electronicComponentWithAppAndEPTupleList);
+            // Stays empty when mechanical details are off; Item3 of each tuple is the electronic
+            // authorization.
+            var allowedMechanicalComponentItems = new List<MechanicalComponentItem>();
+            if (shouldLoadMechComps)
+            {
+                allowedMechanicalComponentItems.AddRange(this.MediaManagerStandardAndFocus
+                    .GetAllowedMechanicalComponentsForMedium(this.Entity.Id)
+                    .Select(almc => new MechanicalComponentItem(almc.Item1, this.ComponentsManager, almc.Item2)
+                        { ElectronicAuthorized = almc.Item3 }));
+            }
+
+            return new Tuple<AccessProfile, IEnumerable<Tuple<ElectronicComponent, EntryPoint>>, List<MechanicalComponentItem>>
+                (ap, electronicComponentWithAppAndEPTupleList, allowedMechanicalComponentItems);
         }
 
         /// <summary>
@@ -227,13 +238,14 @@ namespace ObroRio.EasyAccess.Presentation.Media.ViewModels.Standard
             this.RaisePropertyChanged(() => this.AvailableComponentList);
         }
 
-        private void ProcessLoadedData(Tuple<AccessProfile, IEnumerable<Tuple<ElectronicComponent, EntryPoint>>>
+        private void ProcessLoadedData(Tuple<AccessProfile, IEnumerable<Tuple<ElectronicComponent, EntryPoint>>, List<MechanicalComponentItem>>
             data)
         {
             // The tuple list must be stored before the component list is built, because
             // InitializeComponentList iterates it and throws on null.
             this.CurrentAccessProfile = data.Item1;
             this.completeComponentProfileEntryPointTupleList = data.Item2;
+            this.AllowedMechanicalComponents = new ObservableCollection<MechanicalComponentItem>(data.Item3);
             this.InitializeMediumTimeProfile();
             this.InitializeComponentList();
         }
