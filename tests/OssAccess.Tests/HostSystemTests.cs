@@ -146,4 +146,20 @@ public sealed class HostSystemTests : IDisposable
         signature.LoadXml((XmlElement)document.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0]!);
         Assert.True(signature.CheckSignature(certificate.Certificate, true));
     }
+
+    [Fact]
+    public async Task TheAnswerGivesADoorsVersionsSeparatedByCommasAndNoneForADoorWithout()
+    {
+        var request = Load("oss-so-2-0.xml").SignDocument();
+        await Import(request);
+        var stored = services.GetRequiredService<IProjectService>().Get(project.Id);
+        var door = stored.Sites.SelectMany(s => s.Components).Single(c => c.DoorId == 101);
+        door.Update(101, null, null, null, 5, 20, firmwareVersion: "OLK110", bootloaderVersion: "B 1.2", legicOsVersion: "5.0");
+        var answer = new MemoryStream();
+
+        await manager.ExportResultAsync(stored, ToStream(request), answer);
+
+        answer.Position = 0;
+        Assert.Equal(["OLK110,B 1.2,5.0"], XDocument.Load(answer).Descendants(Oss + "ManufacturerProductData").Select(e => e.Value));
+    }
 }

@@ -74,12 +74,10 @@ internal abstract class ExportStrategyBase : StrategyBase
     protected TManufacturerData CreateManufacturerData<TManufacturerData>((int ossSiteId, Component component) componentsSiteTuple)
         where TManufacturerData : IManufacturerData, new()
     {
-        // AppendJoin over a single string adds no separators, so the versions run together. For
-        // example, "1.2" and "3.4" become "1.23.4". Empty input becomes null.
+        // The versions that are set are joined with commas, so "1.2" and "3.4" become "1.2,3.4".
+        // Missing (null, empty or blank) versions are skipped, and empty input becomes null.
         var componentData = new StringBuilder()
-            .AppendJoin(',', componentsSiteTuple.component.FirmwareVersion)
-            .AppendJoin(',', componentsSiteTuple.component.BootloaderVersion)
-            .AppendJoin(',', componentsSiteTuple.component.LegicOsVersion)
+            .AppendJoin(',', new[] { componentsSiteTuple.component.FirmwareVersion, componentsSiteTuple.component.BootloaderVersion, componentsSiteTuple.component.LegicOsVersion }.Where(v => !string.IsNullOrWhiteSpace(v)))
             .ToString()
             .NullIfWhiteSpaceOrEmpty();
 
