@@ -332,12 +332,12 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 	    }
 
 	    // Navigation is blocked only while the update runs, but the handler still waits for it to
-	    // finish.
+	    // finish. A failed run is reported to RunUpdateCommandAsync's caller, not to navigation.
 	    if (!this.modalActionTask.IsCompleted)
 	    {
 		    context.PreventNavigation();
 	    }
 
-	    await this.modalActionTask;
+	    await ((Task)this.modalActionTask).ConfigureAwait(ConfigureAwaitOptions.SuppressThrowing);
     }
 }
