@@ -326,7 +326,8 @@ namespace ObroRio.OssAccess.Components.Services
 
         /// <summary>
         /// Navigation is blocked while an update runs; the handler then awaits the task so
-        /// navigation completes only after it ends.
+        /// navigation completes only after it ends. A failed run is reported to the caller that started
+        /// it, not to navigation.
         /// </summary>
         private async ValueTask OnLocationChanging(LocationChangingContext context)
         {
@@ -340,7 +341,7 @@ namespace ObroRio.OssAccess.Components.Services
                 context.PreventNavigation();
             }
 
-            await this.modalActionTask;
+            await ((Task)this.modalActionTask).ConfigureAwait(ConfigureAwaitOptions.SuppressThrowing | ConfigureAwaitOptions.ContinueOnCapturedContext);
         }
     }
 }

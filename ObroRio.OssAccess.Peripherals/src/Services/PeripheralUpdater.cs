@@ -338,6 +338,6 @@ public sealed partial class PeripheralUpdater : IUpdater, IDisposable
 		    context.PreventNavigation();
 	    }
 
-	    await ((Task)this.modalActionTask).ConfigureAwait(ConfigureAwaitOptions.SuppressThrowing);
+	    await ((Task)this.modalActionTask).ConfigureAwait(ConfigureAwaitOptions.SuppressThrowing | ConfigureAwaitOptions.ContinueOnCapturedContext);
     }
 }
