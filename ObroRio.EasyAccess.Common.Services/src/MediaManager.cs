@@ -634,8 +634,8 @@ namespace ObroRio.EasyAccess.Common.Services
         public Tuple<StandardUseElectronicMedium, AccessProfile, IEnumerable<TimeZone>> GetElectronicMediumForMutation(int id, Philosophy philosophy)
         {
             // Only Standard and Focus return the medium-owned access profile and its time
-            // zones. For every other philosophy, the last two items are null. First throws if the
-            // id is not found in the current plan.
+            // zones. For every other philosophy, and for a medium without a medium-owned profile,
+            // the last two items are null. First throws if the id is not found in the current plan.
             if (philosophy == Philosophy.Focus || philosophy == Philosophy.Standard)
             {
                 var data = this.MediaRepository.AllForLockingplanIncluding(this.UserManager.GetCurrentLockingplanId())
@@ -654,8 +654,8 @@ namespace ObroRio.EasyAccess.Common.Services
                                                               }).First();
 
                 return new Tuple<StandardUseElectronicMedium, AccessProfile, IEnumerable<TimeZone>>(data.Medium, 
-                                                                                                    data.ProfileDetails.Profile, 
-                                                                                                    data.ProfileDetails.Time);
+                                                                                                    data.ProfileDetails?.Profile, 
+                                                                                                    data.ProfileDetails?.Time);
             }
             else
             {
@@ -670,6 +670,7 @@ namespace ObroRio.EasyAccess.Common.Services
         {
             // FocusPro and Focus also return the allowed components (a Focus medium carries them as
             // its cylinder list). The other philosophies delegate and leave the fourth item null.
+            // A medium without a medium-owned profile gets null for the last three items.
             if (philosophy == Philosophy.FocusPro || philosophy == Philosophy.Focus)
             {
                 var data = this.MediaRepository.AllForLockingplanIncluding(this.UserManager.GetCurrentLockingplanId())
@@ -689,8 +690,8 @@ namespace ObroRio.EasyAccess.Common.Services
                                                               }).First();
 
                 return new Tuple<StandardUseElectronicMedium, AccessProfile, IEnumerable<TimeZone>, IEnumerable<ElectronicComponent>>(data.Medium,
-                                                                                                                             data.ProfileDetails.Profile,
-                                                                                                                             data.ProfileDetails.Time, data.ProfileDetails.Components);
+                                                                                                                             data.ProfileDetails?.Profile,
+                                                                                                                             data.ProfileDetails?.Time, data.ProfileDetails?.Components);
             }
             else
             {

@@ -147,6 +147,21 @@ namespace EasyAccess.Tests.Jobs
         }
 
         [Fact]
+        public void FocusProMedium_WithoutProfilesIsWrittenWithAnEmptyHeaderAndBlankProfileBlock()
+        {
+            var medium = new FocusPlusElectronicMedium { Id = 8, LockingplanId = ServicesContainer.LockingPlanId, AccessProfiles = new AccessProfile[0] };
+
+            using (var container = Build(Philosophy.FocusPro, medium))
+            {
+                var commands = Formatter(container).GenerateMediumCommands(medium, null).ToList();
+
+                Assert.Equal(
+                    new[] { typeof(WriteMediumStatus), typeof(WriteStartEndDate), typeof(WriteBlock), typeof(WriteBlock), typeof(ConnectSegment), typeof(WriteEventStatus) },
+                    commands.Select(c => c.GetType()));
+            }
+        }
+
+        [Fact]
         public void FocusProMutationMedium_ComponentJobsAreWrittenAndReadBackIn255ByteBlocks()
         {
             var component = new ElectronicComponent { CylinderCode = 4711 };
