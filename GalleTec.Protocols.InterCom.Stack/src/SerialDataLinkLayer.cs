@@ -61,8 +61,10 @@ namespace GalleTec.Protocols.InterCom.Stack
 
         public void Stop()
         {
-            _packetHandlingQueue.StopConsumer();
+            // The port is closed before the queue stops, so the reader thread sees a normal close
+            // and never adds a byte to a stopped queue on a port that is being closed.
             _physicalLayer.Stop();
+            _packetHandlingQueue.StopConsumer();
         }
 
         public void SendPacket(PacketBuffer buffer)
